@@ -1,0 +1,37 @@
+using System.Collections.Generic;
+using ProtoBuf;
+using MeldeVex.Common.Models.WorldTourLeague;
+using TorneVik.Common;
+
+namespace MeldeVex.Common.Models.Game
+{
+    /// <summary>
+    /// Player adds money to BasePlayer; equality still uses only UserId.
+    /// </summary>
+    [ProtoContract]
+	[ProtobufGenericType(typeof(Dictionary<int, Player>))]
+    public class Player : BasePlayer
+    {
+        private double _money;
+
+        [ProtoMember(1)]
+        public int Money { get { return TorneVik.Common.ObfuscatorUtility.UnobfuscateValue(_money); }
+            set { _money = TorneVik.Common.ObfuscatorUtility.ObfuscateValue(value); }
+        }
+
+        public override bool Equals(object obj)
+        {
+            Player other = obj as Player;
+            // Yields false for null or non-Player objects, since the null-propagated UserId never
+            // equals an int.
+            return other?.UserId == UserId;
+        }
+
+        public override int GetHashCode()
+        {
+            // Includes Money, so a player's hash changes whenever its money changes.
+            return UserId ^ Name.GetHashCode() ^ Money; // xor, makes more unique hash value
+        }
+
+    }
+}

@@ -1,0 +1,74 @@
+using TorneVik.Common;
+using ProtoBuf;
+
+namespace MeldeVex.Common.Models.Game
+{
+    //these values are directly used for serialization
+    // they are also directly mapped into the Sql DLL
+    [JsonNumeric]
+    [ProtoContract]
+    public enum SliceType
+    {
+        /// <summary>
+        /// Money is zero, so a slice type that is never set reads as Money. The numbers are stored
+        /// and sent as they are.
+        /// </summary>
+        [ProtoEnum]
+        Money = 0,
+        [ProtoEnum]
+        Bankrupt = 1,
+        /// <summary>
+        /// Value 2 is not used. Leave the gap so stored and sent numbers keep their meaning.
+        /// </summary>
+        [ProtoEnum]
+        LoseATurn = 3,
+        [ProtoEnum]
+        Prize = 4,
+        [ProtoEnum]
+        BronzeEnvelope = 5,
+        [ProtoEnum]
+        SilverEnvelope = 6,
+        [ProtoEnum]
+        GoldEnvelope = 7,
+        //power ups start at 1000
+        [ProtoEnum]
+        FreePlay = 1000,
+        [ProtoEnum]
+        Multiplier = 1001,
+        [ProtoEnum]
+        ThreeInOne = 1002,
+        [ProtoEnum]
+        Surprise = 1003,
+        [ProtoEnum]
+        FiftyFifty = 1004,
+        [ProtoEnum]
+        Vowel = 1005,
+        [ProtoEnum]
+        Mystery = 1006,
+        [ProtoEnum]
+        Power = 1007,
+        [ProtoEnum]
+        Express = 1008,
+        [ProtoEnum]
+        Theft = 1009,
+        [ProtoEnum]
+        DoubleOrNothing = 1010,
+        //leagues start at 1011
+        [ProtoEnum]
+        BrassLeague = 1011,
+        /// <summary>
+        /// League slices run from 1011 to 1016, Brass through Diamond, in tier order. A range check
+        /// on these numbers depends on that order.
+        /// </summary>
+        [ProtoEnum]
+        BronzeLeague = 1012,
+        [ProtoEnum]
+        SilverLeague = 1013,
+        [ProtoEnum]
+        GoldLeague = 1014,
+        [ProtoEnum]
+        PlatinumLeague = 1015,
+        [ProtoEnum]
+        DiamondLeague = 1016,
+    }
+}

@@ -1,0 +1,10 @@
+using ProtoBuf;
+
+namespace MeldeVex.Common.Models.Inventory
+{
+    [ProtoContract]
+    public partial class LegacyHint : InventoryItem
+    {
+        
+    }
+}

@@ -1,0 +1,14 @@
+using ProtoBuf;
+using System.Collections.Generic;
+using TorneVik.Common;
+
+namespace MeldeVex.Common.Models.Social
+{
+    [ProtoContract]
+    [ProtobufGenericType(typeof(Response<>))]
+    public class SocialGiftInboxResponse : Response
+    {
+        [ProtoMember(1)]
+        public List<SocialGiftDto> Gifts { get; set; }
+    }
+}

@@ -1,0 +1,39 @@
+namespace MeldeVex.Client.Assets.Scripts.Constants
+{
+	using System.Collections.Generic;
+
+	using UnityEngine;
+
+	using MeldeVex.Common.Enums;
+
+	public static class IngredientsSettings
+	{
+        /// <summary>
+        /// UNKNOWN must stay in this map, because GetRarityColor falls back to it and would throw
+        /// without it.
+        /// </summary>
+        private static readonly Dictionary<IngredientRarity, Color> RarityColors = new Dictionary<IngredientRarity, Color>()
+        {
+            { IngredientRarity.UNKNOWN, Color.clear },
+            { IngredientRarity.COMMON, new Color(0.3647059f, 0.9411765f, 0f) },
+            { IngredientRarity.RARE, Color.blue },
+            { IngredientRarity.EPIC, Color.magenta },
+            { IngredientRarity.LEGENDARY, Color.yellow },
+            { IngredientRarity.IMMORTAL, Color.red },
+        };
+        
+        /// <summary>
+        /// Returns clear (fully transparent) for any rarity without an entry, so a new rarity stays
+        /// invisible until a colour is added here.
+        /// </summary>
+        public static Color GetRarityColor(IngredientRarity rarity)
+        {
+            if (RarityColors.ContainsKey(rarity))
+            {
+                return RarityColors[rarity];
+            }
+
+            return RarityColors[IngredientRarity.UNKNOWN];
+        }
+	}
+}

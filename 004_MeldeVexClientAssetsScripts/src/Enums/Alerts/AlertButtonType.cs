@@ -1,0 +1,16 @@
+namespace MeldeVex.Client.Assets.Scripts.Enums.Alerts
+{
+    public enum AlertButtonType
+    {
+        /// <summary>
+        /// Kind of button shown on an alert.
+        /// </summary>
+        Dismiss,
+        Accept,
+        Cancel,
+        Custom,
+        //UWUI-425 This type is used for list of buttons
+        List
+    }
+
+}

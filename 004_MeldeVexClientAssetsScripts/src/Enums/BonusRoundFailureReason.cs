@@ -1,0 +1,11 @@
+namespace MeldeVex.Client.Assets.Scripts.Enums
+{
+    public enum BonusRoundFailureReason
+    {
+        /// <summary>
+        /// Why the bonus round failed.
+        /// </summary>
+        TimerExpired,
+        Pass
+    }
+}

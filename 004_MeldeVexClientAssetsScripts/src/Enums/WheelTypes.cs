@@ -1,0 +1,12 @@
+namespace MeldeVex.Client.Assets.Scripts.Enums
+{
+    public enum WheelTypes
+    {
+        /// <summary>
+        /// None means no wheel.
+        /// </summary>
+        None,
+        Standard,
+        Bonus
+    }
+}

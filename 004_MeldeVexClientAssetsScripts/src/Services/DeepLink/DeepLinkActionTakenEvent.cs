@@ -1,0 +1,30 @@
+using System;
+using MeldeVex.Client.Assets.Scripts.Controllers;
+using MeldeVex.Client.Assets.Scripts.Controllers.PopupController;
+using MeldeVex.Client.Assets.Scripts.Infrastructure;
+using MeldeVex.Client.Assets.Scripts.Services.Notification;
+using MeldeVex.Client.Assets.Scripts.Services.Scope;
+using MeldeVex.Client.Assets.Scripts.Services.System;
+using MeldeVex.Client.Assets.Scripts.Utilities.CoEx;
+using TorneVik;
+using TorneVik.Client.Services;
+using MeldeVex.Common;
+
+namespace MeldeVex.Client.Assets.Scripts.Services.DeepLink
+{
+    /// <summary>
+    /// Domain event that carries the URI of a deep link that was acted on.
+    /// </summary>
+    public class DeepLinkActionTakenEvent : IDomainEvent
+    {
+        public DeepLinkActionTakenEvent(Uri uri)
+        {
+            Uri = uri;
+        }
+
+        /// <summary>
+        /// The URI is set only through the constructor.
+        /// </summary>
+        public Uri Uri { get; private set; }
+    }
+}

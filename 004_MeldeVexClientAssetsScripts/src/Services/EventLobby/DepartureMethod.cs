@@ -1,0 +1,12 @@
+using MeldeVex.Client.Assets.Scripts.Services.Deeplinks;
+using MeldeVex.Client.Assets.Scripts.Services.Leaderboards;
+
+namespace MeldeVex.Client.Assets.Scripts.Services.EventLobby {
+  /// <summary>
+  /// How the player left the event lobby for a game.
+  /// </summary>
+  public enum DepartureMethod {
+    Unknown,
+    FastPlay
+  }
+}

@@ -1,0 +1,4 @@
+namespace TorneVik.Common.Network
+{
+    public delegate void NetworkRequestStartedHandler(NetworkRequestStartedEventArgs networkRequestStarted);
+}

@@ -1,0 +1,44 @@
+using System;
+using System.Collections.Generic;
+using System.Linq;
+using ProtoBuf;
+
+namespace TorneVik.Common
+{
+    [ProtoContract]
+    [ProtobufGenericType(typeof(Response<>))]
+    public class BuddiesLeaderboardUserInfoResponse
+    {
+        public BuddiesLeaderboardUserInfoResponse() { }
+        /// <summary>
+        /// Flattens a generic response; the message and invite lists are shared with r, not copied.
+        /// r.Leaderboard must not be null.
+        /// </summary>
+        public BuddiesLeaderboardUserInfoResponse(BuddiesLeaderboardResponse<UserInfo> r)
+        {
+            Messages = r.Messages;
+            InviteList = r.InviteList;
+            Leaderboard = new List<LeaderboardUserInfoEntry>(r.Leaderboard.Count);
+            foreach (var entry in r.Leaderboard)
+            {
+                Leaderboard.Add(new LeaderboardUserInfoEntry
+                                {
+                                    UserId = entry.UserId,
+                                    Rank = entry.Rank,
+                                    DisplayRank = entry.DisplayRank,
+                                    Score = entry.Score,
+                                    Player = entry.Player
+                                });
+            }
+        }
+
+        [ProtoMember(1)]
+        public List<LeaderboardUserInfoEntry> Leaderboard { get; set; }
+
+        [ProtoMember(2)]
+        public List<PlayerEntry> InviteList { get; set; }
+
+        [ProtoMember(3)]
+        public List<string> Messages { get; set; }
+    }
+}

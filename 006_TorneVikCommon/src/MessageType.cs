@@ -1,0 +1,17 @@
+using ProtoBuf;
+
+namespace TorneVik.Common
+{
+    [JsonNumeric]
+    [ProtoContract]
+    public enum MessageType
+    {
+        [ProtoEnum]
+        User = 1,
+        /// <summary>
+        /// System messages are deprecated; new messages use User.
+        /// </summary>
+        [ProtoEnum]
+        System = 2, // deprecated since java 1.5.1)
+    }
+}

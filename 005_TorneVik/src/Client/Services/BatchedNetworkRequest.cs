@@ -1,5 +1,6 @@
 using System;
 using System.Collections.Generic;
+using System.Linq;
 using System.Text;
 using TorneVik.Common;
 
@@ -14,6 +15,28 @@ namespace TorneVik.Client.Services
         private IList<NetworkRequest> Requests { get; }
 
         private readonly List<BatchedRequest> _batchedRequests;
+
+        /// <summary>
+        /// Serializes each queued request and carries it, in queue order, as one batch entry.
+        /// </summary>
+        public BatchedNetworkRequest(Queue<NetworkRequest> requests)
+            : base(NetworkService.Routes["$batch"], null, HttpMethod.Post)
+        {
+            Requests = requests.ToList();
+            _batchedRequests = new List<BatchedRequest>();
+            foreach (var request in Requests)
+            {
+                request.SerializeRequest();
+                _batchedRequests.Add(new BatchedRequest
+                {
+                    MethodName = request.MethodName,
+                    Method = request.Method,
+                    Content = request.Content?.ToList(),
+                    Headers = request.Headers,
+                    QueryParams = request.QueryParams
+                });
+            }
+        }
 
         public override void SerializeRequest()
         {
@@ -92,18 +115,24 @@ namespace TorneVik.Client.Services
                         }
                     }
 
-                    // Any batch parse failure ends as a serialization error for all inner
-                    // requests, even after a vanilla error was read.
-                    error = new Error(Errors.General.SerializationError.ErrorCode, ex.Message, System.Net.HttpStatusCode.BadRequest, ex.StackTrace);
+                    // Any other batch parse failure ends as a serialization error for all inner
+                    // requests.
+                    if (vanillaResponse?.Error == null)
+                    {
+                        error = new Error(Errors.General.SerializationError.ErrorCode, ex.Message, System.Net.HttpStatusCode.BadRequest, ex.StackTrace);
+                    }
                 }
             }, () =>
                 {
+                    // A plain error reply read as a batch carries its error to every request.
+                    error = error ?? response?.Error;
+
                     // Reply i belongs to request i; a missing or short Data list gives that
                     // request a null buffer of length 0.
                     for (var i = 0; i < Requests.Count; i++)
                     {
                         var request = Requests[i];
-                        var buff = response?.Data?[i];
+                        var buff = i < (response?.Data?.Count ?? 0) ? response.Data[i] : null;
                         request.NetworkRequestFinished(httpResponseCode, timedOut, sentLength, buff, buff != null ? buff.Length : 0, error);
                     }
 

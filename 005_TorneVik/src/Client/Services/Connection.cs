@@ -99,7 +99,7 @@ namespace TorneVik.Client.Services
         private void WebsocketOnOnClose(object sender, CloseEventArgs e)
         {
             ChangeState(ConnectionState.Disconnected);
-            Websocket.Dispose();
+            ((IDisposable)Websocket).Dispose();
             Websocket = null;
 
             if (AllowReconnect)

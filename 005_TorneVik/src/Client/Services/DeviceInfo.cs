@@ -1,4 +1,3 @@
-using TorneVik.Client.Common;
 using TorneVik.Common;
 
 namespace TorneVik.Client.Services
@@ -72,7 +71,7 @@ namespace TorneVik.Client.Services
 
         /// <summary>
         /// Editor always reports Desktop; below 900 px wide gives Tablet, 900 to 1023 gives
-        /// AmazonTabletHD.
+        /// Tablet as well (the Amazon HD tablets).
         /// </summary>
         public virtual FormFactor FormFactor
         {
@@ -80,7 +79,7 @@ namespace TorneVik.Client.Services
             {
                 if (UnityEngine.Application.isEditor) return FormFactor.Desktop;
                 if (UnityEngine.Screen.width < 900) return FormFactor.Tablet;
-                if (UnityEngine.Screen.width < 1024) return FormFactor.AmazonTabletHD;
+                if (UnityEngine.Screen.width < 1024) return FormFactor.Tablet;
                 return FormFactor.Desktop;
             }
         }

@@ -16,7 +16,7 @@ namespace TorneVik.Client.Services
 
             if (data["code"] != null)
             {
-                ErrorCode = (ErrorCode)data["code"];
+                ErrorCode = (ErrorCode)System.Convert.ToInt32(data["code"]);
             }
         }
     }

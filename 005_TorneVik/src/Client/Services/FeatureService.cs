@@ -86,11 +86,6 @@ namespace TorneVik.Client.Services
                                 _featureRollout.Add(feature);
                             }
 
-                            // This stores the bare set under the key that line 702 just filled
-                            // with the whole response, and the constructor reads that key back as
-                            // a FeatureManifestResponse.
-                            DiskBasedCache.Set(CacheKeys.FeatureManifestResponseKey, _featureRollout);
-
                             // Raise event to trigger changes
                             DomainEvents.Raise(new FeaturesUpdatedEvent());
                         }

@@ -1,5 +1,4 @@
 using TorneVik.Common;
-using TorneVik.Client.Common;
 
 namespace TorneVik.Client.Services
 {

@@ -1,7 +1,6 @@
 using System;
 using System.Collections.Generic;
 using UnityEngine;
-using TorneVik.Client.Services.Model;
 using TorneVik.Common;
 
 namespace TorneVik.Client.Services
@@ -160,8 +159,7 @@ namespace TorneVik.Client.Services
 
         public NetworkRequest AdjustInventory(string commodityKey, int quantity, Action<Error> onComplete = null, NetworkRequest dependsOnRequest = null, NetworkRequestPriority priority = NetworkRequestPriority.High, bool partOfInventoryBatch = false)
         {
-            // partOfInventoryBatch is always passed as false here, whatever the caller supplies.
-            return AdjustInventory(commodityKey, quantity, LedgerEntryType.Unknown, ReferenceType.Game, onComplete, dependsOnRequest, priority, false);
+            return AdjustInventory(commodityKey, quantity, LedgerEntryType.Unknown, ReferenceType.Game, onComplete, dependsOnRequest, priority, partOfInventoryBatch);
         }
 
         /// <summary>
@@ -203,7 +201,7 @@ namespace TorneVik.Client.Services
                 Quantity = quantity,
                 LedgerEntryType = entryType,
                 ReferenceType = referenceType,
-                ItemType = InventoryItemType.Commodity,
+                ItemType = InventoryItemType.Own,
                 TransactionId = Guid.NewGuid().ToString("N"), // set the transaction id for retry safety,
                 Memo = quantity > 0 ? "In game bonus" : "In game use"
             };

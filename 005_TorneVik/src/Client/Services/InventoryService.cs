@@ -1,6 +1,5 @@
 using System;
 using UnityEngine;
-using TorneVik.Client.Services.Model;
 using TorneVik.Common;
 using Math = System.Math;
 

@@ -465,7 +465,7 @@ namespace TorneVik.Client.Services
 
                     bool isFinishing = true;
                     networkRequest
-                        .NetworkRequestFinished((int)webRequest.responseCode, error != Errors.General.NetworkRequestTimedOut, networkRequest.Content?.Length ?? 0, responseContent, responseLength, error,
+                        .NetworkRequestFinished((int)webRequest.responseCode, error == Errors.General.NetworkRequestTimedOut, networkRequest.Content?.Length ?? 0, responseContent, responseLength, error,
                             () => isFinishing = false);
                     yield return new WaitWhile(() => isFinishing);
                 }

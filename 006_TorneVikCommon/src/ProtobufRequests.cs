@@ -71,33 +71,6 @@ namespace TorneVik.Common
         public int ListingId { get; set; }
     }
 
-    [ProtoContract]
-    [ProtobufGenericType(typeof(Response<>))]
-    [ProtobufGenericType(typeof(List<CommodityInfoDto>))]
-    [ProtobufGenericType(typeof(CommodityInfoDto))]
-    public class PurchaseResponse
-    {
-        [ProtoMember(1)]
-        public List<CommodityInfoDto> Inventory { get; set; }
-
-        [ProtoMember(2)]
-        public List<CommodityInfoDto> CommodityBalances { get; set; }
-
-    }
-
-    [ProtoContract]
-    [ProtobufGenericType(typeof(PurchaseResponse))]
-    [ProtobufGenericType(typeof(List<CommodityInfoDto>))]
-    [ProtobufGenericType(typeof(CommodityInfoDto))]
-    public class PurchaseRequest : Request
-    {
-        [ProtoMember(1)]
-        public int ListingId { get; set; }
-
-        [ProtoMember(2)]
-        public string IgpReceipt { get; set; }
-    }
-
     /// <summary>
     /// The marked response type uses IEnumerable; V4 below uses a concrete List instead.
     /// </summary>

@@ -1,5 +1,4 @@
 using ProtoBuf;
-using Service.Contracts;
 
 namespace TorneVik.Common
 {

@@ -1,4 +1,3 @@
-using Service.Contracts;
 using ProtoBuf;
 using System;
 

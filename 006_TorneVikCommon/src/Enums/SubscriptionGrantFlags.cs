@@ -1,6 +1,5 @@
 using System;
 using ProtoBuf;
-using Service.Contracts;
 
 namespace TorneVik.Common.Enums
 {

@@ -1,0 +1,8 @@
+namespace TorneVik.Common
+{
+    public enum CommodityType
+    {
+        Currency = 0,
+        InventoryItem = 1
+    }
+}

@@ -8,7 +8,7 @@ namespace PusherClient
 {
     internal class Pusher
     {
-        internal static ILogger Logger = LogManager.Instance.GetLogger("Pusher");
+        internal static readonly PusherLogger Logger = new PusherLogger();
 
         private readonly Connection _connection;
 
@@ -36,7 +36,20 @@ namespace PusherClient
                 message["channel"] = channelName;
             }
             Logger.Trace($"Sending: {eventName}");
-            _connection.SendAsync(MiniJSON.Json.Serialize(message));
+            _connection.SendAsync(Json.Serialize(message));
+        }
+    }
+
+    /// <summary>
+    /// The library's trace output, handed on to the platform's log.
+    /// </summary>
+    internal class PusherLogger
+    {
+        private readonly ILogger _logger = LogManager.Instance.GetLogger("Pusher");
+
+        public void Trace(string message)
+        {
+            _logger.Trace(message);
         }
     }
 }

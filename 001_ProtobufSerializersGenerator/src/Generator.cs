@@ -75,6 +75,10 @@ namespace ProtobufSerializersGenerator
                 if (prop.DeclaringType == t)
                 {
                     var pbAttribute = prop.GetCustomAttributes(false).FirstOrDefault(att => att is ProtoMemberAttribute) as ProtoMemberAttribute;
+                    // protobuf-net has no schema for object values (APIResponse.Payload), and a compiled
+                    // model must build every member, so such a member stays off the wire.
+                    if (pbAttribute != null && prop.PropertyType.IsGenericType && prop.PropertyType.GetGenericArguments().Contains(typeof(object)))
+                        pbAttribute = null;
                     if (pbAttribute != null)
                     {
                         try
@@ -124,11 +128,15 @@ namespace ProtobufSerializersGenerator
             var superTypes = new List<Type>();
             var t = type.BaseType;
             // Reads base members by hand instead of through a subtype chain. Non-contract bases in
-            // between add nothing and take no tag block.
-            while (t != typeof(object))
+            // between add nothing and take no tag block. A type that its base joins with [ProtoInclude]
+            // is written inside the base's message, which carries the base fields already, so none
+            // are read in again.
+            while (t != null && t != typeof(object))
             {
                 if (t.GetCustomAttributes(false).Any(att => att is ProtoContractAttribute))
                 {
+                    if (t.GetCustomAttributes(false).OfType<ProtoIncludeAttribute>().Any(include => include.KnownType == type))
+                        break;
                     superTypes.Add(t);
                 }
 

@@ -1,11 +1,9 @@
 using MeldeVex.Common.Enums;
 using MeldeVex.Common.Models.Commodity;
 using MeldeVex.Common.Models.Inventory;
-using MeldeVex.Common.Models.User;
 using MeldeVex.Common.Models.Stats;
 using MeldeVex.Common.Net45Ports;
 using TorneVik.Common;
-using MeldeVex.Common.Models.Config;
 
 namespace MeldeVex.Common.Constants
 {

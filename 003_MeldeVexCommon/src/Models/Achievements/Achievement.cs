@@ -32,17 +32,17 @@ namespace MeldeVex.Common.Models.Achievements
             {
                 Id = DailyRewardAchievementId,
                 Title = "Complete all daily goals",
-                Type = AchievementType.Meta,
+                Type = AchievementType.MetaAchievement,
                 Scope = AchievementScope.Daily,
                 TrackingMethod = AchievementTrackingMethod.AchievementBased,
                 AchievementRewards = new List<AchievementReward> { dailyReward },
                 Metric = DailyRewardAchievementMetric,
                 Order = int.MinValue,
-                IncrementMode = AchievementIncrementMode.Manual,
+                IncrementMode = AchievementIncrementMode.Set,
                 ShowProgress = true,
                 MetricQuantity = quantity,
                 MetricProgress = progress,
-                Status = quantity > progress ? AchievementStatus.Collectable : AchievementStatus.Completed,
+                Status = quantity > progress ? AchievementStatus.ReadyForCompletion : AchievementStatus.Complete,
                 Metadata = "{\"IconSpriteName\":\"misc\",\"deepLink\":\"wof://game/achievements/open?\"}",
             };
 

@@ -41,7 +41,7 @@ namespace MeldeVex.Common.Models.Achievements
 
                     // Only in-progress achievements whose metric has the form "stats.<key>" are
                     // driven by user stats; anything else is skipped.
-                    if (achievement.Status != AchievementStatus.InProgress || achievementMetric.Length < 2 || achievementMetric[0] != "stats")
+                    if (achievement.Status != AchievementStatus.Incomplete || achievementMetric.Length < 2 || achievementMetric[0] != "stats")
                         continue;
 
                     // For a metric of "stats.wins.total" the stat key is "wins.total": only the
@@ -58,9 +58,9 @@ namespace MeldeVex.Common.Models.Achievements
                     achievement.MetricProgress = statVal;
 
                     // Status only ever moves forward here; a stat that falls below the quantity
-                    // does not reset ReadyToComplete.
+                    // does not reset ReadyForCompletion.
                     if (achievement.MetricProgress >= achievement.MetricQuantity)
-                        achievement.Status = AchievementStatus.ReadyToComplete;
+                        achievement.Status = AchievementStatus.ReadyForCompletion;
                 }
             }
 
@@ -79,9 +79,9 @@ namespace MeldeVex.Common.Models.Achievements
             // We now have achievements that we should mark as progress updated
             foreach (var achievementProgress in progress)
             {
-                // With Incremental, progress 2 plus value 1 gives 3; with any other mode the value
+                // With Increment, progress 2 plus value 1 gives 3; with any other mode the value
                 // 1 replaces it, giving 1.
-                if (achievementProgress.Key.IncrementMode == AchievementIncrementMode.Incremental)
+                if (achievementProgress.Key.IncrementMode == AchievementIncrementMode.Increment)
                 {
                     achievementProgress.Key.MetricProgress += achievementProgress.Value;
                 }
@@ -90,10 +90,10 @@ namespace MeldeVex.Common.Models.Achievements
                     achievementProgress.Key.MetricProgress = achievementProgress.Value;
                 }
 
-                // Reaching the quantity marks the achievement ReadyToComplete; a later lower value
+                // Reaching the quantity marks the achievement ReadyForCompletion; a later lower value
                 // never clears that status.
                 if (achievementProgress.Key.MetricProgress >= achievementProgress.Key.MetricQuantity)
-                    achievementProgress.Key.Status = AchievementStatus.ReadyToComplete;
+                    achievementProgress.Key.Status = AchievementStatus.ReadyForCompletion;
             }
         }
 
@@ -120,7 +120,7 @@ namespace MeldeVex.Common.Models.Achievements
             {
                 // Only in-progress achievements with the same tracking method are considered, so
                 // completed ones never receive new progress.
-                foreach (var achievement in collection.Meta.SelectMany(kvp => kvp.Value.Where(a => a.Status == AchievementStatus.InProgress && a.TrackingMethod == trackingMethod)))
+                foreach (var achievement in collection.Meta.SelectMany(kvp => kvp.Value.Where(a => a.Status == AchievementStatus.Incomplete && a.TrackingMethod == trackingMethod)))
                 {
                     string metricName = GetAchievementMetric(achievement);
 
@@ -238,7 +238,7 @@ namespace MeldeVex.Common.Models.Achievements
         /// Credits metrics for a turn whose letter guess hit at least once, based on the spin
         /// amount and how often the letter appears.
         /// </summary>
-        public static void TrackTurnAchievements(Turn turn, Puzzle puzzle, IDictionary<string, int> metrics)
+        public static void TrackTurnAchievements(Models.Turn.Turn turn, Puzzle puzzle, IDictionary<string, int> metrics)
         {
             // Convert list of turn actions to a dictionary keyed on the action type
             var turnActions = new Dictionary<TurnActionType, TurnAction>();

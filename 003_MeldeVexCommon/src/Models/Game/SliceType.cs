@@ -30,6 +30,17 @@ namespace MeldeVex.Common.Models.Game
         SilverEnvelope = 6,
         [ProtoEnum]
         GoldEnvelope = 7,
+        /// <summary>
+        /// Prize wedges of the gacha wheel (Wheel.GachaWheel), on the next free numbers.
+        /// </summary>
+        [ProtoEnum]
+        Prize2 = 8,
+        [ProtoEnum]
+        Prize3 = 9,
+        [ProtoEnum]
+        Prize4 = 10,
+        [ProtoEnum]
+        Prize5 = 11,
         //power ups start at 1000
         [ProtoEnum]
         FreePlay = 1000,

@@ -1,6 +1,5 @@
 using ProtoBuf;
 using TorneVik.Common;
-using MeldeVex.Common.Models.Tournaments.FastPlay;
 
 namespace MeldeVex.Common.Models.Shows
 {

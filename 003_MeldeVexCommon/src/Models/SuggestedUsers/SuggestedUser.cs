@@ -1,6 +1,5 @@
 using ProtoBuf;
 using MeldeVex.Common.Models.Game;
-using MeldeVex.Common.Utilities;
 using TorneVik.Common;
 
 namespace MeldeVex.Common.Models.SuggestedUsers

@@ -1,10 +1,6 @@
-using System.ServiceModel;
 using ProtoBuf;
 using MeldeVex.Common.Models.Game;
-using MeldeVex.Common.Models.Game.Wheel;
-using MeldeVex.Common.Models.PathState;
 using MeldeVex.Common.Models.Round;
-using MeldeVex.Common.Utilities;
 using TorneVik.Common;
 
 namespace MeldeVex.Common.Models.TurnBasedAsync

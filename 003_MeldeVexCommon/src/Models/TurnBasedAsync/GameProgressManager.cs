@@ -1,10 +1,8 @@
 using System;
 using System.Collections.Generic;
 using System.Linq;
-using System.ServiceModel;
 using System.Text;
 using MeldeVex.Common.Models.Locations;
-using MeldeVex.Common.Models.PathState;
 using MeldeVex.Common.Models.Turn;
 using TorneVik.Common;
 
@@ -71,8 +69,8 @@ namespace MeldeVex.Common.Models.TurnBasedAsync
             // The second player starting a round is what accepts a requested game.
             if (CurrentGame.Status == GameStatus.Requested && !CurrentGame.IsPlayer1(CurrentGame.CurrentPlayerId))
             {
-                CurrentGame.Status = GameStatus.Accepted;
-                Set("Status", GameStatus.Accepted.ToString());
+                CurrentGame.Status = GameStatus.Playing;
+                Set("Status", GameStatus.Playing.ToString());
             }
 
             CurrentGame.CurrentPlayer.LocationKey = location;
@@ -168,18 +166,18 @@ namespace MeldeVex.Common.Models.TurnBasedAsync
         private void EndGame()
         {
             // Only an accepted game is scored here; rejected or concluded games keep their status.
-            if (CurrentGame.Status == GameStatus.Accepted)
+            if (CurrentGame.Status == GameStatus.Playing)
             {
-                CurrentGame.Status = GameStatus.Over;
+                CurrentGame.Status = GameStatus.Won;
                 var score1 = CurrentGame.Player1.Score;
                 var score2 = CurrentGame.Player2.Score;
                 if (score1 == score2)
-                    CurrentGame.Status = GameStatus.Ties; // do nothing more to the game
+                    CurrentGame.Status = GameStatus.Tied; // do nothing more to the game
                 else
                     CurrentGame.WinningPlayerId = score1 > score2 ? CurrentGame.Player1.UserId : CurrentGame.Player2.UserId;
             }
             // Ties and rejections have no winner, so the id is reset to 0.
-            if (CurrentGame.Status == GameStatus.Ties || CurrentGame.Status == GameStatus.Rejected)
+            if (CurrentGame.Status == GameStatus.Tied || CurrentGame.Status == GameStatus.Rejected)
                 CurrentGame.WinningPlayerId = 0;
             Exec("GameOver", CurrentGame.Status.ToString(), CurrentGame.WinningPlayerId.ToString());
         }
@@ -194,7 +192,7 @@ namespace MeldeVex.Common.Models.TurnBasedAsync
         {
             // A forfeit drops any commands already queued so only the game-over step is sent.
             LastTurnCommands.Clear();
-            CurrentGame.Status = GameStatus.Concluded;
+            CurrentGame.Status = GameStatus.Resigned;
             // WinningPlayerId holds a player index here, as its field description says, not a user
             // id.
             CurrentGame.WinningPlayerId = CurrentGame.GetPlayerIndex(CurrentGame.CurrentPlayerId);

@@ -1,13 +1,10 @@
 using System;
 using System.Collections.Generic;
-using System.ServiceModel;
 using ProtoBuf;
 using MeldeVex.Common.Enums;
 using MeldeVex.Common.Models.Game;
-using MeldeVex.Common.Models.PathState;
 using MeldeVex.Common.Models.Round;
 using MeldeVex.Common.Models.Shows.Prizes;
-using MeldeVex.Common.Utilities;
 using TorneVik.Common;
 
 namespace MeldeVex.Common.Models.TurnBasedAsync
@@ -43,7 +40,7 @@ namespace MeldeVex.Common.Models.TurnBasedAsync
 
         public bool IsSearchingForOpponent
         {
-            get { return Status == GameStatus.Pending; }
+            get { return Status == GameStatus.Searching; }
         }
 
         /// <summary>

@@ -1,8 +1,6 @@
 using System;
 using System.Collections.Generic;
-using System.ServiceModel;
 using ProtoBuf;
-using MeldeVex.Common.Models.PathState;
 using TorneVik.Common;
 
 namespace MeldeVex.Common.Models.TurnBasedAsync
@@ -110,9 +108,9 @@ namespace MeldeVex.Common.Models.TurnBasedAsync
         */
         public bool IsGameOver
         {
-            // Any status other than Accepted, Requested or Pending counts as over.
-            get { return Status != GameStatus.Accepted && Status != GameStatus.Requested
-                && Status != GameStatus.Pending; }
+            // Any status other than Playing, Requested or Searching counts as over.
+            get { return Status != GameStatus.Playing && Status != GameStatus.Requested
+                && Status != GameStatus.Searching; }
         }
 
         public int GetPlayerIndex(int userId)

@@ -1,6 +1,5 @@
 using System;
 using ProtoBuf;
-using MeldeVex.Common.Utilities;
 using TorneVik.Common;
 
 namespace MeldeVex.Common.Models.TurnBasedAsync
@@ -66,7 +65,7 @@ namespace MeldeVex.Common.Models.TurnBasedAsync
                     baseResult.AddError("Facebook is the only PhantomUserType supported at this time");
                 }
             }
-            else if (StartContext != StartContext.RANDOM && string.IsNullOrEmpty(OpponentName) && string.IsNullOrEmpty(OpponentGameCenterPlayerName) && !OpponentUserId.HasValue)
+            else if (StartContext != StartContext.Random && string.IsNullOrEmpty(OpponentName) && string.IsNullOrEmpty(OpponentGameCenterPlayerName) && !OpponentUserId.HasValue)
                 baseResult.AddError("OpponentName or OpponentUserId is requlred");
 
             return baseResult;

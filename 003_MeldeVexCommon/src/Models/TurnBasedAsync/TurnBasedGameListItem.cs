@@ -80,7 +80,8 @@ namespace MeldeVex.Common.Models.TurnBasedAsync
 
         public bool IsGameOver
         {
-            get { return Status != GameStatus.Ended && Status != GameStatus.YourTimeUp && Status != GameStatus.Tutorial; }
+            // Any status other than Playing, Requested or Searching counts as over.
+            get { return Status != GameStatus.Playing && Status != GameStatus.Requested && Status != GameStatus.Searching; }
         }
 
         /// <summary>

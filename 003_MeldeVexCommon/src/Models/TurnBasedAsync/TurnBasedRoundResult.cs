@@ -1,7 +1,6 @@
 using System.Collections.Generic;
 using TorneVik.Common;
 using ProtoBuf;
-using MeldeVex.Common.Models.Game.Bonus;
 using MeldeVex.Common.Models.Turn;
 using MeldeVex.Common.Models.Game;
 

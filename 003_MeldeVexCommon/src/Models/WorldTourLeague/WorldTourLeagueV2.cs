@@ -110,7 +110,7 @@ namespace MeldeVex.Common.Models.WorldTourLeague
     /// <summary>
     /// Not a ProtoContract, so CycleId here is not serialised by protobuf-net.
     /// </summary>
-    public class WorldTourLeagueLeaderboardRequest : LeaderboardRequest
+    public class WorldTourLeagueLeaderboardRequest : Leaderboards.LeaderboardRequest
     {
         public int CycleId { get; set; }
     }

@@ -6,7 +6,6 @@ using MeldeVex.Common.Models.Game;
 using MeldeVex.Common.Models.Inventory;
 using MeldeVex.Common.Models.Shows.Prizes;
 using TorneVik.Common;
-using TorneVik.Common.Tuples;
 
 namespace MeldeVex.Common.Services.Prizes
 {

@@ -273,7 +273,7 @@ namespace MeldeVex.Common.Services.Stats
                 {
                     stats.Add("TurnBased.Win", 1);
                 }
-                else if (game.Status == GameStatus.Tie)
+                else if (game.Status == GameStatus.Tied)
                 {
                     stats.Add("TurnBased.Tie", 1);
                 }

@@ -379,6 +379,28 @@ namespace TorneVik.Common
 			return itemsWithWeightRanges.Last().Item;
 		}
 
+		/// <summary>
+		/// Whole-number weights: a draw in [0, total) falls in one item's range. For weights 1 and 3
+		/// a draw of 0 picks the first item and 1 to 3 the second.
+		/// </summary>
+		public static T PickRandomWeighted<T>(this IEnumerable<Tuple<T, int>> enumerable, System.Random random)
+		{
+			var pairs = enumerable.ToList();
+			var total = pairs.Sum(pair => pair.Item2);
+			if (total <= 0)
+			{
+				throw new InvalidOperationException("Total weight must be greater than 0");
+			}
+			var selectedWeight = random.Next(0, total);
+			foreach (var pair in pairs)
+			{
+				selectedWeight -= pair.Item2;
+				if (selectedWeight < 0)
+					return pair.Item1;
+			}
+			return pairs.Last().Item1;
+		}
+
 		public static List<T> PickRandomWeightedMultiple<T>(this IEnumerable<Tuple<T, double>> enumerable, int count, System.Random random)
 		{
 			var selections = new List<T>();

@@ -16,5 +16,7 @@ namespace TorneVik.Common
         ServerTracks = 4,
         [ProtoEnum]
         ServerDetectsAndTracks = 5,
+        [ProtoEnum]
+        AchievementBased = 6,
     }
 }

@@ -40,6 +40,8 @@ namespace TorneVik.Common
         /// Premium tournaments never expire. Distinct from regular tournaments.
         /// </summary>
         [ProtoEnum]
-        Premium = 5
+        Premium = 5,
+        [ProtoEnum]
+        FreeToPlay = 6
     }
 }

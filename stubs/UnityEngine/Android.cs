@@ -1,0 +1,36 @@
+// Stand-in for the Unity engine's Java bridge. No Java VM runs here: a call does nothing, hands back the type's
+// default value and is reported once per class and member.
+using System;
+using System.Collections.Generic;
+
+namespace UnityEngine
+{
+    public class AndroidJavaObject : IDisposable
+    {
+        static readonly HashSet<string> s_Reported = new HashSet<string>();
+        internal readonly string m_ClassName;
+
+        public AndroidJavaObject(string className, params object[] args) { m_ClassName = className; }
+
+        T NoVm<T>(string member)
+        {
+            lock (s_Reported)
+                if (s_Reported.Add(m_ClassName + "." + member))
+                    Debug.LogWarning($"No Java VM: {m_ClassName}.{member} is not run");
+            return default(T);
+        }
+
+        public void Call(string methodName, params object[] args) => NoVm<object>(methodName);
+        public T Call<T>(string methodName, params object[] args) => NoVm<T>(methodName);
+        public void CallStatic(string methodName, params object[] args) => NoVm<object>(methodName);
+        public T CallStatic<T>(string methodName, params object[] args) => NoVm<T>(methodName);
+        public T Get<T>(string fieldName) => NoVm<T>(fieldName);
+        public T GetStatic<T>(string fieldName) => NoVm<T>(fieldName);
+        public void Dispose() { }
+    }
+
+    public class AndroidJavaClass : AndroidJavaObject
+    {
+        public AndroidJavaClass(string className) : base(className) { }
+    }
+}

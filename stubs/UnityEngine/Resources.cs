@@ -1,0 +1,153 @@
+// Stand-in for the Unity engine: Resources and AssetBundle. No art ships here: a prefab loads as a blank placeholder
+// holding the component its name names, and other assets (textures, sprites, clips) load as blank objects of their type.
+using System;
+using System.Collections;
+using System.Collections.Generic;
+using System.IO;
+using System.Linq;
+using System.Reflection;
+
+namespace UnityEngine
+{
+    public static class Resources
+    {
+        static readonly Dictionary<string, Object> s_Loaded = new Dictionary<string, Object>();
+        static Dictionary<string, Type> s_ComponentTypes;
+
+        public static Object Load(string path) => Load(path, typeof(Object));
+        public static T Load<T>(string path) where T : Object => (T)Load(path, typeof(T));
+        public static Object Load(string path, Type systemTypeInstance)
+        {
+            if (string.IsNullOrEmpty(path)) return null;
+            var key = path + "|" + systemTypeInstance.FullName;
+            if (s_Loaded.TryGetValue(key, out var o) && o != null) return o;
+            return s_Loaded[key] = Placeholder(path, systemTypeInstance);
+        }
+        public static ResourceRequest LoadAsync(string path) => LoadAsync(path, typeof(Object));
+        public static ResourceRequest LoadAsync<T>(string path) where T : Object => LoadAsync(path, typeof(T));
+        public static ResourceRequest LoadAsync(string path, Type type) => new ResourceRequest { m_Asset = Load(path, type), m_IsDone = true };
+        public static AsyncOperation UnloadUnusedAssets() => new AsyncOperation { m_IsDone = true };
+
+        static Type ComponentTypeNamed(string name)
+        {
+            if (s_ComponentTypes == null)
+            {
+                s_ComponentTypes = new Dictionary<string, Type>();
+                foreach (var asm in AppDomain.CurrentDomain.GetAssemblies())
+                {
+                    Type[] types;
+                    try { types = asm.GetTypes(); } catch (ReflectionTypeLoadException e) { types = e.Types.Where(t => t != null).ToArray(); }
+                    foreach (var t in types)
+                        if (typeof(Component).IsAssignableFrom(t) && !t.IsAbstract && !t.IsGenericTypeDefinition && !s_ComponentTypes.ContainsKey(t.Name))
+                            s_ComponentTypes[t.Name] = t;
+                }
+            }
+            s_ComponentTypes.TryGetValue(name, out var type);
+            return type;
+        }
+
+        // A blank asset for the path: for prefabs a GameObject holding the component named by the path's last part.
+        internal static Object Placeholder(string path, Type type)
+        {
+            var name = path.Substring(path.LastIndexOf('/') + 1);
+            if (type == typeof(Object) || type == typeof(GameObject) || typeof(Component).IsAssignableFrom(type))
+            {
+                var go = new GameObject(name, false);
+                var componentType = typeof(Component).IsAssignableFrom(type) && !type.IsAbstract ? type : ComponentTypeNamed(name);
+                if (componentType != null && componentType != typeof(Transform))
+                {
+                    var c = go.AddComponentPassive(componentType);
+                    FillPlaceholder(c, new HashSet<Type> { componentType }, 0);
+                    if (typeof(Component).IsAssignableFrom(type)) return type.IsInstanceOfType(c) ? c : null;
+                }
+                else if (typeof(Component).IsAssignableFrom(type)) return type == typeof(Transform) ? go.transform : null;
+                return go;
+            }
+            if (type.IsAbstract) return null;
+            var asset = typeof(ScriptableObject).IsAssignableFrom(type) ? ScriptableObject.CreateInstance(type) : (Object)Activator.CreateInstance(type, true);
+            asset.name = name;
+            return asset;
+        }
+
+        // Serialized fields of object types hold fresh blank objects of the declared types; collections are empty, as
+        // a deserialized prefab's would be.
+        static void FillPlaceholder(Component c, HashSet<Type> path, int depth)
+        {
+            foreach (var f in Cloner.SerializedFields(c.GetType()))
+            {
+                if (f.DeclaringType.Assembly == typeof(Object).Assembly || f.GetValue(c) != null) continue;
+                var ft = f.FieldType;
+                if (ft == typeof(GameObject) || typeof(Component).IsAssignableFrom(ft))
+                {
+                    if (ft.IsAbstract || depth > 6 || path.Contains(ft)) continue;
+                    var child = new GameObject(f.Name, false);
+                    child.transform.m_Parent = c.transform;
+                    c.transform.m_Children.Add(child.transform);
+                    if (ft == typeof(GameObject)) { f.SetValue(c, child); continue; }
+                    var value = ft == typeof(Transform) ? child.transform : child.AddComponentPassive(ft);
+                    f.SetValue(c, value);
+                    if (value is Transform) continue;
+                    path.Add(ft);
+                    FillPlaceholder(value, path, depth + 1);
+                    path.Remove(ft);
+                }
+                else if (typeof(Object).IsAssignableFrom(ft))
+                {
+                    if (ft.IsAbstract) continue;
+                    var asset = typeof(ScriptableObject).IsAssignableFrom(ft) ? ScriptableObject.CreateInstance(ft) : (Object)Activator.CreateInstance(ft, true);
+                    asset.name = f.Name;
+                    f.SetValue(c, asset);
+                }
+                else f.SetValue(c, EmptyValue(ft));
+            }
+        }
+
+        static object EmptyValue(Type t)
+        {
+            if (t == typeof(string)) return "";
+            if (t.IsArray) return Array.CreateInstance(t.GetElementType(), 0);
+            if (t.IsClass && t.GetConstructor(BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic, null, Type.EmptyTypes, null) != null)
+                return Activator.CreateInstance(t, true);
+            return null;
+        }
+    }
+
+    public class ResourceRequest : AsyncOperation
+    {
+        internal Object m_Asset;
+        public Object asset => m_Asset;
+    }
+
+    public class AssetBundleCreateRequest : AsyncOperation
+    {
+        internal AssetBundle m_Bundle;
+        public AssetBundle assetBundle => m_Bundle;
+    }
+
+    public class AssetBundleRequest : AsyncOperation
+    {
+        internal Object m_Asset;
+        public Object asset => m_Asset;
+        public Object[] allAssets => m_Asset == null ? new Object[0] : new[] { m_Asset };
+    }
+
+    // A bundle file read from disk; its assets load as blank placeholders named by their paths.
+    public class AssetBundle : Object
+    {
+        string m_Path;
+
+        public static AssetBundle LoadFromFile(string path)
+        {
+            if (!File.Exists(path)) { Debug.LogError($"Unable to open archive file: {path}"); return null; }
+            return new AssetBundle { m_Path = path, name = Path.GetFileName(path) };
+        }
+        public static AssetBundleCreateRequest LoadFromFileAsync(string path) => new AssetBundleCreateRequest { m_Bundle = LoadFromFile(path), m_IsDone = true };
+        public Object LoadAsset(string name) => LoadAsset(name, typeof(Object));
+        public T LoadAsset<T>(string name) where T : Object => (T)LoadAsset(name, typeof(T));
+        public Object LoadAsset(string name, Type type) => Resources.Load(m_Path + "/" + name, type);
+        public AssetBundleRequest LoadAssetAsync(string name, Type type) => new AssetBundleRequest { m_Asset = LoadAsset(name, type), m_IsDone = true };
+        public AssetBundleRequest LoadAssetAsync<T>(string name) where T : Object => LoadAssetAsync(name, typeof(T));
+        public Object[] LoadAllAssets() => new Object[0];
+        public void Unload(bool unloadAllLoadedObjects) => m_Destroyed = true;
+    }
+}

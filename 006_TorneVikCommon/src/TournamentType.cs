@@ -1,6 +1,5 @@
 using System;
 using ProtoBuf;
-using Service.Contracts;
 
 namespace TorneVik.Common
 {
@@ -41,6 +40,8 @@ namespace TorneVik.Common
         /// Premium tournaments never expire. Distinct from regular tournaments.
         /// </summary>
         [ProtoEnum]
-        Premium = 5
+        Premium = 5,
+        [ProtoEnum]
+        FreeToPlay = 6
     }
 }

@@ -1,3 +1,4 @@
+global using static MeldeVex.Client.Assets.Scripts.Utilities.CoEx;
 using System;
 using System.Collections;
 using System.Collections.Generic;

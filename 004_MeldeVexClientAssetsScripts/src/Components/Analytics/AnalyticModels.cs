@@ -1,3 +1,4 @@
+global using AnalyticModels = MeldeVex.Client.Assets.Scripts.Components.Analytics.AnalyticModels;
 using System;
 using System.Collections.Generic;
 
@@ -10,7 +11,7 @@ namespace MeldeVex.Client.Assets.Scripts.Components.Analytics
     /// Container for analytics event payloads and the enums that label them. None of the nested
     /// types here send anything themselves.
     /// </summary>
-    public class AnalyticModels
+    namespace AnalyticModels
     {
         #region Locations & Enums
 

@@ -1,4 +1,3 @@
-using MeldeVex.Client.Assets.Scripts.Debug;
 using TorneVik.Common;
 
 public class WofDebugFactory : ILoggerFactory

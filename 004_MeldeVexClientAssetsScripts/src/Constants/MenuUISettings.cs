@@ -2,17 +2,10 @@ using System.Collections.Generic;
 using System.Linq;
 using MeldeVex.Common.Constants;
 using MeldeVex.Common.Enums;
-using MeldeVex.Client.Assets.Scripts.Services.Commodity.Definition;
-using MeldeVex.Client.Assets.Scripts.Services.GameProgress;
-using MeldeVex.Client.Assets.Scripts.Services.Profile;
-using MeldeVex.Client.Assets.Scripts.Services.Tournament.Achievement;
 using MeldeVex.Common.Models.Game;
-using MeldeVex.Common.Models.Paging;
 using TorneVik.Common;
 using MeldeVex.Client.Assets.Scripts.Utilities;
 using TorneVik.Common.Serialization;
-using MeldeVex.Common.Models.World;
-using MeldeVex.Client.Assets.Scripts.Services.World;
 
 namespace MeldeVex.Client.Assets.Scripts.Constants
 {

@@ -3,7 +3,6 @@ using MeldeVex.Client.Assets.Scripts.Services.Image;
 using MeldeVex.Common.Enums;
 using MeldeVex.Common.Models.Game;
 using MeldeVex.Common.Models.Tutorial;
-using MeldeVex.Common.Models.Vanity;
 using TorneVik.Common;
 
 namespace MeldeVex.Client.Assets.Scripts.Constants

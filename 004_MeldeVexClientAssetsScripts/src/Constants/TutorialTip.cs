@@ -1,4 +1,3 @@
-using MeldeVex.Client.Assets.Scripts.Services.StaticContent;
 using MeldeVex.Client.Assets.Scripts.Services.Tutorial;
 using MeldeVex.Client.Assets.Scripts.Utilities;
 using MeldeVex.Common.Models.Tutorial;

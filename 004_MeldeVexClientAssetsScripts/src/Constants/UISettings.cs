@@ -1,4 +1,3 @@
-using CymetecUtils.Native;
 using UnityEngine;
 using CymetecExtensions = MeldeVex.Client.Assets.Scripts.Extensions.CymetecExtensions;
 

@@ -1,6 +1,6 @@
 namespace MeldeVex.Client.Assets.Scripts.Controls
 {
-    using Utilities.ScreenUtils;
+    using static Utilities.ScreenUtils;
 
     public class TintButton : UIButton {
 

@@ -1,10 +1,7 @@
 using System;
 using UnityEngine;
 using MeldeVex.Client.Assets.Scripts.Components.SocialSuite;
-using MeldeVex.Client.Assets.Scripts.Conditions;
 using MeldeVex.Client.Assets.Scripts.Constants;
-using MeldeVex.Client.Assets.Scripts.Models.SavePoint;
-using MeldeVex.Client.Assets.Scripts.Screens.PlayGame;
 using MeldeVex.Client.Assets.Scripts.Services.Users;
 using MeldeVex.Common.Enums;
 using MeldeVex.Common.Models.Turn;

@@ -2,7 +2,6 @@ using System;
 
 namespace MeldeVex.Client.Assets.Scripts.Extensions
 {
-	using JetBrains.Annotations;
 
 	/// <summary>
 	/// Extension methods for <see cref="Type"/>.

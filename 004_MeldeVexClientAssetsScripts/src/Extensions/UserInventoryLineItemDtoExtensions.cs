@@ -2,7 +2,6 @@ using TorneVik.Common;
 
 namespace MeldeVex.Client.Assets.Scripts.Extensions
 {
-	using JetBrains.Annotations;
 
     // Utilites for GUI UsrInventoryLineItemDto objects that should not live in Common since they are not needed by the server.
 	public static class UserInventoryLineItemDtoExtensions

@@ -1,7 +1,7 @@
 using System;
 using System.Collections.Generic;
 using UnityEngine;
-using MeldeVex.Client.Assets.Scripts.Components.Analytics.AnalyticModels.AppPerformance;
+using static MeldeVex.Client.Assets.Scripts.Components.Analytics.AnalyticModels.AppPerformance;
 using MeldeVex.Client.Assets.Scripts.Services.Analytics;
 using TorneVik.Common;
 

@@ -1,7 +1,6 @@
 using System;
 using System.Collections;
 using UnityEngine;
-using TorneVik.Client.Services.Utilities;
 using MeldeVex.Client.Assets.Scripts.Utilities;
 
 namespace MeldeVex.Client.Assets.Scripts.Components.Coroutines

@@ -3,7 +3,6 @@ using MeldeVex.Client.Assets.Scripts.Configuration;
 using MeldeVex.Client.Assets.Scripts.Constants;
 using MeldeVex.Client.Assets.Scripts.Services.Tutorial;
 using MeldeVex.Client.Assets.Scripts.Services.UI;
-using MeldeVex.Client.Assets.Scripts.Services.UI.Views;
 using MeldeVex.Client.Assets.Scripts.ViewManagement;
 using TorneVik.Common;
 

@@ -5,7 +5,6 @@ using MeldeVex.Client.Assets.Scripts.Components.WorldTourMenu.Collectibles.Rewar
 using MeldeVex.Client.Assets.Scripts.Constants;
 using MeldeVex.Client.Assets.Scripts.Models.Commodities;
 using MeldeVex.Client.Assets.Scripts.Services.Inventory;
-using MeldeVex.Common.Utilities;
 using MeldeVex.Common.Models.Inventory;
 
 namespace MeldeVex.Client.Assets.Scripts.Extensions.CymetecExtensions

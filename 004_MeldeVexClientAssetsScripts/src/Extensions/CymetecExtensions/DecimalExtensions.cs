@@ -1,6 +1,5 @@
 using System.Globalization;
 using UnityEngine;
-using MeldeVex.Common.Logging;
 
 namespace MeldeVex.Client.Assets.Scripts.Extensions.CymetecExtensions
 {

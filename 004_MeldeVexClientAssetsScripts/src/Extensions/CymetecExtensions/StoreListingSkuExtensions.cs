@@ -1,4 +1,4 @@
-using MeldeVex.Client.Assets.Scripts.Components.Analytics.AnalyticModels.PaymentInfo;
+using static MeldeVex.Client.Assets.Scripts.Components.Analytics.AnalyticModels.PaymentInfo;
 using MeldeVex.Client.Assets.Scripts.Models.Store;
 using MeldeVex.Client.Assets.Scripts.Services.Achievements;
 using MeldeVex.Client.Assets.Scripts.Services.Subscriptions;

@@ -2,17 +2,13 @@ using System;
 using System.Collections.Generic;
 using System.Linq;
 using MeldeVex.Client.Assets.Scripts.Components.Audio;
-using MeldeVex.Client.Assets.Scripts.Components.Minigames;
 using MeldeVex.Client.Assets.Scripts.Components.Wheel;
 using MeldeVex.Client.Assets.Scripts.Configuration;
 using MeldeVex.Client.Assets.Scripts.Constants;
-using MeldeVex.Client.Assets.Scripts.Scripting.Events;
 using MeldeVex.Client.Assets.Scripts.Utilities;
 using MeldeVex.Common;
 using MeldeVex.Common.Models.Economy;
 using MeldeVex.Common.Models.Game;
-using MeldeVex.Common.Utilities;
-using MeldeVex.Common.Models.Minigames;
 using UnityEngine;
 using TorneVik.Common;
 

@@ -1,6 +1,6 @@
 using System;
 
-using MeldeVex.Client.Assets.Scripts.Components;
+using GameLoopDispatcher = MeldeVex.Client.Assets.Scripts.Components.GameLoopDispatcher;
 
 using TorneVik.Client.Services;
 using TorneVik.Common;

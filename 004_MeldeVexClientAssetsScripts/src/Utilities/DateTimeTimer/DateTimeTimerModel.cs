@@ -1,8 +1,7 @@
 using System;
 using UnityEngine;
-using MeldeVex.Client.Assets.Scripts.Components;
+using GameLoopDispatcher = MeldeVex.Client.Assets.Scripts.Components.GameLoopDispatcher;
 using MeldeVex.Client.Assets.Scripts.Extensions;
-using MeldeVex.Client.Assets.Scripts.Utilities.Caching;
 using TorneVik.Client.Services;
 using TorneVik.Common;
 

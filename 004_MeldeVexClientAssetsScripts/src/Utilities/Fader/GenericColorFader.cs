@@ -1,5 +1,4 @@
 using System;
-using UIExtensions;
 using UnityEngine;
 
 namespace MeldeVex.Client.Assets.Scripts.Utilities.Fader

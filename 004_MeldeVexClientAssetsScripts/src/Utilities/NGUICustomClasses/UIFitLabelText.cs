@@ -1,5 +1,4 @@
 using UnityEngine;
-using UnityExtensions;
 using MeldeVex.Client.Assets.Scripts.Attributes;
 
 namespace MeldeVex.Client.Assets.Scripts.Utilities.NGUICustomClasses

@@ -1,7 +1,6 @@
 using System;
 using UnityEngine;
-using MeldeVex.Client.Assets.Scripts.Constants.MenuUISettings.WorldTourMenuUI;
-using MeldeVex.Client.Assets.Scripts.Views.Popups;
+using static MeldeVex.Client.Assets.Scripts.Constants.MenuUISettings.WorldTourMenuUI;
 using MeldeVex.Client.Assets.Scripts.ViewManagement;
 using TorneVik.Common;
 

@@ -1,5 +1,4 @@
 using System.Collections.Generic;
-using Common.Unity.Extensions;
 using UnityEngine;
 
 namespace MeldeVex.Client.Assets.Scripts.Controls.Menu.Cullculator

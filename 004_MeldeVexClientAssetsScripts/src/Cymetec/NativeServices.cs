@@ -1,5 +1,4 @@
 using UnityEngine;
-using TorneVik.Core;
 
 namespace Cymetec
 {

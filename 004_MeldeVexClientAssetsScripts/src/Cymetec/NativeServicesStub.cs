@@ -1,6 +1,5 @@
 using UnityEngine;
 
-using TorneVik.Core;
 
 namespace Cymetec
 {

@@ -2,7 +2,6 @@ using System.Collections.Generic;
 using System.Linq;
 using UnityEngine;
 using MeldeVex.Client.Assets.Scripts.Components.Crafting;
-using MeldeVex.Client.Assets.Scripts.Components.GameState;
 using MeldeVex.Client.Assets.Scripts.Components.WorldTourMenu.NewMenu;
 using MeldeVex.Client.Assets.Scripts.Services;
 using MeldeVex.Client.Assets.Scripts.Services.Crafting;
@@ -15,7 +14,6 @@ using System;
 using MeldeVex.Client.Assets.Scripts.Models.Commodities;
 using TorneVik.Client.Services;
 using TorneVik.Common;
-using TorneVik.Common.Api;
 using MeldeVex.Client.Assets.Scripts.ViewManagement;
 
 namespace MeldeVex.Client.Assets.Scripts.Managers

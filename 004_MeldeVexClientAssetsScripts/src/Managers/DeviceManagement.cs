@@ -3,7 +3,7 @@ using GooglePlayGames.BasicApi;
 
 using UnityEngine;
 
-using MeldeVex.Client.Assets.Scripts.Utilities.AndroidHelper;
+using static MeldeVex.Client.Assets.Scripts.Utilities.AndroidHelper;
 
 using TorneVik.Client.Services;
 using TorneVik.Common;

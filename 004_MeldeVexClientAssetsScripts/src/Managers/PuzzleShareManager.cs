@@ -11,14 +11,10 @@ using MeldeVex.Common.Models.TurnBasedAsync;
 using MeldeVex.Common.Services;
 using TorneVik.Client.Services;
 using TorneVik.Common;
-using TorneVik.Common.Models.Game;
-using MeldeVex.Client.Assets.Scripts.Button;
 using MeldeVex.Client.Assets.Scripts.Components.Audio;
-using MeldeVex.Client.Assets.Scripts.Components.Overlays;
 using MeldeVex.Client.Assets.Scripts.Components.PuzzleShare;
 using MeldeVex.Client.Assets.Scripts.Components.RewardMoments;
 using MeldeVex.Client.Assets.Scripts.Components.Store.ConfirmPurchase;
-using MeldeVex.Client.Assets.Scripts.Components.Store.Subscription;
 using MeldeVex.Client.Assets.Scripts.Configuration;
 using MeldeVex.Client.Assets.Scripts.Constants;
 using MeldeVex.Client.Assets.Scripts.Models.Commodities;
@@ -28,8 +24,6 @@ using MeldeVex.Client.Assets.Scripts.Services.PuzzleShare;
 using MeldeVex.Client.Assets.Scripts.Services.UI;
 using MeldeVex.Client.Assets.Scripts.Utilities;
 using MeldeVex.Client.Assets.Scripts.ViewManagement;
-using MeldeVex.Client.Assets.Scripts.Views;
-using Analytics = MeldeVex.Client.Assets.Scripts.Utilities.Analytics;
 using AnalyticsStartContext = MeldeVex.Common.Enums.AnalyticsStartContext;
 
 namespace MeldeVex.Client.Assets.Scripts.Managers

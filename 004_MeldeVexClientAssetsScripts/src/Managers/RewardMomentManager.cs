@@ -1,14 +1,10 @@
 using System;
 using UnityEngine;
 using MeldeVex.Client.Assets.Scripts.Components.Audio;
-using MeldeVex.Client.Assets.Scripts.Components.Leaderboard;
 using MeldeVex.Client.Assets.Scripts.Components.RewardMoments;
-using MeldeVex.Client.Assets.Scripts.Components.RulesAndInstructions;
 using MeldeVex.Client.Assets.Scripts.Configuration;
 using MeldeVex.Client.Assets.Scripts.Constants;
-using MeldeVex.Client.Assets.Scripts.Models.Badges;
 using MeldeVex.Client.Assets.Scripts.Models.Commodities;
-using MeldeVex.Client.Assets.Scripts.Models.Leagues;
 using MeldeVex.Client.Assets.Scripts.Utilities;
 using MeldeVex.Client.Assets.Scripts.ViewManagement;
 using MeldeVex.Common;

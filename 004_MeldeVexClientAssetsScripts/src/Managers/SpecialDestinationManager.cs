@@ -2,7 +2,6 @@ using UnityEngine;
 using System;
 using TorneVik.Common;
 using MeldeVex.Common.Models.Locations;
-using MeldeVex.Common.Models.Resources;
 using MeldeVex.Client.Assets.Scripts.ViewManagement;
 using MeldeVex.Client.Assets.Scripts.Components.SpecialDestination.Menu;
 using MeldeVex.Client.Assets.Scripts.Components.SpecialDestination.Popups;

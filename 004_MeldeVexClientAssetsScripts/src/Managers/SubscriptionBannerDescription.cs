@@ -1,7 +1,6 @@
 using MeldeVex.Client.Assets.Scripts.Constants;
 using MeldeVex.Client.Assets.Scripts.Models.Common;
 using MeldeVex.Client.Assets.Scripts.Models.Store;
-using MeldeVex.Client.Assets.Scripts.Services.Store;
 using MeldeVex.Client.Assets.Scripts.Utilities;
 using TorneVik.Common;
 using TorneVik.Common.Subscriptions;

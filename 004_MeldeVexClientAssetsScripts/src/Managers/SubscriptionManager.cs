@@ -12,12 +12,10 @@ using MeldeVex.Client.Assets.Scripts.Services.Analytics;
 using MeldeVex.Client.Assets.Scripts.Services.Subscriptions;
 using MeldeVex.Client.Assets.Scripts.Services.UI;
 using MeldeVex.Client.Assets.Scripts.Utilities;
-using MeldeVex.Client.Assets.Scripts.Utilities.Server;
 using MeldeVex.Client.Assets.Scripts.ViewManagement;
 using MeldeVex.Common.Models.Inventory;
 using TorneVik.Common;
 using MeldeVex.Client.Assets.Scripts.Components.Analytics;
-using MeldeVex.Client.Assets.Scripts.Constants.ViewControllers;
 
 namespace MeldeVex.Client.Assets.Scripts.Managers
 {

@@ -7,12 +7,10 @@ namespace MeldeVex.Client.Assets.Scripts.Managers
     using MeldeVex.Client.Assets.Scripts.Components.TournamentEntryScreen;
     using MeldeVex.Client.Assets.Scripts.Components.TournamentLeaderboardRewards;
     using MeldeVex.Client.Assets.Scripts.Components.TournamentLeaderboards;
-    using MeldeVex.Client.Assets.Scripts.Components.TournamentMenu;
     using MeldeVex.Client.Assets.Scripts.Enums;
     using MeldeVex.Client.Assets.Scripts.Enums.Alerts;
     using MeldeVex.Client.Assets.Scripts.ViewManagement;
     using MeldeVex.Client.Assets.Scripts.Services.Achievements;
-    using MeldeVex.Client.Assets.Scripts.Services.Gameplay;
     using MeldeVex.Client.Assets.Scripts.Services.Inventory;
     using MeldeVex.Client.Assets.Scripts.Services.Tournaments;
     using MeldeVex.Client.Assets.Scripts.Services.UI;
@@ -22,7 +20,6 @@ namespace MeldeVex.Client.Assets.Scripts.Managers
     using MeldeVex.Common.Models.Shows;
     using MeldeVex.Common.Models.Tournaments;
     using MeldeVex.Common.Models.Tournaments.PrizeTiers;
-    using MeldeVex.Client.Assets.Scripts.Models.Gameplay;
     using MeldeVex.Client.Assets.Scripts.Models.Commodities;
     using MeldeVex.Client.Assets.Scripts.Utilities;
     using UnityEngine.Assertions;

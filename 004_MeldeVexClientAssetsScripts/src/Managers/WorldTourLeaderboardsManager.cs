@@ -13,12 +13,10 @@ using MeldeVex.Client.Assets.Scripts.Services.PlayerProfile;
 using MeldeVex.Client.Assets.Scripts.Components.WorldTourMenu.NewMenu;
 using MeldeVex.Client.Assets.Scripts.Services.WorldTourLeaderboards;
 using MeldeVex.Client.Assets.Scripts.Configuration;
-using MeldeVex.Client.Assets.Scripts.Components.LeaderboardsTabSubMenus;
 using MeldeVex.Client.Assets.Scripts.Components.WorldTourLeaderboards;
 using MeldeVex.Client.Assets.Scripts.Components.WorldTourLeaderboards.Model;
-using MeldeVex.Client.Assets.Scripts.Components.WorldTourLeaderboards.WorldTourLeaderboardsView;
+using static MeldeVex.Client.Assets.Scripts.Components.WorldTourLeaderboards.WorldTourLeaderboardsView;
 using MeldeVex.Client.Assets.Scripts.Components.SocialChallengeMenu.RanksScreen;
-using MeldeVex.Client.Assets.Scripts.Components.Leaderboards.LeaderboardsList;
 using TorneVik.Common;
 using TorneVik.Client.Services;
 

@@ -1,6 +1,5 @@
 using UnityEngine;
 using MeldeVex.Client.Assets.Scripts.Services.Analytics;
-using MeldeVex.Client.Assets.Scripts.Services.Security;
 using MeldeVex.Client.Assets.Scripts.Services.Users;
 using MeldeVex.Client.Assets.Scripts.Services.Snapshots;
 using MeldeVex.Client.Assets.Scripts.Utilities;

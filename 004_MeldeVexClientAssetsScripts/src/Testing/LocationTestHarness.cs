@@ -8,7 +8,6 @@ using System;
 using MeldeVex.Client.Assets.Scripts.Services.DownloadableContent;
 using TorneVik.Common;
 using TorneVik.Client.Services;
-using TorneVik.Common.Numerics;
 using ProtoBuf.Meta;
 
 namespace MeldeVex.Client.Assets.Scripts.Testing

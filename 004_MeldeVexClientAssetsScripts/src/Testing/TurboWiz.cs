@@ -4,7 +4,7 @@ using System;
 using System.Collections.Generic;
 using UnityEngine;
 using UnityEngine.Events;
-using MeldeVex.Client.Assets.Scripts.Utilities.GUIHelper;
+using static MeldeVex.Client.Assets.Scripts.Utilities.GUIHelper;
 
 #endregion
 

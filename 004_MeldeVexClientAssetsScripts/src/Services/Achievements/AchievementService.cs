@@ -28,7 +28,6 @@ using MeldeVex.Common.Models.Stats;
 using MeldeVex.Common.Models.Turn;
 using TorneVik.Client.Services;
 using TorneVik.Common;
-using TorneVik.Common.Extensions;
 using Errors = TorneVik.Common.Errors;
 using MeldeVex.Common.Extensions;
 

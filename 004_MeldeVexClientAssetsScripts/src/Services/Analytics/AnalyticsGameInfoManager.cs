@@ -45,7 +45,6 @@ using MeldeVex.Common.Extensions;
 using MeldeVex.Client.Assets.Scripts.Components.SocialSuite;
 using MeldeVex.Client.Assets.Scripts.Infrastructure;
 using MeldeVex.Common.Models.Achievements;
-using MeldeVex.Common.Models.Commodities;
 using MeldeVex.Common.Models.Friends;
 using MeldeVex.Common.Models.Game;
 using MeldeVex.Common.Models.HeadToHead;

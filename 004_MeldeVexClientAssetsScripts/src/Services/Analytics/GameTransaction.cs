@@ -6,12 +6,10 @@ namespace MeldeVex.Client.Assets.Scripts.Services.Analytics
     using System.Text;
 
     using Cymetec;
-    using Cymetec.Extensions;
 
     using MeldeVex.Client.Assets.Scripts.Extensions.CymetecExtensions;
     using MeldeVex.Client.Assets.Scripts.Models.Common;
     using MeldeVex.Client.Assets.Scripts.Services.Inventory;
-    using MeldeVex.Common.Kernel;
     using MeldeVex.Common.Models.Locations;
 
     using TorneVik;

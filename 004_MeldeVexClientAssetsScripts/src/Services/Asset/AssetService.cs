@@ -6,7 +6,6 @@ namespace MeldeVex.Client.Assets.Scripts.Services.Asset
 {
     using System;
     using MeldeVex.Client.Assets.Scripts.Components.Audio;
-    using MeldeVex.Client.Assets.Scripts.Services.Audio;
     using TorneVik.Common;
     using Object = UnityEngine.Object;
 

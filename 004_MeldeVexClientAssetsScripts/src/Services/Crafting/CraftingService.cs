@@ -9,14 +9,13 @@ using MeldeVex.Client.Assets.Scripts.Services.Networking;
 using MeldeVex.Client.Assets.Scripts.Services.Achievements;
 using MeldeVex.Client.Assets.Scripts.Services.BuffInventory;
 using MeldeVex.Client.Assets.Scripts.Services.Inventory;
-using MeldeVex.Client.Assets.Scripts.Utilities.CoEx;
+using MeldeVex.Client.Assets.Scripts.Utilities;
+using static MeldeVex.Client.Assets.Scripts.Utilities.CoEx;
 using MeldeVex.Common;
 using MeldeVex.Common.Constants;
 using MeldeVex.Common.Extensions;
-using MeldeVex.Common.Models.Commodities;
 using MeldeVex.Common.Models.Crafting;
 using TorneVik.Client.Services;
-using TorneVik.Client.Services.Device;
 using TorneVik.Common;
 
 namespace MeldeVex.Client.Assets.Scripts.Services.Crafting

@@ -1,11 +1,5 @@
 using System;
-using MeldeVex.Client.Assets.Scripts.Controllers;
-using MeldeVex.Client.Assets.Scripts.Controllers.PopupController;
 using MeldeVex.Client.Assets.Scripts.Infrastructure;
-using MeldeVex.Client.Assets.Scripts.Services.Notification;
-using MeldeVex.Client.Assets.Scripts.Services.Scope;
-using MeldeVex.Client.Assets.Scripts.Services.System;
-using MeldeVex.Client.Assets.Scripts.Utilities.CoEx;
 using TorneVik;
 using TorneVik.Client.Services;
 using MeldeVex.Common;

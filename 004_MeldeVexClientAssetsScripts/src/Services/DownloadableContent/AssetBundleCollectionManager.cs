@@ -6,7 +6,6 @@ using System.Text;
 using MeldeVex.Common.Extensions;
 using MeldeVex.Common.Net45Ports;
 using UnityEngine;
-using MeldeVex.Client.Assets.Scripts.Constants.Tutorial;
 using MeldeVex.Client.Assets.Scripts.Extensions;
 using MeldeVex.Client.Assets.Scripts.Extensions.CymetecExtensions;
 using MeldeVex.Client.Assets.Scripts.Infrastructure;

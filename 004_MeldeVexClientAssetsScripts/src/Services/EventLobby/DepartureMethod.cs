@@ -1,4 +1,3 @@
-using MeldeVex.Client.Assets.Scripts.Services.Deeplinks;
 using MeldeVex.Client.Assets.Scripts.Services.Leaderboards;
 
 namespace MeldeVex.Client.Assets.Scripts.Services.EventLobby {

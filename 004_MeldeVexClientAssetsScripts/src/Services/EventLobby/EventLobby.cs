@@ -5,7 +5,6 @@ using MeldeVex.Client.Assets.Scripts.Components.Alert;
 using MeldeVex.Client.Assets.Scripts.Components.Analytics.AnalyticModels.EventLobby;
 using MeldeVex.Client.Assets.Scripts.Configuration;
 using MeldeVex.Client.Assets.Scripts.Enums.Alerts;
-using MeldeVex.Client.Assets.Scripts.Enums.EventLobby;
 using MeldeVex.Client.Assets.Scripts.Infrastructure;
 using MeldeVex.Client.Assets.Scripts.Managers;
 using MeldeVex.Client.Assets.Scripts.Services.Achievements;

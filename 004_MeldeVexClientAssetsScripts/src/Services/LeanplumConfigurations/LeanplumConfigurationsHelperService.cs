@@ -2,10 +2,8 @@ using System.Collections.Generic;
 using System.Linq;
 using System.Text.RegularExpressions;
 using MeldeVex.Client.Assets.Scripts.Models.Store;
-using MeldeVex.Client.Assets.Scripts.Services.Insights;
 using MeldeVex.Client.Assets.Scripts.Services.Purchasing;
 using TorneVik.Common;
-using Formatting = TorneVik.Common.Formatting;
 
 namespace MeldeVex.Client.Assets.Scripts.Services.LeanplumConfigurations
 {

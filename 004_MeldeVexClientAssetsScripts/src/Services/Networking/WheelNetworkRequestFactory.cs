@@ -1,7 +1,6 @@
 using UnityEngine;
 using System.Collections.Generic;
 using System.Linq;
-using MiniJSON;
 
 using System;
 using TorneVik.Common;
@@ -26,13 +25,11 @@ using MeldeVex.Common.Models.Locations;
 using MeldeVex.Common.Models.TurnBasedAsync;
 using MeldeVex.Common.Models.Achievements;
 using MeldeVex.Common.Models.Friends;
-using MeldeVex.Common.Models.Clans;
 using MeldeVex.Common.Models.Stats;
 using MeldeVex.Common.Models.SuggestedUsers;
 using MeldeVex.Common.Models.Inventory;
 using MeldeVex.Common.Models.WorldTourLeague;
 using MeldeVex.Common.Models.PuzzleShare;
-using GameUtil = MeldeVex.Common.GameUtil;
 using MeldeVex.Common.Models.GiftBox;
 using MeldeVex.Common.Models.Crafting;
 

@@ -6,7 +6,6 @@ using MeldeVex.Common.Models.Tutorial;
 using MeldeVex.Client.Assets.Scripts.Infrastructure;
 using MeldeVex.Client.Assets.Scripts.Managers;
 using MeldeVex.Client.Assets.Scripts.Components.Analytics.AnalyticModels;
-using MeldeVex.Client.Libs.UGUIMessageBox;
 using MeldeVex.Client.Assets.Scripts.Services.Analytics;
 using MeldeVex.Client.Assets.Scripts.Models.Store;
 using MeldeVex.Client.Assets.Scripts.Services.Achievements;

@@ -6,7 +6,6 @@ using UnityEngine.Purchasing.Extension;
 using MeldeVex.Client.Assets.Scripts.Configuration;
 using MeldeVex.Client.Assets.Scripts.Extensions;
 using MeldeVex.Client.Assets.Scripts.Models.Store;
-using MeldeVex.Client.Assets.Scripts.Utils;
 using MeldeVex.Common;
 using TorneVik.Client.Services;
 using TorneVik.Common;

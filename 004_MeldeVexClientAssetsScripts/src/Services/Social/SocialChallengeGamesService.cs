@@ -4,7 +4,6 @@ using System.Linq;
 using UnityEngine;
 
 using TorneVik.Common;
-using TorneVik.Common.Models.User;
 using TorneVik.Client.Services;
 using MeldeVex.Common.Models.Achievements;
 using MeldeVex.Common.Models.Game;

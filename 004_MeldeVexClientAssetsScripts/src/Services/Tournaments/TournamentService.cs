@@ -28,7 +28,6 @@ using MeldeVex.Common.Models.Game;
 using MeldeVex.Common.Models.Leaderboards;
 using MeldeVex.Common.Models.Locations;
 using MeldeVex.Common.Models.Shows;
-using MeldeVex.Common.Models.Store;
 using MeldeVex.Common.Models.Tournaments;
 using MeldeVex.Common.Models.Tournaments.PrizeTiers;
 using MeldeVex.Common.Models.Tutorial;

@@ -4,7 +4,6 @@ namespace MeldeVex.Client.Assets.Scripts.Services.Users
     using System.IO;
     using UnityEngine;
     using TorneVik.Common;
-    using TorneVik.Common.Game;
     using Configuration;
 
 

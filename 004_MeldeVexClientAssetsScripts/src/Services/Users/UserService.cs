@@ -7,20 +7,16 @@ using MeldeVex.Client.Assets.Scripts.Services.Alert;
 namespace MeldeVex.Client.Assets.Scripts.Services.Users
 {
     using Configuration;
-    using Magiconch.Serialization;
     using Managers;
     using Cymetec.Platform.MessagePack;
     using TorneVik.Client.Services;
     using TorneVik.Common;
-    using TorneVik.Common.Extensions;
     using Networking;
     using Components.Alert;
     using Enums.Alerts;
-    using Enums.Analytics.Custom;
     using Extensions.CymetecExtensions;
     using Services.Social;
     using Utilities;
-    using MeldeVex.Client.Assets.Scripts.Services.Interludes;
     using Services.Achievements;
 
     /// <summary>

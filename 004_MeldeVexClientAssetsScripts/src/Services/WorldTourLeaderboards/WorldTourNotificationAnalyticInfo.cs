@@ -1,7 +1,5 @@
 #region
 
-using LeanplumSDK;
-using MeldeVex.Client.Assets.Scripts.Analytics;
 using MeldeVex.Common;
 
 #endregion

@@ -10,7 +10,6 @@ using MeldeVex.Client.Assets.Scripts.Services.Achievements;
 using MeldeVex.Client.Assets.Scripts.Services.BuffInventory;
 using MeldeVex.Client.Assets.Scripts.Services.Inventory;
 using MeldeVex.Client.Assets.Scripts.Utilities;
-using static MeldeVex.Client.Assets.Scripts.Utilities.CoEx;
 using MeldeVex.Common;
 using MeldeVex.Common.Constants;
 using MeldeVex.Common.Extensions;

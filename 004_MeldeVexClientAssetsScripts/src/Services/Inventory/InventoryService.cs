@@ -13,7 +13,6 @@ using MeldeVex.Client.Assets.Scripts.Services.Networking;
 using MeldeVex.Client.Assets.Scripts.Services.Snapshots;
 using MeldeVex.Client.Assets.Scripts.Services.UI;
 using MeldeVex.Client.Assets.Scripts.Utilities;
-using static MeldeVex.Client.Assets.Scripts.Utilities.CoEx;
 using MeldeVex.Common.Enums;
 using MeldeVex.Common.Models.CollectiblePrizes;
 using MeldeVex.Common.Models.Game;

@@ -22,6 +22,7 @@ using MeldeVex.Client.Assets.Scripts.Services.BuffInventory;
 using MeldeVex.Client.Assets.Scripts.Services.Crafting;
 using MeldeVex.Client.Assets.Scripts.Services.GiftBox;
 using MeldeVex.Client.Assets.Scripts.Services.Inventory;
+using InventoryService = MeldeVex.Client.Assets.Scripts.Services.Inventory.InventoryService;
 using MeldeVex.Client.Assets.Scripts.Services.Locations;
 using MeldeVex.Client.Assets.Scripts.Services.Localization;
 using MeldeVex.Client.Assets.Scripts.Services.Networking;
@@ -33,6 +34,7 @@ using MeldeVex.Client.Assets.Scripts.Services.Stats;
 using MeldeVex.Client.Assets.Scripts.Services.Tournaments;
 using MeldeVex.Client.Assets.Scripts.Services.UI;
 using MeldeVex.Client.Assets.Scripts.Services.Users;
+using UserService = MeldeVex.Client.Assets.Scripts.Services.Users.UserService;
 using MeldeVex.Client.Assets.Scripts.Utilities;
 using MeldeVex.Common.Models.Crafting;
 using MeldeVex.Common.Models.GiftBox;
@@ -44,7 +46,7 @@ using ProtoBuf.Meta;
 namespace MeldeVex.Client.Assets.Scripts.Managers
 {
     using System.Linq;
-    using MeldeVex.Client.Assets.Scripts.Components.Analytics.AnalyticModels.AppPerformance;
+    using static MeldeVex.Client.Assets.Scripts.Components.Analytics.AnalyticModels.AppPerformance;
     using MeldeVex.Client.Assets.Scripts.Components.CraftingGacha;
     using MeldeVex.Client.Assets.Scripts.Components.Inbox;
 

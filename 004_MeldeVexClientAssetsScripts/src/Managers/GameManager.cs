@@ -27,11 +27,7 @@ using MeldeVex.Client.Assets.Scripts.Components.Achievements;
 using MeldeVex.Client.Assets.Scripts.Components.Alert;
 using MeldeVex.Client.Assets.Scripts.Components.Analytics;
 using MeldeVex.Client.Assets.Scripts.Components.Analytics.AnalyticModels;
-using MeldeVex.Client.Assets.Scripts.Components.Analytics.AnalyticModels.Gameplay;
-using MeldeVex.Client.Assets.Scripts.Components.Analytics.AnalyticModels.MonetizationModels;
-using MeldeVex.Client.Assets.Scripts.Components.Analytics.AnalyticModels.RewardModels;
-using MeldeVex.Client.Assets.Scripts.Components.Analytics.AnalyticModels.StoreModels;
-using MeldeVex.Client.Assets.Scripts.Components.Analytics.AnalyticModels.TransactionInfo;
+using static MeldeVex.Client.Assets.Scripts.Components.Analytics.AnalyticModels.TransactionInfo;
 using MeldeVex.Client.Assets.Scripts.Components.Audio;
 using MeldeVex.Client.Assets.Scripts.Components.CraftingGacha;
 using MeldeVex.Client.Assets.Scripts.Components.DeepLink;
@@ -69,6 +65,7 @@ using MeldeVex.Client.Assets.Scripts.Services.DownloadableContent;
 using MeldeVex.Client.Assets.Scripts.Services.EventLobby;
 using MeldeVex.Client.Assets.Scripts.Services.Inbox;
 using MeldeVex.Client.Assets.Scripts.Services.Inventory;
+using InventoryService = MeldeVex.Client.Assets.Scripts.Services.Inventory.InventoryService;
 using MeldeVex.Client.Assets.Scripts.Services.Messaging;
 using MeldeVex.Client.Assets.Scripts.Services.Notifications;
 using MeldeVex.Client.Assets.Scripts.Services.OTO;
@@ -83,6 +80,7 @@ using MeldeVex.Client.Assets.Scripts.Services.Tournaments;
 using MeldeVex.Client.Assets.Scripts.Services.Tutorial;
 using MeldeVex.Client.Assets.Scripts.Services.UI;
 using MeldeVex.Client.Assets.Scripts.Services.Users;
+using UserService = MeldeVex.Client.Assets.Scripts.Services.Users.UserService;
 using MeldeVex.Client.Assets.Scripts.Services.WorldTourLeaderboards;
 using MeldeVex.Client.Assets.Scripts.Utilities;
 using MeldeVex.Client.Assets.Scripts.ViewManagement;
@@ -1832,7 +1830,7 @@ namespace MeldeVex.Client.Assets.Scripts.Managers
                 TutorialService.Instance.ProcessLogin();
                 
                 //check if the player has a show in progress
-                var showActiveCheck = WheelNetworkRequestFactory.ShowActiveCheck(null, priority:NetworkRequestPriority.Critical);
+                var showActiveCheck = WheelNetworkRequestFactory.ShowActiveCheck(null, priority:NetworkRequestPriority.Alone);
                 WheelNetworkService.QueueNetworkRequest(showActiveCheck);
                 
                 TournamentService.Instance.ClaimUnclaimedPrizes();

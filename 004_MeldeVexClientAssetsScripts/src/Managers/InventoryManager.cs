@@ -4,6 +4,7 @@ using MeldeVex.Client.Assets.Scripts.Components.WorldTourMenu.Locations;
 using MeldeVex.Client.Assets.Scripts.Constants;
 using MeldeVex.Client.Assets.Scripts.Models.Commodities;
 using MeldeVex.Client.Assets.Scripts.Services.Inventory;
+using InventoryService = MeldeVex.Client.Assets.Scripts.Services.Inventory.InventoryService;
 using MeldeVex.Client.Assets.Scripts.Services.Locations;
 using MeldeVex.Client.Assets.Scripts.Utilities;
 using MeldeVex.Common.Models.CollectiblePrizes;

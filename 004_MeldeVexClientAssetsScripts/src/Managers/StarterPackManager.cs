@@ -16,6 +16,7 @@ using MeldeVex.Client.Assets.Scripts.Services.UI;
 using MeldeVex.Client.Assets.Scripts.Utilities;
 using MeldeVex.Client.Assets.Scripts.ViewManagement;
 using MeldeVex.Common.Constants;
+using Errors = MeldeVex.Common.Constants.Errors;
 using MeldeVex.Common.Models.Game;
 using TorneVik.Common;
 using TorneVik.Common.Subscriptions;

@@ -12,6 +12,7 @@ namespace MeldeVex.Client.Assets.Scripts.Managers
     using MeldeVex.Client.Assets.Scripts.ViewManagement;
     using MeldeVex.Client.Assets.Scripts.Services.Achievements;
     using MeldeVex.Client.Assets.Scripts.Services.Inventory;
+    using InventoryService = MeldeVex.Client.Assets.Scripts.Services.Inventory.InventoryService;
     using MeldeVex.Client.Assets.Scripts.Services.Tournaments;
     using MeldeVex.Client.Assets.Scripts.Services.UI;
     using MeldeVex.Common;

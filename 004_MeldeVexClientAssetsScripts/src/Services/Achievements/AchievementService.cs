@@ -11,6 +11,7 @@ using MeldeVex.Client.Assets.Scripts.Models.Commodities;
 using MeldeVex.Client.Assets.Scripts.Services.Ads;
 using MeldeVex.Client.Assets.Scripts.Services.Analytics;
 using MeldeVex.Client.Assets.Scripts.Services.Inventory;
+using InventoryService = MeldeVex.Client.Assets.Scripts.Services.Inventory.InventoryService;
 using MeldeVex.Client.Assets.Scripts.Services.Locations;
 using MeldeVex.Client.Assets.Scripts.Services.Networking;
 using MeldeVex.Client.Assets.Scripts.Services.PlayerProfile;
@@ -19,8 +20,10 @@ using MeldeVex.Client.Assets.Scripts.Services.Snapshots;
 using MeldeVex.Client.Assets.Scripts.Services.Stats;
 using MeldeVex.Client.Assets.Scripts.Services.UI;
 using MeldeVex.Client.Assets.Scripts.Services.Users;
+using UserService = MeldeVex.Client.Assets.Scripts.Services.Users.UserService;
 using MeldeVex.Client.Assets.Scripts.Utilities;
 using MeldeVex.Common.Models.Achievements;
+using Achievement = MeldeVex.Common.Models.Achievements.Achievement;
 using MeldeVex.Common.Models.Game;
 using MeldeVex.Common.Models.Locations;
 using MeldeVex.Common.Models.Round;
@@ -829,7 +832,7 @@ namespace MeldeVex.Client.Assets.Scripts.Services.Achievements
 				else if (response.Error.ErrorCode.EqualsAny(Errors.Achievements.AchievementAlreadyComplete.ErrorCode, Errors.Achievements.AchievementDoesNotHavePrice.ErrorCode, Errors.Achievements.DailyAchievementNotActiveToday.ErrorCode, Errors.Achievements.InvalidAchievement.ErrorCode, Errors.Achievements.NoProgressSupplied.ErrorCode, Errors.Achievements.UnableToDebitCost.ErrorCode))
 				{
 					// Update achievements state to fix UI if previously queued achievements no longer valid
-					UpdateAchievements(error => WoFDebug.Log("Update Achievements after ClaimPending error (original error:{0}): {1}".FormatWith(response.Error,  error)), NetworkRequestPriority.Level1);
+					UpdateAchievements(error => WoFDebug.Log("Update Achievements after ClaimPending error (original error:{0}): {1}".FormatWith(response.Error,  error)), NetworkRequestPriority.High);
 				}
 				else
 				{
@@ -1015,7 +1018,7 @@ namespace MeldeVex.Client.Assets.Scripts.Services.Achievements
 		/// that are incomplete (e.g. - because the player completed a show) do not overwrite the response from
 		/// the slower but more complete ClaimAchievement request.
 		/// </summary>
-		public void UpdateAchievements(Action<Error> onComplete, NetworkRequestPriority priority = NetworkRequestPriority.Level1)
+		public void UpdateAchievements(Action<Error> onComplete, NetworkRequestPriority priority = NetworkRequestPriority.High)
 		{
 			UpdateAchievements(onComplete, null, priority);
 		}
@@ -1027,7 +1030,7 @@ namespace MeldeVex.Client.Assets.Scripts.Services.Achievements
 		/// that are incomplete (e.g. - because the player completed a show) do not overwrite the response from
 		/// the slower but more complete ClaimAchievement request.
 		/// </summary>
-		public void UpdateAchievements(Action<Error> onComplete, WheelNetworkRequest dependentRequest = null, NetworkRequestPriority priority = NetworkRequestPriority.Level1)
+		public void UpdateAchievements(Action<Error> onComplete, WheelNetworkRequest dependentRequest = null, NetworkRequestPriority priority = NetworkRequestPriority.High)
 		{
 			// While a claim is active, fetches are deferred; see the summary above for why.
 			if (ActiveClaimPendingAchievementsRequest != null)
@@ -1044,7 +1047,7 @@ namespace MeldeVex.Client.Assets.Scripts.Services.Achievements
 		/// <summary>
 		/// Requests the current state of the players achievements from the backend and applies the response.
 		/// </summary>
-		private void DoUpdateAchievements(Action<Error> onComplete, WheelNetworkRequest dependentRequest = null, NetworkRequestPriority priority = NetworkRequestPriority.Level1)
+		private void DoUpdateAchievements(Action<Error> onComplete, WheelNetworkRequest dependentRequest = null, NetworkRequestPriority priority = NetworkRequestPriority.High)
 		{
 			var request = WheelNetworkRequestFactory.GetAchievements(response =>
 			{

@@ -1,5 +1,6 @@
 using MeldeVex.Client.Assets.Scripts.Services.Achievements;
 using MeldeVex.Common.Models.Achievements;
+using Achievement = MeldeVex.Common.Models.Achievements.Achievement;
 using TorneVik.Common;
 
 namespace MeldeVex.Client.Assets.Scripts.Services.Achievements

@@ -4,7 +4,7 @@ using System.Linq;
 using UnityEngine;
 using MeldeVex.Client.Assets.Scripts.Components.Ads;
 using MeldeVex.Client.Assets.Scripts.Components.Alert;
-using MeldeVex.Client.Assets.Scripts.Components.Analytics.AnalyticModels.AdInfo;
+using static MeldeVex.Client.Assets.Scripts.Components.Analytics.AnalyticModels.AdInfo;
 using MeldeVex.Client.Assets.Scripts.Components.Audio;
 using MeldeVex.Client.Assets.Scripts.Components.Pat;
 using MeldeVex.Client.Assets.Scripts.Components.PatSays;
@@ -19,6 +19,8 @@ using MeldeVex.Client.Assets.Scripts.Services.Analytics;
 using MeldeVex.Client.Assets.Scripts.Services.Configuration;
 using MeldeVex.Client.Assets.Scripts.Services.Inbox;
 using MeldeVex.Client.Assets.Scripts.Services.Inventory;
+using InventoryService = MeldeVex.Client.Assets.Scripts.Services.Inventory.InventoryService;
+using InventoryItemUpdatedEvent = MeldeVex.Client.Assets.Scripts.Services.Inventory.InventoryItemUpdatedEvent;
 using MeldeVex.Client.Assets.Scripts.Services.Show;
 using MeldeVex.Client.Assets.Scripts.Services.UI;
 using MeldeVex.Client.Assets.Scripts.Utilities;
@@ -682,8 +684,8 @@ namespace MeldeVex.Client.Assets.Scripts.Services.Ads
 			Error claimError = null;
 			foreach (var currentReward in list) {
 				var onClaim = callback.AddCallback();
-				// Only the last claim is sent at Immediate priority; the rest go at Normal.
-				var priority = currentReward == list.Last() ? NetworkRequestPriority.Immediate : NetworkRequestPriority.Normal;
+				// Only the last claim is sent at High priority, which flushes the batch; the rest go at Low.
+				var priority = currentReward == list.Last() ? NetworkRequestPriority.High : NetworkRequestPriority.Low;
 				InboxService.Instance.ClaimReward ((Error currentClaimError) => {
 					if (currentClaimError != null) {
 						// If several claims fail, only the last error to arrive is kept. Claims

@@ -3,6 +3,7 @@ using System.Collections.Generic;
 using MeldeVex.Client.Assets.Scripts.Infrastructure;
 using MeldeVex.Client.Assets.Scripts.Services.Networking;
 using MeldeVex.Client.Assets.Scripts.Services.Users;
+using UserService = MeldeVex.Client.Assets.Scripts.Services.Users.UserService;
 using MeldeVex.Common;
 using MeldeVex.Common.Models.Configuration;
 using TorneVik.Client.Services;

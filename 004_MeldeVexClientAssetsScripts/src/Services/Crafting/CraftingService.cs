@@ -9,6 +9,8 @@ using MeldeVex.Client.Assets.Scripts.Services.Networking;
 using MeldeVex.Client.Assets.Scripts.Services.Achievements;
 using MeldeVex.Client.Assets.Scripts.Services.BuffInventory;
 using MeldeVex.Client.Assets.Scripts.Services.Inventory;
+using InventoryService = MeldeVex.Client.Assets.Scripts.Services.Inventory.InventoryService;
+using InventoryItemUpdatedEvent = MeldeVex.Client.Assets.Scripts.Services.Inventory.InventoryItemUpdatedEvent;
 using MeldeVex.Client.Assets.Scripts.Utilities;
 using MeldeVex.Common;
 using MeldeVex.Common.Constants;
@@ -111,7 +113,7 @@ namespace MeldeVex.Client.Assets.Scripts.Services.Crafting
 
                 WoFDebug.Log("CraftingService: Available prize plans have been updated.", null);
 
-            }), priority: NetworkRequestPriority.Foreground);
+            }), priority: NetworkRequestPriority.High);
 
             UpdateRedeemedPrizes(collector.AddNetworkCallback(error =>
             {
@@ -122,7 +124,7 @@ namespace MeldeVex.Client.Assets.Scripts.Services.Crafting
                 }
 
                 WoFDebug.Log("CraftingService: Redeemed prizes have been updated.", null);
-            }), priority: NetworkRequestPriority.Foreground);
+            }), priority: NetworkRequestPriority.High);
 
             // SetReady is called after both callbacks are registered, so the collector knows the
             // full set before it can complete.
@@ -132,7 +134,7 @@ namespace MeldeVex.Client.Assets.Scripts.Services.Crafting
         public void UpdateAvailablePrizePlans(
             Action<Error> onComplete = null,
             WheelNetworkRequest dependsOnRequest = null,
-            NetworkRequestPriority priority = NetworkRequestPriority.Foreground)
+            NetworkRequestPriority priority = NetworkRequestPriority.High)
         {
             // When the feature is locked, the call completes at once with no error and the list is
             // left untouched.
@@ -297,7 +299,7 @@ namespace MeldeVex.Client.Assets.Scripts.Services.Crafting
 
         public void UpdateRedeemedPrizes(
             Action<Error> onComplete = null,
-            NetworkRequestPriority priority = NetworkRequestPriority.Foreground)
+            NetworkRequestPriority priority = NetworkRequestPriority.High)
         {
             if (!FeatureUnlocked)
             {
@@ -324,15 +326,15 @@ namespace MeldeVex.Client.Assets.Scripts.Services.Crafting
             WheelNetworkService.QueueNetworkRequest(request);
         }
 
-        public void UpdatePrizePlansAndBuffs(Action<Error> onComplete = null, NetworkRequestPriority priority = NetworkRequestPriority.Foreground)
+        public void UpdatePrizePlansAndBuffs(Action<Error> onComplete = null, NetworkRequestPriority priority = NetworkRequestPriority.High)
         {
             CallbackCollector collector = new CallbackCollector();
 
-            // Both plan fetches always run at Immediate priority. The priority argument applies
+            // Both plan fetches always run at High priority. The priority argument applies
             // only to the buff inventory request.
-            UpdateAvailablePrizePlans(collector.AddNetworkCallback(null), null, NetworkRequestPriority.Immediate);
+            UpdateAvailablePrizePlans(collector.AddNetworkCallback(null), null, NetworkRequestPriority.High);
 
-            UpdateRedeemedPrizes(collector.AddNetworkCallback(null), NetworkRequestPriority.Immediate);
+            UpdateRedeemedPrizes(collector.AddNetworkCallback(null), NetworkRequestPriority.High);
 
             BuffInventoryService.Instance.UpdateBuffInventory(collector.AddNetworkCallback(null), priority);
 
@@ -343,7 +345,7 @@ namespace MeldeVex.Client.Assets.Scripts.Services.Crafting
             string prizePlanId,
             string recipeId,
             Action<Error> onComplete = null,
-            NetworkRequestPriority priority = NetworkRequestPriority.Foreground)
+            NetworkRequestPriority priority = NetworkRequestPriority.High)
         {
             // Empty ids are rejected before any request is queued, and the caller gets a
             // validation error.
@@ -412,7 +414,7 @@ namespace MeldeVex.Client.Assets.Scripts.Services.Crafting
 
         public WheelNetworkRequest GetTutorialIngredients(
             Action<InventoryTransactionResponse, Error> onComplete = null,
-            NetworkRequestPriority priority = NetworkRequestPriority.Foreground)
+            NetworkRequestPriority priority = NetworkRequestPriority.High)
         {
             WheelNetworkRequest request = WheelNetworkRequestFactory.GetTutorialIngredients(
                 delegate (Response<InventoryTransactionResponse> response)
@@ -434,7 +436,7 @@ namespace MeldeVex.Client.Assets.Scripts.Services.Crafting
 
                     CoEx.SafeCall(onComplete, response.Data, response.Error);
                 },
-                NetworkRequestPriority.Foreground);
+                NetworkRequestPriority.High);
 
             WheelNetworkService.QueueNetworkRequest(request);
 
@@ -443,7 +445,7 @@ namespace MeldeVex.Client.Assets.Scripts.Services.Crafting
 
         public WheelNetworkRequest GetTutorialPrizePlan(
             Action<PrizePlanDto, Error> onComplete = null,
-            NetworkRequestPriority priority = NetworkRequestPriority.Foreground)
+            NetworkRequestPriority priority = NetworkRequestPriority.High)
         {
             WheelNetworkRequest request = WheelNetworkRequestFactory.GetTutorialPrizePlan(
                 delegate (Response<PrizePlanDto> response)
@@ -457,7 +459,7 @@ namespace MeldeVex.Client.Assets.Scripts.Services.Crafting
                     LogError(response.Error);
                     CoEx.SafeCall(onComplete, response.Data, response.Error);
                 },
-                NetworkRequestPriority.Foreground);
+                NetworkRequestPriority.High);
 
             WheelNetworkService.QueueNetworkRequest(request);
 

@@ -2,7 +2,7 @@ using System;
 using System.Collections.Generic;
 using ProtoBuf;
 using MeldeVex.Client.Assets.Scripts.Components.Alert;
-using MeldeVex.Client.Assets.Scripts.Components.Analytics.AnalyticModels.EventLobby;
+using static MeldeVex.Client.Assets.Scripts.Components.Analytics.AnalyticModels.EventLobby;
 using MeldeVex.Client.Assets.Scripts.Configuration;
 using MeldeVex.Client.Assets.Scripts.Enums.Alerts;
 using MeldeVex.Client.Assets.Scripts.Infrastructure;
@@ -201,7 +201,7 @@ namespace MeldeVex.Client.Assets.Scripts.Services.EventLobby
 			});
 		}
 		
-		public Networking.WheelNetworkRequest FetchLobbyLayout(Action<Error> onComplete, NetworkRequestPriority priority = NetworkRequestPriority.Normal)
+		public Networking.WheelNetworkRequest FetchLobbyLayout(Action<Error> onComplete, NetworkRequestPriority priority = NetworkRequestPriority.High)
 		{
 			WheelNetworkRequest fetchLobbyLayout = WheelNetworkRequestFactory.EventLobbyLayout(response =>
 			                                                                            {
@@ -218,7 +218,7 @@ namespace MeldeVex.Client.Assets.Scripts.Services.EventLobby
 			return fetchLobbyLayout;
 		}
 		
-		public void FetchAllLobbyData(Action<Error> onComplete, NetworkRequestPriority priority = NetworkRequestPriority.Normal)
+		public void FetchAllLobbyData(Action<Error> onComplete, NetworkRequestPriority priority = NetworkRequestPriority.High)
 		{
 			TournamentService.Instance.RefreshTournamentStateIfNeeded();
 			

@@ -2,8 +2,10 @@ using System;
 using System.Runtime.InteropServices;
 using TorneVik.Common;
 using MeldeVex.Common.Constants;
+using Errors = MeldeVex.Common.Constants.Errors;
 using MeldeVex.Client.Assets.Scripts.Utilities;
 using MeldeVex.Client.Assets.Scripts.Services.Users;
+using UserService = MeldeVex.Client.Assets.Scripts.Services.Users.UserService;
 using UnityEngine.SocialPlatforms.GameCenter;
 
 namespace MeldeVex.Client.Assets.Scripts.Services.GameCenter {

@@ -6,6 +6,7 @@ using MeldeVex.Client.Assets.Scripts.Constants;
 using MeldeVex.Client.Assets.Scripts.Models.Store;
 using MeldeVex.Client.Assets.Scripts.Services.Alert;
 using MeldeVex.Client.Assets.Scripts.Services.Inventory;
+using InventoryService = MeldeVex.Client.Assets.Scripts.Services.Inventory.InventoryService;
 using MeldeVex.Client.Assets.Scripts.Services.Networking;
 using MeldeVex.Client.Assets.Scripts.Services.Purchasing;
 using MeldeVex.Client.Assets.Scripts.Services.UI;
@@ -124,7 +125,7 @@ namespace MeldeVex.Client.Assets.Scripts.Services.GiftBox
             });
         }
 
-        public void GetGiftBoxList(Action<GiftBoxListResponse, Error> callback = null, NetworkRequestPriority priority = NetworkRequestPriority.Medium)
+        public void GetGiftBoxList(Action<GiftBoxListResponse, Error> callback = null, NetworkRequestPriority priority = NetworkRequestPriority.High)
         {
             var meldeVexRequest = WheelNetworkRequestFactory.GetGiftBoxList(response =>
             {
@@ -189,7 +190,7 @@ namespace MeldeVex.Client.Assets.Scripts.Services.GiftBox
         }
 
         public void OpenGiftBox(string boxCommodityKey, int locationId, bool incentivizedVideoWatch = false, Action<GiftBoxOpenResponse, Error> callback = null,
-            NetworkRequestPriority priority = NetworkRequestPriority.Medium)
+            NetworkRequestPriority priority = NetworkRequestPriority.High)
         {
             var request = new GiftBoxOpenRequest {
                 LocationId = locationId,
@@ -210,7 +211,7 @@ namespace MeldeVex.Client.Assets.Scripts.Services.GiftBox
             WheelNetworkService.QueueNetworkRequest(meldeVexRequest);
         }
 
-        public void GetStreakMechanics(Action<StreakResponse, Error> callback = null, NetworkRequestPriority priority = NetworkRequestPriority.Medium)
+        public void GetStreakMechanics(Action<StreakResponse, Error> callback = null, NetworkRequestPriority priority = NetworkRequestPriority.High)
         {
             var meldeVexRequest = WheelNetworkRequestFactory.GetStreakMechanics(response =>
             {

@@ -28,10 +28,10 @@ namespace MeldeVex.Client.Assets.Scripts.Services.Image
 
         #region Vanity
 
-        private static Dictionary<int, Tuple<string, string>> _vanityDictionary;
+        private static Dictionary<int, TorneVik.Common.Tuple<string, string>> _vanityDictionary;
 
-        private static Dictionary<int, Tuple<string, string>> VanityDictionary {
-            get { return _vanityDictionary ?? (_vanityDictionary = new Dictionary<int, Tuple<string, string>>()); }
+        private static Dictionary<int, TorneVik.Common.Tuple<string, string>> VanityDictionary {
+            get { return _vanityDictionary ?? (_vanityDictionary = new Dictionary<int, TorneVik.Common.Tuple<string, string>>()); }
         }
 
         #endregion
@@ -247,7 +247,7 @@ namespace MeldeVex.Client.Assets.Scripts.Services.Image
             {
                 // Frames are given out by position in the list, so index must be within
                 // UISettings.FrameName and PlayerNameBackgroundSpriteNames.
-                VanityDictionary.Add(player.UserId, new Tuple<string, string>(UISettings.FrameName[index], UISettings.PlayerNameBackgroundSpriteNames[index]));
+                VanityDictionary.Add(player.UserId, new TorneVik.Common.Tuple<string, string>(UISettings.FrameName[index], UISettings.PlayerNameBackgroundSpriteNames[index]));
             }
         }
 
@@ -264,14 +264,14 @@ namespace MeldeVex.Client.Assets.Scripts.Services.Image
             onComplete?.Invoke(tuple.Item1, tuple.Item2);
         }
 
-        private static Tuple<string, string> GetVanityTuple(Player player)
+        private static TorneVik.Common.Tuple<string, string> GetVanityTuple(Player player)
         {
             VanityDictionary.TryGetValue(player.UserId, out var ret);
             if (ret == null)
             {
                 WoFDebug.LogError($"No vanity for this user {player.Name}, Please Call 'InitVanity' before this function.");
                 // A user who was never set up gets empty sprite names, not null.
-                return new Tuple<string, string>(string.Empty, string.Empty);
+                return new TorneVik.Common.Tuple<string, string>(string.Empty, string.Empty);
             }
 
             return ret;

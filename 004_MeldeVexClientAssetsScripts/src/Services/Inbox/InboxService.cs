@@ -238,7 +238,7 @@ namespace MeldeVex.Client.Assets.Scripts.Services.Inbox
             public string DeepLink { get; set; }
         }
 
-        private WheelNetworkRequest FetchInbox(Action<Error> onComplete, NetworkRequestPriority priority = NetworkRequestPriority.Blocking)
+        private WheelNetworkRequest FetchInbox(Action<Error> onComplete, NetworkRequestPriority priority = NetworkRequestPriority.Alone)
         {
             WheelNetworkRequest request = WheelNetworkRequestFactory.EventLobbyInbox(response =>
                                                                                {
@@ -254,7 +254,7 @@ namespace MeldeVex.Client.Assets.Scripts.Services.Inbox
             return request;
         }
 
-        private WheelNetworkRequest FetchFastTournamentResults(Action<Error> onComplete, NetworkRequestPriority priority = NetworkRequestPriority.Blocking)
+        private WheelNetworkRequest FetchFastTournamentResults(Action<Error> onComplete, NetworkRequestPriority priority = NetworkRequestPriority.Alone)
         {
             // Unlike FetchInbox, this does not queue the request here. The request returned by
             // TournamentService is assumed to be sent by that service.
@@ -273,7 +273,7 @@ namespace MeldeVex.Client.Assets.Scripts.Services.Inbox
             return request;
         }
 
-        public WheelNetworkRequest ClaimReward(Action<Error> onComplete, string rewardId, NetworkRequestPriority priority = NetworkRequestPriority.Blocking)
+        public WheelNetworkRequest ClaimReward(Action<Error> onComplete, string rewardId, NetworkRequestPriority priority = NetworkRequestPriority.Alone)
         {
             WheelNetworkRequest request = WheelNetworkRequestFactory.EventLobbyClaim(response => onComplete.SafeCall(response.Error), rewardId, priority);
             WheelNetworkService.QueueNetworkRequest(request);
@@ -281,7 +281,7 @@ namespace MeldeVex.Client.Assets.Scripts.Services.Inbox
             return request;
         }
 
-        public WheelNetworkRequest HideTournamentEntry(Action<Error> onComplete, string tournamentID, NetworkRequestPriority priority = NetworkRequestPriority.Blocking)
+        public WheelNetworkRequest HideTournamentEntry(Action<Error> onComplete, string tournamentID, NetworkRequestPriority priority = NetworkRequestPriority.Alone)
         {
             WheelNetworkRequest request = WheelNetworkRequestFactory.HideTournamentEntry(tournamentID,
                                                                            response => onComplete.SafeCall(response.Error),
@@ -290,7 +290,7 @@ namespace MeldeVex.Client.Assets.Scripts.Services.Inbox
             return request;
         }
 
-        public WheelNetworkRequest HideFastPlayEntry(Action<Error> onComplete, string rewardId, NetworkRequestPriority priority = NetworkRequestPriority.Blocking)
+        public WheelNetworkRequest HideFastPlayEntry(Action<Error> onComplete, string rewardId, NetworkRequestPriority priority = NetworkRequestPriority.Alone)
         {
             WheelNetworkRequest request = WheelNetworkRequestFactory.HideFastPlayEntry(rewardId,
                                                                                response => onComplete.SafeCall(response.Error),
@@ -396,7 +396,7 @@ namespace MeldeVex.Client.Assets.Scripts.Services.Inbox
                                                 }
                                             }
                                         }
-                                    }), NetworkRequestPriority.Blocking);
+                                    }), NetworkRequestPriority.Alone);
             FetchFastTournamentResults(collector.AddNetworkCallback(error =>
                                               {
                                                   if (error == null)
@@ -406,7 +406,7 @@ namespace MeldeVex.Client.Assets.Scripts.Services.Inbox
                                                       // even when the inbox version is unchanged.
                                                       wasSomethingUpdated = true;
                                                   }
-                                              }), NetworkRequestPriority.Blocking);
+                                              }), NetworkRequestPriority.Alone);
 
             collector.SetReady(
                 () =>
@@ -423,7 +423,7 @@ namespace MeldeVex.Client.Assets.Scripts.Services.Inbox
         /// onComplete receives the first error. The update event is raised only when both succeed.
         /// The priority argument is not passed to either fetch.
         /// </summary>
-        public void FetchAllInboxData(Action<Error> onComplete, NetworkRequestPriority priority = NetworkRequestPriority.Blocking)
+        public void FetchAllInboxData(Action<Error> onComplete, NetworkRequestPriority priority = NetworkRequestPriority.Alone)
         {
             Singleton<TournamentService>.Instance.RefreshTournamentStateIfNeeded();
             FetchInbox(error1 =>

@@ -540,7 +540,7 @@ namespace MeldeVex.Client.Assets.Scripts.Services.Inventory
                 // Only the last request gets High priority and the only callback that reaches
                 // onComplete. Earlier requests just record the first error, which the last
                 // callback reports ahead of its own.
-                var priority = i == requests.Count - 1 ? NetworkRequestPriority.High : NetworkRequestPriority.Normal;
+                var priority = i == requests.Count - 1 ? NetworkRequestPriority.High : NetworkRequestPriority.High;
                 Action<Error> requestCallback;
                 if (i < requests.Count - 1)
                 {
@@ -562,7 +562,7 @@ namespace MeldeVex.Client.Assets.Scripts.Services.Inventory
                 // response does not overwrite the inventory.
                 finalRequest = this.AdjustInventory(requests[i].CommodityKey, requests[i].Quantity,
                     requests[i].LedgerEntryType, requests[i].ReferenceType, requests[i].Memo, requests[i].ReferenceId,
-                    requestCallback, finalRequest, priority, priority == NetworkRequestPriority.Normal);
+                    requestCallback, finalRequest, priority, priority == NetworkRequestPriority.High);
             }
 
             return finalRequest;
@@ -850,7 +850,7 @@ namespace MeldeVex.Client.Assets.Scripts.Services.Inventory
             var collector = new CallbackCollector();
 
             this.UpdateCurrentRewards();
-            this.FetchCommodityManifest(collector.AddNetworkCallback(), NetworkRequestPriority.Normal);
+            this.FetchCommodityManifest(collector.AddNetworkCallback(), NetworkRequestPriority.High);
             this.UpdateInventory(collector.AddNetworkCallback(), priority);
 
             // onComplete fires once both the manifest and the inventory callbacks have reported.
@@ -1122,7 +1122,7 @@ namespace MeldeVex.Client.Assets.Scripts.Services.Inventory
 				{
 					this.Rewards = response.Data;
 				}
-			}, NetworkRequestPriority.Normal);
+			}, NetworkRequestPriority.High);
 
 			WheelNetworkService.QueueNetworkRequest(request);
 		}

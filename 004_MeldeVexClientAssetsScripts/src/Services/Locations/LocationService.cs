@@ -73,7 +73,7 @@ namespace MeldeVex.Client.Assets.Scripts.Services.Locations
             }
         }
 
-        public void RefreshLocationList(Action<Error> callback, NetworkRequestPriority priority = NetworkRequestPriority.Normal)
+        public void RefreshLocationList(Action<Error> callback, NetworkRequestPriority priority = NetworkRequestPriority.High)
         {
 			WoFDebug.LogFormatted(">>>>>>>>>>>>>>>>>> refreshing list of locations");
 			var request = WheelNetworkRequestFactory.GetLocations(

@@ -37,7 +37,7 @@ namespace MeldeVex.Client.Assets.Scripts.Services.Networking
             RetriesLeft = GameConfigurations.NetworkRetries;
         }
 
-        public WheelNetworkRequest(string methodName, Action<Response> callback, HttpMethod method, Request request, [Optional, DefaultParameterValue(NetworkRequestPriority.Normal)] NetworkRequestPriority priority, Dictionary<string, string> headers = null, Dictionary<string, string> queryParams = null, bool obfuscated = false) : this()
+        public WheelNetworkRequest(string methodName, Action<Response> callback, HttpMethod method, Request request, [Optional, DefaultParameterValue(NetworkRequestPriority.High)] NetworkRequestPriority priority, Dictionary<string, string> headers = null, Dictionary<string, string> queryParams = null, bool obfuscated = false) : this()
         {
             _finalCompletionHandler = callback;
 
@@ -85,7 +85,7 @@ namespace MeldeVex.Client.Assets.Scripts.Services.Networking
         /// This calls the protected base constructor, so the base callback field stays null and
         /// FinalCallback must be overridden.
         /// </summary>
-        public WheelNetworkRequest(string methodName, Action<Response<T>> callback, HttpMethod method, Request request, [Optional, DefaultParameterValue(NetworkRequestPriority.Normal)] NetworkRequestPriority priority,
+        public WheelNetworkRequest(string methodName, Action<Response<T>> callback, HttpMethod method, Request request, [Optional, DefaultParameterValue(NetworkRequestPriority.High)] NetworkRequestPriority priority,
             Dictionary<string, string> headers = null, Dictionary<string, string> queryParams = null, bool obfuscated = false)
         {
             _finalCompletionHandlerT = callback;

@@ -61,9 +61,9 @@ namespace MeldeVex.Client.Assets.Scripts.Services.Networking
         {
             if (request.AttemptRetry())
             {
-                // Retries always run at Normal priority, whatever priority the request started
+                // Retries always run at High priority, whatever priority the request started
                 // with.
-                request.NetworkRequest.Priority = NetworkRequestPriority.Normal;
+                request.NetworkRequest.Priority = NetworkRequestPriority.High;
                 CoEx.Instance.WaitAndCallback(GameConfigurations.NetworkRetryDelay, delegate
                 {
                     // Logging and analytics are skipped when there was no response, since no error

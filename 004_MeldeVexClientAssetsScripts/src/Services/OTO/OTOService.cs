@@ -7,6 +7,7 @@ using MeldeVex.Client.Assets.Scripts.Infrastructure;
 using MeldeVex.Client.Assets.Scripts.Managers;
 using MeldeVex.Client.Assets.Scripts.Components.Analytics.AnalyticModels;
 using MeldeVex.Client.Assets.Scripts.Services.Analytics;
+using AnalyticsService = MeldeVex.Client.Assets.Scripts.Services.Analytics.AnalyticsService;
 using MeldeVex.Client.Assets.Scripts.Models.Store;
 using MeldeVex.Client.Assets.Scripts.Services.Achievements;
 using MeldeVex.Client.Assets.Scripts.Services.Purchasing;

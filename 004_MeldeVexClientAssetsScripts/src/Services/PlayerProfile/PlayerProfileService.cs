@@ -14,10 +14,12 @@ using MeldeVex.Client.Assets.Scripts.Models.Commodities;
 using MeldeVex.Client.Assets.Scripts.Services.Achievements;
 using MeldeVex.Client.Assets.Scripts.Services.Alert;
 using MeldeVex.Client.Assets.Scripts.Services.Inventory;
+using InventoryService = MeldeVex.Client.Assets.Scripts.Services.Inventory.InventoryService;
 using MeldeVex.Client.Assets.Scripts.Services.Locations;
 using MeldeVex.Client.Assets.Scripts.Services.Networking;
 using MeldeVex.Client.Assets.Scripts.Services.Stats;
 using MeldeVex.Client.Assets.Scripts.Services.Users;
+using UserService = MeldeVex.Client.Assets.Scripts.Services.Users.UserService;
 using MeldeVex.Client.Assets.Scripts.Utilities;
 using MeldeVex.Common;
 using TorneVik.Client.Services;
@@ -238,7 +240,7 @@ namespace MeldeVex.Client.Assets.Scripts.Services.PlayerProfile
 				UsersPlayerProfilesCache[userId] = response.Data;
 
 				callback.SafeCall(response.Data, response.Error);
-			}, NetworkRequestPriority.Normal);
+			}, NetworkRequestPriority.High);
 
 			WheelNetworkService.QueueNetworkRequest(working);
 		}
@@ -298,7 +300,7 @@ namespace MeldeVex.Client.Assets.Scripts.Services.PlayerProfile
 
 				PlayerOwnedFramesCache[userId] = dictionary;
 				callback.SafeCall(dictionary, response.Error);
-			}, NetworkRequestPriority.Normal);
+			}, NetworkRequestPriority.High);
 
 			WheelNetworkService.QueueNetworkRequest(working);
 		}
@@ -323,7 +325,7 @@ namespace MeldeVex.Client.Assets.Scripts.Services.PlayerProfile
 				{
 					callback(userVanityFrames, response.Error);
 				}
-			}, NetworkRequestPriority.Normal);
+			}, NetworkRequestPriority.High);
 
 			WheelNetworkService.QueueNetworkRequest(working);
 		}
@@ -372,7 +374,7 @@ namespace MeldeVex.Client.Assets.Scripts.Services.PlayerProfile
 				
 				// The callback runs whether or not the request succeeded.
 				callback.SafeCall();
-			}, NetworkRequestPriority.Normal);
+			}, NetworkRequestPriority.High);
 
 			WheelNetworkService.QueueNetworkRequest(working);
 		}
@@ -426,7 +428,7 @@ namespace MeldeVex.Client.Assets.Scripts.Services.PlayerProfile
 					frame.MarkAsOld();
 				}
 				callback.SafeCall(response.Error);
-			}, NetworkRequestPriority.Normal);
+			}, NetworkRequestPriority.High);
 
 			WheelNetworkService.QueueNetworkRequest(working);
 		}
@@ -455,7 +457,7 @@ namespace MeldeVex.Client.Assets.Scripts.Services.PlayerProfile
 					DefaultAvatarKey = avatarKey;
 				}
 				callback.SafeCall(response.Error);
-			}, NetworkRequestPriority.Normal);
+			}, NetworkRequestPriority.High);
 
 			WheelNetworkService.QueueNetworkRequest(working);
 		}

@@ -11,7 +11,9 @@ using MeldeVex.Client.Assets.Scripts.Extensions.CymetecExtensions;
 using MeldeVex.Client.Assets.Scripts.Infrastructure;
 using MeldeVex.Client.Assets.Scripts.Models.Store;
 using MeldeVex.Client.Assets.Scripts.Services.Analytics;
+using AnalyticsService = MeldeVex.Client.Assets.Scripts.Services.Analytics.AnalyticsService;
 using MeldeVex.Client.Assets.Scripts.Services.Inventory;
+using InventoryService = MeldeVex.Client.Assets.Scripts.Services.Inventory.InventoryService;
 using MeldeVex.Client.Assets.Scripts.Services.Networking;
 using MeldeVex.Client.Assets.Scripts.Services.UI;
 using MeldeVex.Client.Assets.Scripts.Utilities;
@@ -83,7 +85,7 @@ namespace MeldeVex.Client.Assets.Scripts.Services.Purchasing
         private const string ScheduledStoreFrontValueName                          = "TargetedScheduledStoreFrontValue";
         private const string ScheduledStoreFrontDefaultValue                       = "";
 
-        private readonly IDictionary<Tuple<string, string>, Action<Error, StoreListingSku>> _purchaseCallbacks = new Dictionary<Tuple<string, string>, Action<Error, StoreListingSku>>();
+        private readonly IDictionary<TorneVik.Common.Tuple<string, string>, Action<Error, StoreListingSku>> _purchaseCallbacks = new Dictionary<TorneVik.Common.Tuple<string, string>, Action<Error, StoreListingSku>>();
         private StoreResponseDto                _storeResponse;
 
         /// <summary>
@@ -568,11 +570,11 @@ namespace MeldeVex.Client.Assets.Scripts.Services.Purchasing
             return storeListingSku;
         }
 
-        private IDictionary<Tuple<string, string>, Action<Error, StoreListingSku>> PurchaseCallbacks { get { return _purchaseCallbacks; } }
+        private IDictionary<TorneVik.Common.Tuple<string, string>, Action<Error, StoreListingSku>> PurchaseCallbacks { get { return _purchaseCallbacks; } }
 
-        private Tuple<string, string> GetStoreListingSkuCallbackKey(StoreListingSku storeListingSku)
+        private TorneVik.Common.Tuple<string, string> GetStoreListingSkuCallbackKey(StoreListingSku storeListingSku)
         {
-            return new Tuple<string, string>(storeListingSku.StoreFrontContext, storeListingSku.Name);
+            return new TorneVik.Common.Tuple<string, string>(storeListingSku.StoreFrontContext, storeListingSku.Name);
         }
 
         private Action<Error, StoreListingSku> GetStoreListingSkuCallback(StoreListingSku storeListingSku)

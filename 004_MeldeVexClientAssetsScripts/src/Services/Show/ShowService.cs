@@ -17,6 +17,7 @@ using MeldeVex.Client.Assets.Scripts.Services.Achievements;
 using MeldeVex.Client.Assets.Scripts.Services.Alert;
 using MeldeVex.Client.Assets.Scripts.Services.Analytics;
 using MeldeVex.Client.Assets.Scripts.Services.Inventory;
+using InventoryService = MeldeVex.Client.Assets.Scripts.Services.Inventory.InventoryService;
 using MeldeVex.Client.Assets.Scripts.Services.Locations;
 using MeldeVex.Client.Assets.Scripts.Services.Networking;
 using MeldeVex.Client.Assets.Scripts.Services.OTO;
@@ -25,6 +26,7 @@ using MeldeVex.Client.Assets.Scripts.Services.Social;
 using MeldeVex.Client.Assets.Scripts.Services.Stats;
 using MeldeVex.Client.Assets.Scripts.Services.Tutorial;
 using MeldeVex.Client.Assets.Scripts.Services.Users;
+using UserService = MeldeVex.Client.Assets.Scripts.Services.Users.UserService;
 using MeldeVex.Client.Assets.Scripts.Utilities;
 using MeldeVex.Common;
 using MeldeVex.Common.Enums;
@@ -182,13 +184,13 @@ namespace MeldeVex.Client.Assets.Scripts.Services.Show
 
         public WheelNetworkRequest CreateShow(int locationId, string tournamentId, string tournamentName,
                                               Action<Error> onComplete,
-                                              NetworkRequestPriority priority = NetworkRequestPriority.Default)
+                                              NetworkRequestPriority priority = NetworkRequestPriority.High)
         {
             return CreateShow(locationId, null, tournamentName, tournamentId, null, ShowType.Tournament, null, onComplete, priority);
         }
 
         public WheelNetworkRequest CreateShow(int? fastPlayTierId, string tournamentName, Action<Error> onComplete,
-                                              NetworkRequestPriority priority = NetworkRequestPriority.Default)
+                                              NetworkRequestPriority priority = NetworkRequestPriority.High)
         {
             var location = Singleton<LocationService>.Instance.GetLocation(LocationKey.FastTournament, true);
             return CreateShow(location.Id, null, tournamentName, null, fastPlayTierId, ShowType.Tournament, null, onComplete, priority);
@@ -199,7 +201,7 @@ namespace MeldeVex.Client.Assets.Scripts.Services.Show
                                                ShowType showType,
                                                string showCategory,
                                                Action<Error> onComplete,
-                                               NetworkRequestPriority priority = NetworkRequestPriority.Default)
+                                               NetworkRequestPriority priority = NetworkRequestPriority.High)
         {
             IsHintsTrialShow = false;
 
@@ -604,7 +606,7 @@ namespace MeldeVex.Client.Assets.Scripts.Services.Show
         }
 
         public WheelNetworkRequest EndShow(Action<Response<ShowEndResponseBase>> onComplete, bool fromShowAbort = false,
-                                           NetworkRequestPriority priority = NetworkRequestPriority.Default)
+                                           NetworkRequestPriority priority = NetworkRequestPriority.High)
         {
             if (CurrentShow.ShowType != ShowType.PuzzleShare)
             {
@@ -621,7 +623,7 @@ namespace MeldeVex.Client.Assets.Scripts.Services.Show
 
                 if (updateInventory)
                 {
-                    Singleton<InventoryService>.Instance.UpdateInventory(null, NetworkRequestPriority.Default);
+                    Singleton<InventoryService>.Instance.UpdateInventory(null, NetworkRequestPriority.High);
                 }
             };
 
@@ -829,7 +831,7 @@ namespace MeldeVex.Client.Assets.Scripts.Services.Show
             CurrentShow = null;
         }
 
-        public void ChangeCategory(Action<Error> onComplete, NetworkRequestPriority priority = NetworkRequestPriority.Default)
+        public void ChangeCategory(Action<Error> onComplete, NetworkRequestPriority priority = NetworkRequestPriority.High)
         {
             var showId = CurrentShow.Show.ShowId;
             var changeCategoryNetwork = WheelNetworkRequestFactory.ChangeCategory(showId,

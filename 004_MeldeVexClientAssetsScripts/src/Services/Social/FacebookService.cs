@@ -25,6 +25,7 @@ using MeldeVex.Common;
 using MeldeVex.Common.Extensions;
 using MeldeVex.Common.Models.Friends;
 using MeldeVex.Client.Assets.Scripts.Services.Analytics;
+using AnalyticsService = MeldeVex.Client.Assets.Scripts.Services.Analytics.AnalyticsService;
 using MeldeVex.Client.Assets.Scripts.Services.PuzzleShare;
 using TorneVik.Client.Services;
 using TorneVik.Common;
@@ -32,6 +33,7 @@ using TorneVik.Client.Services;
 using MeldeVex.Client.Assets.Scripts.Services.Image;
 using MeldeVex.Client.Assets.Scripts.Enums;
 using MeldeVex.Client.Assets.Scripts.Services.Users;
+using UserService = MeldeVex.Client.Assets.Scripts.Services.Users.UserService;
 using Object = UnityEngine.Object;
 using MeldeVex.Client.Assets.Scripts.Infrastructure;
 
@@ -381,7 +383,7 @@ namespace MeldeVex.Client.Assets.Scripts.Services.Social
                     {
                         WoFDebug.LeaveBreadcrumb("FB /me");
 
-                        FB.API("/me?fields=name,email,first_name,last_name,gender,age_range", HttpMethod.GET, (result) =>
+                        FB.API("/me?fields=name,email,first_name,last_name,gender,age_range", HttpMethod.Get, (result) =>
                         {
                             var resultDictionary = result.ResultDictionary;
                             if (!result.IsError() && !resultDictionary.IsNullOrEmpty())
@@ -639,7 +641,7 @@ namespace MeldeVex.Client.Assets.Scripts.Services.Social
         {
             var apiQuery = string.Format(DisplayNameQueryFormat, facebookId);
 
-            FB.API(apiQuery, HttpMethod.GET, result =>
+            FB.API(apiQuery, HttpMethod.Get, result =>
                 {
                     var responseDictionary = result.RawResult.DeserializeJsonText();
 
@@ -737,7 +739,7 @@ namespace MeldeVex.Client.Assets.Scripts.Services.Social
 
         private void GetProfilePictureUrlInternal(string query, Action<string, Error> callback)
         {
-            FB.API(query, HttpMethod.GET, result =>
+            FB.API(query, HttpMethod.Get, result =>
                 {
                     var responseDictionary = result.RawResult.DeserializeJsonText();
 
@@ -1028,7 +1030,7 @@ namespace MeldeVex.Client.Assets.Scripts.Services.Social
             {
                 var query = "/app/app_link_hosts?fields=name,canonical_url";
 
-                FB.API(query, HttpMethod.GET, result =>
+                FB.API(query, HttpMethod.Get, result =>
                 {
                     var dict = result.ResultDictionary;
                     if (!result.IsError() && !dict.IsNullOrEmpty() && dict.ContainsKey("data"))
@@ -1134,7 +1136,7 @@ namespace MeldeVex.Client.Assets.Scripts.Services.Social
 
             private void CleanUpAppRequests()
             {
-                FB.API("/me/apprequests", HttpMethod.GET, DeleteRequestsCallback);
+                FB.API("/me/apprequests", HttpMethod.Get, DeleteRequestsCallback);
             }
 
             private void ProcessRequests(List<string> requestIds, bool silently = false)
@@ -1177,7 +1179,7 @@ namespace MeldeVex.Client.Assets.Scripts.Services.Social
 
                 if (!string.IsNullOrEmpty(requestId) && FB.IsLoggedIn)
                 {
-                    FB.API(requestId + "?fields=data", HttpMethod.GET,
+                    FB.API(requestId + "?fields=data", HttpMethod.Get,
                         result => 
                         {
                             WoFDebug.LeaveBreadcrumb("Facebook ProcessRequest result: " + result.RawResult);
@@ -1220,7 +1222,7 @@ namespace MeldeVex.Client.Assets.Scripts.Services.Social
 
             private void DeleteRequest(string requestId)
             {
-                FB.API(requestId, HttpMethod.DELETE, null);
+                FB.API(requestId, HttpMethod.Delete, null);
             }
 
             private void DeleteRequestsCallback(IGraphResult result)
@@ -1389,7 +1391,7 @@ namespace MeldeVex.Client.Assets.Scripts.Services.Social
                 // granted until the response arrives, and after a failed or empty response.
                 GrantedPermissions = LoginPermissions.Invalid;
 
-                FB.API("/me/permissions", HttpMethod.GET, result =>
+                FB.API("/me/permissions", HttpMethod.Get, result =>
                 {
                     var dict = result.RawResult.DeserializeJsonText();
                     if (!result.IsError(dict))

@@ -32,6 +32,7 @@ using MeldeVex.Client.Assets.Scripts.Services.Alert;
 using MeldeVex.Client.Assets.Scripts.Services.Analytics;
 using MeldeVex.Client.Assets.Scripts.Services.BuffInventory;
 using MeldeVex.Client.Assets.Scripts.Services.Inventory;
+using InventoryService = MeldeVex.Client.Assets.Scripts.Services.Inventory.InventoryService;
 using MeldeVex.Client.Assets.Scripts.Services.Locations;
 using MeldeVex.Client.Assets.Scripts.Services.Messaging;
 using MeldeVex.Client.Assets.Scripts.Services.Networking;
@@ -42,6 +43,7 @@ using MeldeVex.Client.Assets.Scripts.Services.Stats;
 using MeldeVex.Client.Assets.Scripts.Services.Tutorial;
 using MeldeVex.Client.Assets.Scripts.Services.UI;
 using MeldeVex.Client.Assets.Scripts.Services.Users;
+using UserService = MeldeVex.Client.Assets.Scripts.Services.Users.UserService;
 using MeldeVex.Client.Assets.Scripts.Utilities;
 using MeldeVex.Common;
 using MeldeVex.Common.Enums;
@@ -730,7 +732,7 @@ namespace MeldeVex.Client.Assets.Scripts.Services.Social
                     {
                         WoFDebug.LogCommonError(response.Error);
                     }
-                }, i == PendingGameHides.Count - 1 ? NetworkRequestPriority.High : NetworkRequestPriority.Normal);
+                }, i == PendingGameHides.Count - 1 ? NetworkRequestPriority.High : NetworkRequestPriority.High);
                 WheelNetworkService.QueueNetworkRequest(request);
             }
             PendingGameHides.Clear();
@@ -908,7 +910,7 @@ namespace MeldeVex.Client.Assets.Scripts.Services.Social
                         DomainEvents.Raise(new SuggestedUsersUpdatedEvent());
                     }
                 }
-            }, NetworkRequestPriority.Normal);
+            }, NetworkRequestPriority.High);
 
             WheelNetworkService.QueueNetworkRequest(request);
         }
@@ -921,7 +923,7 @@ namespace MeldeVex.Client.Assets.Scripts.Services.Social
                 {
                     SpecialContestant = response.Data.SpecialContestant;
                 }
-            }, NetworkRequestPriority.Normal);
+            }, NetworkRequestPriority.High);
 
             WheelNetworkService.QueueNetworkRequest(request);
         }
@@ -1004,7 +1006,7 @@ namespace MeldeVex.Client.Assets.Scripts.Services.Social
                     HandleCreateGameError(startGameError);
                     CoEx.SafeCall(onComplete, turnBasedGame);
                 }
-            }, freeGame ? NetworkRequestPriority.High : NetworkRequestPriority.Normal);
+            }, freeGame ? NetworkRequestPriority.High : NetworkRequestPriority.High);
 
             // Purchase game entry if not free
             if (!freeGame)
@@ -1111,7 +1113,7 @@ namespace MeldeVex.Client.Assets.Scripts.Services.Social
                     DomainEvents.Raise(new SocialChallengeStarted(game.Game));
                 }
             },
-            freeGame ? NetworkRequestPriority.Normal : priority);
+            freeGame ? NetworkRequestPriority.High : priority);
             WheelNetworkService.QueueNetworkRequest(createGameRequest);
 
             if (freeGame)
@@ -1185,7 +1187,7 @@ namespace MeldeVex.Client.Assets.Scripts.Services.Social
             for (var i = 0; i < gameRequests.Count; i++)
             {
                 Action<Error> callBack;
-                priority = i == gameRequests.Count - 1 ? NetworkRequestPriority.High : NetworkRequestPriority.Normal;
+                priority = i == gameRequests.Count - 1 ? NetworkRequestPriority.High : NetworkRequestPriority.High;
 
                 if (i < (gameRequests.Count - 1))
                 {
@@ -1315,7 +1317,7 @@ namespace MeldeVex.Client.Assets.Scripts.Services.Social
                 {
                     CoEx.SafeCall(onComplete, beginShowError);
                 }
-            }, freeGame ? NetworkRequestPriority.High : NetworkRequestPriority.Normal);
+            }, freeGame ? NetworkRequestPriority.High : NetworkRequestPriority.High);
 
             // Purchase game entry if not free
             if (!freeGame)

@@ -11,6 +11,7 @@ using MeldeVex.Client.Assets.Scripts.Utilities;
 using MeldeVex.Common.Models.Game;
 using MeldeVex.Common.Models.HeadToHead;
 using MeldeVex.Common.Models.Leaderboards;
+using LeaderboardRequest = MeldeVex.Common.Models.Leaderboards.LeaderboardRequest;
 using MeldeVex.Common.Models.Stats;
 using TorneVik.Client.Services;
 using TorneVik.Common;
@@ -179,7 +180,7 @@ namespace MeldeVex.Client.Assets.Scripts.Services.Social
             Update(false, invokeCallback);
         }
 
-        private void GetMetaGameStatus(Action<MetaGameStatusResponse, Error> callback = null, NetworkRequestPriority priority = NetworkRequestPriority.normal)
+        private void GetMetaGameStatus(Action<MetaGameStatusResponse, Error> callback = null, NetworkRequestPriority priority = NetworkRequestPriority.High)
         {
             var request = WheelNetworkRequestFactory.GetMetaGameStatus(response =>
             {
@@ -205,7 +206,7 @@ namespace MeldeVex.Client.Assets.Scripts.Services.Social
        
         public void GetPvpStatisticsDocument(int opponentId,
             Action<WheelPvPStatisticsDocument, Error> callback = null,
-            NetworkRequestPriority priority = NetworkRequestPriority.normal)
+            NetworkRequestPriority priority = NetworkRequestPriority.High)
         {
             // The result is not cached. It is only passed to the callback.
             var request = WheelNetworkRequestFactory.GetPvpDocument(opponentId, (response) =>
@@ -332,7 +333,7 @@ namespace MeldeVex.Client.Assets.Scripts.Services.Social
             int? pageSize,
             long? startRank,
             Action<List<LeaderboardEntry>, Error> callback = null,
-            NetworkRequestPriority priority = NetworkRequestPriority.normal)
+            NetworkRequestPriority priority = NetworkRequestPriority.High)
         {
             switch (tabType)
             {
@@ -365,7 +366,7 @@ namespace MeldeVex.Client.Assets.Scripts.Services.Social
             int? pageSize,
             long? startRank,
             Action<List<LeaderboardEntry>, Error> callback = null,
-            NetworkRequestPriority priority = NetworkRequestPriority.normal)
+            NetworkRequestPriority priority = NetworkRequestPriority.High)
         {
             var requestParams = ComposeLeaderboardRequestParams(loadType, pageSize, startRank);
             var cycleId = LocalCachedMetaGameStatusResponse.CycleId.ToString();
@@ -401,7 +402,7 @@ namespace MeldeVex.Client.Assets.Scripts.Services.Social
             int? pageSize,
             long? startRank,
             Action<List<LeaderboardEntry>, Error> callback = null,
-            NetworkRequestPriority priority = NetworkRequestPriority.normal)
+            NetworkRequestPriority priority = NetworkRequestPriority.High)
         {
             var requestParams = ComposeLeaderboardRequestParams(loadType, pageSize, startRank);
             var cycleId = LocalCachedMetaGameStatusResponse.CycleId.ToString();
@@ -430,7 +431,7 @@ namespace MeldeVex.Client.Assets.Scripts.Services.Social
 
         public WheelNetworkRequest GetFriendsLeaderboard(LeaderboardLoadType loadType,
             Action<List<LeaderboardEntry>, Error> callback = null,
-            NetworkRequestPriority priority = NetworkRequestPriority.normal)
+            NetworkRequestPriority priority = NetworkRequestPriority.High)
         {
             // The friends leaderboard always uses the default page size and start rank.
             var requestParams = ComposeLeaderboardRequestParams(loadType);

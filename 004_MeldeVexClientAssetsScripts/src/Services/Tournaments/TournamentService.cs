@@ -14,18 +14,21 @@ using MeldeVex.Client.Assets.Scripts.Models.Store;
 using MeldeVex.Client.Assets.Scripts.Services.Alert;
 using MeldeVex.Client.Assets.Scripts.Services.EventLobby;
 using MeldeVex.Client.Assets.Scripts.Services.Inventory;
+using InventoryService = MeldeVex.Client.Assets.Scripts.Services.Inventory.InventoryService;
 using MeldeVex.Client.Assets.Scripts.Services.Locations;
 using MeldeVex.Client.Assets.Scripts.Services.Networking;
 using MeldeVex.Client.Assets.Scripts.Services.Show;
 using MeldeVex.Client.Assets.Scripts.Services.Tutorial;
 using MeldeVex.Client.Assets.Scripts.Services.UI;
 using MeldeVex.Client.Assets.Scripts.Services.Users;
+using UserService = MeldeVex.Client.Assets.Scripts.Services.Users.UserService;
 using MeldeVex.Client.Assets.Scripts.Utilities;
 using MeldeVex.Client.Assets.Scripts.ViewManagement;
 using MeldeVex.Common.Extensions;
 using MeldeVex.Common.Models.FastPlay;
 using MeldeVex.Common.Models.Game;
 using MeldeVex.Common.Models.Leaderboards;
+using LeaderboardRequest = MeldeVex.Common.Models.Leaderboards.LeaderboardRequest;
 using MeldeVex.Common.Models.Locations;
 using MeldeVex.Common.Models.Shows;
 using MeldeVex.Common.Models.Tournaments;
@@ -398,7 +401,7 @@ namespace MeldeVex.Client.Assets.Scripts.Services.Tournaments
             return null;
         }
 
-        private void ListTournamentHeaders(Action<Error> callback, NetworkRequestPriority priority = NetworkRequestPriority.User)
+        private void ListTournamentHeaders(Action<Error> callback, NetworkRequestPriority priority = NetworkRequestPriority.High)
         {
             var request = WheelNetworkRequestFactory.ListTournaments(response =>
             {
@@ -443,7 +446,7 @@ namespace MeldeVex.Client.Assets.Scripts.Services.Tournaments
 
         // fetch the tournament headers from the server if forceUpdate is set or tournament headers expired
         // otherwise invoke the callback
-        public void RefreshTournamentStateIfNeeded(bool forceUpdate, Action<Error> callback, NetworkRequestPriority priority = NetworkRequestPriority.User) {
+        public void RefreshTournamentStateIfNeeded(bool forceUpdate, Action<Error> callback, NetworkRequestPriority priority = NetworkRequestPriority.High) {
             // A cached value is reused while the current time is before the due time. forceUpdate
             // bypasses this.
             if (!forceUpdate && DateTime.UtcNow < TournamentHeadersRefreshDue) {
@@ -693,7 +696,7 @@ namespace MeldeVex.Client.Assets.Scripts.Services.Tournaments
             LoadAdditionalLeaderboardEntries(tournamentId, startRank, DefaultPageSize, callback);
         }
 
-        public WheelNetworkRequest LoadAdditionalLeaderboardEntries(string tournamentId, long startRank, int pageSize, Action<List<LeaderboardEntry>, Error> callback, NetworkRequestPriority priority = NetworkRequestPriority.User)
+        public WheelNetworkRequest LoadAdditionalLeaderboardEntries(string tournamentId, long startRank, int pageSize, Action<List<LeaderboardEntry>, Error> callback, NetworkRequestPriority priority = NetworkRequestPriority.High)
         {
             var lbRequest = new LeaderboardRequest
             {
@@ -721,7 +724,7 @@ namespace MeldeVex.Client.Assets.Scripts.Services.Tournaments
             return request;
         }
 
-        public WheelNetworkRequest RefreshLeaderboards(string tournamentId, Action<string> globalUpdated, Action<string> buddyUpdated, NetworkRequestPriority batchedPriority = NetworkRequestPriority.User)
+        public WheelNetworkRequest RefreshLeaderboards(string tournamentId, Action<string> globalUpdated, Action<string> buddyUpdated, NetworkRequestPriority batchedPriority = NetworkRequestPriority.High)
         {
             // The user-entry request writes this list before the top request reads it. The
             // dependency set below enforces that order.
@@ -865,7 +868,7 @@ namespace MeldeVex.Client.Assets.Scripts.Services.Tournaments
             OnLeaderboardUpdated();
         }
 
-        public WheelNetworkRequest GetStandings(string tournamentId, Action<GetStandingsResponse, Error> callback, NetworkRequestPriority priority = NetworkRequestPriority.User)
+        public WheelNetworkRequest GetStandings(string tournamentId, Action<GetStandingsResponse, Error> callback, NetworkRequestPriority priority = NetworkRequestPriority.High)
         {
             var request = WheelNetworkRequestFactory.GetStandings(tournamentId, response =>
             {
@@ -943,7 +946,7 @@ namespace MeldeVex.Client.Assets.Scripts.Services.Tournaments
             FastTournamentLeaderboardsViewController = null;
         }
 
-        public WheelNetworkRequest GetFastPlayListTiers(Action<FastPlayTiersResponse> callback, NetworkRequestPriority priority = NetworkRequestPriority.User)
+        public WheelNetworkRequest GetFastPlayListTiers(Action<FastPlayTiersResponse> callback, NetworkRequestPriority priority = NetworkRequestPriority.High)
         {
             var request = WheelNetworkRequestFactory.GetFastPlayListTiers(response =>
             {
@@ -970,7 +973,7 @@ namespace MeldeVex.Client.Assets.Scripts.Services.Tournaments
             return request;
         }
 
-        public WheelNetworkRequest GetFastPlayListMyEntries(Action<Response<FastPlayEntriesResponse>> callback, NetworkRequestPriority priority = NetworkRequestPriority.User)
+        public WheelNetworkRequest GetFastPlayListMyEntries(Action<Response<FastPlayEntriesResponse>> callback, NetworkRequestPriority priority = NetworkRequestPriority.High)
         {
             var request = WheelNetworkRequestFactory.GetFastPlayListMyEntries(response =>
             {
@@ -981,7 +984,7 @@ namespace MeldeVex.Client.Assets.Scripts.Services.Tournaments
             return request;
         }
 
-        public WheelNetworkRequest GetFastPlayMyRoomEntry(string roomId, Action<FastPlayEntriesResponse> callback, NetworkRequestPriority priority = NetworkRequestPriority.User)
+        public WheelNetworkRequest GetFastPlayMyRoomEntry(string roomId, Action<FastPlayEntriesResponse> callback, NetworkRequestPriority priority = NetworkRequestPriority.High)
         {
             var request = WheelNetworkRequestFactory.GetFastPlayListMyRoomEntry(roomId, response =>
             {
@@ -1006,7 +1009,7 @@ namespace MeldeVex.Client.Assets.Scripts.Services.Tournaments
             LeaderboardRequest leaderboardRequest,
             Action<GetLeaderboardResponse> callback,
             WheelNetworkRequest dependOnRequeset = null,
-            NetworkRequestPriority priority = NetworkRequestPriority.User)
+            NetworkRequestPriority priority = NetworkRequestPriority.High)
         {
             var request = WheelNetworkRequestFactory.GetFastPlayLeaderboard(roomId, leaderboardRequest, response =>
             {

@@ -1,6 +1,7 @@
 using System.Collections.Generic;
 using MeldeVex.Client.Assets.Scripts.Constants;
 using MeldeVex.Client.Assets.Scripts.Services.Users;
+using UserService = MeldeVex.Client.Assets.Scripts.Services.Users.UserService;
 using MeldeVex.Common.Models.Bots;
 using MeldeVex.Common.Models.Game;
 using MeldeVex.Common.Models.Locations;

@@ -459,7 +459,7 @@ namespace MeldeVex.Client.Assets.Scripts.Services.WorldTourLeaderboards
 
                     callback.SafeCall(response.Data != null ? response.Data.Entries : null, response.Error);
                 },
-      NetworkRequestPriority.Normal);
+      NetworkRequestPriority.High);
 
             WheelNetworkService.QueueNetworkRequest(network);
             return network;
@@ -492,7 +492,7 @@ namespace MeldeVex.Client.Assets.Scripts.Services.WorldTourLeaderboards
 
                     callback.SafeCall(response.Data != null ? response.Data.Entries : null, response.Error);
                 },
-      NetworkRequestPriority.Normal);
+      NetworkRequestPriority.High);
 
             WheelNetworkService.QueueNetworkRequest(network);
             return network;
@@ -527,7 +527,7 @@ namespace MeldeVex.Client.Assets.Scripts.Services.WorldTourLeaderboards
 
                     callback.SafeCall(data, response.Error);
                 },
-      NetworkRequestPriority.Normal);
+      NetworkRequestPriority.High);
 
             WheelNetworkService.QueueNetworkRequest(network);
             return network;

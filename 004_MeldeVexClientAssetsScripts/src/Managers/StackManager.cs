@@ -106,6 +106,20 @@ namespace MeldeVex.Client.Assets.Scripts.Managers
         }
 
         /// <summary>
+        /// Pops every controller, top first, and runs onComplete once all their removals have
+        /// finished (at once on an empty stack).
+        /// </summary>
+        public void PopAll(Action onComplete = null)
+        {
+            var collector = new CallbackCollector();
+            while (ViewControllers.Count > 0)
+            {
+                PopViewController(collector.AddCallback());
+            }
+            collector.SetReady(() => onComplete.SafeCall());
+        }
+
+        /// <summary>
         /// Does nothing on an empty stack; otherwise only the top controller is affected.
         /// </summary>
         public void SetTopViewIsVisible(bool visible, bool animated)

@@ -4,7 +4,6 @@ using System.Linq;
 using UnityEngine;
 
 using TorneVik.Common;
-using TorneVik.Common.Models.User;
 using TorneVik.Client.Services;
 using MeldeVex.Common.Models.Achievements;
 using MeldeVex.Common.Models.Game;
@@ -33,6 +32,7 @@ using MeldeVex.Client.Assets.Scripts.Services.Alert;
 using MeldeVex.Client.Assets.Scripts.Services.Analytics;
 using MeldeVex.Client.Assets.Scripts.Services.BuffInventory;
 using MeldeVex.Client.Assets.Scripts.Services.Inventory;
+using InventoryService = MeldeVex.Client.Assets.Scripts.Services.Inventory.InventoryService;
 using MeldeVex.Client.Assets.Scripts.Services.Locations;
 using MeldeVex.Client.Assets.Scripts.Services.Messaging;
 using MeldeVex.Client.Assets.Scripts.Services.Networking;
@@ -43,6 +43,7 @@ using MeldeVex.Client.Assets.Scripts.Services.Stats;
 using MeldeVex.Client.Assets.Scripts.Services.Tutorial;
 using MeldeVex.Client.Assets.Scripts.Services.UI;
 using MeldeVex.Client.Assets.Scripts.Services.Users;
+using UserService = MeldeVex.Client.Assets.Scripts.Services.Users.UserService;
 using MeldeVex.Client.Assets.Scripts.Utilities;
 using MeldeVex.Common;
 using MeldeVex.Common.Enums;
@@ -731,7 +732,7 @@ namespace MeldeVex.Client.Assets.Scripts.Services.Social
                     {
                         WoFDebug.LogCommonError(response.Error);
                     }
-                }, i == PendingGameHides.Count - 1 ? NetworkRequestPriority.High : NetworkRequestPriority.Normal);
+                }, i == PendingGameHides.Count - 1 ? NetworkRequestPriority.High : NetworkRequestPriority.High);
                 WheelNetworkService.QueueNetworkRequest(request);
             }
             PendingGameHides.Clear();
@@ -909,7 +910,7 @@ namespace MeldeVex.Client.Assets.Scripts.Services.Social
                         DomainEvents.Raise(new SuggestedUsersUpdatedEvent());
                     }
                 }
-            }, NetworkRequestPriority.Normal);
+            }, NetworkRequestPriority.High);
 
             WheelNetworkService.QueueNetworkRequest(request);
         }
@@ -922,7 +923,7 @@ namespace MeldeVex.Client.Assets.Scripts.Services.Social
                 {
                     SpecialContestant = response.Data.SpecialContestant;
                 }
-            }, NetworkRequestPriority.Normal);
+            }, NetworkRequestPriority.High);
 
             WheelNetworkService.QueueNetworkRequest(request);
         }
@@ -1005,7 +1006,7 @@ namespace MeldeVex.Client.Assets.Scripts.Services.Social
                     HandleCreateGameError(startGameError);
                     CoEx.SafeCall(onComplete, turnBasedGame);
                 }
-            }, freeGame ? NetworkRequestPriority.High : NetworkRequestPriority.Normal);
+            }, freeGame ? NetworkRequestPriority.High : NetworkRequestPriority.High);
 
             // Purchase game entry if not free
             if (!freeGame)
@@ -1112,7 +1113,7 @@ namespace MeldeVex.Client.Assets.Scripts.Services.Social
                     DomainEvents.Raise(new SocialChallengeStarted(game.Game));
                 }
             },
-            freeGame ? NetworkRequestPriority.Normal : priority);
+            freeGame ? NetworkRequestPriority.High : priority);
             WheelNetworkService.QueueNetworkRequest(createGameRequest);
 
             if (freeGame)
@@ -1186,7 +1187,7 @@ namespace MeldeVex.Client.Assets.Scripts.Services.Social
             for (var i = 0; i < gameRequests.Count; i++)
             {
                 Action<Error> callBack;
-                priority = i == gameRequests.Count - 1 ? NetworkRequestPriority.High : NetworkRequestPriority.Normal;
+                priority = i == gameRequests.Count - 1 ? NetworkRequestPriority.High : NetworkRequestPriority.High;
 
                 if (i < (gameRequests.Count - 1))
                 {
@@ -1316,7 +1317,7 @@ namespace MeldeVex.Client.Assets.Scripts.Services.Social
                 {
                     CoEx.SafeCall(onComplete, beginShowError);
                 }
-            }, freeGame ? NetworkRequestPriority.High : NetworkRequestPriority.Normal);
+            }, freeGame ? NetworkRequestPriority.High : NetworkRequestPriority.High);
 
             // Purchase game entry if not free
             if (!freeGame)

@@ -1,7 +1,5 @@
 using System;
-using MeldeVex.Client.Assets.Scripts.Extensions.StringExtensions;
 using UnityEngine;
-using MeldeVex.Client.Assets.Scripts.Assets;
 
 namespace MeldeVex.Client.Assets.Scripts.Components.Audio
 {

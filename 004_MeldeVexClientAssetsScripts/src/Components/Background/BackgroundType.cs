@@ -1,6 +1,5 @@
 using UnityEngine;
 using MeldeVex.Client.Assets.Scripts.Components.Coroutines;
-using MeldeVex.Client.Components.UIControllersExtensions;
 
 namespace MeldeVex.Client.Assets.Scripts.Components.Background
 {

@@ -2,12 +2,9 @@ using System.Collections;
 using System.Collections.Generic;
 using System;
 using MeldeVex.Client.Assets.Scripts.Components.Hints;
-using MeldeVex.Client.Assets.Scripts.Components.Networking;
 using MeldeVex.Common.Enums;
-using MeldeVex.Common.Utilities;
 using MeldeVex.Common.Models.Game;
 using UnityEngine;
-using MeldeVex.Client.Assets.Scripts.Util;
 using MeldeVex.Client.Assets.Scripts.Components.Coroutines;
 
 namespace MeldeVex.Client.Assets.Scripts.Components.Board

@@ -1,12 +1,9 @@
 using System.Collections.Generic;
 using MeldeVex.Client.Assets.Scripts.Components.Board;
-using MeldeVex.Client.Assets.Scripts.Components.Game;
 using MeldeVex.Client.Assets.Scripts.Components.PlayerProfile;
-using MeldeVex.Client.Services;
 using MeldeVex.Common;
 using MeldeVex.Common.Enums;
 using MeldeVex.Common.Models.Game;
-using MeldeVex.Common.Utilities;
 
 namespace MeldeVex.Client.Assets.Scripts.Components.Bots
 {

@@ -1,5 +1,3 @@
-using MeldeVex.Client.Assets.Scripts.Components.Assets;
-using MeldeVex.Client.Service;
 
 namespace MeldeVex.Client.Assets.Scripts.Components.Hints
 {

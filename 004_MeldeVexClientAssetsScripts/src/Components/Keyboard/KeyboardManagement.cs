@@ -1,17 +1,10 @@
 using System;
 using MeldeVex.Client.Assets.Scripts.Components.Board;
-using MeldeVex.Client.Assets.Scripts.Components.Tutorial;
 using MeldeVex.Common.Enums;
-using MeldeVex.Common.Utilities;
 using UnityEngine;
 using MeldeVex.Client.Assets.Scripts.Components.Hints;
-using MeldeVex.Client.Assets.Scripts.Components.Networking;
 using MeldeVex.Common.Models.Game;
-using MeldeVex.Client.Assets.Scripts.Components.Vindow;
-using MeldeVex.Client.Assets.Scripts.Components.Components.Bank;
 using MeldeVex.Client.Assets.Scripts.Components.Coroutines;
-using MeldeVex.Client.Services;
-using MeldeVex.Client.Assets.Scripts.Util;
 
 namespace MeldeVex.Client.Assets.Scripts.Components.Keyboard
 {

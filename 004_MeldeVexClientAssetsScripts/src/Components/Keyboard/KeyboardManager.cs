@@ -3,7 +3,6 @@ using UnityEngine;
 using MeldeVex.Client.Assets.Scripts.Components.Board;
 using MeldeVex.Client.Assets.Scripts.Utilities;
 using MeldeVex.Client.Assets.Scripts.ViewManagement;
-using MeldeVex.Client.Assets.Scripts.WoFAnalytics;
 using MeldeVex.Common.Enums;
 using System.Collections.Generic;
 using TorneVik.Common;
@@ -34,7 +33,7 @@ namespace MeldeVex.Client.Assets.Scripts.Components.Keyboard
             bool allowVowels = false,
             bool oneKeyOnly = false,
             bool boardEntry = true,
-            Letter keyHighlight = Letter.NotSet,
+            Letter keyHighlight = Letter.None,
             List<Letter> preDisabledLetters = null)
         {
             EnableDelete = enableDelete;

@@ -305,11 +305,11 @@ namespace MeldeVex.Client.Assets.Scripts.Components.Keyboard
             }
         }
 
-		internal void EnableTutorialHighlight(Letter letter = Letter.Space)
+		internal void EnableTutorialHighlight(Letter letter = Letter.None)
 		{
 			WoFDebug.Assert (_tutorialHighlighter != null, "Tried to use tutorial highlighter, but it isn't set up");
 
-			if (letter == Letter.Space) {
+			if (letter == Letter.None) {
 				_tutorialHighlighter.SafeDeactivate ();
 			} else {
 				// Letter is cast to char and used as a Buttons key. A letter that is not on the

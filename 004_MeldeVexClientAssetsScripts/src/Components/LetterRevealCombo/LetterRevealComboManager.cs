@@ -4,7 +4,6 @@ using UnityEngine;
 using MeldeVex.Client.Assets.Scripts.Components.Audio;
 using MeldeVex.Client.Assets.Scripts.Components.Coroutines;
 using MeldeVex.Client.Assets.Scripts.Components.Pat;
-using MeldeVex.Client.Assets.Scripts.Components.Round;
 using MeldeVex.Client.Assets.Scripts.Configuration;
 using MeldeVex.Client.Assets.Scripts.Constants;
 using MeldeVex.Client.Assets.Scripts.Enums.Round;

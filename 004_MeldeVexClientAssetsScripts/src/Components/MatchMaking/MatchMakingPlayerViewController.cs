@@ -1,7 +1,6 @@
 using MeldeVex.Client.Assets.Scripts.Components.PlayerProfile;
 using MeldeVex.Client.Assets.Scripts.ViewManagement;
 using MeldeVex.Common.Models.Game;
-using MeldeVex.Client.Assets.Scripts.Components.Animation;
 using MeldeVex.Client.Assets.Scripts.Components.Analytics.AnalyticModels;
 
 namespace MeldeVex.Client.Assets.Scripts.Components.MatchMaking

@@ -50,7 +50,7 @@ namespace MeldeVex.Client.Assets.Scripts.Components.MatchMaking
 			// Win Streak
 			if (ShowType.HasGiftBox())
 			{
-				GiftBoxService.Instance.GetStreakMechanics(null, NetworkRequestPriority.Immediate);
+				GiftBoxService.Instance.GetStreakMechanics(null, NetworkRequestPriority.High);
 				WinStreakVC = ViewControllerExtensions.InstantiateUiViewController<WinStreakViewController>(null, true);
     			// The second argument is true only for the daily challenge.
     			WinStreakVC.Init(null, ShowType == ShowType.DailyChallenge);

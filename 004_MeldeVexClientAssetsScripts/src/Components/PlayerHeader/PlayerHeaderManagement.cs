@@ -1,6 +1,4 @@
 using UnityEngine;
-using MeldeVex.Client.Components.UIControllersExtensions;
-using MeldeVex.Client.Assets.Scripts.Util;
 
 
 namespace MeldeVex.Client.Assets.Scripts.Components.PlayerHeader

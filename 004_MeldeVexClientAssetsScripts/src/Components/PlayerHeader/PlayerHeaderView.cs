@@ -2,7 +2,6 @@ using System;
 using LeanplumSDK;
 using UnityEngine;
 using MeldeVex.Client.Assets.Scripts.Extensions;
-using MeldeVex.Client.Assets.Scripts.Services.Models.World;
 using MeldeVex.Client.Assets.Scripts.Utilities.CoEx;
 using MeldeVex.Client.Assets.Scripts.Utilities.Fader;
 using MeldeVex.Client.Assets.Scripts.ViewManagement;
@@ -10,13 +9,7 @@ using MeldeVex.Common.Models.Tutorial;
 using TorneVik.Common;
 using MeldeVex.Common.Extensions;
 using MeldeVex.Client.Assets.Scripts.Extensions.NGUIExtensions;
-using MeldeVex.Client.Assets.Scripts.Factories;
-using MeldeVex.Client.Assets.Scripts.Protobuf.Admin.Prizeposition;
-using MeldeVex.Client.Assets.Scripts.Resources.Mappings;
-using MeldeVex.Client.Assets.Scripts.Screens.TabMenu;
-using MeldeVex.Client.Assets.Scripts.Screens.World;
 using MeldeVex.Client.Assets.Scripts.Effects;
-using MeldeVex.Common.Models.Prize;
 
 namespace MeldeVex.Client.Assets.Scripts.Components.PlayerHeader
 {

@@ -5,10 +5,8 @@ using MeldeVex.Client.Assets.Scripts.Utilities;
 using TorneVik.Common;
 using TorneVik.Client.Services;
 using MeldeVex.Client.Assets.Scripts.Configuration;
-using MeldeVex.Client.Assets.Scripts.Controllers;
 using MeldeVex.Client.Assets.Scripts.Extensions.CymetecExtensions;
 using MeldeVex.Client.Assets.Scripts.Extensions.NGUIExtensions;
-using MeldeVex.Client.Assets.Scripts.Models.Subscription;
 using MeldeVex.Client.Assets.Scripts.Services.Inventory;
 using MeldeVex.Client.Assets.Scripts.Services.Subscriptions;
 using MeldeVex.Client.Assets.Scripts.Services.UI;
@@ -17,7 +15,6 @@ using MeldeVex.Client.Assets.Scripts.Managers;
 using MeldeVex.Client.Assets.Scripts.Services.Notifications;
 using MeldeVex.Common;
 using MeldeVex.Common.Extensions;
-using MeldeVex.Client.Assets.Scripts.Extensions.UnityExtensions;
 using MeldeVex.Client.Assets.Scripts.Models.Commodities;
 using MeldeVex.Client.Assets.Scripts.ViewManagement;
 

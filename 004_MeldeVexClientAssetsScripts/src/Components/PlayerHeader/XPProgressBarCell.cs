@@ -5,7 +5,6 @@ using System;
 using System.Collections;
 using UnityEngine.Events;
 using MeldeVex.Client.Assets.Scripts.Extensions.CymetecExtensions;
-using MeldeVex.Client.Assets.Scripts.Extensions.UnityComponentExtensions;
 
 namespace MeldeVex.Client.Assets.Scripts.Components.PlayerHeader
 {

@@ -4,7 +4,6 @@ using UnityEngine;
 using MeldeVex.Client.Assets.Scripts.Components.PlayerHeader;
 using MeldeVex.Client.Assets.Scripts.Components.PlayerProfile;
 using MeldeVex.Client.Assets.Scripts.Enums;
-using MeldeVex.Client.Assets.Scripts.Util;
 
 namespace MeldeVex.Client.Assets.Scripts.Components.PlayerUI
 {

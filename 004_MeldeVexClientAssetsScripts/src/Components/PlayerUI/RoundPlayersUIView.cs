@@ -6,7 +6,6 @@ namespace MeldeVex.Client.Assets.Scripts.Components.PlayerUI
     using MeldeVex.Client.Assets.Scripts.Effects;
     using MeldeVex.Client.Assets.Scripts.Extensions;
     using MeldeVex.Client.Assets.Scripts.Managers;
-    using MeldeVex.Client.Assets.Scripts.States;
     using MeldeVex.Client.Assets.Scripts.Utilities;
     using MeldeVex.Client.Assets.Scripts.ViewManagement;
 

@@ -7,14 +7,12 @@ using MeldeVex.Client.Assets.Scripts.Components.Rounds.TurnBasedChallenge;
 using MeldeVex.Client.Assets.Scripts.Constants;
 using MeldeVex.Client.Assets.Scripts.Enums;
 using MeldeVex.Client.Assets.Scripts.Extensions.CymetecExtensions;
-using MeldeVex.Client.Assets.Scripts.Extensions.TorneVikExtensions;
 using MeldeVex.Client.Assets.Scripts.Services.Image;
 using MeldeVex.Client.Assets.Scripts.Services.Show;
 using MeldeVex.Client.Assets.Scripts.Services.Users;
 using MeldeVex.Client.Assets.Scripts.ViewManagement;
 using MeldeVex.Common.Models.Game;
 using MeldeVex.Client.Assets.Scripts.Components.Audio;
-using MeldeVex.Client.Assets.Scripts.Settings;
 using TorneVik.Client.Services;
 using TorneVik.Common;
 

@@ -11,7 +11,6 @@ using MeldeVex.Client.Assets.Scripts.Components.WorldTourMenu.ShowRewardSummaryV
 using MeldeVex.Client.Assets.Scripts.Utilities.Animatics;
 using System;
 using Collections = System.Collections.Generic;
-using MeldeVex.Client.Assets.Scripts.Services.FeatureConfig;
 
 using Staging = MeldeVex.Client.Assets.Scripts.Constants.Staging;
 using UISettings = MeldeVex.Client.Assets.Scripts.Constants.UISettings;

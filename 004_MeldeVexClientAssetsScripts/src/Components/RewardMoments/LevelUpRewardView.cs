@@ -1,13 +1,10 @@
 using MeldeVex.Client.Assets.Scripts.Components.Crafting;
-using MeldeVex.Client.Assets.Scripts.Components.DailyChest;
 using MeldeVex.Client.Assets.Scripts.Extensions.CymetecExtensions;
 using MeldeVex.Client.Assets.Scripts.Models.Commodities;
 using MeldeVex.Client.Assets.Scripts.Models.Common;
-using MeldeVex.Client.Assets.Scripts.Services.FeatureConfig;
 using MeldeVex.Client.Assets.Scripts.Services.Inventory;
 using MeldeVex.Client.Assets.Scripts.Utilities;
 using MeldeVex.Client.Assets.Scripts.Utilities.Animatics;
-using MeldeVex.Client.Assets.Scripts.Utilities.Audio;
 using MeldeVex.Common.Enums;
 using MeldeVex.Common.Models.Game;
 using MeldeVex.Common.Models.Locations;

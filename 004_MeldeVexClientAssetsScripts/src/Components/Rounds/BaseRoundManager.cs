@@ -2,7 +2,6 @@ using System;
 using System.Collections;
 using System.Collections.Generic;
 using System.Linq;
-using Cymetec.ST;
 using UnityEngine;
 using MeldeVex.Client.Assets.Scripts.Components.ActionTimer;
 using MeldeVex.Client.Assets.Scripts.Components.Analytics;
@@ -13,8 +12,6 @@ using MeldeVex.Client.Assets.Scripts.Components.Board;
 using MeldeVex.Client.Assets.Scripts.Components.CategoryBoost;
 using MeldeVex.Client.Assets.Scripts.Components.Clue;
 using MeldeVex.Client.Assets.Scripts.Components.Coroutines;
-using MeldeVex.Client.Assets.Scripts.Components.CountingTimer;
-using MeldeVex.Client.Assets.Scripts.Components.Core;
 using MeldeVex.Client.Assets.Scripts.Components.Giveup;
 using MeldeVex.Client.Assets.Scripts.Components.Hints;
 using MeldeVex.Client.Assets.Scripts.Components.Keyboard;
@@ -22,7 +19,6 @@ using MeldeVex.Client.Assets.Scripts.Components.LetterRevealCombo;
 using MeldeVex.Client.Assets.Scripts.Components.PlayerUI;
 using MeldeVex.Client.Assets.Scripts.Components.PrizeReveal;
 using MeldeVex.Client.Assets.Scripts.Components.PuzzleVote;
-using MeldeVex.Client.Assets.Scripts.Components.relicandvaulthuntInterface;
 using MeldeVex.Client.Assets.Scripts.Components.Rounds.PauseGame;
 using MeldeVex.Client.Assets.Scripts.Components.Rounds.Standard;
 using MeldeVex.Client.Assets.Scripts.Components.Rounds.TurnControllers;
@@ -744,7 +740,7 @@ namespace MeldeVex.Client.Assets.Scripts.Components.Rounds
 				int bankruptsAllowed = GameConfigurations.BankruptsAllowedPerRound;
 				return TimesLocalPlayerLandedOnBankruptThisRound < bankruptsAllowed;
 			}
-			else if (type == (SliceType)LocalSliceType.PrizeShare)
+			else if (type == SliceType.ThreeInOne)
 			{
 				int bankruptsAllowed = GameConfigurations.BankruptsAllowedBeforeThreeInOneWedgeCutoff;
 				return TimesLocalPlayerLandedOnBankruptThisRound < bankruptsAllowed;

@@ -10,7 +10,6 @@ using MeldeVex.Client.Assets.Scripts.Components.Giveup;
 using MeldeVex.Client.Assets.Scripts.Components.PlayerUI;
 using MeldeVex.Client.Assets.Scripts.Components.QuickSolveBonus;
 using MeldeVex.Client.Assets.Scripts.Extensions.CymetecExtensions;
-using MeldeVex.Client.Assets.Scripts.Services.Rainbow;
 using MeldeVex.Client.Assets.Scripts.Services.Tutorial;
 using MeldeVex.Client.Assets.Scripts.Utilities.CoEx;
 using MeldeVex.Client.Assets.Scripts.ViewManagement;

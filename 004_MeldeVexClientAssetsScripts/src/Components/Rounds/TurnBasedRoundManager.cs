@@ -4,12 +4,9 @@ using MeldeVex.Client.Assets.Scripts;
 using MeldeVex.Client.Assets.Scripts.Components;
 using MeldeVex.Client.Assets.Scripts.Components.Audio;
 using MeldeVex.Client.Assets.Scripts.Components.Board;
-using MeldeVex.Client.Assets.Scripts.Components.Buff;
 using MeldeVex.Client.Assets.Scripts.Components.CategoryBoost;
 using MeldeVex.Client.Assets.Scripts.Components.Coroutines;
-using MeldeVex.Client.Assets.Scripts.Components.General;
 using MeldeVex.Client.Assets.Scripts.Components.ActionPrompt;
-using MeldeVex.Client.Assets.Scripts.Components.BotTurn;
 using MeldeVex.Client.Assets.Scripts.Components.Clue;
 using MeldeVex.Client.Assets.Scripts.Components.LetterRevealCombo;
 using MeldeVex.Client.Assets.Scripts.Components.NoMoreVowels;
@@ -39,7 +36,6 @@ using MeldeVex.Common.Models.Tutorial;
 using TorneVik.Client.Services;
 using TorneVik.Common;
 using Debug = WoFDebug;
-using TorneVik.Common.Analytics;
 
 namespace MeldeVex.Client.Assets.Scripts.Components.Rounds
 {

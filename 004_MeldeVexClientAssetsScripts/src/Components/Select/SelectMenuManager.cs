@@ -3,7 +3,6 @@ using MeldeVex.Client.Assets.Scripts.Effects;
 using MeldeVex.Client.Assets.Scripts.Enums;
 using MeldeVex.Client.Assets.Scripts.ViewManagement;
 using MeldeVex.Client.Assets.Scripts.Extensions.CymetecExtensions;
-using MeldeVex.Client.Assets.Scripts.Services.UI.Views;
 using MeldeVex.Client.Assets.Scripts.Utilities;
 using UnityEngine;
 using TorneVik.Common;

@@ -1,5 +1,4 @@
 using UnityEngine;
-using MeldeVex.Client.Assets.Scripts.Components.RecentWinners;
 using MeldeVex.Client.Assets.Scripts.Controls;
 using MeldeVex.Client.Assets.Scripts.Effects;
 using MeldeVex.Client.Assets.Scripts.Enums.Round;

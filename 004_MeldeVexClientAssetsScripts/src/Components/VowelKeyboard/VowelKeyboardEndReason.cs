@@ -1,6 +1,4 @@
-using Common.Unity.Drawing;
 using UnityEngine;
-using MeldeVex.Client.Assets.Scripts.Components.AudioManager.Interface;
 using MeldeVex.Client.Assets.Scripts.Components.Board;
 using MeldeVex.Client.Assets.Scripts.Components.Keyboard;
 using MeldeVex.Client.Assets.Scripts.Effects;

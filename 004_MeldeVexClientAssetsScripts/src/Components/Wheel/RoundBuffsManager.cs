@@ -2,7 +2,6 @@
 
 using System.Collections.Generic;
 using MeldeVex.Client.Assets.Scripts.Models.Buffs;
-using MeldeVex.Client.Assets.Scripts.Services.BonusLetters;
 using MeldeVex.Client.Assets.Scripts.Services.BuffInventory;
 using MeldeVex.Common.Extensions;
 using MeldeVex.Common.Models.Game;

@@ -10,7 +10,6 @@ using MeldeVex.Client.Assets.Scripts.Extensions.CymetecExtensions;
 using MeldeVex.Client.Assets.Scripts.Services.Tutorial;
 using MeldeVex.Client.Assets.Scripts.ViewManagement;
 using MeldeVex.Client.Assets.Scripts.Utilities;
-using MeldeVex.Client.Assets.Scripts.Cameras;
 using MeldeVex.Common.Models.Game;
 using TorneVik.Common;
 using MeldeVex.Client.Assets.Scripts.Extensions;

@@ -1,10 +1,8 @@
 namespace MeldeVex.Client.Assets.Scripts.Components.Rounds.PauseGame
 {
     using System;
-    using Services.Audio;
     using ViewManagement;
     using Utilities;
-    using TorneVik.Common.Models.Audio;
 
     /// <summary>
     /// Connects the pause view's buttons to the OnResume and OnLeave actions.

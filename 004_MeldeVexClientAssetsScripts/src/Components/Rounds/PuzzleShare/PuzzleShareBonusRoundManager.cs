@@ -4,14 +4,10 @@ using MeldeVex.Client.Assets.Scripts.Components.Audio;
 using MeldeVex.Client.Assets.Scripts.Components.Pat;
 using MeldeVex.Client.Assets.Scripts.Components.PlayerUI;
 using MeldeVex.Client.Assets.Scripts.Components.Rounds.Bonus;
-using MeldeVex.Client.Assets.Scripts.Components.Wheel.MeldeVex.Client.Assets.Scripts.Services.BonusLetters;
 using MeldeVex.Client.Assets.Scripts.Constants;
 using MeldeVex.Client.Assets.Scripts.Services.PuzzleShare;
-using MeldeVex.Client.Assets.Scripts.Services.Settings;
 using MeldeVex.Client.Assets.Scripts.Services.Show;
 using MeldeVex.Client.Assets.Scripts.ViewManagement;
-using MeldeVex.Client.Services.GameTracking;
-using MeldeVex.Common.Models.Api;
 using MeldeVex.Common.Models.Game;
 using TorneVik.Common;
 

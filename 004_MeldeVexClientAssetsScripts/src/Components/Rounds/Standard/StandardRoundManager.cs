@@ -1,10 +1,8 @@
 using MeldeVex.Client.Assets.Scripts.Components.Audio;
 using MeldeVex.Client.Assets.Scripts.Components.Pat;
 using MeldeVex.Client.Assets.Scripts.Constants;
-using MeldeVex.Client.Assets.Scripts.Services.BonusLetters;
 using MeldeVex.Client.Assets.Scripts.Services.PuzzleShare;
 using MeldeVex.Client.Assets.Scripts.Services.Show;
-using MeldeVex.Client.Services.GameTracking;
 using MeldeVex.Common.Models.Game;
 using MeldeVex.Common.Models.Round;
 using TorneVik.Common;

@@ -1,4 +1,3 @@
-using MeldeVex.Client.Assets.Scripts.Exceptions;
 using UnityEngine;
 using System;
 using System.Collections.Generic;

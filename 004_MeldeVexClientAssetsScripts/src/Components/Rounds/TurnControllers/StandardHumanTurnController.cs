@@ -1,30 +1,19 @@
 using MeldeVex.Client.Assets.Scripts.Components.Rounds.GameLogicModules.StandardRound;
 using MeldeVex.Client.Assets.Scripts.Components.Rounds.GameLogicModules.StandardRound.Wedges;
 using MeldeVex.Client.Assets.Scripts.Components.Wheel;
-using MeldeVex.Client.Assets.Scripts.Enums.Common;
 using MeldeVex.Client.Assets.Scripts.Enums.Round;
 using MeldeVex.Client.Assets.Scripts.Extensions;
-using MeldeVex.Client.Assets.Scripts.Managers.Data;
-using MeldeVex.Client.Assets.Scripts.Managers.Rounds;
 using MeldeVex.Client.Assets.Scripts.Services.Analytics;
-using MeldeVex.Client.Assets.Scripts.Services.Data;
 using MeldeVex.Client.Assets.Scripts.Services.Show;
 using MeldeVex.Client.Assets.Scripts.Services.Tutorial;
-using MeldeVex.Client.Assets.Scripts.Systems.FeatureSystems;
 using MeldeVex.Common.Enums;
 using MeldeVex.Common.Models.Game;
 using UnityInput = UnityEngine.Input;
 using MeldeVex.Client.Assets.Scripts.Utilities;
-using MeldeVex.Client.Assets.Scripts.Components.Climb;
-using MeldeVex.Common.Models.PowerUps;
 using MeldeVex.Client.Assets.Scripts.Utilities.MagicMoments;
-using MeldeVex.Client.Assets.Scripts.Boot.Configuration;
 using MeldeVex.Client.Assets.Scripts.Services;
-using MeldeVex.Client.Assets.Scripts.Services.Climb;
-using MeldeVex.Client.Assets.Scripts.Commands.Rounds.StandardRounds.Requests;
 using TorneVik.Common;
 using MeldeVex.Common.Models.Turn;
-using MeldeVex.Client.Assets.Scripts.Systems;
 
 namespace MeldeVex.Client.Assets.Scripts.Components.Rounds.TurnControllers
 {

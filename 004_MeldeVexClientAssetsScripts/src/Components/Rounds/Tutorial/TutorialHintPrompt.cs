@@ -1,9 +1,6 @@
 using System;
 using UnityEngine;
-using MeldeVex.Client.Assets.Scripts.Components.Transitions.WorldTourMenu;
 using MeldeVex.Client.Assets.Scripts.Constants;
-using MeldeVex.Client.Assets.Scripts.Enums.Transitions;
-using DG.Tweening;
 
 namespace MeldeVex.Client.Assets.Scripts.Components.Rounds.Tutorial
 {

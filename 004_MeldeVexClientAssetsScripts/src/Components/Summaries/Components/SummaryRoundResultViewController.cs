@@ -5,10 +5,8 @@ using MeldeVex.Client.Assets.Scripts.ViewManagement;
 using MeldeVex.Client.Assets.Scripts.Extensions;
 using MeldeVex.Client.Assets.Scripts.Extensions.CymetecExtensions;
 using MeldeVex.Client.Assets.Scripts.Components.Analytics.AnalyticModels;
-using MeldeVex.Client.Core;
 using MeldeVex.Common.Enums;
 using MeldeVex.Common.Models.Game;
-using MeldeVex.Common.Models.Game.BuzzInRounds;
 using TorneVik.Common;
 using UnityEngine;
 

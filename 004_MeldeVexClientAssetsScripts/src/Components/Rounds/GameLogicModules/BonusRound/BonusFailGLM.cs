@@ -1,7 +1,6 @@
 using UnityEngine;
 using MeldeVex.Common;
 using MeldeVex.Client.Assets.Scripts.Constants;
-using MeldeVex.Client.Assets.Scripts.Enums.Pat;
 using MeldeVex.Client.Assets.Scripts.Components.Keyboard;
 using MeldeVex.Client.Assets.Scripts.Components.Audio;
 using MeldeVex.Client.Assets.Scripts.Enums.Round;

@@ -8,7 +8,6 @@ using MeldeVex.Client.Assets.Scripts.Configuration;
 using MeldeVex.Client.Assets.Scripts.Services.Tutorial;
 using MeldeVex.Common;
 using MeldeVex.Common.Enums;
-using MeldeVex.Common.Models.Board;
 using MeldeVex.Common.Models.Tutorial;
 using MeldeVex.Client.Assets.Scripts.Components.Rounds.Bonus;
 using MeldeVex.Client.Assets.Scripts.Services.Show;

@@ -80,7 +80,7 @@ namespace MeldeVex.Client.Assets.Scripts.Components.Rounds.GameLogicModules.Stan
                 {
                     // When no tile data comes back the letter is Space, which is tracked as is
                     // and, since Space is not a vowel, is scored by its board count.
-                    var selectedLetter = args.TappedArgs != null ? args.TappedArgs.Letter : Letter.Space;
+                    var selectedLetter = args.TappedArgs != null ? args.TappedArgs.Letter : Letter.None;
                     this.TurnControllerAPI.TrackHintUsed(selectedLetter);
 
                     // Handle money awarding in the hint GLM.  If uncovering a vowel, no money is awarded.

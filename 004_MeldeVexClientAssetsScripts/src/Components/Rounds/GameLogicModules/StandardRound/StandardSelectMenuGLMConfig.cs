@@ -1,14 +1,8 @@
 using MeldeVex.Client.Assets.Scripts.Components.Audio;
 using MeldeVex.Client.Assets.Scripts.Components.Rounds.TurnControllers;
 using MeldeVex.Client.Assets.Scripts.Configuration;
-using MeldeVex.Client.Assets.Scripts.Configuration.Models;
 using MeldeVex.Client.Assets.Scripts.Constants;
-using MeldeVex.Client.Assets.Scripts.Constants.UI;
-using MeldeVex.Client.Assets.Scripts.Dialogs.Dialog_Cards;
-using MeldeVex.Client.Assets.Scripts.Dialogs.Models;
-using MeldeVex.Client.Assets.Scripts.Dialogs.Models.DialogOptions;
 using MeldeVex.Client.Assets.Scripts.Enums;
-using MeldeVex.Client.Assets.Scripts.Enums.Dialog;
 using MeldeVex.Client.Assets.Scripts.Extensions.CymetecExtensions;
 using MeldeVex.Client.Assets.Scripts.Managers;
 using MeldeVex.Client.Assets.Scripts.Services.Tutorial;

@@ -8,7 +8,6 @@ using MeldeVex.Client.Assets.Scripts.Components.Wheel;
 using MeldeVex.Client.Assets.Scripts.Configuration;
 using MeldeVex.Client.Assets.Scripts.Constants;
 using MeldeVex.Client.Assets.Scripts.Enums;
-using MeldeVex.Client.Assets.Scripts.Frontend.Shows.SplitRound1pVs;
 using MeldeVex.Client.Assets.Scripts.Utilities.MagicMoments;
 using MeldeVex.Common;
 using MeldeVex.Common.Enums;

@@ -1,5 +1,4 @@
 using MeldeVex.Client.Assets.Scripts.Components.Audio;
-using MeldeVex.Client.Assets.Scripts.Components.Finish;
 using MeldeVex.Client.Assets.Scripts.Components.Pat;
 using MeldeVex.Client.Assets.Scripts.Components.Rounds.TurnControllers;
 using MeldeVex.Client.Assets.Scripts.Constants;

@@ -6,7 +6,6 @@ namespace MeldeVex.Client.Assets.Scripts.Components.Rounds.GameLogicModules.Stan
     using Common.Enums;
     using Common.Models.Game;
     using Configuration;
-    using EasyFlow.Legacy.Flow;
     using Enums.Round;
     using Extensions.CymetecExtensions;
     using Hints;

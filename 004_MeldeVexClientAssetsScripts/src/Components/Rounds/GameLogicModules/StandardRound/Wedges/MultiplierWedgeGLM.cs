@@ -5,7 +5,6 @@ namespace MeldeVex.Client.Assets.Scripts.Components.Rounds.GameLogicModules.Stan
 {
     using Common.Enums;
     using Common.Models.Game;
-    using EasyFlow.Legacy.Flow;
     using Enums.Round;
 
     /// <summary>

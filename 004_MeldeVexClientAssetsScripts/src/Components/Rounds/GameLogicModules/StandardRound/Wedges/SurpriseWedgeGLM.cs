@@ -3,7 +3,6 @@ using MeldeVex.Client.Assets.Scripts.Components.Rounds.GameLogicModules.Standard
 namespace MeldeVex.Client.Assets.Scripts.Components.Rounds.GameLogicModules.StandardRound.Wedges
 {
     using Components.Pat;
-    using Services.Tick;
     using Utilities.MagicMoments;
 
     /// <summary>

@@ -1,7 +1,7 @@
 using System.Linq;
 using MeldeVex.Client.Assets.Scripts.Components.Ads;
 using MeldeVex.Client.Assets.Scripts.Components.Analytics.AnalyticModels;
-using MeldeVex.Client.Assets.Scripts.Components.Store.ConfirmPurchase.PurchaseInfo;
+using static MeldeVex.Client.Assets.Scripts.Components.Store.ConfirmPurchase.PurchaseInfo;
 using MeldeVex.Client.Assets.Scripts.Configuration;
 using MeldeVex.Client.Assets.Scripts.Contexts.Show;
 using MeldeVex.Client.Assets.Scripts.Enums.Alerts;

@@ -2,7 +2,7 @@ using System;
 using LeanplumSDK;
 using UnityEngine;
 using MeldeVex.Client.Assets.Scripts.Extensions;
-using MeldeVex.Client.Assets.Scripts.Utilities.CoEx;
+using static MeldeVex.Client.Assets.Scripts.Utilities.CoEx;
 using MeldeVex.Client.Assets.Scripts.Utilities.Fader;
 using MeldeVex.Client.Assets.Scripts.ViewManagement;
 using MeldeVex.Common.Models.Tutorial;

@@ -11,7 +11,7 @@ using Cymetec = MeldeVex.Client.Assets.Scripts.Extensions.CymetecExtensions;
 
 using System;
 using Collections = System.Collections.Generic;
-using MeldeVex.Client.Assets.Scripts.ViewManagement.View;
+using static MeldeVex.Client.Assets.Scripts.ViewManagement.View;
 
 namespace MeldeVex.Client.Assets.Scripts.Components.RewardMoments
 {

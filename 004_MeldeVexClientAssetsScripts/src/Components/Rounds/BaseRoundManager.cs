@@ -1312,6 +1312,16 @@ namespace MeldeVex.Client.Assets.Scripts.Components.Rounds
 
 		#region Hint
 
+		/// <summary>
+		/// A hint that has been paid for (or is free in the tutorial): the round model counts it,
+		/// then every tile of the tapped letter is revealed, starting with the tapped tile.
+		/// </summary>
+		private void ApplyHint(BoardTileTappedArgs args, int reward, Action onComplete)
+		{
+			HintUsed(args.Letter);
+			RevealHintLetters(args.Letter, args.TileIndex, reward, onComplete);
+		}
+
 		public virtual void RevealHintLetters(Letter letter, int firstTile, int reward, Action onComplete = null)
 		{
 			int count = CheckForLetterOrVowel(letter);

@@ -14,7 +14,7 @@ using MeldeVex.Client.Assets.Scripts.Components.Pat;
 using MeldeVex.Client.Assets.Scripts.Components.PrizeReveal;
 using MeldeVex.Client.Assets.Scripts.Components.Rounds.Standard;
 using MeldeVex.Client.Assets.Scripts.Components.Rounds.TurnControllers;
-using MeldeVex.Client.Assets.Scripts.Components.Store.ConfirmPurchase.PurchaseInfo;
+using static MeldeVex.Client.Assets.Scripts.Components.Store.ConfirmPurchase.PurchaseInfo;
 using MeldeVex.Client.Assets.Scripts.Components.Wheel;
 using MeldeVex.Client.Assets.Scripts.Configuration;
 using MeldeVex.Client.Assets.Scripts.Constants;

@@ -133,7 +133,7 @@ namespace MeldeVex.Client.Assets.Scripts.Components.Rounds.GameLogicModules.Bonu
                 hideBonusLetterLockout,
                 true,
                 false,
-                RoundConstants.FreeVowelBonusLetter,
+                GameSettings.Bonus.FreeVowels[0],
                 RoundManagerAPI.BoardManager.GuessedLetters().ToList());
 
             RoundManagerAPI.KeyboardManager.ConfigureForSpec(spec);

@@ -2,7 +2,6 @@ using System;
 using LeanplumSDK;
 using UnityEngine;
 using MeldeVex.Client.Assets.Scripts.Extensions;
-using static MeldeVex.Client.Assets.Scripts.Utilities.CoEx;
 using MeldeVex.Client.Assets.Scripts.Utilities.Fader;
 using MeldeVex.Client.Assets.Scripts.ViewManagement;
 using MeldeVex.Common.Models.Tutorial;

@@ -11,7 +11,6 @@ using MeldeVex.Client.Assets.Scripts.Components.PlayerUI;
 using MeldeVex.Client.Assets.Scripts.Components.QuickSolveBonus;
 using MeldeVex.Client.Assets.Scripts.Extensions.CymetecExtensions;
 using MeldeVex.Client.Assets.Scripts.Services.Tutorial;
-using static MeldeVex.Client.Assets.Scripts.Utilities.CoEx;
 using MeldeVex.Client.Assets.Scripts.ViewManagement;
 using TorneVik.Common;
 

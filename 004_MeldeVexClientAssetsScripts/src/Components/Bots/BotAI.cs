@@ -46,7 +46,7 @@ namespace MeldeVex.Client.Assets.Scripts.Components.Bots
         private BotTurnViewController BotTurnVC => RoundManagerAPI.RoundUIManager.BotTurnVC;
         private Show Show => ShowService.Instance.CurrentShow.Show;
         private Player Bot => Round.RoundPlayers.Find(p => p.UserId == BotModel.PlayerId);
-        private Wheel CurrentWheel => RoundManagerAPI.WheelManager.CurrentWheel;
+        private MeldeVex.Common.Models.Game.Wheel CurrentWheel => RoundManagerAPI.WheelManager.CurrentWheel;
         private Player ShowBot => Show.Players.Find(p => p.UserId == BotModel.PlayerId);
         private BotRoundModel BotModel => RoundManagerAPI.CurrentBotModel;
         private HashSet<Letter> ConsumedVowels => RoundManagerAPI.BoardManager.GuessedVowels();

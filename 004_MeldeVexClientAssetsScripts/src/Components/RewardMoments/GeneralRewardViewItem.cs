@@ -12,7 +12,6 @@ using MeldeVex.Client.Assets.Scripts.Utilities.Animatics;
 using System;
 using Collections = System.Collections.Generic;
 
-using Staging = MeldeVex.Client.Assets.Scripts.Constants.Staging;
 using UISettings = MeldeVex.Client.Assets.Scripts.Constants.UISettings;
 using MeldeVex.Common.Models.Game;
 using MeldeVex.Common.Models.Locations;

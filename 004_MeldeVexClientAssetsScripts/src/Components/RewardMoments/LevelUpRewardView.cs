@@ -10,10 +10,8 @@ using MeldeVex.Common.Models.Game;
 using MeldeVex.Common.Models.Locations;
 
 
-using Config = MeldeVex.Client.Assets.Scripts.Services.FeatureConfig.FeatureConfig;
 using Cymetec = MeldeVex.Client.Assets.Scripts.Extensions.CymetecExtensions;
 using Anim = MeldeVex.Client.Assets.Scripts.Effects;
-using Sounds = MeldeVex.Client.Assets.Scripts.Constants.Sounds;
 using UISettings = MeldeVex.Client.Assets.Scripts.Constants.UISettings;
 using System;
 using Collections = System.Collections.Generic;
@@ -87,7 +85,7 @@ namespace MeldeVex.Client.Assets.Scripts.Components.RewardMoments
 
             CoEx.WaitAndCallback(this, 0.5f, () => {
 
-                AnimateLevelUp( () => {
+                CountUpLevel( () => {
                  
                     _continueButton.SafeActivate();
                     _continueButtonAnimation.Play(collector.AddCallback());

@@ -3,7 +3,6 @@ using MeldeVex.Client.Assets.Scripts.Effects;
 using MeldeVex.Client.Assets.Scripts.Extensions.NGUIExtensions;
 using MeldeVex.Client.Assets.Scripts.Models.Commodities;
 using MeldeVex.Client.Assets.Scripts.Utilities.Animatics;
-using Sounds = MeldeVex.Client.Assets.Scripts.Constants.Sounds;
 using Cymetec = MeldeVex.Client.Assets.Scripts.Extensions.CymetecExtensions;
 using UISettings = MeldeVex.Client.Assets.Scripts.Constants.UISettings;
 

@@ -127,7 +127,7 @@ namespace MeldeVex.Client.Assets.Scripts.Components.Rounds
             }
         }
 
-        protected override void DowngradeWheel(Wheel wheel)
+        protected override void DowngradeWheel(MeldeVex.Common.Models.Game.Wheel wheel)
         {
             wheel.DowngradeFutureStandardRoundSlices();
         }

@@ -158,11 +158,11 @@ namespace MeldeVex.Client.Assets.Scripts.Components.Wheel
 
             // Simulated (quick) spins always animate; forceAnimation can make a real spin animate
             // too. Special wedges use the verbose animation.
-            AnimateLandedOnSlice(result.OriginalSlice, result.SubSliceIndex, () =>
+            WheelVC.AnimateLandedOnSlice(result.OriginalSlice, result.SubSliceIndex, () =>
             {
                 HideWheel();
                 onComplete.SafeCall();
-            }, result.ReplacementSlice, replacementAnimationStarted, result.Simulated || forceAnimation, isSpecialWedge ? Constants.WheelSettings.Slice.SliceAnimationType.Verbose : Constants.WheelSettings.Slice.SliceAnimationType.Compact);
+            }, result.ReplacementSlice, replacementAnimationStarted, result.Simulated || forceAnimation, isSpecialWedge ? Constants.WheelSettings.Slice.SliceAnimationType.Exciting : Constants.WheelSettings.Slice.SliceAnimationType.QuickSpin);
         }
         #endregion
 

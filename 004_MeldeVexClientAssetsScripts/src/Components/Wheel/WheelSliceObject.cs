@@ -183,7 +183,7 @@ namespace MeldeVex.Client.Assets.Scripts.Components.Wheel
         public void AnimateLanded(Action callback,
                                   Action replacementAnimationStarted,
                                   Slice surpriseSlice = null,
-                                  WheelSettings.Slice.SliceAnimationType animType = WheelSettings.Slice.SliceAnimationType.Normal)
+                                  WheelSettings.Slice.SliceAnimationType animType = WheelSettings.Slice.SliceAnimationType.Exciting)
         {
             AnimateLanded(Slice, callback, replacementAnimationStarted, surpriseSlice, animType);
         }
@@ -192,7 +192,7 @@ namespace MeldeVex.Client.Assets.Scripts.Components.Wheel
                                   Action callback,
                                   Action replacementAnimationStarted,
                                   Slice replacementSlice = null,
-                                  WheelSettings.Slice.SliceAnimationType animType = WheelSettings.Slice.SliceAnimationType.Normal)
+                                  WheelSettings.Slice.SliceAnimationType animType = WheelSettings.Slice.SliceAnimationType.Exciting)
         {
             var sliceObject = Factory.GetWheelSliceObject(slice, replacementSlice, false);
             AnimateLanded(sliceObject, slice, callback, animType, replacementAnimationStarted);

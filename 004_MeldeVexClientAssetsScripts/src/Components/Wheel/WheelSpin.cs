@@ -25,7 +25,7 @@ namespace MeldeVex.Client.Assets.Scripts.Components.Wheel
 
         public const float DramaticMaxRangeFactor = .12f;
 
-        public WheelSpin(float startAngle, float startSpeed, SpinSpeedType spinSpeedType = SpinSpeedType.Medium, NearMissEffect nearMissEffect = NearMissEffect.None)
+        public WheelSpin(float startAngle, float startSpeed, SpinSpeedType spinSpeedType = SpinSpeedType.Medium, NearMissEffect nearMissEffect = NearMissEffect.NoEffect)
         {
             _startAngle = startAngle;
             _startSpeed = startSpeed;
@@ -109,7 +109,7 @@ namespace MeldeVex.Client.Assets.Scripts.Components.Wheel
                                         float unsignedMinDistance = 0f,
                                         SpinSpeedType spinSpeedType = SpinSpeedType.Medium,
                                         SpinDirection direction = SpinDirection.Clockwise,
-                                        NearMissEffect nearMissEffect = NearMissEffect.None)
+                                        NearMissEffect nearMissEffect = NearMissEffect.NoEffect)
         {
             unsignedMinDistance = Mathf.Abs(unsignedMinDistance);
 

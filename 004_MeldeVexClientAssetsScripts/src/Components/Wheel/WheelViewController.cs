@@ -189,7 +189,7 @@ namespace MeldeVex.Client.Assets.Scripts.Components.Wheel {
         /// When forceAnimation is false, no animation runs and onComplete is called at once. The
         /// wheel view is hidden as soon as a forced slice animation begins.
         /// </summary>
-        public void AnimateLandedOnSlice(Slice landedSlice, int? subSliceIndex = null, Action onComplete = null, Slice replacementSlice = null, Action replacementAnimationStarted = null, bool forceAnimation = false, WheelSettings.Slice.SliceAnimationType animType = WheelSettings.Slice.SliceAnimationType.Bounce) {
+        public void AnimateLandedOnSlice(Slice landedSlice, int? subSliceIndex = null, Action onComplete = null, Slice replacementSlice = null, Action replacementAnimationStarted = null, bool forceAnimation = false, WheelSettings.Slice.SliceAnimationType animType = WheelSettings.Slice.SliceAnimationType.Exciting) {
             int index = Wheel.GetSliceIndex(landedSlice);
             if(forceAnimation) {
                 SliceAnimationStarted.InvokeIfNotNull(this);

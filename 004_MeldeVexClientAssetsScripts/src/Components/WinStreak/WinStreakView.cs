@@ -225,6 +225,33 @@ namespace MeldeVex.Client.Assets.Scripts.Components.WinStreak
             StartCoroutine(Co_ResetProgress(resetToIndex, onComplete));
         }
 
+        /// <summary>
+        /// The streak-lost animation plays first. Then the cells drain one at a time, from the cell
+        /// that was in progress down to resetToIndex, and the cell at resetToIndex becomes the one
+        /// in progress. For example, a streak of 4 reset to 2 drains cells 4, 3 and 2.
+        /// </summary>
+        private IEnumerator Co_ResetProgress(int resetToIndex, Action onComplete = null)
+        {
+            MagicMomentManager.Dispatch(MagicMomentType.WinStreakProgressLost);
+
+            if (_winStreakLostAnimation != null)
+            {
+                yield return this.YieldForCallback(done => _winStreakLostAnimation.Play(done));
+            }
+
+            for (var i = Math.Min(CurrentStreak, WinStreakMeterCells.Count - 1); i >= resetToIndex; --i)
+            {
+                var cell = WinStreakMeterCells[i];
+                yield return this.YieldForCallback(done => cell.UpdateProgressBar(0f, done));
+            }
+
+            CurrentStreak = resetToIndex;
+            if (WinStreakMeterCells.HasIndex(resetToIndex))
+                WinStreakMeterCells[resetToIndex].State = WinStreakMeterCell.WinStreakCellState.InProgress;
+
+            onComplete.SafeCall();
+        }
+
         private void RemoveWinStreakCells()
         {
             WinStreakMeterCells.Clear();

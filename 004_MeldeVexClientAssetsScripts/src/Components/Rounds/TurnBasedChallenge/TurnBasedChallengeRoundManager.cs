@@ -24,7 +24,6 @@ using MeldeVex.Client.Assets.Scripts.Contexts.Show;
 using MeldeVex.Client.Assets.Scripts.Contexts;
 using MeldeVex.Client.Assets.Scripts.Components.Bots;
 using MeldeVex.Client.Assets.Scripts.Models;
-using KeyRepoKeys = MeldeVex.Client.Assets.Scripts.Services.KeyRepo.Keys;
 
 namespace MeldeVex.Client.Assets.Scripts.Components.Rounds.TurnBasedChallenge
 {

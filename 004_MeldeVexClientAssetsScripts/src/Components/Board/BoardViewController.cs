@@ -202,7 +202,7 @@ namespace MeldeVex.Client.Assets.Scripts.Components.Board
         internal Vector3 SetupHintTutorialTileSelection()
         {
             // Assumes selection is off, since this step is what turns it on.
-            ZallaVanDebug.Assert(!TileSelectionAllowed, "Tile selection allowed before hint tutorial even started? There's something wrong with the tutorial logic.");
+            WoFDebug.Assert(!TileSelectionAllowed, "Tile selection allowed before hint tutorial even started? There's something wrong with the tutorial logic.");
             
             var boardView = GetView<BoardView>();
             var result = boardView.SetupHintTutorialTileSelection();

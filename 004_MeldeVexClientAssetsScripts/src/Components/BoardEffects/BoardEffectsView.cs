@@ -122,7 +122,7 @@ namespace MeldeVex.Client.Assets.Scripts.Components.BoardEffects
             if (state == null)
             {
                 // An unknown name logs a warning and leaves the current look unchanged.
-                ZallaVanDebug.LogWarning("Couldn't find state with name: " + stateName, gameObject);
+                WoFDebug.LogWarning("Couldn't find state with name: " + stateName, gameObject);
                 return;
             }
             ApplyBoardEffectState(state);

@@ -64,6 +64,14 @@ namespace MeldeVex.Client.Assets.Scripts.Components.PlayerUI
             playerVC.transform.parent = PlayerViewMarkerTransform;
         }
 
+        /// <summary>
+        /// The frame picks its clip from mode and index alone; isLast and count are not needed here.
+        /// </summary>
+        public void PlayIntroAnimation(DisplayMode mode, int index, bool isLast, int count = 0, Action onComplete = null)
+        {
+            GetView<RoundPlayerFrameUIView>().PlayIntroAnimation(mode, index, onComplete);
+        }
+
         public void UpdateScore(int score)
         {
             // Scores can arrive before the view has loaded, so the update waits until it exists.

@@ -792,7 +792,7 @@ namespace MeldeVex.Client.Assets.Scripts.Components.Board
         private BoardTile CreateAutoDisplayedWhiteBoardTile(char character, Vector3 localPos, bool startAsWhite)
         {
             var bt = CreateBoardTile(localPos, startAsWhite);
-            bt.Letter = Letter.Space;
+            bt.Letter = Letter.None;
             bt.SetBoardTileText(character.ToString());
             bt.IsLetterVisible = true;
 

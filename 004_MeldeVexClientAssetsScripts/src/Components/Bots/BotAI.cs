@@ -309,7 +309,7 @@ namespace MeldeVex.Client.Assets.Scripts.Components.Bots
             }
             else
             {
-                slice = CurrentWheel.GetRandomSliceOfType(SliceType.Normal);
+                slice = CurrentWheel.GetRandomSliceOfType(SliceType.Money);
             }
 
             // Fallback when the preferred pick returns null: draw slices at random without
@@ -322,7 +322,7 @@ namespace MeldeVex.Client.Assets.Scripts.Components.Bots
                     int randomIndex = UnityEngine.Random.Range(0, randomPool.Count);
                     slice = randomPool[randomIndex];
                     randomPool.RemoveAt(randomIndex);
-                    if (slice.Type == SliceType.Normal && !slice.IsBadWedge)
+                    if (slice.Type == SliceType.Money && !slice.IsBadWedge)
                         break;
                 } while (randomPool.Count > 0);
 
@@ -330,7 +330,7 @@ namespace MeldeVex.Client.Assets.Scripts.Components.Bots
                 // unacceptable there is no usable slice on the wheel.
                 if (randomPool.Count == 0)
                 {
-                    if (slice.Type != SliceType.Normal || (slice.Type == SliceType.Normal && slice.IsBadWedge))
+                    if (slice.Type != SliceType.Money || (slice.Type == SliceType.Money && slice.IsBadWedge))
                         WoFDebug.ThrowException("Could not find acceptable slice on wheel!");
                 }
             }
@@ -598,7 +598,7 @@ namespace MeldeVex.Client.Assets.Scripts.Components.Bots
         Letter ChooseTutorialLetter(int fromIndex, bool allowVowels)
         {
             // Default term to space
-            Letter nextGuess = Letter.Space;
+            Letter nextGuess = Letter.None;
 
             for (int i = fromIndex; i < CurrentTutorialGuessList.Length; i++)
             {
@@ -789,7 +789,7 @@ namespace MeldeVex.Client.Assets.Scripts.Components.Bots
             RoundManagerAPI.WheelManager.SetWheelToSlice(slice);
 
             TurnControllerAPI.TrackWheelSpin(slice.Type, slice.Amount);
-            if (slice.Type == SliceType.Normal)
+            if (slice.Type == SliceType.Money)
             {
                 var guess = ChooseConsonant(sargs.GoodConsonant, sargs.RequestMultiLetter, sargs.RequestCommon, sargs.PrioritizeFrequency);
                 BotModel.WillSpinGood(guess.GoodGuess);

@@ -187,7 +187,7 @@ namespace MeldeVex.Client.Assets.Scripts.Components.Bots
             // Bankrupt and LoseTurn get their own animations, and every other slice type uses the
             // generic wedge animation.
             var wedgeAnim = slice.Type == SliceType.Bankrupt ? _bankruptAnim :
-                            slice.Type == SliceType.LoseTurn ? _loseTurnAnim :
+                            slice.Type == SliceType.LoseATurn ? _loseTurnAnim :
                             _wedgeAnim;
 
             if (show)

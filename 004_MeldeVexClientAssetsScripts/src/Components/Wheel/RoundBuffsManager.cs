@@ -91,10 +91,10 @@ namespace MeldeVex.Client.Assets.Scripts.Components.Wheel
         {
             // Only Cash, MysteryCash and Mystery slices can be protected; a Mystery slice is
             // looked up as Cash protection.
-            if (!AreBuffsAllowed || !type.EqualsAny(SliceType.Cash, SliceType.MysteryCash, SliceType.Mystery))
+            if (!AreBuffsAllowed || !type.EqualsAny(SliceType.Money, SliceType.MysteryCash, SliceType.Mystery))
                 return false;
 
-            WedgeProtection buff = FindBuff<WedgeProtection>("WedgeProtection", type == SliceType.Mystery ? SliceType.Cash : type);
+            WedgeProtection buff = FindBuff<WedgeProtection>("WedgeProtection", type == SliceType.Mystery ? SliceType.Money : type);
             return buff != null;
         }
 
@@ -118,7 +118,7 @@ namespace MeldeVex.Client.Assets.Scripts.Components.Wheel
                     continue;
 
                 WedgeBonusBase bonusCommodity = commodity as WedgeBonusBase;
-                if (bonusCommodity != null && sliceAmount.HasValue && bonusCommodity.SliceType == SliceType.Cash)
+                if (bonusCommodity != null && sliceAmount.HasValue && bonusCommodity.SliceType == SliceType.Money)
                 {
                     if (bonusCommodity.SliceAmount != sliceAmount.Value)
                         continue;

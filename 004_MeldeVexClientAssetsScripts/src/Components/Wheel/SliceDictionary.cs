@@ -44,22 +44,22 @@ namespace MeldeVex.Client.Assets.Scripts.Components.Wheel
         public void SetSliceDefinitionCollection(SliceDefinitionCollection collection)
 		{
 			AddSliceDefinition(collection.Bankrupt  , SliceType.Bankrupt);
-			AddSliceDefinition(collection.Bronze    , SliceType.Bronze);
-			AddSliceDefinition(collection.Gold      , SliceType.Gold);
-			AddSliceDefinition(collection.LoseTurn  , SliceType.LoseTurn);
+			AddSliceDefinition(collection.Bronze    , SliceType.BronzeEnvelope);
+			AddSliceDefinition(collection.Gold      , SliceType.GoldEnvelope);
+			AddSliceDefinition(collection.LoseTurn  , SliceType.LoseATurn);
 			AddSliceDefinition(collection.Prize     , SliceType.Prize);
-			AddSliceDefinition(collection.Silver    , SliceType.Silver);
+			AddSliceDefinition(collection.Silver    , SliceType.SilverEnvelope);
 			AddSliceDefinition(collection.Money     , SliceType.Money);
 			AddSliceDefinition(collection.FreePlay  , SliceType.FreePlay);
 			AddSliceDefinition(collection.Multiplier, SliceType.Multiplier);
 			AddSliceDefinition(collection.ThreeInOne, SliceType.ThreeInOne);
             AddSliceDefinition(collection.Surprise  , SliceType.Surprise);
-            AddSliceDefinition(collection.BrassLeague  , SliceType.BrassLeagueWedge);
-            AddSliceDefinition(collection.BronzeLeague  , SliceType.BronzeLeagueWedge);
-            AddSliceDefinition(collection.SilverLeague  , SliceType.SilverLeagueWedge);
-            AddSliceDefinition(collection.GoldLeague  , SliceType.GoldLeagueWedge);
-            AddSliceDefinition(collection.PlatinumLeague, SliceType.PlatinumLeagueWedge);
-            AddSliceDefinition(collection.DiamondLeague, SliceType.DiamondLeagueWedge);
+            AddSliceDefinition(collection.BrassLeague  , SliceType.BrassLeague);
+            AddSliceDefinition(collection.BronzeLeague  , SliceType.BronzeLeague);
+            AddSliceDefinition(collection.SilverLeague  , SliceType.SilverLeague);
+            AddSliceDefinition(collection.GoldLeague  , SliceType.GoldLeague);
+            AddSliceDefinition(collection.PlatinumLeague, SliceType.PlatinumLeague);
+            AddSliceDefinition(collection.DiamondLeague, SliceType.DiamondLeague);
         }
 
 		public void AddSliceDefinition(SliceDefinition slice, SliceType type)

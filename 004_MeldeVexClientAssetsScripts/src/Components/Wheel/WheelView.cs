@@ -802,7 +802,7 @@ namespace MeldeVex.Client.Assets.Scripts.Components.Wheel
 			var distanceToSlowDownRange = endAngle - slowDownRange*sign;
 
 			//adjust endAngle if this is a near miss correction spin, so angle calculation starts slowing down earlier
-			if(wheelSpin.WheelNearMissEffect == global::MeldeVex.Common.Models.Game.NearMissEffect.MissesNextEnd)
+			if(wheelSpin.WheelNearMissEffect == global::MeldeVex.Common.Models.Game.NearMissEffect.BarelyMissesNextWedge)
 			{
 				var missPortionAngle = anglePerPeg*MissesNextEndAnglePhysicsAdjustFactor; //portion of peg that needs "overspinning" to land where a regular spin would land, affects slot it physically lands on
 
@@ -818,13 +818,13 @@ namespace MeldeVex.Client.Assets.Scripts.Components.Wheel
 				// yielding, so pausing never ends the spin early.
 				if(!IsPaused)
 				{
-					angle = wheelSpin.WheelNearMissEffect == MeldeVex.Common.Models.Game.NearMissEffect.None
+					angle = wheelSpin.WheelNearMissEffect == MeldeVex.Common.Models.Game.NearMissEffect.NoEffect
 						? EasingCurve.CubicEaseOut(t, startAngle, endAngle - startAngle, endTime)
 						: EasingCurve.ExpoEaseOut(t, startAngle, endAngle - startAngle, endTime);
 					SetAngle(angle);
 
 					//determine if at end of wheel spin and near miss responses are needed
-					if(System.Math.Abs(endAngle - angle) < slowDownRange && !InSlowDownRange && wheelSpin.WheelNearMissEffect != global::MeldeVex.Common.Models.Game.NearMissEffect.None)
+					if(System.Math.Abs(endAngle - angle) < slowDownRange && !InSlowDownRange && wheelSpin.WheelNearMissEffect != global::MeldeVex.Common.Models.Game.NearMissEffect.NoEffect)
 					{
 						InSlowDownRange = true;
 					}

@@ -33,18 +33,18 @@ namespace MeldeVex.Client.Assets.Scripts.Components.Rounds.TurnControllers
       // RequestWedgeModuleTransition. All six league slices share one handler.
       WedgeModuleTransitionFactory = new Dictionary<SliceType, System.Action<WheelSpinResult>>()
       {
-        { SliceType.Cash, (spinResult) => base.RequestModuleTransition<MoneyWedgeGLM, WheelSpinResult>(spinResult) },
+        { SliceType.Money, (spinResult) => base.RequestModuleTransition<MoneyWedgeGLM, WheelSpinResult>(spinResult) },
         { SliceType.Bankrupt, (spinResult) => base.RequestModuleTransition<BankruptWedgeGLM, WheelSpinResult>(spinResult) },
-        { SliceType.LoseTurn, (spinResult) => base.RequestModuleTransition<LoseATurnWedgeGLM, WheelSpinResult>(spinResult) },
+        { SliceType.LoseATurn, (spinResult) => base.RequestModuleTransition<LoseATurnWedgeGLM, WheelSpinResult>(spinResult) },
         { SliceType.FreePlay, (spinResult) => base.RequestModuleTransition<FreePlayWedgeGLM, WheelSpinResult>(spinResult) },
         { SliceType.Multiplier, (spinResult) => base.RequestModuleTransition<MultiplierWedgeGLM, WheelSpinResult>(spinResult) },
-        { SliceType.Secret, (spinResult) => base.RequestModuleTransition<PrizeWedgeGLM, WheelSpinResult>(spinResult) },
-        { SliceType.League1, RequestLeagueWedgeModuleTransition },
-        { SliceType.League2, RequestLeagueWedgeModuleTransition },
-        { SliceType.League3, RequestLeagueWedgeModuleTransition },
-        { SliceType.League4, RequestLeagueWedgeModuleTransition },
-        { SliceType.League5, RequestLeagueWedgeModuleTransition },
-        { SliceType.League6, RequestLeagueWedgeModuleTransition }
+        { SliceType.Prize, (spinResult) => base.RequestModuleTransition<PrizeWedgeGLM, WheelSpinResult>(spinResult) },
+        { SliceType.BrassLeague, RequestLeagueWedgeModuleTransition },
+        { SliceType.BronzeLeague, RequestLeagueWedgeModuleTransition },
+        { SliceType.SilverLeague, RequestLeagueWedgeModuleTransition },
+        { SliceType.GoldLeague, RequestLeagueWedgeModuleTransition },
+        { SliceType.PlatinumLeague, RequestLeagueWedgeModuleTransition },
+        { SliceType.DiamondLeague, RequestLeagueWedgeModuleTransition }
       };
     }
 
@@ -216,10 +216,10 @@ namespace MeldeVex.Client.Assets.Scripts.Components.Rounds.TurnControllers
         case SliceType.Bankrupt:
           UpdateEventRecordIfHuman( StandardRoundEvent.Bankrupt );
           break;
-        case SliceType.LoseTurn:
+        case SliceType.LoseATurn:
           UpdateEventRecordIfHuman( StandardRoundEvent.TurnLoss );
           break;
-        case SliceType.Secret:
+        case SliceType.Prize:
           UpdateEventRecordIfHuman( StandardRoundEvent.StandardRoundPrizeWedgeLanded );
           break;
       }

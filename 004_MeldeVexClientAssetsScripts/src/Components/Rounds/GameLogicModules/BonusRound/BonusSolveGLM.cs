@@ -124,7 +124,7 @@ namespace MeldeVex.Client.Assets.Scripts.Components.Rounds.GameLogicModules.Bonu
 				1, 0f,
 				"Are you sure you want to forfeit the Bonus Round?", howManyHintsMessage,
 				true, true, false, true,
-				Letter.Space, RoundManagerAPI.BoardManager.GuessedLetters().ToList());
+				Letter.None, RoundManagerAPI.BoardManager.GuessedLetters().ToList());
 
             RoundManagerAPI.KeyboardManager.ConfigureForSpec(spec);
         }
@@ -153,7 +153,7 @@ namespace MeldeVex.Client.Assets.Scripts.Components.Rounds.GameLogicModules.Bonu
 						1, 0.5f,
 						"Are you sure you want to pass your turn?", null,
 						true, false, false, true,
-						Letter.Space, null
+						Letter.None, null
 					);
 					RoundManagerAPI.KeyboardManager.ConfigureForSpec(passSpec);
                     break;

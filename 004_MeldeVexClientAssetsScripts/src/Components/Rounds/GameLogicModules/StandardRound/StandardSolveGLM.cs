@@ -127,7 +127,7 @@ namespace MeldeVex.Client.Assets.Scripts.Components.Rounds.GameLogicModules.Stan
                 true,
                 false,
                 true,
-                Letter.NONE,
+                Letter.None,
                 RoundManagerAPI.BoardManager.GuessedLetters().ToList());
             RoundManagerAPI.KeyboardManager.ConfigureForSpec(spec);
         }

@@ -88,8 +88,8 @@ namespace MeldeVex.Client.Assets.Scripts.Components.PlayerHeader
                 // The hardware back key follows the back button's isEnabled flag, which
                 // SetButtonState sets from the requested state.
                 return (_backButton.isEnabled)
-                    ? HardwareBackButtonSupport.NavigateBack
-                    : HardwareBackButtonSupport.NoResponse;
+                    ? HardwareBackButtonSupport.Respond
+                    : HardwareBackButtonSupport.Ignore;
             }
         }
 

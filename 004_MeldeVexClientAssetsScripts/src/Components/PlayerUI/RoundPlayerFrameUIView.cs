@@ -169,7 +169,7 @@ namespace MeldeVex.Client.Assets.Scripts.Components.PlayerUI
                 _displayedScore = value;
                 // The stored value may go negative, but the label never shows less than zero.
                 int displayedValue = Mathf.Max(0, value);
-                CurrencySymbolType symbolType = (this.FooterMode == FooterMode.Social) ? CurrencySymbolType.UseMLNameInsteadOfCoin : CurrencySymbolType.UseCoin;
+                CurrencySymbolType symbolType = (this.FooterMode == FooterMode.Social) ? CurrencySymbolType.H2HCurrency : CurrencySymbolType.DollarSign;
                 _scoreLbl.SafeSetText(displayedValue.CurrencyFormat(DecimalExtensions.CurrencyFormatLength.Medium, symbolType, true, 2, false, true, _scoreLbl));
                 // The score turns to the decrease color while the displayed value is above the
                 // target, which means it is counting down.

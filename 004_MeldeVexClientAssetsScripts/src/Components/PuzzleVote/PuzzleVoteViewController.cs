@@ -55,12 +55,12 @@ namespace MeldeVex.Client.Assets.Scripts.Components.PuzzleVote
 
         private void VoteDownButtonPressedHandler(object sender, EventArgs e)
         {
-            CurrentVoteType = PuzzleVoteType.Down;
+            CurrentVoteType = PuzzleVoteType.ThumbDown;
         }
 
         private void VoteUpButtonPressedHandler(object sender, EventArgs e)
         {
-            CurrentVoteType = PuzzleVoteType.Up;
+            CurrentVoteType = PuzzleVoteType.ThumbUp;
         }
         #endregion
     }

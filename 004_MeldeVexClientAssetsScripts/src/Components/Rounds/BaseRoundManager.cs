@@ -401,7 +401,7 @@ namespace MeldeVex.Client.Assets.Scripts.Components.Rounds
 		protected void NotifyMagicMomentRoundEnd(bool playerWon)
 		{
 			MagicMomentManager.Dispatch(MagicMomentType.RoundEnd);
-			MagicMomentManager.Dispatch(playerWon ? MagicMomentType.RoundsWon : MagicMomentType.RoundsLost);
+			MagicMomentManager.Dispatch(playerWon ? MagicMomentType.RoundWin : MagicMomentType.RoundLoss);
 		}
 
 		private void AddEndRoundAnalyticInfoToShow()

@@ -32,7 +32,7 @@ namespace MeldeVex.Client.Assets.Scripts.Components.VowelKeyboard
         {
             // The hardware back button is forwarded only while the on-screen back button is
             // enabled; otherwise it is absorbed.
-            get { return IsBackButtonEnabled ? View.HardwareBackButtonSupport.Forward : View.HardwareBackButtonSupport.Absorb; }
+            get { return IsBackButtonEnabled ? View.HardwareBackButtonSupport.Respond : View.HardwareBackButtonSupport.Absorb; }
         }
 
         public override bool BlockInputWhileAnimating

@@ -240,8 +240,8 @@ namespace MeldeVex.Client.Assets.Scripts.Components.Wheel
         private float WheelAnglePerPeg { get { return _wheelView.IsStandardWheel ? WheelSettings.StandardRoundAnglePerPeg 
                                                                                  : WheelSettings.BonusRoundAnglePerPeg; } }
 
-        private int WheelNumPegs { get { return _wheelView.IsStandardWheel ? WheelSettings.StandardRound72Segments.SegmentCount
-                                                                           : WheelSettings.BonusRound48Segments.SegmentCount; } }
+        private int WheelNumPegs { get { return _wheelView.IsStandardWheel ? WheelSettings.StandardRoundNumPegs
+                                                                           : WheelSettings.BonusRoundNumPegs; } }
 
         // Note: This is a MASSIVE number; the peg WOULD be inside the wheel, but we get around this by measuring these points from
         // the left and right most regions of the wheel, not from the center.

@@ -158,7 +158,7 @@ namespace MeldeVex.Client.Assets.Scripts.Components.Rounds.TurnControllers
     }
 
     public override bool HasBoughtVowelThisTurn() {
-      return CurrentTurn.TurnActions.Any( ta => ta.Type == TurnActionType.Buy );
+      return CurrentTurn.TurnActions.Any( ta => ta.Type == TurnActionType.BuyVowel );
     }
 
     public override bool PlayerCanSpin {

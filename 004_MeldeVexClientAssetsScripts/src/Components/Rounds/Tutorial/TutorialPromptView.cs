@@ -361,7 +361,7 @@ namespace MeldeVex.Client.Assets.Scripts.Components.Rounds.Tutorial
         public override HardwareBackButtonSupport HardwareBackButtonResponse
         {
             // A tap-to-close prompt always absorbs back, even when the model disabled absorption.
-            get { return (AbsorbHardwareBackButton || IsTapToClose) ? HardwareBackButtonSupport.Absorb : HardwareBackButtonSupport.Proceed; }
+            get { return (AbsorbHardwareBackButton || IsTapToClose) ? HardwareBackButtonSupport.Absorb : HardwareBackButtonSupport.Ignore; }
         }
 
         internal void Init()

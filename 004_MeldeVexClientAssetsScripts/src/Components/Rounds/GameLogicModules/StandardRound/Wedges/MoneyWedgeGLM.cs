@@ -16,7 +16,7 @@ namespace MeldeVex.Client.Assets.Scripts.Components.Rounds.GameLogicModules.Stan
         {
             get
             {
-                return HasPrizeBuff ? RoundPrizeType.SpecialOffer : RoundPrizeType.None;
+                return HasPrizeBuff ? RoundPrizeType.Buff : RoundPrizeType.None;
             }
         }
 

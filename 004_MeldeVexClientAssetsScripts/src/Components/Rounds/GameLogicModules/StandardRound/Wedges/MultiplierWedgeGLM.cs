@@ -25,7 +25,7 @@ namespace MeldeVex.Client.Assets.Scripts.Components.Rounds.GameLogicModules.Stan
         {
             get
             {
-                return HasPrizeBuff ? RoundPrizeType.SpecialOffer : RoundPrizeType.None;
+                return HasPrizeBuff ? RoundPrizeType.Buff : RoundPrizeType.None;
             }
         }
 

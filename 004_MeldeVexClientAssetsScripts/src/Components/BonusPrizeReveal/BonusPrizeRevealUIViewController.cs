@@ -19,6 +19,7 @@ using MeldeVex.Client.Assets.Scripts.Services.UI;
 using MeldeVex.Client.Assets.Scripts.ViewManagement;
 using MeldeVex.Common.Enums;
 using MeldeVex.Common.Models.Game;
+using InventoryService = MeldeVex.Client.Assets.Scripts.Services.Inventory.InventoryService;
 using Object = UnityEngine.Object;
 
 namespace MeldeVex.Client.Assets.Scripts.Components.BonusPrizeReveal {

@@ -29,6 +29,8 @@ using MeldeVex.Common.Extensions;
 using MeldeVex.Common.Models.Tutorial;
 using TorneVik.Client.Services;
 using TorneVik.Common;
+using InventoryService = MeldeVex.Client.Assets.Scripts.Services.Inventory.InventoryService;
+using UserService = MeldeVex.Client.Assets.Scripts.Services.Users.UserService;
 
 namespace MeldeVex.Client.Assets.Scripts.Components.PlayerHeader
 {

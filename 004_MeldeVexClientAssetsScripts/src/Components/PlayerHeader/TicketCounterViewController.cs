@@ -17,6 +17,8 @@ using MeldeVex.Common;
 using MeldeVex.Common.Extensions;
 using MeldeVex.Client.Assets.Scripts.Models.Commodities;
 using MeldeVex.Client.Assets.Scripts.ViewManagement;
+using InventoryItemUpdatedEvent = MeldeVex.Client.Assets.Scripts.Services.Inventory.InventoryItemUpdatedEvent;
+using InventoryService = MeldeVex.Client.Assets.Scripts.Services.Inventory.InventoryService;
 
 namespace MeldeVex.Client.Assets.Scripts.Components.PlayerHeader
 {

@@ -13,6 +13,7 @@ namespace MeldeVex.Client.Assets.Scripts.Components.PlayerUI
     using MeldeVex.Client.Assets.Scripts.Utilities;
     using MeldeVex.Client.Assets.Scripts.ViewManagement;
     using MeldeVex.Common.Extensions;
+    using Formatting = MeldeVex.Client.Assets.Scripts.Utilities.Formatting;
 
     /// <summary>
     /// One player's panel during a round: name tag, animated score, waiting or solved state, and

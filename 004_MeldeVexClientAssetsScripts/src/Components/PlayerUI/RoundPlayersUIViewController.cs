@@ -15,6 +15,7 @@ using MeldeVex.Common.Models.Game;
 using MeldeVex.Client.Assets.Scripts.Components.Audio;
 using TorneVik.Client.Services;
 using TorneVik.Common;
+using UserService = MeldeVex.Client.Assets.Scripts.Services.Users.UserService;
 
 namespace MeldeVex.Client.Assets.Scripts.Components.PlayerUI
 {

@@ -16,6 +16,7 @@ using UISettings = MeldeVex.Client.Assets.Scripts.Constants.UISettings;
 using MeldeVex.Common.Models.Game;
 using MeldeVex.Common.Models.Locations;
 using MeldeVex.Common.Enums;
+using InventoryService = MeldeVex.Client.Assets.Scripts.Services.Inventory.InventoryService;
 
 namespace MeldeVex.Client.Assets.Scripts.Components.RewardMoments
 {
@@ -45,12 +46,12 @@ namespace MeldeVex.Client.Assets.Scripts.Components.RewardMoments
         {
             this.CommodityKey = prize.CommodityKey;            
 
-            if (Cymetec.PrizeExtensions.IsPassport(prize)) {
+            if (PrizeExtensions.IsPassport(prize)) {
                 ConfigureAsPassport(prize);
                 return;
             }
             
-            var reward = Cymetec.PrizeExtensions.ToReward(prize);
+            var reward = PrizeExtensions.ToReward(prize);
 
             // The commodity type picks the layout. Anything not matched below falls through to the
             // currency layout, which reads its sprite and name from the inventory by key.
@@ -90,7 +91,7 @@ namespace MeldeVex.Client.Assets.Scripts.Components.RewardMoments
 
             var symbolType = commodity.Key.GetCurrencySymbolTypeForCommodityKey();
             var prizeQuantity = prize.Quantity.CurrencyFormat(
-                Cymetec.DecimalExtensions.CurrencyFormatLength.Medium, symbolType, true);
+                DecimalExtensions.CurrencyFormatLength.Medium, symbolType, true);
 
             // Pluralization attempt, but ignore when the text is too long (to show the symbol).
             if((prize.Quantity < 100 && !isMoney) || !isLimitedTextSize) {

@@ -16,6 +16,7 @@ using MeldeVex.Client.Assets.Scripts.ViewManagement;
 using MeldeVex.Common.Models.Game;
 using TorneVik.Client.Services;
 using TorneVik.Common;
+using InventoryService = MeldeVex.Client.Assets.Scripts.Services.Inventory.InventoryService;
 
 namespace MeldeVex.Client.Assets.Scripts.Components.RewardMoments
 {

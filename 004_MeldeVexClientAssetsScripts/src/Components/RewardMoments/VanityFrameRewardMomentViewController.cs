@@ -10,6 +10,7 @@ using MeldeVex.Client.Assets.Scripts.Extensions;
 using TorneVik.Common;
 using MeldeVex.Client.Assets.Scripts.Utilities;
 using System;
+using UserService = MeldeVex.Client.Assets.Scripts.Services.Users.UserService;
 
 namespace MeldeVex.Client.Assets.Scripts.Components.RewardMoments
 {

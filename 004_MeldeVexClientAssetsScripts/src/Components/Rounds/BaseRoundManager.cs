@@ -57,6 +57,7 @@ using MeldeVex.Common.Models.Stats;
 using MeldeVex.Common.Models.Tutorial;
 using TorneVik.Client.Services;
 using TorneVik.Common;
+using UserService = MeldeVex.Client.Assets.Scripts.Services.Users.UserService;
 
 namespace MeldeVex.Client.Assets.Scripts.Components.Rounds
 {

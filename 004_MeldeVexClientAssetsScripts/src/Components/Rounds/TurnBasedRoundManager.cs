@@ -35,6 +35,7 @@ using MeldeVex.Common.Models.Game;
 using MeldeVex.Common.Models.Tutorial;
 using TorneVik.Client.Services;
 using TorneVik.Common;
+using InventoryService = MeldeVex.Client.Assets.Scripts.Services.Inventory.InventoryService;
 using Debug = WoFDebug;
 
 namespace MeldeVex.Client.Assets.Scripts.Components.Rounds

@@ -18,6 +18,7 @@ using TorneVik.Client.Services;
 using MeldeVex.Common.Extensions;
 using MeldeVex.Common.Models.Tutorial;
 using TorneVik.Common;
+using InventoryItemUpdatedEvent = MeldeVex.Client.Assets.Scripts.Services.Inventory.InventoryItemUpdatedEvent;
 
 namespace MeldeVex.Client.Assets.Scripts.Components.Select {
   /// <summary>

@@ -9,6 +9,7 @@ using MeldeVex.Client.Assets.Scripts.ViewManagement;
 namespace MeldeVex.Client.Assets.Scripts.Components.WinStreak
 {
     using System;
+    using InventoryService = MeldeVex.Client.Assets.Scripts.Services.Inventory.InventoryService;
 
     public class WinStreakViewController : ViewController
     {

@@ -10,6 +10,7 @@ using MeldeVex.Client.Assets.Scripts.Services.Users;
 using MeldeVex.Client.Assets.Scripts.Contexts.Show;
 using UnityEngine;
 using MeldeVex.Common.Models.Round;
+using UserService = MeldeVex.Client.Assets.Scripts.Services.Users.UserService;
 
 namespace MeldeVex.Client.Assets.Scripts.Components.Rounds.TurnBasedChallenge
 {

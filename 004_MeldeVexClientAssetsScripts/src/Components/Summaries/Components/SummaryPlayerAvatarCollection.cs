@@ -11,6 +11,7 @@ using MeldeVex.Client.Assets.Scripts.Utilities;
 using MeldeVex.Client.Assets.Scripts.ViewManagement;
 using MeldeVex.Common.Models.Game;
 using TorneVik.Common;
+using UserService = MeldeVex.Client.Assets.Scripts.Services.Users.UserService;
 
 namespace MeldeVex.Client.Assets.Scripts.Components.Summaries.Components
 {

@@ -5,6 +5,7 @@ using MeldeVex.Client.Assets.Scripts.Extensions;
 using MeldeVex.Client.Assets.Scripts.Utilities;
 using MeldeVex.Client.Assets.Scripts.Extensions.CymetecExtensions;
 using UnityEngine;
+using Formatting = MeldeVex.Client.Assets.Scripts.Utilities.Formatting;
 
 namespace MeldeVex.Client.Assets.Scripts.Components.Summaries.Components
 {

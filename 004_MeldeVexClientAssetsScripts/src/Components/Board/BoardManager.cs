@@ -119,7 +119,7 @@ namespace MeldeVex.Client.Assets.Scripts.Components.Board
         {
             BoardVC.HideBoardLetter(index);
         }
-        public void SetCursorIndex(int? index, Letter? letter = null)
+        public void SetCursorIndex(int? index = null, Letter? letter = null)
         {
             BoardVC.SetCursorIndex(index, letter);
         }

@@ -236,7 +236,7 @@ namespace MeldeVex.Client.Assets.Scripts.Components.PlayerUI
             });
         }
 
-        public void AddPlayerViewController<T>(T roundPlayerFrameUiViewController, Player player, int position, int baseIndex) where T : ViewController, IRoundPlayerUIAvatar
+        public void AddPlayerViewController<T>(T roundPlayerFrameUiViewController, Player player, int position, int baseIndex = 0) where T : ViewController, IRoundPlayerUIAvatar
         {
             ExecuteWhenLoaded(() =>
             {

@@ -71,7 +71,7 @@ namespace MeldeVex.Client.Assets.Scripts.Components.Rounds
         BoardManager BoardManager { get; }
         void EndRoundPlay();
         void AnimateEndOfTurn(Action onComplete);
-        void SetActionPromptMessage(string message, RoundPrizeType prizeType = RoundPrizeType.None);
+        void SetActionPromptMessage(string message = null, RoundPrizeType prizeType = RoundPrizeType.None);
         /// <summary>
         /// The result is worked out from the slice the wheel starts on, so the caller has to pass
         /// the current index.

@@ -85,7 +85,7 @@ namespace MeldeVex.Client.Assets.Scripts.Components.Rounds.PuzzleShare
         private void EndRound()
         {
             // Audio is faded before the show service ends the round and the outro begins.
-            Singleton<AudioManager>.Instance.FadeAllAudio();
+            Singleton<AudioManager>.Instance.FadeAllAudio(.3f, 5);
 
             BonusModel bonusModel = (BonusModel) Singleton<ShowService>.Instance.CurrentShow.CurrentRound;
             Singleton<ShowService>.Instance.EndRound(bonusModel);
@@ -104,7 +104,7 @@ namespace MeldeVex.Client.Assets.Scripts.Components.Rounds.PuzzleShare
 
             if (!forceLettersAppearOnBoard)
             {
-                BoardManager.BoardClearSolveLetters();
+                BoardManager.BoardClearSolveLetters(false);
                 Singleton<AudioManager>.Instance.PlaySound(AudioClipName.Effects.LetterIncorrect);
             }
         }

@@ -81,7 +81,7 @@ namespace MeldeVex.Client.Assets.Scripts.Components.Board
                 _letter = value;
                 // NONE clears the text and hides it, so a tile with no letter never shows stale
                 // text.
-                if (_letter != Letter.NONE)
+                if (_letter != Letter.None)
                 {
                     _text.text = _letter.ToChar().ToString().ToUpper();
                     // for "wide" letters, the TextMesh doesn't appropriately size itself, so we have to manually make the whole text mesh element smaller
@@ -254,7 +254,7 @@ namespace MeldeVex.Client.Assets.Scripts.Components.Board
                 // match character codes.
                 Letter = (Letter)c;
             } else {
-                Letter = Letter.NONE;
+                Letter = Letter.None;
                 // Non-letters such as punctuation get no Letter but still show their character as
                 // text.
                 SetBoardTileText(c.ToString());
@@ -266,7 +266,7 @@ namespace MeldeVex.Client.Assets.Scripts.Components.Board
 
         public void SetTileGreen()
         {
-            Letter = Letter.NONE;
+            Letter = Letter.None;
             this.IsLetterVisible = false;
             this.IsTileWhite = false;
         }
@@ -279,7 +279,7 @@ namespace MeldeVex.Client.Assets.Scripts.Components.Board
 
         private void Init()
         {
-            Letter = Letter.NONE;
+            Letter = Letter.None;
             IsTileWhite = false;
             IsLetterVisible = false;
             IsHovered = false;

@@ -1,5 +1,8 @@
+using System;
 using UnityEngine;
 using MeldeVex.Client.Assets.Scripts.Components.WorldTourMenu.ShowRewardSummaryView;
+using MeldeVex.Client.Assets.Scripts.Extensions;
+using MeldeVex.Client.Assets.Scripts.Models.Commodities;
 using MeldeVex.Client.Assets.Scripts.Utilities;
 using MeldeVex.Client.Assets.Scripts.ViewManagement;
 
@@ -39,6 +42,24 @@ namespace MeldeVex.Client.Assets.Scripts.Components.RewardMoments
         internal float MinimumDelayBetweenItemAnimations
         {
             get { return _minimumDelayBetweenAnimations; }
+        }
+
+        /// <summary>
+        /// Flies the reward's icon from ParticleStartPosition, which the subclass sets first, to
+        /// target. Without a prefab nothing flies, and the callback runs after the delay kept for
+        /// that case, so the reward sequence keeps its pace.
+        /// </summary>
+        internal virtual void ShootParticle(WheelCommodity item, int rewardIndex, Vector3 target, Action onTransferParticleFinished)
+        {
+            if (_transferParticlePrefab == null)
+            {
+                this.WaitAndCallback(_delayForMissingTransferParticle, onTransferParticleFinished);
+                return;
+            }
+
+            var transferParticle = _transferParticlePrefab.InstantiateThis();
+            transferParticle.gameObject.InitTransform(transform);
+            transferParticle.AnimateIcon(item, ParticleStartPosition, target, 0f, onTransferParticleFinished);
         }
     }
 }

@@ -276,7 +276,7 @@ namespace MeldeVex.Client.Assets.Scripts.Components.Bots
                     BotTurnVC = false
                 };
 
-                var result = RoundManagerAPI.RoundUIManager.ApplyDeltaVisibilityState(stateNoBotTurnVC, () =>
+                RoundManagerAPI.RoundUIManager.ApplyDeltaVisibilityState(stateNoBotTurnVC, () =>
                 {
                     if (solved)
                     {
@@ -873,7 +873,7 @@ namespace MeldeVex.Client.Assets.Scripts.Components.Bots
 
             // Pass has no renderer registered, so it falls through to EndCurrentTurn instead of
             // running a renderer and completion here.
-            var renderer = _renderers.GetValueOrDefault(CurrentBotMove.Move);
+            var renderer = _renderers.GetValueOrDefault(CurrentBotMove.Move, null);
             if (renderer != null)
             {
                 if (!BotAI.BotsPaused)
@@ -1022,7 +1022,7 @@ namespace MeldeVex.Client.Assets.Scripts.Components.Bots
                 BotTurnVC = true
             };
 
-            var result = RoundManagerAPI.RoundUIManager.ApplyDeltaVisibilityState(stateNoBotTurnVC, () =>
+            RoundManagerAPI.RoundUIManager.ApplyDeltaVisibilityState(stateNoBotTurnVC, () =>
             {
                 doneChangingRoundUI = true;
             });

@@ -97,13 +97,13 @@ namespace MeldeVex.Client.Assets.Scripts.Components.PuzzleVote
             // The highlight changes before listeners hear of the press, so the view state is
             // already current when they run.
             CurrentActiveButton = _voteUpButton;
-            VoteUpButtonPressed.InvokeIfNotNull();
+            VoteUpButtonPressed.InvokeIfNotNull(this);
         }
 
         private void OnVoteDownButtonPressed()
         {
             CurrentActiveButton = _voteDownButton;
-            VoteDownButtonPressed.InvokeIfNotNull();
+            VoteDownButtonPressed.InvokeIfNotNull(this);
         }
         #endregion
     }

@@ -46,7 +46,7 @@ namespace MeldeVex.Client.Assets.Scripts.Components.Bots
         private BotTurnViewController BotTurnVC => RoundManagerAPI.RoundUIManager.BotTurnVC;
         private Show Show => ShowService.Instance.CurrentShow.Show;
         private Player Bot => Round.RoundPlayers.Find(p => p.UserId == BotModel.PlayerId);
-        private Wheel CurrentWheel => RoundManagerAPI.WheelManager.CurrentWheel;
+        private MeldeVex.Common.Models.Game.Wheel CurrentWheel => RoundManagerAPI.WheelManager.CurrentWheel;
         private Player ShowBot => Show.Players.Find(p => p.UserId == BotModel.PlayerId);
         private BotRoundModel BotModel => RoundManagerAPI.CurrentBotModel;
         private HashSet<Letter> ConsumedVowels => RoundManagerAPI.BoardManager.GuessedVowels();
@@ -276,7 +276,7 @@ namespace MeldeVex.Client.Assets.Scripts.Components.Bots
                     BotTurnVC = false
                 };
 
-                var result = RoundManagerAPI.RoundUIManager.ApplyDeltaVisibilityState(stateNoBotTurnVC, () =>
+                RoundManagerAPI.RoundUIManager.ApplyDeltaVisibilityState(stateNoBotTurnVC, () =>
                 {
                     if (solved)
                     {
@@ -309,7 +309,7 @@ namespace MeldeVex.Client.Assets.Scripts.Components.Bots
             }
             else
             {
-                slice = CurrentWheel.GetRandomSliceOfType(SliceType.Normal);
+                slice = CurrentWheel.GetRandomSliceOfType(SliceType.Money);
             }
 
             // Fallback when the preferred pick returns null: draw slices at random without
@@ -322,7 +322,7 @@ namespace MeldeVex.Client.Assets.Scripts.Components.Bots
                     int randomIndex = UnityEngine.Random.Range(0, randomPool.Count);
                     slice = randomPool[randomIndex];
                     randomPool.RemoveAt(randomIndex);
-                    if (slice.Type == SliceType.Normal && !slice.IsBadWedge)
+                    if (slice.Type == SliceType.Money && !slice.IsBadWedge)
                         break;
                 } while (randomPool.Count > 0);
 
@@ -330,7 +330,7 @@ namespace MeldeVex.Client.Assets.Scripts.Components.Bots
                 // unacceptable there is no usable slice on the wheel.
                 if (randomPool.Count == 0)
                 {
-                    if (slice.Type != SliceType.Normal || (slice.Type == SliceType.Normal && slice.IsBadWedge))
+                    if (slice.Type != SliceType.Money || (slice.Type == SliceType.Money && slice.IsBadWedge))
                         WoFDebug.ThrowException("Could not find acceptable slice on wheel!");
                 }
             }
@@ -598,7 +598,7 @@ namespace MeldeVex.Client.Assets.Scripts.Components.Bots
         Letter ChooseTutorialLetter(int fromIndex, bool allowVowels)
         {
             // Default term to space
-            Letter nextGuess = Letter.Space;
+            Letter nextGuess = Letter.None;
 
             for (int i = fromIndex; i < CurrentTutorialGuessList.Length; i++)
             {
@@ -789,7 +789,7 @@ namespace MeldeVex.Client.Assets.Scripts.Components.Bots
             RoundManagerAPI.WheelManager.SetWheelToSlice(slice);
 
             TurnControllerAPI.TrackWheelSpin(slice.Type, slice.Amount);
-            if (slice.Type == SliceType.Normal)
+            if (slice.Type == SliceType.Money)
             {
                 var guess = ChooseConsonant(sargs.GoodConsonant, sargs.RequestMultiLetter, sargs.RequestCommon, sargs.PrioritizeFrequency);
                 BotModel.WillSpinGood(guess.GoodGuess);
@@ -873,7 +873,7 @@ namespace MeldeVex.Client.Assets.Scripts.Components.Bots
 
             // Pass has no renderer registered, so it falls through to EndCurrentTurn instead of
             // running a renderer and completion here.
-            var renderer = _renderers.GetValueOrDefault(CurrentBotMove.Move);
+            var renderer = _renderers.GetValueOrDefault(CurrentBotMove.Move, null);
             if (renderer != null)
             {
                 if (!BotAI.BotsPaused)
@@ -1022,7 +1022,7 @@ namespace MeldeVex.Client.Assets.Scripts.Components.Bots
                 BotTurnVC = true
             };
 
-            var result = RoundManagerAPI.RoundUIManager.ApplyDeltaVisibilityState(stateNoBotTurnVC, () =>
+            RoundManagerAPI.RoundUIManager.ApplyDeltaVisibilityState(stateNoBotTurnVC, () =>
             {
                 doneChangingRoundUI = true;
             });

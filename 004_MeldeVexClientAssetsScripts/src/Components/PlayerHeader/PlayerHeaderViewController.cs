@@ -3,9 +3,9 @@ using System.Collections;
 using System.Collections.Generic;
 using System.Linq;
 using UnityEngine;
-using MeldeVex.Client.Assets.Scripts.Components.Analytics.AnalyticModels.PlayerProfileInfo;
+using Cymetec;
+using MeldeVex.Client.Assets.Scripts.Components.Analytics.AnalyticModels;
 using MeldeVex.Client.Assets.Scripts.Components.Audio;
-using MeldeVex.Client.Assets.Scripts.Components.Render.Objects;
 using MeldeVex.Client.Assets.Scripts.Components.Store.ConfirmPurchase;
 using MeldeVex.Client.Assets.Scripts.Components.WorldTourLeaderboards.PlayerHeader;
 using MeldeVex.Client.Assets.Scripts.Components.WorldTourMenu.NewMenu;
@@ -14,7 +14,6 @@ using MeldeVex.Client.Assets.Scripts.Extensions;
 using MeldeVex.Client.Assets.Scripts.Extensions.CymetecExtensions;
 using MeldeVex.Client.Assets.Scripts.Managers;
 using MeldeVex.Client.Assets.Scripts.Services.Achievements;
-using MeldeVex.Client.Assets.Scripts.Services.Audio;
 using MeldeVex.Client.Assets.Scripts.Services.Inbox;
 using MeldeVex.Client.Assets.Scripts.Services.Inventory;
 using MeldeVex.Client.Assets.Scripts.Services.Leaderboards;
@@ -29,9 +28,10 @@ using MeldeVex.Client.Assets.Scripts.Utilities.Tooltip;
 using MeldeVex.Client.Assets.Scripts.ViewManagement;
 using MeldeVex.Common.Extensions;
 using MeldeVex.Common.Models.Tutorial;
-using MeldeVex.Message.Events.WorldTourLeaderboards;
 using TorneVik.Client.Services;
 using TorneVik.Common;
+using InventoryService = MeldeVex.Client.Assets.Scripts.Services.Inventory.InventoryService;
+using UserService = MeldeVex.Client.Assets.Scripts.Services.Users.UserService;
 
 namespace MeldeVex.Client.Assets.Scripts.Components.PlayerHeader
 {

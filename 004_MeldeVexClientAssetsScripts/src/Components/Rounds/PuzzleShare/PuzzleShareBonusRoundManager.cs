@@ -4,14 +4,10 @@ using MeldeVex.Client.Assets.Scripts.Components.Audio;
 using MeldeVex.Client.Assets.Scripts.Components.Pat;
 using MeldeVex.Client.Assets.Scripts.Components.PlayerUI;
 using MeldeVex.Client.Assets.Scripts.Components.Rounds.Bonus;
-using MeldeVex.Client.Assets.Scripts.Components.Wheel.MeldeVex.Client.Assets.Scripts.Services.BonusLetters;
 using MeldeVex.Client.Assets.Scripts.Constants;
 using MeldeVex.Client.Assets.Scripts.Services.PuzzleShare;
-using MeldeVex.Client.Assets.Scripts.Services.Settings;
 using MeldeVex.Client.Assets.Scripts.Services.Show;
 using MeldeVex.Client.Assets.Scripts.ViewManagement;
-using MeldeVex.Client.Services.GameTracking;
-using MeldeVex.Common.Models.Api;
 using MeldeVex.Common.Models.Game;
 using TorneVik.Common;
 
@@ -89,7 +85,7 @@ namespace MeldeVex.Client.Assets.Scripts.Components.Rounds.PuzzleShare
         private void EndRound()
         {
             // Audio is faded before the show service ends the round and the outro begins.
-            Singleton<AudioManager>.Instance.FadeAllAudio();
+            Singleton<AudioManager>.Instance.FadeAllAudio(.3f, 5);
 
             BonusModel bonusModel = (BonusModel) Singleton<ShowService>.Instance.CurrentShow.CurrentRound;
             Singleton<ShowService>.Instance.EndRound(bonusModel);
@@ -108,7 +104,7 @@ namespace MeldeVex.Client.Assets.Scripts.Components.Rounds.PuzzleShare
 
             if (!forceLettersAppearOnBoard)
             {
-                BoardManager.BoardClearSolveLetters();
+                BoardManager.BoardClearSolveLetters(false);
                 Singleton<AudioManager>.Instance.PlaySound(AudioClipName.Effects.LetterIncorrect);
             }
         }

@@ -2,20 +2,15 @@ using System;
 using System.Collections;
 using System.Collections.Generic;
 using UnityEngine;
-using Cymetec.ClientFramework.Services.Documents;
 using MeldeVex.Client.Assets.Scripts.Components.Analytics.AnalyticModels;
 using MeldeVex.Client.Assets.Scripts.Enums.Alerts;
 using MeldeVex.Client.Assets.Scripts.Extensions;
 using MeldeVex.Client.Assets.Scripts.Extensions.CymetecExtensions;
-using MeldeVex.Client.Assets.Scripts.Extensions.CymetecExtensions.Modes;
-using MeldeVex.Client.Assets.Scripts.Factories.Resource;
 using MeldeVex.Client.Assets.Scripts.Models.Commodities;
 using MeldeVex.Client.Assets.Scripts.Services.Achievements;
 using MeldeVex.Client.Assets.Scripts.Services.Alert;
 using MeldeVex.Client.Assets.Scripts.Services.Analytics;
-using MeldeVex.Client.Assets.Scripts.Services.Avatar;
 using MeldeVex.Client.Assets.Scripts.Services.DeepLink;
-using MeldeVex.Client.Assets.Scripts.Services.Documents;
 using MeldeVex.Client.Assets.Scripts.Services.Inventory;
 using MeldeVex.Client.Assets.Scripts.Services.UI;
 using MeldeVex.Client.Assets.Scripts.Utilities;
@@ -26,7 +21,6 @@ using MeldeVex.Common.Models.Game;
 using TorneVik.Client.Services;
 using TorneVik.Common;
 using Achievement = MeldeVex.Common.Models.Achievements.Achievement;
-using MeldeVex.Client.Assets.Scripts.Services.Maths;
 
 namespace MeldeVex.Client.Assets.Scripts.Components.Achievements {
     /// <summary>

@@ -4,7 +4,6 @@ using UnityEngine;
 using MeldeVex.Client.Assets.Scripts.Components.WorldTourMenu.Locations;
 using MeldeVex.Client.Assets.Scripts.Extensions.CymetecExtensions;
 using TorneVik.Common;
-using MeldeVex.Client.Assets.Scripts.Components.GameTable.WinFlow;
 using MeldeVex.Client.Assets.Scripts.Extensions.NGUIExtensions;
 using MeldeVex.Client.Assets.Scripts.Extensions;
 using MeldeVex.Client.Assets.Scripts.Services.Achievements;
@@ -15,9 +14,6 @@ using MeldeVex.Client.Assets.Scripts.Components.WorldTourMenu.Collectibles;
 using MeldeVex.Client.Assets.Scripts.Components.WorldTourMenu.Collectibles.Rewards;
 using MeldeVex.Client.Assets.Scripts.Effects;
 using MeldeVex.Client.Assets.Scripts.Utilities.Animatics;
-using MeldeVex.Client.Assets.Scripts.Components.GameTable.GameTablesUI.PlayerProfile;
-using MeldeVex.Client.Assets.Scripts.Assets;
-using MeldeVex.Common.Proto;
 using MeldeVex.Client.Assets.Scripts.Constants.UISettings;
 using MeldeVex.Client.Assets.Scripts.Models;
 using MeldeVex.Client.Assets.Scripts.Components.PlayerProfile;
@@ -26,7 +22,6 @@ using MeldeVex.Client.Assets.Scripts.Infrastructure;
 using MeldeVex.Common.Models.Locations;
 using MeldeVex.Client.Assets.Scripts.Components.Analytics;
 using MeldeVex.Client.Assets.Scripts.Components.Analytics.AnalyticModels;
-using MeldeVex.Client.Assets.Scripts.Analytics;
 
 namespace MeldeVex.Client.Assets.Scripts.Components.Alert
 {

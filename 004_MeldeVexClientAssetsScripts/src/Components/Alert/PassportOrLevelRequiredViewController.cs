@@ -4,7 +4,6 @@ using MeldeVex.Client.Assets.Scripts.Infrastructure;
 using MeldeVex.Client.Assets.Scripts.ViewManagement;
 using MeldeVex.Client.Assets.Scripts.Services.Rewards;
 using MeldeVex.Client.Assets.Scripts.Components.PlayerHeader;
-using MeldeVex.Client.Assets.Scripts.Components.Analytics.Trackers;
 using MeldeVex.Client.Assets.Scripts.Services;
 using MeldeVex.Client.Assets.Scripts.Components.WorldTourMenu.Locations;
 using MeldeVex.Client.Assets.Scripts.Components.PlayerProfile;

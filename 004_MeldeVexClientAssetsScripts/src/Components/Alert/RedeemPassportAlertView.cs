@@ -9,10 +9,7 @@ using MeldeVex.Client.Assets.Scripts.Extensions.CymetecExtensions;
 using MeldeVex.Client.Assets.Scripts.Services;
 using MeldeVex.Client.Assets.Scripts.Services.Inventory;
 using MeldeVex.Client.Assets.Scripts.Models.Commodities;
-using MeldeVex.Client.Assets.Scripts.Components.Effects;
 using MeldeVex.Client.Assets.Scripts.Components.PlayerProfile;
-using MeldeVex.Client.Assets.Scripts.Components.Tutorial;
-using MeldeVex.Client.Assets.Scripts.Components.GameTable.GameTablesUI.PlayerProfile;
 
 namespace MeldeVex.Client.Assets.Scripts.Components.Alert
 {

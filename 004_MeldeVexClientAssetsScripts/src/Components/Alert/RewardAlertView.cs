@@ -5,16 +5,10 @@ using MeldeVex.Client.Assets.Scripts.Services.Inventory;
 using MeldeVex.Client.Assets.Scripts.Constants.UISettings;
 using MeldeVex.Client.Assets.Scripts.Components.WorldTourMenu.Collectibles;
 using MeldeVex.Client.Assets.Scripts.Models.Commodities;
-using MeldeVex.Client.Assets.Scripts.Models.Rewards;
 using MeldeVex.Client.Assets.Scripts.Services.Analytics;
-using MeldeVex.Client.Assets.Scripts.Services.Protobuf;
 using MeldeVex.Client.Assets.Scripts.Services.Rewards;
 using MeldeVex.Common.Models;
-using MeldeVex.Common.Proto;
 using TorneVik.Common;
-using RoundAwards = MeldeVex.Common.Proto.RoundAwards;
-using MeldeVex.Client.Assets.Scripts.Services.Promotions;
-using MeldeVex.Common.Models.Collections;
 using MeldeVex.Common.Models.Locations;
 
 namespace MeldeVex.Client.Assets.Scripts.Components.Alert

@@ -1,4 +1,3 @@
-using MeldeVex.Client.Components.Alert.View;
 
 namespace MeldeVex.Client.Assets.Scripts.Components.Alert
 {

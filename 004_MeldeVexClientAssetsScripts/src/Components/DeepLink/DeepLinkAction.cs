@@ -1,5 +1,4 @@
 using System;
-using MeldeVex.Client.Assets.Scripts.Environment.State;
 using MeldeVex.Client.Assets.Scripts.Managers;
 
 namespace MeldeVex.Client.Assets.Scripts.Components.DeepLink

@@ -10,7 +10,6 @@ namespace MeldeVex.Client.Assets.Scripts.Components.EventLobby
     using Managers;
     using UnityEngine;
     using Services.Analytics;
-    using Components.CollectionTarget;
     using Services.EventLobby;
     using Components.WorldTourLeaderboards;
     using Components.Analytics.AnalyticModels;

@@ -8,7 +8,6 @@ using UnityEngine;
 using TorneVik.Common;
 using MeldeVex.Client.Assets.Scripts.Utilities;
 using MeldeVex.Client.Assets.Scripts.Services.Image;
-using MeldeVex.Client.Assets.Scripts.Constants.LocationAssets;
 using MeldeVex.Client.Assets.Scripts.Components.WorldTourMenu.Locations;
 using MeldeVex.Common.Models.Locations;
 

@@ -1,7 +1,6 @@
 using UnityEngine;
 using MeldeVex.Client.Assets.Scripts.Components.Login;
 using MeldeVex.Client.Assets.Scripts.Enums;
-using MeldeVex.Client.Assets.Scripts.Cymetec;
 using MeldeVex.Client.Assets.Scripts.Extensions;
 using MeldeVex.Client.Assets.Scripts.Extensions.CymetecExtensions;
 

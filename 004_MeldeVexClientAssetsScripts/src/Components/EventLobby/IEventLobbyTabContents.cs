@@ -1,9 +1,6 @@
 using System;
-using MeldeVex.Client.Assets.Scripts.Components.Assets;
 using MeldeVex.Client.Assets.Scripts.Utilities;
 using MeldeVex.Client.Assets.Scripts.Utilities.ViewController;
-using MeldeVex.Client.Service;
-using MeldeVex.Common.Models.Event;
 
 namespace MeldeVex.Client.Assets.Scripts.Components.EventLobby
 {

@@ -2,7 +2,6 @@ using System;
 using UnityEngine;
 using MeldeVex.Common.Models.Social;
 using MeldeVex.Common.Models.FastPlay;
-using MeldeVex.Common.Models.Rewards;
 
 using TorneVik.Client.Services;
 

@@ -1,7 +1,6 @@
 using System;
 using System.Collections;
 using System.Collections.Generic;
-using TorneVik.Client.Services.Analytic;
 using MeldeVex.Client.Assets.Scripts.Components.Analytics;
 using MeldeVex.Client.Assets.Scripts.Components.Analytics.AnalyticModels;
 using MeldeVex.Client.Assets.Scripts.Components.Analytics.AnalyticModels.PlayerProfileInfo;

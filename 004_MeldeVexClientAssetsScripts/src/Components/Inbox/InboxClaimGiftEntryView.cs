@@ -6,13 +6,11 @@ using MeldeVex.Client.Assets.Scripts.Extensions.CymetecExtensions;
 using MeldeVex.Client.Assets.Scripts.Utilities;
 using MeldeVex.Client.Assets.Scripts.ViewManagement;
 using MeldeVex.Common.Models.FastPlay;
-using MeldeVex.Common.Models.Rewards;
 using MeldeVex.Common.Models.Social;
 using TorneVik.Common;
 using ButtonExtensions = MeldeVex.Client.Assets.Scripts.Extensions.NGUIExtensions.ButtonExtensions;
 using GameObjectExtensions = MeldeVex.Client.Assets.Scripts.Extensions.GameObjectExtensions;
 using ObjectExtensions = MeldeVex.Client.Assets.Scripts.Extensions.ObjectExtensions;
-using MeldeVex.Client.Assets.Scripts.Services.Cards;
 using MeldeVex.Client.Assets.Scripts.Services.Inbox;
 
 

@@ -1,7 +1,6 @@
 using System;
 using UnityEngine;
 using MeldeVex.Common.Models.FastPlay;
-using MeldeVex.Common.Models.Rewards;
 using MeldeVex.Common.Models.Social;
 using TorneVik.Common;
 using FastPlayPlayerEntryDto = MeldeVex.Common.Models.FastPlay.FastPlayPlayerEntryDto;

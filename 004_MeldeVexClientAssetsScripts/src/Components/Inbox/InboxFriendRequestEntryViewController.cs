@@ -11,7 +11,6 @@ using MeldeVex.Client.Assets.Scripts.Extensions;
 using MeldeVex.Client.Assets.Scripts.Extensions.CymetecExtensions;
 using MeldeVex.Client.Assets.Scripts.Services.Alert;
 using MeldeVex.Client.Assets.Scripts.Services.PlayerProfile;
-using MeldeVex.Client.Assets.Scripts.Services.Sound;
 using MeldeVex.Client.Assets.Scripts.Services.UI;
 using MeldeVex.Client.Assets.Scripts.ViewManagement;
 using MeldeVex.Common;

@@ -6,7 +6,6 @@ using MeldeVex.Client.Assets.Scripts.Components.Help;
 using MeldeVex.Client.Assets.Scripts.Components.PlayerHeader;
 using MeldeVex.Client.Assets.Scripts.Components.PlayerProfile;
 using MeldeVex.Client.Assets.Scripts.Components.SocialSuite;
-using MeldeVex.Client.Assets.Scripts.Components.Tutorial;
 using MeldeVex.Client.Assets.Scripts.Constants;
 using MeldeVex.Client.Assets.Scripts.Extensions;
 using MeldeVex.Client.Assets.Scripts.Extensions.CymetecExtensions;

@@ -15,21 +15,13 @@ using MeldeVex.Client.Assets.Scripts.Services.Leaderboards;
 
 using MeldeVex.Client.Assets.Scripts.Utilities;
 using MeldeVex.Client.Assets.Scripts.Configuration;
-using MeldeVex.Client.Assets.Scripts.Services.GpgsAuth;
-using MeldeVex.Client.Assets.Scripts.Services.WebApi;
-using MeldeVex.Common.WebApi;
-using MeldeVex.Client.Assets.Scripts.Services.Profile;
 using MeldeVex.Client.Assets.Scripts.Components.Login;
-using MeldeVex.Client.Assets.Scripts.Animation;
-using MeldeVex.Client.Assets.Scripts.Constants.GameServices;
 using MeldeVex.Client.Assets.Scripts.Models.Commodities;
 using MeldeVex.Client.Assets.Scripts.Components.LoadingAnimation;
 using MeldeVex.Client.Assets.Scripts.Services.Rewards;
-using MeldeVex.Client.Assets.Scripts.Services.SocialChallenge;
 using MeldeVex.Client.Assets.Scripts.Services.WorldTourLeaderboards;
 using MeldeVex.Client.Assets.Scripts.Components.WorldTourLeaderboards;
 using MeldeVex.Client.Assets.Scripts.Components.SocialChallengeMenu.Leaderboards;
-using MeldeVex.Client.Assets.Scripts.Components.ScrollFrame;
 using MeldeVex.Client.Assets.Scripts.Utilities.Animatics;
 
 namespace MeldeVex.Client.Assets.Scripts.Components.Leaderboards

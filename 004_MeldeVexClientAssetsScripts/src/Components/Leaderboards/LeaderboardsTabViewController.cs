@@ -9,7 +9,6 @@ using TorneVik.Common;
 using UnityEngine;
 using MeldeVex.Client.Assets.Scripts.Services.Rewards;
 using MeldeVex.Client.Assets.Scripts.Components.PlayerHeader;
-using MeldeVex.Client.Assets.Scripts.Constants.DataLogging;
 using MeldeVex.Client.Assets.Scripts.Services.Inventory;
 using MeldeVex.Client.Assets.Scripts.Constants;
 using MeldeVex.Client.Assets.Scripts.Effects;
@@ -19,7 +18,6 @@ using MeldeVex.Client.Assets.Scripts.Models.Commodities;
 using MeldeVex.Client.Assets.Scripts.Components.SocialChallengeMenu.Leaderboards;
 using MeldeVex.Client.Assets.Scripts.Components.WorldTourLeaderboards;
 using MeldeVex.Client.Assets.Scripts.Services.WorldTourLeaderboards;
-using MeldeVex.Client.Assets.Scripts.Services.SocialChallenge;
 using MeldeVex.Client.Assets.Scripts.Utilities.ViewController;
 
 namespace MeldeVex.Client.Assets.Scripts.Components.Leaderboards

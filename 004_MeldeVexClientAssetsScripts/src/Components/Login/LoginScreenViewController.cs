@@ -1,5 +1,4 @@
 using System;
-using ServiceInjection;
 using MeldeVex.Client.Assets.Scripts.Utilities;
 using MeldeVex.Client.Assets.Scripts.ViewManagement;
 using MeldeVex.Client.Assets.Scripts.Services.UI;
@@ -7,13 +6,10 @@ using MeldeVex.Client.Assets.Scripts.Components.Audio;
 using MeldeVex.Client.Assets.Scripts.Components.PlayerProfile;
 using MeldeVex.Client.Assets.Scripts.Services.Social;
 using MeldeVex.Client.Assets.Scripts.Services.PlayerProfile;
-using TorneVik.Client.Models;
 using MeldeVex.Common;
 using MeldeVex.Client.Assets.Scripts.Extensions.CymetecExtensions;
 using MeldeVex.Client.Assets.Scripts.Services.Users;
-using MeldeVex.Client.Assets.Scripts.Services.Analytic;
 using MeldeVex.Client.Assets.Scripts.Managers;
-using MeldeVex.Client.Assets.Scripts.Services.AvatarInventory;
 using MeldeVex.Client.Assets.Scripts.Utilities.AndroidHelper;
 using MeldeVex.Client.Assets.Scripts.Services.Show;
 using MeldeVex.Common.Constants;
@@ -24,7 +20,6 @@ using MeldeVex.Client.Assets.Scripts.Services.GameCenter;
 using MeldeVex.Client.Assets.Scripts.Enums;
 using MeldeVex.Client.Assets.Scripts.Services.Alert;
 using MeldeVex.Common.Models.Profiles;
-using MeldeVex.Client.Assets.Scripts.Services.CrossPromotion;
 
 namespace MeldeVex.Client.Assets.Scripts.Components.Login
 {

@@ -1,6 +1,5 @@
 using System;
 using UnityEngine;
-using ServiceInjection;
 using MeldeVex.Client.Assets.Scripts.Constants;
 using MeldeVex.Client.Assets.Scripts.Effects;
 using MeldeVex.Client.Assets.Scripts.Enums;

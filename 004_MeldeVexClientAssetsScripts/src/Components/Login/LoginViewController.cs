@@ -7,13 +7,10 @@ using MeldeVex.Client.Assets.Scripts.Components.Audio;
 using MeldeVex.Client.Assets.Scripts.Components.PlayerProfile;
 using MeldeVex.Client.Assets.Scripts.Services.Social;
 using MeldeVex.Client.Assets.Scripts.Services.PlayerProfile;
-using TorneVik.Client.Models;
 using MeldeVex.Common;
 using MeldeVex.Client.Assets.Scripts.Extensions.CymetecExtensions;
 using MeldeVex.Client.Assets.Scripts.Services.Users;
-using MeldeVex.Client.Assets.Scripts.Services.Analytic;
 using MeldeVex.Client.Assets.Scripts.Managers;
-using MeldeVex.Client.Assets.Scripts.Services.AvatarInventory;
 using MeldeVex.Client.Assets.Scripts.Utilities.AndroidHelper;
 using MeldeVex.Client.Assets.Scripts.Services.Show;
 using MeldeVex.Common.Constants;
@@ -25,7 +22,6 @@ using MeldeVex.Client.Assets.Scripts.Enums;
 using MeldeVex.Client.Assets.Scripts.Enums.Alerts;
 using MeldeVex.Client.Assets.Scripts.Services.Alert;
 using MeldeVex.Common.Models.Profiles;
-using MeldeVex.Client.Assets.Scripts.Services.CrossPromotion;
 
 namespace MeldeVex.Client.Assets.Scripts.Components.Login
 {

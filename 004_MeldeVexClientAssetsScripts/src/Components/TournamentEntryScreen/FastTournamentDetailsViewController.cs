@@ -8,7 +8,6 @@ namespace MeldeVex.Client.Assets.Scripts.Components.TournamentEntryScreen
     using MeldeVex.Client.Assets.Scripts.Constants;
     using MeldeVex.Client.Assets.Scripts.Extensions;
     using MeldeVex.Client.Assets.Scripts.Managers;
-    using MeldeVex.Client.Assets.Scripts.Services.Authentication;
     using MeldeVex.Client.Assets.Scripts.Services.EventLobby;
     using MeldeVex.Client.Assets.Scripts.Services.Rewards;
     using MeldeVex.Client.Assets.Scripts.Services.Tournaments;

@@ -1,9 +1,6 @@
 using System;
 using UnityEngine;
-using MeldeVex.Client.Assets.Scripts.Components.SharedShowBackground;
-using MeldeVex.Client.Assets.Scripts.Components.ShowBackground;
 using MeldeVex.Client.Assets.Scripts.Extensions.NGUIExtensions;
-using MeldeVex.Client.Assets.Scripts.Extensions.ObjectExtension;
 using MeldeVex.Client.Assets.Scripts.ViewManagement;
 
 namespace MeldeVex.Client.Assets.Scripts.Components.TournamentEntryScreen

@@ -6,15 +6,12 @@ namespace MeldeVex.Client.Assets.Scripts.Components.TournamentEntryScreen
 
 	using UnityEngine;
 
-    using MeldeVex.Client.Assets.Scripts.Assets;
 	using MeldeVex.Client.Assets.Scripts.Components.Help;
 	using MeldeVex.Client.Assets.Scripts.Components.Pat;
     using MeldeVex.Client.Assets.Scripts.Components.PatSays;
 	using MeldeVex.Client.Assets.Scripts.Components.PlayerHeader;
     using MeldeVex.Client.Assets.Scripts.Components.PlayerProfile;
-    using MeldeVex.Client.Assets.Scripts.Components.PlayerProfile.FacebookFriends;
     using MeldeVex.Client.Assets.Scripts.Components.TournamentLeaderboardRewards;
-    using MeldeVex.Client.Assets.Scripts.Components.TournamentScreen;
     using MeldeVex.Client.Assets.Scripts.Constants;
     using MeldeVex.Client.Assets.Scripts.Extensions;
     using MeldeVex.Client.Assets.Scripts.Extensions.CymetecExtensions;
@@ -27,7 +24,6 @@ namespace MeldeVex.Client.Assets.Scripts.Components.TournamentEntryScreen
 	using MeldeVex.Client.Assets.Scripts.Services.UI;
 	using MeldeVex.Client.Assets.Scripts.Utilities.DateTimeTimer;
     using MeldeVex.Client.Assets.Scripts.ViewManagement;
-    using MeldeVex.Client.Assets.Scripts.ViewManagement.UISlicing;
 	using MeldeVex.Common;
 	using MeldeVex.Common.Models.Game;
 	using MeldeVex.Common.Models.Shows;

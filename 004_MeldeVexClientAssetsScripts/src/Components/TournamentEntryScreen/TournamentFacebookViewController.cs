@@ -11,11 +11,9 @@ using MeldeVex.Client.Assets.Scripts.Services.Social;
 using MeldeVex.Client.Assets.Scripts.Services.Tournaments;
 using MeldeVex.Client.Assets.Scripts.ViewManagement;
 using MeldeVex.Common;
-using MeldeVex.Common.Models.Enums;
 using MeldeVex.Common.Models.Friends;
 using MeldeVex.Common.Models.Game;
 using MeldeVex.Client.Assets.Scripts.Configuration;
-using MeldeVex.Client.Assets.Scripts.Components.Dialogs;
 using TorneVik.Client.Services;
 using TorneVik.Common;
 

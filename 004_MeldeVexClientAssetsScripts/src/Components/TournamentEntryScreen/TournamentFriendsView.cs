@@ -6,9 +6,7 @@ using System.Collections.Generic;
 using MeldeVex.Client.Assets.Scripts.Extensions.NGUIExtensions;
 using MeldeVex.Client.Assets.Scripts.Extensions.CymetecExtensions;
 using MeldeVex.Client.Assets.Scripts.Constants;
-using MeldeVex.Client.Assets.Scripts.Components.Text;
 using MeldeVex.Client.Assets.Scripts.Services.Social;
-using MeldeVex.Client.Assets.Scripts.Services.Assets;
 using MeldeVex.Client.Assets.Scripts.Extensions;
 
 namespace MeldeVex.Client.Assets.Scripts.Components.TournamentEntryScreen

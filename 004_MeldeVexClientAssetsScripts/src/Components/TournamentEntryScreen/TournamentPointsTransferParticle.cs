@@ -2,7 +2,6 @@ using System;
 using UnityEngine;
 using MeldeVex.Client.Assets.Scripts.Components.Audio;
 using MeldeVex.Client.Assets.Scripts.Constants;
-using MeldeVex.Client.Assets.Scripts.Extensions.NumberExtensions;
 using MeldeVex.Client.Assets.Scripts.Effects;
 using MeldeVex.Common;
 using TorneVik.Common;

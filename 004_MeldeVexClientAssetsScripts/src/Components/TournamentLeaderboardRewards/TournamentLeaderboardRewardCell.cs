@@ -1,9 +1,7 @@
 using UnityEngine;
 using MeldeVex.Client.Assets.Scripts.Constants;
 using MeldeVex.Client.Assets.Scripts.Extensions;
-using MeldeVex.Client.Assets.Scripts.Extensions.NumberExtensions;
 using MeldeVex.Client.Assets.Scripts.Extensions.CymetecExtensions;
-using MeldeVex.Common.Models.Enums;
 using MeldeVex.Common.Models.Tournaments;
 
 namespace MeldeVex.Client.Assets.Scripts.Components.TournamentLeaderboardRewards

@@ -1,7 +1,6 @@
 using System.Collections.Generic;
 using UnityEngine;
 using MeldeVex.Client.Assets.Scripts.Components.TournamentEntryScreen;
-using MeldeVex.Client.Assets.Scripts.Constants.UISettings.TournamentSettings;
 using MeldeVex.Client.Assets.Scripts.Effects;
 using MeldeVex.Client.Assets.Scripts.Extensions;
 using MeldeVex.Client.Assets.Scripts.Extensions.NGUIExtensions;
@@ -12,7 +11,6 @@ using MeldeVex.Client.Assets.Scripts.Utilities.DateTimeTimer;
 using MeldeVex.Client.Assets.Scripts.ViewManagement;
 using MeldeVex.Common.Models.Tournaments;
 using TorneVik;
-using TorneVik.Core.Extensions;
 
 namespace MeldeVex.Client.Assets.Scripts.Components.TournamentLeaderboardRewards
 {

@@ -2,7 +2,6 @@ using UnityEngine;
 using System.Collections.Generic;
 using System.Linq;
 using MeldeVex.Client.Assets.Scripts.Components.PlayerHeader;
-using MeldeVex.Client.Assets.Scripts.Constants.UISettings.TournamentSettings;
 using MeldeVex.Client.Assets.Scripts.Extensions;
 using MeldeVex.Client.Assets.Scripts.Extensions.CymetecExtensions;
 using MeldeVex.Client.Assets.Scripts.Managers;
@@ -15,7 +14,6 @@ using MeldeVex.Common.Models.Game;
 using MeldeVex.Common.Models.Tournaments;
 using TorneVik;
 using TorneVik.Common;
-using TorneVik.Core.Extensions;
 
 namespace MeldeVex.Client.Assets.Scripts.Components.TournamentLeaderboardRewards
 {

@@ -2,7 +2,6 @@ using System;
 using System.Collections.Generic;
 using UnityEngine;
 using MeldeVex.Client.Assets.Scripts.Constants.UISettings;
-using MeldeVex.Client.Assets.Scripts.Constants.UISettings.TournamentSettings;
 using MeldeVex.Client.Assets.Scripts.Effects;
 using MeldeVex.Client.Assets.Scripts.Extensions;
 using MeldeVex.Client.Assets.Scripts.Extensions.LongExtensions;

@@ -5,7 +5,6 @@ using UnityEngine;
 using TorneVik.Client.Services;
 using TorneVik.Common;
 
-using MeldeVex.Common.Models.Events;
 using MeldeVex.Common.Models.Leaderboards;
 using MeldeVex.Common.Models.Tournaments;
 using MeldeVex.Client.Assets.Scripts.Components.PlayerHeader;

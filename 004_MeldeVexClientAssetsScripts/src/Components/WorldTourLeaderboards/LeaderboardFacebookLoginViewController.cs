@@ -3,9 +3,7 @@ using UnityEngine;
 
 using MeldeVex.Client.Assets.Scripts.ViewManagement;
 using MeldeVex.Client.Assets.Scripts.Extensions.CymetecExtensions;
-using MeldeVex.Client.Assets.Scripts.Components.ScrollFrame;
 using MeldeVex.Client.Assets.Scripts.Components.Login;
-using MeldeVex.Client.Assets.Scripts.Services.Managers;
 using MeldeVex.Client.Assets.Scripts.Enums;
 using MeldeVex.Client.Assets.Scripts.Services.Rewards;
 using MeldeVex.Client.Assets.Scripts.Configuration;

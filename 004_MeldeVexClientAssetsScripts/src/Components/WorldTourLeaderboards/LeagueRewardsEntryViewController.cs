@@ -1,4 +1,3 @@
-using MeldeVex.Client.Assets.Scripts.Models.Engagement;
 using MeldeVex.Client.Assets.Scripts.Services.WorldTourLeaderboards;
 using MeldeVex.Client.Assets.Scripts.Utilities;
 using MeldeVex.Client.Assets.Scripts.ViewManagement;

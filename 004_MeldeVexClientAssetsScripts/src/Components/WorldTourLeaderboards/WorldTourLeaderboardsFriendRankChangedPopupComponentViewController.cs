@@ -1,5 +1,4 @@
 using System.Collections.Generic;
-using MeldeVex.Client.Assets.Scripts.Components.Friend;
 using MeldeVex.Client.Assets.Scripts.Components.WorldTourLeaderboards;
 using MeldeVex.Client.Assets.Scripts.Extensions;
 using MeldeVex.Client.Assets.Scripts.ViewManagement;

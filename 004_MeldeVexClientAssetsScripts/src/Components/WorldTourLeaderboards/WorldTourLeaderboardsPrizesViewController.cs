@@ -1,15 +1,11 @@
 using System;
 using UnityEngine;
 using MeldeVex.Client.Assets.Scripts.Components.PlayerHeader;
-using MeldeVex.Client.Assets.Scripts.Components.Rewards.RewardChests;
 using MeldeVex.Client.Assets.Scripts.Components.WorldTourLeaderboards;
 using MeldeVex.Client.Assets.Scripts.Extensions.CymetecExtensions;
-using MeldeVex.Client.Assets.Scripts.Services.Authentication;
 using MeldeVex.Client.Assets.Scripts.Services.Rewards;
-using MeldeVex.Client.Assets.Scripts.Services.Schedule;
 using MeldeVex.Client.Assets.Scripts.Services.WorldTourLeaderboards;
 using MeldeVex.Client.Assets.Scripts.Utilities;
-using MeldeVex.Client.Assets.Scripts.Utilities.ViewMessages;
 using MeldeVex.Client.Assets.Scripts.ViewManagement;
 using MeldeVex.Common.Models.WorldTourLeague;
 using TorneVik.Common;

@@ -3,7 +3,6 @@ using System.Collections.Generic;
 using MeldeVex.Client.Assets.Scripts.Components.Leaderboards;
 using MeldeVex.Client.Assets.Scripts.Constants;
 using MeldeVex.Client.Assets.Scripts.Enums.Alerts;
-using MeldeVex.Client.Assets.Scripts.Enums.Analytics;
 using MeldeVex.Client.Assets.Scripts.Extensions;
 using MeldeVex.Client.Assets.Scripts.Extensions.CymetecExtensions;
 using MeldeVex.Client.Assets.Scripts.Managers;

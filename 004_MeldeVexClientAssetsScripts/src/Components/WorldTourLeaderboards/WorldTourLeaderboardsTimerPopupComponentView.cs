@@ -4,7 +4,6 @@ using MeldeVex.Client.Assets.Scripts.Components.RewardMoments;
 using MeldeVex.Client.Assets.Scripts.Extensions;
 using MeldeVex.Client.Assets.Scripts.ViewManagement.View;
 using MeldeVex.Client.Assets.Scripts.Models.Commodities;
-using MeldeVex.Client.Assets.Scripts.Models.Settings;
 using MeldeVex.Common.Models.WorldTourLeague;
 
 namespace MeldeVex.Client.Assets.Scripts.Components.WorldTourLeaderboards

@@ -8,7 +8,6 @@ using MeldeVex.Client.Assets.Scripts.Extensions.CymetecExtensions;
 using MeldeVex.Client.Assets.Scripts.Managers;
 using MeldeVex.Client.Assets.Scripts.Services.Alert;
 using MeldeVex.Client.Assets.Scripts.Services.Leaderboards;
-using MeldeVex.Client.Assets.Scripts.Services.Player;
 using MeldeVex.Client.Assets.Scripts.Services.Tutorial;
 using MeldeVex.Client.Assets.Scripts.Services.UI;
 using MeldeVex.Client.Assets.Scripts.Services.WorldTourLeaderboards;

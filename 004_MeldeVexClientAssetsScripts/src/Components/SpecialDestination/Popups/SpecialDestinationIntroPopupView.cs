@@ -1,4 +1,3 @@
-using TorneVik.Client.Services.Logging;
 using MeldeVex.Client.Assets.Scripts.Extensions;
 
 namespace MeldeVex.Client.Assets.Scripts.Components.SpecialDestination.Popups

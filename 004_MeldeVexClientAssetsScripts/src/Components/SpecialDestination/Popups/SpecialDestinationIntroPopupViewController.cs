@@ -1,9 +1,6 @@
-using TorneVik.Client.Services.Logging;
 using TorneVik.Common;
 using MeldeVex.Client.Assets.Scripts.Extensions.CymetecExtensions;
 using MeldeVex.Client.Assets.Scripts.Managers;
-using MeldeVex.Common.Loggers.Server.Models;
-using MeldeVex.Common.Models.Purchases;
 
 namespace MeldeVex.Client.Assets.Scripts.Components.SpecialDestination.Popups
 {

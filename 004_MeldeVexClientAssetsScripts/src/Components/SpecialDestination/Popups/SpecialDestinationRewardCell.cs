@@ -1,9 +1,7 @@
-using TorneVik.Client.Services.Logging;
 using MeldeVex.Client.Assets.Scripts.Components.WorldTourMenu.Collectibles.Rewards;
 using MeldeVex.Client.Assets.Scripts.Extensions;
 using MeldeVex.Client.Assets.Scripts.Extensions.CymetecExtensions;
 using MeldeVex.Client.Assets.Scripts.Models.Commodities;
-using Assets.Scripts.Util;
 
 namespace MeldeVex.Client.Assets.Scripts.Components.SpecialDestination.Popups
 {

@@ -1,4 +1,3 @@
-using TorneVik.Client.Services.Logging;
 using TorneVik.Common;
 using MeldeVex.Client.Assets.Scripts.Extensions.CymetecExtensions;
 using MeldeVex.Client.Assets.Scripts.Managers;

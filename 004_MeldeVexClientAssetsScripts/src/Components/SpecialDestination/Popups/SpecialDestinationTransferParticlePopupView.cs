@@ -1,5 +1,4 @@
 using System;
-using TorneVik.Client.Services.Logging;
 using MeldeVex.Client.Assets.Scripts.Effects;
 using MeldeVex.Client.Assets.Scripts.Extensions;
 using MeldeVex.Client.Assets.Scripts.Utilities;

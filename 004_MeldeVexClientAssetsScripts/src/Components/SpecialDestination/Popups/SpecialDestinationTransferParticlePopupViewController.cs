@@ -1,5 +1,4 @@
 using System;
-using TorneVik.Client.Services.Logging;
 using MeldeVex.Client.Assets.Scripts.Managers;
 using MeldeVex.Client.Assets.Scripts.Utilities;
 using MeldeVex.Client.Assets.Scripts.ViewManagement;

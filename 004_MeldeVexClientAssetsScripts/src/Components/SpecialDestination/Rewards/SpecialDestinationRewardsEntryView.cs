@@ -1,6 +1,5 @@
 using System;
 using System.Collections.Generic;
-using TorneVik.Client.Services.Logging;
 using MeldeVex.Client.Assets.Scripts.Components.WorldTourMenu.Collectibles.Rewards;
 using MeldeVex.Client.Assets.Scripts.Effects;
 using MeldeVex.Client.Assets.Scripts.Extensions;

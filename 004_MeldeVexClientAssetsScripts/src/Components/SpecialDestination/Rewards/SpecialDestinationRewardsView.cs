@@ -1,6 +1,4 @@
 using System;
-using TorneVik.Client.Services.Logging;
-using TorneVik.Common.Loggers.Server.Models;
 using MeldeVex.Client.Assets.Scripts.Components.SwipeableRewardsPanel;
 using MeldeVex.Client.Assets.Scripts.Effects;
 using MeldeVex.Client.Assets.Scripts.Extensions;

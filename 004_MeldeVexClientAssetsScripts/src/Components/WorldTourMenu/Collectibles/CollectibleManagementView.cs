@@ -5,7 +5,6 @@ using MeldeVex.Client.Assets.Scripts.Extensions.NGUIExtensions;
 using MeldeVex.Client.Assets.Scripts.Extensions.CymetecExtensions;
 using MeldeVex.Client.Assets.Scripts.Utilities;
 using MeldeVex.Client.Assets.Scripts.Utilities.Animatics;
-using MeldeVex.Client.Assets.Scripts.Utilities.Loggers;
 using MeldeVex.Client.Assets.Scripts.ViewManagement;
 
 namespace MeldeVex.Client.Assets.Scripts.Components.WorldTourMenu.Collectibles

@@ -7,7 +7,6 @@ using MeldeVex.Client.Assets.Scripts.Models.Commodities;
 using MeldeVex.Client.Assets.Scripts.Utilities;
 using MeldeVex.Client.Assets.Scripts.Utilities.Animatics;
 using MeldeVex.Client.Assets.Scripts.Utilities.Fader;
-using MeldeVex.Client.Assets.Scripts.Utilities.Loggers;
 using MeldeVex.Client.Assets.Scripts.ViewManagement;
 
 namespace MeldeVex.Client.Assets.Scripts.Components.WorldTourMenu.Collectibles

@@ -1,4 +1,3 @@
-using MeldeVex.Client.Assets.Scripts.Constants.WOFSettings;
 using MeldeVex.Client.Assets.Scripts.Components.WorldTourLeaderboards;
 using MeldeVex.Client.Assets.Scripts.Extensions;
 using MeldeVex.Client.Assets.Scripts.Extensions.CymetecExtensions;

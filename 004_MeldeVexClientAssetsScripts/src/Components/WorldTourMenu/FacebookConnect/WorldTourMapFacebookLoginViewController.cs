@@ -1,6 +1,5 @@
 using System;
 using System.Linq;
-using MeldeVex.Client.Assets.Scripts.Constants.WOFSettings;
 using MeldeVex.Client.Assets.Scripts.Constants;
 using MeldeVex.Client.Assets.Scripts.Extensions;
 using MeldeVex.Client.Assets.Scripts.Extensions.CymetecExtensions;
@@ -9,14 +8,10 @@ using MeldeVex.Client.Assets.Scripts.Components.Login;
 using MeldeVex.Client.Assets.Scripts.Models.Commodities;
 using MeldeVex.Client.Assets.Scripts.Services.Rewards;
 using MeldeVex.Client.Assets.Scripts.Services.Users;
-using MeldeVex.Client.Assets.Scripts.Services.Facebook;
 using MeldeVex.Client.Assets.Scripts.ViewManagement;
-using MeldeVex.Client.Assets.Scripts.Components.FriendChallenges.Models;
 using MeldeVex.Client.Assets.Scripts.Managers;
 using MeldeVex.Client.Assets.Scripts.Services.UI;
 using TorneVik.Common;
-using LoginService = MeldeVex.Client.Assets.Scripts.Services.Login.LoginService;
-using MeldeVex.Client.Assets.Scripts.Services.PauseTimerManagers;
 using MeldeVex.Client.Assets.Scripts.Enums;
 using MeldeVex.Common.Models.Friends;
 

@@ -1,6 +1,5 @@
 using System;
 using UnityEngine;
-using MeldeVex.Client.Assets.Scripts.Common.Utilities.Debugging;
 using MeldeVex.Client.Assets.Scripts.Components.Audio;
 using MeldeVex.Client.Assets.Scripts.Components.PlayerProfile;
 using MeldeVex.Client.Assets.Scripts.Components.WorldTourMenu.NewMenu.WorldTourMapLocation;

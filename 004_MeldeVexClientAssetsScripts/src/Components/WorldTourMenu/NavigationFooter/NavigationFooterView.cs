@@ -10,12 +10,9 @@ namespace MeldeVex.Client.Assets.Scripts.Components.WorldTourMenu.NavigationFoot
     using Assets.Scripts.Effects;
     using Assets.Scripts.Extensions;
     using Assets.Scripts.Managers;
-    using Assets.Scripts.Services.Assets;
     using Assets.Scripts.Utilities.Fader;
     using Assets.Scripts.ViewManagement;
-    using Leanplum;
     using UnityEngine;
-    using MeldeVex.Common.Models.Game.Locations;
     using TorneVik.Client.Services;
     using TorneVik.Common;
 

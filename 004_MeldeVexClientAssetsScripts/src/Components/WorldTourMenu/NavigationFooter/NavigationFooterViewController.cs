@@ -1,10 +1,6 @@
 namespace MeldeVex.Client.Assets.Scripts.Components.WorldTourMenu.NavigationFooter
 {
     using System;
-    using Assets.Scripts.Analytics;
-    using Assets.Scripts.Components.ConfirmationPopup;
-    using Assets.Scripts.Components.LootCrate;
-    using Assets.Scripts.Components.Popups;
     using Assets.Scripts.Components.SocialSuite;
     using Assets.Scripts.Components.Store;
     using Assets.Scripts.Components.WorldTourMenu.Collectibles.Rewards;
@@ -13,7 +9,6 @@ namespace MeldeVex.Client.Assets.Scripts.Components.WorldTourMenu.NavigationFoot
     using Assets.Scripts.Configuration;
     using Assets.Scripts.Extensions;
     using Assets.Scripts.Extensions.CymetecExtensions;
-    using Assets.Scripts.Lib.Logging;
     using Assets.Scripts.Managers;
     using Assets.Scripts.Services.Achievements;
     using Assets.Scripts.Services.Analytics;
@@ -23,10 +18,8 @@ namespace MeldeVex.Client.Assets.Scripts.Components.WorldTourMenu.NavigationFoot
     using Assets.Scripts.Services.Tutorial;
     using Assets.Scripts.Services.UI;
     using Assets.Scripts.Utilities;
-    using Assets.Scripts.ViewManagement.OverlapView;
     using UnityEngine;
     using MeldeVex.Common.Models.Game;
-    using MeldeVex.Common.Models.Game.Locations;
     using MeldeVex.Common.Models.Tutorial;
     using TorneVik.Client.Services;
     using TorneVik.Common;

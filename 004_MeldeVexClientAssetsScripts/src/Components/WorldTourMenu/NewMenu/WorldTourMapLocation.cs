@@ -1,23 +1,17 @@
 using System.Collections.Generic;
 using System.Linq;
-using Leanplum.Miniject;
-using MeldeVex.Client.Assets.Scripts.Components.Logging;
 using MeldeVex.Client.Assets.Scripts.Components.WorldTourMenu.Locations;
 using MeldeVex.Client.Assets.Scripts.Components.WorldTourMenu.MapTap.Parsing;
-using MeldeVex.Client.Assets.Scripts.Components.WorldTourMenu.NewMenu.CardShuffle;
 using MeldeVex.Client.Assets.Scripts.Components.WorldTourMenu.PlayerPin;
 using MeldeVex.Client.Assets.Scripts.Components.WorldTourMenu.Tappables;
 using MeldeVex.Client.Assets.Scripts.Effects;
 using MeldeVex.Client.Assets.Scripts.Extensions;
 using MeldeVex.Client.Assets.Scripts.Extensions.CymetecExtensions;
 using MeldeVex.Client.Assets.Scripts.Managers;
-using MeldeVex.Client.Assets.Scripts.Models.Profile;
-using MeldeVex.Client.Assets.Scripts.Services.Events;
 using MeldeVex.Client.Assets.Scripts.Services.UI;
 using MeldeVex.Client.Assets.Scripts.Utilities;
 using UnityEngine;
 using TorneVik.Common;
-using BO = MeldeVex.Client.Assets.Scripts.Services.BaseOverrides;
 
 namespace MeldeVex.Client.Assets.Scripts.Components.WorldTourMenu.NewMenu
 {

@@ -6,8 +6,6 @@ using MeldeVex.Client.Assets.Scripts.Utilities;
 using UnityEngine;
 using TorneVik;
 using TorneVik.Common;
-using BP = MeldeVex.Client.Assets.Scripts.Services.BaseOverrides.Properties;
-using BO = MeldeVex.Client.Assets.Scripts.Services.BaseOverrides;
 
 namespace MeldeVex.Client.Assets.Scripts.Components.WorldTourMenu.NewMenu
 {

@@ -1,10 +1,8 @@
 using UnityEngine;
 using System;
-using MeldeVex.Client.Assets.Scripts.Components.Hud;
 using MeldeVex.Client.Assets.Scripts.Components.WorldTourMenu.Locations;
 using MeldeVex.Client.Assets.Scripts.Extensions;
 using MeldeVex.Client.Assets.Scripts.ViewManagement;
-using PlayerHeaderComponent = MeldeVex.Client.Assets.Scripts.Components.PlayerHeader.PlayerHeader;
 using MeldeVex.Client.Assets.Scripts.Effects;
 using MeldeVex.Client.Assets.Scripts.Services.UI;
 using MeldeVex.Client.Assets.Scripts.Utilities.TimelineAnimation.Models;

@@ -1,10 +1,8 @@
 using UnityEngine;
-using MeldeVex.Client.Assets.Scripts.Components.Sequences;
 using MeldeVex.Client.Assets.Scripts.Components.Summaries;
 using MeldeVex.Client.Assets.Scripts.Effects;
 using MeldeVex.Client.Assets.Scripts.Extensions;
 using MeldeVex.Client.Assets.Scripts.Utilities;
-using MeldeVex.Client.Services;
 using TorneVik.Common;
 
 namespace MeldeVex.Client.Assets.Scripts.Components.WorldTourMenu.ShowSummary

@@ -1,31 +1,25 @@
 using System.Collections;
 using System.Collections.Generic;
 using System.Linq;
-using MeldeVex.Client.Assets.Scripts.Components.Monetization;
 using MeldeVex.Client.Assets.Scripts.Components.Pat;
 using MeldeVex.Client.Assets.Scripts.Components.Results;
 using MeldeVex.Client.Assets.Scripts.Components.Summaries;
 using MeldeVex.Client.Assets.Scripts.Components.Summaries.Components;
-using MeldeVex.Client.Assets.Scripts.Constants.MessageTypes;
 using MeldeVex.Client.Assets.Scripts.Extensions;
 using MeldeVex.Client.Assets.Scripts.Extensions.CymetecExtensions;
 using MeldeVex.Client.Assets.Scripts.Services;
-using MeldeVex.Client.Assets.Scripts.Services.Authentication;
-using MeldeVex.Client.Assets.Scripts.Services.Services;
 using MeldeVex.Client.Assets.Scripts.Services.Show;
 using MeldeVex.Client.Assets.Scripts.Services.Tutorial;
 using MeldeVex.Client.Assets.Scripts.Services.Users;
 using MeldeVex.Client.Assets.Scripts.Utilities;
 using MeldeVex.Client.Assets.Scripts.Utilities.DateTimeTimer;
 using MeldeVex.Client.Assets.Scripts.ViewManagement;
-using MeldeVex.Client.Services;
 using MeldeVex.Common;
 using MeldeVex.Common.Enums;
 using MeldeVex.Common.Extensions;
 using TorneVik.Common;
 using TimeUnit = MeldeVex.Client.Assets.Scripts.Utilities.DateTimeTimer.TimeUnit;
 using CurrencyFormatLength = MeldeVex.Client.Assets.Scripts.Extensions.CymetecExtensions.DecimalExtensions.CurrencyFormatLength;
-using MeldeVex.Client.Assets.Scripts.Services.User.QualificationCenter;
 using UnityEngine;
 
 namespace MeldeVex.Client.Assets.Scripts.Components.WorldTourMenu.ShowSummary

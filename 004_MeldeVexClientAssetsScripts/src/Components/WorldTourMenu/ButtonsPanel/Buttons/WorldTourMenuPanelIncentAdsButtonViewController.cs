@@ -1,4 +1,3 @@
-using MeldeVex.Client.Assets.Scripts.Common.Events;
 using MeldeVex.Client.Assets.Scripts.Configuration;
 using MeldeVex.Client.Assets.Scripts.Extensions;
 using MeldeVex.Client.Assets.Scripts.Services.Ads;

@@ -1,4 +1,3 @@
-using MeldeVex.Client.Assets.Scripts.Common.Events;
 using MeldeVex.Client.Assets.Scripts.Components.PlayerHeader;
 using MeldeVex.Client.Assets.Scripts.Services.Tutorial;
 using MeldeVex.Client.Assets.Scripts.Services.UI;

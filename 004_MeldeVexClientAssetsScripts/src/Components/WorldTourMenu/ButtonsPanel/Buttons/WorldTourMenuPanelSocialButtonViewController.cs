@@ -1,4 +1,3 @@
-using MeldeVex.Client.Assets.Scripts.Common.Events;
 using MeldeVex.Client.Assets.Scripts.Components.Analytics.AnalyticModels.SocialSuiteInfo;
 using MeldeVex.Client.Assets.Scripts.Managers;
 using MeldeVex.Client.Assets.Scripts.Services.Analytics;

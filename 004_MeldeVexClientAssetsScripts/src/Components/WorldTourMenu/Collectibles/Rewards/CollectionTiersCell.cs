@@ -1,8 +1,6 @@
 using System;
 using System.Collections.Generic;
 using UnityEngine;
-using MeldeVex.Client.Assets.Scripts.Components.WorldTourMenu.FacebookFriendsLeaderboards;
-using MeldeVex.Client.Assets.Scripts.Components.WorldTourMenu.Shared;
 using MeldeVex.Client.Assets.Scripts.Constants;
 using MeldeVex.Client.Assets.Scripts.Effects;
 using MeldeVex.Client.Assets.Scripts.Extensions.CymetecExtensions;
@@ -10,7 +8,6 @@ using MeldeVex.Client.Assets.Scripts.Extensions;
 using MeldeVex.Client.Assets.Scripts.Models.Commodities;
 using MeldeVex.Common.Models.Locations;
 using MeldeVex.Client.Assets.Scripts.Enums;
-using MeldeVex.Client.Assets.Scripts.Animators;
 using MeldeVex.Client.Assets.Scripts.Utilities;
 
 namespace MeldeVex.Client.Assets.Scripts.Components.WorldTourMenu.Collectibles.Rewards

@@ -2,7 +2,7 @@ using System;
 using UnityEngine;
 using TorneVik.Common;
 using MeldeVex.Common;
-using MeldeVex.Client.Assets.Scripts.Constants.UISettings;
+using static MeldeVex.Client.Assets.Scripts.Constants.UISettings;
 using MeldeVex.Client.Assets.Scripts.Extensions;
 using MeldeVex.Client.Assets.Scripts.Extensions.NGUIExtensions;
 using MeldeVex.Client.Assets.Scripts.Extensions.CymetecExtensions;

@@ -2,7 +2,6 @@ using UnityEngine;
 using MeldeVex.Client.Assets.Scripts.Extensions;
 using MeldeVex.Client.Assets.Scripts.Extensions.CymetecExtensions;
 using MeldeVex.Client.Assets.Scripts.Services.Inventory;
-using MeldeVex.Client.Assets.Scripts.Constants.UISettings;
 using MeldeVex.Client.Assets.Scripts.Components.WorldTourMenu.Collectibles;
 using MeldeVex.Client.Assets.Scripts.Models.Commodities;
 using MeldeVex.Client.Assets.Scripts.Services.Analytics;

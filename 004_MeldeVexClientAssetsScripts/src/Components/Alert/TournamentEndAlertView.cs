@@ -1,5 +1,5 @@
 using UnityEngine;
-using MeldeVex.Client.Assets.Scripts.Constants.UISettings;
+using static MeldeVex.Client.Assets.Scripts.Constants.UISettings;
 using MeldeVex.Client.Assets.Scripts.Extensions.LongExtensions;
 using MeldeVex.Client.Assets.Scripts.Extensions.CymetecExtensions;
 using MeldeVex.Client.Assets.Scripts.Models.Commodities;

@@ -1,8 +1,7 @@
 using System;
 using MeldeVex.Client.Assets.Scripts.Services.Messaging;
-using MeldeVex.Client.Assets.Scripts.Utilities.AndroidHelper;
 using TorneVik.Common;
-using MeldeVex.Client.Assets.Scripts.Utilities.AndroidHelper.AuthHelper;
+using static MeldeVex.Client.Assets.Scripts.Utilities.AndroidHelper.AuthHelper;
 using UnityEngine;
 
 namespace MeldeVex.Client.Assets.Scripts.Components.AndroidBridge

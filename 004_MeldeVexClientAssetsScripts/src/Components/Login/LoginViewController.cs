@@ -11,7 +11,7 @@ using MeldeVex.Common;
 using MeldeVex.Client.Assets.Scripts.Extensions.CymetecExtensions;
 using MeldeVex.Client.Assets.Scripts.Services.Users;
 using MeldeVex.Client.Assets.Scripts.Managers;
-using MeldeVex.Client.Assets.Scripts.Utilities.AndroidHelper;
+using static MeldeVex.Client.Assets.Scripts.Utilities.AndroidHelper;
 using MeldeVex.Client.Assets.Scripts.Services.Show;
 using MeldeVex.Common.Constants;
 using MeldeVex.Client.Assets.Scripts.Components.Analytics.AnalyticModels;

@@ -7,7 +7,7 @@ namespace MeldeVex.Client.Assets.Scripts.Components.TournamentEntryScreen
     using Common.Models.Tournaments;
 
     using UnityEngine;
-    using MeldeVex.Client.Assets.Scripts.Constants.UISettings;
+    using static MeldeVex.Client.Assets.Scripts.Constants.UISettings;
     using MeldeVex.Client.Assets.Scripts.Extensions;
     using MeldeVex.Client.Assets.Scripts.Extensions.NGUIExtensions;
     using MeldeVex.Client.Assets.Scripts.Extensions.CymetecExtensions;

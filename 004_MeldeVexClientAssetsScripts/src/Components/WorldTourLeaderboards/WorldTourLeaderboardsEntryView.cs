@@ -1,6 +1,6 @@
 using System.Collections.Generic;
 using UnityEngine;
-using MeldeVex.Client.Assets.Scripts.Constants.UISettings;
+using static MeldeVex.Client.Assets.Scripts.Constants.UISettings;
 using MeldeVex.Client.Assets.Scripts.Extensions;
 using MeldeVex.Client.Assets.Scripts.Extensions.LongExtensions;
 using MeldeVex.Client.Assets.Scripts.Extensions.CymetecExtensions;

@@ -1,5 +1,4 @@
 using UnityEngine;
-using MeldeVex.Client.Assets.Scripts.Constants.UISettings;
 using MeldeVex.Client.Assets.Scripts.Extensions.LongExtensions;
 using MeldeVex.Client.Assets.Scripts.ViewManagement;
 

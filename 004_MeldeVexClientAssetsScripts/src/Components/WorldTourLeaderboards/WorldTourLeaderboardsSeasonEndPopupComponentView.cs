@@ -10,7 +10,6 @@ using MeldeVex.Client.Assets.Scripts.Extensions;
 using MeldeVex.Client.Assets.Scripts.Extensions.CymetecExtensions;
 using MeldeVex.Client.Assets.Scripts.Models.Commodities;
 using MeldeVex.Client.Assets.Scripts.ViewManagement;
-using MeldeVex.Client.Assets.Scripts.ViewManagement.View;
 using MeldeVex.Common.Models.Game;
 
 using Collection = System.Collections.Generic.List<MeldeVex.Client.Assets.Scripts.Components.RewardMoments.GeneralRewardViewItem>;

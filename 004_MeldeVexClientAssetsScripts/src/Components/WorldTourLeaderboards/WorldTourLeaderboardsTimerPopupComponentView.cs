@@ -2,7 +2,6 @@ using UnityEngine;
 
 using MeldeVex.Client.Assets.Scripts.Components.RewardMoments;
 using MeldeVex.Client.Assets.Scripts.Extensions;
-using MeldeVex.Client.Assets.Scripts.ViewManagement.View;
 using MeldeVex.Client.Assets.Scripts.Models.Commodities;
 using MeldeVex.Common.Models.WorldTourLeague;
 

@@ -3,7 +3,7 @@ using MeldeVex.Client.Assets.Scripts.Extensions;
 using MeldeVex.Client.Assets.Scripts.Extensions.CymetecExtensions;
 using MeldeVex.Client.Assets.Scripts.ViewManagement;
 using UnityEngine;
-using MeldeVex.Client.Assets.Scripts.Constants.MenuUISettings;
+using static MeldeVex.Client.Assets.Scripts.Constants.MenuUISettings;
 
 namespace MeldeVex.Client.Assets.Scripts.Components.WorldTourMenu.ButtonsPanel
 {

@@ -4,7 +4,7 @@ using MeldeVex.Client.Assets.Scripts.Components.WorldTourMenu.ButtonsPanel.Butto
 using MeldeVex.Client.Assets.Scripts.Extensions;
 using MeldeVex.Client.Assets.Scripts.ViewManagement;
 using UnityEngine;
-using MeldeVex.Client.Assets.Scripts.Constants.MenuUISettings;
+using static MeldeVex.Client.Assets.Scripts.Constants.MenuUISettings;
 using MeldeVex.Client.Assets.Scripts.Managers;
 using MeldeVex.Client.Assets.Scripts.Services.UI;
 using MeldeVex.Client.Assets.Scripts.Utilities.Tooltip;

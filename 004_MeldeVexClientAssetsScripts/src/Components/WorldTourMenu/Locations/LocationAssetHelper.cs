@@ -2,7 +2,7 @@ using System;
 using UnityEngine;
 using MeldeVex.Client.Assets.Scripts.Components.Audio;
 using MeldeVex.Client.Assets.Scripts.Components.PlayerProfile;
-using MeldeVex.Client.Assets.Scripts.Components.WorldTourMenu.NewMenu.WorldTourMapLocation;
+using static MeldeVex.Client.Assets.Scripts.Components.WorldTourMenu.NewMenu.WorldTourMapLocation;
 using MeldeVex.Client.Assets.Scripts.Contexts.Show;
 using MeldeVex.Client.Assets.Scripts.Extensions.CymetecExtensions;
 using MeldeVex.Client.Assets.Scripts.Managers;

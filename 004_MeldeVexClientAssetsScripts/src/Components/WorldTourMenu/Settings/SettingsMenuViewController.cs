@@ -18,7 +18,7 @@ using MeldeVex.Client.Assets.Scripts.Services.Subscriptions;
 using MeldeVex.Client.Assets.Scripts.Services.Tutorial;
 using MeldeVex.Client.Assets.Scripts.Services.Users;
 using MeldeVex.Client.Assets.Scripts.Utilities;
-using MeldeVex.Client.Assets.Scripts.Utilities.AndroidHelper;
+using static MeldeVex.Client.Assets.Scripts.Utilities.AndroidHelper;
 using MeldeVex.Client.Assets.Scripts.ViewManagement;
 using TorneVik.Client.Services;
 using TorneVik.Common;

@@ -1,5 +1,5 @@
 using System;
-using MeldeVex.Client.Assets.Scripts.Components.Analytics.AnalyticModels.PlayerProfileInfo;
+using MeldeVex.Client.Assets.Scripts.Components.Analytics.AnalyticModels;
 using MeldeVex.Client.Assets.Scripts.Components.PlayerProfile;
 using MeldeVex.Client.Assets.Scripts.Components.SocialSuite;
 using MeldeVex.Client.Assets.Scripts.Enums;

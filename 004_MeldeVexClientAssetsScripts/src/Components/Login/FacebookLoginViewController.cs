@@ -1,5 +1,5 @@
 using System;
-using MeldeVex.Client.Assets.Scripts.Components.Analytics.AnalyticModels.ConnectionInfo;
+using static MeldeVex.Client.Assets.Scripts.Components.Analytics.AnalyticModels.ConnectionInfo;
 using MeldeVex.Client.Assets.Scripts.Services.Analytics;
 using MeldeVex.Client.Assets.Scripts.ViewManagement;
 using TorneVik.Common;

@@ -3,7 +3,7 @@ using System.Collections;
 using System.Collections.Generic;
 using System.Linq;
 using UnityEngine;
-using MeldeVex.Client.Assets.Scripts.Components.Analytics.AnalyticModels.AppPerformance;
+using static MeldeVex.Client.Assets.Scripts.Components.Analytics.AnalyticModels.AppPerformance;
 using MeldeVex.Client.Assets.Scripts.Components.Audio;
 using MeldeVex.Client.Assets.Scripts.Components.GameLoopDispatcher;
 using MeldeVex.Client.Assets.Scripts.Components.PlayerHeader;

@@ -1,4 +1,4 @@
-using MeldeVex.Client.Assets.Scripts.Components.Analytics.AnalyticModels.EventLobby;
+using static MeldeVex.Client.Assets.Scripts.Components.Analytics.AnalyticModels.EventLobby;
 using MeldeVex.Client.Assets.Scripts.Configuration;
 using MeldeVex.Client.Assets.Scripts.Managers;
 using MeldeVex.Client.Assets.Scripts.Services.Analytics;

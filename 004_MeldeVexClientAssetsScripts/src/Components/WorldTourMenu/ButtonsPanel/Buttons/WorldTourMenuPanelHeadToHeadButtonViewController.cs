@@ -1,5 +1,4 @@
 using System.Linq;
-using MeldeVex.Client.Assets.Scripts.Components.Analytics.AnalyticModels.PopupMenu;
 using MeldeVex.Client.Assets.Scripts.Components.SocialChallengeMenu;
 using MeldeVex.Client.Assets.Scripts.Configuration;
 using MeldeVex.Client.Assets.Scripts.Extensions.CymetecExtensions;

@@ -14,6 +14,7 @@ using MeldeVex.Client.Assets.Scripts.Models.Commodities;
 using MeldeVex.Client.Assets.Scripts.Services.Achievements;
 using MeldeVex.Client.Assets.Scripts.Services.Alert;
 using MeldeVex.Client.Assets.Scripts.Services.Inventory;
+using InventoryService = MeldeVex.Client.Assets.Scripts.Services.Inventory.InventoryService;
 using MeldeVex.Client.Assets.Scripts.Services.UI;
 using MeldeVex.Client.Assets.Scripts.Utilities;
 using MeldeVex.Client.Assets.Scripts.ViewManagement;

@@ -13,6 +13,7 @@ using MeldeVex.Client.Assets.Scripts.Utilities.ViewController;
 using MeldeVex.Client.Assets.Scripts.ViewManagement;
 using MeldeVex.Common.Extensions;
 using MeldeVex.Common.Models.Achievements;
+using Achievement = MeldeVex.Common.Models.Achievements.Achievement;
 using TorneVik.Common;
 using TorneVik.Client.Services;
 

@@ -5,6 +5,7 @@ using MeldeVex.Client.Assets.Scripts.Extensions.CymetecExtensions;
 using MeldeVex.Client.Assets.Scripts.Models.Commodities;
 using MeldeVex.Client.Assets.Scripts.Extensions.CymetecExtensions;
 using MeldeVex.Client.Assets.Scripts.Services.Inventory;
+using InventoryService = MeldeVex.Client.Assets.Scripts.Services.Inventory.InventoryService;
 using TorneVik.Common;
 
 namespace MeldeVex.Client.Assets.Scripts.Components.Alert

@@ -33,6 +33,7 @@ using MeldeVex.Client.Assets.Scripts.Services.Rewards;
 using MeldeVex.Client.Assets.Scripts.Services.Social;
 using MeldeVex.Client.Assets.Scripts.Services.Tournaments;
 using MeldeVex.Client.Assets.Scripts.Services.Users;
+using UserService = MeldeVex.Client.Assets.Scripts.Services.Users.UserService;
 using TorneVik.Common;
 using TorneVik.Client.Services;
 using MeldeVex.Client.Assets.Scripts.Components.PlayerHeader;

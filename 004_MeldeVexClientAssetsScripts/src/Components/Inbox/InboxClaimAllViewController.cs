@@ -14,6 +14,7 @@ using MeldeVex.Common.Models.Game;
 using Prize = MeldeVex.Common.Models.Game.Prize;
 using MeldeVex.Client.Assets.Scripts.Components.PlayerHeader;
 using MeldeVex.Client.Assets.Scripts.Services.Inventory;
+using InventoryService = MeldeVex.Client.Assets.Scripts.Services.Inventory.InventoryService;
 using MeldeVex.Client.Assets.Scripts.Services.PlayerProfile;
 using TorneVik.Common;
 using TorneVik.Client.Services;

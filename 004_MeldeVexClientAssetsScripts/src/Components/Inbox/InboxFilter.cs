@@ -5,6 +5,7 @@ using MeldeVex.Client.Assets.Scripts.Components.WorldTourMenu.Collectibles;
 using MeldeVex.Client.Assets.Scripts.Models.Commodities;
 using MeldeVex.Client.Assets.Scripts.Services.Inbox;
 using MeldeVex.Client.Assets.Scripts.Services.Inventory;
+using InventoryService = MeldeVex.Client.Assets.Scripts.Services.Inventory.InventoryService;
 using MeldeVex.Client.Assets.Scripts.ViewManagement;
 using MeldeVex.Common;
 using MeldeVex.Common.Models.FastPlay;

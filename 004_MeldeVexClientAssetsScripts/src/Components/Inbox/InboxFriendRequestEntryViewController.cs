@@ -15,6 +15,7 @@ using MeldeVex.Client.Assets.Scripts.Services.UI;
 using MeldeVex.Client.Assets.Scripts.ViewManagement;
 using MeldeVex.Common;
 using MeldeVex.Common.Constants;
+using Errors = MeldeVex.Common.Constants.Errors;
 using MeldeVex.Common.Enums;
 using MeldeVex.Common.Models.Game;
 using MeldeVex.Common.Models.Profiles;

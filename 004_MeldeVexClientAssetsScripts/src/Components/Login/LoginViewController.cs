@@ -10,6 +10,7 @@ using MeldeVex.Client.Assets.Scripts.Services.PlayerProfile;
 using MeldeVex.Common;
 using MeldeVex.Client.Assets.Scripts.Extensions.CymetecExtensions;
 using MeldeVex.Client.Assets.Scripts.Services.Users;
+using UserService = MeldeVex.Client.Assets.Scripts.Services.Users.UserService;
 using MeldeVex.Client.Assets.Scripts.Managers;
 using static MeldeVex.Client.Assets.Scripts.Utilities.AndroidHelper;
 using MeldeVex.Client.Assets.Scripts.Services.Show;

@@ -15,6 +15,7 @@ using MeldeVex.Client.Assets.Scripts.ViewManagement;
 using MeldeVex.Common;
 using MeldeVex.Common.Models.FastPlay;
 using MeldeVex.Common.Models.Leaderboards;
+using LeaderboardRequest = MeldeVex.Common.Models.Leaderboards.LeaderboardRequest;
 using TorneVik.Client.Services;
 using TorneVik.Common;
 

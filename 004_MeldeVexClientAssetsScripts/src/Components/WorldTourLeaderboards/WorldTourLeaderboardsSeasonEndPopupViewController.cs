@@ -3,6 +3,7 @@ using System.Collections.Generic;
 using MeldeVex.Client.Assets.Scripts.Services;
 using MeldeVex.Client.Assets.Scripts.Services.Alert;
 using MeldeVex.Client.Assets.Scripts.Services.Inventory;
+using InventoryService = MeldeVex.Client.Assets.Scripts.Services.Inventory.InventoryService;
 using MeldeVex.Client.Assets.Scripts.Services.UI;
 using MeldeVex.Client.Assets.Scripts.Services.WorldTourLeaderboards;
 using MeldeVex.Client.Assets.Scripts.Utilities;

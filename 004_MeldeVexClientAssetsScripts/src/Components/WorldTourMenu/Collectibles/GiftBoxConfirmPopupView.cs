@@ -10,6 +10,7 @@ using MeldeVex.Client.Assets.Scripts.Models.Commodities;
 using MeldeVex.Client.Assets.Scripts.Models.Store;
 using MeldeVex.Client.Assets.Scripts.Services.GiftBox;
 using MeldeVex.Client.Assets.Scripts.Services.Inventory;
+using InventoryService = MeldeVex.Client.Assets.Scripts.Services.Inventory.InventoryService;
 using MeldeVex.Client.Assets.Scripts.Utilities;
 using MeldeVex.Client.Assets.Scripts.Utilities.NGUICustomClasses;
 using MeldeVex.Client.Assets.Scripts.ViewManagement;

@@ -13,6 +13,8 @@ namespace MeldeVex.Client.Assets.Scripts.Components.WorldTourMenu.NavigationFoot
     using Assets.Scripts.Services.Achievements;
     using Assets.Scripts.Services.Analytics;
     using Assets.Scripts.Services.Inventory;
+    using InventoryService = MeldeVex.Client.Assets.Scripts.Services.Inventory.InventoryService;
+    using InventoryItemUpdatedEvent = MeldeVex.Client.Assets.Scripts.Services.Inventory.InventoryItemUpdatedEvent;
     using Assets.Scripts.Services.Rewards;
     using Assets.Scripts.Services.Social;
     using Assets.Scripts.Services.Tutorial;

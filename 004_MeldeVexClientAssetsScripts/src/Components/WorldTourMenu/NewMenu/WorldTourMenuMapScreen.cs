@@ -96,7 +96,7 @@ namespace MeldeVex.Client.Assets.Scripts.Components.WorldTourMenu.NewMenu
         /// Visible range of location indices, inclusive, recomputed each frame by UpdateLocations.
         /// The instance is returned to callers, so they see later updates.
         /// </summary>
-        private readonly Tuple<int, int> _visibleLocationsInterval = new Tuple<int, int>(0, 0);
+        private readonly TorneVik.Common.Tuple<int, int> _visibleLocationsInterval = new TorneVik.Common.Tuple<int, int>(0, 0);
         /// <summary>
         /// Location loads requested before the shared assets finish loading wait here and run in
         /// request order.
@@ -387,7 +387,7 @@ namespace MeldeVex.Client.Assets.Scripts.Components.WorldTourMenu.NewMenu
             PlayerAvatar3D newPlayerAvatar = LocalPlayerAvatar ?? _playerAvatarPrefab.InstantiateThis();
             ValidateLocationAndLevelNodes(locationIndex, levelNodeIndex);
 
-            Tuple<int, int> oldPlayerPosition = null;
+            TorneVik.Common.Tuple<int, int> oldPlayerPosition = null;
 
             if (LocalPlayerAvatar == null)
             {
@@ -404,7 +404,7 @@ namespace MeldeVex.Client.Assets.Scripts.Components.WorldTourMenu.NewMenu
                 }
                 if (LocalPlayerAvatar.LocationIndex != locationIndex || LocalPlayerAvatar.NodeIndex != levelNodeIndex)
                 {
-                    oldPlayerPosition = new Tuple<int, int>(LocalPlayerAvatar.LocationIndex, LocalPlayerAvatar.NodeIndex);
+                    oldPlayerPosition = new TorneVik.Common.Tuple<int, int>(LocalPlayerAvatar.LocationIndex, LocalPlayerAvatar.NodeIndex);
                 }
             }
 
@@ -688,7 +688,7 @@ namespace MeldeVex.Client.Assets.Scripts.Components.WorldTourMenu.NewMenu
             return _visibleLocationsInterval.Item1 <= locationIndex && !(locationIndex > _visibleLocationsInterval.Item2);
         }
 
-        public Tuple<int, int> GetLocationVisibleInterval()
+        public TorneVik.Common.Tuple<int, int> GetLocationVisibleInterval()
         {
             return _visibleLocationsInterval;
         }

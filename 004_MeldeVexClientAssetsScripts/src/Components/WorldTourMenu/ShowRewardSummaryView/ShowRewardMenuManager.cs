@@ -24,6 +24,7 @@ using MeldeVex.Common.Models.Locations;
 using MeldeVex.Common.Models.Shows;
 using MeldeVex.Common.Models.Tutorial;
 using MeldeVex.Client.Assets.Scripts.Services.Inventory;
+using InventoryService = MeldeVex.Client.Assets.Scripts.Services.Inventory.InventoryService;
 using MeldeVex.Client.Assets.Scripts.Services.PlayerProfile;
 using TorneVik.Common;
 using TorneVik.Client.Services;

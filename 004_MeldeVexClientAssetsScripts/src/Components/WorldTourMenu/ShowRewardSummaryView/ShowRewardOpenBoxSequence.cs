@@ -18,6 +18,7 @@ using MeldeVex.Common.Models.CollectiblePrizes;
 using System;
 using System.Collections.Generic;
 using MeldeVex.Client.Assets.Scripts.Services.Inventory;
+using InventoryService = MeldeVex.Client.Assets.Scripts.Services.Inventory.InventoryService;
 using MeldeVex.Client.Assets.Scripts.Services.PlayerProfile;
 using TorneVik.Common;
 using MeldeVex.Client.Assets.Scripts.Services.Rewards;

@@ -289,7 +289,7 @@ namespace MeldeVex.Client.Assets.Scripts.Components.EventLobby
                     // Fades in the initial tab, not whichever tab is currently active.
                     TabbedScrollViewControllers[InitialTabIndex].FadeInContent();
                 });
-            }, TorneVik.Client.Services.NetworkRequestPriority.High);
+            }, TorneVik.Common.Network.NetworkRequestPriority.High);
         }
         
         public void Handle(FacebookConnectedEvent evt) 

@@ -128,7 +128,7 @@ namespace MeldeVex.Client.Assets.Scripts.Components.Inbox
 
 				// Collectibles and crafting gachas use the commodity texture asset in place of the
 				// plain icon sprite.
-				if (commodity is Collectible || commodity is CraftingGacha)
+				if (commodity is Collectible || commodity is MeldeVex.Client.Assets.Scripts.Models.Commodities.CraftingGacha)
 				{
 					_icon.SafeDeactivate();				
 					_commodityTexture.SafeActivate();

@@ -115,7 +115,7 @@ namespace MeldeVex.Client.Assets.Scripts.Components.TournamentEntryScreen
                     {
                         RefreshFacebookSection();
                     },
-                    TorneVik.Client.Services.NetworkRequestPriority.Normal);
+                    TorneVik.Common.Network.NetworkRequestPriority.High);
         }
 
         private void ProfileButtonPresserHandler(object sender, MeldeVex.Client.Assets.Scripts.Components.EventLobby.ProfileButtonPressedArgs args)

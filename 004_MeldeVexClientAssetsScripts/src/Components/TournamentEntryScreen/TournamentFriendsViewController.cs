@@ -99,7 +99,7 @@ namespace MeldeVex.Client.Assets.Scripts.Components.TournamentEntryScreen
                     {
                         RefreshFriendsSection();
                     },
-                    TorneVik.Client.Services.NetworkRequestPriority.Normal);
+                    TorneVik.Common.Network.NetworkRequestPriority.High);
         }
 
         private void ProfileButtonPresserHandler(object sender, MeldeVex.Client.Assets.Scripts.Components.EventLobby.ProfileButtonPressedArgs args)

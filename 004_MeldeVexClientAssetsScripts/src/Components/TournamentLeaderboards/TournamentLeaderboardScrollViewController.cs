@@ -149,7 +149,7 @@ namespace MeldeVex.Client.Assets.Scripts.Components.TournamentLeaderboards
                         args.LoadMoreCellGameObject.SafeActivate();
                     }
                     TorneVik.Common.Singleton<UIService>.Instance.HideActivityIndicator();
-                }, null, TorneVik.Client.Services.NetworkRequestPriority.UserRequested);
+                }, null, TorneVik.Common.Network.NetworkRequestPriority.High);
             }
             else
             {

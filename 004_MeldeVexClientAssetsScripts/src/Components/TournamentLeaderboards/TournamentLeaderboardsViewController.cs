@@ -166,9 +166,9 @@ namespace MeldeVex.Client.Assets.Scripts.Components.TournamentLeaderboards
 
         private void RequestLeaderboardsInfo()
         {
-            // Standings have Critical priority so the next-reward panel can fill before the lists,
+            // Standings go Alone (pausing the rest) so the next-reward panel can fill before the lists,
             // which are requested at High.
-            TournamentService.Instance.GetStandings(TournamentHeader.Id, PrizeRankStandingsUpdatedHandler, NetworkRequestPriority.Critical);
+            TournamentService.Instance.GetStandings(TournamentHeader.Id, PrizeRankStandingsUpdatedHandler, NetworkRequestPriority.Alone);
             TournamentService.Instance.RefreshLeaderboards(TournamentHeader.Id, GlobalLeaderboardsUpdatedHandler, BuddyLeaderboardsUpdatedHandler, NetworkRequestPriority.High);
 
             WoFDebug.Assert(!LeaderboardViewControllers.IsNullOrEmpty(),

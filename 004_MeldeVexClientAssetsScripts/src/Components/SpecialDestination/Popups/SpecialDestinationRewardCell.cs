@@ -37,7 +37,7 @@ namespace MeldeVex.Client.Assets.Scripts.Components.SpecialDestination.Popups
                 // to the plain commodity prefab.
                 var prefab = (value is VanityFrame) 
                     ? _vanityRewardItemPrefab
-                    : ((value is CraftingGacha)
+                    : ((value is MeldeVex.Client.Assets.Scripts.Models.Commodities.CraftingGacha)
                         ? _gachaRewardItemPrefab
                         : _commodityRewardItemPrefab);								
 				var rewardItem = prefab.InstantiateWithParent(_rewardContainer);

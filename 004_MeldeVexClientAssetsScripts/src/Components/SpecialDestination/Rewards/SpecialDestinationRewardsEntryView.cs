@@ -213,7 +213,7 @@ namespace MeldeVex.Client.Assets.Scripts.Components.SpecialDestination.Rewards
         {
             var prefab = (item is VanityFrame) 
                 ? _vanityRewardItemPrefab
-                : ((item is CraftingGacha)
+                : ((item is MeldeVex.Client.Assets.Scripts.Models.Commodities.CraftingGacha)
                     ? _gachaRewardItemPrefab
                     : _commodityRewardItemPrefab);
 

@@ -24,13 +24,13 @@ namespace MeldeVex.Client.Assets.Scripts.Components.SpecialDestination.Rewards
             set;
         }
 
-        private Models.Commodities.Reward Reward
+        private MeldeVex.Client.Assets.Scripts.Models.Commodities.Reward Reward
         {
             get;
             set;
         }
 
-        private Models.Commodities.Reward PreviousReward
+        private MeldeVex.Client.Assets.Scripts.Models.Commodities.Reward PreviousReward
         {
             get;
             set;
@@ -188,7 +188,7 @@ namespace MeldeVex.Client.Assets.Scripts.Components.SpecialDestination.Rewards
         /// <summary>
         /// Returns null when there is no reward, and for a Current tier above 2.
         /// </summary>
-        static string GetRewardDescriptionText(Models.Commodities.Reward reward, Models.Commodities.Reward previousReward, CollectibleRewardCompletionState state, int tier, int completions)
+        static string GetRewardDescriptionText(MeldeVex.Client.Assets.Scripts.Models.Commodities.Reward reward, MeldeVex.Client.Assets.Scripts.Models.Commodities.Reward previousReward, CollectibleRewardCompletionState state, int tier, int completions)
         {
             if (reward == null)
             {
@@ -208,7 +208,7 @@ namespace MeldeVex.Client.Assets.Scripts.Components.SpecialDestination.Rewards
                 case CollectibleRewardCompletionState.Future:
                 {
                     // Diamond rewards are not named and get generic text instead.
-                    if (previousReward.Commodity is Models.Commodities.Diamond)
+                    if (previousReward.Commodity is MeldeVex.Client.Assets.Scripts.Models.Commodities.Diamond)
                     {
                         return string.Format("Earn previous reward to unlock this collection.");
                     }

@@ -179,7 +179,7 @@ namespace MeldeVex.Client.Assets.Scripts.Components.WorldTourMenu.ShowRewardSumm
                             }
                             
                             CoEx.SafeCall(onComplete, giftBoxInfo);
-                        }, NetworkRequestPriority.Immediate);
+                        }, NetworkRequestPriority.High);
 
                     // This return skips the immediate callback below. The server reply will call
                     // onComplete later.

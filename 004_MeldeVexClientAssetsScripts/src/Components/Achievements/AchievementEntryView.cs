@@ -110,8 +110,8 @@ namespace MeldeVex.Client.Assets.Scripts.Components.Achievements
             {
                 _status = value;
                 // The watch-ad button is always enabled. The claim button is enabled only when the
-                // status is ReadyToClaim, so a null status leaves it disabled.
-                ActionButton.isEnabled = IsWatchIncentAd || value == AchievementStatus.ReadyToClaim && value.HasValue;
+                // status is ReadyForCompletion, so a null status leaves it disabled.
+                ActionButton.isEnabled = IsWatchIncentAd || value == AchievementStatus.ReadyForCompletion && value.HasValue;
                 // Shows the commodity sprite when there is no active achievement, no reward, or a
                 // currency reward. Anything else uses the vanity texture.
                 var showCommodity = ActiveAchievement == null || ActiveAchievement.AchievementRewards.IsNullOrEmpty() || ActiveAchievement.AchievementRewards[0].CommodityKey.IsCommodityKeyCurrency();

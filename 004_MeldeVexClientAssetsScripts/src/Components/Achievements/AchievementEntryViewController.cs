@@ -84,13 +84,13 @@ namespace MeldeVex.Client.Assets.Scripts.Components.Achievements
 				// Achievement -5000 is claimed automatically as soon as it completes, unless it is
 				// already claimed; every other one just switches to the completed state.
 				if (evt.Achievement.Id == -5000 &&
-				    evt.Achievement.Status != AchievementStatus.Claimed)
+				    evt.Achievement.Status != AchievementStatus.Complete)
 				{
 					ClaimPrizePressedHandler(this, new ClaimAchievementEventArgs(evt.Achievement));
 				}
 				else
 				{
-					GetView<AchievementEntryView>().Status = AchievementStatus.Completed;
+					GetView<AchievementEntryView>().Status = AchievementStatus.ReadyForCompletion;
 				}
 			}
 		}

@@ -39,7 +39,7 @@ namespace MeldeVex.Client.Assets.Scripts.Components.Achievements
 
 				// Only days or hours are used as the top unit, so anything under a day starts its
 				// display at hours.
-				HighestTimeUnitToDisplay = HighestTimeUnitForTimeRemaining == TimeUnit.Days ? TimeUnit.Days : TimeUnit.Hours;
+				HighestTimeUnitToDisplay = HighestTimeUnitForTimeRemaining == TimeUnit.Day ? TimeUnit.Day : TimeUnit.Hour;
 			}
 		}
 	}

@@ -87,9 +87,9 @@ namespace MeldeVex.Client.Assets.Scripts.Components.Achievements {
                 // metadata keep a disabled Go button.
                 if (Achievement.IsWatchIncentAd()) {
                     view.ShowWatchAdButton();
-                } else if (status == AchievementStatus.Ready) {
+                } else if (status == AchievementStatus.ReadyForCompletion) {
                     view.ShowClaimButton();
-                } else if (status == AchievementStatus.Active) {
+                } else if (status == AchievementStatus.Incomplete) {
                     Uri = Achievement.GetMetadataItem("deepLink");
 
                     if (string.IsNullOrEmpty(Uri)) {

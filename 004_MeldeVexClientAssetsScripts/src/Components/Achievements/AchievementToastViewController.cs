@@ -136,20 +136,20 @@ namespace MeldeVex.Client.Assets.Scripts.Components.Achievements
       var achievementsToDisplay = new List<KeyValuePair<Achievement, long>>();
 
       // Achievements completed recently.
-      achievementsToDisplay.AddRange(newProgressedAchievements.Where(a => a.Key.Status == AchievementStatus.CLAIMABLE));
+      achievementsToDisplay.AddRange(newProgressedAchievements.Where(a => a.Key.Status == AchievementStatus.ReadyForCompletion));
       // Achievements already in the snapshot are excluded by Id so none appears twice.
       var completedMetaAchievements = Singleton<AchievementService>.Instance.AchievementData.DailyAchievements
         .FindAllMetaAchievements(
-          a => a.Status == AchievementStatus.CLAIMABLE
+          a => a.Status == AchievementStatus.ReadyForCompletion
                && newProgressedAchievements.All(kvp => kvp.Key.Id != a.Id));
       completedMetaAchievements.Sort((x, y) => x.Id.CompareTo(y.Id));
       achievementsToDisplay.AddRange(completedMetaAchievements.Select(a => new KeyValuePair<Achievement, long>(a, a.MetricProgress)));
 
       // Incomplete achievements.
-      achievementsToDisplay.AddRange(newProgressedAchievements.Where(a => a.Key.Status == AchievementStatus.ACTIVE));
+      achievementsToDisplay.AddRange(newProgressedAchievements.Where(a => a.Key.Status == AchievementStatus.Incomplete));
       var incompleteMetaAchievements = Singleton<AchievementService>.Instance.AchievementData.DailyAchievements
         .FindAllMetaAchievements(
-          a => a.Status == AchievementStatus.ACTIVE
+          a => a.Status == AchievementStatus.Incomplete
                && newProgressedAchievements.All(kvp => kvp.Key.Id != a.Id));
       incompleteMetaAchievements.Sort((x, y) => x.Id.CompareTo(y.Id));
       achievementsToDisplay.AddRange(incompleteMetaAchievements.Select(a => new KeyValuePair<Achievement, long>(a, a.MetricProgress)));

@@ -193,17 +193,17 @@ namespace MeldeVex.Client.Assets.Scripts.Components.Achievements
 				return componentA.ActiveAchievement.Order.CompareTo(componentB.ActiveAchievement.Order);
 			}
 
-			if (statusA == AchievementStatus.CLAIMABLE)
+			if (statusA == AchievementStatus.ReadyForCompletion)
 			{
 				return -1;
 			}
-			if (statusA == AchievementStatus.CLAIMED)
+			if (statusA == AchievementStatus.Complete)
 			{
 				return 1;
 			}
-			if (statusA == AchievementStatus.ACTIVE)
+			if (statusA == AchievementStatus.Incomplete)
 			{
-				return statusB == AchievementStatus.CLAIMABLE ? 1 : -1;
+				return statusB == AchievementStatus.ReadyForCompletion ? 1 : -1;
 			}
 
 			WoFDebug.LogError("No Sort logic activated for achievement components. Did Achievement's Status enum change?");

@@ -125,12 +125,12 @@ namespace MeldeVex.Client.Assets.Scripts.Components.Achievements
 
             // Tutorial chain: the daily-tab prompt comes first, then the arrow toward the lifetime
             // tab once it is completed.
-            if (!Singleton<TutorialService>.Instance.HasCompletedPrompt(TutorialPrompt.TutorialShowDailyAchievementTab))
+            if (!Singleton<TutorialService>.Instance.HasCompletedPrompt(TutorialPrompt.OpenedAchievementDailyTab))
             {
                 Singleton<TutorialService>.Instance.ShowPrompt("Tut_ShowDailyAchievementTab",
                     () =>
                     {
-                        Singleton<TutorialService>.Instance.CompletePrompt(TutorialPrompt.TutorialShowDailyAchievementTab);
+                        Singleton<TutorialService>.Instance.CompletePrompt(TutorialPrompt.OpenedAchievementDailyTab);
                         ShowOpenLifetimeTabArrowPrompt();
                     });
             }
@@ -183,11 +183,11 @@ namespace MeldeVex.Client.Assets.Scripts.Components.Achievements
         {
             TabController.Activate((int)AchievementsView.AchievementTabType.Main);
 
-            if (!Singleton<TutorialService>.Instance.HasCompletedPrompt(TutorialPrompt.TutorialShowLifetimeAchievementTab))
+            if (!Singleton<TutorialService>.Instance.HasCompletedPrompt(TutorialPrompt.OpenedAchievementLifetimeTab))
             {
                 Singleton<TutorialService>.Instance.ShowPrompt("Tut_ShowLifetimeAchievementTab");
                 // Marked complete right after showing so the lifetime prompt appears only once.
-                Singleton<TutorialService>.Instance.CompletePrompt(TutorialPrompt.TutorialShowLifetimeAchievementTab);
+                Singleton<TutorialService>.Instance.CompletePrompt(TutorialPrompt.OpenedAchievementLifetimeTab);
             }
         }
 
@@ -206,7 +206,7 @@ namespace MeldeVex.Client.Assets.Scripts.Components.Achievements
 
         private void ShowOpenLifetimeTabArrowPrompt()
         {
-            if (!Singleton<TutorialService>.Instance.HasCompletedPrompt(TutorialPrompt.TutorialShowLifetimeAchievementTab))
+            if (!Singleton<TutorialService>.Instance.HasCompletedPrompt(TutorialPrompt.OpenedAchievementLifetimeTab))
             {
                 var view = GetView<AchievementsView>();
                 Singleton<TutorialService>.Instance.ShowPromptWithTarget("Tut_OpenLifetimeAchievementTab",

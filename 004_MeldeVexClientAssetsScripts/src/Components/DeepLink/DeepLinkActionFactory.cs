@@ -304,7 +304,7 @@ namespace MeldeVex.Client.Assets.Scripts.Components.DeepLink
                     tempChallengeStartRequest.StartContext = (StartContext) context;
                 }
 
-                if (tempChallengeStartRequest.StartContext == StartContext.OpponentId)
+                if (tempChallengeStartRequest.StartContext == StartContext.Username)
                 {
                     var opponentName = queries[DeepLinks.QueryKeys.OpponentName];
                     if (!string.IsNullOrEmpty(opponentName))
@@ -322,9 +322,9 @@ namespace MeldeVex.Client.Assets.Scripts.Components.DeepLink
 
             if (tempChallengeStartRequest.IsValid().IsValid)
             {
-                var startContext = tempChallengeStartRequest.StartContext == StartContext.AnyPlayer
-                    ? AnalyticsStartContext.Challenge
-                    : AnalyticsStartContext.DirectChallenge;
+                var startContext = tempChallengeStartRequest.StartContext == StartContext.Random
+                    ? AnalyticsStartContext.MatchMe
+                    : AnalyticsStartContext.Invite;
                 
                 SocialChallengeGamesService.Instance.CreateGame(tempChallengeStartRequest, startContext, game =>
                 {

@@ -99,7 +99,7 @@ namespace MeldeVex.Client.Assets.Scripts.Components.EventLobby
 
         protected override void ViewWillAppear()
         {
-            Singleton<TutorialService>.Instance.CompletePrompt(TutorialPrompt.ManageEvents);
+            Singleton<TutorialService>.Instance.CompletePrompt(TutorialPrompt.OpenedEventLobby);
         }
 
         protected override void ViewDidAppear()
@@ -148,19 +148,19 @@ namespace MeldeVex.Client.Assets.Scripts.Components.EventLobby
         /// </summary>
         private void ShowTutorialPrompts()
         {
-            if (!Singleton<TutorialService>.Instance.HasCompletedPrompt(TutorialPrompt.EventShowDailies))
+            if (!Singleton<TutorialService>.Instance.HasCompletedPrompt(TutorialPrompt.DailyTournament))
             {					
                 Singleton<TutorialService>.Instance.ShowPrompt("Tut_IntroduceDailyTournaments", () =>
                 {
-                    Singleton<TutorialService>.Instance.CompletePrompt(TutorialPrompt.EventShowDailies);
+                    Singleton<TutorialService>.Instance.CompletePrompt(TutorialPrompt.DailyTournament);
                     ShowTutorialPrompts();
                 });
             }
-            else if (!Singleton<TutorialService>.Instance.HasCompletedPrompt(TutorialPrompt.EventShowPremiums))
+            else if (!Singleton<TutorialService>.Instance.HasCompletedPrompt(TutorialPrompt.PremiumTournament))
             {
                 Singleton<TutorialService>.Instance.ShowPrompt("Tut_IntroducePremiumTournaments", () =>
                 {
-                    Singleton<TutorialService>.Instance.CompletePrompt(TutorialPrompt.EventShowPremiums);
+                    Singleton<TutorialService>.Instance.CompletePrompt(TutorialPrompt.PremiumTournament);
                 });
             }
         }

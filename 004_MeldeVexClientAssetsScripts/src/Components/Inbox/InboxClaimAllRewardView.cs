@@ -76,7 +76,7 @@ namespace MeldeVex.Client.Assets.Scripts.Components.Inbox
         /// </summary>
         internal void Init(InboxService.ClaimAnimationVariety variety)
         {
-            _activeAnimation = variety == InboxService.ClaimAnimationVariety.FlyIn
+            _activeAnimation = variety == InboxService.ClaimAnimationVariety.Left
                 ? _introAnimationLeft
                 : _introAnimationRight;
         }

@@ -224,7 +224,7 @@ namespace MeldeVex.Client.Assets.Scripts.Components.Inbox
             case FriendRequestOrigin.Leaderboard:
                 return "Sent you a friend request from Leaderboards.";
             
-            case FriendRequestOrigin.Tournaments:
+            case FriendRequestOrigin.Tournament:
                 return "Sent you a friend request from Tournaments.";
             
             default:

@@ -635,7 +635,7 @@ namespace MeldeVex.Client.Assets.Scripts.Components.Inbox
             {
                 foreach (var gift in openedGifts)
                 {
-                    if (gift.SocialGiftRequestType == SocialGiftRequestType.Gift)
+                    if (gift.SocialGiftRequestType == SocialGiftRequestType.GiftSend)
                     {
                         Gifts.RemoveAll(item => item.Id == gift.Id);
                         RemoveFromFilters(InboxFilterItem.CreateInboxFilterItem(gift, isGiftRequest: false));

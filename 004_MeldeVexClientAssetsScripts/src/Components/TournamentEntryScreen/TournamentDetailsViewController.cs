@@ -67,7 +67,7 @@ namespace MeldeVex.Client.Assets.Scripts.Components.TournamentEntryScreen
         {
             get
             {
-                return TournamentHeader != null && TournamentHeader.Type == TournamentType.Wheel;
+                return TournamentHeader != null && TournamentHeader.Type == TournamentType.Premium;
             }
         }
 
@@ -287,14 +287,14 @@ namespace MeldeVex.Client.Assets.Scripts.Components.TournamentEntryScreen
                         onEvent2);
                 }
             }
-            else if (IsPremium && !Singleton<TutorialService>.Instance.HasCompletedPrompt(TutorialPrompt.PremiumEventIntro))
+            else if (IsPremium && !Singleton<TutorialService>.Instance.HasCompletedPrompt(TutorialPrompt.EnteredPremiumTournament))
             {
                 tournamentDetailsView.IsTutorialShowing = true;
 
                 Action onComplete = () =>
                 {
                     tournamentDetailsView.IsTutorialShowing = false;
-                    Singleton<TutorialService>.Instance.CompletePrompt(TutorialPrompt.PremiumEventIntro);
+                    Singleton<TutorialService>.Instance.CompletePrompt(TutorialPrompt.EnteredPremiumTournament);
                 };
                 Singleton<TutorialService>.Instance.ShowPrompt(TutorialService.Prompt.Tut_FirstPremiumTournament, onComplete);
             }

@@ -58,7 +58,7 @@ namespace MeldeVex.Client.Assets.Scripts.Components.TournamentLeaderboardRewards
         {
             // The score is cast to int first, so values beyond int range are truncated.
             string rankScoreString = ((int)rankScore).CurrencyFormat(DecimalExtensions.CurrencyFormatLength.Medium, CurrencySymbolType.DollarSign, true, 0);
-            if (rankType == TournamentRankType.LeaderboardRank)
+            if (rankType == TournamentRankType.Absolute)
             {
                 // No previous row means this threshold stands alone, e.g. "1st PLACE".
                 if (previousRank == null)

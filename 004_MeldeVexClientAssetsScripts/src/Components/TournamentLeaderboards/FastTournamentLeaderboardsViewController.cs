@@ -149,7 +149,7 @@ namespace MeldeVex.Client.Assets.Scripts.Components.TournamentLeaderboards
             LeaderboardRequest loadAboveRequest = new LeaderboardRequest
             {
                 PageSize = TournamentService.DefaultPageSize,
-                LoadType = LeaderboardLoadType.LoadAbove,
+                LoadType = LeaderboardLoadType.AroundMe,
                 StartRank = FastPlayPlayerEntryDto.Rank ?? 0
             };
 
@@ -189,7 +189,7 @@ namespace MeldeVex.Client.Assets.Scripts.Components.TournamentLeaderboards
             LeaderboardRequest topRankRequest = new LeaderboardRequest
             {
                 PageSize = TournamentService.DefaultPageSize,
-                LoadType = LeaderboardLoadType.LoadBelow,
+                LoadType = LeaderboardLoadType.Standard,
                 StartRank = 1
             };
 

@@ -134,7 +134,7 @@ namespace MeldeVex.Client.Assets.Scripts.Components.TournamentLeaderboards
                 var request = new LeaderboardRequest
                 {
                     PageSize = TournamentService.DefaultPageSize,
-                    LoadType = LeaderboardLoadType.OnlyAdditional,
+                    LoadType = LeaderboardLoadType.Standard,
                     StartRank = args.StartRank
                 };
                 TournamentService.Instance.GetFastPlayLeaderboard(FastPlayPlayerEntryDto.RoomId, request, (response) =>

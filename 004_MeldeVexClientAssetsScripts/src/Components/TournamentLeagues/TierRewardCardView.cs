@@ -88,7 +88,7 @@ namespace MeldeVex.Client.Assets.Scripts.Components.TournamentLeagues
                 string bonusText = string.Empty;
                 switch (value.BonusType)
                 {
-                    case ScoreBonusType.Constant:
+                    case ScoreBonusType.Fixed:
                         bonusText = string.Format("{0} bonus", value.Amount.CurrencyFormat(DecimalExtensions.CurrencyFormatLength.Medium, CurrencySymbolType.None, true, 0));
                         break;
                     case ScoreBonusType.Percentage:

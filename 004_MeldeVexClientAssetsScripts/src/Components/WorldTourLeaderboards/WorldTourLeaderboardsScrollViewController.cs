@@ -92,7 +92,7 @@ namespace MeldeVex.Client.Assets.Scripts.Components.WorldTourLeaderboards
 			UpdatePage();
 			UpdatePlayerStatus();
 
-			loadType = LeaderboardLoadType.Full;
+			loadType = LeaderboardLoadType.Standard;
 			LeaderboardEntryVCs = new List<WorldTourLeaderboardsEntryViewController>();
 			IsFirstAppearanceAfterLoad = true;
 		}
@@ -276,7 +276,7 @@ namespace MeldeVex.Client.Assets.Scripts.Components.WorldTourLeaderboards
 			// be pressed twice.
 			args.LoadMoreCellGameObject.SafeDeactivate();
 			UIService.Instance.ShowActivityIndicator("Loading", true);
-			GetLeaderboard(LeaderboardLoadType.Top, LoadMorePageSize, args.StartRank, (List<LeaderboardEntry> entries, Error error) =>
+			GetLeaderboard(LeaderboardLoadType.Standard, LoadMorePageSize, args.StartRank, (List<LeaderboardEntry> entries, Error error) =>
 			{
 				UIService.Instance.HideActivityIndicator();
 				if (error == null)
@@ -328,7 +328,7 @@ namespace MeldeVex.Client.Assets.Scripts.Components.WorldTourLeaderboards
 					}
 					else
 					{
-						GetLeaderboard(LeaderboardLoadType.Top, null, null, (List<LeaderboardEntry> entries, Error error) =>
+						GetLeaderboard(LeaderboardLoadType.Standard, null, null, (List<LeaderboardEntry> entries, Error error) =>
 						{
 							HandleServiceResponse(error, entries, onComplete);
 						});
@@ -336,7 +336,7 @@ namespace MeldeVex.Client.Assets.Scripts.Components.WorldTourLeaderboards
 					break;
 				case WorldTourLeaderboardsView.WorldTourLeaderboardsTabType.Friends:
 					UIService.Instance.ShowActivityIndicator("Loading", true);
-					GetLeaderboard(LeaderboardLoadType.Full, null, null, (List<LeaderboardEntry> entries, Error error) =>
+					GetLeaderboard(LeaderboardLoadType.Standard, null, null, (List<LeaderboardEntry> entries, Error error) =>
 					{
 						HandleServiceResponse(error, entries, onComplete);
 					});
@@ -376,7 +376,7 @@ namespace MeldeVex.Client.Assets.Scripts.Components.WorldTourLeaderboards
 			Error firstError = null;
 
 			Action getTopRanksCallback = loadCollector.AddCallback();
-			WorldTourLeaderboardsService.Instance.GetLeaderboard(TabType, LeaderboardLoadType.Top, TopPageSize, TopStartRank, (List<LeaderboardEntry> entries, Error error) =>
+			WorldTourLeaderboardsService.Instance.GetLeaderboard(TabType, LeaderboardLoadType.Standard, TopPageSize, TopStartRank, (List<LeaderboardEntry> entries, Error error) =>
 			{
 				if (error == null)
 				{
@@ -395,7 +395,7 @@ namespace MeldeVex.Client.Assets.Scripts.Components.WorldTourLeaderboards
 			// overlap with the top three is dropped later by ContainRank.
 			long getRanksAroundMeStartRank = (long)(PlayerRank - AboveMePageSize);
 			Action getRanksAroundMeCallback = loadCollector.AddCallback();
-			WorldTourLeaderboardsService.Instance.GetLeaderboard(TabType, LeaderboardLoadType.Top, getRankAroundCount, getRanksAroundMeStartRank, (List<LeaderboardEntry> entries, Error error) =>
+			WorldTourLeaderboardsService.Instance.GetLeaderboard(TabType, LeaderboardLoadType.Standard, getRankAroundCount, getRanksAroundMeStartRank, (List<LeaderboardEntry> entries, Error error) =>
 			{
 				if (error == null)
 				{

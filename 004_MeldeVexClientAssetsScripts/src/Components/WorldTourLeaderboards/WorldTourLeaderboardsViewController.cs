@@ -115,7 +115,7 @@ namespace MeldeVex.Client.Assets.Scripts.Components.WorldTourLeaderboards
             SetupSeasonTimers();
 
             // Marks this prompt complete whenever the screen is shown.
-            Singleton<TutorialService>.Instance.CompletePrompt(TutorialPrompt.Prompt_51, true);
+            Singleton<TutorialService>.Instance.CompletePrompt(TutorialPrompt.OpenedWorldTourLeaderboard, true);
         }
 
         protected override void ViewDidAppear()
@@ -298,7 +298,7 @@ namespace MeldeVex.Client.Assets.Scripts.Components.WorldTourLeaderboards
 
         private void ShowMyLeagueTutorialPrompt(Action onComplete = null)
         {
-            if (Singleton<TutorialService>.Instance.HasCompletedPrompt(TutorialPrompt.Prompt_52))
+            if (Singleton<TutorialService>.Instance.HasCompletedPrompt(TutorialPrompt.MyLeagueInWorldTourLeaderboard))
             {
                 CoEx.SafeCall(onComplete);
                 return;
@@ -312,14 +312,14 @@ namespace MeldeVex.Client.Assets.Scripts.Components.WorldTourLeaderboards
             Singleton<TutorialService>.Instance.ShowPromptCustomTextArgs("Tut_MyLeagueInWorldTourLeaderboard", onComplete, parent: parent, formatArgs: formatArgs);
             // The prompt is marked complete right after showing, so it is shown at most once even
             // if the player leaves mid-prompt.
-            Singleton<TutorialService>.Instance.CompletePrompt(TutorialPrompt.Prompt_52, true);
+            Singleton<TutorialService>.Instance.CompletePrompt(TutorialPrompt.MyLeagueInWorldTourLeaderboard, true);
         }
 
         private void ShowMyRankTutorialPrompt(Action onComplete = null)
         {
             // Skipped when the active tab has no rank or no visible player row, since the arrow
             // needs a target; onComplete still runs so the chain continues.
-            if (MultiViewController.ActiveVC.PlayerRank == null || Singleton<TutorialService>.Instance.HasCompletedPrompt(TutorialPrompt.Prompt_53) || MultiViewController.ActiveVC.PlayerEntryVC == null)
+            if (MultiViewController.ActiveVC.PlayerRank == null || Singleton<TutorialService>.Instance.HasCompletedPrompt(TutorialPrompt.MyRankInWorldTourLeaderboard) || MultiViewController.ActiveVC.PlayerEntryVC == null)
             {
                 CoEx.SafeCall(onComplete);
                 return;
@@ -348,21 +348,21 @@ namespace MeldeVex.Client.Assets.Scripts.Components.WorldTourLeaderboards
                         entryVC.ParentDidChange();
                     });
             }
-            Singleton<TutorialService>.Instance.CompletePrompt(TutorialPrompt.Prompt_53, true);
+            Singleton<TutorialService>.Instance.CompletePrompt(TutorialPrompt.MyRankInWorldTourLeaderboard, true);
         }
 
         private void ShowReturnToMapTutorialPrompt(Action onComplete = null)
         {
-            if (Singleton<TutorialService>.Instance.HasCompletedPrompt(TutorialPrompt.Prompt_61))
+            if (Singleton<TutorialService>.Instance.HasCompletedPrompt(TutorialPrompt.ReturnFromWorldTourLeaderboard))
             {
                 CoEx.SafeCall(onComplete);
                 return;
             }
 
-            var arrowTarget = Singleton<UIService>.Instance.GetPlayerHeaderTutorialTarget(TutorialPrompt.Prompt_61);
+            var arrowTarget = Singleton<UIService>.Instance.GetPlayerHeaderTutorialTarget(TutorialPrompt.ReturnFromWorldTourLeaderboard);
             var arrowPosition = transform.InverseTransformPoint(arrowTarget.position) + _tutorialArrowPositionOffset;
             Singleton<TutorialService>.Instance.ShowPromptCustomTextArgs("Tut_ReturnFromWorldTourLeaderboard", onComplete, parent: arrowTarget, arrowPosition: arrowPosition, formatArgs: new[] { "Make sure to check Wheel Championships often to see what prizes you are eligible for!\n\nYou can return to the map by tapping the Back button." });
-            Singleton<TutorialService>.Instance.CompletePrompt(TutorialPrompt.Prompt_61, true);
+            Singleton<TutorialService>.Instance.CompletePrompt(TutorialPrompt.ReturnFromWorldTourLeaderboard, true);
         }
 
         #endregion

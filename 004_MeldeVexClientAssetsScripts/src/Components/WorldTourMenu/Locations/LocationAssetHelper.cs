@@ -364,7 +364,7 @@ namespace MeldeVex.Client.Assets.Scripts.Components.WorldTourMenu.Locations {
         }
 
         private string GetLocationNameForTournamentType(TournamentType type) {
-            return type == TournamentType.PremiumTournament
+            return type == TournamentType.Premium
                 ? LocationPremiumtournament
                 : LocationDailytournament ;
         }

@@ -312,11 +312,11 @@ namespace MeldeVex.Client.Assets.Scripts.Components.WorldTourMenu.NewMenu
             if (UserStatsService.Instance.DeviceUserDtoStats != null &&
                 UserStatsService.Instance.DeviceUserDtoStats.GetTotalShow() > 2)
             {
-                TutorialService.Instance.CompletePrompt(TutorialPrompt.PlayerIdleTutorial);
+                TutorialService.Instance.CompletePrompt(TutorialPrompt.PlayerIdle);
             }
             else
             {
-                if (TutorialService.Instance.HasCompletedPrompt(TutorialPrompt.PlayerIdleTutorial) == false &&
+                if (TutorialService.Instance.HasCompletedPrompt(TutorialPrompt.PlayerIdle) == false &&
                     TutorialService.Instance.AfterSecondShow)
                 {
                     CanCompletePlayerIdleTutorial = true;
@@ -325,7 +325,7 @@ namespace MeldeVex.Client.Assets.Scripts.Components.WorldTourMenu.NewMenu
                         {
                             // The prompt may have been completed by a screen press during the
                             // delay, so it is checked again before showing.
-                            if (TutorialService.Instance.HasCompletedPrompt(TutorialPrompt.PlayerIdleTutorial) == false)
+                            if (TutorialService.Instance.HasCompletedPrompt(TutorialPrompt.PlayerIdle) == false)
                             {
                                 TutorialService.Instance.ShowPrompt("Tut_PlayerIdleArrow");
                             }
@@ -460,7 +460,7 @@ namespace MeldeVex.Client.Assets.Scripts.Components.WorldTourMenu.NewMenu
             if (CanCompletePlayerIdleTutorial)
             {
                 TutorialService.Instance.HidePrompt("Tut_PlayerIdleArrow");
-                TutorialService.Instance.CompletePrompt(TutorialPrompt.PlayerIdleTutorial);
+                TutorialService.Instance.CompletePrompt(TutorialPrompt.PlayerIdle);
             }
         }
     }

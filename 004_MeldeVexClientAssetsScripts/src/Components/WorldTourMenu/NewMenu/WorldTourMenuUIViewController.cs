@@ -1027,7 +1027,7 @@ namespace MeldeVex.Client.Assets.Scripts.Components.WorldTourMenu.NewMenu
             if(Singleton<TutorialService>.Instance.AfterSecondShow)
             {
                 Singleton<TutorialService>.Instance.HidePrompt("Tut_PlayerIdleArrow");
-                Singleton<TutorialService>.Instance.CompletePrompt(TutorialPrompt.WorldTourMenuIdleTap);
+                Singleton<TutorialService>.Instance.CompletePrompt(TutorialPrompt.PlayerIdle);
             }
         }
 

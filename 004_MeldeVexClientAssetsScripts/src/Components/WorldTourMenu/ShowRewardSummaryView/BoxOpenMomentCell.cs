@@ -448,7 +448,7 @@ namespace MeldeVex.Client.Assets.Scripts.Components.WorldTourMenu.ShowRewardSumm
 		{
 			var letter = String.Empty;
 			var commodity = prizeInfo.Reward.Commodity as Ingredient;
-			var rarity = IngredientRarity.Normal;
+			var rarity = IngredientRarity.Common;
 			if (commodity != null)
 			{
 				letter = commodity.Name;

@@ -90,7 +90,7 @@ namespace MeldeVex.Client.Assets.Scripts.Components.WorldTourMenu.ShowRewardSumm
                 IsNestedRewardSummary = isNested,
                 UpdateInventoryOnComplete = updateInventoryOnComplete && !isNested,
                 DisablePlayerHeaderControl = disablePlayerHeaderControl,
-                RewardAnimationSequences = isNested ? ShowRewardSequence.EndUpdate : ShowRewardSequence.Default
+                RewardAnimationSequences = isNested ? ShowRewardSequence.EndUpdate : ShowRewardSequence.All
             };
 
             // The view is only created and configured here; nothing is shown or animated until
@@ -116,7 +116,7 @@ namespace MeldeVex.Client.Assets.Scripts.Components.WorldTourMenu.ShowRewardSumm
                 UpdateInventoryOnComplete = !isNested,
                 DisablePlayerHeaderControl = false,
                 IsClaimCollectionSummary = true,
-                RewardAnimationSequences = isNested ? ShowRewardSequence.EndUpdate : ShowRewardSequence.Default
+                RewardAnimationSequences = isNested ? ShowRewardSequence.EndUpdate : ShowRewardSequence.All
             };
 
             return CreateViewForConfig<T>(config, onViewDismissed);

@@ -140,9 +140,9 @@ namespace MeldeVex.Client.Assets.Scripts.Components.WorldTourMenu.ShowRewardSumm
             }
 
             // Add arrow if onboarding
-            if (Singleton<OTOService>.Instance.IsBoxTrialEnabled && !Singleton<TutorialService>.Instance.HasCompletedPrompt(TutorialPrompt.CollectiblesBackButtonPrompt))
+            if (Singleton<OTOService>.Instance.IsBoxTrialEnabled && !Singleton<TutorialService>.Instance.HasCompletedPrompt(TutorialPrompt.ReturnFromCollectiblesScreen))
             {
-                Transform target = Singleton<UIService>.Instance.GetPlayerHeaderTutorialTarget(TutorialPrompt.CollectiblesBackButtonPrompt);
+                Transform target = Singleton<UIService>.Instance.GetPlayerHeaderTutorialTarget(TutorialPrompt.ReturnFromCollectiblesScreen);
                 // The arrow position is in the reward view's local space, offset by (-25, -150, 0)
                 // from the target.
                 Vector3 arrowPosition = Config.RewardViewController.RewardView.transform.InverseTransformPoint(target.position) + _tutorialArrowPositionOffset;
@@ -151,7 +151,7 @@ namespace MeldeVex.Client.Assets.Scripts.Components.WorldTourMenu.ShowRewardSumm
 
             // The prompt is marked complete right after it is shown, so the arrow appears at most
             // once even if this screen is left early.
-            Singleton<TutorialService>.Instance.CompletePrompt (TutorialPrompt.CollectiblesBackButtonPrompt, serverUpdate: true, checkForNewPrompts: false);
+            Singleton<TutorialService>.Instance.CompletePrompt (TutorialPrompt.ReturnFromCollectiblesScreen, serverUpdate: true, checkForNewPrompts: false);
             Singleton<RewardService>.Instance.OpenCollectiblesScreenCurrentCollectionPage (); // reset back to normal page settings
             // Execution waits here until the collectibles screen's callback fires, which happens
             // when the player leaves it.

@@ -45,7 +45,7 @@ namespace MeldeVex.Client.Assets.Scripts.Components.WorldTourMenu.ShowSummary
 
 		private static bool IsFinalRound
 		{
-			get { return NextPuzzle.EqualsAny(PuzzleType.Bonus, PuzzleType.Final); }
+			get { return NextPuzzle.EqualsAny(PuzzleType.BonusRound); }
 		}
 
 		protected override bool UseProgressBar
@@ -150,7 +150,7 @@ namespace MeldeVex.Client.Assets.Scripts.Components.WorldTourMenu.ShowSummary
 		protected override IEnumerator Co_AnimateScreen()
 		{
 			
-			if (ShowService.Instance.CurrentShow.NextRoundType == PuzzleType.Bonus ||
+			if (ShowService.Instance.CurrentShow.NextRoundType == PuzzleType.BonusRound ||
 			    ShowService.Instance.CurrentShow.IsFastTournament)
 			{
 				ShowGoToBonusView(false);

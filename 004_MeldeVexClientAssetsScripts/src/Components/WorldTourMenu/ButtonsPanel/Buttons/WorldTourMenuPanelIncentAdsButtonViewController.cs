@@ -57,7 +57,7 @@ namespace MeldeVex.Client.Assets.Scripts.Components.WorldTourMenu.ButtonsPanel.B
             // can change availability.
             AdsService.Instance.StartIncentVideoAndRewardCommodity(
 				Components.Analytics.AnalyticModels.AdInfo.AdLocation.WorldTourMap,
-				IncentivizedVideoPlacement.Map,
+				IncentivizedVideoPlacement.worldmap,
 				UpdateViewState, 
 			   (TorneVik.Common.Error error) => { UpdateViewState(); });
         }
@@ -71,7 +71,7 @@ namespace MeldeVex.Client.Assets.Scripts.Components.WorldTourMenu.ButtonsPanel.B
 				return base.IsFeatureUnlocked && 
                        GameConfigurations.Ads.IncentivizedVideoOnMap && 
                        AdsService.Instance.IsIncentivizedVideoAvaliable &&
-                       AdsService.Instance.IsIncentivizedVideoAvaliableByPlacement(IncentivizedVideoPlacement.Map);
+                       AdsService.Instance.IsIncentivizedVideoAvaliableByPlacement(IncentivizedVideoPlacement.worldmap);
 			}
 		}
 

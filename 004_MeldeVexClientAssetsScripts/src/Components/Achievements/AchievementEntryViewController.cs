@@ -14,6 +14,7 @@ using MeldeVex.Client.Assets.Scripts.Models.Commodities;
 using MeldeVex.Client.Assets.Scripts.Services.Achievements;
 using MeldeVex.Client.Assets.Scripts.Services.Alert;
 using MeldeVex.Client.Assets.Scripts.Services.Inventory;
+using InventoryService = MeldeVex.Client.Assets.Scripts.Services.Inventory.InventoryService;
 using MeldeVex.Client.Assets.Scripts.Services.UI;
 using MeldeVex.Client.Assets.Scripts.Utilities;
 using MeldeVex.Client.Assets.Scripts.ViewManagement;
@@ -83,13 +84,13 @@ namespace MeldeVex.Client.Assets.Scripts.Components.Achievements
 				// Achievement -5000 is claimed automatically as soon as it completes, unless it is
 				// already claimed; every other one just switches to the completed state.
 				if (evt.Achievement.Id == -5000 &&
-				    evt.Achievement.Status != AchievementStatus.Claimed)
+				    evt.Achievement.Status != AchievementStatus.Complete)
 				{
 					ClaimPrizePressedHandler(this, new ClaimAchievementEventArgs(evt.Achievement));
 				}
 				else
 				{
-					GetView<AchievementEntryView>().Status = AchievementStatus.Completed;
+					GetView<AchievementEntryView>().Status = AchievementStatus.ReadyForCompletion;
 				}
 			}
 		}

@@ -5,6 +5,7 @@ using MeldeVex.Client.Assets.Scripts.Components.WorldTourMenu.Collectibles;
 using MeldeVex.Client.Assets.Scripts.Models.Commodities;
 using MeldeVex.Client.Assets.Scripts.Services.Inbox;
 using MeldeVex.Client.Assets.Scripts.Services.Inventory;
+using InventoryService = MeldeVex.Client.Assets.Scripts.Services.Inventory.InventoryService;
 using MeldeVex.Client.Assets.Scripts.ViewManagement;
 using MeldeVex.Common;
 using MeldeVex.Common.Models.FastPlay;
@@ -127,7 +128,7 @@ namespace MeldeVex.Client.Assets.Scripts.Components.Inbox
 
 				// Collectibles and crafting gachas use the commodity texture asset in place of the
 				// plain icon sprite.
-				if (commodity is Collectible || commodity is CraftingGacha)
+				if (commodity is Collectible || commodity is MeldeVex.Client.Assets.Scripts.Models.Commodities.CraftingGacha)
 				{
 					_icon.SafeDeactivate();				
 					_commodityTexture.SafeActivate();

@@ -2,7 +2,6 @@ using System.Collections.Generic;
 using MeldeVex.Client.Assets.Scripts.Components.Analytics.AnalyticModels;
 using MeldeVex.Client.Assets.Scripts.Components.PlayerProfile;
 using MeldeVex.Client.Assets.Scripts.Components.SocialSuite;
-using MeldeVex.Client.Assets.Scripts.Components.RankThresholdText;
 using MeldeVex.Client.Assets.Scripts.Constants;
 using MeldeVex.Client.Assets.Scripts.Extensions.CymetecExtensions;
 using MeldeVex.Client.Assets.Scripts.Extensions.LongExtensions;
@@ -10,7 +9,6 @@ using MeldeVex.Client.Assets.Scripts.Managers;
 using MeldeVex.Client.Assets.Scripts.Services.Social;
 using MeldeVex.Client.Assets.Scripts.Services.Tournaments;
 using MeldeVex.Client.Assets.Scripts.ViewManagement;
-using MeldeVex.Client.Assets.Scripts.Services.Assets;
 using MeldeVex.Common;
 using MeldeVex.Common.Models.Game;
 using MeldeVex.Common.Models.Tournaments;
@@ -101,7 +99,7 @@ namespace MeldeVex.Client.Assets.Scripts.Components.TournamentEntryScreen
                     {
                         RefreshFriendsSection();
                     },
-                    TorneVik.Client.Services.NetworkRequestPriority.Normal);
+                    TorneVik.Common.Network.NetworkRequestPriority.High);
         }
 
         private void ProfileButtonPresserHandler(object sender, MeldeVex.Client.Assets.Scripts.Components.EventLobby.ProfileButtonPressedArgs args)

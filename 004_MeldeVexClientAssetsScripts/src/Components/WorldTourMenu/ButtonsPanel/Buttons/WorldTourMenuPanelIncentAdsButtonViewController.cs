@@ -1,4 +1,3 @@
-using MeldeVex.Client.Assets.Scripts.Common.Events;
 using MeldeVex.Client.Assets.Scripts.Configuration;
 using MeldeVex.Client.Assets.Scripts.Extensions;
 using MeldeVex.Client.Assets.Scripts.Services.Ads;
@@ -58,7 +57,7 @@ namespace MeldeVex.Client.Assets.Scripts.Components.WorldTourMenu.ButtonsPanel.B
             // can change availability.
             AdsService.Instance.StartIncentVideoAndRewardCommodity(
 				Components.Analytics.AnalyticModels.AdInfo.AdLocation.WorldTourMap,
-				IncentivizedVideoPlacement.Map,
+				IncentivizedVideoPlacement.worldmap,
 				UpdateViewState, 
 			   (TorneVik.Common.Error error) => { UpdateViewState(); });
         }
@@ -72,7 +71,7 @@ namespace MeldeVex.Client.Assets.Scripts.Components.WorldTourMenu.ButtonsPanel.B
 				return base.IsFeatureUnlocked && 
                        GameConfigurations.Ads.IncentivizedVideoOnMap && 
                        AdsService.Instance.IsIncentivizedVideoAvaliable &&
-                       AdsService.Instance.IsIncentivizedVideoAvaliableByPlacement(IncentivizedVideoPlacement.Map);
+                       AdsService.Instance.IsIncentivizedVideoAvaliableByPlacement(IncentivizedVideoPlacement.worldmap);
 			}
 		}
 

@@ -135,3 +135,12 @@ namespace UnityEngine
 
     public static class Handheld { public static void ClearShaderCache() { } }
 }
+
+namespace UnityEngine
+{
+    // No social platform (Game Center, Play Games) is active here.
+    public static class Social
+    {
+        public static void ShowAchievementsUI() => Debug.Log("Social.ShowAchievementsUI: no social platform is active");
+    }
+}

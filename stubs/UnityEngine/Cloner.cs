@@ -87,7 +87,21 @@ namespace UnityEngine
         static void CopyFields(object src, object dst, Dictionary<Object, Object> map)
         {
             foreach (var f in SerializedFields(src.GetType()))
-                f.SetValue(dst, CopyValue(f.GetValue(src), map, 0));
+            {
+                var v = f.GetValue(src);
+                // As deserialization does, a null string, collection or serializable class comes out empty.
+                if (v == null && !typeof(Object).IsAssignableFrom(f.FieldType) && f.DeclaringType.Assembly != typeof(Object).Assembly) v = EmptyValue(f.FieldType);
+                f.SetValue(dst, CopyValue(v, map, 0));
+            }
+        }
+
+        internal static object EmptyValue(Type t)
+        {
+            if (t == typeof(string)) return "";
+            if (t.IsArray) return Array.CreateInstance(t.GetElementType(), 0);
+            if (t.IsClass && !t.IsAbstract && t.GetConstructor(BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic, null, Type.EmptyTypes, null) != null)
+                return Activator.CreateInstance(t, true);
+            return null;
         }
 
         static object CopyValue(object v, Dictionary<Object, Object> map, int depth)

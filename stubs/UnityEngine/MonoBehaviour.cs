@@ -160,7 +160,7 @@ namespace UnityEngine
                 if (!more)
                 {
                     m_Stack.Pop();
-                    if (m_Stack.Count == 0) { Stop(); return; }
+                    if (m_Stack.Count == 0) { Stop(); ResumeWaiters(); return; }
                     continue;
                 }
                 var y = top.Current;
@@ -169,6 +169,13 @@ namespace UnityEngine
                 m_Wait = y;
                 return;
             }
+        }
+
+        // A coroutine that yielded this one goes on in the same frame, as soon as this one ends.
+        void ResumeWaiters()
+        {
+            foreach (var co in Engine.s_Coroutines.ToArray())
+                if (co.m_Wait == this && !co.m_Done) co.Run();
         }
 
         internal bool WaitsForEndOfFrame => m_Wait is WaitForEndOfFrame;

@@ -98,17 +98,8 @@ namespace UnityEngine
                     asset.name = f.Name;
                     f.SetValue(c, asset);
                 }
-                else f.SetValue(c, EmptyValue(ft));
+                else f.SetValue(c, Cloner.EmptyValue(ft));
             }
-        }
-
-        static object EmptyValue(Type t)
-        {
-            if (t == typeof(string)) return "";
-            if (t.IsArray) return Array.CreateInstance(t.GetElementType(), 0);
-            if (t.IsClass && t.GetConstructor(BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic, null, Type.EmptyTypes, null) != null)
-                return Activator.CreateInstance(t, true);
-            return null;
         }
     }
 

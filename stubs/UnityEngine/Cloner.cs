@@ -22,7 +22,7 @@ namespace UnityEngine
             foreach (var pair in map.ToArray())
                 if (pair.Key is Component c && !(c is Transform)) CopyFields(c, (Component)pair.Value, map);
             if (parent != null) copy.transform.SetParent(parent, false);
-            else copy.transform.CopyLocal(go.transform);
+            else { copy.transform.position = go.transform.position; copy.transform.rotation = go.transform.rotation; }
             if (parent == null || parent.gameObject.m_IsLive) copy.MakeLive();
             return map[original];
         }

@@ -53,14 +53,14 @@ namespace UnityEngine
             if (type == typeof(Object) || type == typeof(GameObject) || typeof(Component).IsAssignableFrom(type))
             {
                 var go = new GameObject(name, false);
-                var componentType = typeof(Component).IsAssignableFrom(type) && !type.IsAbstract ? type : ComponentTypeNamed(name);
+                bool asksComponent = typeof(Component).IsAssignableFrom(type);
+                var componentType = asksComponent && !type.IsAbstract && type != typeof(Transform) ? type : ComponentTypeNamed(name);
                 if (componentType != null && componentType != typeof(Transform))
                 {
                     var c = go.AddComponentPassive(componentType);
                     FillPlaceholder(c, new HashSet<Type> { componentType }, 0);
-                    if (typeof(Component).IsAssignableFrom(type)) return type.IsInstanceOfType(c) ? c : null;
                 }
-                else if (typeof(Component).IsAssignableFrom(type)) return type == typeof(Transform) ? go.transform : null;
+                if (asksComponent) return go.GetComponent(type);
                 return go;
             }
             if (type.IsAbstract) return null;

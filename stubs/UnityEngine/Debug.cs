@@ -43,6 +43,8 @@ namespace UnityEngine
     public static class PlayerPrefs
     {
         static Dictionary<string, object> s_Values;
+        // Saved when the process ends, as the engine saves on quit.
+        static PlayerPrefs() { AppDomain.CurrentDomain.ProcessExit += (s, e) => Save(); }
         static string FilePath => Path.Combine(Application.persistentDataPath, "PlayerPrefs.txt");
 
         // One line a key: type letter, tab, escaped key, tab, escaped value.

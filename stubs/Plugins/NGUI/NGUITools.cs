@@ -147,7 +147,7 @@ public static class NGUIMath
 		float dampeningFactor = 1f - strength * 0.001f;
 		int ms = Mathf.RoundToInt(deltaTime * 1000f);
 		float totalDampening = Mathf.Pow(dampeningFactor, ms);
-		var vTotal = velocity * ((totalDampening - 1f) / Mathf.Log(dampeningFactor));
+		var vTotal = velocity * ((totalDampening - 1f) / (float)System.Math.Log(dampeningFactor));
 		velocity = velocity * totalDampening;
 		return vTotal * 0.06f;
 	}
@@ -158,6 +158,11 @@ public class BetterList<T>
 {
 	public T[] buffer;
 	public int size = 0;
+
+	public T this[int i]
+	{
+		get { return buffer[i]; }
+	}
 
 	public void Add(T item)
 	{

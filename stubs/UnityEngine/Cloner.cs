@@ -126,9 +126,12 @@ namespace UnityEngine
             }
             if (type.IsDefined(typeof(SerializableAttribute), false) && !type.IsGenericType && type.Namespace?.StartsWith("System") != true)
             {
-                var copy = FormatterServices.GetUninitializedObject(type);
-                foreach (var f in type.GetFields(BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic))
-                    f.SetValue(copy, f.IsNotSerialized ? f.GetValue(v) : CopyValue(f.GetValue(v), map, depth + 1));
+                // A fresh instance (its own defaults), with the serialized fields copied.
+                var copy = type.IsValueType || type.GetConstructor(BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic, null, Type.EmptyTypes, null) == null
+                    ? (type.IsValueType ? v : FormatterServices.GetUninitializedObject(type))
+                    : Activator.CreateInstance(type, true);
+                foreach (var f in SerializedFields(type))
+                    f.SetValue(copy, CopyValue(f.GetValue(v), map, depth + 1));
                 return copy;
             }
             return v;

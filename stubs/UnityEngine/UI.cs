@@ -9,7 +9,7 @@ namespace UnityEngine.Events
     [Serializable]
     public class UnityEvent
     {
-        readonly List<UnityAction> m_Calls = new List<UnityAction>();
+        [NonSerialized] readonly List<UnityAction> m_Calls = new List<UnityAction>();
         public void AddListener(UnityAction call) => m_Calls.Add(call);
         public void RemoveListener(UnityAction call) => m_Calls.Remove(call);
         public void RemoveAllListeners() => m_Calls.Clear();

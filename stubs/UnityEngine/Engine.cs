@@ -27,7 +27,6 @@ namespace UnityEngine.StandIn
         static readonly Stopwatch s_Clock = Stopwatch.StartNew();
         static double s_LastFrameClock;
         static (string name, AsyncOperation op)? s_PendingLoad;
-        internal static int s_MainThread = Thread.CurrentThread.ManagedThreadId;
         internal static string s_ActiveScene = "";
 
         internal sealed class InvokeEntry
@@ -54,7 +53,6 @@ namespace UnityEngine.StandIn
                 Debug.LogError($"Scene '{name}' couldn't be loaded because it has not been added to the build settings.");
                 return;
             }
-            s_MainThread = Thread.CurrentThread.ManagedThreadId;
             foreach (var go in GameObject.s_Live.ToArray())
                 if (!go.m_Destroyed && go.transform.parent == null && !go.m_DontDestroyOnLoad) go.DestroyHierarchy();
             s_ActiveScene = name;
@@ -92,7 +90,6 @@ namespace UnityEngine.StandIn
         /// <summary>Runs one frame that advances game time by deltaTime (times Time.timeScale).</summary>
         public static void RunFrame(float deltaTime)
         {
-            s_MainThread = Thread.CurrentThread.ManagedThreadId;
             s_LastFrameClock = s_Clock.Elapsed.TotalSeconds;
             Time.s_UnscaledDeltaTime = deltaTime;
             Time.s_DeltaTime = deltaTime * Time.timeScale;

@@ -233,7 +233,6 @@ namespace UnityEngine.Experimental.Networking
         readonly List<KeyValuePair<string, string>> m_Headers = new List<KeyValuePair<string, string>>();
         HttpExchange m_Exchange;
         bool m_Delivered;
-        SendOperation m_Operation;
 
         public UnityWebRequest() : this(null, kHttpVerbGET) { }
         public UnityWebRequest(string url) : this(url, kHttpVerbGET) { }
@@ -272,7 +271,7 @@ namespace UnityEngine.Experimental.Networking
             if (uploadHandler?.contentType != null && !headers.Exists(h => string.Equals(h.Key, "Content-Type", StringComparison.OrdinalIgnoreCase)))
                 headers.Add(new KeyValuePair<string, string>("Content-Type", uploadHandler.contentType));
             m_Exchange = new HttpExchange(url, method, headers, uploadHandler?.data, timeout);
-            return m_Operation = new SendOperation { m_Request = this };
+            return new SendOperation { m_Request = this };
         }
 
         public void Abort() => m_Exchange?.Abort();

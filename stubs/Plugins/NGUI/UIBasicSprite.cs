@@ -7,14 +7,10 @@ public abstract class UIBasicSprite : UIWidget
 {
 	public enum Type { Simple, Sliced, Tiled, Filled, Advanced }
 
-	public enum FillDirection { Horizontal, Vertical, Radial90, Radial180, Radial360 }
-
 	public enum Flip { Nothing, Horizontally, Vertically, Both }
 
 	[HideInInspector, SerializeField] protected Type mType = Type.Simple;
-	[HideInInspector, SerializeField] protected FillDirection mFillDirection = FillDirection.Radial360;
 	[Range(0f, 1f), HideInInspector, SerializeField] protected float mFillAmount = 1f;
-	[HideInInspector, SerializeField] protected bool mInvert = false;
 	[HideInInspector, SerializeField] protected Flip mFlip = Flip.Nothing;
 
 	public virtual Type type

@@ -19,12 +19,6 @@ public class UIButtonColor : UIWidgetContainer
 	[System.NonSerialized] protected bool mInitDone = false;
 	[System.NonSerialized] protected UIWidget mWidget;
 
-	public State state
-	{
-		get { return mState; }
-		set { SetState(value, false); }
-	}
-
 	/// <summary>The target widget's colour in the normal state.</summary>
 	public Color defaultColor
 	{
@@ -93,7 +87,6 @@ public class UIButton : UIButtonColor
 	/// <summary>The button whose onClick list is running.</summary>
 	public static UIButton current;
 
-	public string hoverSprite;
 	public string pressedSprite;
 	public string disabledSprite;
 
@@ -165,7 +158,7 @@ public class UIButton : UIButtonColor
 		switch (state)
 		{
 			case State.Normal: SetSprite(mNormalSprite); break;
-			case State.Hover: SetSprite(string.IsNullOrEmpty(hoverSprite) ? mNormalSprite : hoverSprite); break;
+			case State.Hover: SetSprite(mNormalSprite); break;
 			case State.Pressed: SetSprite(pressedSprite); break;
 			case State.Disabled: SetSprite(disabledSprite); break;
 		}

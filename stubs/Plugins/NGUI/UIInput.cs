@@ -6,8 +6,6 @@ using UnityEngine;
 
 public class UIToggle : UIWidgetContainer
 {
-	public static UIToggle current;
-
 	public List<EventDelegate> onChange = new List<EventDelegate>();
 
 	[HideInInspector, SerializeField] bool mIsActive = false;
@@ -19,10 +17,7 @@ public class UIToggle : UIWidgetContainer
 		{
 			if (mIsActive == value) return;
 			mIsActive = value;
-			var previous = current;
-			current = this;
 			EventDelegate.Execute(onChange);
-			current = previous;
 		}
 	}
 
@@ -34,8 +29,6 @@ public class UIToggle : UIWidgetContainer
 
 public class UIProgressBar : UIWidgetContainer
 {
-	public static UIProgressBar current;
-
 	public List<EventDelegate> onChange = new List<EventDelegate>();
 
 	[HideInInspector, SerializeField] protected float mValue = 1f;
@@ -49,10 +42,7 @@ public class UIProgressBar : UIWidgetContainer
 			float v = Mathf.Clamp01(value);
 			if (mValue == v) return;
 			mValue = v;
-			var previous = current;
-			current = this;
 			EventDelegate.Execute(onChange);
-			current = previous;
 		}
 	}
 }
@@ -63,8 +53,6 @@ public class UISlider : UIProgressBar
 
 public class UIInput : MonoBehaviour
 {
-	public static UIInput current;
-
 	public UILabel label;
 	public bool hideInput = false;
 	public Color activeTextColor = Color.white;
@@ -120,10 +108,7 @@ public class UIInput : MonoBehaviour
 			if (value == (mValue ?? "")) return;
 			mValue = value;
 			UpdateLabel();
-			var previous = current;
-			current = this;
 			EventDelegate.Execute(onChange);
-			current = previous;
 		}
 	}
 

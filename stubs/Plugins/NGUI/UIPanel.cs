@@ -14,7 +14,7 @@ public class UIPanel : UIRect
 	[HideInInspector, SerializeField] int mDepth = 0;
 
 	/// <summary>The widgets added to the panel by AddWidget.</summary>
-	[System.NonSerialized] public List<UIWidget> widgets = new List<UIWidget>();
+	[System.NonSerialized] readonly List<UIWidget> widgets = new List<UIWidget>();
 
 	public override float alpha
 	{
@@ -125,7 +125,7 @@ public class UIPanel : UIRect
 	}
 
 	/// <summary>The offset that brings the box (min, max) inside the visible rectangle.</summary>
-	public Vector3 CalculateConstrainOffset(Vector2 min, Vector2 max)
+	internal Vector3 CalculateConstrainOffset(Vector2 min, Vector2 max)
 	{
 		var cr = finalClipRegion;
 		float offsetX = cr.z * 0.5f;

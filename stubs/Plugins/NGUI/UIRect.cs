@@ -1,5 +1,5 @@
 // Stand-in for NGUI's UIRect (the NGUI UI library): the base of widgets and panels, with its four anchors.
-// Anchored rectangles follow their targets' sides each frame (or when UpdateAnchors is called).
+// Anchored rectangles follow their targets' sides each frame (and when UpdateAnchors is called).
 using System;
 using UnityEngine;
 
@@ -25,14 +25,10 @@ public abstract class UIRect : MonoBehaviour
 		}
 	}
 
-	public enum AnchorUpdate { OnEnable, OnUpdate, OnStart }
-
 	public AnchorPoint leftAnchor = new AnchorPoint();
 	public AnchorPoint rightAnchor = new AnchorPoint(1f);
 	public AnchorPoint bottomAnchor = new AnchorPoint();
 	public AnchorPoint topAnchor = new AnchorPoint(1f);
-
-	public AnchorUpdate updateAnchors = AnchorUpdate.OnUpdate;
 
 	[NonSerialized] Transform mTrans;
 	[NonSerialized] bool mAnchorsCached;
@@ -44,11 +40,6 @@ public abstract class UIRect : MonoBehaviour
 			if (mTrans == null) mTrans = transform;
 			return mTrans;
 		}
-	}
-
-	public GameObject cachedGameObject
-	{
-		get { return gameObject; }
 	}
 
 	public abstract float alpha { get; set; }
@@ -81,16 +72,6 @@ public abstract class UIRect : MonoBehaviour
 	public bool isAnchored
 	{
 		get { return leftAnchor.target || rightAnchor.target || topAnchor.target || bottomAnchor.target; }
-	}
-
-	public virtual bool isAnchoredHorizontally
-	{
-		get { return leftAnchor.target || rightAnchor.target; }
-	}
-
-	public virtual bool isAnchoredVertically
-	{
-		get { return bottomAnchor.target || topAnchor.target; }
 	}
 
 	/// <summary>Alphas are worked out when read, so nothing is cached to drop.</summary>
@@ -180,8 +161,9 @@ public abstract class UIRect : MonoBehaviour
 		UpdateAnchors();
 	}
 
+	/// <summary>Anchored rectangles follow their targets every frame.</summary>
 	protected virtual void Update()
 	{
-		if (updateAnchors == AnchorUpdate.OnUpdate) UpdateAnchors();
+		UpdateAnchors();
 	}
 }

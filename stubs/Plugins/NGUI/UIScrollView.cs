@@ -7,7 +7,7 @@ using UnityEngine;
 
 public class UIScrollView : MonoBehaviour
 {
-	public enum Movement { Horizontal, Vertical, Unrestricted, Custom }
+	public enum Movement { Horizontal, Vertical, Unrestricted }
 
 	public enum DragEffect { None, Momentum, MomentumAndSpring }
 
@@ -17,14 +17,11 @@ public class UIScrollView : MonoBehaviour
 	public DragEffect dragEffect = DragEffect.MomentumAndSpring;
 	public bool restrictWithinPanel = true;
 	public float scrollWheelFactor = 0.25f;
-	public float momentumAmount = 35f;
 	public float dampenStrength = 9f;
-	public Vector2 customMovement = new Vector2(1f, 0f);
 	public UIWidget.Pivot contentPivot = UIWidget.Pivot.TopLeft;
 
 	public OnDragNotification onDragStarted;
 	public OnDragNotification onDragFinished;
-	public OnDragNotification onMomentumMove;
 	public OnDragNotification onStoppedMoving;
 
 	[System.NonSerialized] protected UIPanel mPanel;
@@ -66,12 +63,12 @@ public class UIScrollView : MonoBehaviour
 
 	public bool canMoveHorizontally
 	{
-		get { return movement == Movement.Horizontal || movement == Movement.Unrestricted || (movement == Movement.Custom && customMovement.x != 0f); }
+		get { return movement == Movement.Horizontal || movement == Movement.Unrestricted; }
 	}
 
 	public bool canMoveVertically
 	{
-		get { return movement == Movement.Vertical || movement == Movement.Unrestricted || (movement == Movement.Custom && customMovement.y != 0f); }
+		get { return movement == Movement.Vertical || movement == Movement.Unrestricted; }
 	}
 
 	/// <summary>The momentum left from the last drag or scroll.</summary>
@@ -99,7 +96,7 @@ public class UIScrollView : MonoBehaviour
 	}
 
 	/// <summary>Scrolls to a place: 0 shows the content's left (top) edge, 1 its right (bottom) edge.</summary>
-	public void SetDragAmount(float x, float y)
+	void SetDragAmount(float x, float y)
 	{
 		if (panel == null) return;
 		DisableSpring();
@@ -132,7 +129,7 @@ public class UIScrollView : MonoBehaviour
 	}
 
 	/// <summary>Moves the content by the offset (in the scroll view's parent space).</summary>
-	public virtual void MoveRelative(Vector3 relative)
+	void MoveRelative(Vector3 relative)
 	{
 		transform.localPosition += relative;
 		if (panel == null) return;
@@ -168,7 +165,7 @@ public class UIScrollView : MonoBehaviour
 		return true;
 	}
 
-	public void DisableSpring()
+	void DisableSpring()
 	{
 		var sp = GetComponent<SpringPanel>();
 		if (sp != null) sp.enabled = false;
@@ -231,7 +228,6 @@ public class UIScrollView : MonoBehaviour
 			MoveRelative(offset);
 			mCalculatedBounds = false;
 			if (restrictWithinPanel && mPanel.clipping != UIDrawCall.Clipping.None) RestrictWithinBounds(false);
-			if (onMomentumMove != null) onMomentumMove();
 		}
 		else
 		{

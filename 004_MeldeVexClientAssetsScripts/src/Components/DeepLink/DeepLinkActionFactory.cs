@@ -17,7 +17,6 @@ using MeldeVex.Client.Assets.Scripts.Services.Messaging;
 using MeldeVex.Client.Assets.Scripts.Services.PlayerProfile;
 using MeldeVex.Client.Assets.Scripts.Services.UI;
 using MeldeVex.Client.Assets.Scripts.Utilities;
-using MeldeVex.Common.Models.Attachments;
 using MeldeVex.Common.Models.Locations;
 using MeldeVex.Common.Models.Tournaments;
 using MeldeVex.Client.Assets.Scripts.Services.Purchasing;
@@ -26,7 +25,6 @@ using MeldeVex.Client.Assets.Scripts.Services.Ads;
 using MeldeVex.Common.Enums;
 using MeldeVex.Common.Models.TurnBasedAsync;
 using MeldeVex.Client.Assets.Scripts.Components.Store;
-using MeldeVex.Client.Assets.Scripts.Components.TournamentMenu;
 using MeldeVex.Client.Assets.Scripts.Components.WorldTourMenu.Locations;
 using MeldeVex.Client.Assets.Scripts.Components.Store.ConfirmPurchase;
 using MeldeVex.Client.Assets.Scripts.Services.EventLobby;
@@ -35,19 +33,15 @@ using MeldeVex.Client.Assets.Scripts.Services.Rewards;
 using MeldeVex.Client.Assets.Scripts.Services.Social;
 using MeldeVex.Client.Assets.Scripts.Services.Tournaments;
 using MeldeVex.Client.Assets.Scripts.Services.Users;
+using UserService = MeldeVex.Client.Assets.Scripts.Services.Users.UserService;
 using TorneVik.Common;
 using TorneVik.Client.Services;
 using MeldeVex.Client.Assets.Scripts.Components.PlayerHeader;
 using MeldeVex.Client.Assets.Scripts.Services.Alert;
-using MeldeVex.Client.Assets.Scripts.Models.Events;
-using MeldeVex.Client.Assets.Scripts.Components.Buttons;
-using MeldeVex.Client.Assets.Scripts.Components.DeepLink.RewardModels;
 using MeldeVex.Client.Assets.Scripts.Components.EventLobby;
 using MeldeVex.Client.Assets.Scripts.Components.PuzzleShare;
 using MeldeVex.Client.Assets.Scripts.Components.SocialChallengeMenu;
 using MeldeVex.Client.Assets.Scripts.Services.Networking;
-using MeldeVex.Client.Assets.Scripts.Services.Commodity;
-using MeldeVex.Client.Assets.Scripts.Services.Settings;
 using MeldeVex.Client.Assets.Scripts.Components.SocialSuite;
 
 
@@ -310,7 +304,7 @@ namespace MeldeVex.Client.Assets.Scripts.Components.DeepLink
                     tempChallengeStartRequest.StartContext = (StartContext) context;
                 }
 
-                if (tempChallengeStartRequest.StartContext == StartContext.OpponentId)
+                if (tempChallengeStartRequest.StartContext == StartContext.Username)
                 {
                     var opponentName = queries[DeepLinks.QueryKeys.OpponentName];
                     if (!string.IsNullOrEmpty(opponentName))
@@ -328,9 +322,9 @@ namespace MeldeVex.Client.Assets.Scripts.Components.DeepLink
 
             if (tempChallengeStartRequest.IsValid().IsValid)
             {
-                var startContext = tempChallengeStartRequest.StartContext == StartContext.AnyPlayer
-                    ? AnalyticsStartContext.Challenge
-                    : AnalyticsStartContext.DirectChallenge;
+                var startContext = tempChallengeStartRequest.StartContext == StartContext.Random
+                    ? AnalyticsStartContext.MatchMe
+                    : AnalyticsStartContext.Invite;
                 
                 SocialChallengeGamesService.Instance.CreateGame(tempChallengeStartRequest, startContext, game =>
                 {

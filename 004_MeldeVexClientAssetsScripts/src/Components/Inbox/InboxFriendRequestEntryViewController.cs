@@ -11,11 +11,11 @@ using MeldeVex.Client.Assets.Scripts.Extensions;
 using MeldeVex.Client.Assets.Scripts.Extensions.CymetecExtensions;
 using MeldeVex.Client.Assets.Scripts.Services.Alert;
 using MeldeVex.Client.Assets.Scripts.Services.PlayerProfile;
-using MeldeVex.Client.Assets.Scripts.Services.Sound;
 using MeldeVex.Client.Assets.Scripts.Services.UI;
 using MeldeVex.Client.Assets.Scripts.ViewManagement;
 using MeldeVex.Common;
 using MeldeVex.Common.Constants;
+using Errors = MeldeVex.Common.Constants.Errors;
 using MeldeVex.Common.Enums;
 using MeldeVex.Common.Models.Game;
 using MeldeVex.Common.Models.Profiles;
@@ -224,7 +224,7 @@ namespace MeldeVex.Client.Assets.Scripts.Components.Inbox
             case FriendRequestOrigin.Leaderboard:
                 return "Sent you a friend request from Leaderboards.";
             
-            case FriendRequestOrigin.Tournaments:
+            case FriendRequestOrigin.Tournament:
                 return "Sent you a friend request from Tournaments.";
             
             default:

@@ -13,6 +13,7 @@ namespace MeldeVex.Client.Assets.Scripts.Components.PlayerUI
     using MeldeVex.Client.Assets.Scripts.Utilities;
     using MeldeVex.Client.Assets.Scripts.ViewManagement;
     using MeldeVex.Common.Extensions;
+    using Formatting = MeldeVex.Client.Assets.Scripts.Utilities.Formatting;
 
     /// <summary>
     /// One player's panel during a round: name tag, animated score, waiting or solved state, and
@@ -169,7 +170,7 @@ namespace MeldeVex.Client.Assets.Scripts.Components.PlayerUI
                 _displayedScore = value;
                 // The stored value may go negative, but the label never shows less than zero.
                 int displayedValue = Mathf.Max(0, value);
-                CurrencySymbolType symbolType = (this.FooterMode == FooterMode.Social) ? CurrencySymbolType.UseMLNameInsteadOfCoin : CurrencySymbolType.UseCoin;
+                CurrencySymbolType symbolType = (this.FooterMode == FooterMode.Social) ? CurrencySymbolType.H2HCurrency : CurrencySymbolType.DollarSign;
                 _scoreLbl.SafeSetText(displayedValue.CurrencyFormat(DecimalExtensions.CurrencyFormatLength.Medium, symbolType, true, 2, false, true, _scoreLbl));
                 // The score turns to the decrease color while the displayed value is above the
                 // target, which means it is counting down.

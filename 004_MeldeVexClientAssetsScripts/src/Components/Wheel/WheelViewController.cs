@@ -10,7 +10,6 @@ using MeldeVex.Client.Assets.Scripts.Extensions.CymetecExtensions;
 using MeldeVex.Client.Assets.Scripts.Services.Tutorial;
 using MeldeVex.Client.Assets.Scripts.ViewManagement;
 using MeldeVex.Client.Assets.Scripts.Utilities;
-using MeldeVex.Client.Assets.Scripts.Cameras;
 using MeldeVex.Common.Models.Game;
 using TorneVik.Common;
 using MeldeVex.Client.Assets.Scripts.Extensions;
@@ -190,7 +189,7 @@ namespace MeldeVex.Client.Assets.Scripts.Components.Wheel {
         /// When forceAnimation is false, no animation runs and onComplete is called at once. The
         /// wheel view is hidden as soon as a forced slice animation begins.
         /// </summary>
-        public void AnimateLandedOnSlice(Slice landedSlice, int? subSliceIndex = null, Action onComplete = null, Slice replacementSlice = null, Action replacementAnimationStarted = null, bool forceAnimation = false, WheelSettings.Slice.SliceAnimationType animType = WheelSettings.Slice.SliceAnimationType.Bounce) {
+        public void AnimateLandedOnSlice(Slice landedSlice, int? subSliceIndex = null, Action onComplete = null, Slice replacementSlice = null, Action replacementAnimationStarted = null, bool forceAnimation = false, WheelSettings.Slice.SliceAnimationType animType = WheelSettings.Slice.SliceAnimationType.Exciting) {
             int index = Wheel.GetSliceIndex(landedSlice);
             if(forceAnimation) {
                 SliceAnimationStarted.InvokeIfNotNull(this);

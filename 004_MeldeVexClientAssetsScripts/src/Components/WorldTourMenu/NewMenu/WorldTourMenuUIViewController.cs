@@ -3,11 +3,10 @@ using System.Collections;
 using System.Collections.Generic;
 using System.Linq;
 using UnityEngine;
-using MeldeVex.Client.Assets.Scripts.Components.Analytics.AnalyticModels.AppPerformance;
+using static MeldeVex.Client.Assets.Scripts.Components.Analytics.AnalyticModels.AppPerformance;
 using MeldeVex.Client.Assets.Scripts.Components.Audio;
 using MeldeVex.Client.Assets.Scripts.Components.GameLoopDispatcher;
 using MeldeVex.Client.Assets.Scripts.Components.PlayerHeader;
-using MeldeVex.Client.Assets.Scripts.Components.Prompts;
 using MeldeVex.Client.Assets.Scripts.Components.SocialChallengeMenu;
 using MeldeVex.Client.Assets.Scripts.Components.SocialSuite;
 using MeldeVex.Client.Assets.Scripts.Components.SocialSuite.Extensions;
@@ -28,6 +27,7 @@ using MeldeVex.Client.Assets.Scripts.Services.Alert;
 using MeldeVex.Client.Assets.Scripts.Services.Analytics;
 using MeldeVex.Client.Assets.Scripts.Services.DownloadableContent;
 using MeldeVex.Client.Assets.Scripts.Services.Inventory;
+using InventoryService = MeldeVex.Client.Assets.Scripts.Services.Inventory.InventoryService;
 using MeldeVex.Client.Assets.Scripts.Services.PlayerProfile;
 using MeldeVex.Client.Assets.Scripts.Services.PuzzleShare;
 using MeldeVex.Client.Assets.Scripts.Services.Rewards;
@@ -36,23 +36,20 @@ using MeldeVex.Client.Assets.Scripts.Services.Stats;
 using MeldeVex.Client.Assets.Scripts.Services.Tutorial;
 using MeldeVex.Client.Assets.Scripts.Services.UI;
 using MeldeVex.Client.Assets.Scripts.Services.Users;
+using UserService = MeldeVex.Client.Assets.Scripts.Services.Users.UserService;
 using MeldeVex.Client.Assets.Scripts.Utilities;
 using MeldeVex.Client.Assets.Scripts.ViewManagement;
 using MeldeVex.Common;
 using MeldeVex.Common.Models.Tutorial;
 using MeldeVex.Common.Models.Stats;
 using MeldeVex.Client.Assets.Scripts.Components.Achievements;
-using MeldeVex.Client.Assets.Scripts.ViewManagement.Infrastructure;
 using MeldeVex.Common.Models.Locations;
-using MeldeVex.Common.Models.Prompts;
 using TorneVik.Common;
 using TorneVik.Client.Services;
 using UnityEngine.UI;
-using MeldeVex.Client.Assets.Scripts.Services.Login;
 using MeldeVex.Common.Models.Game;
 using MeldeVex.Client.Assets.Scripts.Components.Login;
 using Error = TorneVik.Common.Error;
-using TorneVik.Common.Extensions;
 using TurnBasedGameListItem = MeldeVex.Common.Models.TurnBasedAsync.TurnBasedGameListItem;
 using MeldeVex.Common.Models.Achievements;
 using MeldeVex.Common.Models.Profiles;
@@ -1030,7 +1027,7 @@ namespace MeldeVex.Client.Assets.Scripts.Components.WorldTourMenu.NewMenu
             if(Singleton<TutorialService>.Instance.AfterSecondShow)
             {
                 Singleton<TutorialService>.Instance.HidePrompt("Tut_PlayerIdleArrow");
-                Singleton<TutorialService>.Instance.CompletePrompt(TutorialPrompt.WorldTourMenuIdleTap);
+                Singleton<TutorialService>.Instance.CompletePrompt(TutorialPrompt.PlayerIdle);
             }
         }
 

@@ -216,17 +216,18 @@ public class UIScrollView : MonoBehaviour
 	{
 		if (!mShouldMove || mPressed || panel == null) return;
 		float delta = Time.deltaTime;
-		if (mMomentum.magnitude > 0.0001f || mScroll != 0f)
+		if (mMomentum.magnitude > 0.0001f || Mathf.Abs(mScroll) > 0.0001f)
 		{
-			if (canMoveHorizontally && !canMoveVertically) mMomentum -= new Vector3(mScroll * 0.05f, 0f, 0f);
-			else mMomentum -= new Vector3(0f, mScroll * 0.05f, 0f);
+			// Momentum is kept in world units, as the wheel gives it; the move is made in the content's own units.
+			if (canMoveHorizontally && !canMoveVertically) mMomentum -= transform.TransformDirection(new Vector3(mScroll * 0.05f, 0f, 0f));
+			else mMomentum -= transform.TransformDirection(new Vector3(0f, mScroll * 0.05f, 0f));
 			mScroll = NGUIMath.SpringLerp(mScroll, 0f, 20f, delta);
 			var offset = NGUIMath.SpringDampen(ref mMomentum, dampenStrength, delta);
-			if (!canMoveHorizontally) offset.x = 0f;
-			if (!canMoveVertically) offset.y = 0f;
-			offset.z = 0f;
-			MoveRelative(offset);
-			mCalculatedBounds = false;
+			var relative = transform.InverseTransformPoint(offset) - transform.InverseTransformPoint(Vector3.zero);
+			if (!canMoveHorizontally) relative.x = 0f;
+			if (!canMoveVertically) relative.y = 0f;
+			relative.z = 0f;
+			MoveRelative(relative);
 			if (restrictWithinPanel && mPanel.clipping != UIDrawCall.Clipping.None) RestrictWithinBounds(false);
 		}
 		else

@@ -186,6 +186,19 @@ namespace MeldeVex.Client.Assets.Scripts.Effects
 		}
 
 		/// <summary>
+		/// Stops what plays, shows the clip's last frame and then runs the pending completion, so
+		/// whoever waits on the animation goes on.
+		/// </summary>
+		protected void CompleteAtEnd(AnimationClip clip)
+		{
+			Action pending = Callback;
+			Callback = null;
+			Stop();
+			EndAnimation(clip);
+			pending.SafeCall();
+		}
+
+		/// <summary>
 		/// Jumps the clip to its last frame, so the object shows its final pose.
 		/// </summary>
 		public void EndAnimation(AnimationClip clip)

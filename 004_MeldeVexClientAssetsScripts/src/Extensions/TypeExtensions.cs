@@ -1,6 +1,6 @@
 using System;
 
-namespace MeldeVex.Client.Assets.Scripts.Extensions
+namespace MeldeVex.Client.Assets.Scripts.Extensions.CymetecExtensions
 {
 
 	/// <summary>

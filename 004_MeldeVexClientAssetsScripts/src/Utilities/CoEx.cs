@@ -4,6 +4,7 @@ using System.Collections;
 using System.Collections.Generic;
 using System.Linq;
 using UnityEngine;
+using MeldeVex.Client.Assets.Scripts.Managers;
 using TorneVik.Common;
 
 namespace MeldeVex.Client.Assets.Scripts.Utilities
@@ -545,6 +546,14 @@ namespace MeldeVex.Client.Assets.Scripts.Utilities
 		{
 			mono.StartCoroutine(
 				Co_ImpatientYield(mono, Co_YieldForCallbacks(actions), maxWaitTime), callBack);
+		}
+
+		/// <summary>
+		/// Runs the closure at the end of the next frame, through GameManager's end-of-frame queue.
+		/// </summary>
+		public static void DeferToEndOfNextFrame(GameManager.DeferToEndOfFrameClosure closure)
+		{
+			GameManager.Instance.DeferToEndOfNextFrame(closure);
 		}
 
 		/// <summary>

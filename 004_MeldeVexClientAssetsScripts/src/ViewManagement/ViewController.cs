@@ -175,7 +175,7 @@ namespace MeldeVex.Client.Assets.Scripts.ViewManagement
         /// optional onComplete callback to get signalled back when your View is done transitioning in or out.
         /// </summary>
         [EditorButton(DrawParameters=true)]
-        public virtual void SetViewIsVisible(bool visible, bool animated, Action onComplete = null)
+        public virtual void SetViewIsVisible(bool visible, bool animated = true, Action onComplete = null)
         {
             // A previous animated transition that has not finished leaves RequestedVisibility set.
             // Its animation is jumped to the end, and the new request waits two end-of-frame

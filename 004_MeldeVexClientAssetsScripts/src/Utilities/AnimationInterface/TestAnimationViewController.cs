@@ -9,7 +9,7 @@ namespace MeldeVex.Client.Assets.Scripts.Utilities.AnimationInterface
 	/// Test controller that alternates showing and hiding its view and raises inspector events when
 	/// each transition ends.
 	/// </summary>
-	public class TestAnimationViewController : ViewController
+	public class TestAnimationViewController : ViewManagement.ViewController
 	{
 		[UnityEngine.SerializeField] private bool _nextVisibility;
 		[UnityEngine.SerializeField] private UnityEvent _onIntroCompleteEvent;

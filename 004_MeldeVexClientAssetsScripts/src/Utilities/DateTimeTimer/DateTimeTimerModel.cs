@@ -1,3 +1,4 @@
+global using DateTimeTimer = MeldeVex.Client.Assets.Scripts.Utilities.DateTimeTimer;
 using System;
 using UnityEngine;
 using GameLoopDispatcher = MeldeVex.Client.Assets.Scripts.Components.GameLoopDispatcher;

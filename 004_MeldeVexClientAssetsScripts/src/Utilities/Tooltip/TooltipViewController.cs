@@ -10,7 +10,7 @@ namespace MeldeVex.Client.Assets.Scripts.Utilities.Tooltip
 	/// <summary>
 	/// Shows one tooltip on a high panel and hides it on any screen press or after three seconds.
 	/// </summary>
-	public class TooltipViewController : ViewController
+	public class TooltipViewController : ViewManagement.ViewController
 	{
 		private Coroutine ScheduledTooltipHideCoroutine { get; set; }
 

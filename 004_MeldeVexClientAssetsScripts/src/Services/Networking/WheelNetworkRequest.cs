@@ -1,3 +1,4 @@
+global using TorneVik.Common.Network;
 using System;
 using System.Collections.Generic;
 using System.Runtime.InteropServices;

@@ -77,7 +77,7 @@ namespace MeldeVex.Client.Assets.Scripts.Services.Analytics
 
         public void Intialize()
         {
-            AttributionWrapper.Instance.TrackIapWithMat = false;
+            Cymetec.AttributionWrapper.Instance.TrackIapWithMat = false;
         }
 
         private Dictionary<string, object> LastGiftBoxPurchaseAnalyticsInfo { get; set; }

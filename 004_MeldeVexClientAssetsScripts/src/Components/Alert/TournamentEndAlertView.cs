@@ -1,10 +1,11 @@
 using UnityEngine;
-using MeldeVex.Client.Assets.Scripts.Constants.UISettings;
+using static MeldeVex.Client.Assets.Scripts.Constants.UISettings;
 using MeldeVex.Client.Assets.Scripts.Extensions.LongExtensions;
 using MeldeVex.Client.Assets.Scripts.Extensions.CymetecExtensions;
 using MeldeVex.Client.Assets.Scripts.Models.Commodities;
 using MeldeVex.Client.Assets.Scripts.Extensions.CymetecExtensions;
 using MeldeVex.Client.Assets.Scripts.Services.Inventory;
+using InventoryService = MeldeVex.Client.Assets.Scripts.Services.Inventory.InventoryService;
 using TorneVik.Common;
 
 namespace MeldeVex.Client.Assets.Scripts.Components.Alert

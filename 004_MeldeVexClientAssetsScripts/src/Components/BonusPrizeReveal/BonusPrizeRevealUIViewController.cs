@@ -4,12 +4,10 @@ using System.Linq;
 using UnityEngine;
 using MeldeVex.Client.Assets.Scripts.Components.Ads;
 using MeldeVex.Client.Assets.Scripts.Components.Background;
-using MeldeVex.Client.Assets.Scripts.Components.Bonus.FreeGiftBox;
 using MeldeVex.Client.Assets.Scripts.Components.Hints;
 using MeldeVex.Client.Assets.Scripts.Components.Store;
 using MeldeVex.Client.Assets.Scripts.Components.WinStreak;
 using MeldeVex.Client.Assets.Scripts.Components.WorldTourMenu.ShowRewardSummaryView;
-using MeldeVex.Client.Assets.Scripts.Components.WorldTourMenu.ShowSummaryView;
 using MeldeVex.Client.Assets.Scripts.Configuration;
 using MeldeVex.Client.Assets.Scripts.Constants;
 using MeldeVex.Client.Assets.Scripts.Extensions;
@@ -21,6 +19,7 @@ using MeldeVex.Client.Assets.Scripts.Services.UI;
 using MeldeVex.Client.Assets.Scripts.ViewManagement;
 using MeldeVex.Common.Enums;
 using MeldeVex.Common.Models.Game;
+using InventoryService = MeldeVex.Client.Assets.Scripts.Services.Inventory.InventoryService;
 using Object = UnityEngine.Object;
 
 namespace MeldeVex.Client.Assets.Scripts.Components.BonusPrizeReveal {

@@ -7,16 +7,15 @@ using MeldeVex.Client.Assets.Scripts.Components.Rounds.TurnBasedChallenge;
 using MeldeVex.Client.Assets.Scripts.Constants;
 using MeldeVex.Client.Assets.Scripts.Enums;
 using MeldeVex.Client.Assets.Scripts.Extensions.CymetecExtensions;
-using MeldeVex.Client.Assets.Scripts.Extensions.TorneVikExtensions;
 using MeldeVex.Client.Assets.Scripts.Services.Image;
 using MeldeVex.Client.Assets.Scripts.Services.Show;
 using MeldeVex.Client.Assets.Scripts.Services.Users;
 using MeldeVex.Client.Assets.Scripts.ViewManagement;
 using MeldeVex.Common.Models.Game;
 using MeldeVex.Client.Assets.Scripts.Components.Audio;
-using MeldeVex.Client.Assets.Scripts.Settings;
 using TorneVik.Client.Services;
 using TorneVik.Common;
+using UserService = MeldeVex.Client.Assets.Scripts.Services.Users.UserService;
 
 namespace MeldeVex.Client.Assets.Scripts.Components.PlayerUI
 {
@@ -237,7 +236,7 @@ namespace MeldeVex.Client.Assets.Scripts.Components.PlayerUI
             });
         }
 
-        public void AddPlayerViewController<T>(T roundPlayerFrameUiViewController, Player player, int position, int baseIndex) where T : ViewController, IRoundPlayerUIAvatar
+        public void AddPlayerViewController<T>(T roundPlayerFrameUiViewController, Player player, int position, int baseIndex = 0) where T : ViewController, IRoundPlayerUIAvatar
         {
             ExecuteWhenLoaded(() =>
             {

@@ -1,9 +1,8 @@
 using System;
 using UnityEngine;
-using MeldeVex.Client.Assets.Scripts.Common.Utilities.Debugging;
 using MeldeVex.Client.Assets.Scripts.Components.Audio;
 using MeldeVex.Client.Assets.Scripts.Components.PlayerProfile;
-using MeldeVex.Client.Assets.Scripts.Components.WorldTourMenu.NewMenu.WorldTourMapLocation;
+using static MeldeVex.Client.Assets.Scripts.Components.WorldTourMenu.NewMenu.WorldTourMapLocation;
 using MeldeVex.Client.Assets.Scripts.Contexts.Show;
 using MeldeVex.Client.Assets.Scripts.Extensions.CymetecExtensions;
 using MeldeVex.Client.Assets.Scripts.Managers;
@@ -365,7 +364,7 @@ namespace MeldeVex.Client.Assets.Scripts.Components.WorldTourMenu.Locations {
         }
 
         private string GetLocationNameForTournamentType(TournamentType type) {
-            return type == TournamentType.PremiumTournament
+            return type == TournamentType.Premium
                 ? LocationPremiumtournament
                 : LocationDailytournament ;
         }

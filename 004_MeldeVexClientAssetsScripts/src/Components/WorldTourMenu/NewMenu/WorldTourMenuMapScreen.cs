@@ -2,17 +2,13 @@ using System;
 using System.Collections.Generic;
 using UnityEngine;
 using UnityEngine.UI;
-using MeldeVex.Client.Assets.Scripts.Common.UnityExtensions;
 using MeldeVex.Client.Assets.Scripts.Components.Audio;
-using MeldeVex.Client.Assets.Scripts.Components.WorldTourMenu.DebugMenu;
 using MeldeVex.Client.Assets.Scripts.Components.WorldTourMenu.Locations;
 using MeldeVex.Client.Assets.Scripts.Components.WorldTourMenu.PlayerPin;
-using MeldeVex.Client.Assets.Scripts.Components.WorldTourUnlock;
 using MeldeVex.Client.Assets.Scripts.Configuration;
 using MeldeVex.Client.Assets.Scripts.Constants;
 using MeldeVex.Client.Assets.Scripts.Extensions;
 using MeldeVex.Client.Assets.Scripts.Utilities;
-using MeldeVex.Client.Assets.Scripts.Utilities.Extensions.UnityObject;
 using MeldeVex.Client.Assets.Scripts.Utilities.TimelineAnimation.Models;
 using MeldeVex.Common.Models.Game;
 using MeldeVex.Common.Models.Profiles;
@@ -100,7 +96,7 @@ namespace MeldeVex.Client.Assets.Scripts.Components.WorldTourMenu.NewMenu
         /// Visible range of location indices, inclusive, recomputed each frame by UpdateLocations.
         /// The instance is returned to callers, so they see later updates.
         /// </summary>
-        private readonly Tuple<int, int> _visibleLocationsInterval = new Tuple<int, int>(0, 0);
+        private readonly TorneVik.Common.Tuple<int, int> _visibleLocationsInterval = new TorneVik.Common.Tuple<int, int>(0, 0);
         /// <summary>
         /// Location loads requested before the shared assets finish loading wait here and run in
         /// request order.
@@ -391,7 +387,7 @@ namespace MeldeVex.Client.Assets.Scripts.Components.WorldTourMenu.NewMenu
             PlayerAvatar3D newPlayerAvatar = LocalPlayerAvatar ?? _playerAvatarPrefab.InstantiateThis();
             ValidateLocationAndLevelNodes(locationIndex, levelNodeIndex);
 
-            Tuple<int, int> oldPlayerPosition = null;
+            TorneVik.Common.Tuple<int, int> oldPlayerPosition = null;
 
             if (LocalPlayerAvatar == null)
             {
@@ -408,7 +404,7 @@ namespace MeldeVex.Client.Assets.Scripts.Components.WorldTourMenu.NewMenu
                 }
                 if (LocalPlayerAvatar.LocationIndex != locationIndex || LocalPlayerAvatar.NodeIndex != levelNodeIndex)
                 {
-                    oldPlayerPosition = new Tuple<int, int>(LocalPlayerAvatar.LocationIndex, LocalPlayerAvatar.NodeIndex);
+                    oldPlayerPosition = new TorneVik.Common.Tuple<int, int>(LocalPlayerAvatar.LocationIndex, LocalPlayerAvatar.NodeIndex);
                 }
             }
 
@@ -692,7 +688,7 @@ namespace MeldeVex.Client.Assets.Scripts.Components.WorldTourMenu.NewMenu
             return _visibleLocationsInterval.Item1 <= locationIndex && !(locationIndex > _visibleLocationsInterval.Item2);
         }
 
-        public Tuple<int, int> GetLocationVisibleInterval()
+        public TorneVik.Common.Tuple<int, int> GetLocationVisibleInterval()
         {
             return _visibleLocationsInterval;
         }

@@ -185,12 +185,11 @@ namespace MeldeVex.Client.Assets.Scripts.Components.Achievements
 			AchievementEntryView view = GetView<AchievementEntryView>();
 
 			Singleton<AlertService>.Instance.AlertUser(
-				alertType: AlertType.Acknowledgment,
+				type: AlertType.Acknowledgment,
 				title: "Connection Error",
-				message: AchievementMenuSettings.IncentAdFailedAlertBody,
-				onAlertResolution: response => { },
-				notificationReason: NotificationReasons.None,
-				thirdPartyAnalyticsEvents: AlertCategory.Normal
+				body: AchievementMenuSettings.IncentAdFailedAlertBody,
+				onAlertResponse: response => { },
+				alertCategory: AlertCategory.Normal
 			);
 
 			// Re-enabled so the player can try the ad again.

@@ -83,7 +83,7 @@ namespace MeldeVex.Client.Assets.Scripts.Components.Achievements
 
             // Tabs are bound to enum values by list index, so the serialized tab order must match
             // the AchievementTabType order.
-            ZallaVanDebug.Assert(_tabs.Count == Enum.GetValues(typeof(AchievementTabType)).Length);
+            WoFDebug.Assert(_tabs.Count == Enum.GetValues(typeof(AchievementTabType)).Length);
             for (var i = 0; i < _tabs.Count; i++)
             {
                 SetOnClickDelegate(_tabs[i], (AchievementTabType)i);

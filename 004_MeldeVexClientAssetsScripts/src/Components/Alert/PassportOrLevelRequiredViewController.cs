@@ -1,7 +1,9 @@
 using System;
 using TorneVik.Client.Services;
+using TorneVik.Common;
 using MeldeVex.Client.Assets.Scripts.Infrastructure;
 using MeldeVex.Client.Assets.Scripts.ViewManagement;
+using MeldeVex.Client.Assets.Scripts.Constants;
 using MeldeVex.Client.Assets.Scripts.Services.Rewards;
 using MeldeVex.Client.Assets.Scripts.Components.PlayerHeader;
 using MeldeVex.Client.Assets.Scripts.Services;
@@ -61,7 +63,7 @@ namespace MeldeVex.Client.Assets.Scripts.Components.Alert
 
         protected override void ViewDidLoad()
         {
-            AddViewControllerPanel(WheelViews.PassportOrLevelRequiredView, true);
+            AddViewControllerPanel(UISettings.BaseDepths.RewardMomentDepths.GeneralRewardPanelDepth, true);
 
             var view = GetView<PassportOrLevelRequiredView>();
             view.Init(OnWorldTour, CurrentLocationInfo, NextLocationInfo, Level, SouvenirsToAward);

@@ -791,6 +791,13 @@ namespace MeldeVex.Client.Assets.Scripts.Components.DeepLink
             return true;
         }
 
+        // Deep-link actions leave the current frame first: the game manager runs the closure at
+        // the end of the next frame.
+        private static void DeferToEndOfNextFrame(GameManager.DeferToEndOfFrameClosure lambda)
+        {
+            GameManager.Instance.DeferToEndOfNextFrame(lambda);
+        }
+
         #endregion
     }
 }

@@ -265,6 +265,28 @@ namespace MeldeVex.Client.Assets.Scripts.Components.SpecialDestination.Menu
         }
 
         /// <summary>
+        /// Counterpart of HideCollectibleButtons: shows the claim button when the collection is
+        /// complete (get-more otherwise) and the play button; onComplete runs once both are shown.
+        /// </summary>
+        public void ShowCollectibleButtons(bool animate = true, System.Action onComplete = null)
+        {
+            var callbackCollector = new CallbackCollector();
+
+            if (CollectibleManagementViewController != null)
+            {
+                CollectibleManagementViewController.ShowButtons(CollectibleCollection != null && CollectibleCollection.IsComplete, animate, callbackCollector.AddCallback());
+            }
+
+            var menuView = GetView<SpecialDestinationMenuView>();
+            if (menuView.IsInvalidOrDestroyed() == false)
+            {
+                menuView.SetPlayButtonActive(true, animate, callbackCollector.AddCallback());
+            }
+
+            callbackCollector.SetReady(() => onComplete.SafeCall());
+        }
+
+        /// <summary>
         /// Hides both the management buttons and the play button without animation.
         /// </summary>
         public void HideCollectibleButtons()

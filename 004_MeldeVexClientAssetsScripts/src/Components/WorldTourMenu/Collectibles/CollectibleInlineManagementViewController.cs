@@ -59,5 +59,19 @@ namespace MeldeVex.Client.Assets.Scripts.Components.WorldTourMenu.Collectibles {
         private void ClaimButtonPressedHandler(object sender, EventArgs eventArgs) {
             ClaimButtonPressed.InvokeIfNotNull(this);
         }
+
+        /// <summary>
+        /// This panel holds only the claim button; the other buttons live in the inline gift box
+        /// store, so the second flag has nothing to show here.
+        /// </summary>
+        private void ShowButtonsInternal(bool showClaimButton, bool showOtherButtons, bool animated, Action onComplete) {
+            var view = GetView<CollectibleInlineManagementView>();
+            if (view == null) {
+                onComplete.SafeCall();
+                return;
+            }
+
+            view.ShowClaimButton(showClaimButton, animated, onComplete);
+        }
     }
 }

@@ -166,6 +166,25 @@ namespace MeldeVex.Client.Assets.Scripts.Components.WorldTourMenu.Collectibles
 		}
 
 		/// <summary>
+		/// Sets both buttons at once; onComplete runs once each button has finished showing or
+		/// hiding.
+		/// </summary>
+		private void ShowButtonsInternal(bool showClaimButton, bool showMoreCollectiblesButton, bool animated, Action onComplete)
+		{
+			var view = GetView<CollectibleManagementView>();
+			if (view == null)
+			{
+				onComplete.SafeCall();
+				return;
+			}
+
+			var callbackCollector = new CallbackCollector();
+			view.ShowClaimButton(showClaimButton, animated, callbackCollector.AddCallback());
+			view.ShowMoreCollectiblesButton(showMoreCollectiblesButton, animated, callbackCollector.AddCallback());
+			callbackCollector.SetReady(() => onComplete.SafeCall());
+		}
+
+		/// <summary>
 		/// A second call while a store is open does nothing, including ignoring a new location or
 		/// depth; the store clears the reference through the CloseGiftBoxStore callback.
 		/// </summary>

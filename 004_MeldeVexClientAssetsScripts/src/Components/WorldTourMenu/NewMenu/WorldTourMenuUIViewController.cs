@@ -1319,7 +1319,7 @@ namespace MeldeVex.Client.Assets.Scripts.Components.WorldTourMenu.NewMenu
             var tutorial = Singleton<TutorialService>.Instance;
 
             //Start FTUE and End FTUE
-            if(tutorial.HasCompletedAll(TutorialPrompt.WorldTourHowToUseTheMapFirstShow, TutorialPrompt.WorldTourHowToUseTheMapSecondShow) == false)
+            if(tutorial.HasCompletedAll((TutorialPrompt)TutorialBlocks.StartFTUE, (TutorialPrompt)TutorialBlocks.EndFTUE) == false)
             {
                 return;
             }

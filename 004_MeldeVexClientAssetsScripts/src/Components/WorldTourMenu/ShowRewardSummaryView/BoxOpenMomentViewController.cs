@@ -2,6 +2,7 @@ using System;
 using System.Collections.Generic;
 using MeldeVex.Client.Assets.Scripts.Components.PlayerHeader;
 using MeldeVex.Client.Assets.Scripts.Extensions;
+using MeldeVex.Client.Assets.Scripts.Constants;
 using MeldeVex.Client.Assets.Scripts.Models.Commodities;
 using MeldeVex.Client.Assets.Scripts.Utilities;
 using MeldeVex.Client.Assets.Scripts.ViewManagement;
@@ -15,7 +16,7 @@ namespace MeldeVex.Client.Assets.Scripts.Components.WorldTourMenu.ShowRewardSumm
 		#endregion
 
 		protected override void ViewDidLoad() {
-			AddViewControllerPanel ((int)Depth.SIM);
+			AddViewControllerPanel (UISettings.BaseDepths.RewardMomentDepths.BoxOpenMomentPanelDepth);
 		}
 
 		#region BoxOpen Animations

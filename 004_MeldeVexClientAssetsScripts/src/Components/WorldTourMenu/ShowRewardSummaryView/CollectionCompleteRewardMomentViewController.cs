@@ -2,6 +2,7 @@ using System;
 using System.Collections.Generic;
 using UnityEngine;
 using MeldeVex.Client.Assets.Scripts.Models.Commodities;
+using MeldeVex.Client.Assets.Scripts.Constants;
 using MeldeVex.Client.Assets.Scripts.Utilities;
 using MeldeVex.Client.Assets.Scripts.ViewManagement;
 
@@ -9,7 +10,7 @@ namespace MeldeVex.Client.Assets.Scripts.Components.WorldTourMenu.ShowRewardSumm
 	public class CollectionCompleteRewardMomentViewController : ViewController {
 
 		protected override void ViewDidLoad() {
-			AddViewControllerPanel ((int)Depth.COLLECTION_COMPLETE_REWARD_MOMENT);
+			AddViewControllerPanel (UISettings.BaseDepths.RewardMomentDepths.CollectionCompleteRewardMomentPanelDepth);
 		}
 
 		/// <summary>

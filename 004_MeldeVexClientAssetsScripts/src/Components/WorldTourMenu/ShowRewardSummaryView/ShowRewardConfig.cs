@@ -22,6 +22,7 @@ using MeldeVex.Common.Models.Game;
 using MeldeVex.Common.Models.Shows;
 using TorneVik.Client.Services;
 using TorneVik.Common;
+using CommodityKeys = MeldeVex.Common.Constants.CommodityKeys;
 
 namespace MeldeVex.Client.Assets.Scripts.Components.WorldTourMenu.ShowRewardSummaryView
 {
@@ -155,7 +156,7 @@ namespace MeldeVex.Client.Assets.Scripts.Components.WorldTourMenu.ShowRewardSumm
 				// Level-up dialogs are allowed on the world tour map, in a special destination, or
 				// when stars appear among the direct or gift box prizes.
 				return WorldTourManager != null || IsShowingSpecialDestinationReward || 
-					Prizes.Any(p => p.CommodityKey == CommodityKey.Stars) || (GiftBoxPrizes != null && GiftBoxPrizes.Any(p => p.CommodityKey == CommodityKey.Stars));
+					Prizes.Any(p => p.CommodityKey == CommodityKeys.XP) || (GiftBoxPrizes != null && GiftBoxPrizes.Any(p => p.CommodityKey == CommodityKeys.XP));
 			}
 		}
 
@@ -233,7 +234,7 @@ namespace MeldeVex.Client.Assets.Scripts.Components.WorldTourMenu.ShowRewardSumm
 				foreach (Prize prize in prizes)
 				{
 					// On the gift box pass, diamonds, energy and hints are left out of the lists.
-					if(!includeCommodities && prize.CommodityKey.EqualsAny(CommodityKey.Diamonds, CommodityKey.Energy, CommodityKey.Hints))
+					if(!includeCommodities && prize.CommodityKey.EqualsAny(CommodityKeys.Diamonds, CommodityKeys.Tickets, CommodityKeys.Hint))
 					{
 						continue;
 					}
@@ -259,7 +260,7 @@ namespace MeldeVex.Client.Assets.Scripts.Components.WorldTourMenu.ShowRewardSumm
 			{
 				LifetimeDollarRewards.Add(reward);
 			}
-			else if (reward.Commodity.Key != CommodityKey.Stars && !reward.Commodity.Key.IsCommodityKeyLetter())
+			else if (reward.Commodity.Key != CommodityKeys.XP && !reward.Commodity.Key.IsCommodityKeyLetter())
 			{
 				RewardCommodities.Add(reward);
 			}

@@ -61,7 +61,7 @@ namespace MeldeVex.Client.Assets.Scripts.Components.WorldTourMenu.ShowRewardSumm
 			// Determine how many callbacks we need to wait for
 			var callbacks = Config.UpdateInventoryOnComplete ? 2 : 1; // There's always at least one: the onComplete() passed into HideUI
 
-			ZallaVanDebug.Log("***** finishing reward sequence");
+			WoFDebug.Log("***** finishing reward sequence");
 
 			// if we didn't do this from a show, but we still want to update inventory
 			if (Config.UpdateInventoryOnComplete)
@@ -103,7 +103,7 @@ namespace MeldeVex.Client.Assets.Scripts.Components.WorldTourMenu.ShowRewardSumm
 		// Even if we didn't do a show this time, we might have lost a prize and don't want to wait until the next show to learn about it
 		private void UpdateInventory(Action onComplete)
 		{
-			ZallaVanDebug.Log("***** Making update inventory and update achievements calls");
+			WoFDebug.Log("***** Making update inventory and update achievements calls");
 			Error responseError = null;
 
 			// The inventory request is passed to the achievements call, and the error check

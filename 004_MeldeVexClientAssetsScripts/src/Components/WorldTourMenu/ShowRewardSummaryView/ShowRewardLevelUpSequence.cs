@@ -10,6 +10,7 @@ using MeldeVex.Client.Assets.Scripts.Utilities;
 using MeldeVex.Common;
 using MeldeVex.Common.Models.Game;
 using TorneVik.Common;
+using CommodityKeys = MeldeVex.Common.Constants.CommodityKeys;
 
 namespace MeldeVex.Client.Assets.Scripts.Components.WorldTourMenu.ShowRewardSummaryView
 {
@@ -26,7 +27,7 @@ namespace MeldeVex.Client.Assets.Scripts.Components.WorldTourMenu.ShowRewardSumm
 		/// </summary>
 		public virtual IEnumerator Co_AdditionalSequence()
 		{
-			ZallaVanDebug.Assert(Config.LevelUpInfo != null, "Somehow LevelUpInfo did not get set!");
+			WoFDebug.Assert(Config.LevelUpInfo != null, "Somehow LevelUpInfo did not get set!");
 			if (Config.AllowLevelUpDialogues)
 			{
 				bool shouldPresentLevelUpRewards = Config.ShouldPresentLevelUpRewards;
@@ -50,7 +51,7 @@ namespace MeldeVex.Client.Assets.Scripts.Components.WorldTourMenu.ShowRewardSumm
 			// earned and 100 required gives 100.
 			var overrideRewardXp = Math.Max(Config.LevelUpInfo.RewardXp.Count, TutorialService.Instance.GetRequiredXpForPreShowFinishedLevel());
 			// Fake prize with correct amount to be legit for AchievementService.GetLevelUpInfo(). Note: We must clear LevelUpInfo at the end of the RewardSummary since we are breaking our promise to AchievementService.
-			Config.LevelUpInfo = AchievementService.Instance.GetLevelUpInfo(new List<Prize>{ new Prize(CommodityKey.Stars, overrideRewardXp) }, false);
+			Config.LevelUpInfo = AchievementService.Instance.GetLevelUpInfo(new List<Prize>{ new Prize(CommodityKeys.XP, overrideRewardXp) }, false);
 			yield return CoEx.YieldForCallback(CoroutineExecutor, TutorialService.Instance.LevelUpToFirstLocation);
 		}
 
@@ -61,7 +62,7 @@ namespace MeldeVex.Client.Assets.Scripts.Components.WorldTourMenu.ShowRewardSumm
 			{
 				yield break;
 			}
-			ZallaVanDebug.Log("***** Unlocked level gate for new location");
+			WoFDebug.Log("***** Unlocked level gate for new location");
 			// The passport alert is shown for the next location, and the collectibles screen is
 			// closed only after that alert finishes.
 			yield return CoEx.YieldForCallback<LocationInfo>(CoroutineExecutor, RewardService.Instance.ShowRedeemPassportAlert, Config.NewLocation);

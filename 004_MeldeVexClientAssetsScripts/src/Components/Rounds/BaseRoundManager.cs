@@ -2,7 +2,6 @@ using System;
 using System.Collections;
 using System.Collections.Generic;
 using System.Linq;
-using Cymetec.ST;
 using UnityEngine;
 using MeldeVex.Client.Assets.Scripts.Components.ActionTimer;
 using MeldeVex.Client.Assets.Scripts.Components.Analytics;
@@ -13,8 +12,6 @@ using MeldeVex.Client.Assets.Scripts.Components.Board;
 using MeldeVex.Client.Assets.Scripts.Components.CategoryBoost;
 using MeldeVex.Client.Assets.Scripts.Components.Clue;
 using MeldeVex.Client.Assets.Scripts.Components.Coroutines;
-using MeldeVex.Client.Assets.Scripts.Components.CountingTimer;
-using MeldeVex.Client.Assets.Scripts.Components.Core;
 using MeldeVex.Client.Assets.Scripts.Components.Giveup;
 using MeldeVex.Client.Assets.Scripts.Components.Hints;
 using MeldeVex.Client.Assets.Scripts.Components.Keyboard;
@@ -22,7 +19,6 @@ using MeldeVex.Client.Assets.Scripts.Components.LetterRevealCombo;
 using MeldeVex.Client.Assets.Scripts.Components.PlayerUI;
 using MeldeVex.Client.Assets.Scripts.Components.PrizeReveal;
 using MeldeVex.Client.Assets.Scripts.Components.PuzzleVote;
-using MeldeVex.Client.Assets.Scripts.Components.relicandvaulthuntInterface;
 using MeldeVex.Client.Assets.Scripts.Components.Rounds.PauseGame;
 using MeldeVex.Client.Assets.Scripts.Components.Rounds.Standard;
 using MeldeVex.Client.Assets.Scripts.Components.Rounds.TurnControllers;
@@ -61,6 +57,7 @@ using MeldeVex.Common.Models.Stats;
 using MeldeVex.Common.Models.Tutorial;
 using TorneVik.Client.Services;
 using TorneVik.Common;
+using UserService = MeldeVex.Client.Assets.Scripts.Services.Users.UserService;
 
 namespace MeldeVex.Client.Assets.Scripts.Components.Rounds
 {
@@ -405,7 +402,7 @@ namespace MeldeVex.Client.Assets.Scripts.Components.Rounds
 		protected void NotifyMagicMomentRoundEnd(bool playerWon)
 		{
 			MagicMomentManager.Dispatch(MagicMomentType.RoundEnd);
-			MagicMomentManager.Dispatch(playerWon ? MagicMomentType.RoundsWon : MagicMomentType.RoundsLost);
+			MagicMomentManager.Dispatch(playerWon ? MagicMomentType.RoundWin : MagicMomentType.RoundLoss);
 		}
 
 		private void AddEndRoundAnalyticInfoToShow()
@@ -744,7 +741,7 @@ namespace MeldeVex.Client.Assets.Scripts.Components.Rounds
 				int bankruptsAllowed = GameConfigurations.BankruptsAllowedPerRound;
 				return TimesLocalPlayerLandedOnBankruptThisRound < bankruptsAllowed;
 			}
-			else if (type == (SliceType)LocalSliceType.PrizeShare)
+			else if (type == SliceType.ThreeInOne)
 			{
 				int bankruptsAllowed = GameConfigurations.BankruptsAllowedBeforeThreeInOneWedgeCutoff;
 				return TimesLocalPlayerLandedOnBankruptThisRound < bankruptsAllowed;
@@ -1315,6 +1312,16 @@ namespace MeldeVex.Client.Assets.Scripts.Components.Rounds
 		#endregion
 
 		#region Hint
+
+		/// <summary>
+		/// A hint that has been paid for (or is free in the tutorial): the round model counts it,
+		/// then every tile of the tapped letter is revealed, starting with the tapped tile.
+		/// </summary>
+		private void ApplyHint(BoardTileTappedArgs args, int reward, Action onComplete)
+		{
+			HintUsed(args.Letter);
+			RevealHintLetters(args.Letter, args.TileIndex, reward, onComplete);
+		}
 
 		public virtual void RevealHintLetters(Letter letter, int firstTile, int reward, Action onComplete = null)
 		{

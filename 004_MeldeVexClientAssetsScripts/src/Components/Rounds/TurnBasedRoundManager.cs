@@ -4,12 +4,9 @@ using MeldeVex.Client.Assets.Scripts;
 using MeldeVex.Client.Assets.Scripts.Components;
 using MeldeVex.Client.Assets.Scripts.Components.Audio;
 using MeldeVex.Client.Assets.Scripts.Components.Board;
-using MeldeVex.Client.Assets.Scripts.Components.Buff;
 using MeldeVex.Client.Assets.Scripts.Components.CategoryBoost;
 using MeldeVex.Client.Assets.Scripts.Components.Coroutines;
-using MeldeVex.Client.Assets.Scripts.Components.General;
 using MeldeVex.Client.Assets.Scripts.Components.ActionPrompt;
-using MeldeVex.Client.Assets.Scripts.Components.BotTurn;
 using MeldeVex.Client.Assets.Scripts.Components.Clue;
 using MeldeVex.Client.Assets.Scripts.Components.LetterRevealCombo;
 using MeldeVex.Client.Assets.Scripts.Components.NoMoreVowels;
@@ -17,7 +14,7 @@ using MeldeVex.Client.Assets.Scripts.Components.Pat;
 using MeldeVex.Client.Assets.Scripts.Components.PrizeReveal;
 using MeldeVex.Client.Assets.Scripts.Components.Rounds.Standard;
 using MeldeVex.Client.Assets.Scripts.Components.Rounds.TurnControllers;
-using MeldeVex.Client.Assets.Scripts.Components.Store.ConfirmPurchase.PurchaseInfo;
+using static MeldeVex.Client.Assets.Scripts.Components.Store.ConfirmPurchase.PurchaseInfo;
 using MeldeVex.Client.Assets.Scripts.Components.Wheel;
 using MeldeVex.Client.Assets.Scripts.Configuration;
 using MeldeVex.Client.Assets.Scripts.Constants;
@@ -38,8 +35,8 @@ using MeldeVex.Common.Models.Game;
 using MeldeVex.Common.Models.Tutorial;
 using TorneVik.Client.Services;
 using TorneVik.Common;
+using InventoryService = MeldeVex.Client.Assets.Scripts.Services.Inventory.InventoryService;
 using Debug = WoFDebug;
-using TorneVik.Common.Analytics;
 
 namespace MeldeVex.Client.Assets.Scripts.Components.Rounds
 {
@@ -131,7 +128,7 @@ namespace MeldeVex.Client.Assets.Scripts.Components.Rounds
             }
         }
 
-        protected override void DowngradeWheel(Wheel wheel)
+        protected override void DowngradeWheel(MeldeVex.Common.Models.Game.Wheel wheel)
         {
             wheel.DowngradeFutureStandardRoundSlices();
         }

@@ -52,6 +52,12 @@ namespace MeldeVex.Client.Assets.Scripts.Components.Inbox
         private float _delayBetweenItemAnimations;
 
         /// <summary>
+        /// How long the last reward's intro runs after it starts, before the sequence completes.
+        /// </summary>
+        [SerializeField]
+        private float _totalRewardsRemoverTime;
+
+        /// <summary>
         /// Caps how many items get the grow or fly-in animation; what happens to the rest is left
         /// to the caller.
         /// </summary>
@@ -96,6 +102,17 @@ namespace MeldeVex.Client.Assets.Scripts.Components.Inbox
             }
         }
         
+        /// <summary>
+        /// Gets the time waited after the last reward intro starts before the sequence completes
+        /// </summary>
+        internal float TotalRewardsRemoverTimeInSeconds
+        {
+            get
+            {
+                return _totalRewardsRemoverTime;
+            }
+        }
+
         /// <summary>
         /// Gets the dismiss button's transform
         /// </summary>

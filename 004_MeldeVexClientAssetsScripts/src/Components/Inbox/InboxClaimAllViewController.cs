@@ -186,7 +186,7 @@ namespace MeldeVex.Client.Assets.Scripts.Components.Inbox
                 // If this is not the first reward, wait for the specified delay time before starting the next reward intro
                 if (rewardCount > 1)
                 {
-                    yield return Co_WaitForIntroCallbackTime(view.RewardIntroCallbackTimeInSeconds);
+                    yield return Co_WaitForIntroCallbackTime(view.DelayBetweenAnimations);
                 }
 
                 // Start the reward intro

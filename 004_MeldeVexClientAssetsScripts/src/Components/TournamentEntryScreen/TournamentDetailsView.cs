@@ -101,7 +101,7 @@ namespace MeldeVex.Client.Assets.Scripts.Components.TournamentEntryScreen
 
         private bool IsPremiumTournament
         {
-            get { return TournamentType == TournamentType.PREMIUM; }
+            get { return TournamentType == TournamentType.Premium; }
         }
 
         private DecimalExtensions.CurrencyFormatSettings ScoreCurrencyFormatSettings
@@ -241,13 +241,13 @@ namespace MeldeVex.Client.Assets.Scripts.Components.TournamentEntryScreen
             get { return _tournamentType; }
             set
             {
-                _notEnteredPremiumLabel.SafeSetActive(value == TournamentType.PREMIUM);
-                _premiumShowResultContainer.SafeSetActive(value == TournamentType.PREMIUM);
-                _playerResultsContainer.transform.localPosition = value == TournamentType.PREMIUM
+                _notEnteredPremiumLabel.SafeSetActive(value == TournamentType.Premium);
+                _premiumShowResultContainer.SafeSetActive(value == TournamentType.Premium);
+                _playerResultsContainer.transform.localPosition = value == TournamentType.Premium
                     ? _premiumPlayerResultsSpawnTransform.localPosition
                     : _dailyPlayerResultsSpawnTransform.localPosition;
 
-                _playerScoreHeaderLabel.text = value == TournamentType.PREMIUM ? "TOTAL SCORE" : "BEST SHOW";
+                _playerScoreHeaderLabel.text = value == TournamentType.Premium ? "TOTAL SCORE" : "BEST SHOW";
                 _tournamentType = value;
             }
         }
@@ -320,7 +320,7 @@ namespace MeldeVex.Client.Assets.Scripts.Components.TournamentEntryScreen
 
             _newShowScoreLabel.text = player.Scores[newScoreIndex].CurrencyFormatForLong(ScoreCurrencyFormatSettings);
 
-            _currentShowScoreHeaderLabel.text = TournamentType == TournamentType.PREMIUM ? "TOTAL SCORE" : "BEST SHOW";
+            _currentShowScoreHeaderLabel.text = TournamentType == TournamentType.Premium ? "TOTAL SCORE" : "BEST SHOW";
             _currentShowScoreLabel.text = CurrentTotalScore.CurrencyFormatForLong(ScoreCurrencyFormatSettings);
 
             if (IsPremiumTournament)

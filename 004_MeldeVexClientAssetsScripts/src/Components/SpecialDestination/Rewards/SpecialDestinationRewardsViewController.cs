@@ -117,6 +117,23 @@ namespace MeldeVex.Client.Assets.Scripts.Components.SpecialDestination.Rewards
         }
 
         /// <summary>
+        /// Plays the completion animation on the page of the collection just completed. The index
+        /// is the completion count, capped at the last page as the current tier is; onComplete
+        /// always runs.
+        /// </summary>
+        public void AnimateCollectionCompletion(int completionIndex, Action onComplete = null)
+        {
+            var entryVC = RewardsVCs.GetValueOrNull(Math.Min(completionIndex, RewardsPagesCount - 1));
+            if (entryVC == null)
+            {
+                onComplete.SafeCall();
+                return;
+            }
+
+            entryVC.AnimateCompletion(onComplete);
+        }
+
+        /// <summary>
         /// Builds exactly three entries, indices 0 to 2, each passed its index as the tier it
         /// shows.
         /// </summary>

@@ -24,9 +24,9 @@ namespace MeldeVex.Client.Assets.Scripts.Components.WorldTourMenu.ShowRewardSumm
 
         public override NavigationContentType NavigationContentType
         {
-            // With header control disabled the view takes the whole screen; otherwise it is
-            // content beneath the player header.
-            get { return Config.DisablePlayerHeaderControl ? NavigationContentType.Fullscreen : NavigationContentType.FullscreenContent; }
+            // With header control disabled the header ignores this view; otherwise the view
+            // claims the player header's state.
+            get { return Config.DisablePlayerHeaderControl ? NavigationContentType.Ignore : NavigationContentType.ClaimControl; }
         }
 
         public override NavigationHeaderStateRequest GetHeaderStateRequest()

@@ -96,6 +96,23 @@ namespace MeldeVex.Client.Assets.Scripts.Components.WorldTourMenu.Collectibles.R
             }
         }
 
+        /// <summary>
+        /// Plays the completion animation on the page of the collection just completed. The index
+        /// is the completion count, capped at the last page as the current tier is; onComplete
+        /// always runs.
+        /// </summary>
+        public void AnimateCollectionCompletion(int completionIndex, System.Action onComplete = null)
+        {
+            var entryVC = CollectionRewardsVCs.GetValueOrNull(System.Math.Min(completionIndex, RewardsPagesCount - 1));
+            if (entryVC == null)
+            {
+                onComplete.SafeCall();
+                return;
+            }
+
+            entryVC.AnimateCompletion(onComplete);
+        }
+
         private void CreateCollectionRewardsEntries()
         {
             var myView = GetView<CollectibleRewardsView>();

@@ -59,7 +59,7 @@ namespace MeldeVex.Client.Assets.Scripts.Components.Crafting
 
         #region Methods
 
-        internal void Init(List<Tuple<BuffCommodity, RecipeDto>> buffs, List<WheelCommodity> commodities,
+        internal void Init(List<TorneVik.Common.Tuple<BuffCommodity, RecipeDto>> buffs, List<WheelCommodity> commodities,
             bool showActionButton)
         {
             // At most four cells are shown; with 3 buffs and 2 commodities only 4 cells are made

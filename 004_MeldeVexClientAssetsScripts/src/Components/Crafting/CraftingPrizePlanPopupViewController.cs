@@ -11,8 +11,6 @@ using MeldeVex.Client.Assets.Scripts.Services.Rewards;
 using MeldeVex.Client.Assets.Scripts.Utilities;
 using MeldeVex.Common.Constants;
 using MeldeVex.Common.Models.Crafting;
-using MeldeVex.Common.Models.Rewards;
-using MeldeVex.Common.Services.Common;
 using MeldeVex.Client.Assets.Scripts.Services.Alert;
 using MeldeVex.Client.Assets.Scripts.ViewManagement;
 using TorneVik.Common;
@@ -55,7 +53,7 @@ namespace MeldeVex.Client.Assets.Scripts.Components.Crafting
             ExecuteWhenLoaded(() =>
             {
                 // Separate buffs from commodities
-                var crafteds = new List<Tuple<Models.Buffs.BuffCommodity, RecipeDto>>();
+                var crafteds = new List<TorneVik.Common.Tuple<Models.Buffs.BuffCommodity, RecipeDto>>();
                 var commodities = new List<WheelCommodity>();
                 foreach (var prizePlan in prizePlans)
                 {
@@ -65,7 +63,7 @@ namespace MeldeVex.Client.Assets.Scripts.Components.Crafting
                     // only as a buff.
                     if (buff != null)
                     {
-                        crafteds.Add(Tuple.Create(buff, prizePlan.Recipe));
+                        crafteds.Add(TorneVik.Common.Tuple.Create(buff, prizePlan.Recipe));
                     }
                     else
                     {

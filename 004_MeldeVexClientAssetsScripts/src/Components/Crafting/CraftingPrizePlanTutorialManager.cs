@@ -12,10 +12,9 @@ using MeldeVex.Client.Assets.Scripts.ViewManagement;
 using MeldeVex.Client.Assets.Scripts.Components.Transitions;
 using MeldeVex.Common.Constants;
 using MeldeVex.Client.Assets.Scripts.Extensions;
-using MeldeVex.Common.Models.Rewards;
 using MeldeVex.Common.Models.Tutorial;
-using MeldeVex.Common.Services.Common;
 using TorneVik.Common;
+using Errors = MeldeVex.Common.Constants.Errors;
 
 namespace MeldeVex.Client.Assets.Scripts.Components.Crafting
 {

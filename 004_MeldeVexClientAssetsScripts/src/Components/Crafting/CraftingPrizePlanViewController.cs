@@ -1,8 +1,6 @@
 using System;
 using UnityEngine;
-using MeldeVex.Client.Assets.Scripts.Components.Crafting.Extensions;
 using MeldeVex.Client.Assets.Scripts.Extensions;
-using MeldeVex.Client.Assets.Scripts.Extensions.CommonExtensions;
 using MeldeVex.Client.Assets.Scripts.Extensions.CymetecExtensions;
 using MeldeVex.Client.Assets.Scripts.Managers;
 using MeldeVex.Client.Assets.Scripts.Services;
@@ -16,6 +14,7 @@ using MeldeVex.Common.Enums;
 using MeldeVex.Common.Models.Crafting;
 using TorneVik.Client.Services;
 using TorneVik.Common;
+using InventoryItemUpdatedEvent = MeldeVex.Client.Assets.Scripts.Services.Inventory.InventoryItemUpdatedEvent;
 
 namespace MeldeVex.Client.Assets.Scripts.Components.Crafting
 {

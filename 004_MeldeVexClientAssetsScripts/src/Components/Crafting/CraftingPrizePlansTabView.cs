@@ -2,7 +2,6 @@ using System;
 using System.Collections;
 using System.Collections.Generic;
 using UnityEngine;
-using MeldeVex.Client.Assets.Scripts.Components.Crafting.Extensions;
 using MeldeVex.Client.Assets.Scripts.Extensions;
 using MeldeVex.Client.Assets.Scripts.Extensions.NGUIExtensions;
 using MeldeVex.Client.Assets.Scripts.Extensions.CymetecExtensions;

@@ -22,9 +22,7 @@ using MeldeVex.Common.Models.Crafting;
 using MeldeVex.Common.Models.Tutorial;
 using TorneVik.Common;
 using TorneVik.Client.Services;
-using MeldeVex.Client.Assets.Scripts.ViewManagement.Transitions;
 using UnityEngine;
-using TorneVik.Common.Modules.Achievements;
 
 namespace MeldeVex.Client.Assets.Scripts.Components.Crafting 
 {

@@ -1,6 +1,5 @@
 using System;
 using System.Linq;
-using TorneVik.Common.Modules.Achievements;
 using TorneVik.Common;
 using MeldeVex.Client.Assets.Scripts.Extensions.CymetecExtensions.EnumerableExtensions;
 using MeldeVex.Client.Assets.Scripts.Extensions.CymetecExtensions;

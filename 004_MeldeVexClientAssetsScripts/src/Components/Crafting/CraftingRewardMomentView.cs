@@ -1,21 +1,14 @@
 using UnityEngine;
-using MeldeVex.Client.Assets.Analytics.Enums;
-using MeldeVex.Client.Assets.Scripts.Data;
 using MeldeVex.Client.Assets.Scripts.Effects;
 using MeldeVex.Client.Assets.Scripts.Extensions;
 using MeldeVex.Client.Assets.Scripts.Extensions.CymetecExtensions;
 using MeldeVex.Client.Assets.Scripts.Extensions.CymetecExtensions.EnumerableExtensions;
-using MeldeVex.Client.Assets.Scripts.Effects.Particles;
 using MeldeVex.Client.Assets.Scripts.Managers;
 using MeldeVex.Client.Assets.Scripts.Services.Analytics;
 using MeldeVex.Client.Assets.Scripts.Services.Rewards;
 using MeldeVex.Client.Assets.Scripts.Utilities.Animatics;
-using MeldeVex.Client.Assets.Scripts.Utilities.ContentAddressables;
 using MeldeVex.Client.Assets.Scripts.ViewManagement;
-using MeldeVex.Client.Services.Config.Definitions;
 using MeldeVex.Common.Models.Crafting;
-using MeldeVex.Common.Modules.Items;
-using TorneVik.Client.Utilities.Localization;
 using TorneVik.Common;
 
 namespace MeldeVex.Client.Assets.Scripts.Components.Crafting

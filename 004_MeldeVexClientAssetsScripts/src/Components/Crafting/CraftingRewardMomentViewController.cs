@@ -1,13 +1,10 @@
-using MeldeVex.Client.Assets.Scripts.Data;
 using MeldeVex.Client.Assets.Scripts.Effects;
 using MeldeVex.Client.Assets.Scripts.Extensions;
 using MeldeVex.Client.Assets.Scripts.Managers;
 using MeldeVex.Client.Assets.Scripts.Services.Analytics;
 using MeldeVex.Client.Assets.Scripts.Services.Rewards;
 using MeldeVex.Client.Assets.Scripts.ViewManagement;
-using MeldeVex.Client.Services.Config.Definitions;
 using MeldeVex.Common.Models.Crafting;
-using MeldeVex.Common.Modules.Items;
 
 namespace MeldeVex.Client.Assets.Scripts.Components.Crafting
 {

@@ -1,7 +1,6 @@
 using System;
 using System.Collections.Generic;
 using System.Linq;
-using MeldeVex.Client.Assets.Scripts.Data;
 using MeldeVex.Client.Assets.Scripts.Effects;
 using MeldeVex.Client.Assets.Scripts.Enums;
 using MeldeVex.Client.Assets.Scripts.Extensions;
@@ -10,32 +9,14 @@ using MeldeVex.Client.Assets.Scripts.Extensions.CymetecExtensions.EnumerableExte
 using MeldeVex.Client.Assets.Scripts.Managers;
 using MeldeVex.Client.Assets.Scripts.Services.Analytics;
 using MeldeVex.Client.Assets.Scripts.Services.Crafting;
-using MeldeVex.Client.Assets.Scripts.Services.Economy;
-using MeldeVex.Client.Assets.Scripts.Services.Minigames;
 using MeldeVex.Client.Assets.Scripts.Services.Rewards;
 using MeldeVex.Client.Assets.Scripts.Services.UI;
 using MeldeVex.Client.Assets.Scripts.Utilities.ViewController;
 using MeldeVex.Client.Assets.Scripts.ViewManagement;
-using MeldeVex.Client.Assets.Scripts.ViewManagement.Popup;
-using MeldeVex.Client.Services.Config.Definitions;
 using MeldeVex.Common.Enums;
-using MeldeVex.Common.Helpers;
-using MeldeVex.Common.Modules.Casino;
 using MeldeVex.Common.Models.Crafting;
-using MeldeVex.Common.Modules.Marketplace;
-using MeldeVex.Common.Modules.Social;
-using MeldeVex.Common.Structure;
-using MeldeVex.Common.Modules.Tradeshow;
 using TorneVik.Client.Services;
-using TorneVik.Client.Utilities.Localization;
 using TorneVik.Common;
-using TorneVik.Common.Analytics;
-using TorneVik.Common.Communications;
-using TorneVik.Common.Modules.EconomyModule;
-using TorneVik.Common.Modules.Items;
-using TorneVik.Common.Modules.Pools;
-using TorneVik.Common.Purchasing;
-using TorneVik.Common.Structure;
 
 namespace MeldeVex.Client.Assets.Scripts.Components.Crafting
 {

@@ -1,15 +1,12 @@
 using System;
 using System.Collections.Generic;
 using UnityEngine;
-using MeldeVex.Client.Assets.Scripts.Data;
 using MeldeVex.Client.Assets.Scripts.Effects;
 using MeldeVex.Client.Assets.Scripts.Extensions;
 using MeldeVex.Client.Assets.Scripts.Extensions.NGUIExtensions;
 using MeldeVex.Client.Assets.Scripts.Utilities.Animatics;
-using MeldeVex.Client.Assets.Scripts.Utilities.ContentAddressables;
 using MeldeVex.Client.Assets.Scripts.ViewManagement;
 using MeldeVex.Common.Enums;
-using MeldeVex.Common.Modules.Items;
 
 namespace MeldeVex.Client.Assets.Scripts.Components.Crafting
 {

@@ -10,6 +10,7 @@ using MeldeVex.Client.Assets.Scripts.ViewManagement;
 using MeldeVex.Common;
 using TorneVik.Client.Services;
 using TorneVik.Common;
+using InventoryService = MeldeVex.Client.Assets.Scripts.Services.Inventory.InventoryService;
 
 namespace MeldeVex.Client.Assets.Scripts.Components.CraftingGacha
 {

@@ -2,7 +2,7 @@ using System;
 using System.Collections.Generic;
 using UnityEngine;
 using MeldeVex.Client.Assets.Scripts.Extensions;
-using MeldeVex.Client.Assets.Scripts.Extensions.CymetecExtensions.AnimationExtensions;
+using static MeldeVex.Client.Assets.Scripts.Extensions.CymetecExtensions.AnimationExtensions;
 using MeldeVex.Client.Assets.Scripts.Utilities.Animatics;
 
 namespace MeldeVex.Client.Assets.Scripts.Components.CraftingGacha

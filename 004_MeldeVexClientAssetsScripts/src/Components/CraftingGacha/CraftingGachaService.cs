@@ -11,13 +11,14 @@ using MeldeVex.Client.Assets.Scripts.Services.Inventory;
 using MeldeVex.Client.Assets.Scripts.Services.Networking;
 using MeldeVex.Client.Assets.Scripts.Services.Purchasing;
 using MeldeVex.Client.Assets.Scripts.Services.UI;
-using MeldeVex.Client.Assets.Scripts.UI.Popup;
 using MeldeVex.Client.Assets.Scripts.Utilities;
 using MeldeVex.Common;
 using MeldeVex.Common.Constants;
 using TorneVik.Client.Services;
 using TorneVik.Common;
 using TorneVik.Common.PrizeBoxes;
+using InventoryService = MeldeVex.Client.Assets.Scripts.Services.Inventory.InventoryService;
+using InventoryItemUpdatedEvent = MeldeVex.Client.Assets.Scripts.Services.Inventory.InventoryItemUpdatedEvent;
 using PurchaseInfo =
     MeldeVex.Client.Assets.Scripts.Components.Store.ConfirmPurchase.PurchaseInfo;
 

@@ -1,11 +1,9 @@
 using System;
 using UnityEngine;
-using UnityEngine.UI;
 using MeldeVex.Client.Assets.Scripts.Effects;
 using MeldeVex.Client.Assets.Scripts.Extensions;
 using MeldeVex.Client.Assets.Scripts.Extensions.CymetecExtensions;
 using MeldeVex.Client.Assets.Scripts.Extensions.NGUIExtensions;
-using MeldeVex.Client.Assets.Scripts.Models.VanityItems;
 using MeldeVex.Client.Assets.Scripts.Services.PlayerProfile;
 using MeldeVex.Client.Assets.Scripts.Utilities;
 using TorneVik.Common;
@@ -17,11 +15,6 @@ using MeldeVex.Common.Constants;
 using MeldeVex.Client.Assets.Scripts.Services.Social;
 using MeldeVex.Client.Assets.Scripts.Services.UI;
 using MeldeVex.Client.Assets.Scripts.Services.Inventory;
-using MeldeVex.Client.Assets.Scripts.Extensions.UnityExtensions;
-using Image = UnityEngine.UI.Image;
-using MeldeVex.Common.Messages;
-using MeldeVex.Client.Assets.Scripts.Managers.Static;
-using Assets.Scripts.Extensions;
 
 namespace MeldeVex.Client.Assets.Scripts.Components.PlayerProfile
 {

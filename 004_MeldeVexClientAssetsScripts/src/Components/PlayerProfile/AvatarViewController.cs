@@ -1,5 +1,4 @@
 using System;
-using Assets.Scripts.Extensions;
 using UnityEngine;
 using MeldeVex.Client.Assets.Scripts.Configuration;
 using MeldeVex.Client.Assets.Scripts.Extensions;
@@ -9,7 +8,6 @@ using MeldeVex.Client.Assets.Scripts.Services.Image;
 using MeldeVex.Client.Assets.Scripts.Services.PlayerProfile;
 using MeldeVex.Client.Assets.Scripts.Services.Social;
 using MeldeVex.Client.Assets.Scripts.Services.UI;
-using MeldeVex.Client.Assets.Scripts.Services.VanityItem;
 using MeldeVex.Client.Assets.Scripts.Utilities;
 using MeldeVex.Client.Assets.Scripts.ViewManagement;
 using MeldeVex.Common;
@@ -17,6 +15,7 @@ using MeldeVex.Common.Constants;
 using MeldeVex.Common.Models.Game;
 using TorneVik.Client.Services;
 using TorneVik.Common;
+using Errors = MeldeVex.Common.Constants.Errors;
 
 namespace MeldeVex.Client.Assets.Scripts.Components.PlayerProfile
 {

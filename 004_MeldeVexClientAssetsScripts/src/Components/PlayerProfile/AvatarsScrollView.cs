@@ -7,7 +7,6 @@ using MeldeVex.Client.Assets.Scripts.Extensions;
 using MeldeVex.Client.Assets.Scripts.Extensions.NGUIExtensions;
 using MeldeVex.Client.Assets.Scripts.Extensions.CymetecExtensions;
 using MeldeVex.Client.Assets.Scripts.Utilities.Animatics;
-using MeldeVex.Client.Assets.Scripts.ViewManagement.View;
 using MeldeVex.Common.Models.Game;
 using TorneVik.Common;
 

@@ -5,7 +5,7 @@ using MeldeVex.Client.Assets.Scripts.Extensions;
 using MeldeVex.Client.Assets.Scripts.Extensions.NGUIExtensions;
 using MeldeVex.Client.Assets.Scripts.Extensions.CymetecExtensions;
 using MeldeVex.Client.Assets.Scripts.Utilities.Animatics;
-using MeldeVex.Client.Assets.Scripts.ViewManagement.View;
+using MeldeVex.Client.Assets.Scripts.ViewManagement;
 
 namespace MeldeVex.Client.Assets.Scripts.Components.PlayerProfile
 {

@@ -1,6 +1,5 @@
 using System;
 using UnityEngine;
-using MeldeVex.Common.Models.Commodities;
 using MeldeVex.Client.Assets.Scripts.Components.Login;
 using MeldeVex.Client.Assets.Scripts.Configuration;
 using MeldeVex.Client.Assets.Scripts.Constants;
@@ -11,10 +10,6 @@ using MeldeVex.Client.Assets.Scripts.Services.UI;
 using MeldeVex.Client.Assets.Scripts.Utilities;
 using MeldeVex.Client.Assets.Scripts.Extensions;
 using MeldeVex.Client.Assets.Scripts.ViewManagement;
-using MeldeVex.Client.Assets.Scripts.PlayerService;
-using MeldeVex.Common.Services.Registry;
-using MeldeVex.Client.Assets.Scripts.Services.Registry;
-using MeldeVex.Common.Models.Services.Registry;
 using MeldeVex.Client.Assets.Scripts.Services;
 using MeldeVex.Client.Assets.Scripts.Services.Localization;
 

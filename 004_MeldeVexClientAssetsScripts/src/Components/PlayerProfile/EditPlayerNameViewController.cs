@@ -3,7 +3,6 @@ using MeldeVex.Client.Assets.Scripts.Configuration;
 using MeldeVex.Client.Assets.Scripts.Extensions;
 using MeldeVex.Client.Assets.Scripts.Extensions.CymetecExtensions;
 using MeldeVex.Client.Assets.Scripts.Extensions.CymetecExtensions.EnumerableExtensions;
-using MeldeVex.Client.Assets.Scripts.Localization;
 using MeldeVex.Client.Assets.Scripts.Managers;
 using MeldeVex.Client.Assets.Scripts.Services.Alert;
 using MeldeVex.Client.Assets.Scripts.Services.PlayerProfile;
@@ -17,8 +16,7 @@ using MeldeVex.Common.Models.Tutorial;
 using MeldeVex.Client.Assets.Scripts.Services.Tutorial;
 using MeldeVex.Client.Assets.Scripts.Services.Users;
 using MeldeVex.Client.Assets.Scripts.Enums.Alerts;
-using TorneVik.Common.Errors.Users;
-using MeldeVex.Client.Assets.Scripts.Components.ReactNative;
+using static TorneVik.Common.Errors.Users;
 using MeldeVex.Client.Assets.Scripts.Components.Analytics;
 
 namespace MeldeVex.Client.Assets.Scripts.Components.PlayerProfile

@@ -1,10 +1,8 @@
 using UnityEngine;
-using UnityEngine.UI;
 using MeldeVex.Client.Assets.Scripts.Components.Analytics;
 using MeldeVex.Client.Assets.Scripts.Extensions;
 using MeldeVex.Client.Assets.Scripts.Models.Commodities;
 using MeldeVex.Client.Assets.Scripts.Managers;
-using MeldeVex.Client.Assets.Scripts.Services.InventoryService;
 using MeldeVex.Client.Assets.Scripts.Services;
 using MeldeVex.Client.Assets.Scripts.Services.PlayerProfile;
 using MeldeVex.Client.Assets.Scripts.Components.Analytics.AnalyticModels;

@@ -1,5 +1,4 @@
 using MeldeVex.Client.Assets.Scripts.ViewManagement;
-using MeldeVex.Common.Exceptions;
 using MeldeVex.Common.Models.Game;
 using MeldeVex.Client.Assets.Scripts.Managers;
 using MeldeVex.Client.Assets.Scripts.Extensions;

@@ -2,7 +2,6 @@ using UnityEngine;
 using MeldeVex.Client.Assets.Scripts.Controls;
 using MeldeVex.Client.Assets.Scripts.Effects;
 using MeldeVex.Client.Assets.Scripts.Extensions;
-using MeldeVex.Client.Assets.Scripts.Components.ChallengeTabs;
 using MeldeVex.Client.Assets.Scripts.Utilities;
 using MeldeVex.Client.Assets.Scripts.Extensions.CymetecExtensions;
 

@@ -2,13 +2,12 @@ using System;
 using System.Collections.Generic;
 using UnityEngine;
 using MeldeVex.Client.Assets.Scripts.Components.Analytics.AnalyticModels;
-using MeldeVex.Client.Assets.Scripts.Components.Analytics.AnalyticModels.ConnectionInfo;
-using MeldeVex.Client.Assets.Scripts.Components.Analytics.AnalyticModels.PlayerProfileInfo;
-using MeldeVex.Client.Assets.Scripts.Components.Analytics.AnalyticModels.SocialSuiteInfo;
-using MeldeVex.Client.Assets.Scripts.Components.ChatMenu.ReportAbuse;
+using static MeldeVex.Client.Assets.Scripts.Components.Analytics.AnalyticModels.ConnectionInfo;
+using static MeldeVex.Client.Assets.Scripts.Components.Analytics.AnalyticModels.PlayerProfileInfo;
+using static MeldeVex.Client.Assets.Scripts.Components.Analytics.AnalyticModels.SocialSuiteInfo;
+using OpenContext = MeldeVex.Client.Assets.Scripts.Components.Analytics.AnalyticModels.PlayerProfileInfo.OpenContext;
 using MeldeVex.Client.Assets.Scripts.Components.LoadingAnimation;
 using MeldeVex.Client.Assets.Scripts.Components.PlayerHeader;
-using MeldeVex.Client.Assets.Scripts.Components.PlayerInfo;
 using MeldeVex.Client.Assets.Scripts.Components.SocialChallengeMenu.Leaderboards;
 using MeldeVex.Client.Assets.Scripts.Components.SocialSuite;
 using MeldeVex.Client.Assets.Scripts.Components.Transitions;
@@ -35,7 +34,6 @@ using MeldeVex.Client.Assets.Scripts.ViewManagement;
 using MeldeVex.Client.Assets.Scripts.Utilities;
 using MeldeVex.Common.Enums;
 using MeldeVex.Common.Extensions;
-using MeldeVex.Common.Factory;
 using MeldeVex.Common.Models.Profiles;
 using MeldeVex.Common.Models.Social;
 using MeldeVex.Common.Models.TurnBasedAsync;
@@ -43,7 +41,7 @@ using MeldeVex.Common.Models.WorldTourLeague;
 using MeldeVex.Common.Models.Game;
 using TorneVik.Client.Services;
 using TorneVik.Common;
-using TorneVik.Common.Utils;
+using UserService = MeldeVex.Client.Assets.Scripts.Services.Users.UserService;
 
 namespace MeldeVex.Client.Assets.Scripts.Components.PlayerProfile
 {
@@ -476,8 +474,7 @@ namespace MeldeVex.Client.Assets.Scripts.Components.PlayerProfile
                 newState = ButtonState.Hidden;
             }
             else if (CurrentPlayerProfile.FriendRequestStatus.HasValue &&
-                     CurrentPlayerProfile.FriendRequestStatus.Value.EqualsAny(FriendRequestStatus.PendingUser,
-                         FriendRequestStatus.PendingSelf))
+                     CurrentPlayerProfile.FriendRequestStatus.Value.EqualsAny(FriendRequestStatus.Pending))
             {
                 newState = ButtonState.Disabled;
             }
@@ -896,7 +893,7 @@ namespace MeldeVex.Client.Assets.Scripts.Components.PlayerProfile
                 if (error == null)
                 {
                     // Success. Update the player profile.
-                    CurrentPlayerProfile.FriendRequestStatus = FriendRequestStatus.PendingUser;
+                    CurrentPlayerProfile.FriendRequestStatus = FriendRequestStatus.Pending;
                     UpdateFriendStatus();
                 }
             });
@@ -1051,7 +1048,7 @@ namespace MeldeVex.Client.Assets.Scripts.Components.PlayerProfile
             // profile. The status catches cases the cache may not have yet.
             IsFriend = FriendsService.Instance.IsFriend(CurrentPlayerProfile.Player) ||
                        (CurrentPlayerProfile.FriendRequestStatus.HasValue &&
-                        CurrentPlayerProfile.FriendRequestStatus.Value == FriendRequestStatus.Friends);
+                        CurrentPlayerProfile.FriendRequestStatus.Value == FriendRequestStatus.Accepted);
             ConfigureButtons();
         }
 

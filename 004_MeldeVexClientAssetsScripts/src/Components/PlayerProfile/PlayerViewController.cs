@@ -20,7 +20,7 @@ using MeldeVex.Common.Models.Profiles;
 using MeldeVex.Common.Models.WorldTourLeague;
 using TorneVik.Client.Services;
 using TorneVik.Common;
-using TorneVik.Common.IO.TCP;
+using UserService = MeldeVex.Client.Assets.Scripts.Services.Users.UserService;
 
 namespace MeldeVex.Client.Assets.Scripts.Components.PlayerProfile
 {

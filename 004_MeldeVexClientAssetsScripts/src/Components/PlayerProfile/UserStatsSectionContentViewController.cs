@@ -6,7 +6,7 @@ using MeldeVex.Client.Assets.Scripts.Utilities;
 using MeldeVex.Common.Models.Game;
 using MeldeVex.Common.Models.Stats;
 using TorneVik.Common;
-using TorneVik.Common.StandardStats;
+using static TorneVik.Common.StandardStats;
 
 namespace MeldeVex.Client.Assets.Scripts.Components.PlayerProfile
 {

@@ -10,7 +10,6 @@ namespace MeldeVex.Client.Assets.Scripts.Components.PlayerProfile
     using MeldeVex.Client.Assets.Scripts.Utilities;
     using MeldeVex.Client.Assets.Scripts.ViewManagement;
     using MeldeVex.Common;
-    using MeldeVex.Common.Models.Fields;
 
     /// <summary>
     /// One frame tile in the vanity frame picker; it shows the frame texture, a new marker,

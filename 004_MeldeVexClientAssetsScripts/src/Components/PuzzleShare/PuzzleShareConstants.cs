@@ -1,16 +1,9 @@
-using MeldeVex.Client.Assets.Scripts.Components.Assets;
 using MeldeVex.Client.Assets.Scripts.Components.PuzzleShare.Playlist;
-using MeldeVex.Client.Assets.Scripts.Components.Sharing;
 using MeldeVex.Client.Assets.Scripts.Utilities;
 using MeldeVex.Client.Assets.Scripts.Utilities.ViewController;
-using MeldeVex.Client.Service;
-using MeldeVex.Client.Services;
 using MeldeVex.Common.Enums;
-using MeldeVex.Common.Games;
 using MeldeVex.Common.Models.Game;
 using MeldeVex.Common.Models.PuzzleShare;
-using MeldeVex.Common.Services.Logging;
-using MeldeVex.Social.Common;
 using Cymetec;
 
 namespace MeldeVex.Client.Assets.Scripts.Components.PuzzleShare

@@ -6,7 +6,6 @@ using MeldeVex.Client.Assets.Scripts.Extensions;
 using MeldeVex.Client.Assets.Scripts.Services.Analytics;
 using MeldeVex.Client.Assets.Scripts.ViewManagement;
 using MeldeVex.Common.Enums;
-using MeldeVex.Common.Utilities;
 using TorneVik.Common;
 
 using P = MeldeVex.Client.Assets.Scripts.Components.Analytics.AnalyticModels.PuzzleShareInfo;

@@ -5,17 +5,14 @@ using MeldeVex.Client.Assets.Scripts.Extensions;
 using MeldeVex.Client.Assets.Scripts.Extensions.CymetecExtensions;
 using MeldeVex.Client.Assets.Scripts.Services.Alert;
 using MeldeVex.Client.Assets.Scripts.Services.Analytics;
-using MeldeVex.Client.Assets.Scripts.Services.Images;
-using MeldeVex.Client.Assets.Scripts.Services.Puzzle;
 using MeldeVex.Client.Assets.Scripts.Services.PuzzleShare;
 using MeldeVex.Client.Assets.Scripts.Services.Social;
 using MeldeVex.Client.Assets.Scripts.Services.UI;
 using MeldeVex.Client.Assets.Scripts.Utilities;
 using MeldeVex.Client.Assets.Scripts.ViewManagement;
 using MeldeVex.Common.Models.PuzzleShare;
-using MeldeVex.Common.Models.Puzzles;
 using MeldeVex.Client.Assets.Scripts.Components.Pat;
-using MeldeVex.Client.Assets.Scripts.Constants.DeepLinks;
+using static MeldeVex.Client.Assets.Scripts.Constants.DeepLinks;
 using TorneVik;
 using TorneVik.Common;
 

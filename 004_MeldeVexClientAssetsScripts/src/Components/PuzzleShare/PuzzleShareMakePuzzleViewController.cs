@@ -15,7 +15,7 @@ using MeldeVex.Client.Assets.Scripts.ViewManagement;
 using MeldeVex.Common.Enums;
 using MeldeVex.Common.Models.Game;
 using MeldeVex.Common.Services;
-using MeldeVex.Common.Services.LetterBoardFormatter;
+using static MeldeVex.Common.Services.LetterBoardFormatter;
 using TorneVik.Common;
 
 namespace MeldeVex.Client.Assets.Scripts.Components.PuzzleShare

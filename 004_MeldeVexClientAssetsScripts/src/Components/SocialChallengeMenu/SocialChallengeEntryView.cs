@@ -9,7 +9,6 @@ namespace MeldeVex.Client.Assets.Scripts.Components.SocialChallengeMenu
     using MeldeVex.Client.Assets.Scripts.Extensions;
     using MeldeVex.Client.Assets.Scripts.Extensions.NGUIExtensions;
     using MeldeVex.Client.Assets.Scripts.Extensions.CymetecExtensions;
-    using MeldeVex.Client.Assets.Scripts.Extensions.UnityExtensions;
     using MeldeVex.Client.Assets.Scripts.Utilities;
     using MeldeVex.Client.Assets.Scripts.Utilities.SwipeableEntry;
     using MeldeVex.Client.Assets.Scripts.ViewManagement;

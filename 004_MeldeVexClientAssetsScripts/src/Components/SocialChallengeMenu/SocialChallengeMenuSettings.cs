@@ -1,11 +1,9 @@
 using System;
-using DG.Tweening;
 using UnityEngine;
 using MeldeVex.Client.Assets.Scripts.Components.Transitions;
 using MeldeVex.Client.Assets.Scripts.Extensions;
 using MeldeVex.Client.Assets.Scripts.Extensions.CymetecExtensions;
 using MeldeVex.Client.Assets.Scripts.Utilities;
-using MeldeVex.Client.Assets.Scripts.Utilities.AssetLoaders;
 using MeldeVex.Common;
 using MeldeVex.Common.Models.TurnBasedAsync;
 using TorneVik.Common;

@@ -1,7 +1,6 @@
 using System;
 using System.Collections.Generic;
 using UnityEngine;
-using MeldeVex.Client.Assets.Scripts.Assets;
 using MeldeVex.Client.Assets.Scripts.Components.EventLobby;
 using MeldeVex.Client.Assets.Scripts.Components.Transitions;
 using MeldeVex.Client.Assets.Scripts.Effects;

@@ -14,13 +14,13 @@ using MeldeVex.Client.Assets.Scripts.Components.SocialChallengeMenu.RequestSocia
 using MeldeVex.Client.Assets.Scripts.Components.Rounds.Tutorial;
 using MeldeVex.Client.Assets.Scripts.Services.Tutorial;
 using MeldeVex.Common.Models.Tutorial;
-using Avalon.WebService.Response;
 using MeldeVex.Client.Assets.Scripts.Components.Transitions;
 using MeldeVex.Client.Assets.Scripts.Configuration;
 using MeldeVex.Client.Assets.Scripts.Utilities;
 using MeldeVex.Client.Assets.Scripts.Services.Users;
 using MeldeVex.Client.Assets.Scripts.Services.PlayerProfile;
 using MeldeVex.Client.Assets.Scripts.Extensions.CymetecExtensions;
+using UserService = MeldeVex.Client.Assets.Scripts.Services.Users.UserService;
 
 namespace MeldeVex.Client.Assets.Scripts.Components.SocialChallengeMenu
 {

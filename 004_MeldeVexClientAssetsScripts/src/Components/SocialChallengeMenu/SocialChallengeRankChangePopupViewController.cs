@@ -1,5 +1,4 @@
 using System;
-using Avalon.WebService.Response.CocoPlay;
 using MeldeVex.Client.Assets.Scripts.Components.PlayerProfile;
 using MeldeVex.Client.Assets.Scripts.Components.SocialChallengeMenu.Leaderboards;
 using MeldeVex.Client.Assets.Scripts.Effects;

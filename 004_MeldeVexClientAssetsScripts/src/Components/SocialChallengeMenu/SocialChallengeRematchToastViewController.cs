@@ -13,7 +13,6 @@ using MeldeVex.Client.Assets.Scripts.ViewManagement;
 using MeldeVex.Common.Models.Stats;
 using MeldeVex.Common.Models.TurnBasedAsync;
 using TorneVik.Common;
-using TorneVik.Common.MonoBehaviours;
 
 namespace MeldeVex.Client.Assets.Scripts.Components.SocialChallengeMenu
 {

@@ -16,7 +16,6 @@ using MeldeVex.Common.Models.Stats;
 using MeldeVex.Common.Models.TurnBasedAsync;
 using TorneVik.Common;
 using TorneVik.Client.Services;
-using TorneVik.Common.MonoBehaviours;
 
 namespace MeldeVex.Client.Assets.Scripts.Components.SocialChallengeMenu
 {

@@ -1,5 +1,4 @@
 using UnityEngine;
-using UnityThread;
 using MeldeVex.Client.Assets.Scripts.Extensions;
 using MeldeVex.Client.Assets.Scripts.Extensions.NGUIExtensions;
 using MeldeVex.Client.Assets.Scripts.Controls.Menu;

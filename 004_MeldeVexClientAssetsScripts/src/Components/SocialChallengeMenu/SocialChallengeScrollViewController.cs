@@ -1,9 +1,7 @@
 using System;
 using UnityEngine;
 using MeldeVex.Client.Assets.Scripts.Components.SocialSuite;
-using MeldeVex.Client.Assets.Scripts.Copy;
 using MeldeVex.Client.Assets.Scripts.Controls.Menu;
-using MeldeVex.Client.Assets.Scripts.Data;
 using MeldeVex.Client.Assets.Scripts.Effects;
 using MeldeVex.Client.Assets.Scripts.Extensions;
 using MeldeVex.Client.Assets.Scripts.Services.Alert;
@@ -12,15 +10,11 @@ using MeldeVex.Client.Assets.Scripts.Utilities;
 using MeldeVex.Client.Assets.Scripts.Utilities.Animatics;
 using MeldeVex.Client.Assets.Scripts.Utilities.ViewController;
 using MeldeVex.Client.Assets.Scripts.ViewManagement;
-using MeldeVex.Client.Services;
-using MeldeVex.Common.ClientServerShared;
 using MeldeVex.Common.Models.Game;
 using MeldeVex.Common.Models.TurnBasedAsync;
-using UnityThread;
 using JetBrains.Annotations;
 using TorneVik.Client.Services;
 using TorneVik.Common;
-using TorneVik.Common.Models.PurchasableGoods;
 
 namespace MeldeVex.Client.Assets.Scripts.Components.SocialChallengeMenu
 {

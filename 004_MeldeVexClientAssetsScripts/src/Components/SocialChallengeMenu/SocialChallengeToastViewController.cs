@@ -1,7 +1,6 @@
 using System;
 using System.Collections.Generic;
 using TorneVik.Common;
-using TorneVik.Common.Services;
 using MeldeVex.Common.Models.TurnBasedAsync;
 using MeldeVex.Client.Assets.Scripts.Components.PlayerProfile;
 using MeldeVex.Client.Assets.Scripts.Configuration;

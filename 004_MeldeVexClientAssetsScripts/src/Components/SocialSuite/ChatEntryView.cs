@@ -3,7 +3,6 @@ using UnityEngine;
 using MeldeVex.Client.Assets.Scripts.Components.PlayerProfile;
 using MeldeVex.Client.Assets.Scripts.Extensions.NGUIExtensions;
 using MeldeVex.Client.Assets.Scripts.Extensions.CymetecExtensions;
-using MeldeVex.Client.Assets.Scripts.Extensions.UnityExtensions;
 using MeldeVex.Client.Assets.Scripts.Extensions;
 using MeldeVex.Client.Assets.Scripts.Utilities.SwipeableEntry;
 using MeldeVex.Client.Assets.Scripts.Utilities;

@@ -5,7 +5,7 @@ using MeldeVex.Client.Assets.Scripts.Services.Alert;
 using MeldeVex.Client.Assets.Scripts.Services.UI;
 using MeldeVex.Client.Assets.Scripts.Utilities;
 using TorneVik.Common;
-using MeldeVex.Common.Constants.Errors;
+using static MeldeVex.Common.Constants.Errors;
 using MeldeVex.Common.Enums;
 using MeldeVex.Common.Models.Game;
 using MeldeVex.Common.Models.Social;

@@ -3,7 +3,6 @@
 using System;
 using System.Collections.Generic;
 using System.Linq;
-using Cymetec.ServerFramework.Utilities;
 using UnityEngine;
 using MeldeVex.Client.Assets.Scripts.Components.Alert;
 using MeldeVex.Client.Assets.Scripts.Components.Analytics;
@@ -11,13 +10,10 @@ using MeldeVex.Client.Assets.Scripts.Configuration;
 using MeldeVex.Client.Assets.Scripts.Enums.Alerts;
 using MeldeVex.Client.Assets.Scripts.Extensions.CymetecExtensions;
 using MeldeVex.Client.Assets.Scripts.Infrastructure;
-using MeldeVex.Client.Assets.Scripts.Infrastructure.Contracts;
-using MeldeVex.Client.Assets.Scripts.Infrastructure.Game;
 using MeldeVex.Client.Assets.Scripts.Services.Alert;
 using MeldeVex.Client.Assets.Scripts.Services.Analytics;
 using MeldeVex.Client.Assets.Scripts.Services.Networking;
 using MeldeVex.Client.Assets.Scripts.Utilities;
-using MeldeVex.Client.Assets.Scripts.Utilities.CoEx;
 using MeldeVex.Common;
 using MeldeVex.Common.Constants;
 using MeldeVex.Common.Enums;
@@ -25,6 +21,7 @@ using MeldeVex.Common.Models.Game;
 using MeldeVex.Common.Models.Social;
 using TorneVik.Client.Services;
 using TorneVik.Common;
+using Errors = MeldeVex.Common.Constants.Errors;
 
 #endregion
 

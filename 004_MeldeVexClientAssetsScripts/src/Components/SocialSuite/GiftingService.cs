@@ -12,10 +12,8 @@ namespace MeldeVex.Client.Assets.Scripts.Components.SocialSuite
     using MeldeVex.Common.Enums;
     using MeldeVex.Common.Models.Game;
     using MeldeVex.Common.Models.Social;
-    using TorneVik.Client.Extensions;
     using TorneVik.Client.Services;
     using TorneVik.Common;
-    using TorneVik.Common.Enum;
 
     public class GiftsAndGiftRequestsUpdatedEvent : IDomainEvent
     {

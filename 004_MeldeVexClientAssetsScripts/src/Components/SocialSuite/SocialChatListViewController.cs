@@ -14,8 +14,6 @@ using MeldeVex.Client.Assets.Scripts.Services.Chat;
 using MeldeVex.Client.Assets.Scripts.Services.Messaging;
 using MeldeVex.Client.Assets.Scripts.Services.UI;
 using MeldeVex.Client.Assets.Scripts.Utilities;
-using MeldeVex.Client.Assets.Scripts.Utilities.Cache;
-using MeldeVex.Client.Assets.Scripts.Utilities.Events.AppEvents;
 using MeldeVex.Client.Assets.Scripts.ViewManagement;
 using MeldeVex.Common.Models.Chat;
 using MeldeVex.Common.Models.Game;

@@ -9,7 +9,6 @@ using MeldeVex.Client.Assets.Scripts.Enums.Alerts;
 using MeldeVex.Client.Assets.Scripts.Utilities;
 using TorneVik.Client.Services;
 using MeldeVex.Client.Assets.Scripts.Utilities.DateTimeTimer;
-using MeldeVex.Client.Assets.Scripts.Analytics.Wof;
 using MeldeVex.Client.Assets.Scripts.Extensions;
 using TorneVik.Common;
 using MeldeVex.Client.Assets.Scripts.Services.Alert;

@@ -12,6 +12,7 @@ using MeldeVex.Client.Assets.Scripts.Utilities;
 using MeldeVex.Client.Assets.Scripts.ViewManagement;
 using TorneVik.Client.Services;
 using TorneVik.Common;
+using UserService = MeldeVex.Client.Assets.Scripts.Services.Users.UserService;
 
 namespace MeldeVex.Client.Assets.Scripts.Components.SocialSuite
 {

@@ -3,15 +3,11 @@ using System;
 using UnityEngine;
 
 using MeldeVex.Client.Assets.Scripts.Managers;
-using MeldeVex.Client.Assets.Scripts.Services.Gifting;
-using MeldeVex.Client.Assets.Scripts.Services.IAP;
 using MeldeVex.Client.Assets.Scripts.Services.Tutorial;
 using MeldeVex.Client.Assets.Scripts.Utilities;
 using MeldeVex.Client.Assets.Scripts.ViewManagement;
 using TorneVik.Client.Services;
 using TorneVik.Common;
-using TorneVik.Common.Globals;
-using TorneVik.Common.Services.Currencies;
 
 namespace MeldeVex.Client.Assets.Scripts.Components.SocialSuite
 {

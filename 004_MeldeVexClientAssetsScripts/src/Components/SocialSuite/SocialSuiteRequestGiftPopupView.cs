@@ -5,9 +5,9 @@ namespace MeldeVex.Client.Assets.Scripts.Components.SocialSuite
     using Utilities;
     using Utilities.Animatics;
     using ViewManagement;
-    using Extensions;
-    using Extensions.NGUIExtensions;
-    using Extensions.CymetecExtensions;
+    using MeldeVex.Client.Assets.Scripts.Extensions;
+    using MeldeVex.Client.Assets.Scripts.Extensions.NGUIExtensions;
+    using MeldeVex.Client.Assets.Scripts.Extensions.CymetecExtensions;
 
     /// <summary>
     /// View for the request-gift popup; it only toggles widgets and raises events, leaving all

@@ -4,18 +4,16 @@ namespace MeldeVex.Client.Assets.Scripts.Components.SocialSuite
     using System.Collections.Generic;
 
     using Common.Models.Game;
-    using Extensions.CymetecExtensions;
+    using MeldeVex.Client.Assets.Scripts.Extensions.CymetecExtensions;
     
     using Services.UI;
 
     using Utilities;
-    using Utilities.CoEx;
     using Utilities.DateTimeTimer;
 
     using ViewManagement;
 
     using TorneVik.Common;
-    using TorneVik.Common.Models.Api.TorneVik;
 
     /// <summary>
     /// Drives the request-gift popup: builds one entry per friend, keeps button and warning state

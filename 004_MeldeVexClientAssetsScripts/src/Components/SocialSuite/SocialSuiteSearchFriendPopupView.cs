@@ -6,8 +6,8 @@ namespace MeldeVex.Client.Assets.Scripts.Components.SocialSuite
     using Utilities;
     using Utilities.Animatics;
     using ViewManagement;
-    using Extensions;
-    using Extensions.NGUIExtensions;
+    using MeldeVex.Client.Assets.Scripts.Extensions;
+    using MeldeVex.Client.Assets.Scripts.Extensions.NGUIExtensions;
 
     /// <summary>
     /// View for looking up a friend by user id; submit is gated both by the controller's permission

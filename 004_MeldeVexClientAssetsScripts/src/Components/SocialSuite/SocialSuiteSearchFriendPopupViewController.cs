@@ -15,6 +15,7 @@ namespace MeldeVex.Client.Assets.Scripts.Components.SocialSuite
     using MeldeVex.Common.Models.Profiles;
     using TorneVik.Common;
     using TorneVik.Client.Services;
+    using UserService = MeldeVex.Client.Assets.Scripts.Services.Users.UserService;
 
     /// <summary>
     /// Popup where the player types another player's numeric ID; it owns at most one result popup

@@ -3,14 +3,12 @@ using System.Collections.Generic;
 
 using UnityEngine;
 
-using MeldeVex.Client.Assets.Scripts.DataPoints.Purchasing;
 using MeldeVex.Client.Assets.Scripts.Extensions;
 using MeldeVex.Client.Assets.Scripts.Extensions.CymetecExtensions;
 using MeldeVex.Client.Assets.Scripts.Managers;
 using MeldeVex.Client.Assets.Scripts.Models;
 using MeldeVex.Client.Assets.Scripts.Services.Alert;
 using MeldeVex.Client.Assets.Scripts.Services.UI;
-using MeldeVex.Client.Assets.Scripts.Services.UI.Analytics;
 using MeldeVex.Client.Assets.Scripts.Services.Purchasing;
 using MeldeVex.Client.Assets.Scripts.Utilities;
 using MeldeVex.Client.Assets.Scripts.ViewManagement;
@@ -18,13 +16,11 @@ using MeldeVex.Client.Assets.Scripts.ViewManagement;
 using TorneVik.Common;
 using TorneVik.Client.Services;
 using MeldeVex.Client.Assets.Scripts.Components.CraftingGacha;
-using MeldeVex.Client.Assets.Scripts.Models.Key;
-using MeldeVex.Client.Assets.Scripts.Constants.StoreSettings;
+using static MeldeVex.Client.Assets.Scripts.Constants.StoreSettings;
 using MeldeVex.Client.Assets.Scripts.Models.Commodities;
 using MeldeVex.Client.Assets.Scripts.Models.Store;
 using MeldeVex.Client.Assets.Scripts.Configuration;
 using MeldeVex.Client.Assets.Scripts.Constants;
-using MeldeVex.Client.Assets.Scripts.Data;
 
 namespace MeldeVex.Client.Assets.Scripts.Components.Store
 {

@@ -1,7 +1,5 @@
 using UnityEngine;
 
-using MeldeVex.Client.Assets.Scripts.DataPoints.Payment;
-using MeldeVex.Client.Assets.Scripts.DataPoints.Purchasing;
 using MeldeVex.Client.Assets.Scripts.Managers;
 using MeldeVex.Client.Assets.Scripts.ViewManagement;
 

@@ -11,25 +11,20 @@ using TorneVik.Client.Services;
 using MeldeVex.Client.Assets.Scripts.Models.Store;
 using MeldeVex.Client.Assets.Scripts.Models.Commodities;
 using MeldeVex.Client.Assets.Scripts.Components.CraftingGacha;
-using MeldeVex.Client.Assets.Scripts.Components.GachaMachine;
 using MeldeVex.Client.Assets.Scripts.Constants;
 using MeldeVex.Client.Assets.Scripts.Extensions;
 using MeldeVex.Client.Assets.Scripts.Extensions.CymetecExtensions;
 using MeldeVex.Client.Assets.Scripts.Managers;
-using MeldeVex.Client.Assets.Scripts.Managers.Drops;
-using MeldeVex.Client.Assets.Scripts.Managers.Moment;
 using MeldeVex.Client.Assets.Scripts.Services;
 using MeldeVex.Client.Assets.Scripts.Services.UI;
 using MeldeVex.Client.Assets.Scripts.Services.Alert;
 using MeldeVex.Client.Assets.Scripts.Services.Analytics;
-using MeldeVex.Client.Assets.Scripts.Services.GameState;
 using MeldeVex.Client.Assets.Scripts.Services.Configuration;
 using MeldeVex.Client.Assets.Scripts.Services.Inventory;
 using MeldeVex.Client.Assets.Scripts.Services.Purchasing;
-using MeldeVex.Client.Assets.Scripts.Services.Session;
-using MeldeVex.Client.Assets.Scripts.Services.ActiveFeatures;
 using MeldeVex.Client.Assets.Scripts.Utilities;
 using MeldeVex.Client.Assets.Scripts.ViewManagement;
+using InventoryService = MeldeVex.Client.Assets.Scripts.Services.Inventory.InventoryService;
 
 namespace MeldeVex.Client.Assets.Scripts.Components.Store {
     /// <summary>

@@ -8,8 +8,6 @@ using MeldeVex.Client.Assets.Scripts.Extensions.NGUIExtensions;
 using MeldeVex.Client.Assets.Scripts.Components.WorldTourMenu.Locations;
 using MeldeVex.Client.Assets.Scripts.Extensions;
 using MeldeVex.Client.Assets.Scripts.Extensions.CymetecExtensions;
-using MeldeVex.Client.Assets.Scripts.Services.Message;
-using MeldeVex.Client.Assets.Scripts.Services.Payment;
 using Object = UnityEngine.Object;
 
 namespace MeldeVex.Client.Assets.Scripts.Components.Store

@@ -8,12 +8,10 @@ namespace MeldeVex.Client.Assets.Scripts.Components.Store
     using Extensions.CymetecExtensions;
 
     using Models.Store;
-    using Services.Language;
     using Services.Subscriptions;
     using Services.UI;
 
     using UnityEngine;
-    using UnityEngine.Assertions;
 
     using ViewManagement;
     using TorneVik.Common;

@@ -11,7 +11,6 @@ namespace MeldeVex.Client.Assets.Scripts.Components.Store
     using Services.Purchasing;
     using Services.UI;
 
-    using UnityEngine.Assertions;
 
     using ViewManagement;
     using TorneVik.Common;

@@ -17,6 +17,7 @@ using TorneVik.Client.Services;
 using TorneVik.Common;
 using UnityEngine;
 using TorneVik;
+using InventoryService = MeldeVex.Client.Assets.Scripts.Services.Inventory.InventoryService;
 
 namespace MeldeVex.Client.Assets.Scripts.Components.Subscriptions
 {

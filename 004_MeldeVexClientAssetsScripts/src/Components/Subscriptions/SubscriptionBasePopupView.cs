@@ -2,7 +2,7 @@ namespace MeldeVex.Client.Assets.Scripts.Components.Subscriptions
 {
     using System.Collections.Generic;
     using UnityEngine;
-    using MeldeVex.Client.Assets.Scripts.Constants.UISettings;
+    using static MeldeVex.Client.Assets.Scripts.Constants.UISettings;
     using MeldeVex.Client.Assets.Scripts.Extensions;
     using MeldeVex.Client.Assets.Scripts.Extensions.CymetecExtensions;
     using MeldeVex.Client.Assets.Scripts.Services.BuffInventory;

@@ -2,7 +2,6 @@ namespace MeldeVex.Client.Assets.Scripts.Components.Subscriptions
 {
     using System;
     using MeldeVex.Client.Assets.Scripts.Components.PlayerHeader;
-    using MeldeVex.Client.Assets.Scripts.Constants.UISettings;
     using MeldeVex.Client.Assets.Scripts.Managers;
     using MeldeVex.Client.Assets.Scripts.Services.Rewards;
     using MeldeVex.Client.Assets.Scripts.Utilities;

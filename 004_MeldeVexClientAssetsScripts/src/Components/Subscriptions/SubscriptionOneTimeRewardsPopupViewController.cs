@@ -10,12 +10,10 @@ using MeldeVex.Client.Assets.Scripts.Managers;
 using MeldeVex.Client.Assets.Scripts.Services.BuffInventory;
 using MeldeVex.Client.Assets.Scripts.Services.Inventory;
 using MeldeVex.Client.Assets.Scripts.Services.Rewards;
-using MeldeVex.Client.Assets.Scripts.Services.Store.Offers.SubscriptionAlreadyEnrolled;
 using MeldeVex.Client.Assets.Scripts.Utilities;
 using MeldeVex.Client.Assets.Scripts.ViewManagement;
 using MeldeVex.Common.Models.Game;
 using TorneVik.Common;
-using TorneVik.Common.Client;
 using TorneVik.Common.Subscriptions;
 
 namespace MeldeVex.Client.Assets.Scripts.Components.Subscriptions

@@ -6,9 +6,7 @@ using MeldeVex.Client.Assets.Scripts.Extensions.CymetecExtensions;
 using MeldeVex.Client.Assets.Scripts.Services.PuzzleShare;
 using MeldeVex.Client.Assets.Scripts.Utilities;
 using MeldeVex.Client.Assets.Scripts.ViewManagement;
-using MeldeVex.Client.Assets.Scripts.ViewManagement.Extensions;
 using MeldeVex.Common.Models.PuzzleShare;
-using MeldeVex.Common.Utilities;
 using TorneVik.Common;
 
 namespace MeldeVex.Client.Assets.Scripts.Components.PuzzleShare.Playlist

@@ -1,5 +1,4 @@
 using System.Collections.Generic;
-using TorneVik.Common.Models.Game;
 using UnityEngine;
 using MeldeVex.Client.Assets.Scripts.Extensions;
 using MeldeVex.Client.Assets.Scripts.Extensions.NGUIExtensions;

@@ -3,7 +3,6 @@ using System.Collections.Generic;
 using System.Linq;
 using MeldeVex.Client.Assets.Scripts.Components;
 using MeldeVex.Client.Assets.Scripts.Components.Analytics.AnalyticModels;
-using MeldeVex.Client.Assets.Scripts.Components.Purchase;
 using MeldeVex.Client.Assets.Scripts.Extensions;
 using MeldeVex.Client.Assets.Scripts.Extensions.CymetecExtensions;
 using MeldeVex.Client.Assets.Scripts.Managers;

@@ -1,6 +1,5 @@
 using System;
 using System.Collections.Generic;
-using Play.Common.Utils;
 using UnityEngine;
 using MeldeVex.Client.Assets.Scripts.Components.Analytics.AnalyticModels;
 using MeldeVex.Client.Assets.Scripts.Components.Pat;
@@ -13,11 +12,9 @@ using MeldeVex.Client.Assets.Scripts.Services.Analytics;
 using MeldeVex.Client.Assets.Scripts.Services.Notifications;
 using MeldeVex.Client.Assets.Scripts.Services.PuzzleShare;
 using MeldeVex.Client.Assets.Scripts.Services.Tutorial;
-using MeldeVex.Client.Assets.Scripts.Services.Tutorial.TooltipTutorial;
 using MeldeVex.Client.Assets.Scripts.Services.UI;
 using MeldeVex.Client.Assets.Scripts.Utilities;
 using MeldeVex.Client.Assets.Scripts.ViewManagement;
-using MeldeVex.Common.Models.Puzzles;
 using MeldeVex.Common.Models.PuzzleShare;
 using MeldeVex.Common.Models.Tutorial;
 using TorneVik;

@@ -3,7 +3,7 @@ using UnityEngine;
 using MeldeVex.Client.Assets.Scripts.Extensions;
 using MeldeVex.Client.Assets.Scripts.Extensions.LongExtensions;
 using MeldeVex.Client.Assets.Scripts.Extensions.CymetecExtensions;
-using MeldeVex.Client.Assets.Scripts.Extensions.CymetecExtensions.DecimalExtensions;
+using static MeldeVex.Client.Assets.Scripts.Extensions.CymetecExtensions.DecimalExtensions;
 using MeldeVex.Client.Assets.Scripts.Services.PlayerProfile;
 using MeldeVex.Client.Assets.Scripts.Services.Social;
 using MeldeVex.Client.Assets.Scripts.ViewManagement;

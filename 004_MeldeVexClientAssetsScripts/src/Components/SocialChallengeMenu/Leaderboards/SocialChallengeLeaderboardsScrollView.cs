@@ -9,9 +9,7 @@ namespace MeldeVex.Client.Assets.Scripts.Components.SocialChallengeMenu.Leaderbo
   using MeldeVex.Client.Assets.Scripts.Extensions.CymetecExtensions;
   using MeldeVex.Client.Assets.Scripts.Services.Social;
   using MeldeVex.Client.Assets.Scripts.Utilities.Animatics;
-  using MeldeVex.Client.Assets.Scripts.Utilities.Audio;
   using MeldeVex.Client.Assets.Scripts.ViewManagement;
-  using MeldeVex.Client.Assets.Scripts.Utilities.Sound;
   using UnityEngine;
 
   /// <summary>

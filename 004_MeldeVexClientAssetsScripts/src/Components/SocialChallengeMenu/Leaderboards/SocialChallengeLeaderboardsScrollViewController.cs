@@ -19,10 +19,10 @@ using MeldeVex.Client.Assets.Scripts.Services;
 using MeldeVex.Client.Assets.Scripts.Components.Leaderboards;
 using MeldeVex.Client.Assets.Scripts.Constants;
 using MeldeVex.Common.Constants;
-using MeldeVex.Client.Assets.Scripts.Components.CymetecBadgeAssets;
 using MeldeVex.Client.Assets.Scripts.Managers;
 using MeldeVex.Common.Models.HeadToHead;
 using MeldeVex.Client.Assets.Scripts.Utilities.ViewController;
+using Errors = MeldeVex.Common.Constants.Errors;
 
 namespace MeldeVex.Client.Assets.Scripts.Components.SocialChallengeMenu.Leaderboards
 {

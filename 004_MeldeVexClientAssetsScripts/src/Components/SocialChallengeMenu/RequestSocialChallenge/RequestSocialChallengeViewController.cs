@@ -8,7 +8,6 @@ namespace MeldeVex.Client.Assets.Scripts.Components.SocialChallengeMenu.RequestS
     using Extensions.CymetecExtensions;
     using Managers;
     using Services.Rewards;
-    using TurnBasedAsync;
     using MeldeVex.Common.Models.Tutorial;
     using PlayerHeader;
     using MeldeVex.Common.Models.Game;

@@ -1,7 +1,6 @@
 using System;
 using UnityEngine;
 using MeldeVex.Client.Assets.Scripts.Extensions;
-using MeldeVex.Client.Assets.Scripts.Utilities.Extensions;
 using MeldeVex.Client.Assets.Scripts.ViewManagement;
 
 namespace MeldeVex.Client.Assets.Scripts.Components.SocialSuite.SocialFindFriendsItem

@@ -2,7 +2,6 @@ using System;
 using UnityEngine;
 
 using MeldeVex.Client.Assets.Scripts.Components.Store.ConfirmPurchase;
-using MeldeVex.Client.Assets.Scripts.Constants.Localization;
 using MeldeVex.Client.Assets.Scripts.Extensions.NGUIExtensions;
 using MeldeVex.Client.Assets.Scripts.Extensions.CymetecExtensions;
 using MeldeVex.Client.Assets.Scripts.Services;

@@ -1,7 +1,6 @@
 using System;
 using System.Linq;
 using System.Collections.Generic;
-using UnityEngine.UI;
 using MeldeVex.Client.Assets.Scripts.Components.Ads;
 using MeldeVex.Client.Assets.Scripts.Components.PlayerHeader;
 using MeldeVex.Client.Assets.Scripts.Components.Store.ConfirmPurchase;
@@ -23,7 +22,6 @@ using TorneVik.Common;
 using MeldeVex.Common.Enums;
 using MeldeVex.Common.Models.Game;
 using MeldeVex.Common;
-using MeldeVex.Client.Assets.Scripts.Services.Store;
 using MeldeVex.Client.Assets.Scripts.Components.Audio;
 using MeldeVex.Client.Assets.Scripts.Components.Analytics;
 using MeldeVex.Client.Assets.Scripts.Components.Analytics.AnalyticModels;
@@ -31,6 +29,8 @@ using MeldeVex.Client.Assets.Scripts.Components.Pat;
 using MeldeVex.Client.Assets.Scripts.Components.WorldTourMenu.Locations;
 using MeldeVex.Client.Assets.Scripts.Services.Alert;
 using MeldeVex.Client.Assets.Scripts.Utilities;
+using InventoryService = MeldeVex.Client.Assets.Scripts.Services.Inventory.InventoryService;
+using InventoryItemUpdatedEvent = MeldeVex.Client.Assets.Scripts.Services.Inventory.InventoryItemUpdatedEvent;
 
 namespace MeldeVex.Client.Assets.Scripts.Components.Store.OutOfTicket
 {

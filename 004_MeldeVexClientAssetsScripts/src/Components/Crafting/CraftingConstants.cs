@@ -32,10 +32,10 @@ namespace MeldeVex.Client.Assets.Scripts.Components.Crafting
             /// </summary>
             private static readonly Dictionary<PrizePlanType, string> PrizePlanTypeFilterStrings = new Dictionary<PrizePlanType, string>()
                 {
-                    { PrizePlanType.All, "ALL" },
-                    { PrizePlanType.Gameplay, "GAMEPLAY" },
-                    { PrizePlanType.Wedges, "WEDGES" },
-                    { PrizePlanType.Profile, "PROFILE FRAMES" }
+                    { PrizePlanType.Undefined, "ALL" },
+                    { PrizePlanType.GamePlay, "GAMEPLAY" },
+                    { PrizePlanType.Wedge, "WEDGES" },
+                    { PrizePlanType.VanityFrame, "PROFILE FRAMES" }
                 };
 
             public static string CraftingTutorialPrizePlanLoadingText = "Loading tutorial prize plan";

@@ -39,8 +39,8 @@ namespace MeldeVex.Client.Assets.Scripts.Components.Crafting
             }
             else
             {
-                TutorialService.Instance.CompletePrompt(TutorialPrompt.CraftingHud, true);
-                // Deferred to the end of the next frame, after the CraftingHud prompt has been
+                TutorialService.Instance.CompletePrompt(TutorialPrompt.OpenedCraftingMenu, true);
+                // Deferred to the end of the next frame, after the OpenedCraftingMenu prompt has been
                 // marked complete.
                 GameManager.Instance.DeferToEndOfNextFrame(GetIngredientsAndShowFirstCraftingItemTutorial);
             }
@@ -51,7 +51,7 @@ namespace MeldeVex.Client.Assets.Scripts.Components.Crafting
             TutorialService.Instance.ShowPrompt("Tut_OpenedCraftingMenu", 
                 () =>
                 {
-                    TutorialService.Instance.CompletePrompt(TutorialPrompt.CraftingHud, true);
+                    TutorialService.Instance.CompletePrompt(TutorialPrompt.OpenedCraftingMenu, true);
                     onComplete.SafeCall();
                 });
         }

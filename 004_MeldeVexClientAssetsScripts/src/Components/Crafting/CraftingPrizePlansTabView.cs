@@ -76,7 +76,7 @@ namespace MeldeVex.Client.Assets.Scripts.Components.Crafting
         /// </summary>
         private IEnumerator Co_PlayTutorialLetterAnimation(List<Ingredient> ingredients, Action onComplete = null)
         {
-            var cutsceneCallbackCollector = CoEx.CreateCallbackCollector();
+            var cutsceneCallbackCollector = new CoEx.CallbackCollector();
             var tutorialLettersList = new List<GameObject>();
 
             foreach (var ingredient in ingredients)

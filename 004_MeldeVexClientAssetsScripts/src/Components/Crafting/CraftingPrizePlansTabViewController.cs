@@ -99,7 +99,7 @@ namespace MeldeVex.Client.Assets.Scripts.Components.Crafting
             {
                 // Until the tutorial prompt is completed, the tutorial plan is requested first;
                 // its result tells the tutorial whether the plan was already granted.
-                if (!TutorialService.Instance.HasCompletedPrompt(TutorialPrompt.CraftingPrizePlanSection))
+                if (!TutorialService.Instance.HasCompletedPrompt(TutorialPrompt.FirstCraftingItem))
                 {
                     GetTutorialPrizePlan();
                 }
@@ -189,7 +189,7 @@ namespace MeldeVex.Client.Assets.Scripts.Components.Crafting
                 {
                     // While the tutorial is still pending, unlocked and unseen markers are reset,
                     // so tutorial plans are not flagged as new.
-                    if (!TutorialService.Instance.HasCompletedPrompt(TutorialPrompt.CraftingPrizePlanSection))
+                    if (!TutorialService.Instance.HasCompletedPrompt(TutorialPrompt.FirstCraftingItem))
                     {
                         CraftingService.Instance.ResetUnlockedPrizePlans();
                         CraftingService.Instance.ResetUnseenPrizePlans();
@@ -333,9 +333,9 @@ namespace MeldeVex.Client.Assets.Scripts.Components.Crafting
         {
             foreach (var prizePlanVC in PrizePlanVCs)
             {
-                // PrizePlanType.None works as "show all"; any other type shows only the plans that
+                // PrizePlanType.Undefined works as "show all"; any other type shows only the plans that
                 // match it.
-                Boolean enablePrizePlanVC = prizePlanType == PrizePlanType.None || prizePlanType == prizePlanVC.PrizePlanType;
+                Boolean enablePrizePlanVC = prizePlanType == PrizePlanType.Undefined || prizePlanType == prizePlanVC.PrizePlanType;
                 prizePlanVC.SafeSetActive(enablePrizePlanVC);
             }
         }

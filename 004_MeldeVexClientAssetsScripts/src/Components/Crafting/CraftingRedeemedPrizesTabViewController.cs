@@ -224,7 +224,7 @@ namespace MeldeVex.Client.Assets.Scripts.Components.Crafting
         private bool PrizePlanTypeMatchesFilter(PrizePlanType prizePlanFilter, PrizePlanType prizePlanToCompare)
         {
             // All is a wildcard filter. Any other filter must equal the item's type exactly.
-            return (prizePlanFilter == PrizePlanType.All) || (prizePlanToCompare == prizePlanFilter);
+            return (prizePlanFilter == PrizePlanType.Undefined) || (prizePlanToCompare == prizePlanFilter);
         }
 
         /// <summary>

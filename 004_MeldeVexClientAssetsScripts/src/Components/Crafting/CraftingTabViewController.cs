@@ -39,10 +39,10 @@ namespace MeldeVex.Client.Assets.Scripts.Components.Crafting
             // We want filters in a particular order (left to right)
             PrizePlanTypeFilters = new List<PrizePlanType>()
             {
-                PrizePlanType.All,
-                PrizePlanType.Immediate,
-                PrizePlanType.DayHold,
-                PrizePlanType.DayBuff
+                PrizePlanType.Undefined,
+                PrizePlanType.GamePlay,
+                PrizePlanType.Wedge,
+                PrizePlanType.VanityFrame
             };
 
             GetView<CraftingTabView>().Init();

@@ -77,7 +77,7 @@ namespace MeldeVex.Client.Assets.Scripts.Components.CraftingGacha
             return 0;
         }
 
-        public void UpdateUserGachas(Action<Error> onComplete = null, NetworkRequestPriority priority = NetworkRequestPriority.Normal)
+        public void UpdateUserGachas(Action<Error> onComplete = null, NetworkRequestPriority priority = NetworkRequestPriority.Low)
         {
             var request = WheelNetworkRequestFactory.GetUserGachas((response =>
             {
@@ -129,7 +129,7 @@ namespace MeldeVex.Client.Assets.Scripts.Components.CraftingGacha
         }
 
         private void OpenGacha(string categoryKey, string ownedGachaId, Action<InventoryTransactionResponse, Error> onComplete = null,
-            NetworkRequestPriority priority = NetworkRequestPriority.Normal)
+            NetworkRequestPriority priority = NetworkRequestPriority.Low)
         {
             var request = WheelNetworkRequestFactory.OpenGacha(categoryKey, ownedGachaId, (response =>
             {

@@ -121,8 +121,8 @@ namespace MeldeVex.Client.Assets.Scripts.Components.CraftingGacha
 
         /// <summary>
         /// True shows the back face and turns the container to the fly-out rotation. False shows
-        /// the face and restores the rotation captured in Awake. The rarity sprite only appears for
-        /// a valid rarity.
+        /// the face and restores the rotation captured in Awake. The rarity sprite only appears for a
+        /// rarity other than Common, which has no marker.
         /// </summary>
         public bool Is2DLetterFlipped
         {
@@ -130,7 +130,7 @@ namespace MeldeVex.Client.Assets.Scripts.Components.CraftingGacha
             {
                 _letterTileBack.SafeSetActive(value);
                 LetterTileSprite.SafeSetActive(!value);
-                LetterRaritySprite.SafeSetActive(Rarity != IngredientRarity.Invalid && !value);
+                LetterRaritySprite.SafeSetActive(Rarity != IngredientRarity.Common && !value);
                 LetterLabel.SafeSetActive(!value);
 
                 _animationContainer.eulerAngles = value ? _gachaFlyOutRotation : OriginalRotation;
@@ -138,7 +138,7 @@ namespace MeldeVex.Client.Assets.Scripts.Components.CraftingGacha
         }
         
         /// <summary>
-        /// Falls back to the common reveal for Common, Invalid and any unlisted rarity. The result
+        /// Falls back to the common reveal for Common and any unlisted rarity. The result
         /// can still be null if that rarity's animation is unassigned.
         /// </summary>
         private SingleAnimation CraftingGachaRevealAnimation

@@ -68,7 +68,7 @@ namespace MeldeVex.Client.Assets.Scripts.Components.PlayerProfile
         protected override void ViewDidBecomeVisible()
         {
             this.RegisterEvents();
-            TutorialService.Instance.CompletePrompt(TutorialPrompt.EditPlayerNamePopup);
+            TutorialService.Instance.CompletePrompt(TutorialPrompt.EnterPlayerName);
         }
 
         protected override void ViewWillDisappear()
@@ -113,7 +113,7 @@ namespace MeldeVex.Client.Assets.Scripts.Components.PlayerProfile
 
             // The first name entry, still in the tutorial, goes through a screen transition. Later
             // edits show a spinner instead.
-            if (!TutorialService.Instance.HasCompletedPrompt(TutorialPrompt.EditPlayerName))
+            if (!TutorialService.Instance.HasCompletedPrompt(TutorialPrompt.EnterPlayerName))
             {
                 UIService.Instance.StartScreenTransition();
             }

@@ -786,7 +786,7 @@ namespace MeldeVex.Client.Assets.Scripts.Components.PlayerProfile
 
                 var response = new TurnBasedGameCreateRequest
                 {
-                    StartContext = StartContext.SocialChallengeProfile,
+                    StartContext = StartContext.StatsProfileScreen,
                     OpponentUserId = CurrentUserId
                 };
 
@@ -797,7 +797,7 @@ namespace MeldeVex.Client.Assets.Scripts.Components.PlayerProfile
                 response = isSpecial
                     ? SocialChallengeGamesService.Instance.MatchOfTheDayRequest
                     : response;
-                GameManager.Instance.StartSocialChallengeMatch(response, AnalyticsStartContext.Profile,
+                GameManager.Instance.StartSocialChallengeMatch(response, AnalyticsStartContext.ProfileChallenge,
                     startMatchSuccess =>
                     {
                         if (startMatchSuccess)
@@ -937,16 +937,16 @@ namespace MeldeVex.Client.Assets.Scripts.Components.PlayerProfile
 
         /// <summary>
         /// Maps how the profile was opened to the origin reported with a friend request. Contexts
-        /// not listed here report Unknown.
+        /// not listed here report Other.
         /// </summary>
         private FriendRequestOrigin OpenContextToFriendRequestOrigin(OpenContext openContext)
         {
             switch (openContext)
             {
                 case OpenContext.SuggestedFriend:
-                    return FriendRequestOrigin.SuggestedFriend;
+                    return FriendRequestOrigin.SuggestedFriends;
                 case OpenContext.Leaderboard:
-                    return FriendRequestOrigin.LeaderboardTopTen;
+                    return FriendRequestOrigin.Leaderboard;
                 case OpenContext.HeadToHead:
                 case OpenContext.PromotedBuddy:
                     return FriendRequestOrigin.HeadToHead;
@@ -954,13 +954,13 @@ namespace MeldeVex.Client.Assets.Scripts.Components.PlayerProfile
                     return FriendRequestOrigin.FastPlay;
                 case OpenContext.Tournament:
                 case OpenContext.EventLobby:
-                    return FriendRequestOrigin.EventLobby;
+                    return FriendRequestOrigin.Tournament;
                 case OpenContext.FriendSearch:
                     return FriendRequestOrigin.FriendSearch;
                 case OpenContext.MainMenuSuggested:
-                    return FriendRequestOrigin.MainMenuSuggested;
+                    return FriendRequestOrigin.WorldTourMap;
                 default:
-                    return FriendRequestOrigin.Unknown;
+                    return FriendRequestOrigin.Other;
             }
         }
 

@@ -120,7 +120,7 @@ namespace MeldeVex.Client.Assets.Scripts.Components.PlayerProfile
 
 		#region Public functions
 
-		public void Init(BasePlayer player, bool enablePlayerPress = false, PlayerViewBadgeMode badgeMode = null, bool isHighResSocialBadge = false, PlayerProfileInfo.OpenContext openContext = PlayerProfileInfo.OpenContext.GeneralProfilePage)
+		public void Init(BasePlayer player, bool enablePlayerPress = false, PlayerViewBadgeMode badgeMode = null, bool isHighResSocialBadge = false, PlayerProfileInfo.OpenContext openContext = PlayerProfileInfo.OpenContext.ProfilePage)
 		{
 			// ensure that all values are set after the GameObject has been loaded
 			ExecuteWhenLoaded(delegate

@@ -35,7 +35,7 @@ namespace MeldeVex.Client.Assets.Scripts.Components.PlayerProfile
           HeaderTitleText = GetProfileSectionDisplayName(),
           HeaderTitlePositionCentered = SectionType == ProfileSectionType.LockedFrames || SectionType == ProfileSectionType.UnlockedFrames,
           HeaderButtonState = ButtonState.Hidden,
-          ToggleButtonState = AllowExpanding ? ButtonState.Expand : ButtonState.Hidden
+          ToggleButtonState = AllowExpanding ? ButtonState.Available : ButtonState.Hidden
         };
       }
     }

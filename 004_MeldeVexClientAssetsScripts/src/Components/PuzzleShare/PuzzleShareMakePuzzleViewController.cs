@@ -244,10 +244,10 @@ namespace MeldeVex.Client.Assets.Scripts.Components.PuzzleShare
                     // previous prompt.
                     switch ((ErrorCode)code)
                     {
-                        case ErrorCode.MaximumPuzzleSize:
+                        case ErrorCode.MaxPuzzleLengthError:
                             view.Prompt = "You have reached the maximum puzzle length";
                             break;
-                        case ErrorCode.MaximumWordSize:
+                        case ErrorCode.WordTooLongError:
                             view.Prompt = "You have reached the maximum word length";
                             break;
                     }
@@ -291,7 +291,7 @@ namespace MeldeVex.Client.Assets.Scripts.Components.PuzzleShare
                                                  predictable: false,
                                                  consumable: false,
                                                  showAll: true,
-                                                 defaultSelection: Letter.Space);
+                                                 defaultSelection: Letter.None);
             KeyboardManager.ConfigureForSpec(spec);
             // Typing stops on an invalid phrase or once the length goes past the maximum clue
             // board size.

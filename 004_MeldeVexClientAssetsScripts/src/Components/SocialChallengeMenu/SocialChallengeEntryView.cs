@@ -214,9 +214,9 @@ namespace MeldeVex.Client.Assets.Scripts.Components.SocialChallengeMenu
             {
                 Status = TurnStatus.GameOverResults;
             }
-            else if (game.Status == TorneVik.Common.GameStatus.ResignedTie)
+            else if (game.Status == TorneVik.Common.GameStatus.Resigned)
             {
-                // Consider this a completed game if you tied.
+                // Consider a resigned game completed.
                 GameCompleted(game);
             }
             else if (game.MustRespondToGameRequest())
@@ -238,10 +238,10 @@ namespace MeldeVex.Client.Assets.Scripts.Components.SocialChallengeMenu
             var gameStatus = game.Status;
             Status = TurnStatus.CompletedGame;
 
-            // && binds tighter than ||, so a plain Tie or Completed always qualifies, while
-            // ResignedTie needs the device player to have won too.
-            bool hasRewardsOrTies = gameStatus.EqualsAny(TorneVik.Common.GameStatus.Tie, TorneVik.Common.GameStatus.Completed) ||
-                gameStatus == TorneVik.Common.GameStatus.ResignedTie && game.IsGameCompletedAndDevicePlayerWon();
+            // && binds tighter than ||, so a Tied or Won game always qualifies, while
+            // a Resigned one needs the device player to have won too.
+            bool hasRewardsOrTies = gameStatus.EqualsAny(TorneVik.Common.GameStatus.Tied, TorneVik.Common.GameStatus.Won) ||
+                gameStatus == TorneVik.Common.GameStatus.Resigned && game.IsGameCompletedAndDevicePlayerWon();
             
             // player 1 surrendered, in the original game logic, if it's resigned
             // but the player was player 1, he may have declined so we need to 
@@ -251,7 +251,7 @@ namespace MeldeVex.Client.Assets.Scripts.Components.SocialChallengeMenu
 
             bool playerOneResignedForNewGame = !game.IsPlayerOneDevicePlayer() &&
                 ((game.Status == TorneVik.Common.GameStatus.Resigned) ||
-                    game.Status == TorneVik.Common.GameStatus.Declined);
+                    game.Status == TorneVik.Common.GameStatus.Rejected);
             
             // A win by the opponent's choice still shows the button and rewards label but hides
             // the crown and bonus root.

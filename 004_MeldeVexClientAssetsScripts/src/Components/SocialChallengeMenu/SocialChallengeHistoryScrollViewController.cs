@@ -236,7 +236,7 @@ namespace MeldeVex.Client.Assets.Scripts.Components.SocialChallengeMenu
         {
             // Because && binds tighter than ||, an entry is kept when it has not ended and is out
             // of date, or whenever its opponent is blocked, even if that game has ended.
-            return gameEntiesList.Where(gameEntry => gameEntry.Value.Status != TorneVik.Common.GameStatus.GameEnded
+            return gameEntiesList.Where(gameEntry => gameEntry.Value.Status != TorneVik.Common.GameStatus.Won
                                                      && !EntryIsUpToDate(gameEntry.Value) || gameEntry.Value.IsOpponentBlocked()).ToDictionary();
         }
         

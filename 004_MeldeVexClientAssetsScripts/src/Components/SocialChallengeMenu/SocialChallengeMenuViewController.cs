@@ -128,7 +128,7 @@ namespace MeldeVex.Client.Assets.Scripts.Components.SocialChallengeMenu
 		
 		protected override void ViewWillAppear()
 		{
-			TutorialService.Instance.CompletePrompt(TutorialPrompt.SocialChallengeLobbyIntro, doBeforeErrorsCheck: false);
+			TutorialService.Instance.CompletePrompt(TutorialPrompt.OpenedSocialChallenges, doBeforeErrorsCheck: false);
 		}
 		
 		protected override void ViewDidAppear()
@@ -316,7 +316,7 @@ namespace MeldeVex.Client.Assets.Scripts.Components.SocialChallengeMenu
 				{
 					ObjectExtensions.InvokeIfNotNull(GoToRequestSocialChallenge, this);
 				}));
-			TutorialService.Instance.CompletePrompt(TutorialPrompt.PlayButton, doBeforeErrorsCheck: false);
+			TutorialService.Instance.CompletePrompt(TutorialPrompt.ClickedNewSocialChallenge, doBeforeErrorsCheck: false);
 		}
 
 		private bool IsCachedMetaDataValid()

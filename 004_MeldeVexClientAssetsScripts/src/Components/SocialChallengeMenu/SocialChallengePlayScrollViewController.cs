@@ -63,7 +63,7 @@ namespace MeldeVex.Client.Assets.Scripts.Components.SocialChallengeMenu
             {
                 return TorneVik.Common.Singleton<SocialChallengeGamesService>.Instance.SuggestedUsersEnabled
                        && TorneVik.Common.Singleton<SocialChallengeGamesService>.Instance.GetCurrentSuggestedUser() != null
-                       && !TorneVik.Common.Singleton<TutorialService>.Instance.HasCompletedPrompt(TutorialPrompt.PlayScrollView_SuggestedFriend);
+                       && !TorneVik.Common.Singleton<TutorialService>.Instance.HasCompletedPrompt(TutorialPrompt.SuggestedFriends);
             }
         }
         private bool IsTutorialPromptShowing { get; set; }
@@ -333,7 +333,7 @@ namespace MeldeVex.Client.Assets.Scripts.Components.SocialChallengeMenu
              */
             return gameEntiesList.Where(gameEntry =>
                 !TorneVik.Common.Singleton<SocialChallengeGamesService>.Instance.HasCurrentSavedSocialGame(gameEntry.Value) &&
-                (   (gameEntry.Value.Status != GameStatus.GameComplete &&
+                (   (gameEntry.Value.Status != GameStatus.Won &&
                     !EntryIsUpToDate(gameEntry.Value)) ||
                     gameEntry.Value.IsOpponentBlocked())).ToDictionary();
         }
@@ -479,7 +479,7 @@ namespace MeldeVex.Client.Assets.Scripts.Components.SocialChallengeMenu
                     () =>
                     {
                         /* mark it completed when prompt is closed */
-                        TorneVik.Common.Singleton<TutorialService>.Instance.CompletePrompt(TutorialPrompt.PlayScrollView_SuggestedFriend);
+                        TorneVik.Common.Singleton<TutorialService>.Instance.CompletePrompt(TutorialPrompt.SuggestedFriends);
                     });
             });
         }
@@ -527,11 +527,11 @@ namespace MeldeVex.Client.Assets.Scripts.Components.SocialChallengeMenu
 
         private void ShowTutorialPrompt()
         {
-            // The bonus board prompt appears once, after the weekend social game prompt is done.
+            // The continue-social-game prompt appears once, after the first match-me round is done.
             // IsTutorialPromptShowing stops duplicates while it is open, since this runs on every
             // table refresh.
-            if (TorneVik.Common.Singleton<TutorialService>.Instance.HasCompletedPrompt(TutorialPrompt.Game_CompletedWeekendSocialGame) &&
-                !TorneVik.Common.Singleton<TutorialService>.Instance.HasCompletedPrompt(TutorialPrompt.BonusBoardTutorial) &&
+            if (TorneVik.Common.Singleton<TutorialService>.Instance.HasCompletedPrompt(TutorialPrompt.FinishedMatchMeFirstRound) &&
+                !TorneVik.Common.Singleton<TutorialService>.Instance.HasCompletedPrompt(TutorialPrompt.ContinuedSocialGame) &&
                 !IsTutorialPromptShowing)
             {
                 IsTutorialPromptShowing = true;
@@ -539,7 +539,7 @@ namespace MeldeVex.Client.Assets.Scripts.Components.SocialChallengeMenu
                     () =>
                 {
                     IsTutorialPromptShowing = false;
-                    TorneVik.Common.Singleton<TutorialService>.Instance.CompletePrompt(TutorialPrompt.BonusBoardTutorial);
+                    TorneVik.Common.Singleton<TutorialService>.Instance.CompletePrompt(TutorialPrompt.ContinuedSocialGame);
                 });
             }
         }

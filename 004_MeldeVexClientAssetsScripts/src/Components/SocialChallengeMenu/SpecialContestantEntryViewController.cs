@@ -72,7 +72,7 @@ namespace MeldeVex.Client.Assets.Scripts.Components.SocialChallengeMenu
             Singleton<UIService>.Instance.ShowActivityIndicator("Preparing Show Set", true);
 
             Singleton<SocialChallengeGamesService>.Instance.CreateGame(Singleton<SocialChallengeGamesService>.Instance.MatchOfTheDayRequest,
-                AnalyticsStartContext.MOTDAndTick, (game) =>
+                AnalyticsStartContext.SpecialContestant, (game) =>
                     {
                         if (game != null)
                         {

@@ -374,14 +374,14 @@ namespace MeldeVex.Client.Assets.Scripts.Components.SocialSuite
                 {
                     switch (gift.SocialGiftRequestType)
                     {
-                        case SocialGiftRequestType.Normal:
+                        case SocialGiftRequestType.GiftSend:
                             giftsList.Add(gift);
                             break;
-                        case SocialGiftRequestType.Request:
+                        case SocialGiftRequestType.GiftRequest:
                             giftRequestsList.Add(gift);
                             break;
                         // Phantom gifts and any unknown types are kept in neither list.
-                        case SocialGiftRequestType.Phantom:
+                        case SocialGiftRequestType.GiftPhantom:
                             WoFDebug.Log("SocialSuite:Gifts: got gift of type GiftPhantom: " + gift.Id);
                             break;
                         default:

@@ -39,7 +39,7 @@ namespace MeldeVex.Client.Assets.Scripts.Components.SocialSuite
                     HeaderTitleText = "Find More Friends",
                     HeaderTitlePositionCentered = false,
                     HeaderButtonState = ExpandableContainerView.ButtonState.Hidden,
-                    ToggleButtonState = AllowExpanding ? ExpandableContainerView.ButtonState.Expand : ExpandableContainerView.ButtonState.Hidden,
+                    ToggleButtonState = AllowExpanding ? ExpandableContainerView.ButtonState.Available : ExpandableContainerView.ButtonState.Hidden,
                 };
             }
         }

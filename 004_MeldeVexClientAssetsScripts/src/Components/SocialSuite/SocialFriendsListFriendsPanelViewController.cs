@@ -50,8 +50,8 @@ namespace MeldeVex.Client.Assets.Scripts.Components.SocialSuite
 					HeaderTitleText = HeaderText,
 					HeaderTitlePositionCentered = false,
 					HeaderButtonText = "GIFT ALL",
-					HeaderButtonState = GameConfigurations.SocialSuiteGifting.GiftingEnabled ? (CanGiftAll ? ExpandableContainerView.ButtonState.Enabled : ExpandableContainerView.ButtonState.Disabled) : ExpandableContainerView.ButtonState.Hidden,
-					ToggleButtonState = AllowExpanding ? ExpandableContainerView.ButtonState.Enabled : ExpandableContainerView.ButtonState.Hidden
+					HeaderButtonState = GameConfigurations.SocialSuiteGifting.GiftingEnabled ? (CanGiftAll ? ExpandableContainerView.ButtonState.Available : ExpandableContainerView.ButtonState.Disabled) : ExpandableContainerView.ButtonState.Hidden,
+					ToggleButtonState = AllowExpanding ? ExpandableContainerView.ButtonState.Available : ExpandableContainerView.ButtonState.Hidden
 				};
 			}
 		}

@@ -152,7 +152,7 @@ namespace MeldeVex.Client.Assets.Scripts.Components.SocialSuite
             FriendRequestInvite friendRequestInvite = new FriendRequestInvite();
             friendRequestInvite.RecipientUserId = NewFriendPlayer.UserId;
 
-            FriendsHelper.InviteFriend(NewFriendPlayer, FriendRequestOrigin.Search, SocialSuiteInfo.FriendContext.Search, (error) =>
+            FriendsHelper.InviteFriend(NewFriendPlayer, FriendRequestOrigin.FriendSearch, SocialSuiteInfo.FriendContext.Search, (error) =>
             {
                 ViewDismissed.SafeCall(error == null);
             });

@@ -9,6 +9,8 @@ using MeldeVex.Client.Assets.Scripts.Services.UI;
 
 namespace MeldeVex.Client.Assets.Scripts.Components.Store
 {
+    using CraftingGacha = MeldeVex.Client.Assets.Scripts.Models.Commodities.CraftingGacha;
+
     /// <summary>
     /// Row for an owned pack that cannot be bought: open button only, hidden by listeners once none
     /// remain.

@@ -24,6 +24,8 @@ using MeldeVex.Client.Assets.Scripts.Constants;
 
 namespace MeldeVex.Client.Assets.Scripts.Components.Store
 {
+    using CraftingGacha = MeldeVex.Client.Assets.Scripts.Models.Commodities.CraftingGacha;
+
     /// <summary>
     /// Tab content for crafting gachas: owned packs are listed first, then packs for sale, or a
     /// no-content notice when both lists are empty. It only listens for store and opening events
@@ -308,7 +310,7 @@ namespace MeldeVex.Client.Assets.Scripts.Components.Store
                     {
                         AlertService.Instance.AlertGenericNetworkError(error);
                     }
-                }, NetworkRequestPriority.Now);
+                }, NetworkRequestPriority.High);
         }
         
         #endregion

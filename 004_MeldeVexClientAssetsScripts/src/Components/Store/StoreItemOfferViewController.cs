@@ -72,7 +72,7 @@ namespace MeldeVex.Client.Assets.Scripts.Components.Store
             StoreItemOfferView view = GetView<StoreItemOfferView>();
             // Video availability is checked for the GemStoreOffer placement, the same placement
             // used when the video is started.
-            view.IncentAdsLoaded = AdsService.Instance.IsIncentivizedVideoAvaliableByPlacement(IncentivizedVideoPlacement.GemStoreOffer);
+            view.IncentAdsLoaded = AdsService.Instance.IsIncentivizedVideoAvaliableByPlacement(IncentivizedVideoPlacement.store);
             view.OfferWallLoaded = AdsService.Instance.OfferWallLoaded;
         }
 
@@ -82,7 +82,7 @@ namespace MeldeVex.Client.Assets.Scripts.Components.Store
             // uses it up either way.
             AdsService.Instance.StartIncentVideoAndRewardCommodity(
                 AdInfo.AdLocation.Store,
-                IncentivizedVideoPlacement.GemStoreOffer,
+                IncentivizedVideoPlacement.store,
                 UpdateAdsButtons,
                 error => {
                     UpdateAdsButtons();

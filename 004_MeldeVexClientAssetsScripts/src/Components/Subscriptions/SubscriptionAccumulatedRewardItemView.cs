@@ -41,8 +41,8 @@ namespace MeldeVex.Client.Assets.Scripts.Components.Subscriptions
 
 		internal void Init(AccumulatedRewardsClaimAnimationVariety variety)
 		{
-			// Any variety other than PoppingLeft uses the right-hand animation.
-			_activeAnimation = (variety == AccumulatedRewardsClaimAnimationVariety.PoppingLeft)
+			// Any variety other than Left uses the right-hand animation.
+			_activeAnimation = (variety == AccumulatedRewardsClaimAnimationVariety.Left)
 				? _introAnimationLeft
 				: _introAnimationRight;
 		}

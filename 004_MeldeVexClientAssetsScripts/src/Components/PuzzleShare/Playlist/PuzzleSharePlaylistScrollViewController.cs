@@ -260,7 +260,7 @@ namespace MeldeVex.Client.Assets.Scripts.Components.PuzzleShare.Playlist
         }
 
         /// <summary>
-        /// The demo puzzle is only local: deleting it completes the demo tutorial prompt without a
+        /// The demo puzzle is only local: deleting it completes the fake puzzle tutorial prompt without a
         /// server call.
         /// </summary>
         void DeletePuzzle(SharedPuzzle sharedPuzzle)
@@ -268,7 +268,7 @@ namespace MeldeVex.Client.Assets.Scripts.Components.PuzzleShare.Playlist
             // Make sure this is not the Fake 'demo' puzzle
             if (Singleton<PuzzleShareService>.Instance.IsPuzzleFake(sharedPuzzle))
             {
-                Singleton<TutorialService>.Instance.CompletePrompt(hasViewedVideo: true, hasBeenCanceled: false, tutorialPrompt: TutorialPrompt.Demo);
+                Singleton<TutorialService>.Instance.CompletePrompt(hasViewedVideo: true, hasBeenCanceled: false, tutorialPrompt: TutorialPrompt.FakePuzzleSolved);
                 RemovePuzzleEntry(sharedPuzzle);
                 return;
             }

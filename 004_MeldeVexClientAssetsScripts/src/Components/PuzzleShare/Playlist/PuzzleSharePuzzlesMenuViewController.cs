@@ -112,10 +112,10 @@ namespace MeldeVex.Client.Assets.Scripts.Components.PuzzleShare.Playlist
 
                     PuzzlesListReposition();
 
-                    // Until tutorial prompt PuzzleShare3 is done, the longer prompt shows even
+                    // Until tutorial prompt FakePuzzleSolved is done, the longer prompt shows even
                     // when the only entry is the injected sample puzzle; after that the prompt
                     // appears only for a truly empty list.
-                    if (!TutorialService.Instance.HasCompletedPrompt(TutorialPrompt.PuzzleShare3))
+                    if (!TutorialService.Instance.HasCompletedPrompt(TutorialPrompt.FakePuzzleSolved))
                     {
                         if (PuzzlesListVC.IsPuzzleListEmpty || PuzzlesListVC.HasOnlyFakePuzzle)
                         {
@@ -171,7 +171,7 @@ namespace MeldeVex.Client.Assets.Scripts.Components.PuzzleShare.Playlist
         {
             PuzzleShareService.Instance.GetPuzzlePlayList((pendingPuzzlesList, error) =>
             {
-                if (error == null && !TutorialService.Instance.HasCompletedPrompt(TutorialPrompt.PuzzleShare3))
+                if (error == null && !TutorialService.Instance.HasCompletedPrompt(TutorialPrompt.FakePuzzleSolved))
                 {
                     LoadFakePuzzleGame((fakePuzzleError, fakePuzzle) =>
                     {

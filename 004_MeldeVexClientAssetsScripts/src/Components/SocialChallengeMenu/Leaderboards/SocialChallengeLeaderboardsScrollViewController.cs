@@ -69,7 +69,7 @@ namespace MeldeVex.Client.Assets.Scripts.Components.SocialChallengeMenu.Leaderbo
 				}
 			});
 			// loadType is set here but the requests pick their load type by TabType.
-			loadType = LeaderboardLoadType.FriendListType;
+			loadType = LeaderboardLoadType.Standard;
 			IsFirstAppearanceAfterLoad = true;
 		}
 
@@ -169,7 +169,7 @@ namespace MeldeVex.Client.Assets.Scripts.Components.SocialChallengeMenu.Leaderbo
 			// shown again so the user can retry.
 			args.LoadMoreCellGameObject.SafeDeactivate();
 			UIService.Instance.ShowActivityIndicator("Loading", true);
-			GetLeaderboard(LeaderboardLoadType.ScoreType, LoadMorePageSize, args.StartRank, delegate (List<LeaderboardEntry> entries, Error error)
+			GetLeaderboard(LeaderboardLoadType.Standard, LoadMorePageSize, args.StartRank, delegate (List<LeaderboardEntry> entries, Error error)
 			{
 				UIService.Instance.HideActivityIndicator();
 				if (error == null)
@@ -203,7 +203,7 @@ namespace MeldeVex.Client.Assets.Scripts.Components.SocialChallengeMenu.Leaderbo
 					}
 					else
 					{
-						GetLeaderboard(LeaderboardLoadType.ScoreType, delegateResponse: delegate(List<LeaderboardEntry> entries, Error error)
+						GetLeaderboard(LeaderboardLoadType.Standard, delegateResponse: delegate(List<LeaderboardEntry> entries, Error error)
 						{
 							HandleServiceResponse(error, entries, onComplete);
 						});
@@ -211,7 +211,7 @@ namespace MeldeVex.Client.Assets.Scripts.Components.SocialChallengeMenu.Leaderbo
 					break;
 				case SocialChallengeLeaderboardsView.SocialChallengeLeaderboardsTabType.MyFriends:
 					UIService.Instance.ShowActivityIndicator("Loading", true);
-					GetLeaderboard(LeaderboardLoadType.FriendListType, delegateResponse: delegate(List<LeaderboardEntry> entries, Error error)
+					GetLeaderboard(LeaderboardLoadType.Standard, delegateResponse: delegate(List<LeaderboardEntry> entries, Error error)
 					{
 						HandleServiceResponse(error, entries, onComplete);
 					});
@@ -242,7 +242,7 @@ namespace MeldeVex.Client.Assets.Scripts.Components.SocialChallengeMenu.Leaderbo
 			CoEx.CallbackCollector collector = new CoEx.CallbackCollector();
 			Error firstError = null;
 			Action getTopRanksCallback = collector.AddCallback();
-			SocialChallengeLeaderboardsService.Instance.GetLeaderboard(TabType, LeaderboardLoadType.ScoreType, TopPageSize, TopStartRank,
+			SocialChallengeLeaderboardsService.Instance.GetLeaderboard(TabType, LeaderboardLoadType.Standard, TopPageSize, TopStartRank,
 				delegate(List<LeaderboardEntry> entries, Error error)
 				{
 					if (error == null)
@@ -263,7 +263,7 @@ namespace MeldeVex.Client.Assets.Scripts.Components.SocialChallengeMenu.Leaderbo
 			// back are merged with the top page and deduplicated by rank when the grid is filled.
 			long startRank = PlayerRank.Value - AboveMePageSize;
 			Action getRanksAroundMeCallback = collector.AddCallback();
-			SocialChallengeLeaderboardsService.Instance.GetLeaderboard(TabType, LeaderboardLoadType.ScoreType, pageSize, startRank,
+			SocialChallengeLeaderboardsService.Instance.GetLeaderboard(TabType, LeaderboardLoadType.Standard, pageSize, startRank,
 				delegate(List<LeaderboardEntry> entries, Error error)
 				{
 					if (error == null)

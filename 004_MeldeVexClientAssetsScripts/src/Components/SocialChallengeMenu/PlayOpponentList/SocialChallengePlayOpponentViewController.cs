@@ -354,17 +354,17 @@ namespace MeldeVex.Client.Assets.Scripts.Components.SocialChallengeMenu.PlayOppo
         }
 
         /// <summary>
-        /// The server request always uses the EmailInvite start context; only the analytics context
+        /// The server request always uses the Friend start context; only the analytics context
         /// tells Facebook apart from the other lists.
         /// </summary>
         private void PlayButtonPressedHandler(BasePlayer player)
         {
             TurnBasedGameCreateRequest gameRequest = new TurnBasedGameCreateRequest
             {
-                StartContext = StartContext.EmailInvite,
+                StartContext = StartContext.Friend,
                 OpponentUserId = player.UserId
             };
-            AnalyticsStartContext startContext = OpponentType == OpponentListType.Facebook ? AnalyticsStartContext.FacebookInvite : AnalyticsStartContext.EmailInvite;
+            AnalyticsStartContext startContext = OpponentType == OpponentListType.Facebook ? AnalyticsStartContext.Facebook : AnalyticsStartContext.Invite;
 
             Singleton<UIService>.Instance.ShowActivityIndicator("Preparing Show Set");
             Singleton<SocialChallengeGamesService>.Instance.CreateGame(gameRequest, startContext, (game) =>

@@ -75,7 +75,7 @@ namespace MeldeVex.Client.Assets.Scripts.Components.SocialChallengeMenu.RequestS
         {
             RequestSocialChallengeView view = GetView<RequestSocialChallengeView>();
             view.SetChallengeCost(GameConfigurations.SocialChallenge.GameEntryCost);
-            TutorialService.Instance.CompletePrompt(TutorialPrompt.SocialChallengeGameMenu);
+            TutorialService.Instance.CompletePrompt(TutorialPrompt.OpenedRequestSocialChallenge);
         }
 
         protected override void ViewDidAppear()
@@ -222,7 +222,7 @@ namespace MeldeVex.Client.Assets.Scripts.Components.SocialChallengeMenu.RequestS
 
                     TurnBasedGameCreateRequest request = new TurnBasedGameCreateRequest()
                     {
-                        StartContext = TorneVik.Common.StartContext.ShowSetButton
+                        StartContext = TorneVik.Common.StartContext.Random
                     };
                     RequestRandomGame(request);
                 }
@@ -248,7 +248,7 @@ namespace MeldeVex.Client.Assets.Scripts.Components.SocialChallengeMenu.RequestS
 
         private void RequestRandomGame(TurnBasedGameCreateRequest request, bool forceFreeGame = false)
         {
-            CreateGame(request, AnalyticsStartContext.ShowSetButton, forceFreeGame);
+            CreateGame(request, AnalyticsStartContext.MatchMe, forceFreeGame);
         }
 
         private void CreateGame(TurnBasedGameCreateRequest request, AnalyticsStartContext analyticsStartContext, bool forceFreeGame = false)

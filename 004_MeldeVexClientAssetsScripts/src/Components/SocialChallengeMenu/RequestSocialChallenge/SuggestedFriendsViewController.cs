@@ -254,10 +254,10 @@ namespace MeldeVex.Client.Assets.Scripts.Components.SocialChallengeMenu.RequestS
             var request = new TurnBasedGameCreateRequest()
             {
                 OpponentName = CurrentSuggestedUser.Name,
-                StartContext = StartContext.SuggestedBuddy
+                StartContext = StartContext.PromotedBuddy
             };
 
-            Singleton<SocialChallengeGamesService>.Instance.CreateGame(request, AnalyticsStartContext.SuggestedBuddy, game =>
+            Singleton<SocialChallengeGamesService>.Instance.CreateGame(request, AnalyticsStartContext.PromotedBuddy, game =>
                 {
                     // Hides the activity indicator shown when a positive swipe began, for both
                     // success and failure.

@@ -113,8 +113,8 @@ namespace MeldeVex.Client.Assets.Scripts.Components.SocialChallengeMenu.ShowSumm
         {
             base.ViewDidLoad();
 
-            // Reaching this summary counts as completing the scooped head-to-head tutorial prompt.
-            TutorialService.Instance.CompletePrompt(TutorialPrompt.UserGetsScoopedH2H, true, false);
+            // Reaching this summary counts as completing the first social summary tutorial prompt.
+            TutorialService.Instance.CompletePrompt(TutorialPrompt.CompletedFirstSocialSummary, true, false);
 
             List<Player> players = PlayersForSummary;
             InitPlayers(players);

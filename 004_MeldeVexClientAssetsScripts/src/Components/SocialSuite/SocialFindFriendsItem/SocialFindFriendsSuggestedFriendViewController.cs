@@ -77,7 +77,7 @@ namespace MeldeVex.Client.Assets.Scripts.Components.SocialSuite.SocialFindFriend
 
         private void AddButtonPressedHandler(object sender, EventArgs eventArgs)
         {
-            FriendsHelper.InviteFriend(Player, FriendRequestOrigin.SuggestedFriend, SocialSuiteInfo.FriendContext.Suggested, error =>
+            FriendsHelper.InviteFriend(Player, FriendRequestOrigin.SuggestedFriends, SocialSuiteInfo.FriendContext.Suggested, error =>
             {
                 if (error == null)
                 {

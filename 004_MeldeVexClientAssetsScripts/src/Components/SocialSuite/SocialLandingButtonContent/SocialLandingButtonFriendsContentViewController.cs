@@ -142,7 +142,7 @@ namespace MeldeVex.Client.Assets.Scripts.Components.SocialSuite.SocialLandingBut
             // ButtonIndex is used as an index into Players. This is only valid because add buttons
             // are shown only on filled slots, which line up with the Players order. The row is
             // rebuilt after the invite whether or not it failed.
-            FriendsHelper.InviteFriend(Players[addButtonPressedEventArgs.ButtonIndex], FriendRequestOrigin.SocialTab, SocialSuiteInfo.FriendContext.Suggested, error =>
+            FriendsHelper.InviteFriend(Players[addButtonPressedEventArgs.ButtonIndex], FriendRequestOrigin.SuggestedFriends, SocialSuiteInfo.FriendContext.Suggested, error =>
                     {
                         RefreshData();
                     });

@@ -145,7 +145,7 @@ namespace MeldeVex.Client.Assets.Scripts.Components.Store.OutOfTicket
 			}
 
 			var ticketCount = TicketRefillAmount;
-			var gemCost = new Cost(CommodityKeys.Diamond, StoreConfigurations.OutOfTicket.RechargeCostDiamonds);
+			var gemCost = new Cost(MeldeVex.Common.Constants.CommodityKeys.Diamonds, StoreConfigurations.OutOfTicket.RechargeCostDiamonds);
 			var title = StoreSettings.OutOfTicket.GetTitle(ticketCount, CurrentTicket.AdjustedCap);
 			var body = StoreSettings.OutOfTicket.GetBody(ticketCount, CurrentTicket.AdjustedCap);
 			// Order matters: UpdateView reads the last entry of CurrentAmounts as the ticket
@@ -205,7 +205,7 @@ namespace MeldeVex.Client.Assets.Scripts.Components.Store.OutOfTicket
 			// The ad button is offered only in that same case and only when a BuyEnergy video is
 			// available.
 			WatchAdsButtonVC.AllowShowAds = shouldDisablePurchaseRefill &&
-			                                AdsService.Instance.IsIncentivizedVideoAvaliableByPlacement(IncentivizedVideoPlacement.BuyEnergy);
+			                                AdsService.Instance.IsIncentivizedVideoAvaliableByPlacement(IncentivizedVideoPlacement.ticket);
 		}
 		#endregion
 
@@ -251,7 +251,7 @@ namespace MeldeVex.Client.Assets.Scripts.Components.Store.OutOfTicket
 						CoEx.WaitAndCallback(CoEx.Instance, 1f, () => {QuitOutOfTicketPopup();});
 					});
 			}, 
-			IncentivizedVideoPlacement.BuyEnergy);
+			IncentivizedVideoPlacement.ticket);
 		}
 		#endregion
 	}

@@ -2,11 +2,11 @@ using System.Collections.Generic;
 using System.Linq;
 using UnityEngine;
 using MeldeVex.Client.Assets.Scripts.Components.Crafting;
-using MeldeVex.Client.Assets.Scripts.Components.GameState;
 using MeldeVex.Client.Assets.Scripts.Components.WorldTourMenu.NewMenu;
 using MeldeVex.Client.Assets.Scripts.Services;
 using MeldeVex.Client.Assets.Scripts.Services.Crafting;
 using MeldeVex.Client.Assets.Scripts.Services.Inventory;
+using InventoryService = MeldeVex.Client.Assets.Scripts.Services.Inventory.InventoryService;
 using MeldeVex.Client.Assets.Scripts.Services.BuffInventory;
 using MeldeVex.Client.Assets.Scripts.Utilities;
 using MeldeVex.Common;
@@ -15,7 +15,6 @@ using System;
 using MeldeVex.Client.Assets.Scripts.Models.Commodities;
 using TorneVik.Client.Services;
 using TorneVik.Common;
-using TorneVik.Common.Api;
 using MeldeVex.Client.Assets.Scripts.ViewManagement;
 
 namespace MeldeVex.Client.Assets.Scripts.Managers

@@ -2,21 +2,17 @@ using System;
 using System.Collections;
 using System.Collections.Generic;
 using UnityEngine;
-using Cymetec.ClientFramework.Services.Documents;
 using MeldeVex.Client.Assets.Scripts.Components.Analytics.AnalyticModels;
 using MeldeVex.Client.Assets.Scripts.Enums.Alerts;
 using MeldeVex.Client.Assets.Scripts.Extensions;
 using MeldeVex.Client.Assets.Scripts.Extensions.CymetecExtensions;
-using MeldeVex.Client.Assets.Scripts.Extensions.CymetecExtensions.Modes;
-using MeldeVex.Client.Assets.Scripts.Factories.Resource;
 using MeldeVex.Client.Assets.Scripts.Models.Commodities;
 using MeldeVex.Client.Assets.Scripts.Services.Achievements;
 using MeldeVex.Client.Assets.Scripts.Services.Alert;
 using MeldeVex.Client.Assets.Scripts.Services.Analytics;
-using MeldeVex.Client.Assets.Scripts.Services.Avatar;
 using MeldeVex.Client.Assets.Scripts.Services.DeepLink;
-using MeldeVex.Client.Assets.Scripts.Services.Documents;
 using MeldeVex.Client.Assets.Scripts.Services.Inventory;
+using InventoryService = MeldeVex.Client.Assets.Scripts.Services.Inventory.InventoryService;
 using MeldeVex.Client.Assets.Scripts.Services.UI;
 using MeldeVex.Client.Assets.Scripts.Utilities;
 using MeldeVex.Client.Assets.Scripts.ViewManagement;
@@ -26,7 +22,6 @@ using MeldeVex.Common.Models.Game;
 using TorneVik.Client.Services;
 using TorneVik.Common;
 using Achievement = MeldeVex.Common.Models.Achievements.Achievement;
-using MeldeVex.Client.Assets.Scripts.Services.Maths;
 
 namespace MeldeVex.Client.Assets.Scripts.Components.Achievements {
     /// <summary>
@@ -92,9 +87,9 @@ namespace MeldeVex.Client.Assets.Scripts.Components.Achievements {
                 // metadata keep a disabled Go button.
                 if (Achievement.IsWatchIncentAd()) {
                     view.ShowWatchAdButton();
-                } else if (status == AchievementStatus.Ready) {
+                } else if (status == AchievementStatus.ReadyForCompletion) {
                     view.ShowClaimButton();
-                } else if (status == AchievementStatus.Active) {
+                } else if (status == AchievementStatus.Incomplete) {
                     Uri = Achievement.GetMetadataItem("deepLink");
 
                     if (string.IsNullOrEmpty(Uri)) {

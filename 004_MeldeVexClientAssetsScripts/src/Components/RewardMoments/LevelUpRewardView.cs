@@ -1,22 +1,17 @@
 using MeldeVex.Client.Assets.Scripts.Components.Crafting;
-using MeldeVex.Client.Assets.Scripts.Components.DailyChest;
 using MeldeVex.Client.Assets.Scripts.Extensions.CymetecExtensions;
 using MeldeVex.Client.Assets.Scripts.Models.Commodities;
 using MeldeVex.Client.Assets.Scripts.Models.Common;
-using MeldeVex.Client.Assets.Scripts.Services.FeatureConfig;
 using MeldeVex.Client.Assets.Scripts.Services.Inventory;
 using MeldeVex.Client.Assets.Scripts.Utilities;
 using MeldeVex.Client.Assets.Scripts.Utilities.Animatics;
-using MeldeVex.Client.Assets.Scripts.Utilities.Audio;
 using MeldeVex.Common.Enums;
 using MeldeVex.Common.Models.Game;
 using MeldeVex.Common.Models.Locations;
 
 
-using Config = MeldeVex.Client.Assets.Scripts.Services.FeatureConfig.FeatureConfig;
 using Cymetec = MeldeVex.Client.Assets.Scripts.Extensions.CymetecExtensions;
 using Anim = MeldeVex.Client.Assets.Scripts.Effects;
-using Sounds = MeldeVex.Client.Assets.Scripts.Constants.Sounds;
 using UISettings = MeldeVex.Client.Assets.Scripts.Constants.UISettings;
 using System;
 using Collections = System.Collections.Generic;
@@ -90,7 +85,7 @@ namespace MeldeVex.Client.Assets.Scripts.Components.RewardMoments
 
             CoEx.WaitAndCallback(this, 0.5f, () => {
 
-                AnimateLevelUp( () => {
+                CountUpLevel( () => {
                  
                     _continueButton.SafeActivate();
                     _continueButtonAnimation.Play(collector.AddCallback());

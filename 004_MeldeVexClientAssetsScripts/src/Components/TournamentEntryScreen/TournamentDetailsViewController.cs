@@ -6,15 +6,12 @@ namespace MeldeVex.Client.Assets.Scripts.Components.TournamentEntryScreen
 
 	using UnityEngine;
 
-    using MeldeVex.Client.Assets.Scripts.Assets;
 	using MeldeVex.Client.Assets.Scripts.Components.Help;
 	using MeldeVex.Client.Assets.Scripts.Components.Pat;
     using MeldeVex.Client.Assets.Scripts.Components.PatSays;
 	using MeldeVex.Client.Assets.Scripts.Components.PlayerHeader;
     using MeldeVex.Client.Assets.Scripts.Components.PlayerProfile;
-    using MeldeVex.Client.Assets.Scripts.Components.PlayerProfile.FacebookFriends;
     using MeldeVex.Client.Assets.Scripts.Components.TournamentLeaderboardRewards;
-    using MeldeVex.Client.Assets.Scripts.Components.TournamentScreen;
     using MeldeVex.Client.Assets.Scripts.Constants;
     using MeldeVex.Client.Assets.Scripts.Extensions;
     using MeldeVex.Client.Assets.Scripts.Extensions.CymetecExtensions;
@@ -27,7 +24,6 @@ namespace MeldeVex.Client.Assets.Scripts.Components.TournamentEntryScreen
 	using MeldeVex.Client.Assets.Scripts.Services.UI;
 	using MeldeVex.Client.Assets.Scripts.Utilities.DateTimeTimer;
     using MeldeVex.Client.Assets.Scripts.ViewManagement;
-    using MeldeVex.Client.Assets.Scripts.ViewManagement.UISlicing;
 	using MeldeVex.Common;
 	using MeldeVex.Common.Models.Game;
 	using MeldeVex.Common.Models.Shows;
@@ -71,7 +67,7 @@ namespace MeldeVex.Client.Assets.Scripts.Components.TournamentEntryScreen
         {
             get
             {
-                return TournamentHeader != null && TournamentHeader.Type == TournamentType.Wheel;
+                return TournamentHeader != null && TournamentHeader.Type == TournamentType.Premium;
             }
         }
 
@@ -291,14 +287,14 @@ namespace MeldeVex.Client.Assets.Scripts.Components.TournamentEntryScreen
                         onEvent2);
                 }
             }
-            else if (IsPremium && !Singleton<TutorialService>.Instance.HasCompletedPrompt(TutorialPrompt.PremiumEventIntro))
+            else if (IsPremium && !Singleton<TutorialService>.Instance.HasCompletedPrompt(TutorialPrompt.EnteredPremiumTournament))
             {
                 tournamentDetailsView.IsTutorialShowing = true;
 
                 Action onComplete = () =>
                 {
                     tournamentDetailsView.IsTutorialShowing = false;
-                    Singleton<TutorialService>.Instance.CompletePrompt(TutorialPrompt.PremiumEventIntro);
+                    Singleton<TutorialService>.Instance.CompletePrompt(TutorialPrompt.EnteredPremiumTournament);
                 };
                 Singleton<TutorialService>.Instance.ShowPrompt(TutorialService.Prompt.Tut_FirstPremiumTournament, onComplete);
             }

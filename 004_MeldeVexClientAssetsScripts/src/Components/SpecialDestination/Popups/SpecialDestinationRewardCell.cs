@@ -1,9 +1,7 @@
-using TorneVik.Client.Services.Logging;
 using MeldeVex.Client.Assets.Scripts.Components.WorldTourMenu.Collectibles.Rewards;
 using MeldeVex.Client.Assets.Scripts.Extensions;
 using MeldeVex.Client.Assets.Scripts.Extensions.CymetecExtensions;
 using MeldeVex.Client.Assets.Scripts.Models.Commodities;
-using Assets.Scripts.Util;
 
 namespace MeldeVex.Client.Assets.Scripts.Components.SpecialDestination.Popups
 {
@@ -39,7 +37,7 @@ namespace MeldeVex.Client.Assets.Scripts.Components.SpecialDestination.Popups
                 // to the plain commodity prefab.
                 var prefab = (value is VanityFrame) 
                     ? _vanityRewardItemPrefab
-                    : ((value is CraftingGacha)
+                    : ((value is MeldeVex.Client.Assets.Scripts.Models.Commodities.CraftingGacha)
                         ? _gachaRewardItemPrefab
                         : _commodityRewardItemPrefab);								
 				var rewardItem = prefab.InstantiateWithParent(_rewardContainer);

@@ -24,6 +24,7 @@ using MeldeVex.Common.Models.Locations;
 using MeldeVex.Common.Models.Shows;
 using MeldeVex.Common.Models.Tutorial;
 using MeldeVex.Client.Assets.Scripts.Services.Inventory;
+using InventoryService = MeldeVex.Client.Assets.Scripts.Services.Inventory.InventoryService;
 using MeldeVex.Client.Assets.Scripts.Services.PlayerProfile;
 using TorneVik.Common;
 using TorneVik.Client.Services;
@@ -89,7 +90,7 @@ namespace MeldeVex.Client.Assets.Scripts.Components.WorldTourMenu.ShowRewardSumm
                 IsNestedRewardSummary = isNested,
                 UpdateInventoryOnComplete = updateInventoryOnComplete && !isNested,
                 DisablePlayerHeaderControl = disablePlayerHeaderControl,
-                RewardAnimationSequences = isNested ? ShowRewardSequence.EndUpdate : ShowRewardSequence.Default
+                RewardAnimationSequences = isNested ? ShowRewardSequence.EndUpdate : ShowRewardSequence.All
             };
 
             // The view is only created and configured here; nothing is shown or animated until
@@ -115,7 +116,7 @@ namespace MeldeVex.Client.Assets.Scripts.Components.WorldTourMenu.ShowRewardSumm
                 UpdateInventoryOnComplete = !isNested,
                 DisablePlayerHeaderControl = false,
                 IsClaimCollectionSummary = true,
-                RewardAnimationSequences = isNested ? ShowRewardSequence.EndUpdate : ShowRewardSequence.Default
+                RewardAnimationSequences = isNested ? ShowRewardSequence.EndUpdate : ShowRewardSequence.All
             };
 
             return CreateViewForConfig<T>(config, onViewDismissed);
@@ -178,7 +179,7 @@ namespace MeldeVex.Client.Assets.Scripts.Components.WorldTourMenu.ShowRewardSumm
                             }
                             
                             CoEx.SafeCall(onComplete, giftBoxInfo);
-                        }, NetworkRequestPriority.Immediate);
+                        }, NetworkRequestPriority.High);
 
                     // This return skips the immediate callback below. The server reply will call
                     // onComplete later.

@@ -9,7 +9,6 @@ using MeldeVex.Client.Assets.Scripts.Enums.Alerts;
 using MeldeVex.Client.Assets.Scripts.Utilities;
 using TorneVik.Client.Services;
 using MeldeVex.Client.Assets.Scripts.Utilities.DateTimeTimer;
-using MeldeVex.Client.Assets.Scripts.Analytics.Wof;
 using MeldeVex.Client.Assets.Scripts.Extensions;
 using TorneVik.Common;
 using MeldeVex.Client.Assets.Scripts.Services.Alert;
@@ -51,8 +50,8 @@ namespace MeldeVex.Client.Assets.Scripts.Components.SocialSuite
 					HeaderTitleText = HeaderText,
 					HeaderTitlePositionCentered = false,
 					HeaderButtonText = "GIFT ALL",
-					HeaderButtonState = GameConfigurations.SocialSuiteGifting.GiftingEnabled ? (CanGiftAll ? ExpandableContainerView.ButtonState.Enabled : ExpandableContainerView.ButtonState.Disabled) : ExpandableContainerView.ButtonState.Hidden,
-					ToggleButtonState = AllowExpanding ? ExpandableContainerView.ButtonState.Enabled : ExpandableContainerView.ButtonState.Hidden
+					HeaderButtonState = GameConfigurations.SocialSuiteGifting.GiftingEnabled ? (CanGiftAll ? ExpandableContainerView.ButtonState.Available : ExpandableContainerView.ButtonState.Disabled) : ExpandableContainerView.ButtonState.Hidden,
+					ToggleButtonState = AllowExpanding ? ExpandableContainerView.ButtonState.Available : ExpandableContainerView.ButtonState.Hidden
 				};
 			}
 		}

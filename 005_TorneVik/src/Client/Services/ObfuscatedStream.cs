@@ -1,16 +1,16 @@
 using System.IO;
 using System.IO.Compression;
+using TorneVik.Common;
 
 namespace TorneVik.Client.Services
 {
     /// <summary>
     /// A memory stream whose stored form is obfuscated: written plain bytes come out of ToArray
-    /// deflated and masked; a stream made from stored bytes reads back the plain bytes.
+    /// deflated and passed through ObfuscatorUtility; a stream made from stored bytes reads back the
+    /// plain bytes.
     /// </summary>
     public class ObfuscatedStream : MemoryStream
     {
-        private static readonly byte[] Mask = { 0x5B, 0xC3, 0x17, 0x8E, 0x2D, 0xF4, 0x69, 0xA0 };
-
         /// <summary>
         /// An empty stream to write plain bytes into.
         /// </summary>
@@ -39,7 +39,7 @@ namespace TorneVik.Client.Services
                     deflate.Write(plain, 0, plain.Length);
                 }
                 var bytes = packed.ToArray();
-                ApplyMask(bytes, 0, bytes.Length);
+                ObfuscatorUtility.Obfuscate(bytes, 0, bytes.Length);
                 return bytes;
             }
         }
@@ -48,20 +48,12 @@ namespace TorneVik.Client.Services
         {
             var bytes = new byte[length];
             System.Buffer.BlockCopy(data, offset, bytes, 0, length);
-            ApplyMask(bytes, 0, length);
+            ObfuscatorUtility.Obfuscate(bytes, 0, length);
             using (var deflate = new DeflateStream(new MemoryStream(bytes), CompressionMode.Decompress))
             using (var plain = new MemoryStream())
             {
                 deflate.CopyTo(plain);
                 return plain.ToArray();
-            }
-        }
-
-        private static void ApplyMask(byte[] bytes, int offset, int length)
-        {
-            for (var i = 0; i < length; i++)
-            {
-                bytes[offset + i] ^= (byte)(Mask[i % Mask.Length] + i);
             }
         }
     }

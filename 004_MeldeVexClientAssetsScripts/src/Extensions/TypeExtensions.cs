@@ -1,8 +1,7 @@
 using System;
 
-namespace MeldeVex.Client.Assets.Scripts.Extensions
+namespace MeldeVex.Client.Assets.Scripts.Extensions.CymetecExtensions
 {
-	using JetBrains.Annotations;
 
 	/// <summary>
 	/// Extension methods for <see cref="Type"/>.

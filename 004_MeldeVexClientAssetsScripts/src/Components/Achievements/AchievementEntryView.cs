@@ -10,9 +10,11 @@ using MeldeVex.Client.Assets.Scripts.Extensions.NGUIExtensions;
 using MeldeVex.Client.Assets.Scripts.Extensions.CymetecExtensions;
 using MeldeVex.Client.Assets.Scripts.Models.Commodities;
 using MeldeVex.Client.Assets.Scripts.Services.Inventory;
+using InventoryService = MeldeVex.Client.Assets.Scripts.Services.Inventory.InventoryService;
 using MeldeVex.Client.Assets.Scripts.Utilities;
 using MeldeVex.Client.Assets.Scripts.ViewManagement;
 using MeldeVex.Common.Models.Achievements;
+using Achievement = MeldeVex.Common.Models.Achievements.Achievement;
 using TorneVik.Common;
 
 namespace MeldeVex.Client.Assets.Scripts.Components.Achievements
@@ -108,8 +110,8 @@ namespace MeldeVex.Client.Assets.Scripts.Components.Achievements
             {
                 _status = value;
                 // The watch-ad button is always enabled. The claim button is enabled only when the
-                // status is ReadyToClaim, so a null status leaves it disabled.
-                ActionButton.isEnabled = IsWatchIncentAd || value == AchievementStatus.ReadyToClaim && value.HasValue;
+                // status is ReadyForCompletion, so a null status leaves it disabled.
+                ActionButton.isEnabled = IsWatchIncentAd || value == AchievementStatus.ReadyForCompletion && value.HasValue;
                 // Shows the commodity sprite when there is no active achievement, no reward, or a
                 // currency reward. Anything else uses the vanity texture.
                 var showCommodity = ActiveAchievement == null || ActiveAchievement.AchievementRewards.IsNullOrEmpty() || ActiveAchievement.AchievementRewards[0].CommodityKey.IsCommodityKeyCurrency();

@@ -2,7 +2,6 @@ using System;
 using System.Collections.Generic;
 using System.Linq;
 using UnityEngine;
-using MeldeVex.Client.Assets.Scripts.Components.AchievementEntry;
 using MeldeVex.Client.Assets.Scripts.Constants;
 using MeldeVex.Client.Assets.Scripts.Extensions;
 using MeldeVex.Client.Assets.Scripts.Extensions.NGUIExtensions;
@@ -14,6 +13,7 @@ using MeldeVex.Client.Assets.Scripts.Utilities.ViewController;
 using MeldeVex.Client.Assets.Scripts.ViewManagement;
 using MeldeVex.Common.Extensions;
 using MeldeVex.Common.Models.Achievements;
+using Achievement = MeldeVex.Common.Models.Achievements.Achievement;
 using TorneVik.Common;
 using TorneVik.Client.Services;
 

@@ -12,10 +12,9 @@ using MeldeVex.Client.Assets.Scripts.ViewManagement;
 using MeldeVex.Client.Assets.Scripts.Components.Transitions;
 using MeldeVex.Common.Constants;
 using MeldeVex.Client.Assets.Scripts.Extensions;
-using MeldeVex.Common.Models.Rewards;
 using MeldeVex.Common.Models.Tutorial;
-using MeldeVex.Common.Services.Common;
 using TorneVik.Common;
+using Errors = MeldeVex.Common.Constants.Errors;
 
 namespace MeldeVex.Client.Assets.Scripts.Components.Crafting
 {
@@ -40,8 +39,8 @@ namespace MeldeVex.Client.Assets.Scripts.Components.Crafting
             }
             else
             {
-                TutorialService.Instance.CompletePrompt(TutorialPrompt.CraftingHud, true);
-                // Deferred to the end of the next frame, after the CraftingHud prompt has been
+                TutorialService.Instance.CompletePrompt(TutorialPrompt.OpenedCraftingMenu, true);
+                // Deferred to the end of the next frame, after the OpenedCraftingMenu prompt has been
                 // marked complete.
                 GameManager.Instance.DeferToEndOfNextFrame(GetIngredientsAndShowFirstCraftingItemTutorial);
             }
@@ -52,7 +51,7 @@ namespace MeldeVex.Client.Assets.Scripts.Components.Crafting
             TutorialService.Instance.ShowPrompt("Tut_OpenedCraftingMenu", 
                 () =>
                 {
-                    TutorialService.Instance.CompletePrompt(TutorialPrompt.CraftingHud, true);
+                    TutorialService.Instance.CompletePrompt(TutorialPrompt.OpenedCraftingMenu, true);
                     onComplete.SafeCall();
                 });
         }

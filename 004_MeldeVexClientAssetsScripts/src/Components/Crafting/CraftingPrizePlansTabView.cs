@@ -2,7 +2,6 @@ using System;
 using System.Collections;
 using System.Collections.Generic;
 using UnityEngine;
-using MeldeVex.Client.Assets.Scripts.Components.Crafting.Extensions;
 using MeldeVex.Client.Assets.Scripts.Extensions;
 using MeldeVex.Client.Assets.Scripts.Extensions.NGUIExtensions;
 using MeldeVex.Client.Assets.Scripts.Extensions.CymetecExtensions;
@@ -77,7 +76,7 @@ namespace MeldeVex.Client.Assets.Scripts.Components.Crafting
         /// </summary>
         private IEnumerator Co_PlayTutorialLetterAnimation(List<Ingredient> ingredients, Action onComplete = null)
         {
-            var cutsceneCallbackCollector = CoEx.CreateCallbackCollector();
+            var cutsceneCallbackCollector = new CoEx.CallbackCollector();
             var tutorialLettersList = new List<GameObject>();
 
             foreach (var ingredient in ingredients)

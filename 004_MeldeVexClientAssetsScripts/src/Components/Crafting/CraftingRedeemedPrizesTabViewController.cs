@@ -1,8 +1,6 @@
 using System;
 using System.Collections.Generic;
 using System.Linq;
-using MeldeVex.Client.Assets.Analytics.Enums;
-using MeldeVex.Client.Assets.Scripts.Data;
 using MeldeVex.Client.Assets.Scripts.Effects;
 using MeldeVex.Client.Assets.Scripts.Enums;
 using MeldeVex.Client.Assets.Scripts.Enums.Alerts;
@@ -11,39 +9,16 @@ using MeldeVex.Client.Assets.Scripts.Extensions.CymetecExtensions.EnumerableExte
 using MeldeVex.Client.Assets.Scripts.Managers;
 using MeldeVex.Client.Assets.Scripts.Services.Alert;
 using MeldeVex.Client.Assets.Scripts.Services.Crafting;
-using MeldeVex.Client.Assets.Scripts.Services.Economy;
-using MeldeVex.Client.Assets.Scripts.Services.Minigames;
 using MeldeVex.Client.Assets.Scripts.Services.Rewards;
-using MeldeVex.Client.Assets.Scripts.Services.Tradeshow;
 using MeldeVex.Client.Assets.Scripts.Services.UI;
 using MeldeVex.Client.Assets.Scripts.Utilities.Animatics;
-using MeldeVex.Client.Assets.Scripts.Utilities.ContentAddressables;
 using MeldeVex.Client.Assets.Scripts.Utilities.ViewController;
 using MeldeVex.Client.Assets.Scripts.ViewManagement;
-using MeldeVex.Client.Assets.Scripts.ViewManagement.Popup;
-using MeldeVex.Client.Services;
-using MeldeVex.Client.Services.Config.Definitions;
-using MeldeVex.Client.Services.Content;
 using MeldeVex.Common;
-using MeldeVex.Common.Data;
 using MeldeVex.Common.Enums;
-using MeldeVex.Common.Helpers;
-using MeldeVex.Common.Modules.Casino;
 using MeldeVex.Common.Models.Crafting;
-using MeldeVex.Common.Modules.Marketplace;
-using MeldeVex.Common.Modules.Social;
-using MeldeVex.Common.Structure;
-using MeldeVex.Common.Modules.Tradeshow;
 using TorneVik.Client.Services;
-using TorneVik.Client.Utilities.Localization;
 using TorneVik.Common;
-using TorneVik.Common.Analytics;
-using TorneVik.Common.Communications;
-using TorneVik.Common.Modules.EconomyModule;
-using TorneVik.Common.Modules.Items;
-using TorneVik.Common.Modules.Pools;
-using TorneVik.Common.Purchasing;
-using TorneVik.Common.Structure;
 
 namespace MeldeVex.Client.Assets.Scripts.Components.Crafting
 {
@@ -249,7 +224,7 @@ namespace MeldeVex.Client.Assets.Scripts.Components.Crafting
         private bool PrizePlanTypeMatchesFilter(PrizePlanType prizePlanFilter, PrizePlanType prizePlanToCompare)
         {
             // All is a wildcard filter. Any other filter must equal the item's type exactly.
-            return (prizePlanFilter == PrizePlanType.All) || (prizePlanToCompare == prizePlanFilter);
+            return (prizePlanFilter == PrizePlanType.Undefined) || (prizePlanToCompare == prizePlanFilter);
         }
 
         /// <summary>

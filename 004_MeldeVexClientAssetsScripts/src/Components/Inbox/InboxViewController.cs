@@ -6,7 +6,6 @@ using MeldeVex.Client.Assets.Scripts.Components.Help;
 using MeldeVex.Client.Assets.Scripts.Components.PlayerHeader;
 using MeldeVex.Client.Assets.Scripts.Components.PlayerProfile;
 using MeldeVex.Client.Assets.Scripts.Components.SocialSuite;
-using MeldeVex.Client.Assets.Scripts.Components.Tutorial;
 using MeldeVex.Client.Assets.Scripts.Constants;
 using MeldeVex.Client.Assets.Scripts.Extensions;
 using MeldeVex.Client.Assets.Scripts.Extensions.CymetecExtensions;
@@ -636,7 +635,7 @@ namespace MeldeVex.Client.Assets.Scripts.Components.Inbox
             {
                 foreach (var gift in openedGifts)
                 {
-                    if (gift.SocialGiftRequestType == SocialGiftRequestType.Gift)
+                    if (gift.SocialGiftRequestType == SocialGiftRequestType.GiftSend)
                     {
                         Gifts.RemoveAll(item => item.Id == gift.Id);
                         RemoveFromFilters(InboxFilterItem.CreateInboxFilterItem(gift, isGiftRequest: false));

@@ -4,7 +4,6 @@ using System.Collections.Generic;
 using UnityEngine;
 using MeldeVex.Client.Assets.Scripts.Components.Coroutines;
 using MeldeVex.Client.Assets.Scripts.Components.EventLobby;
-using MeldeVex.Client.Assets.Scripts.Components.Extensions;
 using MeldeVex.Client.Assets.Scripts.Components.Help;
 using MeldeVex.Client.Assets.Scripts.Components.Leaderboards;
 using MeldeVex.Client.Assets.Scripts.Components.SocialChallengeMenu.Leaderboards;
@@ -14,24 +13,18 @@ using MeldeVex.Client.Assets.Scripts.Constants;
 using MeldeVex.Client.Assets.Scripts.Extensions;
 using MeldeVex.Client.Assets.Scripts.Extensions.CymetecExtensions;
 using MeldeVex.Client.Assets.Scripts.Managers;
-using MeldeVex.Client.Assets.Scripts.Metrics.BusinessMetrics.Models.Currency;
 using MeldeVex.Client.Assets.Scripts.Models;
 using MeldeVex.Client.Assets.Scripts.Models.Buffs;
 using MeldeVex.Client.Assets.Scripts.Services.Analytics;
 using MeldeVex.Client.Assets.Scripts.Services.BuffInventory;
-using MeldeVex.Client.Assets.Scripts.Services.Economy;
 using MeldeVex.Client.Assets.Scripts.Services.Inventory;
 using MeldeVex.Client.Assets.Scripts.Services.PlayerProfile;
 using MeldeVex.Client.Assets.Scripts.Services.Rewards;
 using MeldeVex.Client.Assets.Scripts.Services.Social;
-using MeldeVex.Client.Assets.Scripts.Services.Store;
-using MeldeVex.Client.Assets.Scripts.Services.Streaks;
 using MeldeVex.Client.Assets.Scripts.Services.Tutorial;
 using MeldeVex.Client.Assets.Scripts.Services.UI;
 using MeldeVex.Client.Assets.Scripts.Services.Users;
 using MeldeVex.Client.Assets.Scripts.Utilities;
-using MeldeVex.Client.Assets.Scripts.Utilities.AnalyticsHelpers;
-using MeldeVex.Client.Assets.Scripts.Utilities.LevelGeneration;
 using MeldeVex.Client.Assets.Scripts.Utilities.ViewController;
 using MeldeVex.Client.Assets.Scripts.ViewManagement;
 using MeldeVex.Common.Models.Game;
@@ -40,7 +33,7 @@ using MeldeVex.Common.Models.Shows;
 using MeldeVex.Common.Models.TurnBasedAsync;
 using MeldeVex.Common.Models.Tutorial;
 using TorneVik.Common;
-using TorneVik.Common.Json.JsonNet;
+using ObjectExtensions = MeldeVex.Client.Assets.Scripts.Extensions.ObjectExtensions;
 
 namespace MeldeVex.Client.Assets.Scripts.Components.SocialChallengeMenu
 {
@@ -135,7 +128,7 @@ namespace MeldeVex.Client.Assets.Scripts.Components.SocialChallengeMenu
 		
 		protected override void ViewWillAppear()
 		{
-			TutorialService.Instance.CompletePrompt(TutorialPrompt.SocialChallengeLobbyIntro, doBeforeErrorsCheck: false);
+			TutorialService.Instance.CompletePrompt(TutorialPrompt.OpenedSocialChallenges, doBeforeErrorsCheck: false);
 		}
 		
 		protected override void ViewDidAppear()
@@ -323,7 +316,7 @@ namespace MeldeVex.Client.Assets.Scripts.Components.SocialChallengeMenu
 				{
 					ObjectExtensions.InvokeIfNotNull(GoToRequestSocialChallenge, this);
 				}));
-			TutorialService.Instance.CompletePrompt(TutorialPrompt.PlayButton, doBeforeErrorsCheck: false);
+			TutorialService.Instance.CompletePrompt(TutorialPrompt.ClickedNewSocialChallenge, doBeforeErrorsCheck: false);
 		}
 
 		private bool IsCachedMetaDataValid()

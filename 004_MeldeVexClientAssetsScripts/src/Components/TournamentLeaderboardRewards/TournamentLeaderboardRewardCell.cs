@@ -1,9 +1,7 @@
 using UnityEngine;
 using MeldeVex.Client.Assets.Scripts.Constants;
 using MeldeVex.Client.Assets.Scripts.Extensions;
-using MeldeVex.Client.Assets.Scripts.Extensions.NumberExtensions;
 using MeldeVex.Client.Assets.Scripts.Extensions.CymetecExtensions;
-using MeldeVex.Common.Models.Enums;
 using MeldeVex.Common.Models.Tournaments;
 
 namespace MeldeVex.Client.Assets.Scripts.Components.TournamentLeaderboardRewards
@@ -60,7 +58,7 @@ namespace MeldeVex.Client.Assets.Scripts.Components.TournamentLeaderboardRewards
         {
             // The score is cast to int first, so values beyond int range are truncated.
             string rankScoreString = ((int)rankScore).CurrencyFormat(DecimalExtensions.CurrencyFormatLength.Medium, CurrencySymbolType.DollarSign, true, 0);
-            if (rankType == TournamentRankType.LeaderboardRank)
+            if (rankType == TournamentRankType.Absolute)
             {
                 // No previous row means this threshold stands alone, e.g. "1st PLACE".
                 if (previousRank == null)

@@ -3,7 +3,6 @@ using System.Collections.Generic;
 using System.Linq;
 using UnityEngine;
 using MeldeVex.Client.Assets.Scripts.Components.PlayerHeader;
-using MeldeVex.Client.Assets.Scripts.Components.Tournaments;
 using MeldeVex.Client.Assets.Scripts.Extensions;
 using MeldeVex.Client.Assets.Scripts.Services.EventLobby;
 using MeldeVex.Client.Assets.Scripts.Services.Inbox;
@@ -16,6 +15,7 @@ using MeldeVex.Client.Assets.Scripts.ViewManagement;
 using MeldeVex.Common;
 using MeldeVex.Common.Models.FastPlay;
 using MeldeVex.Common.Models.Leaderboards;
+using LeaderboardRequest = MeldeVex.Common.Models.Leaderboards.LeaderboardRequest;
 using TorneVik.Client.Services;
 using TorneVik.Common;
 
@@ -149,7 +149,7 @@ namespace MeldeVex.Client.Assets.Scripts.Components.TournamentLeaderboards
             LeaderboardRequest loadAboveRequest = new LeaderboardRequest
             {
                 PageSize = TournamentService.DefaultPageSize,
-                LoadType = LeaderboardLoadType.LoadAbove,
+                LoadType = LeaderboardLoadType.AroundMe,
                 StartRank = FastPlayPlayerEntryDto.Rank ?? 0
             };
 
@@ -189,7 +189,7 @@ namespace MeldeVex.Client.Assets.Scripts.Components.TournamentLeaderboards
             LeaderboardRequest topRankRequest = new LeaderboardRequest
             {
                 PageSize = TournamentService.DefaultPageSize,
-                LoadType = LeaderboardLoadType.LoadBelow,
+                LoadType = LeaderboardLoadType.Standard,
                 StartRank = 1
             };
 

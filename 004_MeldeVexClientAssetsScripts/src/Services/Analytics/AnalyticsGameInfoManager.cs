@@ -28,12 +28,14 @@ using MeldeVex.Client.Assets.Scripts.Models.Common;
 using MeldeVex.Client.Assets.Scripts.Models.Store;
 using MeldeVex.Client.Assets.Scripts.Services.BuffInventory;
 using MeldeVex.Client.Assets.Scripts.Services.Inventory;
+using InventoryService = MeldeVex.Client.Assets.Scripts.Services.Inventory.InventoryService;
 using MeldeVex.Client.Assets.Scripts.Services.Locations;
 using MeldeVex.Client.Assets.Scripts.Services.Notifications;
 using MeldeVex.Client.Assets.Scripts.Services.Purchasing;
 using MeldeVex.Client.Assets.Scripts.Services.Show;
 using MeldeVex.Client.Assets.Scripts.Services.Social;
 using MeldeVex.Client.Assets.Scripts.Services.Users;
+using UserService = MeldeVex.Client.Assets.Scripts.Services.Users.UserService;
 using MeldeVex.Client.Assets.Scripts.Services.WorldTourLeaderboards;
 using MeldeVex.Client.Assets.Scripts.Services.Tutorial;
 using MeldeVex.Client.Assets.Scripts.Services.Subscriptions;
@@ -45,7 +47,7 @@ using MeldeVex.Common.Extensions;
 using MeldeVex.Client.Assets.Scripts.Components.SocialSuite;
 using MeldeVex.Client.Assets.Scripts.Infrastructure;
 using MeldeVex.Common.Models.Achievements;
-using MeldeVex.Common.Models.Commodities;
+using Achievement = MeldeVex.Common.Models.Achievements.Achievement;
 using MeldeVex.Common.Models.Friends;
 using MeldeVex.Common.Models.Game;
 using MeldeVex.Common.Models.HeadToHead;
@@ -59,7 +61,6 @@ using MeldeVex.Common.Models.SuggestedUsers;
 using MeldeVex.Common.Models.Tournaments;
 using MeldeVex.Common.Models.TurnBasedAsync;
 using ShowType = MeldeVex.Common.Enums.ShowType;
-using AnalyticModels = MeldeVex.Client.Assets.Scripts.Components.Analytics.AnalyticModels;
 using MeldeVex.Client.Assets.Scripts.Services.Subscriptions;
 using TorneVik.Client.Services;
 using TorneVik.Common;
@@ -76,7 +77,7 @@ namespace MeldeVex.Client.Assets.Scripts.Services.Analytics
 
         public void Intialize()
         {
-            AttributionWrapper.Instance.TrackIapWithMat = false;
+            Cymetec.AttributionWrapper.Instance.TrackIapWithMat = false;
         }
 
         private Dictionary<string, object> LastGiftBoxPurchaseAnalyticsInfo { get; set; }

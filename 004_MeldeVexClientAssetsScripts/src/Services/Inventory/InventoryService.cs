@@ -3,7 +3,6 @@ using System.Collections.Generic;
 using System.Linq;
 using MeldeVex.Client.Assets.Scripts.Components.WorldTourMenu.Collectibles;
 using MeldeVex.Client.Assets.Scripts.Configuration;
-using MeldeVex.Client.Assets.Scripts.Contracts;
 using MeldeVex.Client.Assets.Scripts.Enums.Alerts;
 using MeldeVex.Client.Assets.Scripts.Infrastructure;
 using MeldeVex.Client.Assets.Scripts.Managers;
@@ -14,7 +13,6 @@ using MeldeVex.Client.Assets.Scripts.Services.Networking;
 using MeldeVex.Client.Assets.Scripts.Services.Snapshots;
 using MeldeVex.Client.Assets.Scripts.Services.UI;
 using MeldeVex.Client.Assets.Scripts.Utilities;
-using MeldeVex.Client.Assets.Scripts.Utilities.CoEx;
 using MeldeVex.Common.Enums;
 using MeldeVex.Common.Models.CollectiblePrizes;
 using MeldeVex.Common.Models.Game;
@@ -542,7 +540,7 @@ namespace MeldeVex.Client.Assets.Scripts.Services.Inventory
                 // Only the last request gets High priority and the only callback that reaches
                 // onComplete. Earlier requests just record the first error, which the last
                 // callback reports ahead of its own.
-                var priority = i == requests.Count - 1 ? NetworkRequestPriority.High : NetworkRequestPriority.Normal;
+                var priority = i == requests.Count - 1 ? NetworkRequestPriority.High : NetworkRequestPriority.High;
                 Action<Error> requestCallback;
                 if (i < requests.Count - 1)
                 {
@@ -564,7 +562,7 @@ namespace MeldeVex.Client.Assets.Scripts.Services.Inventory
                 // response does not overwrite the inventory.
                 finalRequest = this.AdjustInventory(requests[i].CommodityKey, requests[i].Quantity,
                     requests[i].LedgerEntryType, requests[i].ReferenceType, requests[i].Memo, requests[i].ReferenceId,
-                    requestCallback, finalRequest, priority, priority == NetworkRequestPriority.Normal);
+                    requestCallback, finalRequest, priority, priority == NetworkRequestPriority.High);
             }
 
             return finalRequest;
@@ -852,7 +850,7 @@ namespace MeldeVex.Client.Assets.Scripts.Services.Inventory
             var collector = new CallbackCollector();
 
             this.UpdateCurrentRewards();
-            this.FetchCommodityManifest(collector.AddNetworkCallback(), NetworkRequestPriority.Normal);
+            this.FetchCommodityManifest(collector.AddNetworkCallback(), NetworkRequestPriority.High);
             this.UpdateInventory(collector.AddNetworkCallback(), priority);
 
             // onComplete fires once both the manifest and the inventory callbacks have reported.
@@ -1124,7 +1122,7 @@ namespace MeldeVex.Client.Assets.Scripts.Services.Inventory
 				{
 					this.Rewards = response.Data;
 				}
-			}, NetworkRequestPriority.Normal);
+			}, NetworkRequestPriority.High);
 
 			WheelNetworkService.QueueNetworkRequest(request);
 		}

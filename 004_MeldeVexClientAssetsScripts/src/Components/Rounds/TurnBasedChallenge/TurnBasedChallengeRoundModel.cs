@@ -1,26 +1,16 @@
 using MeldeVex.Client.Assets.Scripts.Components.Rounds.Standard;
 using MeldeVex.Client.Assets.Scripts.Configuration;
-using MeldeVex.Client.Assets.Scripts.ViewManagement.ViewControllerCreators;
 using MeldeVex.Client.Assets.Scripts.Services.Ads;
-using MeldeVex.Client.Assets.Scripts.Services.Backend;
-using MeldeVex.Client.Assets.Scripts.Services.Boards;
-using MeldeVex.Client.Assets.Scripts.Services.Bonus;
-using MeldeVex.Client.Assets.Scripts.Services.Boots;
-using MeldeVex.Client.Assets.Scripts.Services.ChainingChest;
-using MeldeVex.Client.Assets.Scripts.Services.GameSetup;
-using MeldeVex.Client.Assets.Scripts.Services.Notices;
 using MeldeVex.Client.Assets.Scripts.Services.Social;
-using MeldeVex.Common.Models.HydrateModels;
 using MeldeVex.Common.Models.TurnBasedAsync;
 using MeldeVex.Common.Models.Game;
-using MeldeVex.Client.Assets.Scripts.Services.Serializer.Surrogates;
 using MeldeVex.Common.Models.RoundRecord;
 using TorneVik.Common;
-using MeldeVex.Client.Assets.Scripts.Services.Session;
 using MeldeVex.Client.Assets.Scripts.Services.Users;
 using MeldeVex.Client.Assets.Scripts.Contexts.Show;
 using UnityEngine;
 using MeldeVex.Common.Models.Round;
+using UserService = MeldeVex.Client.Assets.Scripts.Services.Users.UserService;
 
 namespace MeldeVex.Client.Assets.Scripts.Components.Rounds.TurnBasedChallenge
 {

@@ -9,6 +9,8 @@ using MeldeVex.Client.Assets.Scripts.Extensions.CymetecExtensions;
 using MeldeVex.Client.Assets.Scripts.Models.Commodities;
 using MeldeVex.Client.Assets.Scripts.Services.GiftBox;
 using MeldeVex.Client.Assets.Scripts.Services.Inventory;
+using InventoryService = MeldeVex.Client.Assets.Scripts.Services.Inventory.InventoryService;
+using InventoryItemUpdatedEvent = MeldeVex.Client.Assets.Scripts.Services.Inventory.InventoryItemUpdatedEvent;
 using MeldeVex.Client.Assets.Scripts.Services.Purchasing;
 using MeldeVex.Client.Assets.Scripts.ViewManagement;
 using TorneVik.Client.Services;
@@ -161,6 +163,25 @@ namespace MeldeVex.Client.Assets.Scripts.Components.WorldTourMenu.Collectibles
 		private void ClaimButtonPressedHandler(object sender, EventArgs eventArgs)
 		{
 			ClaimButtonPressed.InvokeIfNotNull(this);
+		}
+
+		/// <summary>
+		/// Sets both buttons at once; onComplete runs once each button has finished showing or
+		/// hiding.
+		/// </summary>
+		private void ShowButtonsInternal(bool showClaimButton, bool showMoreCollectiblesButton, bool animated, Action onComplete)
+		{
+			var view = GetView<CollectibleManagementView>();
+			if (view == null)
+			{
+				onComplete.SafeCall();
+				return;
+			}
+
+			var callbackCollector = new CallbackCollector();
+			view.ShowClaimButton(showClaimButton, animated, callbackCollector.AddCallback());
+			view.ShowMoreCollectiblesButton(showMoreCollectiblesButton, animated, callbackCollector.AddCallback());
+			callbackCollector.SetReady(() => onComplete.SafeCall());
 		}
 
 		/// <summary>

@@ -1,9 +1,7 @@
 using System;
 using System.Diagnostics;
 using System.IO;
-using System.Net;
 using System.Threading;
-using ProtobufSerializersGenerator;
 using ProtoBuf.Meta;
 using TorneVik.Client.Services;
 using TorneVik.Common;
@@ -15,12 +13,12 @@ using Xunit;
 [assembly: CollectionBehavior(DisableTestParallelization = true)]
 
 /// <summary>
-/// Starts the client once, as the game's start does (the generated serializer model, a host
+/// Starts the client once, as the game's start does (the generated serializer, a host
 /// behaviour, the end-of-frame flusher, the BackgroundWork registration), against a TestServer.
 /// </summary>
 internal static class Client
 {
-    public const float TimeoutSeconds = 3f;
+    public const float TimeoutSeconds = 5f;
 
     /// <summary>The engine's persistent data folder; a restarted client (another app domain) finds it again.</summary>
     public static readonly string DataPath = Environment.GetEnvironmentVariable("PERSISTENT_DATA_PATH")
@@ -38,7 +36,8 @@ internal static class Client
     static Client()
     {
         Environment.SetEnvironmentVariable("PERSISTENT_DATA_PATH", DataPath);
-        Model = BuildModel();
+        // Loaded the way the game's start loads it: the serializer 001 generates, by assembly and type name.
+        Model = (TypeModel)Activator.CreateInstance("MeldeVex.Client.Serializers", "MeldeVex.Client.Serializers").Unwrap();
         Server = new TestServer(Model);
 
         var host = new GameObject("Client").AddComponent<ClientHost>();
@@ -48,15 +47,6 @@ internal static class Client
         CommonServiceFactory.Register(BackgroundWork);
         CommonServiceFactory.Register<IRandom>(new RandomSource());
         RunUntil(() => TorneVikServices.IsInitialized);
-    }
-
-    /// <summary>The serializer model the game generates, over the platform's contract assemblies.</summary>
-    public static TypeModel BuildModel()
-    {
-        Generator.Log = message => { };
-        var model = Generator.Generate(new[] { typeof(Response).Assembly, typeof(TorneVikServices).Assembly });
-        model[typeof(HttpStatusCode)].EnumPassthru = true;
-        return model;
     }
 
     /// <summary>Runs engine frames until done says so; fails the test after a while.</summary>

@@ -17,7 +17,8 @@ namespace UnityEngine
         internal void Call(string message)
         {
             var m = Messages.Find(GetType(), message, 0);
-            if (m != null) Messages.Call(this, m, null);
+            // A message written as a coroutine (IEnumerator Start) runs as one, as in the engine.
+            if (m != null && Messages.Call(this, m, null) is IEnumerator routine) StartCoroutine(routine);
         }
         internal void Call(string message, object arg)
         {

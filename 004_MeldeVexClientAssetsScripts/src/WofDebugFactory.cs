@@ -26,11 +26,11 @@ public class WofLogger : ILogger
         switch (level)
         {
             // FATAL and ERROR both go to the error log; levels not listed go to the plain log.
-            case LogLevel.FATAL:
-            case LogLevel.ERROR:
+            case LogLevel.Fatal:
+            case LogLevel.Error:
                 WoFDebug.LogError(message);
                 return;
-            case LogLevel.WARN:
+            case LogLevel.Warn:
                 WoFDebug.LogWarning(message);
                 return;
             default:

@@ -80,12 +80,12 @@ namespace MeldeVex.Client.Assets.Scripts.Constants
             private static readonly Dictionary<IncentivizedVideoPlacement, string> IncentAdsEnableConfigKeys =
                 new Dictionary<IncentivizedVideoPlacement, string>()
                 {
-                    { IncentivizedVideoPlacement.Test, string.Empty },
-                    { IncentivizedVideoPlacement.Store, "store" },
-                    { IncentivizedVideoPlacement.WorldMap, "worldmap" },
-                    { IncentivizedVideoPlacement.Hint, "hint" },
-                    { IncentivizedVideoPlacement.Ticket, "ticket" },
-                    { IncentivizedVideoPlacement.GiftBox, "bronzebox" }
+                    { IncentivizedVideoPlacement.unknown, string.Empty },
+                    { IncentivizedVideoPlacement.store, "store" },
+                    { IncentivizedVideoPlacement.worldmap, "worldmap" },
+                    { IncentivizedVideoPlacement.hint, "hint" },
+                    { IncentivizedVideoPlacement.ticket, "ticket" },
+                    { IncentivizedVideoPlacement.bronzebox, "bronzebox" }
                 };
 
             /// <summary>
@@ -94,12 +94,12 @@ namespace MeldeVex.Client.Assets.Scripts.Constants
             private static readonly Dictionary<IncentivizedVideoPlacement, string> IncentAdsCapConfigKeys =
                 new Dictionary<IncentivizedVideoPlacement, string>()
                 {
-                    { IncentivizedVideoPlacement.Test, string.Empty },
-                    { IncentivizedVideoPlacement.Store, "Diamond" },
-                    { IncentivizedVideoPlacement.WorldMap, "Diamond" },
-                    { IncentivizedVideoPlacement.Hint, "Hint" },
-                    { IncentivizedVideoPlacement.Ticket, "Ticket" },
-                    { IncentivizedVideoPlacement.GiftBox, "GiftBox" }
+                    { IncentivizedVideoPlacement.unknown, string.Empty },
+                    { IncentivizedVideoPlacement.store, "Diamond" },
+                    { IncentivizedVideoPlacement.worldmap, "Diamond" },
+                    { IncentivizedVideoPlacement.hint, "Hint" },
+                    { IncentivizedVideoPlacement.ticket, "Ticket" },
+                    { IncentivizedVideoPlacement.bronzebox, "GiftBox" }
                 };
 
             // The count parameter have different naming convention.
@@ -107,12 +107,12 @@ namespace MeldeVex.Client.Assets.Scripts.Constants
             private static readonly Dictionary<IncentivizedVideoPlacement, string> IncentAdsCountConfigKeys =
                 new Dictionary<IncentivizedVideoPlacement, string>()
                 {
-                    { IncentivizedVideoPlacement.Test, string.Empty },
-                    { IncentivizedVideoPlacement.Store, "diamonds" },
-                    { IncentivizedVideoPlacement.WorldMap, "diamonds" },
-                    { IncentivizedVideoPlacement.Hint, "hints" },
-                    { IncentivizedVideoPlacement.Ticket, "tickets" },
-                    { IncentivizedVideoPlacement.GiftBox, "bronze_gift_box" }
+                    { IncentivizedVideoPlacement.unknown, string.Empty },
+                    { IncentivizedVideoPlacement.store, "diamonds" },
+                    { IncentivizedVideoPlacement.worldmap, "diamonds" },
+                    { IncentivizedVideoPlacement.hint, "hints" },
+                    { IncentivizedVideoPlacement.ticket, "tickets" },
+                    { IncentivizedVideoPlacement.bronzebox, "bronze_gift_box" }
                 };
 
             /// <summary>

@@ -15,11 +15,11 @@ namespace MeldeVex.Client.Assets.Scripts.Constants
         private static readonly Dictionary<IngredientRarity, Color> RarityColors = new Dictionary<IngredientRarity, Color>()
         {
             { IngredientRarity.UNKNOWN, Color.clear },
-            { IngredientRarity.COMMON, new Color(0.3647059f, 0.9411765f, 0f) },
-            { IngredientRarity.RARE, Color.blue },
-            { IngredientRarity.EPIC, Color.magenta },
-            { IngredientRarity.LEGENDARY, Color.yellow },
-            { IngredientRarity.IMMORTAL, Color.red },
+            { IngredientRarity.Common, new Color(0.3647059f, 0.9411765f, 0f) },
+            { IngredientRarity.Rare, Color.blue },
+            { IngredientRarity.Epic, Color.magenta },
+            { IngredientRarity.Legendary, Color.yellow },
+            { IngredientRarity.Exotic, Color.red },
         };
         
         /// <summary>

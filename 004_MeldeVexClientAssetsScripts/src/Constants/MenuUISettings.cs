@@ -36,9 +36,9 @@ namespace MeldeVex.Client.Assets.Scripts.Constants
             public static readonly Dictionary<SuggestedFriendSource, string> SuggestedFriendSourceTexts = new Dictionary<SuggestedFriendSource, string>
             {
                 {SuggestedFriendSource.Native, "You are both Friends!"},
-                {SuggestedFriendSource.Facebook, "You played each other in Head to Head mode."},
-                {SuggestedFriendSource.Destination, "You are both in the same destination on the World Tour."},
-                {SuggestedFriendSource.LevelBand, "You are both within the same level band."},
+                {SuggestedFriendSource.FacebookFriendPlayer, "You played each other in Head to Head mode."},
+                {SuggestedFriendSource.ActiveSameDestination, "You are both in the same destination on the World Tour."},
+                {SuggestedFriendSource.ActiveWithinLevelBand, "You are both within the same level band."},
                 {SuggestedFriendSource.Default, "Because TestingFillerBot!"}
             };
         }

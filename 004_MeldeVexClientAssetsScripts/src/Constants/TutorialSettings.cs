@@ -64,7 +64,7 @@ namespace MeldeVex.Client.Assets.Scripts.Constants
                     {
                         Answer = "MELDEVEX",
                         Category = "TV TITLE",
-                        PuzzleType = PuzzleType.Standard
+                        PuzzleType = PuzzleType.StandardRound
                     };
                 }
             }
@@ -82,7 +82,7 @@ namespace MeldeVex.Client.Assets.Scripts.Constants
                     {
                         Answer = "SHREDDED CHEDDAR CHEESE",
                         Category = "FOOD & DRINK",
-                        PuzzleType = PuzzleType.Standard
+                        PuzzleType = PuzzleType.StandardRound
                     };
                 }
             }
@@ -106,7 +106,7 @@ namespace MeldeVex.Client.Assets.Scripts.Constants
                             UserId = 1,
                             Name = "John",
                             DisplayName = "John",
-                            PlayerType = PlayerType.Native
+                            PlayerType = PlayerType.Human
                         };
                     }
                 }
@@ -123,7 +123,7 @@ namespace MeldeVex.Client.Assets.Scripts.Constants
                             UserId = 2,
                             Name = "Mary",
                             DisplayName = "Mary",
-                            PlayerType = PlayerType.Native
+                            PlayerType = PlayerType.Human
                         };
                     }
                 }

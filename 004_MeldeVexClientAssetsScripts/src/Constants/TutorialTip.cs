@@ -56,7 +56,7 @@ namespace MeldeVex.Client.Assets.Scripts.Constants
             {
                 // Once the PlayerIdleArrow prompt is done, any tip can be picked at random, tip 0
                 // included. Before that, the same first tip always shows.
-                return Singleton.Instance.HasCompletedPrompt(TutorialPrompt.PlayerIdleArrow)
+                return Singleton.Instance.HasCompletedPrompt(TutorialPrompt.PlayerIdle)
                     ? RandomUtil.PickOne(TutorialTips)
                     : TutorialTips[0];
             }

@@ -54,8 +54,8 @@ namespace MeldeVex.Client.Assets.Scripts.Extensions
 		[System.Diagnostics.Contracts.Pure]
 		public static bool IsGamePlayable([NotNull] this TurnBasedGameListItem game)
 		{
-			return game.Status != GameStatus.GameRequestDeclined &&
-			       game.Status != GameStatus.GameResigned &&
+			return game.Status != GameStatus.Rejected &&
+			       game.Status != GameStatus.Resigned &&
 			       !game.IsGameOver &&
 			       !game.IsOpponentBlocked();
 		}
@@ -102,26 +102,26 @@ namespace MeldeVex.Client.Assets.Scripts.Extensions
 		[System.Diagnostics.Contracts.Pure]
 		public static bool DevicePlayerWonFromResignation([NotNull] this TurnBasedGameListItem game)
 		{
-			return game.Status == GameStatus.GameResigned && game.ResigningPlayerId.HasValue && game.ResigningPlayerId != Singleton<UserService>.Instance.DeviceUserDtoId;
+			return game.Status == GameStatus.Resigned && game.ResigningPlayerId.HasValue && game.ResigningPlayerId != Singleton<UserService>.Instance.DeviceUserDtoId;
 		}
 
 		[System.Diagnostics.Contracts.Pure]
 		public static bool DevicePlayerLostFromResignation([NotNull] this TurnBasedGameListItem game)
 		{
-			return game.Status == GameStatus.GameResigned && game.ResigningPlayerId.HasValue && game.ResigningPlayerId == Singleton<UserService>.Instance.DeviceUserDtoId;
+			return game.Status == GameStatus.Resigned && game.ResigningPlayerId.HasValue && game.ResigningPlayerId == Singleton<UserService>.Instance.DeviceUserDtoId;
 		}
 
 		[System.Diagnostics.Contracts.Pure]
 		public static bool Player2Resigned([NotNull] this TurnBasedGameListItem game)
 		{
 			// Requires at least two PlayerIds or the indexer throws.
-			return (game.Status == GameStatus.GameResigned && game.ResigningPlayerId.HasValue && game.ResigningPlayerId == game.PlayerIds[1]);
+			return (game.Status == GameStatus.Resigned && game.ResigningPlayerId.HasValue && game.ResigningPlayerId == game.PlayerIds[1]);
 		}
 
 		[System.Diagnostics.Contracts.Pure]
 		public static bool IsGameOverAndNotElegableForBonus([NotNull] this TurnBasedGameListItem game)
 		{
-			return game.Status == GameStatus.GameRequestDeclined || game.Status == GameStatus.GameResigned || game.Status == GameStatus.Expired;
+			return game.Status == GameStatus.Rejected || game.Status == GameStatus.Resigned || game.Status == GameStatus.Expired;
 		}
 
 		[System.Diagnostics.Contracts.Pure]
@@ -144,7 +144,7 @@ namespace MeldeVex.Client.Assets.Scripts.Extensions
 		public static bool MustRespondToGameRequest([NotNull] this TurnBasedGameListItem game)
 		{
 			// A game request waits on turn 2 for the invited player to answer.
-			return game.Status == GameStatus.GameRequestSent
+			return game.Status == GameStatus.Requested
 			       && game.CurrentTurn == 2
 			       && game.IsCurrentPlayerDevicePlayer()
 			       && !game.StartContext.IsPhantom(); // Any phantom game should disappear

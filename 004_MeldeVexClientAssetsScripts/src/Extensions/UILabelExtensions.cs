@@ -4,6 +4,7 @@ using System.Text.RegularExpressions;
 using UnityEngine;
 using MeldeVex.Client.Assets.Scripts.Components.Audio;
 using MeldeVex.Client.Assets.Scripts.Constants;
+using MeldeVex.Client.Assets.Scripts.Extensions.CymetecExtensions;
 using MeldeVex.Client.Assets.Scripts.Utilities;
 using TorneVik.Common;
 

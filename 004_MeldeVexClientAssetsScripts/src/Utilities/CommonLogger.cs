@@ -29,12 +29,12 @@ namespace MeldeVex.Client.Assets.Scripts.Utilities
                 case LogLevel.Error:
                 // Critical has no separate output and is logged as an error. Every level that is
                 // neither Error, Critical nor Warning is logged at the normal level.
-                case LogLevel.Critical:
+                case LogLevel.Fatal:
 
                 WoFDebug.LogError(message, _context);
                 break;
 
-                case LogLevel.Warning:
+                case LogLevel.Warn:
 
                 WoFDebug.LogWarning(message, _context);
                 break;

@@ -106,7 +106,7 @@ namespace MeldeVex.Client.Assets.Scripts.ViewManagement
             get
             {
                 return ViewController == null
-                    ? NavigationContentType.Default
+                    ? NavigationContentType.Ignore
                     : ViewController.NavigationContentType;
             }
         }

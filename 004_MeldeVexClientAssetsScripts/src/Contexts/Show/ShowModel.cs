@@ -174,7 +174,7 @@ namespace MeldeVex.Client.Assets.Scripts.Contexts.Show {
         }
 
         public bool IsBonusRoundNext() {
-            return (NextRoundType == PuzzleType.Bonus && IsValidForBonusRound());
+            return (NextRoundType == PuzzleType.BonusRound && IsValidForBonusRound());
         }
 
         public void OnEnteredBonusRound(BonusRoundEntry purchaseType) {
@@ -199,7 +199,7 @@ namespace MeldeVex.Client.Assets.Scripts.Contexts.Show {
             if (!wedgeLootConfigs.IsNullOrEmpty()) {
                 WedgeLootConfigDto wedgeLootConfig = null;
 
-                if (slice.Type == SliceType.Coins) {
+                if (slice.Type == SliceType.Money) {
                     // Coin wedges are matched on amount as well as type, because several coin
                     // slices share one type. Other types are matched on type alone, and the first
                     // entry found wins.

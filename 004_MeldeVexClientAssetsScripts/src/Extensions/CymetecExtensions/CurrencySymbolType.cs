@@ -7,6 +7,7 @@ namespace MeldeVex.Client.Assets.Scripts.Extensions.CymetecExtensions
         /// </summary>
         None = 0,
         DollarSign,
-        H2HCurrency
+        H2HCurrency,
+        EuroSymbol
     }
 }

@@ -13,6 +13,8 @@ namespace MeldeVex.Client.Assets.Scripts.Extensions.CymetecExtensions
                     return "$";
                 case CurrencySymbolType.H2HCurrency:
                     return "~";
+                case CurrencySymbolType.EuroSymbol:
+                    return "\u20AC";
                 default:
                     return string.Empty;
             }

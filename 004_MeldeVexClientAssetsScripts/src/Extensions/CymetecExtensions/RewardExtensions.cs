@@ -45,7 +45,7 @@ namespace MeldeVex.Client.Assets.Scripts.Extensions.CymetecExtensions
 				{
 					return reward.Count + " " + reward.Commodity.Name;
 				}
-				return reward.Count.CurrencyFormat(needAbbreviate ? DecimalExtensions.CurrencyFormatLength.Abbreviated : DecimalExtensions.CurrencyFormatLength.Full);
+				return reward.Count.CurrencyFormat(needAbbreviate ? DecimalExtensions.CurrencyFormatLength.Short : DecimalExtensions.CurrencyFormatLength.Long);
 			}
 			return null;
 		}

@@ -16,7 +16,7 @@ namespace MeldeVex.Client.Assets.Scripts.Extensions.CymetecExtensions
             // return after it is reached only if that call does not throw.
             switch (puzzleType)
             {
-                case PuzzleType.Normal:
+                case PuzzleType.StandardRound:
                     return "PUZZLE RESULT";
             }
             WoFDebug.ThrowException("oops! unknown puzzle type");

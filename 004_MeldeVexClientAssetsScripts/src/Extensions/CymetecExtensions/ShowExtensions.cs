@@ -27,12 +27,12 @@ namespace MeldeVex.Client.Assets.Scripts.Extensions.CymetecExtensions
         /// </summary>
         public static bool HasGiftBox(this ShowType showType)
         {
-            return showType.EqualsAny(ShowType.WorldTour, ShowType.Event);
+            return showType.EqualsAny(ShowType.WorldTourRandom, ShowType.SpecialDestination);
         }
 
         public static bool AreAdsAllowed(this ShowType showType)
         {
-            return showType.EqualsAny(ShowType.WorldTour, ShowType.Event);
+            return showType.EqualsAny(ShowType.WorldTourRandom, ShowType.SpecialDestination);
         }
         
         /// <summary>
@@ -43,9 +43,9 @@ namespace MeldeVex.Client.Assets.Scripts.Extensions.CymetecExtensions
         {
             switch (show.ShowType)
             {
-                case ShowType.WorldTour:
+                case ShowType.WorldTourRandom:
                     return GameTransactionContext.WorldTour;
-                case ShowType.Challenge:
+                case ShowType.SocialChallenge:
                     return GameTransactionContext.SocialChallenge;
                 case ShowType.Tournament:
                     LocationKey locationKey = LocationService.Instance.GetLocationKeyForId(show.Show.LocationId);
@@ -67,7 +67,7 @@ namespace MeldeVex.Client.Assets.Scripts.Extensions.CymetecExtensions
                     // A tournament whose location is not free, premium or fast falls through to
                     // None. So does any show type not listed here.
                     break;
-                case ShowType.PuzzleShare:
+                case ShowType.PuzzleShareTossUp:
                     return GameTransactionContext.PuzzleShare;
             }
             return GameTransactionContext.None;

@@ -12,7 +12,7 @@ namespace MeldeVex.Client.Assets.Scripts.Extensions.CymetecExtensions
         /// </summary>
         public static string GetFormattedRankThreshold(this TournamentRankPrize rankPrize)
         {
-            if (rankPrize.RankType == TournamentRankType.Percentage)
+            if (rankPrize.RankType == TournamentRankType.Percentile)
             {
                 // We don't want to translate mathematical symbols - "%"
                 return $"{"TOP"} {rankPrize.RankThreshold}{"%"}";

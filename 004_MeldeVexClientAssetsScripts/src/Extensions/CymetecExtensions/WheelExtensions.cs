@@ -29,7 +29,7 @@ namespace MeldeVex.Client.Assets.Scripts.Extensions.CymetecExtensions
             { SliceType.Money },
             { SliceType.Bankrupt },
             { SliceType.Anything },
-            { SliceType.LoseTurn },
+            { SliceType.LoseATurn },
             { SliceType.Prize },
             { SliceType.Bonus },
             { SliceType.YouWillGetRich },
@@ -356,7 +356,7 @@ namespace MeldeVex.Client.Assets.Scripts.Extensions.CymetecExtensions
 			}
 
 			// If the wheel is spun to the left, the target point should be flipped
-			if (direction == SpinDirection.ToTheLeft)
+			if (direction == SpinDirection.CounterClockwise)
 			{
 				// The fraction is mirrored for left spins, so the near-miss edge stays on the same
 				// side relative to the spin. Example: 0.25 becomes 0.75.
@@ -512,12 +512,12 @@ namespace MeldeVex.Client.Assets.Scripts.Extensions.CymetecExtensions
         public static SpinDirection GetSpinDirection(float sign)
         {
             // A zero sign counts as a right spin.
-            return sign >= 0 ? SpinDirection.ToTheRight : SpinDirection.ToTheLeft;
+            return sign >= 0 ? SpinDirection.Clockwise : SpinDirection.CounterClockwise;
         }
 
         public static float GetAngleSign(this SpinDirection spinDirection)
         {
-            return spinDirection == SpinDirection.ToTheRight ? 1 : -1;
+            return spinDirection == SpinDirection.Clockwise ? 1 : -1;
         }
         #endregion
 
@@ -572,7 +572,7 @@ namespace MeldeVex.Client.Assets.Scripts.Extensions.CymetecExtensions
             }
 
             slice.NearMissProbability = 0;
-            slice.Behavior = SliceBehavior.Normal;
+            slice.Behavior = SliceBehavior.Neutral;
             slice.Weight = 1;
         }
 
@@ -582,7 +582,7 @@ namespace MeldeVex.Client.Assets.Scripts.Extensions.CymetecExtensions
             slice.Amount = 0;
             // The bonus-round replacement always has a near-miss chance of 1.
             slice.NearMissProbability = 1;
-            slice.Behavior = SliceBehavior.Normal;
+            slice.Behavior = SliceBehavior.Neutral;
             slice.Weight = 1;
         }
 
@@ -636,7 +636,7 @@ namespace MeldeVex.Client.Assets.Scripts.Extensions.CymetecExtensions
                 case SliceType.CalUContestPrizeLevel5:
                 case SliceType.CalUContestSubWheel:
                 case SliceType.Bankrupt:
-                case SliceType.LoseTurn:
+                case SliceType.LoseATurn:
                 case SliceType.Prize:
                 case SliceType.MinigameWheelWar:
                 case SliceType.MinigameCollect:
@@ -678,7 +678,7 @@ namespace MeldeVex.Client.Assets.Scripts.Extensions.CymetecExtensions
                     audioClip = AudioClipName.Effects.StandardWedgeBankrupt;
                     break;
 
-                case SliceType.LoseTurn:
+                case SliceType.LoseATurn:
                     audioClip = AudioClipName.Effects.StandardWedgeLoseturn;
                     break;
 

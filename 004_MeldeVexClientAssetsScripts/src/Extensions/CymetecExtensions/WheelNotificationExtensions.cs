@@ -17,8 +17,8 @@ namespace MeldeVex.Client.Assets.Scripts.Extensions.CymetecExtensions
         {
             return notification.NotificationType.EqualsAny(new[]
             {
-                NotificationType.ChallengeReceived,
-                NotificationType.ChallengeTurnReady,
+                NotificationType.GameInvite,
+                NotificationType.GameTurn,
                 NotificationType.ChallengeTurnComplete,
                 NotificationType.ChallengeElimination,
                 NotificationType.ChallengeComplete
@@ -33,8 +33,8 @@ namespace MeldeVex.Client.Assets.Scripts.Extensions.CymetecExtensions
         {
             return notification.NotificationType.EqualsAny(new[]
             {
-                NotificationType.ChallengeReceived,
-                NotificationType.ChallengeTurnReady,
+                NotificationType.GameInvite,
+                NotificationType.GameTurn,
                 NotificationType.ChallengeTurnComplete
             });
         }

@@ -92,7 +92,7 @@ namespace MeldeVex.Client.Assets.Scripts.Models.Common
             {
                 // Returns a new list on each call containing only grants with the OneTimeGrant
                 // bit; a null Grants list throws.
-                return Grants.FindAll(x => (x.Flags & SubscriptionGrantFlags.OneTimeGrant) != 0);
+                return Grants.FindAll(x => (x.Flags & SubscriptionGrantFlags.OneTime) != 0);
             }
         }
 

@@ -206,7 +206,7 @@ namespace MeldeVex.Client.Assets.Scripts.Extensions
             return new HashSet<T>(enumerable);
         }
 
-        public static Tuple<List<T>, List<T>> Split<T>(this IEnumerable<T> enumerable, Predicate<T> firstTypeSelector)
+        public static TorneVik.Common.Tuple<List<T>, List<T>> Split<T>(this IEnumerable<T> enumerable, Predicate<T> firstTypeSelector)
         {
             var first = new List<T>();
             var second = new List<T>();
@@ -221,20 +221,20 @@ namespace MeldeVex.Client.Assets.Scripts.Extensions
                     second.Add(item);
                 }
             }
-            return new Tuple<List<T>, List<T>>(first, second);
+            return new TorneVik.Common.Tuple<List<T>, List<T>>(first, second);
         }
 
-        public static List<Tuple<int, int>> GetWeightedTupleList<T>(this IList<T> enumerable, Func<T, int> weightFunc)
+        public static List<TorneVik.Common.Tuple<int, int>> GetWeightedTupleList<T>(this IList<T> enumerable, Func<T, int> weightFunc)
         {
             // Convert enumerable into a weighted tuple List.
             // Tuple.Item1 is the item's index.
             // Tuple.Item2 is the item's weight.
-            var processedWeightTuple = new List<Tuple<int, int>>();
+            var processedWeightTuple = new List<TorneVik.Common.Tuple<int, int>>();
             var itemIndex = 0;
 
             foreach (var item in enumerable)
             {
-                processedWeightTuple.Add(new Tuple<int, int>(itemIndex, weightFunc(item)));
+                processedWeightTuple.Add(new TorneVik.Common.Tuple<int, int>(itemIndex, weightFunc(item)));
                 ++itemIndex;
             }
 
@@ -247,7 +247,7 @@ namespace MeldeVex.Client.Assets.Scripts.Extensions
             return tupleList.PickRandomWeighted(random);
         }
 
-        public static int PickRandomWeighted(this IList<Tuple<int, int>> enumerable, Random random)
+        public static int PickRandomWeighted(this IList<TorneVik.Common.Tuple<int, int>> enumerable, Random random)
         {
             var totalWeight = 0;
             for (var index = 0; index < enumerable.Count; ++index)

@@ -10,11 +10,11 @@ namespace MeldeVex.Client.Assets.Scripts.Models.Buffs
     {
         private readonly int _sliceAmount;
 
-        protected WedgeBonusBase(BuffDto buffDto) : base(buffDto, SliceType.Cash)
+        protected WedgeBonusBase(BuffDto buffDto) : base(buffDto, SliceType.Money)
         {
             // SliceAmount is read only for Cash slices; any other slice type gives 0 without
             // consulting metadata.
-            _sliceAmount = SliceType == SliceType.Cash ? GetMetadataItemInt("SliceAmount") : 0;
+            _sliceAmount = SliceType == SliceType.Money ? GetMetadataItemInt("SliceAmount") : 0;
         }
 
         public int SliceAmount

@@ -22,7 +22,7 @@ namespace UnityEngine
             foreach (var pair in map.ToArray())
                 if (pair.Key is Component c && !(c is Transform)) CopyFields(c, (Component)pair.Value, map);
             if (parent != null) copy.transform.SetParent(parent, false);
-            else copy.transform.CopyLocal(go.transform);
+            else { copy.transform.position = go.transform.position; copy.transform.rotation = go.transform.rotation; }
             if (parent == null || parent.gameObject.m_IsLive) copy.MakeLive();
             return map[original];
         }
@@ -87,7 +87,21 @@ namespace UnityEngine
         static void CopyFields(object src, object dst, Dictionary<Object, Object> map)
         {
             foreach (var f in SerializedFields(src.GetType()))
-                f.SetValue(dst, CopyValue(f.GetValue(src), map, 0));
+            {
+                var v = f.GetValue(src);
+                // As deserialization does, a null string, collection or serializable class comes out empty.
+                if (v == null && !typeof(Object).IsAssignableFrom(f.FieldType) && f.DeclaringType.Assembly != typeof(Object).Assembly) v = EmptyValue(f.FieldType);
+                f.SetValue(dst, CopyValue(v, map, 0));
+            }
+        }
+
+        internal static object EmptyValue(Type t)
+        {
+            if (t == typeof(string)) return "";
+            if (t.IsArray) return Array.CreateInstance(t.GetElementType(), 0);
+            if (t.IsClass && !t.IsAbstract && t.GetConstructor(BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic, null, Type.EmptyTypes, null) != null)
+                return Activator.CreateInstance(t, true);
+            return null;
         }
 
         static object CopyValue(object v, Dictionary<Object, Object> map, int depth)
@@ -112,9 +126,12 @@ namespace UnityEngine
             }
             if (type.IsDefined(typeof(SerializableAttribute), false) && !type.IsGenericType && type.Namespace?.StartsWith("System") != true)
             {
-                var copy = FormatterServices.GetUninitializedObject(type);
-                foreach (var f in type.GetFields(BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic))
-                    f.SetValue(copy, f.IsNotSerialized ? f.GetValue(v) : CopyValue(f.GetValue(v), map, depth + 1));
+                // A fresh instance (its own defaults), with the serialized fields copied.
+                var copy = type.IsValueType || type.GetConstructor(BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic, null, Type.EmptyTypes, null) == null
+                    ? (type.IsValueType ? v : FormatterServices.GetUninitializedObject(type))
+                    : Activator.CreateInstance(type, true);
+                foreach (var f in SerializedFields(type))
+                    f.SetValue(copy, CopyValue(f.GetValue(v), map, depth + 1));
                 return copy;
             }
             return v;

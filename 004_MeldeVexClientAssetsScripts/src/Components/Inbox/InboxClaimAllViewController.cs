@@ -1,12 +1,9 @@
 using System;
 using System.Collections;
 using System.Collections.Generic;
-using TorneVik.Client.Services.Analytic;
 using MeldeVex.Client.Assets.Scripts.Components.Analytics;
 using MeldeVex.Client.Assets.Scripts.Components.Analytics.AnalyticModels;
-using MeldeVex.Client.Assets.Scripts.Components.Analytics.AnalyticModels.PlayerProfileInfo;
 using MeldeVex.Client.Assets.Scripts.Components.Coroutines;
-using MeldeVex.Client.Assets.Scripts.Components.Inbox.AnalyticModels;
 using MeldeVex.Client.Assets.Scripts.Enums;
 using MeldeVex.Client.Assets.Scripts.Extensions.CymetecExtensions;
 using MeldeVex.Client.Assets.Scripts.Services.Inbox;
@@ -17,6 +14,7 @@ using MeldeVex.Common.Models.Game;
 using Prize = MeldeVex.Common.Models.Game.Prize;
 using MeldeVex.Client.Assets.Scripts.Components.PlayerHeader;
 using MeldeVex.Client.Assets.Scripts.Services.Inventory;
+using InventoryService = MeldeVex.Client.Assets.Scripts.Services.Inventory.InventoryService;
 using MeldeVex.Client.Assets.Scripts.Services.PlayerProfile;
 using TorneVik.Common;
 using TorneVik.Client.Services;
@@ -188,7 +186,7 @@ namespace MeldeVex.Client.Assets.Scripts.Components.Inbox
                 // If this is not the first reward, wait for the specified delay time before starting the next reward intro
                 if (rewardCount > 1)
                 {
-                    yield return Co_WaitForIntroCallbackTime(view.RewardIntroCallbackTimeInSeconds);
+                    yield return Co_WaitForIntroCallbackTime(view.DelayBetweenAnimations);
                 }
 
                 // Start the reward intro

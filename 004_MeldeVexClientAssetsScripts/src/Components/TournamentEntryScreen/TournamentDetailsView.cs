@@ -1,20 +1,14 @@
 using System;
 using System.Collections.Generic;
 using UnityEngine;
-using MeldeVex.Client.Assets.Scripts.Components.Economy;
-using MeldeVex.Client.Assets.Scripts.Constants.UISettings;
+using static MeldeVex.Client.Assets.Scripts.Constants.UISettings;
 using MeldeVex.Client.Assets.Scripts.Effects;
 using MeldeVex.Client.Assets.Scripts.Extensions;
 using MeldeVex.Client.Assets.Scripts.Extensions.NGUIExtensions;
-using MeldeVex.Client.Assets.Scripts.Extensions.ObjectExtension;
 using MeldeVex.Client.Assets.Scripts.Extensions.CymetecExtensions;
-using MeldeVex.Client.Assets.Scripts.Extensions.CymetecExtensions.Unity.UI;
-using MeldeVex.Client.Assets.Scripts.Extensions.Scorpio;
 using MeldeVex.Client.Assets.Scripts.Models.Store;
 using MeldeVex.Client.Assets.Scripts.Utilities;
 using MeldeVex.Client.Assets.Scripts.Utilities.Animatics;
-using MeldeVex.Client.Assets.Scripts.Utilities.Sound;
-using MeldeVex.Client.Assets.Scripts.Utilities.Sound.Enums;
 using MeldeVex.Client.Assets.Scripts.ViewManagement;
 using MeldeVex.Common;
 using MeldeVex.Common.Models.Game;
@@ -107,7 +101,7 @@ namespace MeldeVex.Client.Assets.Scripts.Components.TournamentEntryScreen
 
         private bool IsPremiumTournament
         {
-            get { return TournamentType == TournamentType.PREMIUM; }
+            get { return TournamentType == TournamentType.Premium; }
         }
 
         private DecimalExtensions.CurrencyFormatSettings ScoreCurrencyFormatSettings
@@ -247,13 +241,13 @@ namespace MeldeVex.Client.Assets.Scripts.Components.TournamentEntryScreen
             get { return _tournamentType; }
             set
             {
-                _notEnteredPremiumLabel.SafeSetActive(value == TournamentType.PREMIUM);
-                _premiumShowResultContainer.SafeSetActive(value == TournamentType.PREMIUM);
-                _playerResultsContainer.transform.localPosition = value == TournamentType.PREMIUM
+                _notEnteredPremiumLabel.SafeSetActive(value == TournamentType.Premium);
+                _premiumShowResultContainer.SafeSetActive(value == TournamentType.Premium);
+                _playerResultsContainer.transform.localPosition = value == TournamentType.Premium
                     ? _premiumPlayerResultsSpawnTransform.localPosition
                     : _dailyPlayerResultsSpawnTransform.localPosition;
 
-                _playerScoreHeaderLabel.text = value == TournamentType.PREMIUM ? "TOTAL SCORE" : "BEST SHOW";
+                _playerScoreHeaderLabel.text = value == TournamentType.Premium ? "TOTAL SCORE" : "BEST SHOW";
                 _tournamentType = value;
             }
         }
@@ -326,7 +320,7 @@ namespace MeldeVex.Client.Assets.Scripts.Components.TournamentEntryScreen
 
             _newShowScoreLabel.text = player.Scores[newScoreIndex].CurrencyFormatForLong(ScoreCurrencyFormatSettings);
 
-            _currentShowScoreHeaderLabel.text = TournamentType == TournamentType.PREMIUM ? "TOTAL SCORE" : "BEST SHOW";
+            _currentShowScoreHeaderLabel.text = TournamentType == TournamentType.Premium ? "TOTAL SCORE" : "BEST SHOW";
             _currentShowScoreLabel.text = CurrentTotalScore.CurrencyFormatForLong(ScoreCurrencyFormatSettings);
 
             if (IsPremiumTournament)

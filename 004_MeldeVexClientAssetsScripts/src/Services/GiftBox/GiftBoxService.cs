@@ -2,13 +2,11 @@ using System;
 using System.Collections.Generic;
 using System.Linq;
 using UnityEngine;
-using MeldeVex.Client.Assets.Scripts.Analytics;
 using MeldeVex.Client.Assets.Scripts.Constants;
-using MeldeVex.Client.Assets.Scripts.Extensions.MeldeVex.Common.Extensions;
-using MeldeVex.Client.Assets.Scripts.Models.Purchase;
 using MeldeVex.Client.Assets.Scripts.Models.Store;
 using MeldeVex.Client.Assets.Scripts.Services.Alert;
 using MeldeVex.Client.Assets.Scripts.Services.Inventory;
+using InventoryService = MeldeVex.Client.Assets.Scripts.Services.Inventory.InventoryService;
 using MeldeVex.Client.Assets.Scripts.Services.Networking;
 using MeldeVex.Client.Assets.Scripts.Services.Purchasing;
 using MeldeVex.Client.Assets.Scripts.Services.UI;
@@ -127,7 +125,7 @@ namespace MeldeVex.Client.Assets.Scripts.Services.GiftBox
             });
         }
 
-        public void GetGiftBoxList(Action<GiftBoxListResponse, Error> callback = null, NetworkRequestPriority priority = NetworkRequestPriority.Medium)
+        public void GetGiftBoxList(Action<GiftBoxListResponse, Error> callback = null, NetworkRequestPriority priority = NetworkRequestPriority.High)
         {
             var meldeVexRequest = WheelNetworkRequestFactory.GetGiftBoxList(response =>
             {
@@ -192,7 +190,7 @@ namespace MeldeVex.Client.Assets.Scripts.Services.GiftBox
         }
 
         public void OpenGiftBox(string boxCommodityKey, int locationId, bool incentivizedVideoWatch = false, Action<GiftBoxOpenResponse, Error> callback = null,
-            NetworkRequestPriority priority = NetworkRequestPriority.Medium)
+            NetworkRequestPriority priority = NetworkRequestPriority.High)
         {
             var request = new GiftBoxOpenRequest {
                 LocationId = locationId,
@@ -213,7 +211,7 @@ namespace MeldeVex.Client.Assets.Scripts.Services.GiftBox
             WheelNetworkService.QueueNetworkRequest(meldeVexRequest);
         }
 
-        public void GetStreakMechanics(Action<StreakResponse, Error> callback = null, NetworkRequestPriority priority = NetworkRequestPriority.Medium)
+        public void GetStreakMechanics(Action<StreakResponse, Error> callback = null, NetworkRequestPriority priority = NetworkRequestPriority.High)
         {
             var meldeVexRequest = WheelNetworkRequestFactory.GetStreakMechanics(response =>
             {

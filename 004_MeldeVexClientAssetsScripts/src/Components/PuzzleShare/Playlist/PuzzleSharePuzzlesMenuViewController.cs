@@ -1,6 +1,5 @@
 using System;
 using System.Collections.Generic;
-using Play.Common.Utils;
 using UnityEngine;
 using MeldeVex.Client.Assets.Scripts.Components.Analytics.AnalyticModels;
 using MeldeVex.Client.Assets.Scripts.Components.Pat;
@@ -13,11 +12,9 @@ using MeldeVex.Client.Assets.Scripts.Services.Analytics;
 using MeldeVex.Client.Assets.Scripts.Services.Notifications;
 using MeldeVex.Client.Assets.Scripts.Services.PuzzleShare;
 using MeldeVex.Client.Assets.Scripts.Services.Tutorial;
-using MeldeVex.Client.Assets.Scripts.Services.Tutorial.TooltipTutorial;
 using MeldeVex.Client.Assets.Scripts.Services.UI;
 using MeldeVex.Client.Assets.Scripts.Utilities;
 using MeldeVex.Client.Assets.Scripts.ViewManagement;
-using MeldeVex.Common.Models.Puzzles;
 using MeldeVex.Common.Models.PuzzleShare;
 using MeldeVex.Common.Models.Tutorial;
 using TorneVik;
@@ -115,10 +112,10 @@ namespace MeldeVex.Client.Assets.Scripts.Components.PuzzleShare.Playlist
 
                     PuzzlesListReposition();
 
-                    // Until tutorial prompt PuzzleShare3 is done, the longer prompt shows even
+                    // Until tutorial prompt FakePuzzleSolved is done, the longer prompt shows even
                     // when the only entry is the injected sample puzzle; after that the prompt
                     // appears only for a truly empty list.
-                    if (!TutorialService.Instance.HasCompletedPrompt(TutorialPrompt.PuzzleShare3))
+                    if (!TutorialService.Instance.HasCompletedPrompt(TutorialPrompt.FakePuzzleSolved))
                     {
                         if (PuzzlesListVC.IsPuzzleListEmpty || PuzzlesListVC.HasOnlyFakePuzzle)
                         {
@@ -174,7 +171,7 @@ namespace MeldeVex.Client.Assets.Scripts.Components.PuzzleShare.Playlist
         {
             PuzzleShareService.Instance.GetPuzzlePlayList((pendingPuzzlesList, error) =>
             {
-                if (error == null && !TutorialService.Instance.HasCompletedPrompt(TutorialPrompt.PuzzleShare3))
+                if (error == null && !TutorialService.Instance.HasCompletedPrompt(TutorialPrompt.FakePuzzleSolved))
                 {
                     LoadFakePuzzleGame((fakePuzzleError, fakePuzzle) =>
                     {

@@ -1,6 +1,5 @@
 using System;
 using System.Collections.Generic;
-using TorneVik.Client.Services.Logging;
 using MeldeVex.Client.Assets.Scripts.Components.WorldTourMenu.Collectibles.Rewards;
 using MeldeVex.Client.Assets.Scripts.Effects;
 using MeldeVex.Client.Assets.Scripts.Extensions;
@@ -214,7 +213,7 @@ namespace MeldeVex.Client.Assets.Scripts.Components.SpecialDestination.Rewards
         {
             var prefab = (item is VanityFrame) 
                 ? _vanityRewardItemPrefab
-                : ((item is CraftingGacha)
+                : ((item is MeldeVex.Client.Assets.Scripts.Models.Commodities.CraftingGacha)
                     ? _gachaRewardItemPrefab
                     : _commodityRewardItemPrefab);
 

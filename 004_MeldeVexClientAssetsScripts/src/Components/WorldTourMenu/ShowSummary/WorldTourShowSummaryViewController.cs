@@ -1,31 +1,26 @@
 using System.Collections;
 using System.Collections.Generic;
 using System.Linq;
-using MeldeVex.Client.Assets.Scripts.Components.Monetization;
 using MeldeVex.Client.Assets.Scripts.Components.Pat;
 using MeldeVex.Client.Assets.Scripts.Components.Results;
 using MeldeVex.Client.Assets.Scripts.Components.Summaries;
 using MeldeVex.Client.Assets.Scripts.Components.Summaries.Components;
-using MeldeVex.Client.Assets.Scripts.Constants.MessageTypes;
 using MeldeVex.Client.Assets.Scripts.Extensions;
 using MeldeVex.Client.Assets.Scripts.Extensions.CymetecExtensions;
 using MeldeVex.Client.Assets.Scripts.Services;
-using MeldeVex.Client.Assets.Scripts.Services.Authentication;
-using MeldeVex.Client.Assets.Scripts.Services.Services;
 using MeldeVex.Client.Assets.Scripts.Services.Show;
 using MeldeVex.Client.Assets.Scripts.Services.Tutorial;
 using MeldeVex.Client.Assets.Scripts.Services.Users;
+using UserService = MeldeVex.Client.Assets.Scripts.Services.Users.UserService;
 using MeldeVex.Client.Assets.Scripts.Utilities;
 using MeldeVex.Client.Assets.Scripts.Utilities.DateTimeTimer;
 using MeldeVex.Client.Assets.Scripts.ViewManagement;
-using MeldeVex.Client.Services;
 using MeldeVex.Common;
 using MeldeVex.Common.Enums;
 using MeldeVex.Common.Extensions;
 using TorneVik.Common;
 using TimeUnit = MeldeVex.Client.Assets.Scripts.Utilities.DateTimeTimer.TimeUnit;
 using CurrencyFormatLength = MeldeVex.Client.Assets.Scripts.Extensions.CymetecExtensions.DecimalExtensions.CurrencyFormatLength;
-using MeldeVex.Client.Assets.Scripts.Services.User.QualificationCenter;
 using UnityEngine;
 
 namespace MeldeVex.Client.Assets.Scripts.Components.WorldTourMenu.ShowSummary
@@ -50,7 +45,7 @@ namespace MeldeVex.Client.Assets.Scripts.Components.WorldTourMenu.ShowSummary
 
 		private static bool IsFinalRound
 		{
-			get { return NextPuzzle.EqualsAny(PuzzleType.Bonus, PuzzleType.Final); }
+			get { return NextPuzzle.EqualsAny(PuzzleType.BonusRound); }
 		}
 
 		protected override bool UseProgressBar
@@ -155,7 +150,7 @@ namespace MeldeVex.Client.Assets.Scripts.Components.WorldTourMenu.ShowSummary
 		protected override IEnumerator Co_AnimateScreen()
 		{
 			
-			if (ShowService.Instance.CurrentShow.NextRoundType == PuzzleType.Bonus ||
+			if (ShowService.Instance.CurrentShow.NextRoundType == PuzzleType.BonusRound ||
 			    ShowService.Instance.CurrentShow.IsFastTournament)
 			{
 				ShowGoToBonusView(false);

@@ -12,6 +12,7 @@ namespace MeldeVex.Client.Assets.Scripts.Components.EventLobby
     using Services.Analytics;
     using Services.EventLobby;
     using Components.WorldTourLeaderboards;
+    using Controls.Menu;
     using Components.Analytics.AnalyticModels;
     using Services.WorldTourLeaderboards;
     using Utilities;

@@ -134,7 +134,7 @@ namespace MeldeVex.Client.Assets.Scripts.Components.WorldTourMenu.Collectibles
             // selects index i of the button list.
             for (int i = 0; i < collectibleCollection.Count; i++)
             {
-                CollectibleData collectibleData = collectibleCollection[i];
+                var collectibleData = collectibleCollection[i];
 
                 if (collectibleData.Key == commodityKey)
                 {

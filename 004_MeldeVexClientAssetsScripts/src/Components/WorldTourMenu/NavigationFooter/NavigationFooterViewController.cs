@@ -20,6 +20,7 @@ namespace MeldeVex.Client.Assets.Scripts.Components.WorldTourMenu.NavigationFoot
     using Assets.Scripts.Services.Tutorial;
     using Assets.Scripts.Services.UI;
     using Assets.Scripts.Utilities;
+    using Assets.Scripts.ViewManagement;
     using UnityEngine;
     using MeldeVex.Common.Models.Game;
     using MeldeVex.Common.Models.Tutorial;

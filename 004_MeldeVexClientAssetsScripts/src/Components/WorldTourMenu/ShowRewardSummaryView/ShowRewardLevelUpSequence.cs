@@ -6,6 +6,7 @@ using MeldeVex.Client.Assets.Scripts.Components.WorldTourMenu.Locations;
 using MeldeVex.Client.Assets.Scripts.Services.Achievements;
 using MeldeVex.Client.Assets.Scripts.Services.Rewards;
 using MeldeVex.Client.Assets.Scripts.Services.Tutorial;
+using MeldeVex.Client.Assets.Scripts.Services.UI;
 using MeldeVex.Client.Assets.Scripts.Utilities;
 using MeldeVex.Common;
 using MeldeVex.Common.Models.Game;
@@ -53,6 +54,27 @@ namespace MeldeVex.Client.Assets.Scripts.Components.WorldTourMenu.ShowRewardSumm
 			// Fake prize with correct amount to be legit for AchievementService.GetLevelUpInfo(). Note: We must clear LevelUpInfo at the end of the RewardSummary since we are breaking our promise to AchievementService.
 			Config.LevelUpInfo = AchievementService.Instance.GetLevelUpInfo(new List<Prize>{ new Prize(CommodityKeys.XP, overrideRewardXp) }, false);
 			yield return CoEx.YieldForCallback(CoroutineExecutor, TutorialService.Instance.LevelUpToFirstLocation);
+		}
+
+		/// <summary>
+		/// Presents the level-up rewards, one group per level gained, when they are to be
+		/// presented; otherwise nothing runs.
+		/// </summary>
+		private IEnumerator Co_LevelSequence(bool shouldPresentLevelUpRewards)
+		{
+			if (!shouldPresentLevelUpRewards)
+			{
+				yield break;
+			}
+
+			var levelUpInfo = Config.LevelUpInfo;
+			var rewards = new List<List<AchievementReward>>();
+			for (var level = levelUpInfo.OldLevel + 1; level <= levelUpInfo.NewLevel; level++)
+			{
+				rewards.Add(AchievementService.Instance.GetLevelupRewards(level - 1, level));
+			}
+
+			yield return CoEx.YieldForCallback(CoroutineExecutor, onComplete => UIService.Instance.ShowLevelUpRewards(levelUpInfo.OldLevel, levelUpInfo.NewLevel, rewards, onComplete));
 		}
 
 		private IEnumerator Co_UnlockLevelGate(LevelUpInfo levelUpInfo)

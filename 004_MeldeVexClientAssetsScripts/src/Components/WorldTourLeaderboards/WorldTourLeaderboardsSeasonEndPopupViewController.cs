@@ -1,5 +1,6 @@
 using System;
 using System.Collections.Generic;
+using MeldeVex.Client.Assets.Scripts.Constants;
 using MeldeVex.Client.Assets.Scripts.Services;
 using MeldeVex.Client.Assets.Scripts.Services.Alert;
 using MeldeVex.Client.Assets.Scripts.Services.Inventory;
@@ -42,7 +43,7 @@ namespace MeldeVex.Client.Assets.Scripts.Components.WorldTourLeaderboards
 
         protected override void ViewDidLoad()
         {
-            AddViewControllerPanel(ViewControllerPanelType.DynamicBackground, true);
+            AddViewControllerPanel(UISettings.BaseDepths.WorldTourLeaderboardsDepths.WorldTourLeaderboardsPopupBasePanelDepth, true);
         }
 
         #endregion

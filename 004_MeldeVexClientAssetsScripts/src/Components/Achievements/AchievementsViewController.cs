@@ -75,8 +75,7 @@ namespace MeldeVex.Client.Assets.Scripts.Components.Achievements
             HelpButtonVC = this.InstantiateChildUiViewController<HelpButtonViewController>(
                 achievementsView.HelpButtonSpawnContainer.transform);
             HelpButtonVC.Setup(HelpShiftSettings.AchievementsId,
-                achievementsView.HelpButtonSpawnContainer,
-                showBackButton: false);
+                achievementsView.HelpButtonSpawnContainer);
         }
 
         private void CreateScrollViewController(AchievementsView.AchievementTabType tabType)

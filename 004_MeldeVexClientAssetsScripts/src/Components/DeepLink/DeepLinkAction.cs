@@ -7,9 +7,9 @@ namespace MeldeVex.Client.Assets.Scripts.Components.DeepLink
     {
         /// <summary>
         /// Authentication is required by default. Callers opt out by setting the property after
-        /// construction.
+        /// construction. A link that names no state needs none (States.None).
         /// </summary>
-        public DeepLinkAction(Action<Uri, Action<bool>> action, string requiredState)
+        public DeepLinkAction(Action<Uri, Action<bool>> action, string requiredState = GameManager.States.None)
         {
             Action = action;
             RequiredState = requiredState;

@@ -14,6 +14,6 @@ namespace MeldeVex.Client.Assets.Scripts.Components.EventLobby
         /// onComplete defaults to null when omitted.
         /// </summary>
         void LayoutContent(Action onComplete = null);
-        void FadeInContent(bool fadeIn);
+        void FadeInContent(bool fadeIn = true);
     }
 }

@@ -62,7 +62,7 @@ namespace MeldeVex.Client.Assets.Scripts.Components.Inbox
             // The transform is reset after parenting, so the item lines up with the parent's
             // origin whatever the prefab's own offsets are.
             rewardViewItem.transform.ResetLocalTransform();
-            rewardViewItem.SetPrize(Prize, useImageSprite: true);
+            rewardViewItem.SetPrize(Prize);
 
             return rewardViewItem;
         }

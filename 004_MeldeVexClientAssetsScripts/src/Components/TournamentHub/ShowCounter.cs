@@ -64,7 +64,7 @@ namespace MeldeVex.Client.Assets.Scripts.Components.TournamentHub
                 CurrencySymbolType.DollarSign,
                 true,
                 0);
-            _score.UpdateTextWithMorphCounter(intScore, playAnimation, onComplete, defaultStringIfZero: "NO SCORE", formatSettings: settings);
+            _score.UpdateTextWithMorphCounter(intScore, playAnimation, onComplete, customZeroText: "NO SCORE", customCurrencyFormatSettings: settings);
         }
 
         public bool ScoreIsVisible

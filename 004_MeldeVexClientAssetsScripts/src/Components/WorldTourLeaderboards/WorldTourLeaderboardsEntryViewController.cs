@@ -52,7 +52,7 @@ namespace MeldeVex.Client.Assets.Scripts.Components.WorldTourLeaderboards
         {
             // The player is set up on every appear, not just once, and the league badge is set up
             // with it.
-            PlayerVC.Init(Entry.Player, true, profileEntry: null, useVanityFrameAndAvatar: false, openContext: PlayerProfileInfo.OpenContext.Leaderboard);
+            PlayerVC.Init(Entry.Player, true, badgeMode: null, isHighResSocialBadge: false, openContext: PlayerProfileInfo.OpenContext.Leaderboard);
             SetLeagueBadge();
         }
 

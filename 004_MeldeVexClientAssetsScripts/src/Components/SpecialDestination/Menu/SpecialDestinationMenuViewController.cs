@@ -103,7 +103,7 @@ namespace MeldeVex.Client.Assets.Scripts.Components.SpecialDestination.Menu
             AddChild(CollectibleManagementViewController, specialDestinationMenuView.ManagementButtonsSpawnContainer);
 
             HelpButtonVC = this.InstantiateChildUiViewController<HelpButtonViewController>(this, specialDestinationMenuView.HelpButtonSpawnContainer.transform);
-            HelpButtonVC.Setup(HelpShiftSettings.SpecialDestinationsId, specialDestinationMenuView.HelpButtonSpawnContainer, story: true);
+            HelpButtonVC.Setup(HelpShiftSettings.SpecialDestinationsId, specialDestinationMenuView.HelpButtonSpawnContainer);
 
             // The blocker starts hidden. The claim and get-more handlers show it while the rewards
             // carousel scrolls to the current page.
@@ -140,7 +140,7 @@ namespace MeldeVex.Client.Assets.Scripts.Components.SpecialDestination.Menu
             {
                 // The rewards panel's show animation is deferred to the end of the frame, after
                 // this appearance pass has run.
-                CoEx.CallbackAtEndOfFrame(this, () => RewardsViewController.SetViewIsVisible(true, animate: true));
+                CoEx.CallbackAtEndOfFrame(this, () => RewardsViewController.SetViewIsVisible(true, animated: true));
             }
         }
 
@@ -195,7 +195,7 @@ namespace MeldeVex.Client.Assets.Scripts.Components.SpecialDestination.Menu
 
             if (RewardsViewController != null)
             {
-                RewardsViewController.SetViewIsVisible(false, animate: true);
+                RewardsViewController.SetViewIsVisible(false, animated: true);
                 RewardsViewController.CollectibleRewardsPageChanged -= RewardsPageChangedHandler;
             }
 
@@ -393,7 +393,7 @@ namespace MeldeVex.Client.Assets.Scripts.Components.SpecialDestination.Menu
 
             if (CollectibleManagementViewController != null)
             {
-                CollectibleManagementViewController.SetViewIsVisible(active, animate: animate);
+                CollectibleManagementViewController.SetViewIsVisible(active, animated: animate);
             }
         }
 

@@ -213,8 +213,8 @@ namespace MeldeVex.Client.Assets.Scripts.Components.WorldTourMenu.NewMenu
         (
             List<LocationInfo> locations,
             WorldTourMenuMapScreenLocationNeedsInit locationNeedsRefreshCallback,
-            float? initialScrollPosition,
-            Vector3? initialDragPosition
+            float? initialScrollPosition = null,
+            Vector3? initialDragPosition = null
         )
         {
             LocationNeedsRefreshCallback = locationNeedsRefreshCallback;

@@ -1,3 +1,4 @@
+using System.Collections.Generic;
 using MeldeVex.Client.Assets.Scripts.Configuration;
 using MeldeVex.Client.Assets.Scripts.Enums.Alerts;
 using MeldeVex.Client.Assets.Scripts.Managers;
@@ -144,6 +145,30 @@ namespace MeldeVex.Client.Assets.Scripts.Components.Crafting
                     ShowFirstCraftingItemTutorial();
                 }
             });
+        }
+
+        /// <summary>
+        /// Hands the granted letters to the screen's reward animation, one entry per unit granted.
+        /// Granted commodities that are not ingredients are left out.
+        /// </summary>
+        private void PlayTutorialRewardAnimation(InventoryAdjustmentDto adjustments, System.Action onComplete)
+        {
+            var ingredients = new List<Ingredient>();
+            foreach (var adjustment in adjustments.Adjustments)
+            {
+                var ingredient = InventoryService.Instance.FindCommodity(adjustment.CommodityKey) as Ingredient;
+                if (ingredient == null)
+                {
+                    continue;
+                }
+
+                for (int i = 0; i < adjustment.Quantity; i++)
+                {
+                    ingredients.Add(ingredient);
+                }
+            }
+
+            Config.PlayTutorialRewardAnimation(ingredients, onComplete);
         }
 
         /// <summary>

@@ -28,6 +28,8 @@ namespace MeldeVex.Client.Assets.Scripts.Components.Crafting
         private UILabel _craftingGachaCount;
         [SerializeField]
         private LetterTileCell _letterCellPrefab;
+        [SerializeField]
+        private UIGrid _grid;
 
         [SerializeField]
         private float _tutorialLetterAnimationDelay;
@@ -82,15 +84,14 @@ namespace MeldeVex.Client.Assets.Scripts.Components.Crafting
             foreach (var ingredient in ingredients)
             {
                 // Spawn letter tile
-                var tutorialLetterCell = NGUITools.AddChild(Grid.gameObject, _letterCellPrefab.gameObject).GetComponent<LetterTileCell>();
+                var tutorialLetterCell = NGUITools.AddChild(_grid.gameObject, _letterCellPrefab.gameObject).GetComponent<LetterTileCell>();
 
                 // Init letter tile
-                tutorialLetterCell.Init(ingredient);
-                // The listener is set up before playing so the appearance-end callback is caught.
-                tutorialLetterCell.InitAnimationListener();
+                tutorialLetterCell.Letter = ingredient.Name;
+                tutorialLetterCell.Rarity = ingredient.Rarity;
 
                 // Animate letters to parent grid
-                tutorialLetterCell.PlayAppearanceAnimation(cutsceneCallbackCollector.CreateTrackedAction());
+                tutorialLetterCell.PlayTutorialRewardAnimation(cutsceneCallbackCollector.AddCallback());
 
                 // Kept only to destroy after the animation; these tiles are not part of the grid
                 // contents.
@@ -100,7 +101,7 @@ namespace MeldeVex.Client.Assets.Scripts.Components.Crafting
 
             // Waits for every tracked appearance callback, not just the last delay; e.g. 3 letters
             // with a 0.2 s delay take at least 0.6 s plus the last animation.
-            yield return cutsceneCallbackCollector.YieldForAll();
+            yield return cutsceneCallbackCollector.Co_SetReady();
 
             if (!tutorialLettersList.IsNullOrEmpty())
             {

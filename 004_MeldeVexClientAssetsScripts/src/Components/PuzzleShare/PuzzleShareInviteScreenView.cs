@@ -4,6 +4,7 @@ using MeldeVex.Client.Assets.Scripts.Extensions.NGUIExtensions;
 using MeldeVex.Client.Assets.Scripts.Extensions.CymetecExtensions;
 using MeldeVex.Client.Assets.Scripts.ViewManagement;
 using UnityEngine;
+using JetBrains.Annotations;
 
 namespace MeldeVex.Client.Assets.Scripts.Components.PuzzleShare
 {

@@ -15,6 +15,7 @@ using MeldeVex.Client.Assets.Scripts.Components.Pat;
 using static MeldeVex.Client.Assets.Scripts.Constants.DeepLinks;
 using TorneVik;
 using TorneVik.Common;
+using JetBrains.Annotations;
 
 namespace MeldeVex.Client.Assets.Scripts.Components.PuzzleShare
 {

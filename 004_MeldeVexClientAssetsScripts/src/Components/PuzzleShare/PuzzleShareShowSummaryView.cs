@@ -2,6 +2,7 @@ using UnityEngine;
 using System;
 using MeldeVex.Client.Assets.Scripts.Extensions;
 using MeldeVex.Client.Assets.Scripts.Extensions.NGUIExtensions;
+using JetBrains.Annotations;
 
 namespace MeldeVex.Client.Assets.Scripts.Components.PuzzleShare
 {

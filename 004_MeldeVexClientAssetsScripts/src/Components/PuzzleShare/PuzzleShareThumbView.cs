@@ -2,6 +2,7 @@ using UnityEngine;
 using System.Collections;
 using System;
 using MeldeVex.Client.Assets.Scripts.Extensions;
+using JetBrains.Annotations;
 
 namespace MeldeVex.Client.Assets.Scripts.Components.PuzzleShare
 {

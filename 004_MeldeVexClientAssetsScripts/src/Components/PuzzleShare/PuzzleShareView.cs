@@ -4,6 +4,7 @@ using UnityEngine;
 using MeldeVex.Client.Assets.Scripts.ViewManagement;
 
 using MeldeVex.Client.Assets.Scripts.Extensions;
+using JetBrains.Annotations;
 
 namespace MeldeVex.Client.Assets.Scripts.Components.PuzzleShare
 {

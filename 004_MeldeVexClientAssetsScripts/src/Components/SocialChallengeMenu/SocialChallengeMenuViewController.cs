@@ -34,6 +34,7 @@ using MeldeVex.Common.Models.TurnBasedAsync;
 using MeldeVex.Common.Models.Tutorial;
 using TorneVik.Common;
 using ObjectExtensions = MeldeVex.Client.Assets.Scripts.Extensions.ObjectExtensions;
+using JetBrains.Annotations;
 
 namespace MeldeVex.Client.Assets.Scripts.Components.SocialChallengeMenu
 {

@@ -291,7 +291,7 @@ namespace MeldeVex.Client.Assets.Scripts.Components.Store
         {
             // The indicator is hidden in the callback whether or not opening succeeds.
             Singleton<UIService>.Instance.ShowActivityIndicator("Opening", true);
-            BillingCommodity item = CraftingGachaItem.FirstCreditedItem;
+            LineItemAdjustmentDto item = CraftingGachaItem.FirstCreditedItem;
             Singleton<CraftingGachaService>.Instance.OpenGacha(item.CommodityKey, (error, adjustment) =>
             {
                 Singleton<UIService>.Instance.HideActivityIndicator();

@@ -15,6 +15,7 @@ using MeldeVex.Client.Assets.Scripts.Services.Tutorial;
 using MeldeVex.Client.Assets.Scripts.Services.UI;
 using MeldeVex.Client.Assets.Scripts.Utilities;
 using MeldeVex.Client.Assets.Scripts.ViewManagement;
+using MeldeVex.Common.Models.Notifications;
 using MeldeVex.Common.Models.PuzzleShare;
 using MeldeVex.Common.Models.Tutorial;
 using TorneVik;
@@ -274,7 +275,7 @@ namespace MeldeVex.Client.Assets.Scripts.Components.PuzzleShare.Playlist
 
         public void Handle(DidOpenNotificationEvent evt)
         {
-            if (evt.Notification.NotificationType == NotificationTypes.FakePuzzle)
+            if (evt.Notification.NotificationType == NotificationType.PuzzleShare)
             {
                 RefreshPuzzlesList();
             }

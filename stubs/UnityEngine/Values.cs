@@ -1,4 +1,4 @@
-// Stand-in for the Unity engine: colours, rectangles, bounds, rays, planes, curves, layer masks.
+// Stand-in for the Unity engine: colours, rectangles, bounds, rays, planes, frustum planes, curves, layer masks.
 using System;
 using System.Collections.Generic;
 
@@ -114,6 +114,28 @@ namespace UnityEngine
             if (Mathf.Approximately(vdot, 0f)) { enter = 0f; return false; }
             enter = ndot / vdot;
             return enter > 0f;
+        }
+    }
+
+    public static class GeometryUtility
+    {
+        /// <summary>The camera's frustum planes (left, right, bottom, top, near, far), normals pointing inward.</summary>
+        public static Plane[] CalculateFrustumPlanes(Camera camera)
+        {
+            float n = camera.nearClipPlane, f = camera.farClipPlane;
+            Func<float, float, float, Vector3> at = (x, y, z) => camera.ViewportToWorldPoint(new Vector3(x, y, z));
+            var inside = at(0.5f, 0.5f, (n + f) / 2f);
+            Func<Vector3, Vector3, Vector3, Plane> inward = (a, b, c) =>
+            {
+                var normal = Vector3.Cross(b - a, c - a);
+                return new Plane(Vector3.Dot(normal, inside - a) < 0f ? -normal : normal, a);
+            };
+            return new[]
+            {
+                inward(at(0, 0, n), at(0, 1, n), at(0, 0, f)), inward(at(1, 0, n), at(1, 1, n), at(1, 0, f)),
+                inward(at(0, 0, n), at(1, 0, n), at(0, 0, f)), inward(at(0, 1, n), at(1, 1, n), at(0, 1, f)),
+                inward(at(0, 0, n), at(1, 0, n), at(0, 1, n)), inward(at(0, 0, f), at(1, 0, f), at(0, 1, f)),
+            };
         }
     }
 

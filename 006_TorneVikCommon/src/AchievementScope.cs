@@ -14,5 +14,8 @@ namespace TorneVik.Common
 
         [ProtoEnum]
         Seasonal = 3,
+
+        [ProtoEnum]
+        MISSION = 4,
     }
 }

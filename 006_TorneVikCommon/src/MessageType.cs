@@ -13,5 +13,10 @@ namespace TorneVik.Common
         /// </summary>
         [ProtoEnum]
         System = 2, // deprecated since java 1.5.1)
+        /// <summary>
+        /// A line the client shows in a chat, such as the suggested-friend header; never sent.
+        /// </summary>
+        [ProtoEnum]
+        Info = 3,
     }
 }

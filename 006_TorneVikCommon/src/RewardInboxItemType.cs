@@ -77,7 +77,13 @@ namespace TorneVik.Common {
         PvPWageringGameEndPayout,
 
         [ProtoEnum]
-        PvPWageringRefund
+        PvPWageringRefund,
+
+        /// <summary>
+        /// World tour league rewards.
+        /// </summary>
+        [ProtoEnum]
+        Leagues
     }
 
 }

@@ -42,6 +42,11 @@ namespace TorneVik.Common
         [ProtoEnum]
         Premium = 5,
         [ProtoEnum]
-        FreeToPlay = 6
+        FreeToPlay = 6,
+        /// <summary>
+        /// Scored by the best single show, like Daily.
+        /// </summary>
+        [ProtoEnum]
+        TimeAttack = 7
     }
 }

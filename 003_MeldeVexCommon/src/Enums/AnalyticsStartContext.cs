@@ -30,6 +30,8 @@ namespace MeldeVex.Common.Enums
         [ProtoEnum]
         SpecialContestant = 9,
         [ProtoEnum]
-        PromotedBuddy = 10
+        PromotedBuddy = 10,
+        [ProtoEnum]
+        PuzzleShareChallenge = 11
     }
 }

@@ -25,6 +25,26 @@ namespace MeldeVex.Common.Enums
         AfterSocialChallenge = 4,
 
         [ProtoEnum]
-        AfterPuzzleShare = 5
+        AfterPuzzleShare = 5,
+
+        /// <summary>
+        /// Locations a configuration may list; no show point loads or shows an ad at them.
+        /// </summary>
+        [ProtoEnum]
+        LobbyOpen = 6,
+        [ProtoEnum]
+        GameEnd = 7,
+        [ProtoEnum]
+        GameExit = 8,
+        [ProtoEnum]
+        BonusRound = 9,
+        [ProtoEnum]
+        PerfectNumberOfBonusRoundsUsed = 10,
+        [ProtoEnum]
+        ShowFinals = 11,
+        [ProtoEnum]
+        TossupProximity = 12,
+        [ProtoEnum]
+        ShowStart = 13
     }
 }

@@ -23,6 +23,8 @@ namespace MeldeVex.Common.Enums
         [ProtoEnum]
         PuzzleShareTossUp = 5,
         [ProtoEnum]
-        SpecialDestination = 6
+        SpecialDestination = 6,
+        [ProtoEnum]
+        WCOF = 7
     }
 }

@@ -39,5 +39,23 @@ namespace MeldeVex.Common.Models.Game
         
         [ProtoEnum]
         Orange = 8,
+
+        /// <summary>
+        /// None is the colour set for wedges that do not use their own colour.
+        /// </summary>
+        [ProtoEnum]
+        None = 9,
+
+        [ProtoEnum]
+        Gold = 10,
+
+        [ProtoEnum]
+        Neutral = 11,
+
+        [ProtoEnum]
+        MoneyNeutral = 12,
+
+        [ProtoEnum]
+        SpecialLabel = 13,
     }
 }

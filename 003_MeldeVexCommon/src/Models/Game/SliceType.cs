@@ -41,6 +41,11 @@ namespace MeldeVex.Common.Models.Game
         Prize4 = 10,
         [ProtoEnum]
         Prize5 = 11,
+        /// <summary>
+        /// A blank slot on the wheel.
+        /// </summary>
+        [ProtoEnum]
+        Empty = 12,
         //power ups start at 1000
         [ProtoEnum]
         FreePlay = 1000,
@@ -81,5 +86,33 @@ namespace MeldeVex.Common.Models.Game
         PlatinumLeague = 1015,
         [ProtoEnum]
         DiamondLeague = 1016,
+        /// <summary>
+        /// Special wedges after the leagues, from 1017; they are special because they are at or
+        /// above 1000.
+        /// </summary>
+        [ProtoEnum]
+        YouWillGetRich = 1017,
+        [ProtoEnum]
+        MinigameWheelWar = 1018,
+        [ProtoEnum]
+        MinigameCollect = 1019,
+        [ProtoEnum]
+        MinigameAsteroids = 1020,
+        [ProtoEnum]
+        MinigameMatch = 1021,
+        [ProtoEnum]
+        MoneyBuffFlat = 1022,
+        [ProtoEnum]
+        MoneyBuffNegative = 1023,
+        [ProtoEnum]
+        MoneyBuffPositive = 1024,
+        [ProtoEnum]
+        MoneyBuffMultiplier = 1025,
+        [ProtoEnum]
+        MondayMadness = 1026,
+        [ProtoEnum]
+        ProtectYourMoneyBank = 1027,
+        [ProtoEnum]
+        ProtectYourMoneyLoseTurn = 1028,
     }
 }

@@ -30,6 +30,8 @@ namespace MeldeVex.Common.Models.Notifications
         [ProtoEnum]
         GameExpiring = 104,
         [ProtoEnum]
+        ChallengeComplete = 105,
+        [ProtoEnum]
         MessageNew = 200,
         [ProtoEnum]
         FriendRequestReceived = 201,
@@ -45,6 +47,12 @@ namespace MeldeVex.Common.Models.Notifications
         /// </summary>
         [ProtoEnum]
         GiftRequestReceived = 204,
+        [ProtoEnum]
+        InboxNewMessage = 205,
+        [ProtoEnum]
+        InboxNewRewards = 206,
+        [ProtoEnum]
+        InboxMessageExpiring = 207,
         [ProtoEnum]
         FriendJoin = 300,
         [ProtoEnum]
@@ -63,6 +71,8 @@ namespace MeldeVex.Common.Models.Notifications
         [ProtoEnum]
         PromoReferralReward = 402,
         [ProtoEnum]
+        PassportExpiringStarted = 403,
+        [ProtoEnum]
         Tournament = 500,
         [ProtoEnum]
         TournamentInvite = 501,
@@ -80,6 +90,8 @@ namespace MeldeVex.Common.Models.Notifications
         AdminMaintenance = 1001,
         [ProtoEnum]
         AdminTest = 1002,
+        [ProtoEnum]
+        AccountWasReset = 1003,
 
         [ProtoEnum]
         LeagueUpdate = 2000

@@ -34,7 +34,7 @@ namespace MeldeVex.Common.Models.Tutorial
         [ProtoEnum]
         ForceSpin = 10,
         /// <summary>
-        /// New events take the next unused number after 14. Never reuse a number that is already
+        /// New events take the next unused number after 17. Never reuse a number that is already
         /// taken.
         /// </summary>
         [ProtoEnum]
@@ -49,6 +49,12 @@ namespace MeldeVex.Common.Models.Tutorial
 
         //UI events
         [ProtoEnum]
-        PrizeWedgeClaimed = 14
+        PrizeWedgeClaimed = 14,
+        [ProtoEnum]
+        RemainingConsonantsExposed = 15,
+        [ProtoEnum]
+        SecondShowHasEnded = 16,
+        [ProtoEnum]
+        TutorialNeilsomLevelCompleted = 17
     }
 }

@@ -3,7 +3,7 @@ using ProtoBuf;
 namespace MeldeVex.Common.Models.Tutorial
 {
     /// <summary>
-    /// Tutorial prompts are sent and kept as numbers. The first block runs from 0 to 74 and a
+    /// Tutorial prompts are sent and kept as numbers. The first block runs from 0 to 115 and a
     /// second block runs from 1001 to 1018. A new prompt takes the next unused number in its block
     /// and never a taken one.
     /// </summary>
@@ -174,7 +174,7 @@ namespace MeldeVex.Common.Models.Tutorial
         GiftSentAfterClaim = 72,
 
         /// <summary>
-        /// EnterPlayerName and PlayerIdle close the first block, so the next prompt there takes 75.
+        /// EnterPlayerName and PlayerIdle are the last prompts before the client's later tutorials.
         /// </summary>
         [ProtoEnum]
         EnterPlayerName = 73,
@@ -182,6 +182,93 @@ namespace MeldeVex.Common.Models.Tutorial
         //its been a bit since the last root level activity
         [ProtoEnum]
         PlayerIdle = 74,
+
+        /// <summary>
+        /// Prompts of the client's later tutorials, from 75. WorldTourLeagueIntroPopup closes the
+        /// first block, so the next prompt there takes 116.
+        /// </summary>
+        [ProtoEnum]
+        AbTestAtLocationNoticed = 75,
+        [ProtoEnum]
+        LocationTutorialHackNoticeAllIn = 76,
+        [ProtoEnum]
+        BonusRoundBoxTrial = 77,
+        [ProtoEnum]
+        GiveBoxTrial2 = 78,
+        [ProtoEnum]
+        BonusRoundFailureExtraChanceOffer = 79,
+        [ProtoEnum]
+        MagicBoxAnticipation = 80,
+        [ProtoEnum]
+        TutorialIntro2 = 81,
+        [ProtoEnum]
+        BonusTutorial = 82,
+        [ProtoEnum]
+        BonusRoundOneOfTwo = 83,
+        [ProtoEnum]
+        BonusRoundTutorialPartTwo = 84,
+        [ProtoEnum]
+        BonusRoundTutorialPartThree = 85,
+        [ProtoEnum]
+        CashierWindowOpened = 86,
+        [ProtoEnum]
+        CashierWindowOpened2 = 87,
+        [ProtoEnum]
+        RequirementsMenuOpened = 88,
+        [ProtoEnum]
+        TournamentsCashierButtonVisible = 89,
+        [ProtoEnum]
+        SocialHeaderShown = 90,
+        [ProtoEnum]
+        HomeScreenFriendsRowContainsRow = 91,
+        [ProtoEnum]
+        ShowReminderNotYetFinishedFriendship = 92,
+        [ProtoEnum]
+        HomeScreenHasChallengeableFriends = 93,
+        [ProtoEnum]
+        FriendsScreenFirstTabActiveBuddyRow = 94,
+        [ProtoEnum]
+        FriendsScreenChallengeableIndicator = 95,
+        [ProtoEnum]
+        FreeSpinPromptEnabled = 96,
+        [ProtoEnum]
+        FreeSpinOfferText = 97,
+        [ProtoEnum]
+        FreeSpinOfferTimeText = 98,
+        [ProtoEnum]
+        CategoryBoost = 99,
+        [ProtoEnum]
+        EditPlayerName_ExitProfile = 100,
+        [ProtoEnum]
+        FooterBuyButtonTarget = 101,
+        [ProtoEnum]
+        WorldTourMenuLocationsTutorial = 102,
+        [ProtoEnum]
+        OnlyOnce = 103,
+        [ProtoEnum]
+        ShowIntroMoveTutorialPrompt = 104,
+        [ProtoEnum]
+        StandardRoundLeaveTutorialPromptSpec = 105,
+        [ProtoEnum]
+        SafetyValveAwardXp = 106,
+        [ProtoEnum]
+        ShowCollectablesTutorialPrompt = 107,
+        [ProtoEnum]
+        ShowFirstLocationAndCollectablesTutorialPrompt = 108,
+        [ProtoEnum]
+        ShowPartialKeyInfoNonStoryMode = 109,
+        [ProtoEnum]
+        ShowProductPlacementPromptOnWorldTourMenu = 110,
+        [ProtoEnum]
+        NewCollectionPrompt = 111,
+        [ProtoEnum]
+        WhereToEarnVouchersPrompt = 112,
+        [ProtoEnum]
+        ThankForPlayingMeldeVex = 113,
+        [ProtoEnum]
+        TournamentDetails = 114,
+        [ProtoEnum]
+        WorldTourLeagueIntroPopup = 115,
 
         /// <summary>
         /// The second block starts at 1001. Keep its numbers apart from the first block.

@@ -117,14 +117,14 @@ namespace MeldeVex.Client.Assets.Scripts.Constants
 
             /// <summary>
             /// Builds the remote configuration key for an incentivized-video setting. For example,
-            /// Cap with Hint and Type1 gives "GameConfigurations.Ads.IncentAdsHintType1Cap". An
+            /// Cap with Hint and Daily gives "GameConfigurations.Ads.IncentAdsHintDailyCap". An
             /// unknown config type or an unmapped placement is logged and yields an empty string,
             /// which callers should not pass on as a key.
             /// </summary>
             public static string GetIncentAdsConfigKeyString(
                 IncentAdsConfigType configType,
                 IncentivizedVideoPlacement placement,
-                IncentAdsTrackerType trackerType = IncentAdsTrackerType.Type1)
+                IncentAdsTrackerType trackerType = IncentAdsTrackerType.Daily)
             {
                 var placementString = string.Empty;
                 string configKeyFormat = string.Empty;

@@ -1,5 +1,5 @@
 using MeldeVex.Client.Assets.Scripts.Configuration;
-using MeldeVex.Client.Assets.Scripts.Models.TurnBasedAsync;
+using TorneVik.Common;
 using MeldeVex.Client.Assets.Scripts.Services.Users;
 using MeldeVex.Common.Models.Game;
 using MeldeVex.Common.Models.TurnBasedAsync;

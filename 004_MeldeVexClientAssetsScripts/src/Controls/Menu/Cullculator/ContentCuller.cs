@@ -129,7 +129,7 @@ namespace MeldeVex.Client.Assets.Scripts.Controls.Menu.Cullculator
         }
 
         private List<ICullableProvider> CullableProviders { get; set; }
-        [SerializeField]
+        [field: SerializeField]
         private UIScrollView ScrollView { get; set; }
         private Vector2? LastScrollOffset { get; set; }
 

@@ -113,7 +113,7 @@ namespace MeldeVex.Client.Assets.Scripts.Utilities
                 _buttonHeaderNoCostLabel.SafeDeactivate();
                 // Header, commodity sprite and cost label are toggled together, mirroring
                 // SetNoCostState.
-                new MonoBehaviour[] { _buttonHeaderCostLabel, _commoditySprite, _costLabel }.Activate();
+                GameObjectExtensions.Activate(_buttonHeaderCostLabel, _commoditySprite, _costLabel);
 
                 if (_commoditySprite != null)
                 {
@@ -184,7 +184,7 @@ namespace MeldeVex.Client.Assets.Scripts.Utilities
             _button.normalSprite = _noCostNormalSpriteName;
             _button.pressedSprite = _noCostPressedSpriteName;
             _buttonHeaderNoCostLabel.SafeActivate();
-            new MonoBehaviour[] { _buttonHeaderCostLabel, _commoditySprite, _costLabel }.Deactivate();
+            GameObjectExtensions.Deactivate(_buttonHeaderCostLabel, _commoditySprite, _costLabel);
         }
     }
 }

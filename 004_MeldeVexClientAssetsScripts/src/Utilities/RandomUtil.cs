@@ -3,6 +3,7 @@ namespace MeldeVex.Client.Assets.Scripts.Utilities
     using System;
     using System.Collections.Generic;
     using System.Threading;
+    using MeldeVex.Client.Assets.Scripts.Extensions;
 
     using TorneVik.Common;
 

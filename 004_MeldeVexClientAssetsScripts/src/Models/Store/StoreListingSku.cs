@@ -189,7 +189,7 @@ namespace MeldeVex.Client.Assets.Scripts.Models.Store
             return _storeListingSkuDto.GetMetaDataBool(key, defaultValue);
         }
 
-        public int GetMetaDataInt(string key, int defaultValue)
+        public int GetMetaDataInt(string key, int defaultValue = -1)
         {
             return _storeListingSkuDto.GetMetaDataInt(key, defaultValue);
         }

@@ -1861,7 +1861,7 @@ namespace MeldeVex.Client.Assets.Scripts.Managers
                 // and the refresh has something to act on.
                 if (beginWorldTourMenu && WorldTourMenuManager != null)
                 {
-                    WorldTourMenuManager.Refresh();
+                    WorldTourMenuManager.Refresh(true);
                 }
 
                 PlayerProfileService.Instance.ReplaceEmptyVanityFrameToRandomDefaultFrame();

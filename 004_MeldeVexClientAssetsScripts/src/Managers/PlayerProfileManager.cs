@@ -175,6 +175,21 @@ namespace MeldeVex.Client.Assets.Scripts.Managers
             Singleton<ViewManager>.Instance.AddViewController(ActiveEditPlayerNameViewController);
         }
 
+        /// <summary>
+        /// onComplete runs once the name editor's view has been removed; a second close does
+        /// nothing.
+        /// </summary>
+        public void ClosePlayerNameEditing(Action onComplete = null)
+        {
+            if (ActiveEditPlayerNameViewController == null)
+            {
+                return;
+            }
+
+            Singleton<ViewManager>.Instance.RemoveViewController(ActiveEditPlayerNameViewController, () => CoEx.SafeCall(onComplete));
+            ActiveEditPlayerNameViewController = null;
+        }
+
         public void OpenEmailUpdate(Action onComplete = null)
         {
             // Only one email editor may exist at a time; a second open is logged and ignored.

@@ -1021,7 +1021,7 @@ namespace MeldeVex.Client.Assets.Scripts.Managers
 			PuzzleShareShowSummaryVC.Init(output, player, _ =>
 			{
 				PuzzleShareRoundSummaryFinishedHandler(complete);
-			});
+			}, null, null);
 			Singleton<ViewManager>.Instance.AddViewController(PuzzleShareShowSummaryVC);
 		}
 
@@ -1065,6 +1065,24 @@ namespace MeldeVex.Client.Assets.Scripts.Managers
 			}
 
 			RoundSummaryVC = null;
+		}
+
+		/// <summary>
+		/// World tour round summary. Its go-to-bonus popup ends in the given callbacks, or in
+		/// GotoBonusDidClose and GotoBonusQuitted when they are null; dismissing the summary
+		/// advances the show.
+		/// </summary>
+		private void CreateRoundSummary(Action gotoBonusClosedCallback, Action gotoBonusQuittedCallback)
+		{
+			List<Player> player = Singleton<ShowService>.Instance.CurrentShow.Show.Players;
+			ShowResultBase output = Singleton<ShowService>.Instance.CurrentShow.ShowResult;
+			WoFDebug.Assert(RoundSummaryVC == null, "Already an instance of RoundSummaryVC!");
+			RoundSummaryVC = ViewControllerExtensions.InstantiateUiViewController<WorldTourShowSummaryViewController>();
+			RoundSummaryVC.Init(output, player, (bigTransition) =>
+			{
+				RoundSummaryFinishedHandler(bigTransition, () => AdvanceToNextRound());
+			}, gotoBonusClosedCallback ?? GotoBonusDidClose, gotoBonusQuittedCallback ?? GotoBonusQuitted);
+			Singleton<ViewManager>.Instance.AddViewController(RoundSummaryVC);
 		}
 
 		private void CreateSocialChallengeRoundSummary(Action onComplete)

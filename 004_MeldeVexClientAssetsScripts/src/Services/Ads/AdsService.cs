@@ -409,6 +409,21 @@ namespace MeldeVex.Client.Assets.Scripts.Services.Ads
 			Cymetec.CymetecPlatform.Instance.AdsManager.ShowOfferWall();
 		}
 
+		/// <summary>
+		/// A commodity's local count is unknown (null) until this seeds it with the day's count
+		/// the server configuration reports for one of its placements; counts already known are
+		/// kept, so the videos watched since then still count toward the cap.
+		/// </summary>
+		private void InitLocalIncentAdsDailyCountIfNeeded ()
+		{
+			foreach (IncentivizedVideoPlacement placement in Enum.GetValues (typeof(IncentivizedVideoPlacement))) {
+				var adsCommodity = GetAdsCommodityByPlacement (placement);
+				if (LocalIncentAdsDailyCounts.ContainsKey (adsCommodity) && !LocalIncentAdsDailyCounts [adsCommodity].HasValue) {
+					LocalIncentAdsDailyCounts [adsCommodity] = GetServerIncentAdsDailyCount (placement);
+				}
+			}
+		}
+
 		private int GetServerIncentAdsDailyCount (IncentivizedVideoPlacement placement)
 		{
 			return GameConfigurations.Ads.ServerIncentAdsCountByPlacement (placement, IncentAdsTrackerType.Daily);

@@ -96,6 +96,26 @@ namespace MeldeVex.Client.Assets.Scripts.Services.Alert
         }
 
         /// <summary>
+        /// A connection error that asks the player to try again (Accept) or not (Cancel, labelled
+        /// GIVE UP when cancelAsGiveUp is set); the caller acts on the button pressed. Unlike
+        /// AlertGenericNetworkError, every call opens its own alert.
+        /// </summary>
+        public void AlertGenericNetworkErrorWithRetryDecision(Error error, Action<IAlertResponse> onAlertResponse, bool cancelAsGiveUp = false)
+        {
+            WoFDebug.LogCommonError(error);
+            WoFDebug.RecordCustomStackTracePoint(error.MessageIfValid(), error);
+
+            string title, body;
+            GetErrorAlertText(error, false, out title, out body);
+            var model = new AlertModel(AlertType.Decision, title, body)
+            {
+                AcceptButtonText = Constants.Alerts.AlertUISettings.NetworkErrorText.TryAgainButton,
+                CancelButtonText = cancelAsGiveUp ? Constants.Alerts.AlertUISettings.NetworkErrorText.GiveUpButton : Constants.Alerts.AlertUISettings.NetworkErrorText.CancelButton
+            };
+            AlertUser(model, onAlertResponse, 0, 0, AlertCategory.Error);
+        }
+
+        /// <summary>
         /// Returns false and shows the coalesced network alert when offline; errorCallback runs
         /// only on that path.
         /// </summary>

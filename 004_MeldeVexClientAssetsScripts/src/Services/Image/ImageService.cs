@@ -108,7 +108,7 @@ namespace MeldeVex.Client.Assets.Scripts.Services.Image
                 {
                     // Fake users with id 1 get tutorial avatar 1, and any other id below 3
                     // (including 0 or negative) gets tutorial avatar 2.
-                    if (player.PlayerType == UserTypes.Fake && (player.UserId < 3))
+                    if (player.PlayerType == PlayerType.Bot && (player.UserId < 3))
                     {
                         onComplete(GetFakeProfilePic(player.UserId == 1 ? FakeAvatarType.Tutorial1 : FakeAvatarType.Tutorial2));
                     }

@@ -638,7 +638,7 @@ namespace MeldeVex.Client.Assets.Scripts.Services.PuzzleShare
         {
             // A server notification for a new shared list triggers a refetch with default priority
             // and no callback.
-            if (evt.Notification.NotificationType == DefinitionIds.Network.NotificationType.NewPuzzleShareList)
+            if (evt.Notification.NotificationType == MeldeVex.Common.Models.Notifications.NotificationType.PuzzleShare)
             {
                 GetPuzzlePlayList();
             }

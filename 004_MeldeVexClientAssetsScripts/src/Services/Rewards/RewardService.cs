@@ -47,6 +47,36 @@ namespace MeldeVex.Client.Assets.Scripts.Services.Rewards
             }
         }
 
+        /// <summary>
+        /// Opens the souvenirs screen on a location's collection. transitionCompleteCallback runs
+        /// once the screen is up, at once when it already is (then only its gift-box buttons are
+        /// updated); onViewDismissed runs once when the screen is next closed.
+        /// </summary>
+        public void OpenCollectiblesScreen(LocationInfo location, bool includeGiftBoxPurchaseButtons = true, System.Action transitionCompleteCallback = null, System.Action onViewDismissed = null)
+        {
+            if (onViewDismissed != null)
+            {
+                System.EventHandler dismissedHandler = null;
+                dismissedHandler = (sender, args) =>
+                {
+                    this.CollectibleScrollViewDismissed -= dismissedHandler;
+                    onViewDismissed();
+                };
+                this.CollectibleScrollViewDismissed += dismissedHandler;
+            }
+
+            if (this.CollectibleScrollVC != null)
+            {
+                UpdateCollectiblesScreenButtons(includeGiftBoxPurchaseButtons);
+                CoEx.SafeCall(transitionCompleteCallback);
+                return;
+            }
+
+            this.CollectibleScrollVC = ViewControllerExtensions.InstantiateUiViewController<CollectibleScrollViewController>();
+            this.CollectibleScrollVC.Init(location, includeGiftBoxPurchaseButtons, () => CloseCollectiblesScreen());
+            ViewManager.Instance.TransitionToViewController(this.CollectibleScrollVC, transitionCompleteCallback);
+        }
+
         public void CloseCollectiblesScreen(System.Action transitionCompleteCallback = null)
         {
             if (this.CollectibleScrollVC == null)

@@ -1,4 +1,5 @@
 using System;
+using System.Linq;
 using UnityEngine;
 
 using MeldeVex.Client.Assets.Scripts.Constants.Alerts;
@@ -6,7 +7,7 @@ using MeldeVex.Client.Assets.Scripts.Services.Alert;
 
 namespace MeldeVex.Client.Assets.Scripts.Services.Users
 {
-    using Configuration;
+    using MeldeVex.Client.Assets.Scripts.Configuration;
     using Managers;
     using Cymetec.Platform.MessagePack;
     using TorneVik.Client.Services;
@@ -341,7 +342,7 @@ namespace MeldeVex.Client.Assets.Scripts.Services.Users
 
         public void CompleteAutoLogin(UserLoginResponse userLoginResponse)
         {
-            _userService.AutoLogin(userLoginResponse);
+            _userService.AutoLogin(userLoginResponse, null);
         }
 
         public void Logout()
@@ -362,6 +363,15 @@ namespace MeldeVex.Client.Assets.Scripts.Services.Users
                 && displayNameLength <= GameConfigurations.PlayerProfile.DisplayNameMaxLength;
         }
 
+        /// <summary>
+        /// A display name may hold letters and digits only; an empty name has no invalid
+        /// character, a null one is not valid.
+        /// </summary>
+        public static bool AreDisplayNameCharsValid(string displayName)
+        {
+            return displayName != null && displayName.All(char.IsLetterOrDigit);
+        }
+
         public static bool IsDisplayNameValid(string displayName)
         {
             return AreDisplayNameCharsValid(displayName) &&
@@ -370,7 +380,7 @@ namespace MeldeVex.Client.Assets.Scripts.Services.Users
 
         public static bool IsEmailValid(string email)
         {
-            return RegexUtilities.IsValidEmail(email);
+            return email.IsValidEmailAddress();
         }
 
         public void AppOpen(string pushToken, string facebookAccessToken, Action<OpenResponse, Error> callback = null)
@@ -456,7 +466,7 @@ namespace MeldeVex.Client.Assets.Scripts.Services.Users
                         {
                             if (error != null)
                             {
-                                error.LogCommonError();
+                                WoFDebug.LogCommonError(error);
                                 WoFDebug.RecordCustomStackTracePoint(error.MessageIfValid(), error);
                             }
                         });

@@ -302,7 +302,7 @@ namespace MeldeVex.Client.Assets.Scripts.Managers
         #region Helper methods
         private static void AlertUserOfUpdate(ClientUpdate clientUpdate)
         {
-            AlertType type = clientUpdate.IsRequired ? AlertType.Error : AlertType.Warning;
+            AlertType type = clientUpdate.IsRequired ? AlertType.Acknowledgment : AlertType.Decision;
             AlertModel alertModel = new AlertModel(type, clientUpdate.UpdateTitle,
                 clientUpdate.UpdateMessage);
 
@@ -319,7 +319,7 @@ namespace MeldeVex.Client.Assets.Scripts.Managers
             Singleton<AlertService>.Instance.AlertUser(alertModel, response =>
             {
                 if (response.ButtonTypePressed == AlertButtonType.Accept ||
-                    response.ButtonTypePressed == AlertButtonType.None)
+                    response.ButtonTypePressed == AlertButtonType.Dismiss)
                 {
                     string url = string.Format("{0}{1}{2}",
                         clientUpdate.UpdateUrl,

@@ -974,7 +974,7 @@ namespace MeldeVex.Client.Assets.Scripts.Managers
             var tierId = showResponse.Data.FastPlayTierId;
             // The tournament screen is pushed only after the post-show curtain transition ends.
             // The id and tier are copied first, so the closure does not depend on showResponse.
-            UIService.Instance.EndScreenTransition(()=>PushTournamentMenuStartScreen(tournamentId, tierId, showResponse.Data, true), isPostCurtain: true);
+            UIService.Instance.EndScreenTransition(()=>PushTournamentMenuStartScreen(tournamentId, tierId, showResponse.Data, true), enforceReadability: true);
 
             AnalyticsService.Instance.LastTransactionContext = TransactionInfo.TransactionContext.ShowEnd;
             AnalyticsService.Instance.TrackShowEnd(showResponse, showModel);
@@ -1054,7 +1054,7 @@ namespace MeldeVex.Client.Assets.Scripts.Managers
         {
             WoFDebug.Profiler.BeginSample("CUSTOM:GameManager.BeginLaunching()");
 
-            UIService.Instance.StartScreenTransition(isPreCurtain: false, transitionType: UIService.ScreenTransitionType.Launch);
+            UIService.Instance.StartScreenTransition(animateIntro: false, transitionType: UIService.ScreenTransitionType.Launch);
 
             WoFDebug.Profiler.EndSample();
 
@@ -1079,7 +1079,7 @@ namespace MeldeVex.Client.Assets.Scripts.Managers
             // label.
             WoFDebug.Profiler.BeginSample("CUSTOM:GameManager.BeginLaunching()");
 
-            UIService.Instance.StartScreenTransition(isPreCurtain: false, transitionType: UIService.ScreenTransitionType.Launch);
+            UIService.Instance.StartScreenTransition(animateIntro: false, transitionType: UIService.ScreenTransitionType.Launch);
 
             WoFDebug.Profiler.EndSample();
         }
@@ -1401,7 +1401,7 @@ namespace MeldeVex.Client.Assets.Scripts.Managers
                 {
                     // The tutorial show ends the screen transition without the post-curtain step.
                     // Every other state uses it.
-                    UIService.Instance.EndScreenTransition(isPostCurtain: state != States.TutorialShow);
+                    UIService.Instance.EndScreenTransition(enforceReadability: state != States.TutorialShow);
                 });
         }
 
@@ -2023,7 +2023,7 @@ namespace MeldeVex.Client.Assets.Scripts.Managers
                     {
                         // For stateful links, the callback runs only after the post-curtain screen
                         // transition ends, and it passes on the action's own success flag.
-                        UIService.Instance.EndScreenTransition(()=>onComplete.SafeCall(success), isPostCurtain: true);
+                        UIService.Instance.EndScreenTransition(()=>onComplete.SafeCall(success), enforceReadability: true);
                     });
                 });
                

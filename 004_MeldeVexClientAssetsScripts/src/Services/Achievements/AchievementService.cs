@@ -1018,7 +1018,7 @@ namespace MeldeVex.Client.Assets.Scripts.Services.Achievements
 		/// that are incomplete (e.g. - because the player completed a show) do not overwrite the response from
 		/// the slower but more complete ClaimAchievement request.
 		/// </summary>
-		public void UpdateAchievements(Action<Error> onComplete, NetworkRequestPriority priority = NetworkRequestPriority.High)
+		public void UpdateAchievements(Action<Error> onComplete, NetworkRequestPriority priority)
 		{
 			UpdateAchievements(onComplete, null, priority);
 		}
@@ -1030,7 +1030,7 @@ namespace MeldeVex.Client.Assets.Scripts.Services.Achievements
 		/// that are incomplete (e.g. - because the player completed a show) do not overwrite the response from
 		/// the slower but more complete ClaimAchievement request.
 		/// </summary>
-		public void UpdateAchievements(Action<Error> onComplete, WheelNetworkRequest dependentRequest = null, NetworkRequestPriority priority = NetworkRequestPriority.High)
+		public void UpdateAchievements(Action<Error> onComplete = null, WheelNetworkRequest dependentRequest = null, NetworkRequestPriority priority = NetworkRequestPriority.High)
 		{
 			// While a claim is active, fetches are deferred; see the summary above for why.
 			if (ActiveClaimPendingAchievementsRequest != null)

@@ -1,6 +1,6 @@
 using System;
 using MeldeVex.Client.Assets.Scripts.Infrastructure;
-using TorneVik;
+using TorneVik.Common;
 using TorneVik.Client.Services;
 using MeldeVex.Common;
 

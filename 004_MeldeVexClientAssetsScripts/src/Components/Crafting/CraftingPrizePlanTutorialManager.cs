@@ -1,3 +1,4 @@
+using System.Collections.Generic;
 using MeldeVex.Client.Assets.Scripts.Configuration;
 using MeldeVex.Client.Assets.Scripts.Enums.Alerts;
 using MeldeVex.Client.Assets.Scripts.Managers;
@@ -12,10 +13,9 @@ using MeldeVex.Client.Assets.Scripts.ViewManagement;
 using MeldeVex.Client.Assets.Scripts.Components.Transitions;
 using MeldeVex.Common.Constants;
 using MeldeVex.Client.Assets.Scripts.Extensions;
-using MeldeVex.Common.Models.Rewards;
 using MeldeVex.Common.Models.Tutorial;
-using MeldeVex.Common.Services.Common;
 using TorneVik.Common;
+using Errors = MeldeVex.Common.Constants.Errors;
 
 namespace MeldeVex.Client.Assets.Scripts.Components.Crafting
 {
@@ -40,8 +40,8 @@ namespace MeldeVex.Client.Assets.Scripts.Components.Crafting
             }
             else
             {
-                TutorialService.Instance.CompletePrompt(TutorialPrompt.CraftingHud, true);
-                // Deferred to the end of the next frame, after the CraftingHud prompt has been
+                TutorialService.Instance.CompletePrompt(TutorialPrompt.OpenedCraftingMenu, true);
+                // Deferred to the end of the next frame, after the OpenedCraftingMenu prompt has been
                 // marked complete.
                 GameManager.Instance.DeferToEndOfNextFrame(GetIngredientsAndShowFirstCraftingItemTutorial);
             }
@@ -52,7 +52,7 @@ namespace MeldeVex.Client.Assets.Scripts.Components.Crafting
             TutorialService.Instance.ShowPrompt("Tut_OpenedCraftingMenu", 
                 () =>
                 {
-                    TutorialService.Instance.CompletePrompt(TutorialPrompt.CraftingHud, true);
+                    TutorialService.Instance.CompletePrompt(TutorialPrompt.OpenedCraftingMenu, true);
                     onComplete.SafeCall();
                 });
         }
@@ -145,6 +145,30 @@ namespace MeldeVex.Client.Assets.Scripts.Components.Crafting
                     ShowFirstCraftingItemTutorial();
                 }
             });
+        }
+
+        /// <summary>
+        /// Hands the granted letters to the screen's reward animation, one entry per unit granted.
+        /// Granted commodities that are not ingredients are left out.
+        /// </summary>
+        private void PlayTutorialRewardAnimation(InventoryAdjustmentDto adjustments, System.Action onComplete)
+        {
+            var ingredients = new List<Ingredient>();
+            foreach (var adjustment in adjustments.Adjustments)
+            {
+                var ingredient = InventoryService.Instance.FindCommodity(adjustment.CommodityKey) as Ingredient;
+                if (ingredient == null)
+                {
+                    continue;
+                }
+
+                for (int i = 0; i < adjustment.Quantity; i++)
+                {
+                    ingredients.Add(ingredient);
+                }
+            }
+
+            Config.PlayTutorialRewardAnimation(ingredients, onComplete);
         }
 
         /// <summary>

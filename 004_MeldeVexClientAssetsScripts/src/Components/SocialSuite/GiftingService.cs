@@ -12,10 +12,8 @@ namespace MeldeVex.Client.Assets.Scripts.Components.SocialSuite
     using MeldeVex.Common.Enums;
     using MeldeVex.Common.Models.Game;
     using MeldeVex.Common.Models.Social;
-    using TorneVik.Client.Extensions;
     using TorneVik.Client.Services;
     using TorneVik.Common;
-    using TorneVik.Common.Enum;
 
     public class GiftsAndGiftRequestsUpdatedEvent : IDomainEvent
     {
@@ -376,14 +374,14 @@ namespace MeldeVex.Client.Assets.Scripts.Components.SocialSuite
                 {
                     switch (gift.SocialGiftRequestType)
                     {
-                        case SocialGiftRequestType.Normal:
+                        case SocialGiftRequestType.GiftSend:
                             giftsList.Add(gift);
                             break;
-                        case SocialGiftRequestType.Request:
+                        case SocialGiftRequestType.GiftRequest:
                             giftRequestsList.Add(gift);
                             break;
                         // Phantom gifts and any unknown types are kept in neither list.
-                        case SocialGiftRequestType.Phantom:
+                        case SocialGiftRequestType.GiftPhantom:
                             WoFDebug.Log("SocialSuite:Gifts: got gift of type GiftPhantom: " + gift.Id);
                             break;
                         default:

@@ -103,7 +103,7 @@ namespace MeldeVex.Client.Assets.Scripts.Components.SpecialDestination.Menu
             AddChild(CollectibleManagementViewController, specialDestinationMenuView.ManagementButtonsSpawnContainer);
 
             HelpButtonVC = this.InstantiateChildUiViewController<HelpButtonViewController>(this, specialDestinationMenuView.HelpButtonSpawnContainer.transform);
-            HelpButtonVC.Setup(HelpShiftSettings.SpecialDestinationsId, specialDestinationMenuView.HelpButtonSpawnContainer, story: true);
+            HelpButtonVC.Setup(HelpShiftSettings.SpecialDestinationsId, specialDestinationMenuView.HelpButtonSpawnContainer);
 
             // The blocker starts hidden. The claim and get-more handlers show it while the rewards
             // carousel scrolls to the current page.
@@ -140,7 +140,7 @@ namespace MeldeVex.Client.Assets.Scripts.Components.SpecialDestination.Menu
             {
                 // The rewards panel's show animation is deferred to the end of the frame, after
                 // this appearance pass has run.
-                CoEx.CallbackAtEndOfFrame(this, () => RewardsViewController.SetViewIsVisible(true, animate: true));
+                CoEx.CallbackAtEndOfFrame(this, () => RewardsViewController.SetViewIsVisible(true, animated: true));
             }
         }
 
@@ -195,7 +195,7 @@ namespace MeldeVex.Client.Assets.Scripts.Components.SpecialDestination.Menu
 
             if (RewardsViewController != null)
             {
-                RewardsViewController.SetViewIsVisible(false, animate: true);
+                RewardsViewController.SetViewIsVisible(false, animated: true);
                 RewardsViewController.CollectibleRewardsPageChanged -= RewardsPageChangedHandler;
             }
 
@@ -262,6 +262,28 @@ namespace MeldeVex.Client.Assets.Scripts.Components.SpecialDestination.Menu
         public void OpenCurrentCollectionPage(System.Action onComplete = null)
         {
             RewardsViewController.OpenCurrentCollectionPage(onComplete);
+        }
+
+        /// <summary>
+        /// Counterpart of HideCollectibleButtons: shows the claim button when the collection is
+        /// complete (get-more otherwise) and the play button; onComplete runs once both are shown.
+        /// </summary>
+        public void ShowCollectibleButtons(bool animate = true, System.Action onComplete = null)
+        {
+            var callbackCollector = new CallbackCollector();
+
+            if (CollectibleManagementViewController != null)
+            {
+                CollectibleManagementViewController.ShowButtons(CollectibleCollection != null && CollectibleCollection.IsComplete, animate, callbackCollector.AddCallback());
+            }
+
+            var menuView = GetView<SpecialDestinationMenuView>();
+            if (menuView.IsInvalidOrDestroyed() == false)
+            {
+                menuView.SetPlayButtonActive(true, animate, callbackCollector.AddCallback());
+            }
+
+            callbackCollector.SetReady(() => onComplete.SafeCall());
         }
 
         /// <summary>
@@ -371,7 +393,7 @@ namespace MeldeVex.Client.Assets.Scripts.Components.SpecialDestination.Menu
 
             if (CollectibleManagementViewController != null)
             {
-                CollectibleManagementViewController.SetViewIsVisible(active, animate: animate);
+                CollectibleManagementViewController.SetViewIsVisible(active, animated: animate);
             }
         }
 

@@ -1,7 +1,6 @@
 using System;
 using System.Linq;
 using System.Collections.Generic;
-using UnityEngine.UI;
 using MeldeVex.Client.Assets.Scripts.Components.Ads;
 using MeldeVex.Client.Assets.Scripts.Components.PlayerHeader;
 using MeldeVex.Client.Assets.Scripts.Components.Store.ConfirmPurchase;
@@ -23,7 +22,6 @@ using TorneVik.Common;
 using MeldeVex.Common.Enums;
 using MeldeVex.Common.Models.Game;
 using MeldeVex.Common;
-using MeldeVex.Client.Assets.Scripts.Services.Store;
 using MeldeVex.Client.Assets.Scripts.Components.Audio;
 using MeldeVex.Client.Assets.Scripts.Components.Analytics;
 using MeldeVex.Client.Assets.Scripts.Components.Analytics.AnalyticModels;
@@ -31,6 +29,8 @@ using MeldeVex.Client.Assets.Scripts.Components.Pat;
 using MeldeVex.Client.Assets.Scripts.Components.WorldTourMenu.Locations;
 using MeldeVex.Client.Assets.Scripts.Services.Alert;
 using MeldeVex.Client.Assets.Scripts.Utilities;
+using InventoryService = MeldeVex.Client.Assets.Scripts.Services.Inventory.InventoryService;
+using InventoryItemUpdatedEvent = MeldeVex.Client.Assets.Scripts.Services.Inventory.InventoryItemUpdatedEvent;
 
 namespace MeldeVex.Client.Assets.Scripts.Components.Store.OutOfTicket
 {
@@ -145,7 +145,7 @@ namespace MeldeVex.Client.Assets.Scripts.Components.Store.OutOfTicket
 			}
 
 			var ticketCount = TicketRefillAmount;
-			var gemCost = new Cost(CommodityKeys.Diamond, StoreConfigurations.OutOfTicket.RechargeCostDiamonds);
+			var gemCost = new Cost(MeldeVex.Common.Constants.CommodityKeys.Diamonds, StoreConfigurations.OutOfTicket.RechargeCostDiamonds);
 			var title = StoreSettings.OutOfTicket.GetTitle(ticketCount, CurrentTicket.AdjustedCap);
 			var body = StoreSettings.OutOfTicket.GetBody(ticketCount, CurrentTicket.AdjustedCap);
 			// Order matters: UpdateView reads the last entry of CurrentAmounts as the ticket
@@ -205,7 +205,7 @@ namespace MeldeVex.Client.Assets.Scripts.Components.Store.OutOfTicket
 			// The ad button is offered only in that same case and only when a BuyEnergy video is
 			// available.
 			WatchAdsButtonVC.AllowShowAds = shouldDisablePurchaseRefill &&
-			                                AdsService.Instance.IsIncentivizedVideoAvaliableByPlacement(IncentivizedVideoPlacement.BuyEnergy);
+			                                AdsService.Instance.IsIncentivizedVideoAvaliableByPlacement(IncentivizedVideoPlacement.ticket);
 		}
 		#endregion
 
@@ -251,7 +251,7 @@ namespace MeldeVex.Client.Assets.Scripts.Components.Store.OutOfTicket
 						CoEx.WaitAndCallback(CoEx.Instance, 1f, () => {QuitOutOfTicketPopup();});
 					});
 			}, 
-			IncentivizedVideoPlacement.BuyEnergy);
+			IncentivizedVideoPlacement.ticket);
 		}
 		#endregion
 	}

@@ -6,10 +6,12 @@ using MeldeVex.Client.Assets.Scripts.Components.WorldTourMenu.Locations;
 using MeldeVex.Client.Assets.Scripts.Services.Achievements;
 using MeldeVex.Client.Assets.Scripts.Services.Rewards;
 using MeldeVex.Client.Assets.Scripts.Services.Tutorial;
+using MeldeVex.Client.Assets.Scripts.Services.UI;
 using MeldeVex.Client.Assets.Scripts.Utilities;
 using MeldeVex.Common;
 using MeldeVex.Common.Models.Game;
 using TorneVik.Common;
+using CommodityKeys = MeldeVex.Common.Constants.CommodityKeys;
 
 namespace MeldeVex.Client.Assets.Scripts.Components.WorldTourMenu.ShowRewardSummaryView
 {
@@ -26,7 +28,7 @@ namespace MeldeVex.Client.Assets.Scripts.Components.WorldTourMenu.ShowRewardSumm
 		/// </summary>
 		public virtual IEnumerator Co_AdditionalSequence()
 		{
-			ZallaVanDebug.Assert(Config.LevelUpInfo != null, "Somehow LevelUpInfo did not get set!");
+			WoFDebug.Assert(Config.LevelUpInfo != null, "Somehow LevelUpInfo did not get set!");
 			if (Config.AllowLevelUpDialogues)
 			{
 				bool shouldPresentLevelUpRewards = Config.ShouldPresentLevelUpRewards;
@@ -50,8 +52,29 @@ namespace MeldeVex.Client.Assets.Scripts.Components.WorldTourMenu.ShowRewardSumm
 			// earned and 100 required gives 100.
 			var overrideRewardXp = Math.Max(Config.LevelUpInfo.RewardXp.Count, TutorialService.Instance.GetRequiredXpForPreShowFinishedLevel());
 			// Fake prize with correct amount to be legit for AchievementService.GetLevelUpInfo(). Note: We must clear LevelUpInfo at the end of the RewardSummary since we are breaking our promise to AchievementService.
-			Config.LevelUpInfo = AchievementService.Instance.GetLevelUpInfo(new List<Prize>{ new Prize(CommodityKey.Stars, overrideRewardXp) }, false);
+			Config.LevelUpInfo = AchievementService.Instance.GetLevelUpInfo(new List<Prize>{ new Prize(CommodityKeys.XP, overrideRewardXp) }, false);
 			yield return CoEx.YieldForCallback(CoroutineExecutor, TutorialService.Instance.LevelUpToFirstLocation);
+		}
+
+		/// <summary>
+		/// Presents the level-up rewards, one group per level gained, when they are to be
+		/// presented; otherwise nothing runs.
+		/// </summary>
+		private IEnumerator Co_LevelSequence(bool shouldPresentLevelUpRewards)
+		{
+			if (!shouldPresentLevelUpRewards)
+			{
+				yield break;
+			}
+
+			var levelUpInfo = Config.LevelUpInfo;
+			var rewards = new List<List<AchievementReward>>();
+			for (var level = levelUpInfo.OldLevel + 1; level <= levelUpInfo.NewLevel; level++)
+			{
+				rewards.Add(AchievementService.Instance.GetLevelupRewards(level - 1, level));
+			}
+
+			yield return CoEx.YieldForCallback(CoroutineExecutor, onComplete => UIService.Instance.ShowLevelUpRewards(levelUpInfo.OldLevel, levelUpInfo.NewLevel, rewards, onComplete));
 		}
 
 		private IEnumerator Co_UnlockLevelGate(LevelUpInfo levelUpInfo)
@@ -61,7 +84,7 @@ namespace MeldeVex.Client.Assets.Scripts.Components.WorldTourMenu.ShowRewardSumm
 			{
 				yield break;
 			}
-			ZallaVanDebug.Log("***** Unlocked level gate for new location");
+			WoFDebug.Log("***** Unlocked level gate for new location");
 			// The passport alert is shown for the next location, and the collectibles screen is
 			// closed only after that alert finishes.
 			yield return CoEx.YieldForCallback<LocationInfo>(CoroutineExecutor, RewardService.Instance.ShowRedeemPassportAlert, Config.NewLocation);

@@ -1,4 +1,5 @@
 using System;
+using UnityEngine;
 using MeldeVex.Client.Assets.Scripts.Extensions.CymetecExtensions;
 using MeldeVex.Client.Assets.Scripts.Services.Users;
 using MeldeVex.Common;

@@ -5,7 +5,6 @@ using MeldeVex.Client.Assets.Scripts.Extensions.CymetecExtensions.EnumerableExte
 using MeldeVex.Client.Assets.Scripts.Utilities;
 using MeldeVex.Client.Assets.Scripts.ViewManagement;
 using MeldeVex.Common.Models.Crafting;
-using DateTimeTimer = MeldeVex.Client.Assets.Scripts.Utilities.DateTimeTimer;
 
 namespace MeldeVex.Client.Assets.Scripts.Components.Crafting
 {

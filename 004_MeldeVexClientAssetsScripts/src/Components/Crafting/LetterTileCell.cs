@@ -37,6 +37,7 @@ namespace MeldeVex.Client.Assets.Scripts.Components.Crafting
 		[Header("Animations")]
 		[SerializeField] private SingleAnimation _rewardAnimation;
 		[SerializeField] private SingleAnimation _tutorialRewardAnimation;
+		[SerializeField] private ParticleSystem _letterAnimation;
 
 		#endregion
 		public string CommodityKey { get; set; }
@@ -74,12 +75,20 @@ namespace MeldeVex.Client.Assets.Scripts.Components.Crafting
 		{
 			set
 			{
+				IsTinted = value;
 				if (LetterTileSprite != null)
 				{
 					LetterTileSprite.color = value ? LetterTileTintColor : Color.white;
 				}
 			}
 		}
+
+		public bool IsTinted { get; private set; }
+
+		/// <summary>
+		/// Effect a prize plan plays on the letters the player does not own yet.
+		/// </summary>
+		public ParticleSystem LetterAnimation { get { return _letterAnimation; } }
 
 		public bool ButtonEnabled
 		{

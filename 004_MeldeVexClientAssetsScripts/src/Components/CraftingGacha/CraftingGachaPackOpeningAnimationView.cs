@@ -195,7 +195,7 @@ namespace MeldeVex.Client.Assets.Scripts.Components.CraftingGacha {
     }
 
     internal void PlayLettersIntroAnimations(Action onComplete) {
-      AnimationsCoroutine = StartSkippableCoroutine(Co_PlayLettersIntroAnimations(), onComplete);
+      AnimationsCoroutine = this.StartSkippableCoroutine(Co_PlayLettersIntroAnimations(), onComplete);
     }
 
     internal void SkipAnimations() {
@@ -221,8 +221,8 @@ namespace MeldeVex.Client.Assets.Scripts.Components.CraftingGacha {
     }
 
     IEnumerator Co_PlayLettersIntroAnimations() {
-      yield return StartSkippableCoroutine(Co_PlayLetterFlyOutAnimations());
-      yield return StartSkippableCoroutine(Co_PlayLetterRevealAnimations());
+      yield return this.StartSkippableCoroutine(Co_PlayLetterFlyOutAnimations());
+      yield return this.StartSkippableCoroutine(Co_PlayLetterRevealAnimations());
     }
 
     IEnumerator Co_PlayLetterFlyOutAnimations() {
@@ -283,7 +283,7 @@ namespace MeldeVex.Client.Assets.Scripts.Components.CraftingGacha {
         var tilesToAnimate = Mathf.Min(remainingTiles, CountPerScreen);
 
         // Each page waits until all of its reveals have finished before scrolling on.
-        yield return StartSkippableCoroutine(Co_PlayPartOfLetterRevealAnimations(startIndex, tilesToAnimate));
+        yield return this.StartSkippableCoroutine(Co_PlayPartOfLetterRevealAnimations(startIndex, tilesToAnimate));
       }
 
       // A skip jumps past the per-page scrolls, so the view is moved once to the last page at the

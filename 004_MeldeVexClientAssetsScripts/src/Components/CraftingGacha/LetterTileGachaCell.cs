@@ -1,8 +1,10 @@
+using System;
 using MeldeVex.Client.Assets.Scripts.Components.Crafting;
 using MeldeVex.Client.Assets.Scripts.Effects;
 using MeldeVex.Client.Assets.Scripts.Extensions;
 using MeldeVex.Client.Assets.Scripts.Extensions.CymetecExtensions;
 using MeldeVex.Client.Assets.Scripts.Managers;
+using MeldeVex.Client.Assets.Scripts.Utilities;
 using MeldeVex.Client.Assets.Scripts.Utilities.Animatics;
 using MeldeVex.Common.Enums;
 using UnityEngine;
@@ -183,6 +185,41 @@ namespace MeldeVex.Client.Assets.Scripts.Components.CraftingGacha
             // Captured once, before any flip, so that unflipping can return to the authored
             // rotation.
             OriginalRotation = _animationContainer.eulerAngles;
+        }
+
+        /// <summary>
+        /// The tile turns face-down and flies from the pack, given in this cell's local space, to
+        /// its place. With duration adjustment on, a tile that starts farther away flies longer.
+        /// </summary>
+        public void PlayCraftingGachaFlyOutAnimation(Vector3 relativePackPosition, Action onComplete)
+        {
+            Is2DLetterFlipped = true;
+            _gachaFlyOutTweenAnimatic.SetStartLocalPosition(relativePackPosition);
+
+            if (_adjustGachaFlyOutDuration)
+            {
+                AdjustAnimationDuration(_gachaFlyOutTweenAnimatic, relativePackPosition, _gachaFlyOutTweenAnimatic.GetEndLocalPosition(), _gachaFlyOutVelocity);
+            }
+
+            _gachaFlyOutTweenAnimatic.Play(onComplete);
+        }
+
+        /// <summary>
+        /// Shows the face and plays the reveal for the tile's rarity. Without a reveal animation
+        /// the tile completes at once.
+        /// </summary>
+        public void PlayCraftingGachaRevealAnimation(Action onComplete)
+        {
+            Is2DLetterFlipped = false;
+
+            if (CraftingGachaRevealAnimation != null)
+            {
+                CraftingGachaRevealAnimation.Play(onComplete);
+            }
+            else
+            {
+                onComplete.SafeCall();
+            }
         }
 
         /// <summary>

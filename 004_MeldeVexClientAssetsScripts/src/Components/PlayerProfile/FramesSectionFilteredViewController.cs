@@ -218,7 +218,7 @@ namespace MeldeVex.Client.Assets.Scripts.Components.PlayerProfile
     private void CreateFrameView(VanityFrame frame)
     {
       var view = GetView<FramesSectionFilteredView>();
-      var frameVc = InstantiateChildUiViewController<VanityFrameViewController>();
+      var frameVc = this.InstantiateChildUiViewController<VanityFrameViewController>();
       frameVc.Frame = frame;
       frameVc.ConfigureViewState(SectionType.Equals(ProfileSectionType.UnlockedFrames), SectionType.Equals(ProfileSectionType.LockedFrames));
       frameVc.Select(false, false);

@@ -72,7 +72,7 @@ namespace MeldeVex.Client.Assets.Scripts.Components.PlayerProfile
     private void CreateFriend(MeldeVex.Common.Models.Game.BasePlayer player)
     {
       var view = GetView<FriendsSectionContentView>();
-      var entryVc = InstantiateChildUiViewController<FriendViewController>();
+      var entryVc = this.InstantiateChildUiViewController<FriendViewController>();
       entryVc.Init(player);
       FriendsVCs.Add(entryVc);
       view.AddContent(entryVc);

@@ -204,7 +204,7 @@ namespace MeldeVex.Client.Assets.Scripts.Components.PlayerProfile
             // for the local profile.
             if (!IsCurrentPlayerLocal)
             {
-                FriendsService.Instance.GetFriendsList(CurrentUserId, (friendList, error) =>
+                FriendsService.Instance.GetFriendList(CurrentUserId, (friendList, error) =>
                 {
                     // A null list becomes an empty one, so SetFriends always gets a non-null list
                     // even when the request fails.
@@ -214,7 +214,7 @@ namespace MeldeVex.Client.Assets.Scripts.Components.PlayerProfile
             }
             else
             {
-                onComplete.SafeCall();
+                onComplete.SafeCall(null);
             }
         }
 
@@ -225,7 +225,7 @@ namespace MeldeVex.Client.Assets.Scripts.Components.PlayerProfile
                 (playerStatus, error) =>
                 {
                     WorldTourLeaguePlayerStatus = playerStatus;
-                    onComplete.SafeCall();
+                    onComplete.SafeCall(null);
                 }
             );
         }
@@ -235,11 +235,11 @@ namespace MeldeVex.Client.Assets.Scripts.Components.PlayerProfile
             if (SocialChallengeLeaderboardsService.Instance.LocalCachedMetaGameStatusResponse == null)
             {
                 // We have no rank for the player, so try and get the it
-                SocialChallengeLeaderboardsService.Instance.Update(false, () => { onComplete.SafeCall(); });
+                SocialChallengeLeaderboardsService.Instance.Update(false, () => { onComplete.SafeCall(null); });
             }
             else
             {
-                onComplete.SafeCall();
+                onComplete.SafeCall(null);
             }
         }
 

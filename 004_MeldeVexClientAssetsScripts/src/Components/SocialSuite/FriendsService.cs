@@ -295,10 +295,20 @@ namespace MeldeVex.Client.Assets.Scripts.Components.SocialSuite
             return req;
         }
 
-        private WheelNetworkRequest GetFriendList(int userId, Action<FriendshipsResponse, Error> callback)
+        /// <summary>
+        /// Fetches another user's friends. A successful answer is kept for GetCachedFriendsList
+        /// and announced with PlayerFriendsListUpdatedEvent.
+        /// </summary>
+        public WheelNetworkRequest GetFriendList(int userId, Action<FriendshipsResponse, Error> callback)
         {
             var req = WheelNetworkRequestFactory.GetFriendList(userId, response =>
             {
+                if (response.Error == null && response.Data != null)
+                {
+                    UsersFriendsListsCache[userId] = response.Data.Friends;
+                    DomainEvents.Raise(new PlayerFriendsListUpdatedEvent(userId, response.Data.Friends));
+                }
+
                 callback.SafeCall(response.Data, response.Error);
             });
 

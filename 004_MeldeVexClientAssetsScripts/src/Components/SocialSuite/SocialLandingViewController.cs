@@ -58,7 +58,7 @@ namespace MeldeVex.Client.Assets.Scripts.Components.SocialSuite
                 {
                     var view = GetView<SocialLandingView>();
                     SocialLandingButtonViewController socialLandingButtonVC =
-                        InstantiateChildUiViewController<SocialLandingButtonViewController>(view.ButtonViewParent);
+                        this.InstantiateChildUiViewController<SocialLandingButtonViewController>(view.ButtonViewParent);
                     socialLandingButtonVC.Init(buttonLabel, onTapped, buttonContentVC);
                     CoEx.SafeCall(onComplete, socialLandingButtonVC);
                 });
@@ -69,7 +69,7 @@ namespace MeldeVex.Client.Assets.Scripts.Components.SocialSuite
             SocialLandingView socialLandingView = GetView<SocialLandingView>();
             
             var widget = socialLandingView.HelpButtonSpawnContainer;
-            InstantiateChildUiViewController<HelpButtonViewController>(widget.transform).Setup(HelpShiftSettings.SocialLandingId, widget: widget);
+            this.InstantiateChildUiViewController<HelpButtonViewController>(widget.transform).Setup(HelpShiftSettings.SocialLandingId, widget: widget);
         }
 
         /// <summary>

@@ -101,7 +101,7 @@ namespace MeldeVex.Client.Assets.Scripts.Components.SocialSuite
             // once.
             if (PlayerVC == null)
             {
-                PlayerVC = InstantiateChildUiViewController<PlayerViewController>(view.PlayerViewContainer);
+                PlayerVC = this.InstantiateChildUiViewController<PlayerViewController>(view.PlayerViewContainer);
             }
 
             PlayerVC.Init(

@@ -79,7 +79,7 @@ namespace MeldeVex.Client.Assets.Scripts.Components.SocialSuite
 
                 if (PlayerVC == null)
                 {
-                    PlayerVC = InstantiateChildUiViewController<PlayerViewController>(view.PlayerViewContainer);
+                    PlayerVC = this.InstantiateChildUiViewController<PlayerViewController>(view.PlayerViewContainer);
                 }
 
                 PlayerVC.Init(NewFriendPlayer, true, null, false, PlayerProfileInfo.OpenContext.FriendSearch);

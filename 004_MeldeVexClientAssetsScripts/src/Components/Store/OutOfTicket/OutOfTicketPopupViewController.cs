@@ -99,9 +99,7 @@ namespace MeldeVex.Client.Assets.Scripts.Components.Store.OutOfTicket
 			// popup.
 			AddViewControllerPanel(BasePanelDepth + 100);
 
-			// multiInstance lets this button coexist with other ads buttons already open
-			// elsewhere.
-			WatchAdsButtonVC = InstantiateUiViewController<WatchAdsButtonViewController>(multiInstance: true);
+			WatchAdsButtonVC = ViewControllerExtensions.InstantiateUiViewController<WatchAdsButtonViewController>();
 			var adsButtonText = AdsSettings.GetAdsButtonText(StoreConfigurations.IncentivizedItem.TicketQuantity,
 				CommodityKeys.Energy);
 			WatchAdsButtonVC.Setup(view.WatchAdsButtonWidget, adsButtonText);

@@ -76,7 +76,7 @@ namespace MeldeVex.Client.Assets.Scripts.Components.Crafting
                         {
                             // Keys that are neither buff nor commodity are asserted on and left
                             // out of the popup.
-                            WoFDebug.Assert(buff != null, "Crafted prize plan prize commodity is neither a buff nor commodity: {0}", commodityKey);
+                            WoFDebug.AssertFormatted(buff != null, "Crafted prize plan prize commodity is neither a buff nor commodity: {0}", commodityKey);
                         }
                     }
                 }

@@ -28,7 +28,7 @@ namespace MeldeVex.Client.Assets.Scripts.Components.Crafting
 
 		public override NavigationHeaderStateRequest GetHeaderStateRequest()
 		{
-			return new NavigationHeaderStateRequest(HeaderConfig.MinimizedCurrencies(), displayHeaderOutline: false);
+			return new NavigationHeaderStateRequest(HeaderConfig.MinimizedCurrencies());
 		}
 
 		#endregion

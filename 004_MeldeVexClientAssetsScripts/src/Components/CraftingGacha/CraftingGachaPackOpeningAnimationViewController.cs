@@ -28,7 +28,8 @@ namespace MeldeVex.Client.Assets.Scripts.Components.CraftingGacha {
       OnDismiss = onDismiss;
       // Ingredients are shuffled, so the order letters appear in does not follow the order they
       // were given in.
-      Ingredients = ingredients.Shuffle().ToList();
+      Ingredients = ingredients.ToList();
+      Ingredients.Shuffle();
       PacksCount = packsCount;
       DiamondsCount = diamondsCount;
       PackTexture = packTexture;

@@ -193,7 +193,7 @@ namespace MeldeVex.Client.Assets.Scripts.Components.CraftingGacha
             if (craftingGachaCommodity == null)
             {
                 WoFDebug.Assert(false, "Crafting Gacha Commodity couldn't be null");
-                onComplete.SafeCall(Constants.Errors.General.NetworkingError, gachaSku);
+                onComplete.SafeCall(MeldeVex.Common.Constants.Errors.General.NetworkingError, gachaSku, null);
                 return;
             }
             
@@ -205,7 +205,7 @@ namespace MeldeVex.Client.Assets.Scripts.Components.CraftingGacha
             if (ownedGachas.Count < gachaSku.FirstCreditedItem.Quantity)
             {
                 WoFDebug.Assert(false, "Owned gachas count can't be less than gachas quantity!");
-                onComplete.SafeCall(Constants.Errors.General.NetworkingError, gachaSku);
+                onComplete.SafeCall(MeldeVex.Common.Constants.Errors.General.NetworkingError, gachaSku, null);
                 return;
             }
 
@@ -293,7 +293,7 @@ namespace MeldeVex.Client.Assets.Scripts.Components.CraftingGacha
             if (craftingGachaCommodity == null)
             {
                 WoFDebug.Assert(false, "Crafting Gacha Commodity couldn't be null");
-                onComplete.SafeCall(Constants.Errors.General.NetworkingError);
+                onComplete.SafeCall(MeldeVex.Common.Constants.Errors.General.NetworkingError, null);
                 return;
             }
 
@@ -302,7 +302,7 @@ namespace MeldeVex.Client.Assets.Scripts.Components.CraftingGacha
             if (!OwnedCraftingGachas.ContainsKey(craftingGachaCommodity.Category))
             {
                 WoFDebug.Assert(false, "There is no such gacha category!");
-                onComplete.SafeCall(Constants.Errors.General.NetworkingError);
+                onComplete.SafeCall(MeldeVex.Common.Constants.Errors.General.NetworkingError, null);
                 return;
             }
 
@@ -312,7 +312,7 @@ namespace MeldeVex.Client.Assets.Scripts.Components.CraftingGacha
             if (ownedGacha == null)
             {
                 WoFDebug.Assert(false, "Owned gacha can't be null");
-                onComplete.SafeCall(Constants.Errors.General.NetworkingError);
+                onComplete.SafeCall(MeldeVex.Common.Constants.Errors.General.NetworkingError, null);
                 return;
             }
 
@@ -355,7 +355,7 @@ namespace MeldeVex.Client.Assets.Scripts.Components.CraftingGacha
             {
                 if (error == null)
                 {
-                    var storeItems = Singleton<StoreManager>.Instance.GetStoreItemsForContext(MeldeVex.Client.Assets.Scripts.Models.Store.Constants.StoreTypes.CraftingGachaStore);
+                    var storeItems = Singleton<StoreManager>.Instance.GetStoreItemsForContext("CraftingGachaStore");
                     // The `as` cast yields null for listings of another type, so the list can hold
                     // null entries; its length matches storeItems.
                     var purchasableGachas = storeItems.Select(item => item as CraftingGachaStoreListing).ToList();

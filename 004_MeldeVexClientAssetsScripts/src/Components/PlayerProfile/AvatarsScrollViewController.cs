@@ -220,7 +220,7 @@ namespace MeldeVex.Client.Assets.Scripts.Components.PlayerProfile
         /// </summary>
         void CreateAvatarViewController (String avatarKey, Int32 index, Boolean defaultAvatar = true)
         {
-            AvatarViewController item = GetView<AvatarsScrollView>().ItemContainerTransform.InstantiateViewController<AvatarViewController>();
+            AvatarViewController item = ViewControllerExtensions.InstantiateViewController<AvatarViewController>(GetView<AvatarsScrollView>().ItemContainerTransform);
             item.Init(avatarKey, defaultAvatar);
             // The item is added as a child so it follows this controller's lifecycle.
             AddChild(item);

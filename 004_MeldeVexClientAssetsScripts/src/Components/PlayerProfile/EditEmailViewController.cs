@@ -72,7 +72,7 @@ namespace MeldeVex.Client.Assets.Scripts.Components.PlayerProfile
                         // Inventory is credited only when the reward summary completes, not at the
                         // moment the save succeeds.
                         GameManager.Instance.ShowQuickRewardSummary(new List<Prize> { reward }, Vector3.zero, () => {
-                            InventoryService.Instance.AdjustInventory(reward.CommodityKey, reward.Quantity, LedgerEntryType.GiftCredit, ReferenceType.Offer, "Update Email Reward");
+                            InventoryService.Instance.AdjustInventory(reward.CommodityKey, reward.Quantity, LedgerEntryType.GiftCredit, ReferenceType.Offer, "Update Email Reward", null);
                         });
                     }
 

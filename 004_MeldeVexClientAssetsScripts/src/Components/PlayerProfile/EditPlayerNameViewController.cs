@@ -125,7 +125,7 @@ namespace MeldeVex.Client.Assets.Scripts.Components.PlayerProfile
             var view = GetView<EditPlayerNameView>();
             var input = view.InputText;
 
-            UserService.Instance.UpdateUser(username: input, didNotification: (error) =>
+            UserService.Instance.UpdateUser(displayName: input, callback: (error) =>
             {
                 if (error == null)
                 {

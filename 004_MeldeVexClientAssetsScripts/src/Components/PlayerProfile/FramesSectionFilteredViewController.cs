@@ -220,7 +220,7 @@ namespace MeldeVex.Client.Assets.Scripts.Components.PlayerProfile
       var view = GetView<FramesSectionFilteredView>();
       var frameVc = this.InstantiateChildUiViewController<VanityFrameViewController>();
       frameVc.Frame = frame;
-      frameVc.ConfigureViewState(SectionType.Equals(ProfileSectionType.UnlockedFrames), SectionType.Equals(ProfileSectionType.LockedFrames));
+      frameVc.ConfigureViewState(SectionType.Equals(ProfileSectionType.UnlockedFrames), SectionType.Equals(ProfileSectionType.LockedFrames), CurrentPlayerLocal && frame.IsNewUnlocked());
       frameVc.Select(false, false);
       frameVc.FrameScale = view.FrameScale;
       frameVc.VanityFrameClicked += VanityFramePressedHandler;

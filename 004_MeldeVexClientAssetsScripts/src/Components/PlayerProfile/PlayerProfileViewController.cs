@@ -659,7 +659,7 @@ namespace MeldeVex.Client.Assets.Scripts.Components.PlayerProfile
                     }
                 }
                 SharePlayerIdSectionVC.PlayIntroAnimation();
-                view.PlayIntroAnimations();
+                view.PlayIntroAnimations(null);
             }
         }
 

@@ -9,6 +9,7 @@ using MeldeVex.Client.Assets.Scripts.Models.Commodities;
 using MeldeVex.Client.Assets.Scripts.Utilities;
 using MeldeVex.Client.Assets.Scripts.ViewManagement;
 using MeldeVex.Common.Models.WorldTourLeague;
+using MeldeVex.Client.Assets.Scripts.Extensions.NGUIExtensions;
 
 namespace MeldeVex.Client.Assets.Scripts.Components.PlayerProfile
 {

@@ -235,12 +235,12 @@ namespace MeldeVex.Client.Assets.Scripts.Components.PlayerProfile
 
 		public void ResetLocalScale()
 		{
-			GetView<PlayerView>().transform.ResetLocalTransform(localScale: true);
+			GetView<PlayerView>().transform.ResetLocalTransform(scale: true, position: false, rotation: false);
 		}
 
 		public void ResetLocalPosition()
 		{
-			GetView<PlayerView>().transform.ResetLocalTransform(localPosition: true);
+			GetView<PlayerView>().transform.ResetLocalTransform(scale: false, position: true, rotation: false);
 		}
 
 		public void UpdatePlayerAvatarTexture()

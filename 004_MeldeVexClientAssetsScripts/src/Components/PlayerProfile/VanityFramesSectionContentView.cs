@@ -99,7 +99,7 @@ namespace MeldeVex.Client.Assets.Scripts.Components.PlayerProfile
         private void CreateFrameView(VanityFrame frame)
         {
             var view = GetView<VanityFramesSectionContentView>();
-            var frameVC = this.InstantiateChildUiViewController<VanityFrameViewController>(isAddedImmediately: true);
+            var frameVC = this.InstantiateChildUiViewController<VanityFrameViewController>();
             frameVC.Frame = frame;
             frameVC.VanityFrameClicked += VanityFramePressedHandler;
             frameVC.VanityFrameSeen += VanityFrameSeenHandler;
@@ -107,7 +107,7 @@ namespace MeldeVex.Client.Assets.Scripts.Components.PlayerProfile
             // The "new" badge only shows for the local player, because only they can mark frames
             // as seen.
             var isNew = IsCurrentPlayerLocal && frame.IsNewUnlocked();
-            frameVC.ConfigureViewState(isClickable: true, isEquipped: false, isNew: isNew);
+            frameVC.ConfigureViewState(isUnlocked: true, showProgress: false, isNew: isNew);
             frameVC.Select(false);
             FramesVCs.Add(frameVC);
             view.AddContent(frameVC);
@@ -135,7 +135,7 @@ namespace MeldeVex.Client.Assets.Scripts.Components.PlayerProfile
 
             // A blocking indicator stops more taps until the server replies. It is hidden on both
             // success and error.
-            Singleton<UIService>.Instance.ShowActivityIndicator("Equipping Frame", isBlocking: true, isFakeProgress: true);
+            Singleton<UIService>.Instance.ShowActivityIndicator("Equipping Frame", true);
             PlayerProfileService.Instance.EquipVanityItems(frame, error =>
             {
                 Singleton<UIService>.Instance.HideActivityIndicator();

@@ -87,22 +87,22 @@ namespace MeldeVex.Client.Assets.Scripts.Components.PuzzleShare
 
         private void OnPostButtonPressed()
         {
-            PostButtonPressed.InvokeIfNotNull();
+            PostButtonPressed.InvokeIfNotNull(this);
         }
 
         private void OnShareButtonPressed()
         {
-            ShareButtonPressed.InvokeIfNotNull();
+            ShareButtonPressed.InvokeIfNotNull(this);
         }
 
         private void OnTextButtonPressed()
         {
-            TextButtonPressed.InvokeIfNotNull();
+            TextButtonPressed.InvokeIfNotNull(this);
         }
 
         private void OnFinishButtonPressed()
         {
-            FinishButtonPressed.InvokeIfNotNull();
+            FinishButtonPressed.InvokeIfNotNull(this);
         }
     }
 }

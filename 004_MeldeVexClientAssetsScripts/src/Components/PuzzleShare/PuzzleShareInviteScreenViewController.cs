@@ -209,7 +209,7 @@ namespace MeldeVex.Client.Assets.Scripts.Components.PuzzleShare
 
         private void FinishButtonPressedHandler(object sender, EventArgs e)
         {
-            FinishButtonPressed.InvokeIfNotNull();
+            FinishButtonPressed.InvokeIfNotNull(this);
         }
     }
 }

@@ -76,7 +76,7 @@ namespace MeldeVex.Client.Assets.Scripts.Components.PuzzleShare
             var view = GetView<PuzzleShareSelectCategoryView>();
             var container = view.ScrollViewsSpawnContainer;
 
-            CategoryScrollVC = container.InstantiateViewController<PuzzleShareCategoryScrollViewController>();
+            CategoryScrollVC = ViewControllerExtensions.InstantiateViewController<PuzzleShareCategoryScrollViewController>(container);
             CategoryScrollVC.CategoryLoadingComplete += CategoryLoadingCompleteHandler;
             CategoryScrollVC.CategoryLoadingFailed += CategoryLoadingFailedHandler;
             CategoryScrollVC.CategoryChosen += CategoryChosenHandler;

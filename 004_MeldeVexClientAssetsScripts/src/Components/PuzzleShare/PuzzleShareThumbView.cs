@@ -115,7 +115,7 @@ namespace MeldeVex.Client.Assets.Scripts.Components.PuzzleShare
         {
             if (CameraUIContainer != null)
             {
-                DestroyObject(CameraUIContainer);
+                Destroy(CameraUIContainer);
                 CameraUIContainer = null;
             }
 

@@ -96,12 +96,12 @@ namespace MeldeVex.Client.Assets.Scripts.Components.PuzzleShare
 			view.SafeActivate();
 			view.Title = title;
 			
-			if (RenderType == RenderType.Landscape)
+			if (RenderType == RenderType.Complex)
 			{
-				// The show set is created once and reused; it is only hidden in portrait mode.
+				// The show set is created once and reused; it is only hidden for board-only renders.
 				if (ShowSetVC == null)
 				{
-					ShowSetVC = ShowSetViewController.WorldTourShowSetPrefab.InstantiateRoot3DViewController<ShowSetViewController>(addToViewManager: true);
+					ShowSetVC = ViewControllerExtensions.InstantiateRoot3DViewController<ShowSetViewController>(ShowSetViewController.WorldTourShowSetPrefab);
 					ViewManager.Instance.AddViewController(ShowSetVC);
 					ShowSetVC.AdjustView(3.4f);
 				}
@@ -127,8 +127,8 @@ namespace MeldeVex.Client.Assets.Scripts.Components.PuzzleShare
 				BoardManager.ShowBoard(true, BoardLoadedHandler);
 			}
 
-			// Landscape lifts the board, presumably to clear the show set backdrop.
-			if (RenderType == RenderType.Landscape)
+			// Complex lifts the board, presumably to clear the show set backdrop.
+			if (RenderType == RenderType.Complex)
 			{
 				BoardManager.AdjustVerticalPosition(6.2f);
 			}

@@ -40,7 +40,7 @@ namespace MeldeVex.Client.Assets.Scripts.Components.PuzzleShare
 		public override void OnBackButtonPressed()
 		{
             // With no subscriber, a back press does nothing.
-            this.InvokeIfNotNull (BackButtonPressed, this);
+            BackButtonPressed.InvokeIfNotNull(this);
 		}
 
         internal UIWidget HelpButtonSpawnContainer { get { return _helpButtonSpawnContainer; } }

@@ -178,7 +178,7 @@ namespace MeldeVex.Client.Assets.Scripts.Components.SocialChallengeMenu
                 !OpponentPlayer.IsPhantom() &&
                 !OpponentPlayer.IsSearchingForOpponent();
 
-            var opponentPlayer = OpponentPlayer;
+            BasePlayer opponentPlayer = OpponentPlayer;
             if (opponentPlayer != null)
             {
                 var shouldAppendPhantomData = ChallengeGameInfo.IsPhantom;
@@ -189,7 +189,7 @@ namespace MeldeVex.Client.Assets.Scripts.Components.SocialChallengeMenu
                     opponentPlayer = SocialChallengeGamesService.Instance.AppendPhantomDataToPhantomPlayer(ChallengeGameInfo, opponentPlayer);
                 }
                 var badgeMode = PlayerViewBadgeMode.SocialChallengeLeaderBoard;
-                PlayerVC.Init(opponentPlayer, opponentIsRealPlayerWithDetails, badgeMode, isInMultiplayerGame: false, openContext: PlayerProfileInfo.OpenContext.MainMenu);
+                PlayerVC.Init(opponentPlayer, opponentIsRealPlayerWithDetails, badgeMode, openContext: PlayerProfileInfo.OpenContext.MainMenu);
 
                 // If leaderboard data is not ready yet, the rank labels keep whatever they showed
                 // before, which may be values from an earlier Init.

@@ -14,6 +14,7 @@ using MeldeVex.Client.Assets.Scripts.Extensions.CymetecExtensions;
 using MeldeVex.Client.Assets.Scripts.Configuration;
 
 using MeldeVex.Client.Assets.Scripts.Utilities;
+using MeldeVex.Client.Assets.Scripts.Extensions;
 
 namespace MeldeVex.Client.Assets.Scripts.Components.SocialChallengeMenu
 {
@@ -142,7 +143,7 @@ namespace MeldeVex.Client.Assets.Scripts.Components.SocialChallengeMenu
             
             // Rows are placed one after another, so this relayout must come after all adds and
             // removes.
-            view.RepositionTables(positionToTop: true);
+            view.RepositionTables(resetScrollPosition: true);
         }
             
         //Update visuals based on entry state
@@ -375,7 +376,7 @@ namespace MeldeVex.Client.Assets.Scripts.Components.SocialChallengeMenu
                 onComplete: () =>
                 {
                     UpdateHeader();
-                    view.RepositionTables(positionToTop: true);
+                    view.RepositionTables(resetScrollPosition: true);
                 });
         }
         

@@ -112,12 +112,11 @@ namespace MeldeVex.Client.Assets.Scripts.Components.SocialChallengeMenu
 			TabController = new TabController<ITabContents>(
 				TabbedScrollViewControllers,
 				view.Tabs,
-				InitialTabIndex,
-				trackAnalytics: true
+				InitialTabIndex
 			);
 
 			HelpButtonVC = this.InstantiateChildUiViewController<HelpButtonViewController>(view.HelpButtonSpawnContainer.transform);
-			HelpButtonVC.Setup(HelpShiftSettings.SocialId, view.HelpButtonSpawnContainer, showLockedTooltip: false, autoSetTransform: true);
+			HelpButtonVC.Setup(HelpShiftSettings.SocialId, view.HelpButtonSpawnContainer);
 			
 			// The history badge is set only after the refresh callback, which runs whether or not
 			// there was an error, so until then it shows the zero set above.
@@ -129,7 +128,7 @@ namespace MeldeVex.Client.Assets.Scripts.Components.SocialChallengeMenu
 		
 		protected override void ViewWillAppear()
 		{
-			TutorialService.Instance.CompletePrompt(TutorialPrompt.OpenedSocialChallenges, doBeforeErrorsCheck: false);
+			TutorialService.Instance.CompletePrompt(TutorialPrompt.OpenedSocialChallenges);
 		}
 		
 		protected override void ViewDidAppear()
@@ -180,7 +179,7 @@ namespace MeldeVex.Client.Assets.Scripts.Components.SocialChallengeMenu
 				var game = PreviousShowEndResponse.TurnBasedGame;
 				if (game.IsGameCompletedAndDevicePlayerLost() && GameConfigurations.SocialChallenge.RivalryPopupEnabled)
 				{
-					var resultVC = ViewControllerExtensions.InstantiateUiViewController<SocialChallengeResultViewController>(addToManager: true);
+					var resultVC = ViewControllerExtensions.InstantiateUiViewController<SocialChallengeResultViewController>();
 					resultVC.Init(game);
 				
 					// Both closing and starting a rematch go through this handler, so the popup is
@@ -269,7 +268,7 @@ namespace MeldeVex.Client.Assets.Scripts.Components.SocialChallengeMenu
 			// this field is left set.
 			if (LeaderboardsVC == null)
 			{
-				LeaderboardsVC = ViewControllerExtensions.InstantiateUiViewController<LeaderboardsTabViewController>(addToManager: true);
+				LeaderboardsVC = ViewControllerExtensions.InstantiateUiViewController<LeaderboardsTabViewController>();
 				LeaderboardsVC.StartTabCategory = LeaderboardsConstants.LeaderboardsTabCategory.HeadToHead;
 				LeaderboardsVC.DismissView = () =>
 				{
@@ -287,7 +286,7 @@ namespace MeldeVex.Client.Assets.Scripts.Components.SocialChallengeMenu
 			{
 				// Hiding happens inside the manual transition so the menu disappears without its
 				// own transition before the lobby opens.
-				SetViewIsVisible(false, performViewTransition: false);
+				SetViewIsVisible(false, false);
 				
 				// pop the PopViewController event to hide the sc menu.
 				ObjectExtensions.InvokeIfNotNull(PopViewController, this,
@@ -305,7 +304,7 @@ namespace MeldeVex.Client.Assets.Scripts.Components.SocialChallengeMenu
 
 		private void TabPressedHandler(object sender, TabPressedEventArgs args)
 		{
-			TabController.Activate(args.TabIndex, trackAnalytics: true);
+			TabController.Activate(args.TabIndex);
 		}
 		
 		#endregion
@@ -317,7 +316,7 @@ namespace MeldeVex.Client.Assets.Scripts.Components.SocialChallengeMenu
 				{
 					ObjectExtensions.InvokeIfNotNull(GoToRequestSocialChallenge, this);
 				}));
-			TutorialService.Instance.CompletePrompt(TutorialPrompt.ClickedNewSocialChallenge, doBeforeErrorsCheck: false);
+			TutorialService.Instance.CompletePrompt(TutorialPrompt.ClickedNewSocialChallenge);
 		}
 
 		private bool IsCachedMetaDataValid()
@@ -380,7 +379,7 @@ namespace MeldeVex.Client.Assets.Scripts.Components.SocialChallengeMenu
 				// A null view name gives the controller's default view, used for promotion;
 				// demotion uses its own named layout.
 				var viewName = promotion ? null : "SocialChallengeDemotionPopupView";
-				var rankChangePopupVC = ViewControllerExtensions.InstantiateUiViewController<SocialChallengeRankChangePopupViewController>(viewName, addToManager: true);
+				var rankChangePopupVC = ViewControllerExtensions.InstantiateUiViewController<SocialChallengeRankChangePopupViewController>(viewName);
 				rankChangePopupVC.Init(playerRank, player.TruncatedDisplayName());
 			
 				ViewManager.Instance.AddViewController(rankChangePopupVC);

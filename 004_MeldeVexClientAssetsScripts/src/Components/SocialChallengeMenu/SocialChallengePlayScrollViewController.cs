@@ -196,7 +196,7 @@ namespace MeldeVex.Client.Assets.Scripts.Components.SocialChallengeMenu
             var view = GetView<SocialChallengePlayScrollView>();
             if (view == null)
             {
-                WoFDebug.LogWarning(this, "SocialChallengeScrollView is not found!");
+                WoFDebug.LogWarning("SocialChallengeScrollView is not found!", this);
                 return;
             }
 

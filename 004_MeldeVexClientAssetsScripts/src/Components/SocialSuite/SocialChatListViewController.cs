@@ -95,7 +95,7 @@ namespace MeldeVex.Client.Assets.Scripts.Components.SocialSuite
 
         private void BackButtonPressedHandler(object sender, EventArgs eventArgs)
         {
-            PopViewController.InvokeIfNotNull(this, new PopViewControllerEventArgs());
+            PopViewController.InvokeIfNotNull(this, new PopViewControllerEventArgs(null));
         }
 
         private void LoadMoreButtonPressedHandler(object sender, EventArgs eventArgs)
@@ -120,7 +120,7 @@ namespace MeldeVex.Client.Assets.Scripts.Components.SocialSuite
             {
                 if (error != null)
                 {
-                    Singleton<AlertService>.Instance.AlertUser(error, category: AlertCategory.Error);
+                    Singleton<AlertService>.Instance.AlertUser(error, alertCategory: AlertCategory.Error);
                 }
                 else
                 {
@@ -177,7 +177,7 @@ namespace MeldeVex.Client.Assets.Scripts.Components.SocialSuite
         private void CreateChatEntry(ConversationDto conversation, Transform parentTransform)
         {
             ChatEntryViewController chatEntryVC = ViewControllerExtensions.InstantiateUiViewController<ChatEntryViewController>(null);
-            chatEntryVC.Init(conversation, needsHyperlink: true, droppablePanel: GetView().ScrollView);
+            chatEntryVC.Init(conversation, true, GetView().ScrollView);
             chatEntryVC.ButtonAction = OpenConversation;
             chatEntryVC.DeleteButtonAction = HideConversation;
 
@@ -226,7 +226,7 @@ namespace MeldeVex.Client.Assets.Scripts.Components.SocialSuite
 
                 if (error != null)
                 {
-                    Singleton<AlertService>.Instance.AlertUser(error, category: AlertCategory.Error);
+                    Singleton<AlertService>.Instance.AlertUser(error, alertCategory: AlertCategory.Error);
                 }
                 else if (isSuccess)
                 {

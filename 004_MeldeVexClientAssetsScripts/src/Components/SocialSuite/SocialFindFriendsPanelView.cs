@@ -25,7 +25,7 @@ namespace MeldeVex.Client.Assets.Scripts.Components.SocialSuite
 
         internal void AddToGrid(GameObject obj)
         {
-            _foldoutCell.AddChild(obj.transform, resetPosition: true);
+            _foldoutCell.AddChild(obj.transform);
         }
 
 

@@ -91,7 +91,7 @@ namespace MeldeVex.Client.Assets.Scripts.Components.SocialSuite
 
             // Position is not reset here, because AddToGrid resets it when placing the object in
             // the cell.
-            AddChild(obj, obj.transform, resetPosition: false);
+            AddChild(obj, obj.transform);
             GetView<SocialFindFriendsPanelView>().AddToGrid(obj.gameObject);
         }
 

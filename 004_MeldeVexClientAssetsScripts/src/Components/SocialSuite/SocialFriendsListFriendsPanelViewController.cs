@@ -164,7 +164,7 @@ namespace MeldeVex.Client.Assets.Scripts.Components.SocialSuite
 
 				ItemVCs.Add(itemVC);
 				CullableItemVCs.Add(itemVC);
-				AddChild(itemVC, parentTransform: null);
+				AddChild(itemVC, viewParentNode: null);
 				itemVC.ReparentView(childT);
 				view.NotifyChildWasAdded();
 				itemVC.SetPlayerInfo(player.BasePlayer);

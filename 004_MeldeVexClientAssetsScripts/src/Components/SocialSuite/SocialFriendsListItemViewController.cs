@@ -105,14 +105,13 @@ namespace MeldeVex.Client.Assets.Scripts.Components.SocialSuite
 			{
 				var uiPrefabName = "SocialFriendsListItemPlayerView";
 				PlayerVC = ViewControllerExtensions.InstantiateUiViewController<PlayerViewController>(uiPrefabName);
-				AddChild(PlayerVC, parentTransform: view.AvatarRoot);
+				AddChild(PlayerVC, viewParentNode: view.AvatarRoot);
 				var badgeMode = new PlayerViewBadgeMode()
 				{
 					DisplayWorldTourLeague = true,
 					DisplaySocialChallengeLeaderBoardRank = true
 				};
-				// The avatar is built without rich info to keep a long list cheap to build.
-				PlayerVC.Init(player, isMe: true, badgeMode: badgeMode, shouldLoadRichInfo: false, openContext: PlayerProfileInfo.OpenContext.FriendList);
+				PlayerVC.Init(player, badgeMode: badgeMode, openContext: PlayerProfileInfo.OpenContext.FriendList);
 				PlayerVC.AllowChat = true;
 			}
 			else

@@ -98,7 +98,7 @@ namespace MeldeVex.Client.Assets.Scripts.Components.SocialSuite
                 PlayerVC.EnablePlayerPress = false;
             }
 
-            PlayerVC.Init(player, canFetchOnlineStatus: true, canFetchData: null, playEntranceAnimation: false, openContext: Analytics.AnalyticModels.PlayerProfileInfo.OpenContext.MainMenu);
+            PlayerVC.Init(player, openContext: Analytics.AnalyticModels.PlayerProfileInfo.OpenContext.MainMenu);
         }
 
         public void Handle(EquippedVanityItemsEvent evt)
@@ -128,10 +128,7 @@ namespace MeldeVex.Client.Assets.Scripts.Components.SocialSuite
                 {
                     RefreshUI();
                 },
-                isPromptingFacebookLogin: false,
-                isFacebookLoginRequired: isRequestingFacebookNameChange,
-                preserveContext: true,
-                keepAliveWhenSettingsClosed: false,
+                showFacebookLogin: isRequestingFacebookNameChange,
                 facebookConnectContext: ConnectionInfo.FacebookConnectContext.EditNamePopup);
         }
     }

@@ -99,7 +99,7 @@ namespace MeldeVex.Client.Assets.Scripts.Components.SocialSuite
                         selfId, 
                         PlayerProfileInfo.OpenContext.SocialPage,
                         false,
-                        completion: () => 
+                        onPlayerProfileClosed: () => 
                         {
                             IsPlayerProfileOpened = false;
                             // onProfileClosed is optional, so SafeCall is used. The Profile button
@@ -126,7 +126,7 @@ namespace MeldeVex.Client.Assets.Scripts.Components.SocialSuite
                         new PuzzleShareInfo(
                             PuzzleShareInfo.ActionType.Enter,
                             PuzzleShareInfo.PageType.SocialSuite,
-                            sharingType: PuzzleShareInfo.SharingType.TextMessage));
+                            channel: PuzzleShareInfo.SharingType.TextMessage));
                     requestAnalyticPage = SocialSuiteInfo.Page.PuzzleMaker;
                     break;
             }
@@ -180,7 +180,7 @@ namespace MeldeVex.Client.Assets.Scripts.Components.SocialSuite
         private void AddProfile()
         {
             SocialLandingButtonProfileContentViewController buttonContentViewController =
-                this.InstantiateUiViewController<SocialLandingButtonProfileContentViewController>();
+                ViewControllerExtensions.InstantiateUiViewController<SocialLandingButtonProfileContentViewController>();
             LandingVC.AddButton(
                 "PROFILE", 
                 () =>
@@ -195,7 +195,7 @@ namespace MeldeVex.Client.Assets.Scripts.Components.SocialSuite
         private void AddFriends()
         {
             SocialLandingButtonFriendsContentViewController buttonContentViewController =
-                this.InstantiateUiViewController<SocialLandingButtonFriendsContentViewController>();
+                ViewControllerExtensions.InstantiateUiViewController<SocialLandingButtonFriendsContentViewController>();
             LandingVC.AddButton(
                 "FRIENDS",
                 () => OpenSubMenu(TargetSocialLandingMenuPage.Friends),
@@ -205,7 +205,7 @@ namespace MeldeVex.Client.Assets.Scripts.Components.SocialSuite
         private void AddChat()
         {
             SocialLandingButtonChatContentViewController buttonContentViewController =
-                this.InstantiateUiViewController<SocialLandingButtonChatContentViewController>();
+                ViewControllerExtensions.InstantiateUiViewController<SocialLandingButtonChatContentViewController>();
             // The chat button controller is kept once it exists, so the badge can be updated
             // later. The first count is shown as soon as the button is built.
             LandingVC.AddButton(
@@ -222,7 +222,7 @@ namespace MeldeVex.Client.Assets.Scripts.Components.SocialSuite
         private void AddPuzzleMaker()
         {
             SocialLandingButtonPuzzleMakerContentViewController buttonContentViewController =
-                this.InstantiateUiViewController<SocialLandingButtonPuzzleMakerContentViewController>();
+                ViewControllerExtensions.InstantiateUiViewController<SocialLandingButtonPuzzleMakerContentViewController>();
             LandingVC.AddButton(
                 "PUZZLE MAKER", 
                 () => OpenSubMenu(TargetSocialLandingMenuPage.PuzzleMaker),

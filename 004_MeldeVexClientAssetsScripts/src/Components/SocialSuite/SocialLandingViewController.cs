@@ -69,7 +69,7 @@ namespace MeldeVex.Client.Assets.Scripts.Components.SocialSuite
             SocialLandingView socialLandingView = GetView<SocialLandingView>();
             
             var widget = socialLandingView.HelpButtonSpawnContainer;
-            this.InstantiateChildUiViewController<HelpButtonViewController>(widget.transform).Setup(HelpShiftSettings.SocialLandingId, widget: widget);
+            this.InstantiateChildUiViewController<HelpButtonViewController>(widget.transform).Setup(HelpShiftSettings.SocialLandingId, widget);
         }
 
         /// <summary>
@@ -95,7 +95,7 @@ namespace MeldeVex.Client.Assets.Scripts.Components.SocialSuite
         {
             // The controller does not pop itself. The subscriber, the owning stack, decides how to
             // pop.
-            PopViewController.InvokeIfNotNull(this, new PopViewControllerEventArgs());
+            PopViewController.InvokeIfNotNull(this, new PopViewControllerEventArgs(null));
         }
 
         #endregion

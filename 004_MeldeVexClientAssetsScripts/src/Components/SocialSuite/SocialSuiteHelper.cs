@@ -41,7 +41,7 @@ namespace MeldeVex.Client.Assets.Scripts.Components.SocialSuite
                 return;
             }
 
-            SocialSuiteSearchFriendPopupVC = this.InstantiateUiViewController<SocialSuiteSearchFriendPopupViewController>();
+            SocialSuiteSearchFriendPopupVC = ViewControllerExtensions.InstantiateUiViewController<SocialSuiteSearchFriendPopupViewController>();
             SocialSuiteSearchFriendPopupVC.ViewDismissed = () =>
                 {
                     Singleton<ViewManager>.Instance.RemoveViewController(SocialSuiteSearchFriendPopupVC, () =>
@@ -71,7 +71,7 @@ namespace MeldeVex.Client.Assets.Scripts.Components.SocialSuite
                 return;
             }
 
-            SocialSuiteRequestGiftPopupVC = this.InstantiateUiViewController<SocialSuiteRequestGiftPopupViewController>();
+            SocialSuiteRequestGiftPopupVC = ViewControllerExtensions.InstantiateUiViewController<SocialSuiteRequestGiftPopupViewController>();
             // openSocialFiendListOnExit is supplied by the popup when it closes. When true, the
             // friends page opens after the popup has been fully removed and the slot cleared.
             SocialSuiteRequestGiftPopupVC.ViewDismissed = openSocialFiendListOnExit =>

@@ -104,12 +104,11 @@ namespace MeldeVex.Client.Assets.Scripts.Components.Store
 
             string primaryButtonSpriteSprite = UISettings.CommoditySprites.GetSpriteNameForCommodity(price.CommodityKey);
 
-            // Both pack buttons are always shown; the pack button is preselected only when a pack
-            // offer exists.
+            // Both buy buttons are always shown; the open button follows the owned count set below.
             view.SetupButtons(
-                singlePackAvailable: true,
-                multiPackAvailable: true,
-                desiredPackButtonSelected: CraftingGachaItem.IsPackAvailable
+                enableOpenButton: false,
+                primaryBuyButtonActive: true,
+                secondaryBuyButtonActive: true
                 );
             // With a pack offer, the primary label always shows the count, e.g. "x1 50" rather
             // than "50".

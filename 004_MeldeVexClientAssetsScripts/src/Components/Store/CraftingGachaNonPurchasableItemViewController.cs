@@ -39,8 +39,8 @@ namespace MeldeVex.Client.Assets.Scripts.Components.Store
             var view = GetView<CraftingGachaItemView>();
             view.Title = Gacha.Name;
             view.Info = Gacha.Description;
-            // Only the single-pack button is shown and nothing is preselected; no footer text.
-            view.SetupButtons(singlePackAvailable: true, multiPackAvailable: false, desiredPackButtonSelected: false);
+            // Only the primary buy button is shown; no footer text.
+            view.SetupButtons(enableOpenButton: false, primaryBuyButtonActive: true, secondaryBuyButtonActive: false);
             view.FooterText = null;
 
             // Icon loads asynchronously; a destroyed view drops the texture.

@@ -124,6 +124,21 @@ namespace MeldeVex.Client.Assets.Scripts.Components.Subscriptions
             }
         }
 
+        /// <summary>
+        /// True while the popup's own intro plays.
+        /// </summary>
+        internal bool IsAnimating { get; private set; }
+
+        public override void PlayIntroAnimations(Action onComplete)
+        {
+            IsAnimating = true;
+            base.PlayIntroAnimations(() =>
+            {
+                IsAnimating = false;
+                onComplete.SafeCall();
+            });
+        }
+
         internal void PlayExtraAnimation(Action onComplete)
         {
             _extraAnimation.gameObject.SafeActivate();

@@ -100,7 +100,7 @@ namespace MeldeVex.Client.Assets.Scripts.Components.Subscriptions
             //Create a reward entry for each item in the ItemAdjustments list
             foreach (var adjustmentDto in ItemAdjustments)
             {
-                var itemVC = this.InstantiateUiViewController<SubscriptionAccumulatedRewardItemViewController>();
+                var itemVC = ViewControllerExtensions.InstantiateUiViewController<SubscriptionAccumulatedRewardItemViewController>();
                 itemVC.Init(adjustmentDto, claimVariety);
                 RewardVCs.Add(itemVC);
                 AddChild(itemVC, view.RewardTableTransform);
@@ -266,7 +266,7 @@ namespace MeldeVex.Client.Assets.Scripts.Components.Subscriptions
 
             if (prizeList.Count > 0)
             {
-                GameManager.Instance.ShowQuickRewardSummary(prizeList, giftSpawnPoint, onComplete, playAudio:false);
+                GameManager.Instance.ShowQuickRewardSummary(prizeList, giftSpawnPoint, onComplete);
             }
             else
             {
@@ -285,7 +285,7 @@ namespace MeldeVex.Client.Assets.Scripts.Components.Subscriptions
             {
                 ShowClaimedGifts(items.First().ConvertElementToList(), RewardVCs.First().RewardItemParent.position, () =>
                 {
-                    RewardVCs.First().SetViewIsVisible(false, playIntro: true, onComplete: () =>
+                    RewardVCs.First().SetViewIsVisible(false, true, onComplete: () =>
                     {
                         RewardVCs.RemoveFirst();
                         items.RemoveFirst();

@@ -346,7 +346,7 @@ namespace MeldeVex.Client.Assets.Scripts.Components.Subscriptions
             // the same label.
             CleanUpSubscriptionTimer();
 
-            SubscriptionTimer = new WeekLeftTimer(10, 72, separator: " : ");
+            SubscriptionTimer = new WeekLeftTimer(10, 72, deliminator: " : ");
             SubscriptionTimer.TimerTick += SubscriptionTimerTickHandler;
             SubscriptionTimer.TimerExpired += SubscriptionTimerExpiredHandler;
             SubscriptionTimer.Start(endTime);
@@ -369,7 +369,7 @@ namespace MeldeVex.Client.Assets.Scripts.Components.Subscriptions
         {
             CleanUpOfferTimer();
 
-            OfferTimer = new DayLeftTimer(24, separator: " : ");
+            OfferTimer = new DayLeftTimer(24, deliminator: " : ");
             OfferTimer.TimerTick += OfferTimerTickHandler;
             OfferTimer.TimerExpired += OfferTimerExpiredHandler;
             OfferTimer.Start(endTime);

@@ -153,7 +153,7 @@ namespace MeldeVex.Client.Assets.Scripts.Components.Subscriptions
             // reaches dismissal.
             if (claimedGifts.Count > 0)
             {
-                GameManager.Instance.ShowQuickRewardSummary(claimedGifts, giftSpawnPoint, onComplete, playChestShow: false);
+                GameManager.Instance.ShowQuickRewardSummary(claimedGifts, giftSpawnPoint, onComplete);
             }
             else
             {

@@ -196,7 +196,7 @@ namespace MeldeVex.Client.Assets.Scripts.Components.PuzzleShare.Playlist
         {
             var scrollView = GetView<PuzzleSharePlaylistScrollView>();
             var viewPath = puzzleType == SharedPuzzleType.MyPuzzle ? "PuzzleSharePlaylistMyPuzzleEntryView" : "PuzzleSharePlaylistPendingPuzzleEntryView";
-            var entryViewController = viewPath.InstantiateUiViewController<PuzzleSharePlaylistEntryViewController>(true);
+            var entryViewController = ViewControllerExtensions.InstantiateUiViewController<PuzzleSharePlaylistEntryViewController>(viewPath, true);
 
             entryViewController.PuzzleEntry = puzzle;
             entryViewController.DeleteButtonAction = DeletePuzzle;
@@ -268,7 +268,7 @@ namespace MeldeVex.Client.Assets.Scripts.Components.PuzzleShare.Playlist
             // Make sure this is not the Fake 'demo' puzzle
             if (Singleton<PuzzleShareService>.Instance.IsPuzzleFake(sharedPuzzle))
             {
-                Singleton<TutorialService>.Instance.CompletePrompt(hasViewedVideo: true, hasBeenCanceled: false, tutorialPrompt: TutorialPrompt.FakePuzzleSolved);
+                Singleton<TutorialService>.Instance.CompletePrompt(TutorialPrompt.FakePuzzleSolved);
                 RemovePuzzleEntry(sharedPuzzle);
                 return;
             }
@@ -308,7 +308,7 @@ namespace MeldeVex.Client.Assets.Scripts.Components.PuzzleShare.Playlist
         }
 
         /// <summary>
-        /// Tracked as a text-message, non-fake action along with the current list contents, then
+        /// Tracked as a text-message action along with the current list contents, then
         /// the find view is opened.
         /// </summary>
         void FindPuzzleButtonPressedHandler(object sender, EventArgs args)
@@ -316,12 +316,11 @@ namespace MeldeVex.Client.Assets.Scripts.Components.PuzzleShare.Playlist
             Singleton<AnalyticsService>.Instance.TrackPuzzleShareEvent(new PuzzleShareInfo(
                 PuzzleShareInfo.ActionType.EnterCode,
                 PuzzleShareInfo.PageType.MainMenu,
-                sharingType: PuzzleShareInfo.SharingType.TextMessage,
-                isPuzzleFake: false,
-                pendingPuzzles: PendingPuzzleEntriesList,
-                myPuzzles: MyPuzzleEntriesList));
+                channel: PuzzleShareInfo.SharingType.TextMessage,
+                pendingPuzzlesList: PendingPuzzleEntriesList,
+                myPuzzlesList: MyPuzzleEntriesList));
 
-            Singleton<PuzzleShareManager>.Instance.OpenFindPuzzleView();
+            Singleton<PuzzleShareManager>.Instance.OpenFindPuzzleView(null);
         }
 
         void PlayPuzzle(SharedPuzzle sharedPuzzle)
@@ -331,8 +330,8 @@ namespace MeldeVex.Client.Assets.Scripts.Components.PuzzleShare.Playlist
                 PuzzleShareInfo.PageType.MainMenu,
                 sharedPuzzle.Id,
                 PuzzleShareInfo.SharingType.TextMessage,
-                pendingPuzzles: PendingPuzzleEntriesList,
-                myPuzzles: MyPuzzleEntriesList));
+                pendingPuzzlesList: PendingPuzzleEntriesList,
+                myPuzzlesList: MyPuzzleEntriesList));
 
             Singleton<PuzzleShareManager>.Instance.PlaySharedPuzzleGame(sharedPuzzle);
         }

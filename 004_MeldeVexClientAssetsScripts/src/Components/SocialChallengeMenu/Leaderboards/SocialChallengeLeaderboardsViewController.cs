@@ -96,7 +96,7 @@ namespace MeldeVex.Client.Assets.Scripts.Components.SocialChallengeMenu.Leaderbo
 			Transform spawnContainer = GetView<SocialChallengeLeaderboardsView>().ScrollViewsSpawnContainer;
 
 			// Only the friends tab loads a separately named prefab; the other tabs pass null.
-			var scrollViewVC = ViewControllerExtensions.InstantiateUiViewController<SocialChallengeLeaderboardsScrollViewController>(tabType == SocialChallengeLeaderboardsView.SocialChallengeLeaderboardsTabType.MyFriends ? "SocialChallengeLeaderboardsFriendsScrollView" : null, isAsync: false);
+			var scrollViewVC = ViewControllerExtensions.InstantiateUiViewController<SocialChallengeLeaderboardsScrollViewController>(tabType == SocialChallengeLeaderboardsView.SocialChallengeLeaderboardsTabType.MyFriends ? "SocialChallengeLeaderboardsFriendsScrollView" : null);
 			scrollViewVC.TabType = tabType;
 			// Names each object after its tab, for example "AllPlayersScrollViewController".
 			scrollViewVC.gameObject.name = tabType + "ScrollViewController";

@@ -56,7 +56,7 @@ namespace MeldeVex.Client.Assets.Scripts.Components.SocialChallengeMenu.PlayOppo
 
 			// The profile view loads asynchronously, and Init is called on it right after it is
 			// added.
-			PlayerVC = ViewControllerExtensions.InstantiateUiViewController<PlayerViewController>(null, isAsync: true);
+			PlayerVC = ViewControllerExtensions.InstantiateUiViewController<PlayerViewController>(null);
 			AddChild(PlayerVC, view.PlayerProfileSpawnContainer);
 			// Profile interaction stays off for the tutorial opponent.
 			PlayerVC.Init(Player, Player.UserId != SocialChallengeGamesService.Instance.TutorialFakePlayerId, PlayerViewBadgeMode.SocialChallengeLeaderBoard, false, PlayerProfileInfo.OpenContext.HeadToHead);

@@ -301,7 +301,7 @@ namespace MeldeVex.Client.Assets.Scripts.Components.SocialChallengeMenu.PlayOppo
             // The "00:" prefix sorts fixed entries ahead of the "10:"-prefixed player rows when
             // the table orders children by name.
             entryViewController.gameObject.name = "00:InviteEntryViewController";
-            AddChild(entryViewController, entryViewController.transform, useBackground: false);
+            AddChild(entryViewController, entryViewController.transform);
         }
 
         private void AddFacebookFriendsEntry()
@@ -312,7 +312,7 @@ namespace MeldeVex.Client.Assets.Scripts.Components.SocialChallengeMenu.PlayOppo
             entryViewController.ResetTransformToNewParent(view.ScrollTable.transform);
             entryViewController.Init(view.ScrollView.transform);
             entryViewController.gameObject.name = "00:FacebookEntryViewController";
-            AddChild(entryViewController, entryViewController.transform, useBackground: false);
+            AddChild(entryViewController, entryViewController.transform);
         }
 
         private SocialChallengePlayOpponentEntryViewController ChallengeEntryFactory(BasePlayer player)
@@ -322,7 +322,7 @@ namespace MeldeVex.Client.Assets.Scripts.Components.SocialChallengeMenu.PlayOppo
             entryViewController.ResetTransformToNewParent(view.ScrollTable.transform);
             entryViewController.Init(player, view.ScrollView.transform, PlayButtonPressedHandler);
             entryViewController.gameObject.name = "10:" + player.SafeDisplayName() + "_OpponentViewController";
-            AddChild(entryViewController, entryViewController.transform, useBackground: false);
+            AddChild(entryViewController, entryViewController.transform);
             return entryViewController;
         }
 

@@ -103,7 +103,7 @@ namespace MeldeVex.Client.Assets.Scripts.Components.SocialChallengeMenu.RanksScr
             entryViewController.gameObject.name = rank.Title;
             view.SetParentToGrid(entryViewController.transform);
             entryViewController.Rank = rank;
-            AddChild(entryViewController, entryViewController.transform, useBackground: false);
+            AddChild(entryViewController, entryViewController.transform);
 
             view.SetEntryViewControllerGrid(entryViewController);
 

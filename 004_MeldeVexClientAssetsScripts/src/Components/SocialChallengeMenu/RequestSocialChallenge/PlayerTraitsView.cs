@@ -87,7 +87,7 @@ namespace MeldeVex.Client.Assets.Scripts.Components.SocialChallengeMenu.RequestS
         {
             set
             {
-                _score.text = value.CurrencyFormat();
+                _score.text = ((decimal)value).CurrencyFormat();
             }
         }
 

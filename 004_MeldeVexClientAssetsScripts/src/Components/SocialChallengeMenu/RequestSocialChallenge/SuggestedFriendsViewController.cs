@@ -139,8 +139,7 @@ namespace MeldeVex.Client.Assets.Scripts.Components.SocialChallengeMenu.RequestS
 
                 SuggestedFriendPlayerVC = this.InstantiateChildUiViewController<PlayerViewController>(
                     view.PlayerContainer);
-                SuggestedFriendPlayerVC.Init(badgeMode: PlayerViewBadgeMode.SocialChallengeLeaderBoard,
-                    hidePositionButton: true,
+                SuggestedFriendPlayerVC.Init(null, badgeMode: PlayerViewBadgeMode.SocialChallengeLeaderBoard,
                     openContext: MeldeVex.Client.Assets.Scripts.Components.Analytics.AnalyticModels.PlayerProfileInfo.OpenContext.SuggestedFriend);
 
                 // Depth 20 keeps the player card above this view's widgets.

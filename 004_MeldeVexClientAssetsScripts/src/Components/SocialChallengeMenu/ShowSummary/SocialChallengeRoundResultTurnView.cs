@@ -61,7 +61,7 @@ namespace MeldeVex.Client.Assets.Scripts.Components.SocialChallengeMenu.ShowSumm
         /// </summary>
         protected override void OnAwake()
         {
-            new MonoBehaviour[] { _player1TurnCount, _player2TurnCount, _player1BonusAmount, _player2BonusAmount }.Deactivate();
+            new MonoBehaviour[] { _player1TurnCount, _player2TurnCount, _player1BonusAmount, _player2BonusAmount }.SafeSetActive(false);
 
             _player1BonusAmount.text = string.Empty;
             _player2BonusAmount.text = string.Empty;

@@ -6,6 +6,7 @@ namespace MeldeVex.Client.Assets.Scripts.Components.SocialChallengeMenu.ShowSumm
 
     using MeldeVex.Client.Assets.Scripts.Components.Coroutines;
     using MeldeVex.Client.Assets.Scripts.Components.Results;
+    using MeldeVex.Client.Assets.Scripts.Extensions;
     using MeldeVex.Client.Assets.Scripts.Extensions.CymetecExtensions;
     using MeldeVex.Client.Assets.Scripts.ViewManagement;
 

@@ -72,7 +72,7 @@ namespace MeldeVex.Client.Assets.Scripts.Components.SocialSuite.SocialFindFriend
                     {
                         Singleton<AlertService>.Instance.AlertGenericNetworkError(error);
                     }
-                }, connectedEnhancedAnalytics: false);
+                });
             }
             else
             {

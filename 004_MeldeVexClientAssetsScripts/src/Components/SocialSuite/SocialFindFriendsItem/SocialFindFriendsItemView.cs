@@ -2,6 +2,7 @@ using System;
 using UnityEngine;
 using MeldeVex.Client.Assets.Scripts.Extensions;
 using MeldeVex.Client.Assets.Scripts.ViewManagement;
+using MeldeVex.Client.Assets.Scripts.Extensions.NGUIExtensions;
 
 namespace MeldeVex.Client.Assets.Scripts.Components.SocialSuite.SocialFindFriendsItem
 {

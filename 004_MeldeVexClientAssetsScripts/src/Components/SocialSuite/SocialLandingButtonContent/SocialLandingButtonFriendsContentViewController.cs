@@ -121,7 +121,7 @@ namespace MeldeVex.Client.Assets.Scripts.Components.SocialSuite.SocialLandingBut
                     var player = isFriend ? friends[avatarIndex].BasePlayer : suggestedFriends[avatarIndex - friends.Count].BasePlayer;
 
                     Players.Add(player);
-                    avatar.Init(player, canFetchOnlineStatus: true, canFetchData: null, playEntranceAnimation: false, openContext: PlayerProfileInfo.OpenContext.FriendList);
+                    avatar.Init(player, openContext: PlayerProfileInfo.OpenContext.FriendList);
 
                     avatar.BaseDepth = friendsContentView.GetAvatarDepth(avatarIndex);
                     avatar.AllowChat = true;

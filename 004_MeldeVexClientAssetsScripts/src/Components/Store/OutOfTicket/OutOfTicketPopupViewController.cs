@@ -89,7 +89,7 @@ namespace MeldeVex.Client.Assets.Scripts.Components.Store.OutOfTicket
 			MinEntryCost = Int32.MaxValue;
 			// Starts at Int32.MaxValue so the first location always wins; with no available
 			// locations it stays at Int32.MaxValue and every ticket count compares below it.
-			foreach (LocationInfo locationInfo in InventoryManager.Instance.GetAvailableLocations())
+			foreach (LocationInfo locationInfo in InventoryManager.Instance.GetAvailableLocations(false))
 			{
 				MinEntryCost = Math.Min(locationInfo.Location.EnergyCost, MinEntryCost);
 			}
@@ -127,7 +127,7 @@ namespace MeldeVex.Client.Assets.Scripts.Components.Store.OutOfTicket
 			PopupInfo = data;
 			// A zero refill amount means tickets are already at or above the cap.
 			UpdateView(data, isAllTicketRefilled: TicketRefillAmount == 0);
-			SetViewIsVisible(isVisible: true);
+			SetViewIsVisible(true);
 		}
 
 		public PurchasePopupInfo GetOutOfTicketPurchasePopupInfo(PurchaseInfo.PriceOption
@@ -164,8 +164,7 @@ namespace MeldeVex.Client.Assets.Scripts.Components.Store.OutOfTicket
 						title,
 						body,
 						string.Empty,
-						buttonCount: 1,
-						currencyAdjustmentType: PurchaseInfo.CurrencyAdjustmentType.Skip,
+						currencyAdjustment: PurchaseInfo.CurrencyAdjustmentType.Skip,
 						triggerSource: storeTriggerSource),
 				PurchaseAction = AttemptPurchase,
 				QuitAction = QuitOutOfTicketPopup,
@@ -188,7 +187,7 @@ namespace MeldeVex.Client.Assets.Scripts.Components.Store.OutOfTicket
 			{
 				var outOfTicketInfo = GetOutOfTicketPurchasePopupInfo();
 				UpdateView(outOfTicketInfo, isAllTicketRefilled: TicketRefillAmount == 0);
-				SetViewIsVisible(isVisible: true, animate: false);
+				SetViewIsVisible(true, false);
 			}
 		}
 
@@ -215,7 +214,7 @@ namespace MeldeVex.Client.Assets.Scripts.Components.Store.OutOfTicket
 				var prize = new Prize(CommodityKeys.Energy, StoreConfigurations.IncentivizedItem.TicketQuantity);
 				// Blocking indicator keeps input out while the reward is saved; it is hidden on
 				// both the error and success paths.
-				UIService.Instance.ShowActivityIndicator("Saving Your Rewards", isBlocking: true);
+				UIService.Instance.ShowActivityIndicator("Saving Your Rewards", true);
 				InventoryService.Instance.AdjustInventory(
 					prize.CommodityKey,
 					prize.Quantity,

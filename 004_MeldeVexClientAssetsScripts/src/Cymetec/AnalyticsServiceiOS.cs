@@ -26,13 +26,13 @@ namespace Cymetec
         protected override void TrackStandardProperties()
         {
             base.TrackStandardProperties();
-            string adId = Cymetec.NativeInfo.GetAdId(false);
+            string adId = NativeInfo.GetAdId(false);
             if (adId != PlayerPrefs.GetString("Cymetec.Analytics.sys.advertising_id"))
             {
                 SetDeviceProperty("sys.advertising_id", adId);
                 PlayerPrefs.SetString("Cymetec.Analytics.sys.advertising_id", adId);
             }
-            string vendorId = Cymetec.NativeInfo.GetIdForVendor(false);
+            string vendorId = NativeInfo.GetIdForVendor(false);
             if (vendorId != PlayerPrefs.GetString("Cymetec.Analytics.sys.vendor_id"))
             {
                 SetDeviceProperty("sys.vendor_id", vendorId);
@@ -40,7 +40,7 @@ namespace Cymetec
             }
             // The build number goes under "ios_bundle_version" as a string, with no numeric
             // parsing unlike Android.
-            string version = Cymetec.NativeInfo.GetAppBuildNumber(false);
+            string version = NativeInfo.GetAppBuildNumber(false);
             if (version != PlayerPrefs.GetString("Cymetec.Analytics.sys.ios_bundle_version"))
             {
                 SetDeviceProperty("sys.ios_bundle_version", version);
@@ -54,8 +54,8 @@ namespace Cymetec
         /// </summary>
         protected override IEnumerator PopulateRegistrationProperties(Dictionary<string, object> registrationProperties)
         {
-            registrationProperties["sys.advertising_id"] = Cymetec.NativeInfo.GetAdId(false);
-            registrationProperties["sys.vendor_id"] = Cymetec.NativeInfo.GetIdForVendor(false);
+            registrationProperties["sys.advertising_id"] = NativeInfo.GetAdId(false);
+            registrationProperties["sys.vendor_id"] = NativeInfo.GetIdForVendor(false);
             registrationProperties["sys.platform"] = "ios";
             registrationProperties["sys.store"] = "Apple";
             yield break;

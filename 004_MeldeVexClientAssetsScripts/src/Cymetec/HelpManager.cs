@@ -5,6 +5,7 @@ using UnityEngine;
 
 using Helpshift;
 using Helpshift.Campaigns;
+using Object = System.Object;
 
 namespace Cymetec
 {

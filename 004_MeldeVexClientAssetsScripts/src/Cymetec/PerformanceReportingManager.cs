@@ -76,7 +76,7 @@ namespace Cymetec {
 			startupTimePaused = 0.0f;
 			phaseTimePaused = 0.0f;
 
-			AnalyticsService.Instance.TrackStartupTimingEvent("START");
+			AnalyticsService.Instance.TrackStartupTimingEvent("START", 0f, 0f);
 		}
 		
 		public void StopStartupTimer() {

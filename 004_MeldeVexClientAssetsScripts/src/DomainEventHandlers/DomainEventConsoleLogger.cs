@@ -2,7 +2,7 @@ using System;
 using System.Collections.Generic;
 using MeldeVex.Client.Assets.Scripts.Extensions.CymetecExtensions;
 using TorneVik.Common;
-using MeldeVex.Client.Assets.Scripts.Components;
+using MeldeVex.Client.Assets.Scripts.Components.GameLoopDispatcher;
 using TorneVik.Client.Services;
 
 namespace MeldeVex.Client.Assets.Scripts.DomainEventHandlers

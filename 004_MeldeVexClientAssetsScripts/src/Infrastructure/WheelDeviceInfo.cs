@@ -42,19 +42,19 @@ namespace MeldeVex.Client.Assets.Scripts.Infrastructure
         private static PlatformStore GetPlatformStore()
         {
             // Any store string other than the three listed, including null, maps to
-            // PlatformStore.None.
+            // PlatformStore.Unknown.
             string store = NativeInfo.GetStore();
 
             switch (store)
             {
                 case "itunes":
-                    return PlatformStore.ITunes;
+                    return PlatformStore.AppleAppStore;
                 case "amazon":
-                    return PlatformStore.Amazon;
+                    return PlatformStore.AmazonMarketplace;
                 case "google":
-                    return PlatformStore.Google;
+                    return PlatformStore.GoogleCheckout;
                 default:
-                    return PlatformStore.None;
+                    return PlatformStore.Unknown;
             }
         }
 

@@ -89,7 +89,7 @@ namespace MeldeVex.Client.Assets.Scripts.Managers
 
             // This returns to the root state without a transition and does not clear CraftingVC.
             // The reference is cleared only by CloseCraftingMenu.
-            ViewManager.Instance.ManualTransition(() => GameManager.Instance.ReturnToRootState(playTransition:false));
+            ViewManager.Instance.ManualTransition(() => GameManager.Instance.ReturnToRootState(showIntroAnimation:false));
         }
 
         internal void CloseCraftingMenu()

@@ -402,7 +402,7 @@ namespace MeldeVex.Client.Assets.Scripts.Managers
                 // This calls BeginState even when already in TournamentMenu. The opener at 1376
                 // asserts that no TournamentMenuManager exists yet.
                 BeginState(States.TournamentMenu);
-                TournamentMenuManager.PushTournamentDetails(TournamentService.Instance.Tournaments[tournamentId].TournamentHeader, showResponse, onComplete: onComplete =>
+                TournamentMenuManager.PushTournamentDetails(TournamentService.Instance.Tournaments[tournamentId].TournamentHeader, showResponse, onDidAppear: onComplete =>
                 {
                     if (showResponse != null && !showResponse.PrizesWon.IsNullOrEmpty())
                     {
@@ -468,7 +468,7 @@ namespace MeldeVex.Client.Assets.Scripts.Managers
                     // itself, so the map view is never popped.
                     WorldTourMenuManager.CloseSouvenirsInterface(() =>
                     {
-                        var topView = UIService.Instance.GetTopView(onlyTopLevel : true, predicate : view1 => view1.HardwareBackButtonResponse == View.HardwareBackButtonSupport.Respond);
+                        var topView = UIService.Instance.GetTopView(requireIsVisible : true, predicate : view1 => view1.HardwareBackButtonResponse == View.HardwareBackButtonSupport.Respond);
                         // GetTopView is assumed to return a view here. A null result would throw
                         // on GetType.
                         if (topView.GetType() != typeof(WorldTourMenuUIView))
@@ -720,7 +720,7 @@ namespace MeldeVex.Client.Assets.Scripts.Managers
             bool updateInventoryOnComplete = true, GiftBoxRewardsInfo giftBoxInfo = null)
         {
             WoFDebug.Assert(RewardViewController == null, "Already have a RewardViewController. Run to the hills!");
-            RewardViewController = ShowRewardMenuManager.Instance.CreateView<ShowRewardSummaryViewController>(prizesWon, location, giftBoxInfo: giftBoxInfo, worldTourMenuManager: WorldTourMenuManager, onComplete: onComplete, isUpdatingInventory: updateInventoryOnComplete);
+            RewardViewController = ShowRewardMenuManager.Instance.CreateView<ShowRewardSummaryViewController>(prizesWon, location, giftBoxInfo: giftBoxInfo, worldTourManager: WorldTourMenuManager, onViewDismissed: onComplete, updateInventoryOnComplete: updateInventoryOnComplete);
             ViewManager.Instance.AddViewController(RewardViewController);
         }
 
@@ -1673,7 +1673,7 @@ namespace MeldeVex.Client.Assets.Scripts.Managers
         private void BeginSocialLandingMenu()
         {
             if (SocialLandingManager == null)
-                SocialLandingManager = new Components.SocialSuite.SocialLandingManager(SocialLandingMenuDismissed);
+                SocialLandingManager = new Components.SocialSuite.SocialLandingManager(SocialLandingMenuDismissed, true);
         }
 
         private void SocialLandingMenuDismissed()

@@ -26,6 +26,7 @@ namespace MeldeVex.Client.Assets.Scripts.Managers
         private EditPlayerNameViewController ActiveEditPlayerNameViewController { get; set; }
         private EditEmailViewController ActiveEditEmailViewController { get; set; }
         private int InitialOpenedProfilePlayerId { get; set; }
+        private bool InitialOpenedProfileAllowChat { get; set; }
         private int ActiveOpenedProfilePlayerId { get; set; }
 
         public void OpenPlayerProfile(int userId, PlayerProfileInfo.OpenContext openContext = default(PlayerProfileInfo.OpenContext), bool allowChat = false, Action onPlayerProfileClosed = null)
@@ -49,6 +50,7 @@ namespace MeldeVex.Client.Assets.Scripts.Managers
             }
 
             InitialOpenedProfilePlayerId = userId;
+            InitialOpenedProfileAllowChat = allowChat;
             ActivePlayerProfileViewController = ViewControllerExtensions.InstantiateUiViewController<PlayerProfileViewController>(null);
             ActivePlayerProfileViewController.Init(userId, allowChat, openContext);
 
@@ -74,7 +76,7 @@ namespace MeldeVex.Client.Assets.Scripts.Managers
             }
             else
             {
-                ActivePlayerProfileViewController.ChangeUser(InitialOpenedProfilePlayerId);
+                ActivePlayerProfileViewController.ChangeUser(InitialOpenedProfilePlayerId, InitialOpenedProfileAllowChat);
                 ActiveOpenedProfilePlayerId = InitialOpenedProfilePlayerId;
             }
         }
@@ -246,7 +248,7 @@ namespace MeldeVex.Client.Assets.Scripts.Managers
                     Singleton<AnalyticsService>.Instance.LastFacebookConnectContext = ConnectionInfo.FacebookConnectContext.PlayerProfileTutorial;
                     Singleton<UIService>.Instance.CheckAndShowFacebookLoginScreen();
                     Singleton<TutorialService>.Instance.CompletePrompt(TutorialPrompt.FirstOpenClubhouse);
-                }, textArgs: new[] { textToShow });
+                }, customTextArgs: new[] { textToShow });
             }
         }
     }

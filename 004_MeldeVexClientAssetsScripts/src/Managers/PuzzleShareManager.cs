@@ -211,7 +211,7 @@ namespace MeldeVex.Client.Assets.Scripts.Managers
         /// </summary>
         public void PlaySharedPuzzleGame(SharedPuzzle sharedPuzzle)
         {
-            UIService.Instance.ShowActivityIndicator("Loading", allowBackButton: true);
+            UIService.Instance.ShowActivityIndicator("Loading", blockUserInput: false);
             PuzzleShareService.Instance.GetShowForPuzzlePlay(sharedPuzzle.Id, (puzzle, show, error) =>
             {
                 UIService.Instance.HideActivityIndicator();
@@ -390,7 +390,7 @@ namespace MeldeVex.Client.Assets.Scripts.Managers
         /// </summary>
         private void CreateOrUpdatePuzzle(SharedPuzzle puzzle, Action<byte[], byte[]> onImagesGenerated, Action<SharedPuzzle, Error> onComplete)
         {
-            UIService.Instance.ShowActivityIndicator("Saving Your Puzzle", allowBackButton: true);
+            UIService.Instance.ShowActivityIndicator("Saving Your Puzzle", blockUserInput: false);
             var processImages = new Action<byte[], byte[]>((image, imageBig) =>
             {
                 // This is only logged; the upload still goes ahead with a null image.
@@ -502,7 +502,7 @@ namespace MeldeVex.Client.Assets.Scripts.Managers
                         // The callback stores under the puzzle captured at the current index and
                         // advances that index. It assumes the generated thumbnails come back one
                         // at a time in the order of the uncached list.
-                        PuzzleShareThumbVC.GenerateThumbs(notCachedPuzzleAnswers.ToArray(), renderType, revealLetters, onThumbGenerated: (imageData, imageDataBig, texture) =>
+                        PuzzleShareThumbVC.GenerateThumbs(notCachedPuzzleAnswers.ToArray(), renderType, revealLetters, handleGeneratedThumb: (imageData, imageDataBig, texture) =>
                         {
                             cache[puzzle.Id] = texture;
                             CoEx.SafeCall(onThumbCreated, puzzle, texture);

@@ -355,9 +355,9 @@ namespace MeldeVex.Client.Assets.Scripts.Managers
         /// then does the store purchase start.
         /// </summary>
         public void PurchaseFromPopup(Models.Store.SubscriptionStoreListing storeListing, Action<Error> onComplete = null, Action onPurchaseSuccess = null) {
-            UIService.Instance.ShowActivityIndicator("Subscribing", useSoftTimeOut: true);
+            UIService.Instance.ShowActivityIndicator("Subscribing");
             
-            AudioManager.Instance.PlaySound(AudioClipName.Effects.IapBuyButton, callback: (audioRef) =>
+            AudioManager.Instance.PlaySound(AudioClipName.Effects.IapBuyButton, onFinished: (audioRef) =>
             {
                 UIService.Instance.HideActivityIndicator();
                 

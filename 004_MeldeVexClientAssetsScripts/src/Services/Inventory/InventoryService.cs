@@ -979,7 +979,7 @@ namespace MeldeVex.Client.Assets.Scripts.Services.Inventory
         {
             if (controlActivityIndicator)
             {
-                UIService.Instance.ShowActivityIndicator("Redeeming Your Collection", disableInput: true);
+                UIService.Instance.ShowActivityIndicator("Redeeming Your Collection", blockUserInput: true);
             }
 
             ExchangeCollectibleSet(collection.LocationKey, (response, error) =>

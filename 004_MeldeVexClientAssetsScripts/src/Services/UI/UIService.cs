@@ -809,9 +809,9 @@ namespace MeldeVex.Client.Assets.Scripts.Services.UI
 			ViewManager.Instance.AddViewController(rewardVC);
 			// The fireworks loop starts only after the intro clip finishes. It is stopped after
 			// the reward view has been removed.
-			AudioManager.Instance.PlaySound(AudioClipName.Effects.LevelupFireworksIntro, onComplete: (AudioReference audioRef) =>
+			AudioManager.Instance.PlaySound(AudioClipName.Effects.LevelupFireworksIntro, onFinished: (AudioReference audioRef) =>
 			{
-				AudioManager.Instance.PlaySound(AudioClipName.Effects.LevelupFireworksLoop, isLooping: true);
+				AudioManager.Instance.PlaySound(AudioClipName.Effects.LevelupFireworksLoop, loop: true);
 			});
 
 			rewardVC.Init(oldLevel, newLevel, prizes, () =>

@@ -805,7 +805,7 @@ namespace MeldeVex.Client.Assets.Scripts.Services.Achievements
 			// An empty pending list completes at once with a null error and sends no request.
 			if (PendingAchievements.Count == 0)
 			{
-				onComplete.SafeCall();
+				onComplete.SafeCall(null);
 				return;
 			}
 

@@ -1,6 +1,7 @@
 using System;
 using System.Collections.Generic;
 using System.Linq;
+using MeldeVex.Client.Assets.Scripts.Extensions;
 using MeldeVex.Client.Assets.Scripts.Components.WorldTourMenu.Collectibles;
 using MeldeVex.Client.Assets.Scripts.Configuration;
 using MeldeVex.Client.Assets.Scripts.Enums.Alerts;
@@ -23,6 +24,7 @@ using TorneVik.Common;
 
 namespace MeldeVex.Client.Assets.Scripts.Services.Inventory
 {
+    using GiftBox = MeldeVex.Client.Assets.Scripts.Models.Commodities.GiftBox;
     using Assets.Scripts.Extensions.CymetecExtensions;
 
     /// <summary>
@@ -540,7 +542,7 @@ namespace MeldeVex.Client.Assets.Scripts.Services.Inventory
                 // Only the last request gets High priority and the only callback that reaches
                 // onComplete. Earlier requests just record the first error, which the last
                 // callback reports ahead of its own.
-                var priority = i == requests.Count - 1 ? NetworkRequestPriority.High : NetworkRequestPriority.High;
+                var priority = i == requests.Count - 1 ? NetworkRequestPriority.High : NetworkRequestPriority.Low;
                 Action<Error> requestCallback;
                 if (i < requests.Count - 1)
                 {

@@ -36,6 +36,9 @@ using MeldeVex.Common.Models.Crafting;
 
 
 namespace MeldeVex.Client.Assets.Scripts.Services.Networking {
+    using Show = MeldeVex.Common.Models.Shows.Show;
+    using Wheel = MeldeVex.Common.Models.Game.Wheel;
+    using Configuration = MeldeVex.Common.Models.Configuration.Configuration;
     public class WheelNetworkRequestFactory : TorneVik.Client.Services.NetworkRequestFactory {
 
         protected static WheelNetworkRequest CreateWheelNetworkRequest<T>(string methodName, HttpMethod method, Request request, Action<Response<T>> callback, NetworkRequestPriority priority = NetworkRequestPriority.High, Dictionary<string, string> headers = null, Dictionary<string, string> queryParams = null, bool obfuscated = false) where T : new()

@@ -1,5 +1,6 @@
 using TorneVik.Common;
 using MeldeVex.Common.Models.Profiles;
+using MeldeVex.Client.Assets.Scripts.Extensions;
 using MeldeVex.Client.Assets.Scripts.Extensions.CymetecExtensions;
 using MeldeVex.Client.Assets.Scripts.Models.Commodities;
 

@@ -6,6 +6,7 @@ using MeldeVex.Common.Models.Game;
 using MeldeVex.Common.Models.Locations;
 using MeldeVex.Common.Models.Profiles;
 using MeldeVex.Common.Models.Social;
+using MeldeVex.Client.Assets.Scripts.Extensions;
 using MeldeVex.Client.Assets.Scripts.Configuration;
 using MeldeVex.Client.Assets.Scripts.Extensions.CymetecExtensions;
 using MeldeVex.Client.Assets.Scripts.Infrastructure;

@@ -35,6 +35,7 @@ using FeatureName = MeldeVex.Client.Assets.Scripts.Constants.DeepLinks.FeatureNa
 
 namespace MeldeVex.Client.Assets.Scripts.Services.PuzzleShare
 {
+    using Show = MeldeVex.Common.Models.Shows.Show;
     public class PuzzleShareService : Singleton<PuzzleShareService>, IDomainEventHandler, IDomainEventHandler<DidReceiveNotificationEvent>, IDomainEventHandler<SharedPuzzlesListDownloadedEvent>
     {
         #region Properties and Fields

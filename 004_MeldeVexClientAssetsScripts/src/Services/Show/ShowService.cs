@@ -48,6 +48,7 @@ using Random = UnityEngine.Random;
 
 namespace MeldeVex.Client.Assets.Scripts.Services.Show
 {
+    using Show = MeldeVex.Common.Models.Shows.Show;
     public class ShowService : Singleton<ShowService>, IDomainEventHandler,
         IDomainEventHandler<UserInfoUpdatedEvent>, IDomainEventHandler<UserAvatarBinaryChangedEvent>,
         IDomainEventHandler<UserLoggedOutEvent>
@@ -580,7 +581,7 @@ namespace MeldeVex.Client.Assets.Scripts.Services.Show
                             "Connection Error",
                             "If you do not finish this game, the prize you earned may be lost due to network difficulties.",
                             alertresponse => { CoEx.SafeCall(onComplete); },
-                            category: AlertCategory.Normal);
+                            alertCategory: AlertCategory.Normal);
                     }
                 });
 

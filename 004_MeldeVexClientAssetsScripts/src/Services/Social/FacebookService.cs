@@ -278,7 +278,7 @@ namespace MeldeVex.Client.Assets.Scripts.Services.Social
                 // recipients and was not cancelled. A plain cancel stays silent.
                 if ((!isCanceled && isEmpty) || isError)
                 {
-                    Singleton<AlertService>.Instance.AlertUser(AlertType.Acknowledgment, "INVITE FAILED", "Request wasn't sent", onComplete: null);
+                    Singleton<AlertService>.Instance.AlertUser(AlertType.Acknowledgment, "INVITE FAILED", "Request wasn't sent", onAlertResponse: null);
                 }
             });
         }
@@ -665,7 +665,7 @@ namespace MeldeVex.Client.Assets.Scripts.Services.Social
                         return;
                     }
 
-                    callback.SafeCall(nameValue.ToString());
+                    callback.SafeCall(nameValue.ToString(), null);
                 });
         }
 
@@ -781,7 +781,7 @@ namespace MeldeVex.Client.Assets.Scripts.Services.Social
                         return;
                     }
                     
-                    callback.SafeCall(pictureDict["url"].ToString());
+                    callback.SafeCall(pictureDict["url"].ToString(), null);
                 });
         }
 
@@ -927,7 +927,7 @@ namespace MeldeVex.Client.Assets.Scripts.Services.Social
                 }
                 else
                 {
-                    onComplete.SafeCall();
+                    onComplete.SafeCall(null);
                 }
             });
         }
@@ -1421,7 +1421,7 @@ namespace MeldeVex.Client.Assets.Scripts.Services.Social
 
                                 GrantedPermissions = permission;
 
-                                onComplete.SafeCall();
+                                onComplete.SafeCall(null);
                                 return;
                             }
                         }

@@ -186,7 +186,7 @@ namespace MeldeVex.Client.Assets.Scripts.Services.Social
 
         public static void AlertOutOfSync(Action onComplete)
         {
-            Singleton<AlertService>.Instance.AlertUser(AlertType.Acknowledgment, "GAME STATE OUT OF SYNC", "This game's turn seems to be in progress on another device. Please complete it on that device.", (response) => { CoEx.SafeCall(onComplete); }, AlertCategory.Normal);
+            Singleton<AlertService>.Instance.AlertUser(AlertType.Acknowledgment, "GAME STATE OUT OF SYNC", "This game's turn seems to be in progress on another device. Please complete it on that device.", (response) => { CoEx.SafeCall(onComplete); }, alertCategory: AlertCategory.Normal);
         }
 
         /// <summary>
@@ -329,7 +329,7 @@ namespace MeldeVex.Client.Assets.Scripts.Services.Social
 
             // This holds the opponent's id despite the name.
             int devicePlayerId = game.GetOpponentPlayerId();
-            var isPhantom = devicePlayerId.IsPhantom();
+            var isPhantom = PlayerExtensions.IsPhantom(devicePlayerId);
 
             // Special case for when another user hasn't made an opponent move yet.
             if (game.CurrentTurn == 1 && !isPhantom)
@@ -337,7 +337,7 @@ namespace MeldeVex.Client.Assets.Scripts.Services.Social
                 return "Play starting turn...";
             }
 
-            var isSearchingForOpponent = devicePlayerId.IsSearchingForOpponent();
+            var isSearchingForOpponent = PlayerExtensions.IsSearchingForOpponent(devicePlayerId);
             var hasOpponentPlayer = Players.ContainsKey((int)devicePlayerId);
 
             WoFDebug.Assert(isSearchingForOpponent || isPhantom || hasOpponentPlayer,
@@ -678,7 +678,7 @@ namespace MeldeVex.Client.Assets.Scripts.Services.Social
             }
             else
             {
-                var nudgeRequest = WheelNetworkRequestFactory.Nudge(gameId);
+                var nudgeRequest = WheelNetworkRequestFactory.Nudge(gameId, response => { });
                 WheelNetworkService.QueueNetworkRequest(nudgeRequest);
             }
             Singleton<AnalyticsService>.Instance.TrackSocialChallengeNudge();
@@ -732,7 +732,7 @@ namespace MeldeVex.Client.Assets.Scripts.Services.Social
                     {
                         WoFDebug.LogCommonError(response.Error);
                     }
-                }, i == PendingGameHides.Count - 1 ? NetworkRequestPriority.High : NetworkRequestPriority.High);
+                }, i == PendingGameHides.Count - 1 ? NetworkRequestPriority.High : NetworkRequestPriority.Low);
                 WheelNetworkService.QueueNetworkRequest(request);
             }
             PendingGameHides.Clear();
@@ -807,7 +807,7 @@ namespace MeldeVex.Client.Assets.Scripts.Services.Social
                 }
                 if (foundExistingRequest)
                 {
-                    Singleton<AlertService>.Instance.AlertUser(AlertType.Acknowledgment, "INVITE FAILED", "Sorry, one or more invites failed because you can only send one invite per person every 24 hours.", response => { }, AlertCategory.Normal);
+                    Singleton<AlertService>.Instance.AlertUser(AlertType.Acknowledgment, "INVITE FAILED", "Sorry, one or more invites failed because you can only send one invite per person every 24 hours.", response => { }, alertCategory: AlertCategory.Normal);
                 }
             }, null);
         }
@@ -821,7 +821,7 @@ namespace MeldeVex.Client.Assets.Scripts.Services.Social
             {
                 if (value != this.SuggestedUsersEnabled)
                 {
-                    Singleton<UserService>.Instance.UpdateUser(enableSuggestedMatches: value);
+                    Singleton<UserService>.Instance.UpdateUser(promotedFriendEnabled: value);
                 }
                 PlayerPrefs.SetInt("ENABLE_SUGGESTED_MATCHES", value ? 1 : 0);
             }
@@ -1006,7 +1006,7 @@ namespace MeldeVex.Client.Assets.Scripts.Services.Social
                     HandleCreateGameError(startGameError);
                     CoEx.SafeCall(onComplete, turnBasedGame);
                 }
-            }, freeGame ? NetworkRequestPriority.High : NetworkRequestPriority.High);
+            }, freeGame ? NetworkRequestPriority.High : NetworkRequestPriority.Low);
 
             // Purchase game entry if not free
             if (!freeGame)
@@ -1061,11 +1061,11 @@ namespace MeldeVex.Client.Assets.Scripts.Services.Social
 
             if (error.ErrorCode == Errors.Games.UserHasBlockedYou.ErrorCode)
             {
-                Singleton<AlertService>.Instance.AlertUser(AlertType.Acknowledgment, "BLOCKED", "Sorry, this player has blocked you from starting Head-To-Head with them.", (r) => { }, AlertCategory.Normal);
+                Singleton<AlertService>.Instance.AlertUser(AlertType.Acknowledgment, "BLOCKED", "Sorry, this player has blocked you from starting Head-To-Head with them.", (r) => { }, alertCategory: AlertCategory.Normal);
             }
             else if (error.ErrorCode == Errors.Games.DoesntHaveGame.ErrorCode)
             {
-                Singleton<AlertService>.Instance.AlertUser(AlertType.Acknowledgment, "OPPONENT DOESN'T HAVE GAME", "Sorry, this player does not yet have MeldeVex installed.", (r) => { }, AlertCategory.Normal);
+                Singleton<AlertService>.Instance.AlertUser(AlertType.Acknowledgment, "OPPONENT DOESN'T HAVE GAME", "Sorry, this player does not yet have MeldeVex installed.", (r) => { }, alertCategory: AlertCategory.Normal);
             }
             else
             {
@@ -1125,7 +1125,8 @@ namespace MeldeVex.Client.Assets.Scripts.Services.Social
                     LedgerEntryType.IncentivizedGameStart,
                     ReferenceType.Invite,
                     "Incentive for starting game",
-                    onCompleteCallback: (error) =>
+                    null,
+                    onComplete: (error) =>
                     {
                         // This assignment happens after the create request's callback has already
                         // read responseError, so a reward failure never reaches onComplete.
@@ -1187,7 +1188,7 @@ namespace MeldeVex.Client.Assets.Scripts.Services.Social
             for (var i = 0; i < gameRequests.Count; i++)
             {
                 Action<Error> callBack;
-                priority = i == gameRequests.Count - 1 ? NetworkRequestPriority.High : NetworkRequestPriority.High;
+                priority = i == gameRequests.Count - 1 ? NetworkRequestPriority.High : NetworkRequestPriority.Low;
 
                 if (i < (gameRequests.Count - 1))
                 {
@@ -1317,7 +1318,7 @@ namespace MeldeVex.Client.Assets.Scripts.Services.Social
                 {
                     CoEx.SafeCall(onComplete, beginShowError);
                 }
-            }, freeGame ? NetworkRequestPriority.High : NetworkRequestPriority.High);
+            }, freeGame ? NetworkRequestPriority.High : NetworkRequestPriority.Low);
 
             // Purchase game entry if not free
             if (!freeGame)

@@ -14,6 +14,7 @@ using TorneVik.Common.PrizeBoxes;
 
 namespace MeldeVex.Client.Assets.Scripts.Services.Tutorial
 {
+    using Show = MeldeVex.Common.Models.Shows.Show;
     /// <summary>
     /// Builds the scripted show for the guided first round; nothing here is fetched from the
     /// server.

@@ -5,6 +5,7 @@ using System.Linq;
 
 using UnityEngine;
 
+using MeldeVex.Client.Assets.Scripts.Extensions;
 using MeldeVex.Client.Assets.Scripts.Components.Board;
 using MeldeVex.Client.Assets.Scripts.Components.Keyboard;
 using MeldeVex.Client.Assets.Scripts.Components.Results;

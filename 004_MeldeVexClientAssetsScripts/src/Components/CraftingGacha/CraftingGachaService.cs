@@ -330,7 +330,7 @@ namespace MeldeVex.Client.Assets.Scripts.Components.CraftingGacha
                                 OpenGacha(commodityKey, onComplete);
                                 break;
                             case Assets.Scripts.Enums.Alerts.AlertButtonType.Cancel:
-                                onComplete.SafeCall(error);
+                                onComplete.SafeCall(error, null);
                                 break;
                         }
                     });

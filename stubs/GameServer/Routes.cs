@@ -1,0 +1,358 @@
+// Stand-in for the game's server: its routes. Each answers from the player's state kept in Accounts and the content
+// in Content: the platform client's (005) users, sessions, device, inventory, commodities and features, and the game's
+// (004) calls on its way to the world tour map. Gameplay (shows, wheels, puzzles, challenges) is not answered yet.
+using System;
+using System.Collections.Generic;
+using System.Linq;
+using System.Net;
+using System.Text.RegularExpressions;
+using CommodityKeys = MeldeVex.Common.Constants.CommodityKeys;
+using Errors = TorneVik.Common.Errors;
+using MeldeVex.Common.Models.Achievements;
+using MeldeVex.Common.Models.Chat;
+using MeldeVex.Common.Models.CollectiblePrizes;
+using MeldeVex.Common.Models.Crafting;
+using MeldeVex.Common.Models.FastPlay;
+using MeldeVex.Common.Models.Game;
+using MeldeVex.Common.Models.GiftBox;
+using MeldeVex.Common.Models.HeadToHead;
+using MeldeVex.Common.Models.Inventory;
+using MeldeVex.Common.Models.Locations;
+using MeldeVex.Common.Models.Profiles;
+using MeldeVex.Common.Models.Shows;
+using MeldeVex.Common.Models.Social;
+using MeldeVex.Common.Models.Stats;
+using MeldeVex.Common.Models.Tournaments;
+using MeldeVex.Common.Models.WorldTourLeague;
+using TorneVik.Common;
+using TorneVik.Common.Modules.Buffs;
+using TorneVik.Common.PrizeBoxes;
+using TorneVik.Common.Subscriptions;
+using Achievement = MeldeVex.Common.Models.Achievements.Achievement;
+using GameConfiguration = MeldeVex.Common.Models.Configuration.Configuration;
+
+namespace GameServer
+{
+    internal sealed class Route
+    {
+        public string Verb;
+        public Regex Pattern;
+        public bool Anonymous;
+        public Func<Call, Response> Handle;
+    }
+
+    internal sealed class Routes
+    {
+        private readonly List<Route> _table = new List<Route>();
+        private readonly Accounts _accounts;
+        private readonly string _baseUrl;
+        private readonly Dictionary<int, byte[]> _pictures = new Dictionary<int, byte[]>();
+
+        /// <summary>The first route whose verb and pattern match; args holds what its {} parts matched.</summary>
+        public Route Find(string verb, string path, out string[] args)
+        {
+            foreach (var route in _table.Where(r => r.Verb == verb))
+            {
+                var match = route.Pattern.Match(path);
+                if (match.Success)
+                {
+                    args = match.Groups.Cast<Group>().Skip(1).Select(g => g.Value).ToArray();
+                    return route;
+                }
+            }
+            args = null;
+            return null;
+        }
+
+        /// <summary>A picture uploaded by a player, for the address its UserPicture names.</summary>
+        public byte[] Picture(int userId) => _pictures.TryGetValue(userId, out var bytes) ? bytes : null;
+
+        /// <summary>A route answering Response&lt;T&gt;: the handler's data, or a fresh T when it has none.</summary>
+        private void On<T>(string verb, string pattern, Func<Call, T> handler, bool anonymous = false) where T : new() =>
+            Add(verb, pattern, anonymous, call => Response.Success(handler(call) ?? new T()));
+
+        /// <summary>A route answering a plain Response.</summary>
+        private void On(string verb, string pattern, Action<Call> handler, bool anonymous = false) =>
+            Add(verb, pattern, anonymous, call => { handler(call); return Response.Success(); });
+
+        private void Add(string verb, string pattern, bool anonymous, Func<Call, Response> handle) => _table.Add(new Route
+        {
+            Verb = verb,
+            Pattern = new Regex("^" + Regex.Replace(Regex.Escape(pattern), @"\\\{\w+}", "([^/]+)") + "$"),
+            Anonymous = anonymous,
+            Handle = handle
+        });
+
+        private static CallFailed Fail(Error error) => new CallFailed(error);
+
+        private static CallFailed NotFound(string what) =>
+            new CallFailed(new Error(Errors.General.EntityNotFound.ErrorCode, what + " not found", HttpStatusCode.NotFound));
+
+        public Routes(Accounts accounts, string baseUrl)
+        {
+            _accounts = accounts;
+            _baseUrl = baseUrl;
+
+            // Platform client (005): accounts and sessions.
+            On("POST", "users", c =>
+            {
+                c.User = _accounts.Create(c.Read<UserCreateRequest>(), Accounts.DeviceIds(c.Query));
+                return c.User.LoginResponse(true);
+            }, anonymous: true);
+            On("POST", "me/sessions", c =>
+            {
+                c.User = _accounts.Login(c.Read<UserLoginRequest>());
+                c.User.Devices.UnionWith(Accounts.DeviceIds(c.Query));
+                return c.User.LoginResponse(false);
+            }, anonymous: true);
+            // With a session token the session is resumed; without one the device's own account is looked up.
+            On("GET", "me/sessions", c => (c.User = c.User ?? _accounts.ByDevice(Accounts.DeviceIds(c.Query))).LoginResponse(false), anonymous: true);
+            On("POST", "device/open", c =>
+            {
+                c.Read<OpenRequest>();
+                c.User.Devices.UnionWith(Accounts.DeviceIds(c.Query));
+                return new OpenResponse();
+            });
+            On("PUT", "me/profile", c => UpdateProfile(c.User, c.Read<UserUpdateRequest>()));
+            On("POST", "me/profile/gamecenter", c =>
+            {
+                var request = c.Read<GameCenterUpdateRequest>();
+                if (_accounts.All.Any(a => a != c.User && a.GameCenterId == request.PlayerId)) throw Fail(Errors.Users.GameCenterPlayerIdInUse);
+                c.User.GameCenterId = request.PlayerId;
+                c.User.IsGuest = false;
+            });
+            On("POST", "me/googleplaygames", c =>
+            {
+                var request = c.Read<GooglePlayGamesRequest>();
+                if (_accounts.FindBySso(SsoType.GooglePlayGame, request.AuthCode) is Account other && other != c.User) throw Fail(Errors.Users.GooglePlayGamePlayerIdInUse);
+                c.User.SsoTokens[SsoType.GooglePlayGame] = request.AuthCode;
+                c.User.IsGuest = false;
+            });
+            foreach (var picture in new[] { "me/picture", "me/profile/picture" })
+            {
+                On("POST", picture, c =>
+                {
+                    var image = c.Read<ImageUpload>().ImageStream;
+                    if (image == null || image.Length == 0) throw Fail(Errors.General.MissingPostData);
+                    _pictures[c.User.Id] = image;
+                    var url = $"{_baseUrl}/pictures/{c.User.Id}?v={Guid.NewGuid():N}";
+                    return c.User.Picture = new UserPicture { Small = url, Medium = url, Large = url, XLarge = url, XXLarge = url };
+                });
+                On("DELETE", picture, c =>
+                {
+                    _pictures.Remove(c.User.Id);
+                    c.User.Picture = null;
+                });
+            }
+
+            // Platform client (005): inventory, commodities, features.
+            On("GET", "inventory/me/inventory", c => c.User.InventoryResponse());
+            On("POST", "inventory/adjust", c =>
+            {
+                var inventory = c.User.Adjust(new[] { Line(c.Read<CommodityCreditRequest>()) }).Inventory;
+                return new InventoryGetResponse
+                {
+                    Items = inventory.OwnedItems.Select(kv => new InventoryInfo { CommodityKey = kv.Key, Quantity = kv.Value.Count, ModifiedDate = kv.Value.Modified }).ToList()
+                };
+            });
+            foreach (var manifest in new[] { "commodities/manifest", "inventory/v2/manifest" })
+                On("GET", manifest, c => new CommodityManifestResponse<WheelCommodityDto> { AllCommodities = Content.Commodities, Version = Content.Version }, anonymous: true);
+            On("GET", "config/features", c => new FeatureManifestResponse { Manifest = Content.Features }, anonymous: true);
+
+            // The game (004): content and configuration.
+            On("GET", "configuration", c => new GameConfiguration { Config = Content.Configuration, Updated = DateTime.UtcNow }, anonymous: true);
+            On("GET", "content/{formFactor}/{fidelity}", c => new GetContentResponse { Content = new List<ContentItem>(), Version = Content.Version, GameVersion = c.QueryValue("c_version") }, anonymous: true);
+            On("GET", "locations", c => new GetLocationsResponse { Locations = Content.Locations, SpecialLocations = new List<SpecialLocation>() }, anonymous: true);
+
+            // The game (004): the player's inventory and what changes it.
+            On("GET", "inventory/v2/me/inventory", c => c.User.InventoryResponse());
+            On("GET", "inventory/v2/{userId}/inventory", c => Player(c.Arg(0)).InventoryResponse());
+            foreach (var adjust in new[] { "inventory/v2/adjust", "show/use-hints", "show/tournament/access-bonus-round", "show/world-tour/access-bonus-round/{location}",
+                "show/tournament/replay-bonus-round", "show/world-tour/replay-bonus-round/{location}" })
+                On("POST", adjust, c => c.User.Adjust(new[] { Line(c.Read<CommodityCreditRequest>()) }));
+            // A refill pays what the request debits and fills tickets up to their cap.
+            On("POST", "inventory/v2/recharge/tickets", c =>
+            {
+                var cost = Line(c.Read<CommodityCreditRequest>());
+                var cap = Content.Commodities[CommodityKeys.Tickets].Cap.Value + c.User.Count(CommodityKeys.TicketCapIncrease);
+                var fill = new LineItemAdjustmentDto { CommodityKey = CommodityKeys.Tickets, Quantity = Math.Max(0, cap - c.User.Count(CommodityKeys.Tickets)) };
+                return c.User.Adjust(new[] { cost, fill });
+            });
+            On("POST", "tutorials/{category}/redeem/finish-bonus", c =>
+                c.User.GrantOnce("tutorial/" + c.Arg(0), Content.TutorialBonus(c.Arg(0), c.User.Count(CommodityKeys.XP)).ToList()));
+            On("GET", "collectible/current-rewards", c => new CurrentRewardsResponse { Rewards = new Dictionary<LocationKey, CollectibleRewardCollection>() });
+            On("POST", "inventory/v2/me/periodic-grants", c => new PeriodicGrantsResponse { Grants = new List<PeriodicGrantDto>() });
+            On("GET", "buffs/manifest", c => new BuffsManifest { Buffs = new Dictionary<string, BuffDto>(), Version = Content.Version });
+            On("GET", "buffs/me/active", c => new List<UserBuffDto>());
+            On("GET", "gachas/me", c => new List<PrizeBoxDto>());
+            On("GET", "crafting/prize-plans/prize-plans/available", c => new List<PrizePlanDto>());
+            On("GET", "crafting/prizes/redeemed", c => new List<PrizePlanPrizesDto>());
+            On("POST", "crafting/prize-plans/grant-ftue-ingredients", c => c.User.GrantOnce("crafting/ftue-ingredients", Enumerable.Empty<LineItemAdjustmentDto>()));
+            On("GET", "giftbox/v2/list", c => new GiftBoxListResponse
+            {
+                GiftBoxConfigs = new Dictionary<string, GiftBoxConfigDto>(),
+                StreakGiftBoxes = new Dictionary<int, string>(),
+                PurchaseableGiftBoxes = new List<StoreListingSkuDto>(),
+                LootCategories = new Dictionary<string, LootCategory>()
+            });
+            On("GET", "giftbox/streak-mechanics", c => new StreakResponse());
+
+            // The game (004): level and achievements, from the player's stars.
+            On("GET", "achievement/v2/achievements", c => Achievements(c.User));
+            On("POST", "achievement/v2/complete", c =>
+            {
+                var xp = c.User.Count(CommodityKeys.XP);
+                foreach (var id in c.Read<AchievementCompleteRequest>().Ids ?? new List<int>())
+                {
+                    var level = id - LevelAchievementIds + 2;
+                    if (level < 2 || level - 2 >= Content.LevelXp.Length) throw NotFound("Achievement " + id);
+                    if (Content.LevelXp[level - 2] > xp) throw Fail(Errors.General.ParameterValidationFailed);
+                    c.User.Granted.Add("achievement/" + id);
+                }
+                return Achievements(c.User);
+            });
+            On("POST", "achievement/v2/progress", c => { c.Read<AchievementUpdateRequest>(); return Achievements(c.User); });
+
+            // The game (004): store. Nothing is paid for here: receipts cannot be checked, and no listing is on sale.
+            On("GET", "store", c => new StoreResponseDto
+            {
+                Store = new StoreDto { StoreFronts = new Dictionary<string, StoreFrontMappingDto>(), Version = Content.Version },
+                PurchaseCounts = new PurchaseCountsDto { UserStoreListingPurchaseCounts = new Dictionary<string, int>() }
+            });
+            On<PurchaseResponse>("POST", "store/purchase", c => { c.Read<PurchaseRequest>(); throw Fail(Errors.Purchases.CannotVerifyReceipt); });
+            On<PurchaseResponse>("POST", "store/subscription/purchase", c => { c.Read<SubscriptionPurchaseRequest>(); throw Fail(Errors.Purchases.CannotVerifyReceipt); });
+            On<PurchaseResponse>("POST", "store/internal/purchase", c => throw Fail(Errors.Purchases.CannotFindSku));
+            On("GET", "subscriptions/manifest", c => new SubscriptionsManifest { Subscriptions = new Dictionary<string, SubscriptionDto>(), Version = Content.Version });
+            On("GET", "subscriptions/me", c => new List<UserSubscriptionDto>());
+            On<SubscriptionDto>("GET", "subscriptions/{id}", c => throw NotFound("Subscription " + c.Arg(0)));
+
+            // The game (004): profiles.
+            On("GET", "users/{userId}", c =>
+            {
+                var player = Player(c.Arg(0));
+                return new GetPlayerProfileResponse
+                {
+                    Player = new Player
+                    {
+                        UserId = player.Id,
+                        Name = player.Name,
+                        DisplayName = player.DisplayName,
+                        PictureUrl = player.Picture?.Medium,
+                        Level = Content.LevelFor(player.Count(CommodityKeys.XP)),
+                        PlayerType = PlayerType.Human,
+                        VanityItems = player.Vanity,
+                        Money = player.Count(CommodityKeys.Dollars)
+                    },
+                    UserStats = new WheelUserStats { Stats = new Dictionary<string, long>() },
+                    UserDailyStats = new WheelUserDailyStats { Stats = new Dictionary<string, long>(), Date = DateTime.UtcNow.Date }
+                };
+            });
+            On("GET", "profiles/vanity", c => new GetVanityItemsResponse
+            {
+                VanityItemsByUserId = UserIds(c).Select(id => _accounts.ById(id)).Where(a => a != null).ToDictionary(a => a.Id, a => a.Vanity)
+            });
+            On("POST", "profiles/vanity", c =>
+            {
+                var request = c.Read<EquipVanityItemsRequest>();
+                if (!string.IsNullOrEmpty(request.VanityFrame) && c.User.Count(request.VanityFrame) <= 0) throw Fail(Errors.Economy.InsufficientFunds);
+                c.User.Vanity = new VanityItems { VanityFrameCommodityKey = request.VanityFrame ?? c.User.Vanity.VanityFrameCommodityKey, AvatarKey = request.AvatarKey ?? c.User.Vanity.AvatarKey };
+            });
+            On("GET", "profiles/vip-status", c => new UsersVipStatusDto { VipStatuses = UserIds(c).ToDictionary(id => id, id => false) });
+
+            // The game (004): shows. No show is ever left running on this server.
+            On("POST", "show/activecheck", c => new ActiveCheckResponse { ActiveShowFound = false, RecoveredPrizes = new List<Prize>() });
+
+            // The game (004): events, inbox, social, leagues, tournaments. This server has no other players, events or seasons.
+            On("GET", "events/v2", c => new EventsResponse { Sections = new List<SectionModel>(), Marquees = new List<MarqueeModel>(), Events = new List<EventModel>(), Version = Content.Version });
+            On("GET", "reward-inbox/unclaimed", c => new UnclaimedRewardsResponse { UnclaimedRewards = new List<RewardInboxEntryModel>(), Version = Content.Version });
+            On<ClaimRewardResponse>("GET", "reward-inbox/claim/{id}", c => throw NotFound("Reward " + c.Arg(0)));
+            On("GET", "gifts/me/inbox", c => new SocialGiftInboxResponse { Gifts = new List<SocialGiftDto>() });
+            foreach (var friends in new[] { "friends/me", "friends/me/canrequest", "friends/me/giftable-friends" })
+                On("GET", friends, c => new FriendshipsResponse { Friends = new List<SocialFriend>() });
+            On("GET", "friends/me/invite", c => new FriendRequestsResponse { FriendRequests = new List<FriendRequest>() });
+            On("GET", "friends/me/suggested", c => new SuggestedFriendsResponse { SuggestedFriends = new List<SuggestedFriend>() });
+            On("GET", "friends/{userId}", c => { Player(c.Arg(0)); return new FriendshipsResponse { Friends = new List<SocialFriend>() }; });
+            On("GET", "users/friends/blocklist", c => new List<BlockListItem>());
+            On("GET", "users/friends/buddylist", c => new List<BasePlayer>());
+            On("GET", "conversation/", c => new ListConversationsResponse { ActiveConversations = new List<ConversationDto>() });
+            On("GET", "world-tour-league/v2/season", c => new WorldTourLeagueActiveSeasonResponse { PendingResults = new List<WorldTourLeagueSeasonResults>() });
+            On<WorldTourLeaguePlayerStatusResponse>("GET", "world-tour-league/v2/season/{seasonId}/me", c => throw NotFound("Season " + c.Arg(0)));
+            On("GET", "h2h-metagame/status", c => new MetaGameStatusResponse());
+            On("GET", "tournament", c => new ListTournamentsResponse { TournamentHeaders = new List<TournamentHeader>() });
+            On<GetTournamentResponse>("GET", "tournament/{id}", c => throw Fail(Errors.Tournaments.TournamentNotFound));
+            On("GET", "fastplay/tiers", c => new FastPlayTiersResponse { Tiers = new List<FastPlayTierDto>() });
+            On("GET", "fastplay/me/entries", c => new FastPlayEntriesResponse { Entries = new List<FastPlayPlayerEntryDto>() });
+        }
+
+        private const int LevelAchievementIds = 100000;
+
+        /// <summary>Level and level achievements from the player's stars; a reached level is ready until the client completes it.</summary>
+        private static AchievementResponse Achievements(Account account)
+        {
+            var xp = account.Count(CommodityKeys.XP);
+            var levels = Content.LevelXp.Select((threshold, i) => new Achievement
+            {
+                Id = LevelAchievementIds + i,
+                Title = "Level " + (i + 2),
+                Type = AchievementType.Level,
+                Scope = AchievementScope.Default,
+                Metric = CommodityKeys.XP,
+                MetricQuantity = threshold,
+                MetricProgress = Math.Min(xp, threshold),
+                Order = i + 2,
+                AchievementRewards = new List<AchievementReward>(),
+                Status = threshold > xp ? AchievementStatus.Incomplete
+                    : account.Granted.Contains("achievement/" + (LevelAchievementIds + i)) ? AchievementStatus.Complete : AchievementStatus.ReadyForCompletion
+            }).ToList();
+            return new AchievementResponse
+            {
+                Achievements = new AchievementCollection { Meta = new Dictionary<string, List<Achievement>>(), TournamentFrame = new List<Achievement>(), Level = levels },
+                DailyAchievements = new AchievementCollection { Meta = new Dictionary<string, List<Achievement>>(), TournamentFrame = new List<Achievement>(), Level = new List<Achievement>() },
+                XP = xp,
+                Level = Content.LevelFor(xp)
+            };
+        }
+
+        private static LineItemAdjustmentDto Line(CommodityCreditRequest request)
+        {
+            if (string.IsNullOrEmpty(request.CommodityKey)) throw Fail(Errors.General.ParameterValidationFailed);
+            if (request.Quantity == 0) throw Fail(Errors.Economy.QuantityMustBeNonZero);
+            return new LineItemAdjustmentDto { CommodityKey = request.CommodityKey, Quantity = request.Quantity };
+        }
+
+        private Account Player(string id) =>
+            int.TryParse(id, out var userId) && _accounts.ById(userId) is Account account ? account : throw Fail(Errors.Parameters.InvalidUserId);
+
+        private static IEnumerable<int> UserIds(Call c) =>
+            (c.QueryValue("userIds") ?? string.Empty).Split(',').Select(s => int.TryParse(s.Trim(), out var id) ? id : (int?)null).Where(id => id != null).Select(id => id.Value).Distinct();
+
+        /// <summary>Applies a profile update; linking Facebook makes the account no longer a guest and rewards it once.</summary>
+        private UserUpdateResponse UpdateProfile(Account user, UserUpdateRequest request)
+        {
+            var response = new UserUpdateResponse();
+            if (!string.IsNullOrEmpty(request.Email))
+            {
+                if (_accounts.All.Any(a => a != user && string.Equals(a.Email, request.Email, StringComparison.OrdinalIgnoreCase))) throw Fail(Errors.Users.EmailInUse);
+                user.Email = request.Email;
+                user.IsGuest = false;
+            }
+            if (!string.IsNullOrEmpty(request.Name))
+            {
+                if (_accounts.All.Any(a => a != user && a.Name == request.Name)) throw Fail(Errors.Users.UsernameInUse);
+                user.Name = request.Name;
+                user.IsNameAutoGenerated = false;
+            }
+            if (!string.IsNullOrEmpty(request.DisplayName)) user.DisplayName = request.DisplayName;
+            if (!string.IsNullOrEmpty(request.Password)) user.Password = request.Password;
+            if (!string.IsNullOrEmpty(request.FacebookAccessToken))
+            {
+                if (_accounts.FindBySso(SsoType.Facebook, request.FacebookAccessToken) is Account other && other != user) throw Fail(Errors.Users.InvalidAccessToken);
+                user.SsoTokens[SsoType.Facebook] = request.FacebookAccessToken;
+                user.HasConnectedFacebook = true;
+                user.IsGuest = false;
+                response.FacebookConnectInventives = user.GrantOnce("facebook-connect", Content.FacebookConnectReward).Adjustments;
+            }
+            return response;
+        }
+    }
+}

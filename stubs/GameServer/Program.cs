@@ -23,6 +23,8 @@ namespace GameServer
             }
 
             // The game's generated serializer, loaded by name as the game's AppManager does.
+            // Inventory counts are kept masked with a random fraction, as the game's host provides.
+            TorneVik.Common.CommonServiceFactory.Register<TorneVik.Common.IRandom>(new ServerRandom());
             var model = Activator.CreateInstance("MeldeVex.Client.Serializers", "MeldeVex.Client.Serializers").Unwrap() as TypeModel;
             var baseUrl = $"http://127.0.0.1:{port}";
             var accounts = new Accounts();
@@ -49,6 +51,11 @@ namespace GameServer
                 }
             }
             return 0;
+        }
+
+        private sealed class ServerRandom : TorneVik.Common.IRandom
+        {
+            public Random Random { get; } = new Random();
         }
     }
 }

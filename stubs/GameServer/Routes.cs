@@ -117,6 +117,7 @@ namespace GameServer
             On("POST", "me/profile/gamecenter", c =>
             {
                 var request = c.Read<GameCenterUpdateRequest>();
+                if (string.IsNullOrEmpty(request.PlayerId)) throw Fail(Errors.Users.InvalidGameCenterIdentity);
                 if (_accounts.All.Any(a => a != c.User && a.GameCenterId == request.PlayerId)) throw Fail(Errors.Users.GameCenterPlayerIdInUse);
                 c.User.GameCenterId = request.PlayerId;
                 c.User.IsGuest = false;
@@ -124,6 +125,7 @@ namespace GameServer
             On("POST", "me/googleplaygames", c =>
             {
                 var request = c.Read<GooglePlayGamesRequest>();
+                if (string.IsNullOrEmpty(request.AuthCode)) throw Fail(Errors.Users.InvalidGooglePlayGameAccessToken);
                 if (_accounts.FindBySso(SsoType.GooglePlayGame, request.AuthCode) is Account other && other != c.User) throw Fail(Errors.Users.GooglePlayGamePlayerIdInUse);
                 c.User.SsoTokens[SsoType.GooglePlayGame] = request.AuthCode;
                 c.User.IsGuest = false;

@@ -80,12 +80,12 @@ namespace MeldeVex.Client.Assets.Scripts.Constants
             private static readonly Dictionary<IncentivizedVideoPlacement, string> IncentAdsEnableConfigKeys =
                 new Dictionary<IncentivizedVideoPlacement, string>()
                 {
-                    { IncentivizedVideoPlacement.Test, string.Empty },
-                    { IncentivizedVideoPlacement.Store, "store" },
-                    { IncentivizedVideoPlacement.WorldMap, "worldmap" },
-                    { IncentivizedVideoPlacement.Hint, "hint" },
-                    { IncentivizedVideoPlacement.Ticket, "ticket" },
-                    { IncentivizedVideoPlacement.GiftBox, "bronzebox" }
+                    { IncentivizedVideoPlacement.unknown, string.Empty },
+                    { IncentivizedVideoPlacement.store, "store" },
+                    { IncentivizedVideoPlacement.worldmap, "worldmap" },
+                    { IncentivizedVideoPlacement.hint, "hint" },
+                    { IncentivizedVideoPlacement.ticket, "ticket" },
+                    { IncentivizedVideoPlacement.bronzebox, "bronzebox" }
                 };
 
             /// <summary>
@@ -94,12 +94,12 @@ namespace MeldeVex.Client.Assets.Scripts.Constants
             private static readonly Dictionary<IncentivizedVideoPlacement, string> IncentAdsCapConfigKeys =
                 new Dictionary<IncentivizedVideoPlacement, string>()
                 {
-                    { IncentivizedVideoPlacement.Test, string.Empty },
-                    { IncentivizedVideoPlacement.Store, "Diamond" },
-                    { IncentivizedVideoPlacement.WorldMap, "Diamond" },
-                    { IncentivizedVideoPlacement.Hint, "Hint" },
-                    { IncentivizedVideoPlacement.Ticket, "Ticket" },
-                    { IncentivizedVideoPlacement.GiftBox, "GiftBox" }
+                    { IncentivizedVideoPlacement.unknown, string.Empty },
+                    { IncentivizedVideoPlacement.store, "Diamond" },
+                    { IncentivizedVideoPlacement.worldmap, "Diamond" },
+                    { IncentivizedVideoPlacement.hint, "Hint" },
+                    { IncentivizedVideoPlacement.ticket, "Ticket" },
+                    { IncentivizedVideoPlacement.bronzebox, "GiftBox" }
                 };
 
             // The count parameter have different naming convention.
@@ -107,24 +107,24 @@ namespace MeldeVex.Client.Assets.Scripts.Constants
             private static readonly Dictionary<IncentivizedVideoPlacement, string> IncentAdsCountConfigKeys =
                 new Dictionary<IncentivizedVideoPlacement, string>()
                 {
-                    { IncentivizedVideoPlacement.Test, string.Empty },
-                    { IncentivizedVideoPlacement.Store, "diamonds" },
-                    { IncentivizedVideoPlacement.WorldMap, "diamonds" },
-                    { IncentivizedVideoPlacement.Hint, "hints" },
-                    { IncentivizedVideoPlacement.Ticket, "tickets" },
-                    { IncentivizedVideoPlacement.GiftBox, "bronze_gift_box" }
+                    { IncentivizedVideoPlacement.unknown, string.Empty },
+                    { IncentivizedVideoPlacement.store, "diamonds" },
+                    { IncentivizedVideoPlacement.worldmap, "diamonds" },
+                    { IncentivizedVideoPlacement.hint, "hints" },
+                    { IncentivizedVideoPlacement.ticket, "tickets" },
+                    { IncentivizedVideoPlacement.bronzebox, "bronze_gift_box" }
                 };
 
             /// <summary>
             /// Builds the remote configuration key for an incentivized-video setting. For example,
-            /// Cap with Hint and Type1 gives "GameConfigurations.Ads.IncentAdsHintType1Cap". An
+            /// Cap with Hint and Daily gives "GameConfigurations.Ads.IncentAdsHintDailyCap". An
             /// unknown config type or an unmapped placement is logged and yields an empty string,
             /// which callers should not pass on as a key.
             /// </summary>
             public static string GetIncentAdsConfigKeyString(
                 IncentAdsConfigType configType,
                 IncentivizedVideoPlacement placement,
-                IncentAdsTrackerType trackerType = IncentAdsTrackerType.Type1)
+                IncentAdsTrackerType trackerType = IncentAdsTrackerType.Daily)
             {
                 var placementString = string.Empty;
                 string configKeyFormat = string.Empty;

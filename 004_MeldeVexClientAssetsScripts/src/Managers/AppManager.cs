@@ -60,7 +60,7 @@ namespace MeldeVex.Client.Assets.Scripts.Managers
         private const int SecondsInBackgroundBeforeRefresh = 5*60; // 5 minutes
 
         public static AppManager Instance { get; private set; }
-        public const string BaseUrl = "https://game-api.example";
+        public static readonly string BaseUrl = Environment.GetEnvironmentVariable("GAME_SERVER_URL") ?? "https://game-api.example";
 
         [Header("https://www.guidgenerator.com/online-guid-generator.aspx")]
         [SerializeField]

@@ -1,0 +1,79 @@
+// Stand-in for the Unity player: its part in starting the game. No scene files ship here, so each scene in the
+// engine stand-in's scene table is built from what the game's code finds in it; the player loads the first scene
+// and runs the frame loop. What the game logs reaches the console through the engine stand-in's Debug; the player
+// adds a line for each GameManager state and each view that opens or closes, and takes a person's touches as
+// commands on standard input (Touches).
+using System.Collections.Generic;
+using System.Linq;
+using System.Reflection;
+using System.Threading;
+using MeldeVex.Client.Assets.Scripts.Components.Preloader;
+using MeldeVex.Client.Assets.Scripts.Managers;
+using MeldeVex.Client.Assets.Scripts.ViewManagement;
+using UnityEngine;
+using UnityEngine.StandIn;
+
+namespace Player
+{
+    public static class Program
+    {
+        public static int Main(string[] args)
+        {
+            Start();
+            new Thread(Touches.ReadCommands) { IsBackground = true }.Start();
+            Engine.Run();
+            return 0;
+        }
+
+        /// <summary>Fills the scene table, sets the watcher going and loads the first scene.</summary>
+        public static void Start()
+        {
+            Engine.Scenes["Preloader"] = () => new GameObject("Preloader").AddComponent<LoadStartScene>();
+            Engine.Scenes["Start"] = BuildStartScene;
+            Engine.Scenes["Tutorial"] = BuildStartScene;
+            Object.DontDestroyOnLoad(new GameObject("Player").AddComponent<Watcher>());
+            Engine.LoadScene("Preloader");
+        }
+
+        /// <summary>The Start and Tutorial scenes: the objects UIService finds by name, the preload container, and the app object.</summary>
+        private static void BuildStartScene()
+        {
+            var root3D = new GameObject("_3D Root");
+            new GameObject("3D Camera", typeof(Camera)).transform.SetParent(root3D.transform, false);
+            var uiRoot = new GameObject("_UI Root", typeof(UIRoot));
+            new GameObject("UI Camera", typeof(Camera)).transform.SetParent(uiRoot.transform, false);
+
+            // The scene holds no preloaded objects: its list is empty.
+            var preload = new GameObject("PreloadContainer").AddComponent<PreloadContainer>();
+            typeof(PreloadContainer).GetField("_preloadedObjects", BindingFlags.Instance | BindingFlags.NonPublic).SetValue(preload, new List<GameObject>());
+
+            // BackgroundWork first: AppManager's Awake looks for it on its own object.
+            var app = new GameObject("AppManager");
+            app.AddComponent<BackgroundWork>();
+            app.AddComponent<AppManager>();
+        }
+
+        /// <summary>GameManager's state (null before the app object has started it).</summary>
+        public static string GameState => AppManager.Instance == null ? null : (string)CurrentState.GetValue(GameManager.Instance);
+
+        private static readonly PropertyInfo CurrentState = typeof(StateManager).GetProperty("CurrentState", BindingFlags.Instance | BindingFlags.NonPublic);
+
+        /// <summary>Prints each GameManager state and each view that opens or closes, once a frame.</summary>
+        private class Watcher : MonoBehaviour
+        {
+            private string _state;
+            private Dictionary<int, string> _views = new Dictionary<int, string>();
+
+            private void LateUpdate()
+            {
+                var state = GameState;
+                if (state != _state) System.Console.WriteLine($"== state {_state = state}");
+
+                var views = Object.FindObjectsOfType<View>().ToDictionary(v => v.GetInstanceID(), v => v.GetType().Name);
+                foreach (var v in views.Where(v => !_views.ContainsKey(v.Key))) System.Console.WriteLine($"== view {v.Value} opened");
+                foreach (var v in _views.Where(v => !views.ContainsKey(v.Key))) System.Console.WriteLine($"== view {v.Value} closed");
+                _views = views;
+            }
+        }
+    }
+}

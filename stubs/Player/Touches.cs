@@ -138,7 +138,7 @@ namespace Player
                 Console.WriteLine(view);
                 foreach (var t in things.Where(t => t.View == view))
                 {
-                    var number = t.Kind == "label" ? "    " : $"[{s_Numbered.IndexOf(t.Object) + 1}]";
+                    var number = t.Kind == "label" ? "   " : $"[{s_Numbered.IndexOf(t.Object) + 1}]";
                     Console.WriteLine($"  {number} {t.Kind} {t.Object.name} \"{t.Text.Replace("\n", "\\n")}\"");
                 }
             }

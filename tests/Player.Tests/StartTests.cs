@@ -1,0 +1,151 @@
+using System;
+using System.Diagnostics;
+using System.IO;
+using System.Linq;
+using System.Net;
+using System.Net.Sockets;
+using System.Reflection;
+using System.Threading;
+using MeldeVex.Client.Assets.Scripts.Components.WorldTourMenu.NewMenu;
+using MeldeVex.Client.Assets.Scripts.Managers;
+using MeldeVex.Client.Assets.Scripts.Services.Tutorial;
+using MeldeVex.Client.Assets.Scripts.Services.Users;
+using UnityEngine;
+using UnityEngine.StandIn;
+using Xunit;
+
+public class StartTests
+{
+    [Fact]
+    public void AFirstStartMakesADeviceAccountAndReachesTheMapAndTheNextStartLogsBackIntoIt()
+    {
+        Environment.SetEnvironmentVariable("PERSISTENT_DATA_PATH", Path.Combine(Path.GetTempPath(), "PlayerTests-" + Guid.NewGuid().ToString("N")));
+        using (var server = ServerProcess.Start())
+        {
+            Environment.SetEnvironmentVariable("GAME_SERVER_URL", server.BaseUrl);
+
+            // A fresh install plays the pre-show tutorial with no account; where it ends, the account is made.
+            var first = Run(server, Starts.First);
+            Assert.Equal(new object[] { "TutorialShow", false, true }, new[] { first.GetData("before"), first.GetData("loggedInBefore"), first.GetData("map") });
+
+            // The next start finds the account and goes to the map without the tutorial.
+            var second = Run(server, Starts.Next);
+            Assert.Equal(new[] { null, true, first.GetData("id") }, new[] { second.GetData("tutorial"), second.GetData("map"), second.GetData("id") });
+        }
+    }
+
+    /// <summary>One start of the player: a fresh app domain, as a new process would be; only the files remain.</summary>
+    private static AppDomain Run(ServerProcess server, CrossAppDomainDelegate start)
+    {
+        var domain = AppDomain.CreateDomain("start", null, AppDomain.CurrentDomain.SetupInformation);
+        domain.DoCallBack(start);
+        Assert.True(domain.GetData("failure") == null, domain.GetData("failure") + "\nServer log:\n" + server.Log);
+        return domain;
+    }
+}
+
+/// <summary>The player's starts, run inside each start's app domain; each records what it saw there.</summary>
+internal static class Starts
+{
+    public static void First() => Record(() =>
+    {
+        Player.Program.Start();
+        RunUntil(() => Player.Program.GameState == GameManager.States.TutorialShow);
+        Set("before", Player.Program.GameState);
+        Set("loggedInBefore", UserService.Instance.IsLoggedIn);
+
+        // Where the pre-show tutorial's last round ends, the game logs in and reloads, then leaves for the map.
+        var show = (ShowManager)typeof(GameManager).GetProperty("ShowManager", BindingFlags.Instance | BindingFlags.NonPublic).GetValue(GameManager.Instance);
+        TutorialService.Instance.LoginAndReloadServerData(show.DismissSummaryAndGoToMap);
+        RunUntil(MapIsOpen);
+        Set("map", true);
+        Set("id", UserService.Instance.DeviceUserDtoId);
+        Player.Touches.Execute("quit");
+    });
+
+    public static void Next() => Record(() =>
+    {
+        Player.Program.Start();
+        RunUntil(() => Player.Program.GameState == GameManager.States.TutorialShow || MapIsOpen());
+        if (Player.Program.GameState == GameManager.States.TutorialShow) Set("tutorial", true);
+        else Set("map", true);
+        Set("id", UserService.Instance.DeviceUserDtoId);
+        Player.Touches.Execute("quit");
+    });
+
+    private static bool MapIsOpen() => GameManager.Instance.IsInWorldTourMenu && UnityEngine.Object.FindObjectsOfType<WorldTourMenuUIView>().Any();
+
+    private static void Set(string name, object value) => AppDomain.CurrentDomain.SetData(name, value);
+
+    private static void Record(Action start)
+    {
+        try
+        {
+            start();
+        }
+        catch (Exception e)
+        {
+            Set("failure", e.ToString());
+        }
+    }
+
+    /// <summary>Runs engine frames until done says so.</summary>
+    private static void RunUntil(Func<bool> done)
+    {
+        var clock = Stopwatch.StartNew();
+        while (!done())
+        {
+            if (clock.Elapsed.TotalSeconds > 60) throw new TimeoutException("the game did not get there in time; state " + Player.Program.GameState);
+            Engine.RunFrame();
+            Thread.Sleep(1);
+        }
+    }
+}
+
+/// <summary>The server program, started on a free port of 127.0.0.1 as its own process.</summary>
+internal sealed class ServerProcess : IDisposable
+{
+    private readonly Process _process;
+    private readonly System.Text.StringBuilder _log = new System.Text.StringBuilder();
+
+    private ServerProcess(Process process, int port)
+    {
+        _process = process;
+        BaseUrl = $"http://127.0.0.1:{port}";
+    }
+
+    public string BaseUrl { get; }
+
+    public static ServerProcess Start()
+    {
+        var probe = new TcpListener(IPAddress.Loopback, 0);
+        probe.Start();
+        var port = ((IPEndPoint)probe.LocalEndpoint).Port;
+        probe.Stop();
+
+        var exe = Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "GameServer.exe");
+        var process = Process.Start(new ProcessStartInfo("mono", $"\"{exe}\" --port {port}") { UseShellExecute = false, RedirectStandardOutput = true });
+        var server = new ServerProcess(process, port);
+        var listening = new ManualResetEventSlim();
+        process.OutputDataReceived += (sender, e) =>
+        {
+            lock (server._log) server._log.AppendLine(e.Data);
+            if (e.Data != null && e.Data.Contains(server.BaseUrl)) listening.Set();
+        };
+        process.BeginOutputReadLine();
+        Assert.True(listening.Wait(TimeSpan.FromSeconds(30)), "the server did not start: " + server.Log);
+        return server;
+    }
+
+    /// <summary>What the server printed so far.</summary>
+    public string Log
+    {
+        get { lock (_log) return _log.ToString(); }
+    }
+
+    public void Dispose()
+    {
+        if (!_process.HasExited) _process.Kill();
+        _process.Dispose();
+    }
+}

@@ -9,13 +9,13 @@ namespace MeldeVex.Client.Assets.Scripts.Constants
 	public static class IngredientsSettings
 	{
         /// <summary>
-        /// UNKNOWN must stay in this map, because GetRarityColor falls back to it and would throw
+        /// Common must stay in this map, because GetRarityColor falls back to it and would throw
         /// without it.
         /// </summary>
         private static readonly Dictionary<IngredientRarity, Color> RarityColors = new Dictionary<IngredientRarity, Color>()
         {
-            { IngredientRarity.UNKNOWN, Color.clear },
-            { IngredientRarity.Common, new Color(0.3647059f, 0.9411765f, 0f) },
+            { IngredientRarity.Common, Color.clear },
+            { IngredientRarity.Uncommon, new Color(0.3647059f, 0.9411765f, 0f) },
             { IngredientRarity.Rare, Color.blue },
             { IngredientRarity.Epic, Color.magenta },
             { IngredientRarity.Legendary, Color.yellow },
@@ -33,7 +33,7 @@ namespace MeldeVex.Client.Assets.Scripts.Constants
                 return RarityColors[rarity];
             }
 
-            return RarityColors[IngredientRarity.UNKNOWN];
+            return RarityColors[IngredientRarity.Common];
         }
 	}
 }

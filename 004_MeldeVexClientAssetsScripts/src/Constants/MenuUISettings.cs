@@ -35,11 +35,11 @@ namespace MeldeVex.Client.Assets.Scripts.Constants
             /// </summary>
             public static readonly Dictionary<SuggestedFriendSource, string> SuggestedFriendSourceTexts = new Dictionary<SuggestedFriendSource, string>
             {
-                {SuggestedFriendSource.Native, "You are both Friends!"},
-                {SuggestedFriendSource.FacebookFriendPlayer, "You played each other in Head to Head mode."},
+                {SuggestedFriendSource.FacebookFriendPlayer, "You are both Friends!"},
+                {SuggestedFriendSource.RecentH2HOpponent, "You played each other in Head to Head mode."},
                 {SuggestedFriendSource.ActiveSameDestination, "You are both in the same destination on the World Tour."},
                 {SuggestedFriendSource.ActiveWithinLevelBand, "You are both within the same level band."},
-                {SuggestedFriendSource.Default, "Because TestingFillerBot!"}
+                {SuggestedFriendSource.TestingFillerBot, "Because TestingFillerBot!"}
             };
         }
 

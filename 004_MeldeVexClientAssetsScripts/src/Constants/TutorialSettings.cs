@@ -106,7 +106,7 @@ namespace MeldeVex.Client.Assets.Scripts.Constants
                             UserId = 1,
                             Name = "John",
                             DisplayName = "John",
-                            PlayerType = PlayerType.Human
+                            PlayerType = PlayerType.Bot
                         };
                     }
                 }
@@ -123,7 +123,7 @@ namespace MeldeVex.Client.Assets.Scripts.Constants
                             UserId = 2,
                             Name = "Mary",
                             DisplayName = "Mary",
-                            PlayerType = PlayerType.Human
+                            PlayerType = PlayerType.Bot
                         };
                     }
                 }

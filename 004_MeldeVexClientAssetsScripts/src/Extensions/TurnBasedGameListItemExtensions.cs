@@ -127,8 +127,8 @@ namespace MeldeVex.Client.Assets.Scripts.Extensions
 		[System.Diagnostics.Contracts.Pure]
 		public static bool IsGameOverForResults([NotNull] this TurnBasedGameListItem game)
 		{
-			var gameOverForResults = game.Status == GameStatus.Completed ||
-			       game.Status == GameStatus.BankruptOut ||
+			var gameOverForResults = game.Status == GameStatus.Won ||
+			       game.Status == GameStatus.Tied ||
 			       game.DevicePlayerWonFromResignation();
 			// Results are due once per game; after ShowedGameResults is set this stays false.
 			return ! game.ShowedGameResults && gameOverForResults;

@@ -26,7 +26,7 @@ namespace MeldeVex.Client.Assets.Scripts.Extensions.CymetecExtensions
                 return opponentWaitingText;
             }
 
-            if (player.PlayerType != PlayerType.Self)
+            if (player.PlayerType != PlayerType.Human)
             {
                 var userNotLoggedIn = TorneVik.Common.Singleton<UserService>.Instance.User == null;
                 // For anyone other than Self, "You" is shown when no user is logged in; otherwise

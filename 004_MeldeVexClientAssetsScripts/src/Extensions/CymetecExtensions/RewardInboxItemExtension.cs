@@ -10,10 +10,10 @@ namespace MeldeVex.Client.Assets.Scripts.Extensions.CymetecExtensions
             // Any inbox type not listed here maps to Other.
             switch (item.ItemType)
             {
-                case RewardInboxItemType.ExclusiveTournament:
+                case RewardInboxItemType.PremiumTournament:
                     return GameTransactionContext.PremiumTournament;
 
-                case RewardInboxItemType.DailyTournament:
+                case RewardInboxItemType.RegularTournament:
                     return GameTransactionContext.DailyTournament;
 
                 case RewardInboxItemType.CustomerService:
@@ -22,7 +22,7 @@ namespace MeldeVex.Client.Assets.Scripts.Extensions.CymetecExtensions
                 case RewardInboxItemType.SpecialEvent:
                     return GameTransactionContext.SpecialEvent;
 
-                case RewardInboxItemType.FastTournament:
+                case RewardInboxItemType.SitAndGo:
                     return GameTransactionContext.FastTournament;
 
                 case RewardInboxItemType.Leagues:

@@ -28,21 +28,21 @@ namespace MeldeVex.Client.Assets.Scripts.Extensions.CymetecExtensions
         {
             { SliceType.Money },
             { SliceType.Bankrupt },
-            { SliceType.Anything },
+            { SliceType.Surprise },
             { SliceType.LoseATurn },
             { SliceType.Prize },
-            { SliceType.Bonus },
+            { SliceType.BronzeEnvelope },
             { SliceType.YouWillGetRich },
             { SliceType.MinigameWheelWar },
             { SliceType.MinigameCollect },
             { SliceType.MinigameAsteroids },
             { SliceType.MinigameMatch },
-            { SliceType.CalUContestPrizeLevel1 },
-            { SliceType.CalUContestPrizeLevel2 },
-            { SliceType.CalUContestPrizeLevel3 },
-            { SliceType.CalUContestPrizeLevel4 },
-            { SliceType.CalUContestPrizeLevel5 },
-            { SliceType.CalUContestSubWheel },
+            { SliceType.BrassLeague },
+            { SliceType.BronzeLeague },
+            { SliceType.SilverLeague },
+            { SliceType.GoldLeague },
+            { SliceType.PlatinumLeague },
+            { SliceType.DiamondLeague },
         };
 
         #region Get Slices
@@ -347,10 +347,10 @@ namespace MeldeVex.Client.Assets.Scripts.Extensions.CymetecExtensions
             var randomDrift = UnityEngine.Random.Range(0f, maxDriftFromTarget);
             switch (nearMissEffect)
             {
-                case NearMissEffect.RightNearMiss:
+                case NearMissEffect.BarelyLandsOnWedge:
                     absoluteTargetPointAlongSlice = minRandomSliceRange + randomDrift;
                     break;
-                case NearMissEffect.LeftNearMiss:
+                case NearMissEffect.BarelyMissesNextWedge:
                     absoluteTargetPointAlongSlice = maxRandomSliceRange - randomDrift;
                     break;
 			}
@@ -578,7 +578,7 @@ namespace MeldeVex.Client.Assets.Scripts.Extensions.CymetecExtensions
 
         private static void DowngradeBonusRoundSlice(this Slice slice)
         {
-            slice.Type = SliceType.Bonus;
+            slice.Type = SliceType.BronzeEnvelope;
             slice.Amount = 0;
             // The bonus-round replacement always has a near-miss chance of 1.
             slice.NearMissProbability = 1;
@@ -598,12 +598,12 @@ namespace MeldeVex.Client.Assets.Scripts.Extensions.CymetecExtensions
         {
             switch (slice.Type)
             {
-                case SliceType.CalUContestPrizeLevel1:
-                case SliceType.CalUContestPrizeLevel2:
-                case SliceType.CalUContestPrizeLevel3:
-                case SliceType.CalUContestPrizeLevel4:
-                case SliceType.CalUContestPrizeLevel5:
-                case SliceType.CalUContestSubWheel:
+                case SliceType.BrassLeague:
+                case SliceType.BronzeLeague:
+                case SliceType.SilverLeague:
+                case SliceType.GoldLeague:
+                case SliceType.PlatinumLeague:
+                case SliceType.DiamondLeague:
                     return true;
             }
 
@@ -615,8 +615,8 @@ namespace MeldeVex.Client.Assets.Scripts.Extensions.CymetecExtensions
         {
             switch (slice.Type)
             {
-                case SliceType.Bonus:
-                case SliceType.Anything:
+                case SliceType.BronzeEnvelope:
+                case SliceType.Surprise:
                     return true;
             }
             // Bonus and Anything animate without counting as special, so they get no special audio
@@ -629,12 +629,12 @@ namespace MeldeVex.Client.Assets.Scripts.Extensions.CymetecExtensions
         {
             switch (slice.Type)
             {
-                case SliceType.CalUContestPrizeLevel1:
-                case SliceType.CalUContestPrizeLevel2:
-                case SliceType.CalUContestPrizeLevel3:
-                case SliceType.CalUContestPrizeLevel4:
-                case SliceType.CalUContestPrizeLevel5:
-                case SliceType.CalUContestSubWheel:
+                case SliceType.BrassLeague:
+                case SliceType.BronzeLeague:
+                case SliceType.SilverLeague:
+                case SliceType.GoldLeague:
+                case SliceType.PlatinumLeague:
+                case SliceType.DiamondLeague:
                 case SliceType.Bankrupt:
                 case SliceType.LoseATurn:
                 case SliceType.Prize:
@@ -686,8 +686,8 @@ namespace MeldeVex.Client.Assets.Scripts.Extensions.CymetecExtensions
                     audioClip = AudioClipName.Effects.StandardWedgePrize;
                     break;
 
-                case SliceType.Bonus:
-                case SliceType.Anything:
+                case SliceType.BronzeEnvelope:
+                case SliceType.Surprise:
                 case SliceType.YouWillGetRich:
                     audioClip = AudioClipName.Effects.BonusWedge1;
                     break;
@@ -703,12 +703,12 @@ namespace MeldeVex.Client.Assets.Scripts.Extensions.CymetecExtensions
                 case SliceType.MinigameCollect:
                 case SliceType.MinigameAsteroids:
                 case SliceType.MinigameMatch:
-                case SliceType.CalUContestPrizeLevel1:
-                case SliceType.CalUContestPrizeLevel2:
-                case SliceType.CalUContestPrizeLevel3:
-                case SliceType.CalUContestPrizeLevel4:
-                case SliceType.CalUContestPrizeLevel5:
-                case SliceType.CalUContestSubWheel:
+                case SliceType.BrassLeague:
+                case SliceType.BronzeLeague:
+                case SliceType.SilverLeague:
+                case SliceType.GoldLeague:
+                case SliceType.PlatinumLeague:
+                case SliceType.DiamondLeague:
                     audioClip = AudioClipName.Effects.StandardWedgePrize;
                     break;
             }

@@ -19,8 +19,7 @@ namespace MeldeVex.Client.Assets.Scripts.Extensions.CymetecExtensions
             {
                 NotificationType.GameInvite,
                 NotificationType.GameTurn,
-                NotificationType.ChallengeTurnComplete,
-                NotificationType.ChallengeElimination,
+                NotificationType.GameForfeit,
                 NotificationType.ChallengeComplete
             });
         }
@@ -34,8 +33,7 @@ namespace MeldeVex.Client.Assets.Scripts.Extensions.CymetecExtensions
             return notification.NotificationType.EqualsAny(new[]
             {
                 NotificationType.GameInvite,
-                NotificationType.GameTurn,
-                NotificationType.ChallengeTurnComplete
+                NotificationType.GameTurn
             });
         }
     }

@@ -17,7 +17,7 @@ namespace MeldeVex.Client.Assets.Scripts.Extensions.CymetecExtensions
             {
                 // These two types score by the best single entry, not the sum. Scores {120, 300,
                 // 90} give 300; an empty list gives 0.
-                case TournamentType.BestOfterm:
+                case TournamentType.Daily:
                 case TournamentType.TimeAttack:
                     totalScore = 0;
                     foreach (long score in player.Scores)
@@ -26,7 +26,7 @@ namespace MeldeVex.Client.Assets.Scripts.Extensions.CymetecExtensions
                     }
 
                     return totalScore;
-                case TournamentType.Cumulative:
+                case TournamentType.Premium:
                     // A missing cumulative score counts as 0. The value passes through int, so
                     // anything beyond int range does not come back unchanged.
                     return (int)(player.CumulativeScore ?? 0);

@@ -43,11 +43,29 @@ namespace MeldeVex.Client.Assets.Scripts.Extensions
             }
         }
 
+        public static void Deactivate(this IEnumerable<GameObject> gameObjects) {
+            foreach (var gameObject in gameObjects) {
+                gameObject.SetActive(false);
+            }
+        }
+
+        public static void Deactivate(this IEnumerable<MonoBehaviour> monoBehaviours) {
+            foreach (var monoBehaviour in monoBehaviours) {
+                monoBehaviour.SafeSetActive(false);
+            }
+        }
+
         public static void Activate(this GameObject gameObject) {
             gameObject.SetActive(true);
         }
 
         public static void Activate(params GameObject[] gameObjects) {
+            foreach (var gameObject in gameObjects) {
+                gameObject.SetActive(true);
+            }
+        }
+
+        public static void Activate(this IEnumerable<GameObject> gameObjects) {
             foreach (var gameObject in gameObjects) {
                 gameObject.SetActive(true);
             }

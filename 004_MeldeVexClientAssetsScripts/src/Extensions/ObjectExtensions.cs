@@ -1,6 +1,7 @@
 using System;
 using System.Collections.Generic;
 using System.Linq;
+using System.Reflection;
 using System.Text;
 using TorneVik.Common;
 
@@ -324,9 +325,23 @@ namespace MeldeVex.Client.Assets.Scripts.Extensions
             return collection[Math.Min(index, collection.Count - 1)];
         }
 
-        public static T Get<T>(this IList<T> collection, int index, T alternative)
+        public static T Get<T>(this IList<T> collection, int index, T alternative = default(T))
         {
             return index >= collection.Count ? alternative : collection[index];
+        }
+
+        /// <summary>
+        /// Copies every instance field of source into target, a shallow copy like MemberwiseClone.
+        /// </summary>
+        public static void MemberwiseCloneTo<T>(this T source, T target)
+        {
+            for (var type = source.GetType(); type != null; type = type.BaseType)
+            {
+                foreach (var field in type.GetFields(BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly))
+                {
+                    field.SetValue(target, field.GetValue(source));
+                }
+            }
         }
 
         public static string AsString(this object instance)

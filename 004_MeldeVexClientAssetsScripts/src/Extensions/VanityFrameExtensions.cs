@@ -137,7 +137,7 @@ namespace MeldeVex.Client.Assets.Scripts.Extensions
         {
             // Currency progress uses the long currency format; other progress is the plain number.
             return progress.IsCurrency
-                ? progress.Progress.CurrencyFormatForLong()
+                ? progress.Progress.CurrencyFormatForLong(CymetecExtensions.DecimalExtensions.CurrencyFormatLength.Long)
                 : progress.Progress.ToString();
         }
 
@@ -150,7 +150,7 @@ namespace MeldeVex.Client.Assets.Scripts.Extensions
         internal static string GetTargetString(this VanityFrameProgress progress)
         {
             return progress.IsCurrency
-                ? progress.Target.CurrencyFormatForLong()
+                ? progress.Target.CurrencyFormatForLong(CymetecExtensions.DecimalExtensions.CurrencyFormatLength.Long)
                 : progress.Target.ToString();
         }
     }

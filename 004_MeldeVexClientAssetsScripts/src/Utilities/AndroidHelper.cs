@@ -116,7 +116,7 @@ namespace MeldeVex.Client.Assets.Scripts.Utilities
                         }
                         else
                         {
-                            HandleError(onFinishedCompletionHandler, Constants.Errors.Users.GooglePlayUserAuthFailed);
+                            HandleError(onFinishedCompletionHandler, MeldeVex.Common.Constants.Errors.Users.GooglePlayUserAuthFailed);
                         }
                     }
                     , silent: !showUI);
@@ -140,7 +140,7 @@ namespace MeldeVex.Client.Assets.Scripts.Utilities
                     catch (Exception e)
                     {
                         WoFDebug.LogException(e);
-                        HandleError(onFinishedCompletionHandler, Constants.Errors.Users.GooglePlayUserTokenFailed);
+                        HandleError(onFinishedCompletionHandler, MeldeVex.Common.Constants.Errors.Users.GooglePlayUserTokenFailed);
                     }
                 }
 
@@ -160,7 +160,7 @@ namespace MeldeVex.Client.Assets.Scripts.Utilities
                     {
                         WoFDebug.Log(">>>>> AndroidHelper._GooglePlayAuthCodeReceived: bad authCode (null, empty or whitespace)");
 
-                        HandleError(AuthenticationCompletionHandler, Constants.Errors.Users.GooglePlayUserTokenFailed);
+                        HandleError(AuthenticationCompletionHandler, MeldeVex.Common.Constants.Errors.Users.GooglePlayUserTokenFailed);
                         return;
                     }
 

@@ -17,7 +17,7 @@ namespace MeldeVex.Client.Assets.Scripts.Utilities
         {
             // Zero gives null so no badge text is shown; other counts, including negatives, go
             // through ToStringWithCap with a cap of 9.
-            return count == 0 ? null : count.ToStringWithCap(capAt: 9);
+            return count == 0 ? null : count.ToStringWithCap(cap: 9);
         }
 
     }   // class NotificationBadgeHelper

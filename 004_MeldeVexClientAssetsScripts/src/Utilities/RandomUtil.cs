@@ -51,7 +51,7 @@ namespace MeldeVex.Client.Assets.Scripts.Utilities
         /// <summary>
         /// Returns random value from collection
         /// </summary>
-        public static T PickOne<T>(T[] values)
+        public static T PickOne<T>(this T[] values)
         {
             values.ThrowIfNull("values");
 
@@ -62,7 +62,7 @@ namespace MeldeVex.Client.Assets.Scripts.Utilities
         /// <summary>
         /// Returns random value from collection
         /// </summary>
-        public static T PickOne<T>(List<T> values)
+        public static T PickOne<T>(this List<T> values)
         {
             values.ThrowIfNull("values");
 

@@ -124,6 +124,7 @@ namespace MeldeVex.Client.Assets.Scripts.ViewManagement
 
         public int BasePanelDepth
         {
+            get { return View.BasePanelDepth; }
             set
             {
                 if (View != null)
@@ -395,14 +396,14 @@ namespace MeldeVex.Client.Assets.Scripts.ViewManagement
             return controller;
         }
 
-        protected void AddViewControllerPanel(int depth, bool uiLayer = true)
+        protected void AddViewControllerPanel(int panelDepth = 0, bool uiLayer = true)
         {
             // Calling this again does not add a second panel. It only applies the new depth and
             // layer to the existing one.
             if (ControllerPanel != null)
             {
                 WoFDebug.LogWarning("Trying to add panel to view controller, but it already exists!");
-                OnAddViewControllerPanel(depth, uiLayer);
+                OnAddViewControllerPanel(panelDepth, uiLayer);
                 return;
             }
 
@@ -414,7 +415,7 @@ namespace MeldeVex.Client.Assets.Scripts.ViewManagement
             // ControllerPanel.
             View.transform.parent = panelGO.transform;
 
-            OnAddViewControllerPanel(depth, uiLayer);
+            OnAddViewControllerPanel(panelDepth, uiLayer);
         }
 
         private void OnAddViewControllerPanel(int depth, bool uiLayer = true)
@@ -943,6 +944,14 @@ namespace MeldeVex.Client.Assets.Scripts.ViewManagement
                 onChildDidDisappear.SafeCall();
                 child.Dispose();
             });
+        }
+
+        internal void RemoveChildren(IEnumerable<ViewController> children)
+        {
+            foreach (ViewController child in children)
+            {
+                RemoveChild(child);
+            }
         }
 
         public void Dispose()

@@ -12,7 +12,7 @@ namespace MeldeVex.Client.Assets.Scripts.ViewManagement
     /// </summary>
     public static class ViewControllerExtensions
     {
-        public static T InstantiateViewController<T>(Transform parent, string viewName = null, bool defaultViewVisibility = true) where T : ViewController
+        public static T InstantiateViewController<T>(this Transform parent, string viewName = null, bool defaultViewVisibility = true) where T : ViewController
         {
             var controllerObject = new GameObject(typeof(T).Name);
             controllerObject.InitTransform(parent);

@@ -1,3 +1,4 @@
+using System;
 using System.Collections.Generic;
 
 namespace MeldeVex.Client.Assets.Scripts.Extensions.CymetecExtensions
@@ -23,10 +24,19 @@ namespace MeldeVex.Client.Assets.Scripts.Extensions.CymetecExtensions
             dictionary[key] = dictionary.GetValueOrDefault(key, 0) + amount;
         }
 
-        public static U GetValueOrDefault<T, U>(this Dictionary<T, U> dictionary, T key, U defaultValue)
+        public static U GetValueOrDefault<T, U>(this Dictionary<T, U> dictionary, T key, U defaultValue = default(U))
         {
             U value;
             return dictionary.TryGetValue(key, out value) ? value : defaultValue;
+        }
+
+        /// <summary>
+        /// A missing key gets addValue; a present one is replaced by update applied to its value.
+        /// </summary>
+        public static void AddOrUpdate<T, U>(this Dictionary<T, U> dictionary, T key, Func<U, U> update, U addValue)
+        {
+            U value;
+            dictionary[key] = dictionary.TryGetValue(key, out value) ? update(value) : addValue;
         }
 
         /// <summary>

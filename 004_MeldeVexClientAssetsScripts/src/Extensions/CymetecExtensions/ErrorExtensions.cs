@@ -53,7 +53,7 @@ namespace MeldeVex.Client.Assets.Scripts.Extensions.CymetecExtensions
 			return (error != null) ? error.Message : null;
 		}
 
-		public static bool HandleStandardFacebookErrors(Error error)
+		public static bool HandleStandardFacebookErrors(this Error error)
 		{
 			if (error != null)
 			{
@@ -73,7 +73,7 @@ namespace MeldeVex.Client.Assets.Scripts.Extensions.CymetecExtensions
 			return HandleStandardSocialErrors(error, true);
 		}
 
-		public static bool HandleStandardGooglePlayErrors(Error error)
+		public static bool HandleStandardGooglePlayErrors(this Error error)
 		{
 			if (error != null)
 			{
@@ -113,7 +113,7 @@ namespace MeldeVex.Client.Assets.Scripts.Extensions.CymetecExtensions
 			return true;
 		}
 
-		public static void HandleStandardPurchaseErrors(Error error, Action onComplete = null)
+		public static void HandleStandardPurchaseErrors(this Error error, Action onComplete = null)
 		{
 			// A null error and a cancelled purchase both finish at once with no alert; every other
 			// error shows an alert and runs onComplete only after it is acknowledged.

@@ -36,6 +36,14 @@ namespace MeldeVex.Client.Assets.Scripts.Extensions.CymetecExtensions
         }
 
         /// <summary>
+        /// The decimal CurrencyFormat for a whole number (no symbol unless one is given).
+        /// </summary>
+        public static string CurrencyFormat(this int num, bool needAbbreviate = false, CurrencySymbolType symbolType = CurrencySymbolType.None, int decimals = 2, bool forceDisplayDecimal = false, bool useCurrencyGroupSeparator = true)
+        {
+            return ((decimal)num).CurrencyFormat(needAbbreviate, symbolType, decimals, forceDisplayDecimal, useCurrencyGroupSeparator);
+        }
+
+        /// <summary>
         /// Formats a currency into a dollar format with the specified bounds
         /// </summary>
         public static string CurrencyFormat(this int amount, DecimalExtensions.CurrencyFormatLength length, CurrencySymbolType symbolType = CurrencySymbolType.DollarSign, bool displayZero = true, int decimals = 2, bool forceDisplayDecimal = false, bool useCurrencyGroupSeparator = true, UILabel expandToFitLabel = null)

@@ -16,6 +16,11 @@ namespace MeldeVex.Client.Assets.Scripts.Extensions.CymetecExtensions
             return list.ConvertAll(obj => (T) obj.Clone());
         }
 
+        public static List<T> ConvertElementToList<T>(this T element)
+        {
+            return new List<T> { element };
+        }
+
         public static bool IsNullOrEmpty<T>(this List<T> list)
         {
             return list == null || list.Count == 0;

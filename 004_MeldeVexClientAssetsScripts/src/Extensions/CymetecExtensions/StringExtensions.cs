@@ -1,4 +1,5 @@
 using System;
+using System.Collections.Generic;
 using System.Linq;
 using System.Security.Cryptography;
 using System.Text;
@@ -42,6 +43,29 @@ namespace MeldeVex.Client.Assets.Scripts.Extensions.CymetecExtensions
         public static string Truncate(this string text, int maxLength)
         {
             return text == null || text.Length <= maxLength ? text : text.Substring(0, maxLength);
+        }
+
+        public static string TrimPrefix(this string text, string prefix)
+        {
+            return text.StartsWith(prefix) ? text.Substring(prefix.Length) : text;
+        }
+
+        public static bool ContainsAny(this string text, params string[] values)
+        {
+            return values.Any(text.Contains);
+        }
+
+        public static string Join<T>(this IEnumerable<T> items, string separator)
+        {
+            return string.Join(separator, items);
+        }
+
+        /// <summary>
+        /// Empty for null, else the value formatted with the given provider.
+        /// </summary>
+        public static string SafeToString(this object value, IFormatProvider provider)
+        {
+            return Convert.ToString(value, provider);
         }
 
         public static string Repeat(this string text, int count)
@@ -136,6 +160,36 @@ namespace MeldeVex.Client.Assets.Scripts.Extensions.CymetecExtensions
         public static bool IsCommodityKeyGiftBox(this string commodityKey)
         {
             return commodityKey != null && commodityKey.StartsWith(CommodityKeys.GiftBoxPrefix);
+        }
+
+        /// <summary>
+        /// The plain counted commodities that have a commodity sprite; EnergyCap_11 is not one.
+        /// </summary>
+        public static bool IsCommodityKeyCommodity(this string commodityKey)
+        {
+            return commodityKey.IsCommodityKeyCurrency() || commodityKey == CommodityKeys.XP || commodityKey == CommodityKeys.Hint;
+        }
+
+        public static bool IsCommodityKeyBuff(this string commodityKey)
+        {
+            return Services.Inventory.InventoryService.Instance.FindCommodity(commodityKey)?.CategoryKey == CommodityKeys.CategoryKeys.Buffs;
+        }
+
+        /// <summary>
+        /// The catalogue name of the commodity, pluralized for the quantity ("Ticket" for 1, "Tickets" for 3).
+        /// </summary>
+        public static string GetDisplayTextForCommodityKey(this string commodityKey, int quantity = 1)
+        {
+            return (Services.Inventory.InventoryService.Instance.FindCommodity(commodityKey)?.Name ?? commodityKey).Pluralize(quantity);
+        }
+
+        /// <summary>
+        /// The quantity as the commodity shows it: money with its symbol and two decimals when
+        /// abbreviated ("$2.5M"), other commodities plain ("1,200").
+        /// </summary>
+        public static string GetDisplayQuantity(this string commodityKey, int quantity, bool needAbbreviate = false)
+        {
+            return ((decimal)quantity).CurrencyFormat(needAbbreviate, commodityKey.GetCurrencySymbolTypeForCommodityKey(), commodityKey.IsCommodityKeyMoneyFormat() ? 2 : 1);
         }
 
         public static bool IsCommodityKeyDollarSign(this string commodityKey)

@@ -80,5 +80,21 @@ namespace MeldeVex.Client.Assets.Scripts.Extensions.NGUIExtensions
             var bounds = new Rect(target.position, Vector2.zero);
             scrollView.VerticalScrollToTarget(bounds, scrollViewRoot, onComplete);
         }
+
+        /// <summary>
+        /// Springs the panel up or down just far enough that the bounds (centred on their world
+        /// position, their height measured in the space of scrollViewRoot, the panel when none is
+        /// given) lie inside the clip area; onComplete runs when the spring arrives.
+        /// </summary>
+        public static void VerticalScrollToTarget(this UIScrollView scrollView, Rect bounds, Transform scrollViewRoot = null, System.Action onComplete = null)
+        {
+            var panel = scrollView.panel;
+            var root = scrollViewRoot != null ? scrollViewRoot : panel.cachedTransform;
+            var corners = panel.worldCorners;
+            float bottom = root.InverseTransformPoint(corners[0]).y, top = root.InverseTransformPoint(corners[1]).y;
+            float center = root.InverseTransformPoint(bounds.position).y, half = bounds.height / 2f;
+            float offset = center + half > top ? center + half - top : center - half < bottom ? center - half - bottom : 0f;
+            SpringPanel.Begin(panel.gameObject, panel.cachedTransform.localPosition - new Vector3(0f, offset, 0f), 8f).onFinished = () => onComplete?.Invoke();
+        }
     }
 }

@@ -166,7 +166,7 @@ namespace MeldeVex.Client.Assets.Scripts.Models.Store
             // Non-"USP" costs show as a commodity quantity rather than money.
             if (!IsDenominationUSP)
             {
-                return CymetecExtensions.StringExtensions.GetDisplayQuantity(Cost.CommodityKey, Cost.Quantity, needAbbreviate);
+                return Extensions.CymetecExtensions.StringExtensions.GetDisplayQuantity(Cost.CommodityKey, Cost.Quantity, needAbbreviate);
             }
 
             if (LocalizedPrice != null)

@@ -40,7 +40,7 @@ namespace MeldeVex.Client.Assets.Scripts.Utilities.Tooltip
 		/// Overload for callers that know only the buttons panel side; it maps that side to a
 		/// tooltip side.
 		/// </summary>
-		public void ShowTooltip(string title, string description, Transform target, bool animated = true, ButtonsPanel.Position panelPosition = ButtonsPanel.Position.Bottom )
+		public void ShowTooltip(string title, string description, Transform target, bool animated, ButtonsPanel.Position panelPosition)
 		{
 			// convert the panel position into a tooltip position for the new overloaded ShowTooltip method
 			var position = GetTooltipPositionFromPanelPosition( panelPosition );

@@ -45,6 +45,11 @@ namespace MeldeVex.Client.Assets.Scripts.Extensions.CymetecExtensions
             return text == null || text.Length <= maxLength ? text : text.Substring(0, maxLength);
         }
 
+        public static string AddQuotes(this string text)
+        {
+            return "\"" + text + "\"";
+        }
+
         public static string TrimPrefix(this string text, string prefix)
         {
             return text.StartsWith(prefix) ? text.Substring(prefix.Length) : text;

@@ -509,7 +509,7 @@ namespace MeldeVex.Client.Assets.Scripts.Extensions.CymetecExtensions
         #endregion
 
         #region Slice Direction Extensions
-        public static SpinDirection GetSpinDirection(float sign)
+        public static SpinDirection GetSpinDirection(this float sign)
         {
             // A zero sign counts as a right spin.
             return sign >= 0 ? SpinDirection.Clockwise : SpinDirection.CounterClockwise;

@@ -10,7 +10,7 @@ namespace Assets.Scripts.Utilities
         /// Exceptions from Deserialize still propagate after the finally block runs. An empty
         /// dictionary is returned only when the root value is not a JSON object.
         /// </summary>
-        public static Dictionary<string, Object> DeserializeJsonText(string text)
+        public static Dictionary<string, Object> DeserializeJsonText(this string text)
         {
             JsonReader jsonReader = new JsonReader(text);
             Dictionary<string, object> gameMessageDataObject = null;

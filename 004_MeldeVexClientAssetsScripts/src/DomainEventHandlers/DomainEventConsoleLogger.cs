@@ -57,12 +57,12 @@ namespace MeldeVex.Client.Assets.Scripts.DomainEventHandlers
         }
 
         /// <summary>
-        /// Returns false when the type can be assigned from GameLoopDispatcher.UpdateEvent, which
+        /// Returns false when the type can be assigned from UpdateEvent, which
         /// keeps per-frame update events out of any log.
         /// </summary>
         private bool ShouldLog(Type t)
         {
-            if (t.IsAssignableFrom(typeof (GameLoopDispatcher.UpdateEvent)))
+            if (t.IsAssignableFrom(typeof (UpdateEvent)))
             {
                 return false;
             }

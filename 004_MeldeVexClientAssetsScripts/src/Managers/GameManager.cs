@@ -709,7 +709,7 @@ namespace MeldeVex.Client.Assets.Scripts.Managers
             ViewManager.Instance.AddViewController(RewardViewController);
         }
 
-        public void ShowQuickRewardSummary(List<Prize> prizesWon, Vector3 rewardStartPosition, Action onComplete, bool suppressAdjustInventoryLocally = false, bool reduceAnimationDelay = false)
+        public void ShowQuickRewardSummary(List<Prize> prizesWon, Vector3 rewardStartPosition, Action onComplete = null, bool suppressAdjustInventoryLocally = false, bool reduceAnimationDelay = false)
         {
             var quickRewardVC = ViewControllerExtensions.InstantiateUiViewController<QuickRewardViewController>();
             ViewManager.Instance.AddViewController(quickRewardVC, null, null, false);

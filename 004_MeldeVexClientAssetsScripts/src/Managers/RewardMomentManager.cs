@@ -93,7 +93,7 @@ namespace MeldeVex.Client.Assets.Scripts.Managers
         {
             // The frame is wrapped as a single prize so it can reuse the shared quick reward
             // summary list.
-            var prizeInformation = new Prize(frame.Key);
+            var prizeInformation = new Prize(frame.Key, 1);
 
             GameManager.Instance.ShowQuickRewardSummary(prizeInformation.ConvertElementToList(), Vector3.zero);
         }

@@ -765,7 +765,7 @@ namespace MeldeVex.Client.Assets.Scripts.Managers
 
 		public void CreateSocialChallengeShow(TurnBasedGameListItem game, Action<bool> onComplete = null)
 		{
-			const LocationKey locationKey = LocationKey.SocialChallenge;
+			LocationKey locationKey = LocationKey.SocialChallenge;
 			ShowType showType = ShowType.SocialAsync;
 			string commodity = "Energy";
 			// The matchmaking UI is added at once, and the server request waits for the next
@@ -790,7 +790,7 @@ namespace MeldeVex.Client.Assets.Scripts.Managers
 
 		public void CreateSocialChallengeResultsShow(TurnBasedGame game) 
 		{
-			const LocationKey locationKey = LocationKey.SocialChallenge;
+			LocationKey locationKey = LocationKey.SocialChallenge;
 			Singleton<ViewManager>.Instance.ManualTransition(() =>
 			{
 				Singleton<SocialChallengeGamesService>.Instance.BeginShow(game, "HEAD TO HEAD", delegate
@@ -1008,7 +1008,7 @@ namespace MeldeVex.Client.Assets.Scripts.Managers
 			}
 			else
 			{
-				GameManager.Instance.BeginWorldTourMenu();
+				GameManager.Instance.BeginWorldTourMenu(true);
 			}
 		}
 
@@ -1541,7 +1541,7 @@ namespace MeldeVex.Client.Assets.Scripts.Managers
 					}
 					else if (show.ShowType == ShowType.PuzzleShare)
 					{
-						GameManager.Instance.BeginPuzzleShareMenuFromShowEnd(show);
+						GameManager.Instance.BeginPuzzleShareMenuFromShowEnd(show, null);
 					}
 					else
 					{
@@ -1562,7 +1562,7 @@ namespace MeldeVex.Client.Assets.Scripts.Managers
 				}
 				else
 				{
-					GameManager.Instance.BeginWorldTourMenuFromGiveUp();
+					GameManager.Instance.BeginWorldTourMenuFromGiveUp(null);
 				}
 
 				Singleton<UIService>.Instance.EndScreenTransition(null, false);

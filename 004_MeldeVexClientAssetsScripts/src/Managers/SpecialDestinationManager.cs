@@ -618,6 +618,16 @@ namespace MeldeVex.Client.Assets.Scripts.Managers
 
         #region IWorldTourMenuPromptProvider Methods
 
+        /// <summary>
+        /// Brings the popup trigger model up to date with the current special location, which
+        /// ShowPrompt then reads.
+        /// </summary>
+        public void GetPromptsReady(Action onComplete)
+        {
+            UpdatePopupTriggerModel();
+            onComplete.SafeCall();
+        }
+
         public void ShowPrompt(Action<WorldTourMenuPromptProviderResults> onComplete)
         {
             // Cancel if we don't have trigger model

@@ -190,7 +190,7 @@ namespace MeldeVex.Client.Assets.Scripts.Managers
         private static AlertModel GetObjectivesRewardAlertModel(List<PrizeTier> objectiveRewards)
         {
             AlertModel alertModel = new AlertModel(AlertType.Acknowledgment, string.Empty, string.Empty);
-            alertModel.ViewResourceName = Constants.UIResources.RewardAlertViewName;
+            alertModel.ViewResourceName = "RewardAlertView";
             alertModel.DismissButtonText = "GREAT!";
 
             foreach (PrizeTier tier in objectiveRewards)
@@ -264,7 +264,7 @@ namespace MeldeVex.Client.Assets.Scripts.Managers
                     // is playable; otherwise the player stays at the root state.
                     if (error == null && TournamentService.IsTournamentTimePlayable(response.TournamentHeader))
                     {
-                        GameManager.Instance.BeginTournamentMenuFromDeepLink(response.TournamentHeader.Id);
+                        GameManager.Instance.BeginTournamentMenuFromDeepLink(response.TournamentHeader.Id, null);
                     }
                 });
             });

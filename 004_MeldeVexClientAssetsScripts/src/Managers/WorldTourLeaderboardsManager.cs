@@ -711,7 +711,7 @@ namespace MeldeVex.Client.Assets.Scripts.Managers
                 (showedPopup, repeat) =>
                 {
                     onComplete.SafeCall(new WorldTourMenuPromptProviderResults(
-                        promptWasDisplayed: showedPopup, handlerHandlesSound: true, repeatPopupShow: repeat));
+                        showedPopup, true, repeat));
                 });
         }
 

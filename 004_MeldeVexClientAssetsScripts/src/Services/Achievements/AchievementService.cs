@@ -665,7 +665,7 @@ namespace MeldeVex.Client.Assets.Scripts.Services.Achievements
 		/// <summary>
 		/// Invoked at the end of tutorial to immediately level up based on the progress caching
 		/// </summary>
-		public void CacheLevelAchievementsProgressMade(int progress, bool fireAchievementsUpdatedEvent)
+		public void CacheLevelAchievementsProgressMade(int progress, bool fireAchievementsUpdatedEvent = true)
 		{
 			// The progress is applied to every level entry, so every threshold is compared against
 			// the same added amount.

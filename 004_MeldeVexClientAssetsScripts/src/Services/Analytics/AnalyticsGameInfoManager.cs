@@ -21,6 +21,7 @@ using MeldeVex.Client.Assets.Scripts.Constants.Analytics;
 using MeldeVex.Client.Assets.Scripts.Contexts.Show;
 using MeldeVex.Client.Assets.Scripts.Enums.Alerts;
 using MeldeVex.Client.Assets.Scripts.Enums.Round;
+using MeldeVex.Client.Assets.Scripts.Extensions;
 using MeldeVex.Client.Assets.Scripts.Extensions.CymetecExtensions;
 using MeldeVex.Client.Assets.Scripts.Managers;
 using MeldeVex.Client.Assets.Scripts.Models.Commodities;

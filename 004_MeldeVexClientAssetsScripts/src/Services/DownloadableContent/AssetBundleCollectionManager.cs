@@ -426,7 +426,7 @@ namespace MeldeVex.Client.Assets.Scripts.Services.DownloadableContent
         {
             var storagePath = useTemporaryStorage ? IOUtility.TemporaryCachePath : IOUtility.PersistentDataPath;
 
-            if (!dataSubdirectory.IsNullOrWhiteSpace())
+            if (!string.IsNullOrWhiteSpace(dataSubdirectory))
             {
                 storagePath += "/" + dataSubdirectory;
             }

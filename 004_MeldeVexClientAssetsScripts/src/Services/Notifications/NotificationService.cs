@@ -797,7 +797,7 @@ namespace MeldeVex.Client.Assets.Scripts.Services.Notifications
                             Log("ShowPrompt(): player rejected to register for notifications");
 
                             CoEx.SafeCall(onComplete, new WorldTourMenuPromptProviderResults(
-                                promptShown: false, requestCompleted: true, includeInActiveShoppingUOD: false));
+                                false, true, false));
                         }
                         else
                         {
@@ -809,7 +809,7 @@ namespace MeldeVex.Client.Assets.Scripts.Services.Notifications
                                 this.ShowIncentiveReward(() =>
                                 {                                    
                                     CoEx.SafeCall(onComplete, new WorldTourMenuPromptProviderResults(
-                                        promptShown: true, requestCompleted: true, includeInActiveShoppingUOD: false));
+                                        true, true, false));
                                 });
                             };
                         }
@@ -823,14 +823,14 @@ namespace MeldeVex.Client.Assets.Scripts.Services.Notifications
                 ShowIncentiveReward(() =>
                         {
                             CoEx.SafeCall(onComplete, new WorldTourMenuPromptProviderResults(
-                                promptShown: true, requestCompleted: true, includeInActiveShoppingUOD: false));
+                                true, true, false));
                         });
 
             }
             else
             {
                 CoEx.SafeCall(onComplete, new WorldTourMenuPromptProviderResults(
-                                promptShown: false, requestCompleted: true, includeInActiveShoppingUOD: false));
+                                false, true, false));
             }
         }
 
@@ -845,8 +845,7 @@ namespace MeldeVex.Client.Assets.Scripts.Services.Notifications
             // The reward is cleared before the summary is shown, so it cannot be granted twice if
             // ShowPrompt runs again.
             this.IncentiveReward = null;
-            GameManager.Instance.ShowQuickRewardSummary(rewards: rewards, worldPosition: Vector3.zero,
-            onComplete: onComplete, animate: default(bool), closeInSeconds: default(bool));
+            GameManager.Instance.ShowQuickRewardSummary(rewards, Vector3.zero, onComplete);
         }
 
         #endregion

@@ -446,7 +446,7 @@ namespace MeldeVex.Client.Assets.Scripts.Services.Tournaments
 
         // fetch the tournament headers from the server if forceUpdate is set or tournament headers expired
         // otherwise invoke the callback
-        public void RefreshTournamentStateIfNeeded(bool forceUpdate, Action<Error> callback, NetworkRequestPriority priority = NetworkRequestPriority.High) {
+        public void RefreshTournamentStateIfNeeded(bool forceUpdate = false, Action<Error> callback = null, NetworkRequestPriority priority = NetworkRequestPriority.High) {
             // A cached value is reused while the current time is before the due time. forceUpdate
             // bypasses this.
             if (!forceUpdate && DateTime.UtcNow < TournamentHeadersRefreshDue) {

@@ -734,7 +734,7 @@ namespace MeldeVex.Client.Assets.Scripts.Services.Achievements
 
 			if (achievement == null)
 			{
-				WoFDebug.LogError("Cannot claim achievement because achievement id {0} for metric {1} cannot be found.".FormatWith(achievementId, internalMetric));
+				WoFDebug.LogError("Cannot claim achievement because achievement id {0} for metric {1} cannot be found.".FormatText(achievementId, internalMetric));
 				return null;
 			}
 
@@ -832,7 +832,7 @@ namespace MeldeVex.Client.Assets.Scripts.Services.Achievements
 				else if (response.Error.ErrorCode.EqualsAny(Errors.Achievements.AchievementAlreadyComplete.ErrorCode, Errors.Achievements.AchievementDoesNotHavePrice.ErrorCode, Errors.Achievements.DailyAchievementNotActiveToday.ErrorCode, Errors.Achievements.InvalidAchievement.ErrorCode, Errors.Achievements.NoProgressSupplied.ErrorCode, Errors.Achievements.UnableToDebitCost.ErrorCode))
 				{
 					// Update achievements state to fix UI if previously queued achievements no longer valid
-					UpdateAchievements(error => WoFDebug.Log("Update Achievements after ClaimPending error (original error:{0}): {1}".FormatWith(response.Error,  error)), NetworkRequestPriority.High);
+					UpdateAchievements(error => WoFDebug.Log("Update Achievements after ClaimPending error (original error:{0}): {1}".FormatText(response.Error,  error)), NetworkRequestPriority.High);
 				}
 				else
 				{
@@ -1070,7 +1070,7 @@ namespace MeldeVex.Client.Assets.Scripts.Services.Achievements
 		{
 			if (!response.IsSuccess)
 			{
-				WoFDebug.LogError("{0} : {1}".FormatWith(response.Error.ErrorCode, response.Error.Message));
+				WoFDebug.LogError("{0} : {1}".FormatText(response.Error.ErrorCode, response.Error.Message));
 			}
 
 			// A failed response is logged but still applied if it carries data. The setter fires

@@ -502,7 +502,7 @@ namespace MeldeVex.Client.Assets.Scripts.Services.Inbox
         public void Handle(DidReceiveNotificationEvent evt)
         {
             // Only event-result notifications trigger a refresh.
-            if (evt.Notification.NotificationType == NotificationType.EventResultsReceived)
+            if (evt.Notification.NotificationType == MeldeVex.Common.Models.Notifications.NotificationType.SitAndGoResults)
             {
                 PrecacheInbox();
             }

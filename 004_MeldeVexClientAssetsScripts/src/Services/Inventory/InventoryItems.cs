@@ -1,5 +1,6 @@
 using System.Collections.Generic;
 using TorneVik.Common;
+using MeldeVex.Client.Assets.Scripts.Extensions;
 using MeldeVex.Client.Assets.Scripts.Extensions.CymetecExtensions;
 using System.Linq;
 using System;

@@ -515,7 +515,7 @@ namespace MeldeVex.Client.Assets.Scripts.Services.Messaging
 		{
 			var recipientUserId = Singleton<MessageService>.Instance.CurrentRecipientUserId.Value;
 
-			Singleton<FriendsService>.Instance.BlockUser(recipientUserId);
+			Singleton<FriendsService>.Instance.BlockUser(recipientUserId, null);
 		}
 
 		public void EndChat()
@@ -549,7 +549,7 @@ namespace MeldeVex.Client.Assets.Scripts.Services.Messaging
 
 			var senderUserId = notification.SenderUserId;
 
-			if(notification.NotificationType == NotificationType.Chat && senderUserId != null)
+			if(notification.NotificationType == MeldeVex.Common.Models.Notifications.NotificationType.MessageNew && senderUserId != null)
 			{
 				DomainEvents.Raise(new MessagesReceivedEvent(senderUserId.Value));
 

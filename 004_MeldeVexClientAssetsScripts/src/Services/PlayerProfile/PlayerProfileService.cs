@@ -202,7 +202,7 @@ namespace MeldeVex.Client.Assets.Scripts.Services.PlayerProfile
 		/// </summary>
 		public Location GetLocationForLevel(int level)
 		{
-			var validLocations = LocationService.Instance.GetLocations(forceAllowNonPlayable:true);
+			var validLocations = LocationService.Instance.GetLocations(worldTourOnly:true);
 
 			foreach (var location in validLocations)
 			{

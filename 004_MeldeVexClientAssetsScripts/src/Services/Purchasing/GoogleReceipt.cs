@@ -2,6 +2,7 @@ using System;
 using System.Collections.Generic;
 using MeldeVex.Client.Assets.Scripts.Extensions.CymetecExtensions;
 using TorneVik.Client.Services;
+using MiniJSON;
 
 namespace MeldeVex.Client.Assets.Scripts.Services.Purchasing
 {

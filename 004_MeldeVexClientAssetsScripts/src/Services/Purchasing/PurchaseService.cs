@@ -901,9 +901,14 @@ namespace MeldeVex.Client.Assets.Scripts.Services.Purchasing
             // fetch returns.
             callbackCollector.SetReady(() =>
             {
-                // The bool is passed where GetStoreIfNeeded takes the old mapping and scheduled
-                // store front as strings.
-                GetStoreIfNeeded(completedPurchases.Exists(p => p.HasPurchaseLimit), error => CoEx.SafeCall(onComplete, completedPurchases));
+                if (completedPurchases.Exists(p => p.HasPurchaseLimit))
+                {
+                    GetStore(error => CoEx.SafeCall(onComplete, completedPurchases));
+                }
+                else
+                {
+                    CoEx.SafeCall(onComplete, completedPurchases);
+                }
             });
         }
         #endregion Store Facade

@@ -8,6 +8,7 @@ using MeldeVex.Client.Assets.Scripts.Extensions;
 using MeldeVex.Client.Assets.Scripts.Models.Store;
 using MeldeVex.Common;
 using TorneVik.Client.Services;
+using MiniJSON;
 using TorneVik.Common;
 
 namespace MeldeVex.Client.Assets.Scripts.Services.Purchasing
@@ -217,7 +218,7 @@ namespace MeldeVex.Client.Assets.Scripts.Services.Purchasing
                     {
                         // Cancellation carries its own error code, so handlers can tell it apart
                         // from a real failure.
-                        HandlePurchaseErrorMsg("Purchase Cancelled.", Constants.Errors.Purchases.UserCancelledPurchase);
+                        HandlePurchaseErrorMsg("Purchase Cancelled.", MeldeVex.Common.Constants.Errors.Purchases.UserCancelledPurchase);
                         break;
                     }
                 case PurchaseFailureReason.ExistingPurchasePending:
@@ -261,7 +262,7 @@ namespace MeldeVex.Client.Assets.Scripts.Services.Purchasing
 
         private void HandlePurchaseErrorMsg(string msg)
         {
-            HandlePurchaseErrorMsg(msg, Constants.Errors.Purchases.GeneralPurchaseError);
+            HandlePurchaseErrorMsg(msg, MeldeVex.Common.Constants.Errors.Purchases.GeneralPurchaseError);
         }
 
         private void HandlePurchaseErrorMsg(string msg, Error error)

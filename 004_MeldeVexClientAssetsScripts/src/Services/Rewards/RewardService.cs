@@ -286,7 +286,7 @@ namespace MeldeVex.Client.Assets.Scripts.Services.Rewards
                     {
                         // The bar is advanced by the clamped total, not by the raw prize
                         // quantities.
-                        CollectibleScrollVC.UpdateCollectiblesProgressBar(numToTransferOnBoxOpened);
+                        CollectibleScrollVC.UpdateCollectiblesProgressBar(numToTransferOnBoxOpened, true);
                     }
                 },
                 (reward) =>

@@ -262,7 +262,7 @@ namespace MeldeVex.Client.Assets.Scripts.Services.Show
 
                 if (phantomType == PhantomUserType.Ai)
                 {
-                    otherPlayer = Singleton<SocialChallengeGamesService>.Instance.AppendPhantomDataToPhantomPlayer(game);
+                    otherPlayer = (TurnBasedPlayer)Singleton<SocialChallengeGamesService>.Instance.AppendPhantomDataToPhantomPlayer(game);
                 }
             }
 

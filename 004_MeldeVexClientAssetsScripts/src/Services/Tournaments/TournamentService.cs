@@ -435,7 +435,7 @@ namespace MeldeVex.Client.Assets.Scripts.Services.Tournaments
                 {
                     if (response.Error != null)
                     {
-                        WoFDebug.LogError("ListTournamentHeaders: {0} {1}".Fmt(response.Error.ErrorCode, response.Error.Message));
+                        WoFDebug.LogError("ListTournamentHeaders: {0} {1}".FormatText(response.Error.ErrorCode, response.Error.Message));
                     }
                     callback(response.Error);
                 }
@@ -657,7 +657,8 @@ namespace MeldeVex.Client.Assets.Scripts.Services.Tournaments
                     prize.CommodityKey, prize.Quantity,
                     LedgerEntryType.TournamentPrize,
                     ReferenceType.Tournament,
-                    "Login claim tournament prizes"));
+                    "Login claim tournament prizes",
+                    null));
                 }
             }
 

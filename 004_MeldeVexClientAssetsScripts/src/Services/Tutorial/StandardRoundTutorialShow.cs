@@ -15,6 +15,7 @@ using TorneVik.Common.PrizeBoxes;
 namespace MeldeVex.Client.Assets.Scripts.Services.Tutorial
 {
     using Show = MeldeVex.Common.Models.Shows.Show;
+    using Wheel = MeldeVex.Common.Models.Game.Wheel;
     /// <summary>
     /// Builds the scripted show for the guided first round; nothing here is fetched from the
     /// server.

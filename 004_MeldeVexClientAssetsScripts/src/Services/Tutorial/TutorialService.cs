@@ -831,24 +831,15 @@ namespace MeldeVex.Client.Assets.Scripts.Services.Tutorial
             }
             
             return new KeyboardSpec(
-                passEnabled: false,                   
-                buyEnabled: false,                  
-                solveEnabled: false,
-                backspaceEnabled: false,
-                submitEnabled: false,
-                trialHintEnabled: false,
-                letteringEnabled: false,
-                wheelWildcardEnabled: false,
-                showCard: false,
-                showDialog: false,
-                alertMessage: "Are you sure you want to pass your turn?",
-                tutorialSpec: null,
-                forceUpperCase: true,
-                showTrialHint: false,
-                enablePassFromAlert: true,  
-                allowKeyboardControls: false, 
-                nextLetterToLetter: nextHintLetter, 
-                disableLetters: disabledLetters);
+                showPass: false,                   
+                allowVowels: false,                  
+                showSolve: false,
+                enableDelete: false,
+                enableSubmit: false,
+                showHintButton: false,
+                passConfirmationText: "Are you sure you want to pass your turn?",
+                keyHighlight: nextHintLetter, 
+                preDisabledLetters: disabledLetters);
         }
 
         public int DesiredSliceIndex()

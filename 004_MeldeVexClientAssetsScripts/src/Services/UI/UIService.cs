@@ -298,7 +298,7 @@ namespace MeldeVex.Client.Assets.Scripts.Services.UI
 			this.ScreenTransitionVC = ViewControllerExtensions.InstantiateUiViewController<ScreenTransitionViewController>(prefabName, false);
 			ViewManager.Instance.AddViewController(this.ScreenTransitionVC);
 
-			this.ScreenTransitionVC.SetViewIsVisible(isVisible: true, animateTransition: animateIntro, onComplete: onComplete);
+			this.ScreenTransitionVC.SetViewIsVisible(true, animateIntro, onComplete);
 			// The tip flag is set after the show call.
 			this.ScreenTransitionVC.EnableTip = enableTips;
 		}
@@ -338,7 +338,7 @@ namespace MeldeVex.Client.Assets.Scripts.Services.UI
 			if(!FacebookService.Instance.IsFacebookConnected)
 			{
 				// Call the service method
-				FacebookService.Instance.ShowFBIncentivizeAlert(onComplete: onComplete);
+				FacebookService.Instance.ShowFBIncentivizeAlert(callback: onComplete);
 			}
 			else
 			{

@@ -218,9 +218,9 @@ namespace MeldeVex.Client.Assets.Scripts.Components.PlayerProfile
     private void CreateFrameView(VanityFrame frame)
     {
       var view = GetView<FramesSectionFilteredView>();
-      var frameVc = InstantiateChildUiViewController<VanityFrameViewController>();
+      var frameVc = this.InstantiateChildUiViewController<VanityFrameViewController>();
       frameVc.Frame = frame;
-      frameVc.ConfigureViewState(SectionType.Equals(ProfileSectionType.UnlockedFrames), SectionType.Equals(ProfileSectionType.LockedFrames));
+      frameVc.ConfigureViewState(SectionType.Equals(ProfileSectionType.UnlockedFrames), SectionType.Equals(ProfileSectionType.LockedFrames), CurrentPlayerLocal && frame.IsNewUnlocked());
       frameVc.Select(false, false);
       frameVc.FrameScale = view.FrameScale;
       frameVc.VanityFrameClicked += VanityFramePressedHandler;

@@ -165,7 +165,7 @@ namespace MeldeVex.Client.Assets.Scripts.Testing
                                     {
                                         if (GUILayout.Button("Load Common") == true)
                                         {
-                                            Singleton<LocationAssetHelper>.Instance.LoadCommonAssets(complete: null, invalidate: true);
+                                            Singleton<LocationAssetHelper>.Instance.LoadCommonAssets(onFinished: null);
                                         }
 
                                         if (GUILayout.Button("Clear Caches") == true)
@@ -264,7 +264,7 @@ namespace MeldeVex.Client.Assets.Scripts.Testing
 
             Singleton<AssetBundleManager>.Instance.___ClearCache();
 
-            Singleton<LocationAssetHelper>.Instance.LoadCommonAssets(complete: null, invalidate: true);
+            Singleton<LocationAssetHelper>.Instance.LoadCommonAssets(onFinished: null);
         }
 
         private void AssetBundleCollectionManagerReadyEventHandler(object sender, EventArgs eventArgs)

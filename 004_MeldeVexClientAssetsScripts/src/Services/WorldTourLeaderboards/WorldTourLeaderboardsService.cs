@@ -96,7 +96,7 @@ namespace MeldeVex.Client.Assets.Scripts.Services.WorldTourLeaderboards
             }
         }
 
-        public WorldTourLeague.WorldTourLeagueCycleSchedule CurrentCycleSchedule
+        public WorldTourLeagueCycleSchedule CurrentCycleSchedule
         {
             get
             {

@@ -765,7 +765,7 @@ namespace Cymetec
 				birthday = birthYear.ToString() + "-" + birthMonth.ToString() + '-' + birthDay.ToString();
 			}
 
-			if (gender == Gender.noInput)
+			if (gender == Gender.Unknown)
 			{
 				genderStr = "U";
 			}

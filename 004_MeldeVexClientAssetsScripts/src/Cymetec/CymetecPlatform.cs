@@ -403,7 +403,7 @@ namespace Cymetec
 
 			isLeanplumActive = !string.IsNullOrEmpty(sdkConfig.LeanplumAppId);
 
-			AnalyticsBuildType buildType = sdkConfig.ProductionMode ? AnalyticsBuildType.RELEASE : AnalyticsBuildType.DEBUG;			
+			AnalyticsBuildType buildType = sdkConfig.ProductionMode ? AnalyticsBuildType.Production : AnalyticsBuildType.Debug;			
 
 			AnalyticsService.ApiKey = sdkConfig.TitanKey;
 			AnalyticsService.BuildType = buildType;

@@ -730,7 +730,7 @@ namespace Cymetec
 			{
 				genderVal = "O";
 			}
-			else if ( gender == CymetecPlatformEnums.Gender.None)
+			else if ( gender == CymetecPlatformEnums.Gender.Unknown)
 			{
 				genderVal = "U";
 			}

@@ -353,7 +353,7 @@ namespace MeldeVex.Client.Assets.Scripts.Managers
             set { if (CurrentState == States.WorldTourMenu) WorldTourMenuManager.WorldTourMenuUiActive = value; }
         }
 
-        public void OpenFastTournamentLeaderboard(string roomId, DepartureMethod departureMethod = DepartureMethod.None)
+        public void OpenFastTournamentLeaderboard(string roomId, DepartureMethod departureMethod = DepartureMethod.Unknown)
         {
             // Choosing a tier in the popup opens that fast tournament's details with the large
             // transition.
@@ -1235,7 +1235,7 @@ namespace MeldeVex.Client.Assets.Scripts.Managers
         {
             // A logged-in player who has not completed the social-connect prompt gets all pre-show
             // prompts marked complete, so the pre-show tutorial is not replayed.
-            if (!TutorialService.Instance.HasCompletedPrompt(TutorialPrompt.social_connect))
+            if (!TutorialService.Instance.HasCompletedPrompt(TutorialPrompt.SocialFacebookConnect))
             {
                 TutorialService.Instance.CompletePreShowPrompts();
             }
@@ -2115,7 +2115,7 @@ namespace MeldeVex.Client.Assets.Scripts.Managers
                     break;
                 }
 
-                case NotificationType.PuzzleShareSent:
+                case NotificationType.PuzzleShare:
                     DeepLinkRequestedHandler(new Uri(DeepLinks.FindSharedPuzzle.AbsoluteUri));
                     break;
 
@@ -2133,7 +2133,7 @@ namespace MeldeVex.Client.Assets.Scripts.Managers
                     DeepLinkRequestedHandler(new Uri(DeepLinks.OpenInbox.AbsoluteUri));
                     break;
 
-            	case NotificationType.WTLeaguesRewardsReady:
+            	case NotificationType.LeagueUpdate:
                     DeepLinkRequestedHandler(new Uri(DeepLinks.OpenWorldTourLeaderboard.AbsoluteUri));
                     break;
 

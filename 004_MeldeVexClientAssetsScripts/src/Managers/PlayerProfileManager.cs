@@ -59,7 +59,7 @@ namespace MeldeVex.Client.Assets.Scripts.Managers
                 // The first-visit tutorial fires only after the profile view has been added, and
                 // only for the device's own user; switching users later through the early return
                 // never re-checks it.
-                if (!Singleton<TutorialService>.Instance.HasCompletedPrompt(TutorialPrompt.FirstOpenClubhouse) && userId == Singleton<UserService>.Instance.DeviceUserDtoId)
+                if (!Singleton<TutorialService>.Instance.HasCompletedPrompt(TutorialPrompt.OpenedPlayerProfile) && userId == Singleton<UserService>.Instance.DeviceUserDtoId)
                 {
                     DisplayFirstOpenProfileTutorialPrompt();
                 }
@@ -220,7 +220,7 @@ namespace MeldeVex.Client.Assets.Scripts.Managers
             // without being shown.
             if (Singleton<FacebookService>.Instance.IsFacebookConnected)
             {
-                Singleton<TutorialService>.Instance.CompletePrompt(TutorialPrompt.FirstOpenClubhouse);
+                Singleton<TutorialService>.Instance.CompletePrompt(TutorialPrompt.OpenedPlayerProfile);
             }
             else
             {
@@ -247,7 +247,7 @@ namespace MeldeVex.Client.Assets.Scripts.Managers
                     // attribute the login to this tutorial.
                     Singleton<AnalyticsService>.Instance.LastFacebookConnectContext = ConnectionInfo.FacebookConnectContext.PlayerProfileTutorial;
                     Singleton<UIService>.Instance.CheckAndShowFacebookLoginScreen();
-                    Singleton<TutorialService>.Instance.CompletePrompt(TutorialPrompt.FirstOpenClubhouse);
+                    Singleton<TutorialService>.Instance.CompletePrompt(TutorialPrompt.OpenedPlayerProfile);
                 }, customTextArgs: new[] { textToShow });
             }
         }

@@ -639,14 +639,14 @@ namespace MeldeVex.Client.Assets.Scripts.Managers
 			string prefab = null;
 			switch (showType)
 			{
-				case ShowType.WorldTour:
-				case ShowType.SpecialCheckout:
+				case ShowType.WorldTourRandom:
+				case ShowType.SpecialDestination:
 					prefab = MatchMakingViewController.WorldTourMatchMakingPrefab;
 					break;
 				case ShowType.Tournament:
 					prefab = MatchMakingViewController.TournamentMatchMakingPrefab;
 					break;
-				case ShowType.SocialAsync:
+				case ShowType.SocialChallenge:
 					prefab = MatchMakingViewController.SocialChallengeMatchMakingPrefab;
 					break;
 				default:
@@ -674,7 +674,7 @@ namespace MeldeVex.Client.Assets.Scripts.Managers
 				{
 					if (!success)
 					{
-						ResetToShowEntryScreen(ShowType.PuzzleShare);
+						ResetToShowEntryScreen(ShowType.PuzzleShareTossUp);
 					}
 				});
 			});
@@ -683,7 +683,7 @@ namespace MeldeVex.Client.Assets.Scripts.Managers
 		public void CreateWorldTourShow(Location location, Action<bool> onComplete)
 		{
 			string showName = location.Name;
-			ShowType showType = ShowType.WorldTour;
+			ShowType showType = ShowType.WorldTourRandom;
 			string commodity = "Energy";
 			ShowMatchMakingUi(showName, showType, delegate
 			{
@@ -703,7 +703,7 @@ namespace MeldeVex.Client.Assets.Scripts.Managers
 				// The hints trial show is created once, until its prompt is completed. If creating
 				// it fails, the error is logged and a normal show is created with the same
 				// callback.
-				var shouldCreateHintsTrialShow = Singleton<OTOService>.Instance.IsHintsTrialEnabled && !Singleton<TutorialService>.Instance.HasCompletedPrompt(TutorialPrompt.HintsTrialStarted);
+				var shouldCreateHintsTrialShow = Singleton<OTOService>.Instance.IsHintsTrialEnabled && !Singleton<TutorialService>.Instance.HasCompletedPrompt(TutorialPrompt.HintsTrial);
 				if (shouldCreateHintsTrialShow)
 				{
 					Singleton<ShowService>.Instance.CreateHintsTrialShow(location.Id, showName, showType,
@@ -766,7 +766,7 @@ namespace MeldeVex.Client.Assets.Scripts.Managers
 		public void CreateSocialChallengeShow(TurnBasedGameListItem game, Action<bool> onComplete = null)
 		{
 			LocationKey locationKey = LocationKey.SocialChallenge;
-			ShowType showType = ShowType.SocialAsync;
+			ShowType showType = ShowType.SocialChallenge;
 			string commodity = "Energy";
 			// The matchmaking UI is added at once, and the server request waits for the next
 			// manual transition.
@@ -803,7 +803,7 @@ namespace MeldeVex.Client.Assets.Scripts.Managers
 		public void CreateSpecialDestinationShow(Location location)
 		{
 			string showName = location.Name;
-			ShowType showType = ShowType.SpecialCheckout;
+			ShowType showType = ShowType.SpecialDestination;
 			string commodity = "Energy";
 
 			ShowMatchMakingUi(showName, showType, delegate
@@ -886,13 +886,13 @@ namespace MeldeVex.Client.Assets.Scripts.Managers
 			string showSetPrefab;
 			switch (current.ShowType)
 			{
-				case ShowType.DailyPuzzleChallenge:
+				case ShowType.DailyPuzzle:
 					showSetPrefab = ShowSetViewController.DailyPuzzleShowSetPrefab;
 					break;
 				case ShowType.Tournament:
 					showSetPrefab = current.IsFastTournament ? ShowSetViewController.FastPlayTournamentShowSetPrefab : ShowSetViewController.TournamentShowSetPrefab;
 					break;
-				case ShowType.SocialAsync:
+				case ShowType.SocialChallenge:
 					showSetPrefab = ShowSetViewController.WorldTourShowSetPrefab;
 					break;
 				default:
@@ -904,7 +904,7 @@ namespace MeldeVex.Client.Assets.Scripts.Managers
 			ShowSetVC.ViewIsPreloaded = IsSetViewPreloaded;
 			Singleton<ViewManager>.Instance.AddViewController(ShowSetVC);
 
-			if (current.ShowType == ShowType.SocialAsync)
+			if (current.ShowType == ShowType.SocialChallenge)
 			{
 				// Show creation is only tracked when it is the first turn of the game.
 				WoFDebug.Assert(current.TurnBasedGame != null);
@@ -937,13 +937,13 @@ namespace MeldeVex.Client.Assets.Scripts.Managers
 				ShowType showType = current.ShowType;
 				switch (showType)
 				{
-					case ShowType.PuzzleShare:
+					case ShowType.PuzzleShareTossUp:
 						RequestState(States.PuzzleShareRound);
 						// The set is hidden right after the PuzzleShare round is requested.
 						// BeginPuzzleShareRound turns it back on when that state opens.
 						SetShowSetActive(false);
 						break;
-					case ShowType.DailyPuzzleChallenge:
+					case ShowType.DailyPuzzle:
 						RequestState(States.StandardRound);
 						break;
 					default:
@@ -1002,7 +1002,7 @@ namespace MeldeVex.Client.Assets.Scripts.Managers
 			{
 				GameManager.Instance.BeginEventLobbyForTournamentMenu();
 			}
-			else if (showType == ShowType.SocialAsync)
+			else if (showType == ShowType.SocialChallenge)
 			{
 				GameManager.Instance.ShowSocialChallengeMenuGamesList(SocialChallengeMenuSettings.AnalyticsChallengeMenuOpen.DontTrack);
 			}
@@ -1168,11 +1168,11 @@ namespace MeldeVex.Client.Assets.Scripts.Managers
         private void RequestStandardRoundSummary()
         {
             var puzzleType = Singleton<ShowService>.Instance.CurrentShow.LastRound.Puzzle.PuzzleType;
-            if (puzzleType == PuzzleType.Standard)
+            if (puzzleType == PuzzleType.StandardRound)
             {
                 RequestShowRoundSummary(States.StandardRoundSummary, true, InterstitialAdShowLocation.RoundOne, InterstitialAdShowLocation.RoundTwo);
             }
-            else if (puzzleType != PuzzleType.Bonus)
+            else if (puzzleType != PuzzleType.BonusRound)
             {
                 WoFDebug.ThrowException($"Trying to go to a round summary that doesn't exist! Puzzle type: {puzzleType}");
             }
@@ -1231,7 +1231,7 @@ namespace MeldeVex.Client.Assets.Scripts.Managers
 		/// </summary>
 		private void GotoBonusDidClose()
 		{
-			if (Singleton<ShowService>.Instance.CurrentShow.ShowType == ShowType.SocialAsync)
+			if (Singleton<ShowService>.Instance.CurrentShow.ShowType == ShowType.SocialChallenge)
 			{
 				BeginState(States.TurnBasedChallengePrizeAwarding);
 			}
@@ -1252,7 +1252,7 @@ namespace MeldeVex.Client.Assets.Scripts.Managers
 		/// </summary>
 		private void GotoBonusQuitted()
 		{
-			if (Singleton<ShowService>.Instance.CurrentShow.ShowType == ShowType.SocialAsync)
+			if (Singleton<ShowService>.Instance.CurrentShow.ShowType == ShowType.SocialChallenge)
 			{
 				BeginState(States.TurnBasedChallengePrizeAwarding);
 			}
@@ -1281,7 +1281,7 @@ namespace MeldeVex.Client.Assets.Scripts.Managers
 			}
 
 			// There is no "Next round" for PuzzleShare!
-			if (Singleton<ShowService>.Instance.CurrentShow.ShowType != ShowType.PuzzleShare && IsThereNextRound())
+			if (Singleton<ShowService>.Instance.CurrentShow.ShowType != ShowType.PuzzleShareTossUp && IsThereNextRound())
 			{
 
 				RoundBase roundBase = Singleton<ShowService>.Instance.CurrentShow.CurrentRound;
@@ -1418,7 +1418,7 @@ namespace MeldeVex.Client.Assets.Scripts.Managers
 						Singleton<TournamentService>.Instance.FinishTournament(onComplete, false);
 					}
 					break;
-				case ShowType.SocialAsync:
+				case ShowType.SocialChallenge:
 					Singleton<SocialChallengeGamesService>.Instance.EndShow(show.TurnBasedGame, show.IsSocialChallengeGameOver, onComplete);
 					break;
 				default:
@@ -1478,7 +1478,7 @@ namespace MeldeVex.Client.Assets.Scripts.Managers
 				Singleton<AnalyticsService>.Instance.LastStreakLevels = response.Data.StreakLevels;
 			}
 			// PuzzleShare ends with no interstitial ad and with the music stopped.
-			if (response.Data != null && response.Data.ShowType.EqualsAny(ShowType.PuzzleShare))
+			if (response.Data != null && response.Data.ShowType.EqualsAny(ShowType.PuzzleShareTossUp))
 			{
 				Singleton<AudioManager>.Instance.StopAllMusic();
 				ChangeGameStateForShowEnd(response);
@@ -1534,12 +1534,12 @@ namespace MeldeVex.Client.Assets.Scripts.Managers
 							}, true);
 						}
 					}
-					else if (show.ShowType == ShowType.SocialAsync)
+					else if (show.ShowType == ShowType.SocialChallenge)
 					{
 						Singleton<SocialChallengeGamesService>.Instance.ForfeitCurrentGame(null);
 						GameManager.Instance.ShowSocialChallengeMenuGamesList(SocialChallengeMenuSettings.AnalyticsChallengeMenuOpen.DontTrack);
 					}
-					else if (show.ShowType == ShowType.PuzzleShare)
+					else if (show.ShowType == ShowType.PuzzleShareTossUp)
 					{
 						GameManager.Instance.BeginPuzzleShareMenuFromShowEnd(show, null);
 					}
@@ -1550,7 +1550,7 @@ namespace MeldeVex.Client.Assets.Scripts.Managers
 						{
 						}, true);
 
-						if (show.ShowType == ShowType.SpecialCheckout)
+						if (show.ShowType == ShowType.SpecialDestination)
 						{
 							GameManager.Instance.RequestState("SpecialDestinationMenu");
 						}
@@ -1593,7 +1593,7 @@ namespace MeldeVex.Client.Assets.Scripts.Managers
 					GameManager.Instance.BeginTournamentMenuFromShowEnd(prevShow, response);
 				}
 			}
-			else if (response.Data != null && response.Data.ShowType == ShowType.SocialAsync)
+			else if (response.Data != null && response.Data.ShowType == ShowType.SocialChallenge)
 			{
 				var tbg = response.Data.TurnBasedGame;
 				if (tbg.IsGameOver)
@@ -1605,7 +1605,7 @@ namespace MeldeVex.Client.Assets.Scripts.Managers
 					GameManager.Instance.ShowSocialChallengeMenuGamesList(SocialChallengeMenuSettings.AnalyticsChallengeMenuOpen.DontTrack);
 				}
 			}
-			else if (response.Data != null && response.Data.ShowType == ShowType.PuzzleShare)
+			else if (response.Data != null && response.Data.ShowType == ShowType.PuzzleShareTossUp)
 			{
 				GameManager.Instance.BeginPuzzleShareMenuFromShowEnd(prevShow, response);
 			}
@@ -1624,7 +1624,7 @@ namespace MeldeVex.Client.Assets.Scripts.Managers
 					{
 						Data = new ShowEndResponse
 						{
-							ShowType = ShowType.WorldTour,
+							ShowType = ShowType.WorldTourRandom,
 							LocationId = locationToResetTo.Location.Id,
 							PrizesWon = new List<MeldeVex.Common.Models.Game.Prize>()
 						}

@@ -123,7 +123,7 @@ namespace MeldeVex.Client.Assets.Scripts.Services.Achievements
 			get
 			{
 				return IsAchievementDataAvailable() &&
-				       !AchievementData.DailyAchievements.FindAllMetaAchievements(a => a.Status.EqualsAny(AchievementStatus.Started, AchievementStatus.Complete)).IsNullOrEmpty();
+				       !AchievementData.DailyAchievements.FindAllMetaAchievements(a => a.Status.EqualsAny(AchievementStatus.Incomplete, AchievementStatus.Complete)).IsNullOrEmpty();
 			}
 		}
 
@@ -773,7 +773,7 @@ namespace MeldeVex.Client.Assets.Scripts.Services.Achievements
 
 			// Marked Claimed locally right away, so the UI reflects the claim before
 			// ClaimPendingAchievements sends it.
-			achievement.Status = AchievementStatus.Claimed;
+			achievement.Status = AchievementStatus.Complete;
 
 			if (achievement.Scope == AchievementScope.Daily)
 			{
@@ -781,7 +781,7 @@ namespace MeldeVex.Client.Assets.Scripts.Services.Achievements
 				// starting progress, and only its status is updated.
 				if (PreviousDailyAchievementsProgress.Any(a => a.Key.Id == achievementId))
 				{
-					PreviousDailyAchievementsProgress.First(a => a.Key.Id == achievementId).Key.Status = AchievementStatus.Claimed;
+					PreviousDailyAchievementsProgress.First(a => a.Key.Id == achievementId).Key.Status = AchievementStatus.Complete;
 				}
 				else
 				{
@@ -823,7 +823,7 @@ namespace MeldeVex.Client.Assets.Scripts.Services.Achievements
 						var achievement = AchievementData.Find(a => a.Id == id);
 						if (achievement != null)
 						{
-							achievement.Status = AchievementStatus.Claimed;
+							achievement.Status = AchievementStatus.Complete;
 						}
 					}
 
@@ -1410,7 +1410,7 @@ namespace MeldeVex.Client.Assets.Scripts.Services.Achievements
 				// Name-change progress is counted only once, while the achievement is still
 				// Started.
 				var achievement = AchievementData.Achievements.FindMeta("server.HasChangedName", m => true);
-				if (achievement != null && achievement.Status == AchievementStatus.Started)
+				if (achievement != null && achievement.Status == AchievementStatus.Incomplete)
 				{
 					var achievements = new Dictionary<Achievement, long> { { achievement, 1 } };
 					AchievementTracker.IncrementAchievementProgress(achievements);

@@ -255,7 +255,7 @@ namespace MeldeVex.Client.Assets.Scripts.Services.Ads
 			Cymetec.CymetecPlatform.Instance.AdsManager.ShowIncentivized(ZoneID);
 		}
 		
-		public void StartIncentVideoAndRewardCommodity(AdLocation adLocation, IncentivizedVideoPlacement placement = IncentivizedVideoPlacement.Default, Action onNotLoaded = null, Action<Error> onRewarded = null)
+		public void StartIncentVideoAndRewardCommodity(AdLocation adLocation, IncentivizedVideoPlacement placement = IncentivizedVideoPlacement.unknown, Action onNotLoaded = null, Action<Error> onRewarded = null)
 		{
 			WoFDebug.Log ("[ADS]: StartIncentVideoAndRewardCommodity: called");
 			if(!IncentivizedLoaded)
@@ -283,7 +283,7 @@ namespace MeldeVex.Client.Assets.Scripts.Services.Ads
 			}, placement);
 		}
 		
-		public void StartIncentVideo(Action onFinished, IncentivizedVideoPlacement placement = IncentivizedVideoPlacement.Default)
+		public void StartIncentVideo(Action onFinished, IncentivizedVideoPlacement placement = IncentivizedVideoPlacement.unknown)
 		{
 			// Records whether the platform reported the video as shown, so a finish without a show
 			// can be logged as an error.
@@ -440,7 +440,7 @@ namespace MeldeVex.Client.Assets.Scripts.Services.Ads
 		/// </summary>
 		private IncentAdsCommodity GetAdsCommodityByPlacement(IncentivizedVideoPlacement placement) {
 			switch (placement) {
-			case IncentivizedVideoPlacement.Hint:
+			case IncentivizedVideoPlacement.hint:
 				return IncentAdsCommodity.Hint;
 			case IncentivizedVideoPlacement.Daub:
 				return IncentAdsCommodity.Diamond;
@@ -450,7 +450,7 @@ namespace MeldeVex.Client.Assets.Scripts.Services.Ads
 				return IncentAdsCommodity.GiftBox;
 			case IncentivizedVideoPlacement.Wheel:
 				return IncentAdsCommodity.Ticket;
-			case IncentivizedVideoPlacement.Default:
+			case IncentivizedVideoPlacement.unknown:
 			default:
 				return IncentAdsCommodity.Unkown;
 			}
@@ -664,7 +664,7 @@ namespace MeldeVex.Client.Assets.Scripts.Services.Ads
 			// Returns null for a null or empty inbox; callers test with IsNullOrEmpty.
 			if (list.IsNullOrEmpty()) return null;
 
-			return list.Where(reward => reward.ItemType == RewardInboxItemType.OfferWallRewards).ToList();
+			return list.Where(reward => reward.ItemType == RewardInboxItemType.Offerwall).ToList();
 		}
 
 		private List<RewardModel> GetOfferwallRewardItems (List<RewardInboxEntryModel> list)

@@ -572,7 +572,7 @@ namespace MeldeVex.Client.Assets.Scripts.Services.Analytics
 
                 AddOpponentUserIdsFormatted(extras, show);
 
-                if (show.ShowType == ShowType.Social)
+                if (show.ShowType == ShowType.SocialChallenge)
                 {
                     TurnBasedGame game = show.TurnBasedGame;
 
@@ -583,7 +583,7 @@ namespace MeldeVex.Client.Assets.Scripts.Services.Analytics
                     extras["SocialStartContext"] = game.AnalyticsStartType.ToString();
 
                     // MatchTrait is sent only for games with an Unknown start context.
-                    if (game.AnalyticsStartType == MeldeVex.Common.Enums.AnalyticsStartContext.Unknown)
+                    if (game.AnalyticsStartType == MeldeVex.Common.Enums.AnalyticsStartContext.Undefined)
                         extras["MatchTrait"] = AnalyticsGameInfoManager.GetPlayerTraits(SocialChallengeGamesService.Instance.PreviousSuggestedUser);
                     
                     AddFriendGameOpponentPlayerType(extras, game);
@@ -1141,7 +1141,7 @@ namespace MeldeVex.Client.Assets.Scripts.Services.Analytics
                 { "Page", info.Page.ToString().ToLower() }
             };
 
-            if (info.Page == PuzzleShareInfo.PageType.MainPage)
+            if (info.Page == PuzzleShareInfo.PageType.MainMenu)
             {
                 List<SharedPuzzle> pendingPuzzles = info.PendingPuzzles;
                 int pendingCount = 0;
@@ -1164,7 +1164,7 @@ namespace MeldeVex.Client.Assets.Scripts.Services.Analytics
                 extras.Add("PendingIds", pendingIds);
             }
 
-            if (info.Page == PuzzleShareInfo.PageType.MainPage || info.Page == PuzzleShareInfo.PageType.FindPuzzle)
+            if (info.Page == PuzzleShareInfo.PageType.MainMenu || info.Page == PuzzleShareInfo.PageType.FindPuzzle)
             {
                 List<SharedPuzzle> myPuzzles = info.MyPuzzles;
                 int myPuzzlesCount = myPuzzles == null ? 0 : myPuzzles.Count;
@@ -1378,7 +1378,7 @@ namespace MeldeVex.Client.Assets.Scripts.Services.Analytics
             if (show == null || show.CurrentRound == null)
                 return; // puzzle has not been set yet, cannot track analytics
 
-            string action = vote == PuzzleVoteType.Like ? "like" : "dislike";
+            string action = vote == PuzzleVoteType.ThumbUp ? "like" : "dislike";
             string context = show.CurrentRound.PlayerSolvedPuzzle ? "CorrectSolve" : "FailedSolve";
             int puzzleId = show.CurrentRound.Puzzle.PuzzleId;
             string puzzleCategory = show.CurrentRound.Puzzle.Category;
@@ -1811,7 +1811,7 @@ namespace MeldeVex.Client.Assets.Scripts.Services.Analytics
                 AddFriendGameOpponentPlayerType(extras, show.TurnBasedGame);
             }
 
-            if (show.ShowType == ShowType.Social)
+            if (show.ShowType == ShowType.SocialChallenge)
             {
                 TurnBasedGame game = GetTurnBasedGame(show);
 
@@ -1902,7 +1902,7 @@ namespace MeldeVex.Client.Assets.Scripts.Services.Analytics
                 extras.Add("PlayerIncorrectSolves", bonusRoundModel.IncorrectSolveAttempts);
 
                 //Adding some extra events here for social social_step=3
-                if (show.ShowType == ShowType.Social)
+                if (show.ShowType == ShowType.SocialChallenge)
                 {
                     extras["social_step"] = 3;
                     extras["social_position"] = GetSocialPosition(show);
@@ -1917,7 +1917,7 @@ namespace MeldeVex.Client.Assets.Scripts.Services.Analytics
 
             TurnBasedChallengeRoundModel challengeRoundModel = roundBase as TurnBasedChallengeRoundModel;
 
-            if (show.ShowType == ShowType.Social && challengeRoundModel != null)
+            if (show.ShowType == ShowType.SocialChallenge && challengeRoundModel != null)
             {
                 TurnBasedGame game = GetTurnBasedGame(show);
 
@@ -1967,7 +1967,7 @@ namespace MeldeVex.Client.Assets.Scripts.Services.Analytics
             // For puzzle-share shows, RoundType and PuzzleID are overwritten with the shared
             // puzzle's values. Opponent1UserId uses Add and throws if AddOpponentUserIdsFormatted
             // already wrote that exact key.
-            if (show.ShowType == ShowType.PuzzleShare && show.CurrentSharedPuzzle != null)
+            if (show.ShowType == ShowType.PuzzleShareTossUp && show.CurrentSharedPuzzle != null)
             {
                 extras["RoundType"] = "PuzzleShare";
                 extras["PuzzleID"] = show.CurrentSharedPuzzle.Id;
@@ -2053,7 +2053,7 @@ namespace MeldeVex.Client.Assets.Scripts.Services.Analytics
                     }
                     break;
 
-                case ShowType.Social:
+                case ShowType.SocialChallenge:
                     extras[string.Format("opponent{0}userid",
                      1)] = show.TurnBasedGame.GetOpponentPlayerId();
                     break;

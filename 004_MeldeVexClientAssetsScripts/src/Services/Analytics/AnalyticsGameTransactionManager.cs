@@ -135,7 +135,7 @@ namespace MeldeVex.Client.Assets.Scripts.Services.Analytics
         {
             // A world tour show can also be a tutorial. It is then reported under the Tutorial
             // context but still records the location's energy cost as a negative entry fee.
-            if (show.ShowType == ShowType.WorldTour)
+            if (show.ShowType == ShowType.WorldTourRandom)
             {
                 // EnergyCost is negated because the ledger uses negative quantities for spending.
                 // For example, a cost of 5 is recorded as Energy -5.
@@ -389,7 +389,7 @@ namespace MeldeVex.Client.Assets.Scripts.Services.Analytics
 
             // Only social challenge and world tour shows are tracked. Tutorial shows are rejected
             // here, so the Tutorial branch below is never reached.
-            if (showEndResponse.Data.ShowType != ShowType.SocialChallenge && showEndResponse.Data.ShowType != ShowType.WorldTour)
+            if (showEndResponse.Data.ShowType != ShowType.SocialChallenge && showEndResponse.Data.ShowType != ShowType.WorldTourRandom)
             {
                return;
             }
@@ -485,7 +485,7 @@ namespace MeldeVex.Client.Assets.Scripts.Services.Analytics
             }
             // Mission-scoped achievements are reported under World. All other scopes are reported
             // under Achievements.
-            var context = achievement.Scope == AchievementScope.MISSION ? GameTransactionContext.World : GameTransactionContext.Achievements;
+            var context = achievement.Scope == AchievementScope.MISSION ? GameTransactionContext.WorldTour : GameTransactionContext.Achievements;
             SetTransactionData(new GameTransactionData(GameTransactionType.AchievementClaim, context)
             {
                 AchievementId = achievement.Id.ToString(),

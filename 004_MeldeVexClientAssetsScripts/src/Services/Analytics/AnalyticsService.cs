@@ -388,7 +388,7 @@ namespace MeldeVex.Client.Assets.Scripts.Services.Analytics
         /// </summary>
         public void TrackHintPurchasePopup(bool userAcceptedPurchase)
         {
-            var context = userAcceptedPurchase ? StoreSettings.OutOfItemPopupContext.Accept : StoreSettings.OutOfItemPopupContext.Decline;
+            var context = userAcceptedPurchase ? StoreSettings.OutOfItemPopupContext.DirectBuy : StoreSettings.OutOfItemPopupContext.Cancel;
             TrackOutOfItemPopup("Hints", context, PurchaseInfo.StoreTriggerSource.HintsPurchase);
         }
 

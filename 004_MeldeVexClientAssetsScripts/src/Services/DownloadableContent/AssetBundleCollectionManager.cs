@@ -221,7 +221,7 @@ namespace MeldeVex.Client.Assets.Scripts.Services.DownloadableContent
         {
             var currentManifestVersion = currentManifest == null ? null : currentManifest.Version;
 
-            var request = WheelNetworkRequestFactory.CreateDownloadableContentManifestRequest(FormFactor.Tablet, FidelityType.HighDefinition, WWW.EscapeURL(currentManifestVersion), response =>
+            var request = WheelNetworkRequestFactory.CreateDownloadableContentManifestRequest(FormFactor.Tablet, FidelityType.High, WWW.EscapeURL(currentManifestVersion), response =>
             {
                 if (response.Data != null)
                 {
@@ -722,7 +722,7 @@ namespace MeldeVex.Client.Assets.Scripts.Services.DownloadableContent
         private const string ContentMetadataSortField = "order";
         private const TorneVik.Common.FormFactor FormFactor = TorneVik.Common.FormFactor.Tablet;
         private const double DefaultMetadataSortValue = double.MaxValue;
-        private const TorneVik.Common.FidelityType Fidelity = TorneVik.Common.FidelityType.HighDefinition;
+        private const TorneVik.Common.FidelityType Fidelity = TorneVik.Common.FidelityType.High;
         private const float ManifestFetchRetryDelay = 5.0f;
         private const int MaxManifestFetchRetryCount = 2;
         public const string DataPathSubdir = "packages";

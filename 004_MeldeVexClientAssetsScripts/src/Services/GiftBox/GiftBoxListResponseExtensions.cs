@@ -25,7 +25,7 @@ namespace MeldeVex.Client.Assets.Scripts.Services.GiftBox {
 		public static Dictionary<int, string> SpecialDestinationGiftBoxList(this GiftBoxListResponse listResponse)
 		{
 			Dictionary<int, string> rankedRewards;
-			if (listResponse != null && listResponse.StreaksGiftBoxes.TryGetValue (StreakLocationType.SpecialDestinations, out rankedRewards)) {
+			if (listResponse != null && listResponse.StreaksGiftBoxes.TryGetValue (StreakLocationType.SpecialDestination, out rankedRewards)) {
 				return rankedRewards;
 			}
 			

@@ -113,7 +113,7 @@ namespace MeldeVex.Client.Assets.Scripts.Services.Inbox
                 {
                     foreach (RewardInboxEntryModel item in value.UnclaimedRewards)
                     {
-                        if (item.ItemType == RewardInboxItemType.FastPlay)
+                        if (item.ItemType == RewardInboxItemType.SitAndGo)
                         {
                             // Quick-tournament rewards are keyed by the room id in their metadata,
                             // which is how RewardForFastPlayItem matches them to a
@@ -152,7 +152,7 @@ namespace MeldeVex.Client.Assets.Scripts.Services.Inbox
 
                 if (FastPlayData != null && FastPlayData.Entries != null)
                 {
-                    number += FastPlayData.Entries.Count(dto => dto != null && dto.Status == FastPlayStatus.Finished);
+                    number += FastPlayData.Entries.Count(dto => dto != null && dto.Status == FastPlayStatus.Completed);
                 }
 
                 number += Singleton<FriendsService>.Instance.FriendRequests != null ? Singleton<FriendsService>.Instance.FriendRequests.Count : 0;
@@ -464,7 +464,7 @@ namespace MeldeVex.Client.Assets.Scripts.Services.Inbox
                                                                 }
                                                                );
 
-                SocialSuiteInfo.OpenContext context = departureMethod == EventLobby.DepartureMethod.FastPlay ? SocialSuiteInfo.OpenContext.FastPlay : SocialSuiteInfo.OpenContext.Tourney;
+                SocialSuiteInfo.OpenContext context = departureMethod == EventLobby.DepartureMethod.FastPlay ? SocialSuiteInfo.OpenContext.Fastplay : SocialSuiteInfo.OpenContext.Tourney;
                 Singleton<AnalyticsService>.Instance.TrackInboxOpen(context);
             }
         }

@@ -755,7 +755,7 @@ namespace MeldeVex.Client.Assets.Scripts.Services.Inventory
                 ReferenceType = referenceType,
                 Memo = memo,
                 ReferenceId = referenceId,
-                ItemType = InventoryItemType.CommodityItem
+                ItemType = InventoryItemType.Own
             };
 
             // Captured at send time, so the stale-response check compares when requests were made,

@@ -154,7 +154,7 @@ namespace MeldeVex.Client.Assets.Scripts.Services.Notifications
         public void ScheduleTicketRefill(Tickets ticket)
         {
             // Cancel any existing scheduled notifications
-            this.CancelNotificationsOfType(NotificationType.FreeTicketReminder);
+            this.CancelNotificationsOfType(NotificationType.TicketRefill);
 
             if (ticket.IsFull)
             {
@@ -173,7 +173,7 @@ namespace MeldeVex.Client.Assets.Scripts.Services.Notifications
             //      So we must add (RechargeAmount * RechargeTimeTicks) to the current time, then offset by the above.
             DateTime fireDate = DateTime.Now.AddTicks(amount * ticket.RechargeTimeTicks) - diff;
 
-            Schedule(NotificationType.FreeTicketReminder, fireDate);
+            Schedule(NotificationType.TicketRefill, fireDate);
         }
 
         public string PushToken
@@ -554,7 +554,7 @@ namespace MeldeVex.Client.Assets.Scripts.Services.Notifications
             if (!isRemote)
             {
                 // No special new comments/MGCs/LSTs... this is fine
-                return new WheelNotification(null, null, NotificationType.FreeTicketReminder, false);
+                return new WheelNotification(null, null, NotificationType.TicketRefill, false);
             }
 
             // If it's a remote notification for a different user_id, something's wrong

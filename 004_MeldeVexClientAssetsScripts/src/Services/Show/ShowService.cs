@@ -108,13 +108,13 @@ namespace MeldeVex.Client.Assets.Scripts.Services.Show
 
         public bool IsFastPlayTournamentShow => IsTournamentShow && CurrentShow.IsFastTournament;
 
-        public bool IsWorldTourShow => CurrentShow != null && CurrentShow.ShowType == ShowType.WorldTour;
+        public bool IsWorldTourShow => CurrentShow != null && CurrentShow.ShowType == ShowType.WorldTourRandom;
 
         public bool IsSpecialDestinationShow => CurrentShow != null && CurrentShow.ShowType == ShowType.SpecialDestination;
 
         public bool IsBonusRound => !IsRoundNull && Singleton<ShowService>.Instance.CurrentShow.CurrentRound is BonusModel;
 
-        public bool IsPuzzleShareRound => !IsRoundNull && CurrentShow.ShowType == ShowType.PuzzleShare;
+        public bool IsPuzzleShareRound => !IsRoundNull && CurrentShow.ShowType == ShowType.PuzzleShareTossUp;
 
         public bool IsRoundNull =>
             Singleton<ShowService>.Instance.CurrentShow == null || Singleton<ShowService>.Instance.CurrentShow.CurrentRound == null;
@@ -124,7 +124,7 @@ namespace MeldeVex.Client.Assets.Scripts.Services.Show
         public bool NeedShowHintsTrialTutorial => IsWorldTourShow && IsStandardRound && IsHintsTrialShow
                                                                   && !Singleton<TutorialService>.Instance.HasCompletedPrompt(TutorialPrompt.HintsTrial);
 
-        public bool NeedShowEditPlayerNameTutorial => !Singleton<TutorialService>.Instance.HasCompletedPrompt(TutorialPrompt.EditUserName)
+        public bool NeedShowEditPlayerNameTutorial => !Singleton<TutorialService>.Instance.HasCompletedPrompt(TutorialPrompt.EnterPlayerName)
                                                       && Singleton<TutorialService>.Instance.ShowEditNameTutorial
                                                       && !Singleton<TutorialService>.Instance.InPreShow;
 
@@ -150,7 +150,7 @@ namespace MeldeVex.Client.Assets.Scripts.Services.Show
         {
             WoFDebug.Assert(show != null, "You are trying to create a TossUp with a null show.");
 
-            CurrentShow = new ShowModel(show, ShowType.PuzzleShare, null, null)
+            CurrentShow = new ShowModel(show, ShowType.PuzzleShareTossUp, null, null)
             {
                 CurrentSharedPuzzle = sharedPuzzle
             };
@@ -180,7 +180,7 @@ namespace MeldeVex.Client.Assets.Scripts.Services.Show
 
         public void CreateShow(int puzzleId, Action<Error> onComplete)
         {
-            CreateShow(0, puzzleId, "Specific Puzzle", null, null, ShowType.WorldTour, null, onComplete);
+            CreateShow(0, puzzleId, "Specific Puzzle", null, null, ShowType.WorldTourRandom, null, onComplete);
         }
 
         public WheelNetworkRequest CreateShow(int locationId, string tournamentId, string tournamentName,
@@ -494,7 +494,7 @@ namespace MeldeVex.Client.Assets.Scripts.Services.Show
                     {
                         case ShowType.SocialChallenge:
                             return GameConfigurations.SocialChallenge.GameEntryCost;
-                        case ShowType.PuzzleShare:
+                        case ShowType.PuzzleShareTossUp:
                             return GameConfigurations.PuzzleShare.GameEntryCost;
                     }
                 }
@@ -609,7 +609,7 @@ namespace MeldeVex.Client.Assets.Scripts.Services.Show
         public WheelNetworkRequest EndShow(Action<Response<ShowEndResponseBase>> onComplete, bool fromShowAbort = false,
                                            NetworkRequestPriority priority = NetworkRequestPriority.High)
         {
-            if (CurrentShow.ShowType != ShowType.PuzzleShare)
+            if (CurrentShow.ShowType != ShowType.PuzzleShareTossUp)
             {
                 Singleton<InventoryService>.Instance.AddUnseenCollectibles(Singleton<LocationService>.Instance.GetLocationKeyForId(CurrentShow.Show.LocationId), CurrentShow.PrizesWon);
             }
@@ -633,7 +633,7 @@ namespace MeldeVex.Client.Assets.Scripts.Services.Show
                 return EndTurnBasedChallengePlayerTurn(updateInventoryWrapper);
             }
 
-            if (CurrentShow.ShowType == ShowType.PuzzleShare)
+            if (CurrentShow.ShowType == ShowType.PuzzleShareTossUp)
             {
                 return EndPuzzleShareShow(updateInventoryWrapper);
             }

@@ -767,7 +767,7 @@ namespace MeldeVex.Client.Assets.Scripts.Services.Social
                 {
                     var request = new TurnBasedGameCreateRequest
                     {
-                        StartContext = StartContext.FriendPhantom,
+                        StartContext = StartContext.PhantomFacebookFriend,
                         PhantomUserId = recipientIds[0],
                         PhantomUserType = PhantomUserType.Facebook
                     };
@@ -785,7 +785,7 @@ namespace MeldeVex.Client.Assets.Scripts.Services.Social
                         var recipientId = recipientIds[index];
                         var request = new TurnBasedGameCreateRequest
                         {
-                            StartContext = StartContext.FriendPhantom,
+                            StartContext = StartContext.PhantomFacebookFriend,
                             PhantomUserId = recipientId,
                             PhantomUserType = PhantomUserType.Facebook
                         };
@@ -1046,7 +1046,7 @@ namespace MeldeVex.Client.Assets.Scripts.Services.Social
 
                 var request = new TurnBasedGameCreateRequest()
                 {
-                    StartContext = StartContext.Rematch,
+                    StartContext = StartContext.PostGameRematch,
                     OpponentUserId = opponentUserId,
                 };
                 GameManager.Instance.StartSocialChallengeMatch(request, AnalyticsStartContext.Rematch);
@@ -1311,7 +1311,7 @@ namespace MeldeVex.Client.Assets.Scripts.Services.Social
                 beginShowError = beginShowError == null ? responseError : beginShowError;
                 if (beginShowError == null)
                 {
-                    responseGame.AnalyticsStartType = AnalyticsStartContext.AcceptChallenge;
+                    responseGame.AnalyticsStartType = AnalyticsStartContext.ChallengeReceive;
                     BeginShowInternal(responseGame, locationKey, showName);
                     StartRound(locationKey, responseGame.AnalyticsStartType, (startRoundError, startRoundGame) => CoEx.SafeCall(onComplete, startRoundError));
                 }
@@ -1349,7 +1349,7 @@ namespace MeldeVex.Client.Assets.Scripts.Services.Social
             {
                 // fullGame is always null in this branch, so analyticsStartType is always Unknown
                 // here.
-                AnalyticsStartContext analyticsStartType = fullGame != null ? fullGame.AnalyticsStartType : AnalyticsStartContext.Unknown;
+                AnalyticsStartContext analyticsStartType = fullGame != null ? fullGame.AnalyticsStartType : AnalyticsStartContext.Undefined;
                 GetGame(gameListItem.GameId, (responseError, responseGame) =>
                 {
                     if (responseError != null)
@@ -1587,7 +1587,7 @@ namespace MeldeVex.Client.Assets.Scripts.Services.Social
             GameProgressManager progressManager,
             Action<Error, TurnBasedGame> onComplete = null,
             bool updateCurrentGameCache = true,
-            AnalyticsStartContext analyticsStartContext = AnalyticsStartContext.Unknown,
+            AnalyticsStartContext analyticsStartContext = AnalyticsStartContext.Undefined,
             NetworkRequestPriority priority = NetworkRequestPriority.High)
         {
             var turnRequestData = new TurnCreateRequest

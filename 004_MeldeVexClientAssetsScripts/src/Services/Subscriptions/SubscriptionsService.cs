@@ -367,7 +367,7 @@ namespace MeldeVex.Client.Assets.Scripts.Services.Subscriptions
             {
                 UIService.Instance.ShowActivityIndicator("Subscribing");
 
-                InventoryService.Instance.RedeemTutorialReward(TutorialCategory.SubscriptionTrial, (response, error) =>
+                InventoryService.Instance.RedeemTutorialReward(TutorialCategory.TrialSubscription, (response, error) =>
                 {
                     UIService.Instance.HideActivityIndicator();
 

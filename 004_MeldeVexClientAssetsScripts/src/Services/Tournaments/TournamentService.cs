@@ -89,7 +89,7 @@ namespace MeldeVex.Client.Assets.Scripts.Services.Tournaments
 
         public TournamentHeader ActivePremiumTournamentHeader
         {
-            get { return GetFirstActiveTournamentForType(TournamentType.PremiumDaily); }
+            get { return GetFirstActiveTournamentForType(TournamentType.Premium); }
         }
 
         public List<TournamentWinResult> PendingTournamentResults { get; private set; }
@@ -220,7 +220,7 @@ namespace MeldeVex.Client.Assets.Scripts.Services.Tournaments
                 case TournamentType.Daily:
                     storeTriggerSource = PurchaseInfo.StoreTriggerSource.ShowStart_DailyTournament;
                     break;
-                case TournamentType.PremiumDaily:
+                case TournamentType.Premium:
                     storeTriggerSource = PurchaseInfo.StoreTriggerSource.EnterPremiumTournament;
                     break;
             }
@@ -371,7 +371,7 @@ namespace MeldeVex.Client.Assets.Scripts.Services.Tournaments
 
         public int GetShowCountTournamentScore(TournamentHeader header)
         {
-            return header.Type == TournamentType.PremiumDaily
+            return header.Type == TournamentType.Premium
                 ? PremiumShowCountTournamentScore
                 : DailyShowCountTournamentScore;
         }
@@ -548,7 +548,7 @@ namespace MeldeVex.Client.Assets.Scripts.Services.Tournaments
                 return;
             }
 
-            var locationKey = tournament.TournamentHeader.Type == TournamentType.PremiumDaily ? LocationKey.PremiumTournament : LocationKey.FreeTournament;
+            var locationKey = tournament.TournamentHeader.Type == TournamentType.Premium ? LocationKey.PremiumTournament : LocationKey.FreeTournament;
             var location = LocationService.Instance.GetLocation(locationKey, true);
             ShowService.Instance.CreateShow(location.Id, tournamentId, tournament.TournamentHeader.Name.ToUpper(), error =>
             {
@@ -701,7 +701,7 @@ namespace MeldeVex.Client.Assets.Scripts.Services.Tournaments
         {
             var lbRequest = new LeaderboardRequest
             {
-                LoadType = LeaderboardLoadType.StartingAt,
+                LoadType = LeaderboardLoadType.Standard,
                 PageSize = pageSize,
                 StartRank = startRank
             };
@@ -733,7 +733,7 @@ namespace MeldeVex.Client.Assets.Scripts.Services.Tournaments
             Error globalError = null;
 
             // game entry for the user
-            var gameEntryLeaderboardRequest = new LeaderboardRequest{ LoadType = LeaderboardLoadType.GivenUserId, PageSize = DefaultPageSize };
+            var gameEntryLeaderboardRequest = new LeaderboardRequest{ LoadType = LeaderboardLoadType.AroundMe, PageSize = DefaultPageSize };
             var gameEntryRequest = WheelNetworkRequestFactory.GetLeaderboard(tournamentId, gameEntryLeaderboardRequest, response =>
             {
                 globalError = response.Error;
@@ -744,7 +744,7 @@ namespace MeldeVex.Client.Assets.Scripts.Services.Tournaments
 
             // entries from the top of the board
             var topLeaderboardRequest = 
-                new LeaderboardRequest {LoadType = LeaderboardLoadType.StartingAt, PageSize = DefaultPageSize, StartRank = 1};
+                new LeaderboardRequest {LoadType = LeaderboardLoadType.Standard, PageSize = DefaultPageSize, StartRank = 1};
 
             var topRequest = WheelNetworkRequestFactory.GetLeaderboard(tournamentId, topLeaderboardRequest, response =>
                 {

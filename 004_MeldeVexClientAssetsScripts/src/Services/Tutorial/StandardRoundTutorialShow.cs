@@ -26,7 +26,7 @@ namespace MeldeVex.Client.Assets.Scripts.Services.Tutorial
         {
             // Finishing the tutorial round is used as the "logged in" signal: before it, the
             // player is an anonymous "You" with user id 0.
-            bool loggedIn = Singleton<TutorialService>.Instance.HasCompletedPrompt(TutorialPrompt.TutorialRoundFinished);
+            bool loggedIn = Singleton<TutorialService>.Instance.HasCompletedPrompt(TutorialPrompt.CompletedTutorialShow);
             Player humanPlayer = new Player
             {
                 UserId = loggedIn ? Singleton<UserService>.Instance.DeviceUserDtoId : 0,
@@ -73,7 +73,7 @@ namespace MeldeVex.Client.Assets.Scripts.Services.Tutorial
            // doesn't see the same puzzle again.
            return new StandardRound
             {
-                Puzzle = Singleton<TutorialService>.Instance.HasCompletedPrompt(TutorialPrompt.TutorialRoundFinished) ? TutorialSettings.StandardRoundTutorial.Puzzle2: TutorialSettings.StandardRoundTutorial.Puzzle, //Static content
+                Puzzle = Singleton<TutorialService>.Instance.HasCompletedPrompt(TutorialPrompt.CompletedTutorialShow) ? TutorialSettings.StandardRoundTutorial.Puzzle2: TutorialSettings.StandardRoundTutorial.Puzzle, //Static content
                 RoundId = "StandardRoundTutorial",
                 Wheel = Wheel.TutorialWheel
             };

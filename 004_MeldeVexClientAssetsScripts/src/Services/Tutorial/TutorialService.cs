@@ -186,7 +186,7 @@ namespace MeldeVex.Client.Assets.Scripts.Services.Tutorial
                     CurrentPlayerId = deviceUserId,
                     CurrentTurn = 2,
                     StartContext = StartContext.TutorialStandardRound,
-                    Status = GameStatus.InProgress,
+                    Status = GameStatus.Playing,
                     StartDate = DateTime.UtcNow
                 };
             }
@@ -798,7 +798,7 @@ namespace MeldeVex.Client.Assets.Scripts.Services.Tutorial
             // The keyboard is steered only in pre-show and never while solving.
             if (!InPreShow || solving) return null;
             
-            var nextHintLetter = Letter.Space;
+            var nextHintLetter = Letter.None;
             var disabledLetters = boardManagement.GuessedLetters().ToList();
 
             var incorrectGuesses = TimesEventOccurred(TutorialEvent.NumberOfIncorrectLetterGuessesExceeded);
@@ -813,7 +813,7 @@ namespace MeldeVex.Client.Assets.Scripts.Services.Tutorial
                 EventOccurred(TutorialEvent.HintLetterExposed);
 
                 var remainingConsonants = boardManagement.ConsonantsRemaining();
-                nextHintLetter = remainingConsonants.Count > 0 ? remainingConsonants[0] : Letter.Space;
+                nextHintLetter = remainingConsonants.Count > 0 ? remainingConsonants[0] : Letter.None;
             }
 
             // One guess past the threshold, every letter that isn't a remaining consonant is
@@ -922,7 +922,7 @@ namespace MeldeVex.Client.Assets.Scripts.Services.Tutorial
         private void SafetyValveAwardXP(bool updateLevelAchievementCache, Action onComplete = null)
         {
             UIService.Instance.ShowActivityIndicator("Leveling You Up", true);
-            InventoryService.Instance.RedeemTutorialReward(TutorialCategory.Xp, (response, error) =>
+            InventoryService.Instance.RedeemTutorialReward(TutorialCategory.XpToLevel2, (response, error) =>
             {
                 UIService.Instance.HideActivityIndicator();
                 if (error != null)

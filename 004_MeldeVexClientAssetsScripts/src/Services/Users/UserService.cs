@@ -139,12 +139,12 @@ namespace MeldeVex.Client.Assets.Scripts.Services.Users
 
         public void LoginWithGoogle(string googleAccessToken, Action<Error> callback)
         {
-            _userService.Login(SsoType.GooglePlayGames, googleAccessToken, callback);
+            _userService.Login(SsoType.GooglePlayGame, googleAccessToken, callback);
         }
 
         public void CreateWithGoogle(string googleAccessToken, Action<Error> callback)
         {
-            _userService.Create(SsoType.GooglePlayGames, googleAccessToken, callback);
+            _userService.Create(SsoType.GooglePlayGame, googleAccessToken, callback);
         }
 
         public void AutoLogin(Action<UserLoginResponse, Error> callback)

@@ -265,7 +265,7 @@ namespace MeldeVex.Client.Assets.Scripts.Managers
         {
             if (PuzzleShareVC == null)
             {
-                PuzzleShareVC = ViewControllerExtensions.InstantiateUiViewController<PuzzleShareViewController>(addToViewManager: true);
+                PuzzleShareVC = ViewControllerExtensions.InstantiateUiViewController<PuzzleShareViewController>();
                 PuzzleShareVC.DismissView += ClosePuzzleShareView;
                 PuzzleShareVC.RequestCustomStage = requestPuzzleShareCustomStage;
                 if (playTransition)

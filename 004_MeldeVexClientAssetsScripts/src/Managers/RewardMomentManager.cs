@@ -58,7 +58,7 @@ namespace MeldeVex.Client.Assets.Scripts.Managers
             AudioManager.Instance.PlaySound(AudioClipName.Effects.VanityFrameUnlock);
 
             // Open View
-            VanityFrameRewardMomentViewController = ViewControllerExtensions.InstantiateUiViewController<VanityFrameRewardMomentViewController>(addToViewManager: true);
+            VanityFrameRewardMomentViewController = ViewControllerExtensions.InstantiateUiViewController<VanityFrameRewardMomentViewController>();
             ViewManager.Instance.AddViewController(VanityFrameRewardMomentViewController);
             // The frame is set after the view controller has been added to the view manager.
             VanityFrameRewardMomentViewController.Frame = frame;

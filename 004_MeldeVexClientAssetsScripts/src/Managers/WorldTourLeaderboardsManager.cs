@@ -429,8 +429,7 @@ namespace MeldeVex.Client.Assets.Scripts.Managers
             WoFDebug.Assert(WorldTourLeaderboardsIntroPopupVC == null, "World Tour Leaderboards Intro Popup is already running.");
 
             WorldTourLeaderboardsIntroPopupVC = ViewControllerExtensions.InstantiateUiViewController<WorldTourLeaderboardsIntroPopupViewController>(
-                "WorldTourLeaderboardsPopupView",
-                keepPersistent: true);
+                "WorldTourLeaderboardsPopupView");
 
             WorldTourLeaderboardsIntroPopupVC.DismissView = () =>
             {
@@ -455,8 +454,7 @@ namespace MeldeVex.Client.Assets.Scripts.Managers
             WoFDebug.Assert(WorldTourLeaderboardsTimerPopupVC == null, "World Tour Leaderboards Time Awareness Popup is already running.");
 
             WorldTourLeaderboardsTimerPopupVC = ViewControllerExtensions.InstantiateUiViewController<WorldTourLeaderboardsTimerPopupViewController>(
-                "WorldTourLeaderboardsPopupView",
-                keepPersistent: true);
+                "WorldTourLeaderboardsPopupView");
 
             WorldTourLeaderboardsTimerPopupVC.DismissView = () =>
             {
@@ -479,8 +477,7 @@ namespace MeldeVex.Client.Assets.Scripts.Managers
         void ShowSeasonEndPopup(WorldTourLeagueSeasonResults pendingResult, WorldTourLeague league, [CanBeNull] System.Action<bool> onComplete = null)
         {
             WorldTourLeaderboardsSeasonEndPopupVC = ViewControllerExtensions.InstantiateUiViewController<WorldTourLeaderboardsSeasonEndPopupViewController>(
-                "WorldTourLeaderboardsPopupView",
-                keepPersistent: true);
+                "WorldTourLeaderboardsPopupView");
 
             WorldTourLeaderboardsSeasonEndPopupVC.DismissView = () =>
             {
@@ -590,8 +587,7 @@ namespace MeldeVex.Client.Assets.Scripts.Managers
             if (WorldTourLeaderboardsLeagueRankChangedPopupVC == null)
             {
                 WorldTourLeaderboardsLeagueRankChangedPopupVC = ViewControllerExtensions.InstantiateUiViewController<WorldTourLeaderboardsLeagueRankChangedPopupViewController>(
-                    "WorldTourLeaderboardsPopupView",
-                    keepPersistent: true);
+                    "WorldTourLeaderboardsPopupView");
                 WorldTourLeaderboardsLeagueRankChangedPopupVC.Init(previousRank, newRank);
 
                 WorldTourLeaderboardsLeagueRankChangedPopupVC.DismissView = () =>
@@ -621,8 +617,7 @@ namespace MeldeVex.Client.Assets.Scripts.Managers
             if (WorldTourLeaderboardsFriendRankChangedPopupVC == null)
             {
                 WorldTourLeaderboardsFriendRankChangedPopupVC = ViewControllerExtensions.InstantiateUiViewController<WorldTourLeaderboardsFriendRankChangedPopupViewController>(
-                    "WorldTourLeaderboardsPopupView",
-                    keepPersistent: true);
+                    "WorldTourLeaderboardsPopupView");
                 WorldTourLeaderboardsFriendRankChangedPopupVC.Init(playerRank, entries);
 
                 WorldTourLeaderboardsFriendRankChangedPopupVC.DismissView = () =>
@@ -652,8 +647,7 @@ namespace MeldeVex.Client.Assets.Scripts.Managers
             if (WorldTourLeaderboardsLeagueUpdatePopupVC == null)
             {
                 WorldTourLeaderboardsLeagueUpdatePopupVC = ViewControllerExtensions.InstantiateUiViewController<WorldTourLeaderboardsLeagueUpdatePopupViewController>(
-                    "WorldTourLeaderboardsPopupView",
-                    keepPersistent: true);
+                    "WorldTourLeaderboardsPopupView");
                 WorldTourLeaderboardsLeagueUpdatePopupVC.Init(league, isPromoted);
 
                 WorldTourLeaderboardsLeagueUpdatePopupVC.DismissView = () =>
@@ -769,7 +763,7 @@ namespace MeldeVex.Client.Assets.Scripts.Managers
         {
             if (LeagueRewardsScrollVC == null)
             {
-                LeagueRewardsScrollVC = ViewControllerExtensions.InstantiateUiViewController<LeagueRewardsScrollViewController>(shouldAnimateIn:true);
+                LeagueRewardsScrollVC = ViewControllerExtensions.InstantiateUiViewController<LeagueRewardsScrollViewController>();
 
                 LeagueRewardsScrollVC.DismissView = DismissLeagueRewardsMenu;
 
@@ -794,7 +788,7 @@ namespace MeldeVex.Client.Assets.Scripts.Managers
         {
             if (WorldTourLeaderboardsPrizesVC == null)
             {
-                WorldTourLeaderboardsPrizesVC = ViewControllerExtensions.InstantiateUiViewController<WorldTourLeaderboardsPrizesViewController>(shouldAnimateIn: true);
+                WorldTourLeaderboardsPrizesVC = ViewControllerExtensions.InstantiateUiViewController<WorldTourLeaderboardsPrizesViewController>();
 
                 WorldTourLeaderboardsPrizesVC.DismissView = DismissPrizesMenu;
                 WorldTourLeaderboardsPrizesVC.LeaderButtonPressedCallback = leaderButtonPressedCallback;

@@ -506,7 +506,7 @@ namespace MeldeVex.Client.Assets.Scripts.Services.UI
 			// The FPS view is created only when showing. Hiding before it exists does nothing.
 			if (show && this.FPSVC == null)
 			{
-				this.FPSVC = ViewControllerExtensions.InstantiateUiViewController<FPSViewController>(useStarted: false);
+				this.FPSVC = ViewControllerExtensions.InstantiateUiViewController<FPSViewController>();
 				ViewManager.Instance.AddViewController(this.FPSVC);
 			}
 			if (this.FPSVC != null)

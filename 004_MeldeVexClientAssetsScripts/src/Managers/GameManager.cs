@@ -2119,7 +2119,7 @@ namespace MeldeVex.Client.Assets.Scripts.Managers
                     DeepLinkRequestedHandler(new Uri(DeepLinks.FindSharedPuzzle.AbsoluteUri));
                     break;
 
-                case NotificationType.EventLobbyRewardsReady:
+                case NotificationType.TournamentWin:
                     DeepLinkRequestedHandler(new Uri(DeepLinks.OpenEventLobbyResultsScreen.AbsoluteUri));
                     break;
 
@@ -2143,7 +2143,7 @@ namespace MeldeVex.Client.Assets.Scripts.Managers
                     DeepLinkRequestedHandler(new Uri(DeepLinks.OpenInbox.AbsoluteUri));
                     break;
 
-                case NotificationType.StartingSoonStandardEvent:
+                case NotificationType.TournamentWarn:
                     DeepLinkRequestedHandler(new Uri(DeepLinks.OpenEventLobby.AbsoluteUri));
                     break;
             }

@@ -283,9 +283,9 @@ namespace MeldeVex.Client.Assets.Scripts.Managers
         {
             var request = new TurnBasedGameCreateRequest
             {
-                StartContext = StartContext.PhantomUser_PuzzleShareChallenge,
+                StartContext = StartContext.PhantomFacebookFriend,
                 PhantomUserId = SocialChallengeOpponentFacebookId,
-                PhantomUserType = PhantomUserType.Social
+                PhantomUserType = PhantomUserType.Facebook
             };
 
             GameManager.Instance.StartSocialChallengeMatch(request, AnalyticsStartContext.PuzzleShareChallenge);

@@ -322,7 +322,7 @@ namespace MeldeVex.Client.Assets.Scripts.Managers
 			PuzzleShareRoundManager.RoundOutroComplete += RoundOutroCompleteHandler;
 			PuzzleShareRoundManager.RoundAbandoned += RoundAbandonedHandler;
 			PuzzleShareRoundManager.BeginRound();
-			Singleton<AdsService>.Instance.LoadInterstitialAd(InterstitialAdShowLocation.PuzzleShareRoundIntro);
+			Singleton<AdsService>.Instance.LoadInterstitialAd(InterstitialAdShowLocation.AfterPuzzleShare);
 			SetShowSetActive(true);
 		}
 
@@ -359,8 +359,8 @@ namespace MeldeVex.Client.Assets.Scripts.Managers
 			StandardRoundManager.RoundOutroComplete += RoundOutroCompleteHandler;
 			StandardRoundManager.RoundAbandoned += RoundAbandonedHandler;
 			StandardRoundManager.BeginRound();
-			Singleton<AdsService>.Instance.LoadInterstitialAd(InterstitialAdShowLocation.RoundOne);
-			Singleton<AdsService>.Instance.LoadInterstitialAd(InterstitialAdShowLocation.RoundTwo);
+			Singleton<AdsService>.Instance.LoadInterstitialAd(InterstitialAdShowLocation.AfterStandard);
+			Singleton<AdsService>.Instance.LoadInterstitialAd(InterstitialAdShowLocation.AfterWorldTourShow);
 		}
 
 		/// <summary>
@@ -385,7 +385,7 @@ namespace MeldeVex.Client.Assets.Scripts.Managers
 			TurnBasedChallengeRoundManager.RoundOutroComplete += RoundOutroCompleteHandler;
 			TurnBasedChallengeRoundManager.RoundAbandoned += RoundAbandonedHandler;
 			TurnBasedChallengeRoundManager.BeginRound();
-			Singleton<AdsService>.Instance.LoadInterstitialAd(InterstitialAdShowLocation.TurnBasedChallengeRound);
+			Singleton<AdsService>.Instance.LoadInterstitialAd(InterstitialAdShowLocation.AfterSocialChallenge);
 		}
 
 		private void EndTurnBasedChallengeRound(string nextState)
@@ -475,7 +475,7 @@ namespace MeldeVex.Client.Assets.Scripts.Managers
 		/// </summary>
 		private void EndSocialTurnSucceed(bool delayTransition, TurnBasedGame turnBasedGame)
 		{
-			Singleton<AdsService>.Instance.LoadInterstitialAd(InterstitialAdShowLocation.TurnBasedChallengeRound);
+			Singleton<AdsService>.Instance.LoadInterstitialAd(InterstitialAdShowLocation.AfterSocialChallenge);
 			if (!SocialChallengeGamesService.NeedGoToBonus(turnBasedGame))
 			{
 				if (delayTransition)
@@ -1152,13 +1152,13 @@ namespace MeldeVex.Client.Assets.Scripts.Managers
             }
             else
             {
-                RequestShowRoundSummary(targetState, needTransit, InterstitialAdShowLocation.TurnBasedChallengeRound, InterstitialAdShowLocation.None);
+                RequestShowRoundSummary(targetState, needTransit, InterstitialAdShowLocation.AfterSocialChallenge, InterstitialAdShowLocation.None);
             }
         }
 
         private void RequestPuzzleShareRoundSummary()
         {
-            RequestShowRoundSummary(States.PuzzleShareRoundSummary, true, InterstitialAdShowLocation.PuzzleShareRoundIntro, InterstitialAdShowLocation.PuzzleShareRoundIntro);
+            RequestShowRoundSummary(States.PuzzleShareRoundSummary, true, InterstitialAdShowLocation.AfterPuzzleShare, InterstitialAdShowLocation.AfterPuzzleShare);
         }
 
         /// <summary>
@@ -1170,7 +1170,7 @@ namespace MeldeVex.Client.Assets.Scripts.Managers
             var puzzleType = Singleton<ShowService>.Instance.CurrentShow.LastRound.Puzzle.PuzzleType;
             if (puzzleType == PuzzleType.StandardRound)
             {
-                RequestShowRoundSummary(States.StandardRoundSummary, true, InterstitialAdShowLocation.RoundOne, InterstitialAdShowLocation.RoundTwo);
+                RequestShowRoundSummary(States.StandardRoundSummary, true, InterstitialAdShowLocation.AfterStandard, InterstitialAdShowLocation.AfterWorldTourShow);
             }
             else if (puzzleType != PuzzleType.BonusRound)
             {
@@ -1492,13 +1492,13 @@ namespace MeldeVex.Client.Assets.Scripts.Managers
 			}
 			else
 			{
-				// Non-turn-based shows play the RoundTwo interstitial before leaving, then preload
-				// RoundOne for the next show. The menu change waits for the ad callback.
-				Singleton<AdsService>.Instance.ShowInterstitialAd(InterstitialAdShowLocation.RoundTwo,
+				// Non-turn-based shows play the AfterWorldTourShow interstitial before leaving, then
+				// preload AfterStandard for the next show. The menu change waits for the ad callback.
+				Singleton<AdsService>.Instance.ShowInterstitialAd(InterstitialAdShowLocation.AfterWorldTourShow,
 					null, delegate
 					{
 						Singleton<AdsService>.Instance.LoadInterstitialAd(
-							InterstitialAdShowLocation.RoundOne);
+							InterstitialAdShowLocation.AfterStandard);
 						ChangeGameStateForShowEnd(response);
 					});
 			}

@@ -218,7 +218,7 @@ namespace MeldeVex.Client.Assets.Scripts.Managers
             // been gathered.
             PrizeTier firstMilestone = objectiveRewards[0];
             alertModel.ObjectiveCompleteHeaderText = "MILESTONE COMPLETED!";
-            string threshold = (firstMilestone.Type == PrizeTierType.Show) ? "Show Score: " : "Cumulative Score: ";
+            string threshold = (firstMilestone.Type == PrizeTierType.Score) ? "Show Score: " : "Cumulative Score: ";
             // "N0" adds group separators and no decimals, so a threshold of 25000 reads
             // "Cumulative Score: 25,000" in an en-US culture.
             alertModel.ObjectiveCompleteText = threshold + firstMilestone.Threshold.ToString("N0");

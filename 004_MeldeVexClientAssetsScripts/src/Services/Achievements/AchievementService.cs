@@ -1328,7 +1328,7 @@ namespace MeldeVex.Client.Assets.Scripts.Services.Achievements
 			}
 
 			var tracker = AchievementData.Achievements;
-			var achievements = AchievementTracker.DetermineAchievementProgress(tracker, AchievementTrackingMethod.KeepAnyHighest, metrics);
+			var achievements = AchievementTracker.DetermineAchievementProgress(tracker, AchievementTrackingMethod.ServerDetectsAndTracks, metrics);
 			AchievementTracker.IncrementAchievementProgress(achievements);
 			NotifyAchievementProgress(achievements);
 		}

@@ -442,13 +442,13 @@ namespace MeldeVex.Client.Assets.Scripts.Services.Ads
 			switch (placement) {
 			case IncentivizedVideoPlacement.hint:
 				return IncentAdsCommodity.Hint;
-			case IncentivizedVideoPlacement.Daub:
+			case IncentivizedVideoPlacement.worldmap:
 				return IncentAdsCommodity.Diamond;
-			case IncentivizedVideoPlacement.TimeTrial:
+			case IncentivizedVideoPlacement.store:
 				return IncentAdsCommodity.Diamond;
-			case IncentivizedVideoPlacement.ShoppingSpree:
+			case IncentivizedVideoPlacement.bronzebox:
 				return IncentAdsCommodity.GiftBox;
-			case IncentivizedVideoPlacement.Wheel:
+			case IncentivizedVideoPlacement.ticket:
 				return IncentAdsCommodity.Ticket;
 			case IncentivizedVideoPlacement.unknown:
 			default:
@@ -510,14 +510,13 @@ namespace MeldeVex.Client.Assets.Scripts.Services.Ads
 		}
 
 		/// <summary>
-		/// Only tossup and show-end locations send a placement keyword; the others return null and
-		/// SetInterstitialKeyWord sends nothing.
+		/// Only show-end locations send a placement keyword; the others return null and
+		/// SetInterstitialKeyWord sends nothing. (The tossup location, keyword "tossup", is
+		/// obsolete: the tossup round has been removed.)
 		/// </summary>
 		Dictionary<string, string> GetInterstitialAdKeyWord(InterstitialAdShowLocation location)
 		{
 			switch (location) {
-			case InterstitialAdShowLocation.Tossup:
-				return new Dictionary<string, string>() { { "placement", "tossup" } };
 			case InterstitialAdShowLocation.BonusRound:
 			case InterstitialAdShowLocation.PerfectNumberOfBonusRoundsUsed:
 			case InterstitialAdShowLocation.ShowFinals:

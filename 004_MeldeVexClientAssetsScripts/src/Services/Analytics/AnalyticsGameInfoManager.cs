@@ -139,16 +139,17 @@ namespace MeldeVex.Client.Assets.Scripts.Services.Analytics
             {
                 switch (notification.NotificationType)
                 {
-                    case NotificationType.Local:
+                    case NotificationType.TicketRefill:
                         notificationType = "local";
                         break;
                     default:
-                        // Every notification type whose numeric value lies between Workflow and
-                        // Wallet, inclusive, counts as remote_cymetec. This depends on the enum
-                        // order, so a new type placed inside that range changes its label. All
-                        // other types are labelled remote_leanplum.
-                        if ((int) notification.NotificationType >= (int) NotificationType.Workflow &&
-                            (int) notification.NotificationType <= (int) NotificationType.Wallet)
+                        // Every notification type whose numeric value lies between GameTurn and
+                        // LeagueUpdate (the first and last platform kinds), inclusive, counts as
+                        // remote_cymetec. This depends on the enum order, so a new type placed
+                        // inside that range changes its label. All other types are labelled
+                        // remote_leanplum.
+                        if ((int) notification.NotificationType >= (int) NotificationType.GameTurn &&
+                            (int) notification.NotificationType <= (int) NotificationType.LeagueUpdate)
                             notificationType = "remote_cymetec";
                         else
                             notificationType = "remote_leanplum";
@@ -1823,7 +1824,7 @@ namespace MeldeVex.Client.Assets.Scripts.Services.Analytics
                 // For social shows, EnteredBonusRound is true only when the bonus round was
                 // entered through a paid entry. None and Incentivized both count as false, which
                 // overwrites the value set above.
-                extras["EnteredBonusRound"] = (purchasedBonusRound != ShowModel.BonusRoundEntry.None && purchasedBonusRound != ShowModel.BonusRoundEntry.Incentivized).ToString();
+                extras["EnteredBonusRound"] = (purchasedBonusRound != ShowModel.BonusRoundEntry.Skipped && purchasedBonusRound != ShowModel.BonusRoundEntry.Incentivized).ToString();
             }
 
             if (WorldTourLeaderboardsService.Instance.LeagueName != null)

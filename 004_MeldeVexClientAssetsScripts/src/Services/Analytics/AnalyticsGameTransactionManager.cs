@@ -483,9 +483,11 @@ namespace MeldeVex.Client.Assets.Scripts.Services.Analytics
                     }
                 }
             }
-            // Mission-scoped achievements are reported under World. All other scopes are reported
-            // under Achievements.
-            var context = achievement.Scope == AchievementScope.MISSION ? GameTransactionContext.WorldTour : GameTransactionContext.Achievements;
+            // Mission-scoped achievements are reported under World, daily ones under DailyAchievement,
+            // all other scopes under LifetimeAchievement.
+            var context = achievement.Scope == AchievementScope.MISSION ? GameTransactionContext.WorldTour
+                : achievement.Scope == AchievementScope.Daily ? GameTransactionContext.DailyAchievement
+                : GameTransactionContext.LifetimeAchievement;
             SetTransactionData(new GameTransactionData(GameTransactionType.AchievementClaim, context)
             {
                 AchievementId = achievement.Id.ToString(),

@@ -86,5 +86,10 @@ namespace MeldeVex.Client.Assets.Scripts.Services.Analytics {
     /// Transactions recorded when earlier purchases are restored.
     /// </summary>
     RestorePurchase,
+    /// <summary>
+    /// Letters and other items received as show rewards (AnalyticsService counts received
+    /// letters here unless the last context was CollectibleMenu).
+    /// </summary>
+    ShowReward,
   }
 }

@@ -139,7 +139,7 @@ namespace MeldeVex.Client.Assets.Scripts.Services.DeepLink
         {
             get
             {
-                var hasUserFinishedPrerequisiteTutorialPrompt = TutorialService.Instance.HasCompletedPrompt(TutorialPrompt.UnlockedWinPremiumTournament);
+                var hasUserFinishedPrerequisiteTutorialPrompt = TutorialService.Instance.HasCompletedPrompt(TutorialPrompt.PremiumTournament);
 
                 var canAccessPremiumTournament = hasUserFinishedPrerequisiteTutorialPrompt && CanAccessTournament;
 

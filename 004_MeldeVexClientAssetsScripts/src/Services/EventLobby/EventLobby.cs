@@ -143,7 +143,7 @@ namespace MeldeVex.Client.Assets.Scripts.Services.EventLobby
 		{
 			get
 			{
-				bool canPlayPremiumTournament = TutorialService.Instance.HasCompletedPrompt(TutorialPrompt.UnlockPremiumTournament);
+				bool canPlayPremiumTournament = TutorialService.Instance.HasCompletedPrompt(TutorialPrompt.PremiumTournament);
 				bool canPlayTournaments = CanUseTournamentDeepLinks;
 				
 				return canPlayPremiumTournament && canPlayTournaments;
@@ -264,7 +264,7 @@ namespace MeldeVex.Client.Assets.Scripts.Services.EventLobby
 			// per launch.
 			if( HasCheckedPromptThisLaunch      == true  ||
 			   IsEventLobbyUnlocked             == false ||
-			   !TutorialService.Instance.HasCompletedPrompt(TutorialPrompt.PreEventLobbyPrompt) ||
+			   !TutorialService.Instance.HasCompletedPrompt(TutorialPrompt.OpenedEventLobby) ||
 			   GameConfigurations.EventLobby.Enabled == false )
 			{
 				HasCheckedPromptThisLaunch = true;

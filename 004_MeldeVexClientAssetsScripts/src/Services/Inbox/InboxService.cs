@@ -91,7 +91,7 @@ namespace MeldeVex.Client.Assets.Scripts.Services.Inbox
                     // include them.
                     _fastPlayData = new FastPlayEntriesResponse
                     {
-                        Entries = value.Entries.Where(x => x.Status != FastPlayStatus.Unavailable).ToList()
+                        Entries = value.Entries.Where(x => x.Status != FastPlayStatus.Hidden).ToList()
                     };
                 }
             }

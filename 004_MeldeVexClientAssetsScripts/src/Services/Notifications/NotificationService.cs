@@ -280,7 +280,7 @@ namespace MeldeVex.Client.Assets.Scripts.Services.Notifications
             }
 
             // Has the first world tour (welcome to world tour) completed? If not, skip the pre-prompt.
-            if (!Singleton<TutorialService>.Instance.HasCompletedPrompt(TutorialPrompt.FirstWorldTourShow))
+            if (!Singleton<TutorialService>.Instance.HasCompletedPrompt(TutorialPrompt.WorldTourIntro))
             {
                 Log("skipping notification prompt because hasn't completed first world tour show");
                 CoEx.SafeCall(callback, false);

@@ -97,7 +97,7 @@ namespace MeldeVex.Client.Assets.Scripts.Services.OTO
 				// If HintsTrial is enabled, OTO is available only after Hint tutorial has been completed and closed
 				if (HintsTrialConfigs != null && HintsTrialConfigs.IsEnabled) 
 				{
-					return TutorialService.Instance.HasCompletedPrompt(TutorialPrompt.HintsAnticipation);
+					return TutorialService.Instance.HasCompletedPrompt(TutorialPrompt.HintsTrial);
 				} 
 
 				return true;

@@ -260,7 +260,7 @@ namespace MeldeVex.Client.Assets.Scripts.Services.Show
             {
                 var phantomType = game.PhantomUserType;
 
-                if (phantomType == PhantomUserType.Ai)
+                if (phantomType == PhantomUserType.Facebook)
                 {
                     otherPlayer = (TurnBasedPlayer)Singleton<SocialChallengeGamesService>.Instance.AppendPhantomDataToPhantomPlayer(game);
                 }
@@ -317,7 +317,7 @@ namespace MeldeVex.Client.Assets.Scripts.Services.Show
             // phantoms.
             for (var i = 1; i < show.Players.Count; i++)
             {
-                show.Players[i].PlayerType = PlayerType.Phantom;
+                show.Players[i].PlayerType = PlayerType.Bot;
             }
 
             if (!show.IsTutorial() && showType != ShowType.SocialChallenge)
@@ -677,7 +677,7 @@ namespace MeldeVex.Client.Assets.Scripts.Services.Show
                 WinningUserId = playerUserDtoId,
                 LocationId = CurrentShow.Show.LocationId,
                 ActualOutcome = CurrentShow.ShowResult.DeducedOutcome,
-                SuggestedOutcome = CurrentShow.Show.BotTuning == null ? ShowOutcome.None : CurrentShow.Show.BotTuning.ShowOutcome,
+                SuggestedOutcome = CurrentShow.Show.BotTuning == null ? ShowOutcome.Fate : CurrentShow.Show.BotTuning.ShowOutcome,
                 IsFirstBonusRoundCompleted = Singleton<OTOService>.Instance.IsBoxTrialEnabled
                                              && !Singleton<TutorialService>.Instance.HasCompletedPrompt(TutorialPrompt.BonusRoundBoxTrial)
             };

@@ -285,7 +285,7 @@ namespace MeldeVex.Client.Assets.Scripts.Services.Social
             return showEndResponse != null
                 && showEndResponse.TurnBasedGame != null
                 && showEndResponse.TurnBasedGame.ShowedGameResults
-                && (showEndResponse.TurnBasedGame.Status == GameStatus.OpponentWon || showEndResponse.TurnBasedGame.Status == GameStatus.Resigned);
+                && (showEndResponse.TurnBasedGame.Status == GameStatus.Won || showEndResponse.TurnBasedGame.Status == GameStatus.Resigned);
         }
 
         public DateTime? GetLastTimePlayedWithPlayer(int userId)
@@ -496,11 +496,11 @@ namespace MeldeVex.Client.Assets.Scripts.Services.Social
             {
                 return 0;
             }
-            if (g1.DevicePlayerHasActionToPerform() && g1.Status == GameStatus.PendingInitialization)
+            if (g1.DevicePlayerHasActionToPerform() && g1.Status == GameStatus.Requested)
             {
                 return -1;
             }
-            if (g2.DevicePlayerHasActionToPerform() && g2.Status == GameStatus.PendingInitialization)
+            if (g2.DevicePlayerHasActionToPerform() && g2.Status == GameStatus.Requested)
             {
                 return 1;
             }
@@ -533,7 +533,7 @@ namespace MeldeVex.Client.Assets.Scripts.Services.Social
             }
             // No game is awaiting user response
 
-            var cancelledGame = (g1.Status == GameStatus.SearchedGameDidntFindMatch);
+            var cancelledGame = (g1.Status == GameStatus.Expired);
             if (!g1.IsGameOver && !cancelledGame)
             {
                 // If first one is an active game, and second one is finished, it will be first
@@ -549,11 +549,11 @@ namespace MeldeVex.Client.Assets.Scripts.Services.Social
                 return 1;
             }
 
-            if (g1.Status == GameStatus.SearchedGameDidntFindMatch)
+            if (g1.Status == GameStatus.Expired)
             {
                 return -1;
             }
-            if (g2.Status == GameStatus.SearchedGameDidntFindMatch)
+            if (g2.Status == GameStatus.Expired)
             {
                 return 1;
             }
@@ -577,7 +577,7 @@ namespace MeldeVex.Client.Assets.Scripts.Services.Social
         {
             if (Singleton<TutorialService>.Instance.IsFakeSocialGame(gameListItem))
             {
-                Singleton<TutorialService>.Instance.CompletePrompt(TutorialPrompt.SocialChallengeListIntroAccept);
+                Singleton<TutorialService>.Instance.CompletePrompt(TutorialPrompt.PassedFakeSocialGame);
                 return;
             }
             TurnBasedGame game = gameListItem.ToTurnBasedGame();
@@ -771,7 +771,7 @@ namespace MeldeVex.Client.Assets.Scripts.Services.Social
                         PhantomUserId = recipientIds[0],
                         PhantomUserType = PhantomUserType.Facebook
                     };
-                    GameManager.Instance.StartSocialChallengeMatch(request, AnalyticsStartContext.Phantom);
+                    GameManager.Instance.StartSocialChallengeMatch(request, AnalyticsStartContext.Facebook);
                 }
                 else if (recipientCount > 1)
                 {
@@ -793,7 +793,7 @@ namespace MeldeVex.Client.Assets.Scripts.Services.Social
                     }
 
                     Singleton<UIService>.Instance.ShowActivityIndicator("Inviting Friends");
-                    CreatePhantomGames(requests, AnalyticsStartContext.Phantom, (error) =>
+                    CreatePhantomGames(requests, AnalyticsStartContext.Facebook, (error) =>
                     {
                         if (error != null)
                         {
@@ -1228,7 +1228,7 @@ namespace MeldeVex.Client.Assets.Scripts.Services.Social
 
             // Turn 2 with PendingInitialization means the device user is accepting an invite,
             // which costs the entry fee; every other active game goes straight to its model.
-            if (game.CurrentTurn == 2 && game.Status == GameStatus.PendingInitialization)
+            if (game.CurrentTurn == 2 && game.Status == GameStatus.Requested)
             {
                 BeginShowForAcceptRequest(game, showName, locationKey, error => BeginShowRequestComplete(error, onComplete));
             }

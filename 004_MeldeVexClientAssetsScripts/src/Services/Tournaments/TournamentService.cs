@@ -99,7 +99,7 @@ namespace MeldeVex.Client.Assets.Scripts.Services.Tournaments
         {
             // Pending results are shown only after the initial tournament prompt is done, only
             // when there are results, and never while a show is running.
-            get { return TutorialService.Instance.HasCompletedPrompt(TutorialPrompt.TournamentEnteredInitialPrompt) && !PendingTournamentResults.IsNullOrEmpty() && !GameManager.Instance.IsCurrentStateInShow; }
+            get { return TutorialService.Instance.HasCompletedPrompt(TutorialPrompt.StartedTournament) && !PendingTournamentResults.IsNullOrEmpty() && !GameManager.Instance.IsCurrentStateInShow; }
 }
 
         public WheelTournamentPlayer PreviousTournamentPlayer { get; private set; }
@@ -144,8 +144,8 @@ namespace MeldeVex.Client.Assets.Scripts.Services.Tournaments
         /// </summary>
         public static int ObjectiveRewardsComparator(PrizeTier a, PrizeTier b)
         {
-            if (a.Type == PrizeTierType.Highest && b.Type == PrizeTierType.Achievment) { return 1; }
-            if (a.Type == PrizeTierType.Achievment && b.Type == PrizeTierType.Highest) { return -1; }
+            if (a.Type == PrizeTierType.Score && b.Type == PrizeTierType.CumulativeEarnings) { return 1; }
+            if (a.Type == PrizeTierType.CumulativeEarnings && b.Type == PrizeTierType.Score) { return -1; }
 
             if (a.Threshold < b.Threshold) { return 1; }
             if (a.Threshold > b.Threshold) { return -1; }
@@ -211,7 +211,7 @@ namespace MeldeVex.Client.Assets.Scripts.Services.Tournaments
         /// </summary>
         public void PurchaseAndEnterTournamentShow(GetTournamentResponse tournamentResponse, Action onComplete = null)
         {
-            TutorialService.Instance.CompletePrompt(TutorialPrompt.TournamentFirstImpressionCoachMarking, displayReward: true);
+            TutorialService.Instance.CompletePrompt(TutorialPrompt.StartedTournament, displayReward: true);
 
             // Tournament types other than Daily and PremiumDaily keep the Unknown trigger source.
             var storeTriggerSource = PurchaseInfo.StoreTriggerSource.Unknown;

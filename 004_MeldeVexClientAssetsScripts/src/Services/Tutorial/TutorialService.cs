@@ -55,13 +55,13 @@ namespace MeldeVex.Client.Assets.Scripts.Services.Tutorial
 
         private static readonly List<TutorialPrompt> PromptsOnWorldTourMenu = new List<TutorialPrompt>
         {
-            TutorialPrompt.ShowSocialChallengePromptOnWorldTourMenu,
-            TutorialPrompt.ShowEventLobbyPromptOnWorldTourMenu,
-            TutorialPrompt.ShowWorldTourLeaderboardPromptOnWorldTourMenu
+            TutorialPrompt.OpenedSocialChallenges,
+            TutorialPrompt.OpenedEventLobby,
+            TutorialPrompt.OpenedWorldTourLeaderboard
         };
         private static readonly List<TutorialPrompt> ExcludedPromptsFromSkipping = new List<TutorialPrompt>
         {
-            TutorialPrompt.ShowFastPlayPromptOnWorldTourMenu,
+            TutorialPrompt.OpenedFastPlay,
             TutorialPrompt.ShowProductPlacementPromptOnWorldTourMenu
         };
 
@@ -106,11 +106,11 @@ namespace MeldeVex.Client.Assets.Scripts.Services.Tutorial
             private set { PlayerPrefs.SetInt("PRE_SHOW_TUTORIAL_CLEARED", value ? 0 : 1); }
         }
 
-        public bool InPreShow => !HasCompletedPrompt(TutorialPrompt.ShowShowVideoTutorialPrompt);
-        public bool NeedVeryFirstSpin => !HasCompletedPrompt(TutorialPrompt.StandardRoundDefaultTutorial);
-        public bool IsSecondShow => HasCompletedPrompt(TutorialPrompt.ShowShowVideoTutorialPrompt);
+        public bool InPreShow => !HasCompletedPrompt(TutorialPrompt.CompletedTutorialShow);
+        public bool NeedVeryFirstSpin => !HasCompletedPrompt(TutorialPrompt.WheelEnabled);
+        public bool IsSecondShow => HasCompletedPrompt(TutorialPrompt.CompletedTutorialShow);
         public bool AfterSecondShow => HasCompletedPrompt(TutorialPrompt.ShowFirstLocationAndCollectablesTutorialPrompt);
-        public bool CanLeaveWorldTourShow => HasCompletedPrompt(TutorialPrompt.ShowWorldTourOverviewWithReturnToMap);
+        public bool CanLeaveWorldTourShow => HasCompletedPrompt(TutorialPrompt.CompletedForcedWorldTour);
         public bool ShouldHaveCompletedTutorial
         {
             get
@@ -185,7 +185,7 @@ namespace MeldeVex.Client.Assets.Scripts.Services.Tutorial
                     PlayerIds = new List<int> {deviceUserId},
                     CurrentPlayerId = deviceUserId,
                     CurrentTurn = 2,
-                    StartContext = StartContext.TutorialStandardRound,
+                    StartContext = StartContext.SinglePlayer,
                     Status = GameStatus.Playing,
                     StartDate = DateTime.UtcNow
                 };
@@ -489,7 +489,7 @@ namespace MeldeVex.Client.Assets.Scripts.Services.Tutorial
         public void CompletePreShowPrompts()
         {
             CompletePrompt(TutorialPrompt.ShowIntroMoveTutorialPrompt);
-            CompletePrompt(TutorialPrompt.ShowShowVideoTutorialPrompt);
+            CompletePrompt(TutorialPrompt.CompletedTutorialShow);
             CompletePrompt(TutorialPrompt.OnlyOnce);
         }
         #endregion
@@ -642,7 +642,7 @@ namespace MeldeVex.Client.Assets.Scripts.Services.Tutorial
         {
             // The static pre-show flag is cleared even when the prompt was already complete, so
             // PlayerPrefs stays in step with the saved model.
-            if (prompt == TutorialPrompt.ShowShowVideoTutorialPrompt)
+            if (prompt == TutorialPrompt.CompletedTutorialShow)
                 InPreShowStatic = false;
 
             // Returns false on a duplicate, so callers can tell whether this call made the
@@ -707,7 +707,7 @@ namespace MeldeVex.Client.Assets.Scripts.Services.Tutorial
         private void UnlockTutorial()
         {
             CompletePrompt(TutorialPrompt.ShowIntroMoveTutorialPrompt);
-            CompletePrompt(TutorialPrompt.ShowShowVideoTutorialPrompt);
+            CompletePrompt(TutorialPrompt.CompletedTutorialShow);
             CompletePrompt(TutorialPrompt.OnlyOnce);
             CompletePrompt(TutorialPrompt.StandardRoundLeaveTutorialPromptSpec, true);
             CompletePrompt(TutorialPrompt.SafetyValveAwardXp);
@@ -716,7 +716,7 @@ namespace MeldeVex.Client.Assets.Scripts.Services.Tutorial
         private void UnlockOpenPlay()
         {
             CompletePrompt(TutorialPrompt.ShowFirstLocationAndCollectablesTutorialPrompt);
-            CompletePrompt(TutorialPrompt.ShowWorldTourOverviewWithReturnToMap);
+            CompletePrompt(TutorialPrompt.CompletedForcedWorldTour);
             CompletePrompt(TutorialPrompt.ShowPartialKeyInfoNonStoryMode);
         }
 
@@ -747,7 +747,7 @@ namespace MeldeVex.Client.Assets.Scripts.Services.Tutorial
             //Has to be called when inside standard rounds.
             if (IsSecondShow == false)
             {
-                EventOccurred(TutorialEvent.StandardRoundOccurs);
+                EventOccurred(TutorialEvent.SelectMenu);
                 // Counts RemainingConsonantsExposed events, even though the variable name says
                 // standard rounds.
                 int numberOfTimesStandardRoundOccurred = TimesEventOccurred(TutorialEvent.RemainingConsonantsExposed);
@@ -801,16 +801,16 @@ namespace MeldeVex.Client.Assets.Scripts.Services.Tutorial
             var nextHintLetter = Letter.None;
             var disabledLetters = boardManagement.GuessedLetters().ToList();
 
-            var incorrectGuesses = TimesEventOccurred(TutorialEvent.NumberOfIncorrectLetterGuessesExceeded);
+            var incorrectGuesses = TimesEventOccurred(TutorialEvent.IncorrectLetterGuess);
             var remainingConsonantsEvents = TimesEventOccurred(TutorialEvent.RemainingConsonantsExposed);
 
             // The hint letter is offered only once, after the incorrect guesses reach the
             // configured threshold. It is the first remaining consonant, or Space when none
             // remain.
             if (incorrectGuesses >= GameConfigurations.Tutorial.IncorrectGuessesBeforeHelp &&
-                TimesEventOccurred(TutorialEvent.HintLetterExposed) == 0)
+                TimesEventOccurred(TutorialEvent.GainedKeyboardHelp) == 0)
             {
-                EventOccurred(TutorialEvent.HintLetterExposed);
+                EventOccurred(TutorialEvent.GainedKeyboardHelp);
 
                 var remainingConsonants = boardManagement.ConsonantsRemaining();
                 nextHintLetter = remainingConsonants.Count > 0 ? remainingConsonants[0] : Letter.None;
@@ -849,7 +849,7 @@ namespace MeldeVex.Client.Assets.Scripts.Services.Tutorial
             {
                 return -1;
             }
-            var numberOfSpins = TimesEventOccurred(TutorialEvent.WheelRoundSpin);
+            var numberOfSpins = TimesEventOccurred(TutorialEvent.ForceSpin);
             var tutSpins = TutorialSettings.StandardRoundTutorial.WheelSpins;
           
             // -1 means no forced slice, so the wheel spins normally once the configured tutorial
@@ -872,7 +872,7 @@ namespace MeldeVex.Client.Assets.Scripts.Services.Tutorial
         {
             // Runs after the show-video prompt is done, or when forced. Otherwise the caller is
             // completed without any server call.
-            if ((HasCompletedPrompt(TutorialPrompt.ShowShowVideoTutorialPrompt) || forceCheck))
+            if ((HasCompletedPrompt(TutorialPrompt.CompletedTutorialShow) || forceCheck))
             {
                 var missingXpToFinishPreShowLevels = GetRequiredXpForPreShowFinishedLevel(); 
                 if (missingXpToFinishPreShowLevels > 0)
@@ -995,27 +995,28 @@ namespace MeldeVex.Client.Assets.Scripts.Services.Tutorial
             var forceEnterStary= false;
             switch (promptType)
             {
-                case TutorialPrompt.FastPlayTutorialPromptSpec:
+                case TutorialPrompt.OpenedFastPlay:
                     promptPrefabName = "Tut_OpenFastPlay";
                     forceEnterStary = GameConfigurations.Tutorial.ForceEnterFastPlay;
                     break;
-                case TutorialPrompt.ShowSocialChallengePromptOnWorldTourMenu:
+                case TutorialPrompt.OpenedSocialChallenges:
                     promptPrefabName = "Tut_OpenSocialChallenge";
                     forceEnterStary = GameConfigurations.Tutorial.ForceEnterSocialChallenge;
                     break;
-                case TutorialPrompt.ShowEventLobbyPromptOnWorldTourMenu:
+                case TutorialPrompt.OpenedEventLobby:
                     promptPrefabName = "Tut_OpenEventLobby";
                     forceEnterStary = GameConfigurations.Tutorial.ForceEnterEventLobby;
                     break;
-                case TutorialPrompt.ShowWorldTourLeaderboardPromptOnWorldTourMenu:
+                case TutorialPrompt.OpenedWorldTourLeaderboard:
                     promptPrefabName = "Tut_OpenWorldTourLeaderboard";
                     forceEnterStary = GameConfigurations.Tutorial.ForceEnterWorldTourLeaderboard;
                     break;
             }
 
-            // Force-enter configs make the player tap the feature itself. Otherwise any tap
+            // Force-enter configs make the player tap the feature itself: with input mode None the
+            // prompt takes no tap, so only opening the feature moves on. Otherwise any tap
             // dismisses the prompt.
-            var userInputMode = forceEnterStary ? TutorialUserInputMode.Target : TutorialUserInputMode.FullScreen;
+            var userInputMode = forceEnterStary ? TutorialUserInputMode.None : TutorialUserInputMode.FullScreen;
 
             ShowPromptWithCustomOptions(promptPrefabName,
                 () =>
@@ -1038,9 +1039,9 @@ namespace MeldeVex.Client.Assets.Scripts.Services.Tutorial
         {
             switch (promptType)
             {
-                case TutorialPrompt.ShowSocialChallengePromptOnWorldTourMenu:
-                case TutorialPrompt.ShowEventLobbyPromptOnWorldTourMenu:
-                case TutorialPrompt.FastPlayTutorialPromptSpec:
+                case TutorialPrompt.OpenedSocialChallenges:
+                case TutorialPrompt.OpenedEventLobby:
+                case TutorialPrompt.OpenedFastPlay:
                     // The target is converted into the parent's local space, then shifted by the
                     // fixed menu offset.
                     return targetParent.InverseTransformPoint(target.position) + _menuWorldTourTutorialArrowPositionOffset;
@@ -1058,19 +1059,19 @@ namespace MeldeVex.Client.Assets.Scripts.Services.Tutorial
                 : AchievementService.Instance.AchievementData.Level;
             switch (promptType)
             {
-                case TutorialPrompt.ShowSocialChallengePromptOnWorldTourMenu:
+                case TutorialPrompt.OpenedSocialChallenges:
                     if (!GameConfigurations.SocialChallenge.Enabled)
                         return false;
                     return userLevel >= GameConfigurations.SocialChallenge.UnlockLevel;
-                case TutorialPrompt.FastPlayTutorialPromptSpec:
+                case TutorialPrompt.OpenedFastPlay:
                     if (!GameConfigurations.FastPlay.Enabled)
                         return false;
                     return userLevel >= GameConfigurations.FastPlay.UnlockLevel;
-                case TutorialPrompt.ShowEventLobbyPromptOnWorldTourMenu:
+                case TutorialPrompt.OpenedEventLobby:
                     if (!GameConfigurations.EventLobby.Enabled)
                         return false;
                     return userLevel >= GameConfigurations.EventLobby.UnlockLevel;
-                case TutorialPrompt.ShowWorldTourLeaderboardPromptOnWorldTourMenu:
+                case TutorialPrompt.OpenedWorldTourLeaderboard:
                     if (!GameConfigurations.WorldTourLeagues.Enabled)
                         return false;
                     var status = WorldTourLeaderboardsService.Instance.PlayerStatusForActiveSeason;

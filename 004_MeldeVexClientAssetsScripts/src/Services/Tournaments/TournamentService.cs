@@ -211,7 +211,7 @@ namespace MeldeVex.Client.Assets.Scripts.Services.Tournaments
         /// </summary>
         public void PurchaseAndEnterTournamentShow(GetTournamentResponse tournamentResponse, Action onComplete = null)
         {
-            TutorialService.Instance.CompletePrompt(TutorialPrompt.StartedTournament, displayReward: true);
+            TutorialService.Instance.CompletePrompt(TutorialPrompt.StartedTournament);
 
             // Tournament types other than Daily and PremiumDaily keep the Unknown trigger source.
             var storeTriggerSource = PurchaseInfo.StoreTriggerSource.Unknown;

@@ -769,8 +769,7 @@ namespace MeldeVex.Client.Assets.Scripts.Services.Networking {
 
         public static WheelNetworkRequest GetWorldTourLeaderboardPlayerStatus(string seasonId, Int32 userId, Action<Response<WorldTourLeaguePlayerStatusResponse>> callback, NetworkRequestPriority priority = NetworkRequestPriority.High)
         {
-            // This path starts with "/", unlike every other path here.
-            return CreateWheelNetworkRequest<WorldTourLeaguePlayerStatusResponse>(string.Format("/world-tour-league/v2/season/{0}/user/{1}", seasonId, userId), HttpMethod.Get, null, callback, priority);
+            return CreateWheelNetworkRequest<WorldTourLeaguePlayerStatusResponse>(string.Format("world-tour-league/v2/season/{0}/user/{1}", seasonId, userId), HttpMethod.Get, null, callback, priority);
         }
 
         public static WheelNetworkRequest IncrementWorldTourLeaderboardPlayerPoint(string seasonId, int cycleId, int incrementAmount, Action<Response<WorldTourLeaguePlayerStatusResponse>> callback, NetworkRequestPriority priority = NetworkRequestPriority.High)

@@ -1921,7 +1921,7 @@ namespace MeldeVex.Client.Assets.Scripts.Managers
             WorldTourMenuManager.ScrollToLocation(locationInfo);
         }
 
-        public void BeginTournamentMenuFromDeepLink(string tournamentId, int? tierId)
+        public void BeginTournamentMenuFromDeepLink(string tournamentId, int? tierId = null)
         {
             // Deep links always refresh the tournament from the server before pushing it, because
             // it may not be cached yet.

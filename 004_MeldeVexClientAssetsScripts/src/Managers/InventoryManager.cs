@@ -32,7 +32,7 @@ namespace MeldeVex.Client.Assets.Scripts.Managers
         public InventoryManager()
         { }
 
-        public List<LocationInfo> GetAvailableLocations(bool includeTutorial)
+        public List<LocationInfo> GetAvailableLocations(bool includeTutorial = false)
         {
             var allLocationInfos = new List<LocationInfo>();
             var locations = LocationService.Instance.GetLocations();

@@ -110,7 +110,7 @@ namespace MeldeVex.Client.Assets.Scripts.Services.Rewards
             }
         }
 
-        public void ShowCollectiblesScreenButtons(bool animated, System.Action onComplete = null, bool forceCreate = false)
+        public void ShowCollectiblesScreenButtons(bool animated = true, System.Action onComplete = null, bool forceCreate = false)
         {
             // Special destinations route button and page handling to SpecialDestinationManager;
             // otherwise the call does nothing when no scroll screen is open.

@@ -797,6 +797,27 @@ namespace MeldeVex.Client.Assets.Scripts.Services.UI
 		}
 
 		/// <summary>
+		/// Shows the rewards of a completed souvenir collection under the "COLLECTION COMPLETED!"
+		/// header. The claim itself is left to onClaimButtonPressed (the server claim adjusts the
+		/// inventory, so callers pass suppressAdjustInventoryLocally = true); the view continues only
+		/// when that claim reports success. A location with no reward entry shows an empty list.
+		/// </summary>
+		public void ShowCollectionCompleteRewards(WoFCommon.CollectiblePrizes.CollectibleRewardCollection rewardCollection, LocationKey locationKey, Action onComplete,
+			bool suppressAdjustInventoryLocally = false, Action<Action<bool>> onClaimButtonPressed = null)
+		{
+			var prizes = new List<WoFGameModels.Prize>();
+			if (rewardCollection != null && rewardCollection.Rewards != null)
+			{
+				foreach (var reward in rewardCollection.Rewards)
+				{
+					prizes.Add(new WoFGameModels.Prize(reward.CommodityKey, reward.Quantity));
+				}
+			}
+			WoFDebug.LogFormatted("Collection complete rewards for {0}: {1} prize(s)", locationKey, prizes.Count);
+			this.ShowRewards(GeneralRewardView.HeaderType.CollectionComplete, prizes, onComplete, suppressAdjustInventoryLocally, onClaimButtonPressed);
+		}
+
+		/// <summary>
 		/// Show rewards for level up.
 		/// </summary>
 		/// <param name="oldLevel">Old level.</param>

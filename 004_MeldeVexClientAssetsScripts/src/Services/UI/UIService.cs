@@ -802,7 +802,7 @@ namespace MeldeVex.Client.Assets.Scripts.Services.UI
 		/// inventory, so callers pass suppressAdjustInventoryLocally = true); the view continues only
 		/// when that claim reports success. A location with no reward entry shows an empty list.
 		/// </summary>
-		public void ShowCollectionCompleteRewards(WoFCommon.CollectiblePrizes.CollectibleRewardCollection rewardCollection, LocationKey locationKey, Action onComplete,
+		public void ShowCollectionCompleteRewards(WoFCommon.CollectiblePrizes.CollectibleRewardCollection rewardCollection, WoFCommon.Locations.LocationKey locationKey, Action onComplete,
 			bool suppressAdjustInventoryLocally = false, Action<Action<bool>> onClaimButtonPressed = null)
 		{
 			var prizes = new List<WoFGameModels.Prize>();

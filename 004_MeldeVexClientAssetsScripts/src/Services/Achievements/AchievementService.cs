@@ -123,7 +123,7 @@ namespace MeldeVex.Client.Assets.Scripts.Services.Achievements
 			get
 			{
 				return IsAchievementDataAvailable() &&
-				       !AchievementData.DailyAchievements.FindAllMetaAchievements(a => a.Status.EqualsAny(AchievementStatus.Started, AchievementStatus.Complete)).IsNullOrEmpty();
+				       !AchievementData.DailyAchievements.FindAllMetaAchievements(a => a.Status.EqualsAny(AchievementStatus.Incomplete, AchievementStatus.Complete)).IsNullOrEmpty();
 			}
 		}
 
@@ -665,7 +665,7 @@ namespace MeldeVex.Client.Assets.Scripts.Services.Achievements
 		/// <summary>
 		/// Invoked at the end of tutorial to immediately level up based on the progress caching
 		/// </summary>
-		public void CacheLevelAchievementsProgressMade(int progress, bool fireAchievementsUpdatedEvent)
+		public void CacheLevelAchievementsProgressMade(int progress, bool fireAchievementsUpdatedEvent = true)
 		{
 			// The progress is applied to every level entry, so every threshold is compared against
 			// the same added amount.
@@ -734,7 +734,7 @@ namespace MeldeVex.Client.Assets.Scripts.Services.Achievements
 
 			if (achievement == null)
 			{
-				WoFDebug.LogError("Cannot claim achievement because achievement id {0} for metric {1} cannot be found.".FormatWith(achievementId, internalMetric));
+				WoFDebug.LogError("Cannot claim achievement because achievement id {0} for metric {1} cannot be found.".FormatText(achievementId, internalMetric));
 				return null;
 			}
 
@@ -773,7 +773,7 @@ namespace MeldeVex.Client.Assets.Scripts.Services.Achievements
 
 			// Marked Claimed locally right away, so the UI reflects the claim before
 			// ClaimPendingAchievements sends it.
-			achievement.Status = AchievementStatus.Claimed;
+			achievement.Status = AchievementStatus.Complete;
 
 			if (achievement.Scope == AchievementScope.Daily)
 			{
@@ -781,7 +781,7 @@ namespace MeldeVex.Client.Assets.Scripts.Services.Achievements
 				// starting progress, and only its status is updated.
 				if (PreviousDailyAchievementsProgress.Any(a => a.Key.Id == achievementId))
 				{
-					PreviousDailyAchievementsProgress.First(a => a.Key.Id == achievementId).Key.Status = AchievementStatus.Claimed;
+					PreviousDailyAchievementsProgress.First(a => a.Key.Id == achievementId).Key.Status = AchievementStatus.Complete;
 				}
 				else
 				{
@@ -823,7 +823,7 @@ namespace MeldeVex.Client.Assets.Scripts.Services.Achievements
 						var achievement = AchievementData.Find(a => a.Id == id);
 						if (achievement != null)
 						{
-							achievement.Status = AchievementStatus.Claimed;
+							achievement.Status = AchievementStatus.Complete;
 						}
 					}
 
@@ -832,7 +832,7 @@ namespace MeldeVex.Client.Assets.Scripts.Services.Achievements
 				else if (response.Error.ErrorCode.EqualsAny(Errors.Achievements.AchievementAlreadyComplete.ErrorCode, Errors.Achievements.AchievementDoesNotHavePrice.ErrorCode, Errors.Achievements.DailyAchievementNotActiveToday.ErrorCode, Errors.Achievements.InvalidAchievement.ErrorCode, Errors.Achievements.NoProgressSupplied.ErrorCode, Errors.Achievements.UnableToDebitCost.ErrorCode))
 				{
 					// Update achievements state to fix UI if previously queued achievements no longer valid
-					UpdateAchievements(error => WoFDebug.Log("Update Achievements after ClaimPending error (original error:{0}): {1}".FormatWith(response.Error,  error)), NetworkRequestPriority.High);
+					UpdateAchievements(error => WoFDebug.Log("Update Achievements after ClaimPending error (original error:{0}): {1}".FormatText(response.Error,  error)), NetworkRequestPriority.High);
 				}
 				else
 				{
@@ -1070,7 +1070,7 @@ namespace MeldeVex.Client.Assets.Scripts.Services.Achievements
 		{
 			if (!response.IsSuccess)
 			{
-				WoFDebug.LogError("{0} : {1}".FormatWith(response.Error.ErrorCode, response.Error.Message));
+				WoFDebug.LogError("{0} : {1}".FormatText(response.Error.ErrorCode, response.Error.Message));
 			}
 
 			// A failed response is logged but still applied if it carries data. The setter fires
@@ -1328,7 +1328,7 @@ namespace MeldeVex.Client.Assets.Scripts.Services.Achievements
 			}
 
 			var tracker = AchievementData.Achievements;
-			var achievements = AchievementTracker.DetermineAchievementProgress(tracker, AchievementTrackingMethod.KeepAnyHighest, metrics);
+			var achievements = AchievementTracker.DetermineAchievementProgress(tracker, AchievementTrackingMethod.ServerDetectsAndTracks, metrics);
 			AchievementTracker.IncrementAchievementProgress(achievements);
 			NotifyAchievementProgress(achievements);
 		}
@@ -1410,7 +1410,7 @@ namespace MeldeVex.Client.Assets.Scripts.Services.Achievements
 				// Name-change progress is counted only once, while the achievement is still
 				// Started.
 				var achievement = AchievementData.Achievements.FindMeta("server.HasChangedName", m => true);
-				if (achievement != null && achievement.Status == AchievementStatus.Started)
+				if (achievement != null && achievement.Status == AchievementStatus.Incomplete)
 				{
 					var achievements = new Dictionary<Achievement, long> { { achievement, 1 } };
 					AchievementTracker.IncrementAchievementProgress(achievements);

@@ -255,7 +255,7 @@ namespace MeldeVex.Client.Assets.Scripts.Services.Ads
 			Cymetec.CymetecPlatform.Instance.AdsManager.ShowIncentivized(ZoneID);
 		}
 		
-		public void StartIncentVideoAndRewardCommodity(AdLocation adLocation, IncentivizedVideoPlacement placement = IncentivizedVideoPlacement.Default, Action onNotLoaded = null, Action<Error> onRewarded = null)
+		public void StartIncentVideoAndRewardCommodity(AdLocation adLocation, IncentivizedVideoPlacement placement = IncentivizedVideoPlacement.unknown, Action onNotLoaded = null, Action<Error> onRewarded = null)
 		{
 			WoFDebug.Log ("[ADS]: StartIncentVideoAndRewardCommodity: called");
 			if(!IncentivizedLoaded)
@@ -283,7 +283,7 @@ namespace MeldeVex.Client.Assets.Scripts.Services.Ads
 			}, placement);
 		}
 		
-		public void StartIncentVideo(Action onFinished, IncentivizedVideoPlacement placement = IncentivizedVideoPlacement.Default)
+		public void StartIncentVideo(Action onFinished, IncentivizedVideoPlacement placement = IncentivizedVideoPlacement.unknown)
 		{
 			// Records whether the platform reported the video as shown, so a finish without a show
 			// can be logged as an error.
@@ -440,17 +440,17 @@ namespace MeldeVex.Client.Assets.Scripts.Services.Ads
 		/// </summary>
 		private IncentAdsCommodity GetAdsCommodityByPlacement(IncentivizedVideoPlacement placement) {
 			switch (placement) {
-			case IncentivizedVideoPlacement.Hint:
+			case IncentivizedVideoPlacement.hint:
 				return IncentAdsCommodity.Hint;
-			case IncentivizedVideoPlacement.Daub:
+			case IncentivizedVideoPlacement.worldmap:
 				return IncentAdsCommodity.Diamond;
-			case IncentivizedVideoPlacement.TimeTrial:
+			case IncentivizedVideoPlacement.store:
 				return IncentAdsCommodity.Diamond;
-			case IncentivizedVideoPlacement.ShoppingSpree:
+			case IncentivizedVideoPlacement.bronzebox:
 				return IncentAdsCommodity.GiftBox;
-			case IncentivizedVideoPlacement.Wheel:
+			case IncentivizedVideoPlacement.ticket:
 				return IncentAdsCommodity.Ticket;
-			case IncentivizedVideoPlacement.Default:
+			case IncentivizedVideoPlacement.unknown:
 			default:
 				return IncentAdsCommodity.Unkown;
 			}
@@ -510,14 +510,13 @@ namespace MeldeVex.Client.Assets.Scripts.Services.Ads
 		}
 
 		/// <summary>
-		/// Only tossup and show-end locations send a placement keyword; the others return null and
-		/// SetInterstitialKeyWord sends nothing.
+		/// Only show-end locations send a placement keyword; the others return null and
+		/// SetInterstitialKeyWord sends nothing. (The tossup location, keyword "tossup", is
+		/// obsolete: the tossup round has been removed.)
 		/// </summary>
 		Dictionary<string, string> GetInterstitialAdKeyWord(InterstitialAdShowLocation location)
 		{
 			switch (location) {
-			case InterstitialAdShowLocation.Tossup:
-				return new Dictionary<string, string>() { { "placement", "tossup" } };
 			case InterstitialAdShowLocation.BonusRound:
 			case InterstitialAdShowLocation.PerfectNumberOfBonusRoundsUsed:
 			case InterstitialAdShowLocation.ShowFinals:
@@ -664,7 +663,7 @@ namespace MeldeVex.Client.Assets.Scripts.Services.Ads
 			// Returns null for a null or empty inbox; callers test with IsNullOrEmpty.
 			if (list.IsNullOrEmpty()) return null;
 
-			return list.Where(reward => reward.ItemType == RewardInboxItemType.OfferWallRewards).ToList();
+			return list.Where(reward => reward.ItemType == RewardInboxItemType.Offerwall).ToList();
 		}
 
 		private List<RewardModel> GetOfferwallRewardItems (List<RewardInboxEntryModel> list)

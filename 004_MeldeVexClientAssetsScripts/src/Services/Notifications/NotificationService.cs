@@ -154,7 +154,7 @@ namespace MeldeVex.Client.Assets.Scripts.Services.Notifications
         public void ScheduleTicketRefill(Tickets ticket)
         {
             // Cancel any existing scheduled notifications
-            this.CancelNotificationsOfType(NotificationType.FreeTicketReminder);
+            this.CancelNotificationsOfType(NotificationType.TicketRefill);
 
             if (ticket.IsFull)
             {
@@ -173,7 +173,7 @@ namespace MeldeVex.Client.Assets.Scripts.Services.Notifications
             //      So we must add (RechargeAmount * RechargeTimeTicks) to the current time, then offset by the above.
             DateTime fireDate = DateTime.Now.AddTicks(amount * ticket.RechargeTimeTicks) - diff;
 
-            Schedule(NotificationType.FreeTicketReminder, fireDate);
+            Schedule(NotificationType.TicketRefill, fireDate);
         }
 
         public string PushToken
@@ -280,7 +280,7 @@ namespace MeldeVex.Client.Assets.Scripts.Services.Notifications
             }
 
             // Has the first world tour (welcome to world tour) completed? If not, skip the pre-prompt.
-            if (!Singleton<TutorialService>.Instance.HasCompletedPrompt(TutorialPrompt.FirstWorldTourShow))
+            if (!Singleton<TutorialService>.Instance.HasCompletedPrompt(TutorialPrompt.WorldTourIntro))
             {
                 Log("skipping notification prompt because hasn't completed first world tour show");
                 CoEx.SafeCall(callback, false);
@@ -554,7 +554,7 @@ namespace MeldeVex.Client.Assets.Scripts.Services.Notifications
             if (!isRemote)
             {
                 // No special new comments/MGCs/LSTs... this is fine
-                return new WheelNotification(null, null, NotificationType.FreeTicketReminder, false);
+                return new WheelNotification(null, null, NotificationType.TicketRefill, false);
             }
 
             // If it's a remote notification for a different user_id, something's wrong
@@ -797,7 +797,7 @@ namespace MeldeVex.Client.Assets.Scripts.Services.Notifications
                             Log("ShowPrompt(): player rejected to register for notifications");
 
                             CoEx.SafeCall(onComplete, new WorldTourMenuPromptProviderResults(
-                                promptShown: false, requestCompleted: true, includeInActiveShoppingUOD: false));
+                                false, true, false));
                         }
                         else
                         {
@@ -809,7 +809,7 @@ namespace MeldeVex.Client.Assets.Scripts.Services.Notifications
                                 this.ShowIncentiveReward(() =>
                                 {                                    
                                     CoEx.SafeCall(onComplete, new WorldTourMenuPromptProviderResults(
-                                        promptShown: true, requestCompleted: true, includeInActiveShoppingUOD: false));
+                                        true, true, false));
                                 });
                             };
                         }
@@ -823,14 +823,14 @@ namespace MeldeVex.Client.Assets.Scripts.Services.Notifications
                 ShowIncentiveReward(() =>
                         {
                             CoEx.SafeCall(onComplete, new WorldTourMenuPromptProviderResults(
-                                promptShown: true, requestCompleted: true, includeInActiveShoppingUOD: false));
+                                true, true, false));
                         });
 
             }
             else
             {
                 CoEx.SafeCall(onComplete, new WorldTourMenuPromptProviderResults(
-                                promptShown: false, requestCompleted: true, includeInActiveShoppingUOD: false));
+                                false, true, false));
             }
         }
 
@@ -845,8 +845,7 @@ namespace MeldeVex.Client.Assets.Scripts.Services.Notifications
             // The reward is cleared before the summary is shown, so it cannot be granted twice if
             // ShowPrompt runs again.
             this.IncentiveReward = null;
-            GameManager.Instance.ShowQuickRewardSummary(rewards: rewards, worldPosition: Vector3.zero,
-            onComplete: onComplete, animate: default(bool), closeInSeconds: default(bool));
+            GameManager.Instance.ShowQuickRewardSummary(rewards, Vector3.zero, onComplete);
         }
 
         #endregion

@@ -15,6 +15,7 @@ using TorneVik.Common.PrizeBoxes;
 namespace MeldeVex.Client.Assets.Scripts.Services.Tutorial
 {
     using Show = MeldeVex.Common.Models.Shows.Show;
+    using Wheel = MeldeVex.Common.Models.Game.Wheel;
     /// <summary>
     /// Builds the scripted show for the guided first round; nothing here is fetched from the
     /// server.
@@ -25,7 +26,7 @@ namespace MeldeVex.Client.Assets.Scripts.Services.Tutorial
         {
             // Finishing the tutorial round is used as the "logged in" signal: before it, the
             // player is an anonymous "You" with user id 0.
-            bool loggedIn = Singleton<TutorialService>.Instance.HasCompletedPrompt(TutorialPrompt.TutorialRoundFinished);
+            bool loggedIn = Singleton<TutorialService>.Instance.HasCompletedPrompt(TutorialPrompt.CompletedTutorialShow);
             Player humanPlayer = new Player
             {
                 UserId = loggedIn ? Singleton<UserService>.Instance.DeviceUserDtoId : 0,
@@ -72,7 +73,7 @@ namespace MeldeVex.Client.Assets.Scripts.Services.Tutorial
            // doesn't see the same puzzle again.
            return new StandardRound
             {
-                Puzzle = Singleton<TutorialService>.Instance.HasCompletedPrompt(TutorialPrompt.TutorialRoundFinished) ? TutorialSettings.StandardRoundTutorial.Puzzle2: TutorialSettings.StandardRoundTutorial.Puzzle, //Static content
+                Puzzle = Singleton<TutorialService>.Instance.HasCompletedPrompt(TutorialPrompt.CompletedTutorialShow) ? TutorialSettings.StandardRoundTutorial.Puzzle2: TutorialSettings.StandardRoundTutorial.Puzzle, //Static content
                 RoundId = "StandardRoundTutorial",
                 Wheel = Wheel.TutorialWheel
             };

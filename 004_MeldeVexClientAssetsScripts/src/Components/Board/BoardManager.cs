@@ -57,7 +57,7 @@ namespace MeldeVex.Client.Assets.Scripts.Components.Board
         }
         public void ShowBoard(bool show, Action completionHandler = null)
         {
-            this.BoardVC.SetViewIsVisible(show, animated: true, completion: completionHandler);
+            this.BoardVC.SetViewIsVisible(show, animated: true, onComplete: completionHandler);
         }
         /// <summary>
         /// Loads a new answer into the model, which resets RevealedLetters to one empty slot per

@@ -116,7 +116,7 @@ namespace MeldeVex.Client.Assets.Scripts.Components.BonusPrizeReveal {
                 giftBoxName = AdsSettings.GetAdsButtonTextByGiftBox( giftBoxData.Name );
             }
 
-            WatchAdsButtonVC = this.InstantiateUiViewController<WatchAdsButtonViewController>();
+            WatchAdsButtonVC = ViewControllerExtensions.InstantiateUiViewController<WatchAdsButtonViewController>();
             WatchAdsButtonVC.Setup( view.WatchAdsButtonWidget, giftBoxName );
             // The ad button is enabled only if the caller allows ads and an incentivized video is
             // available for the BonusCompleted placement.
@@ -140,7 +140,7 @@ namespace MeldeVex.Client.Assets.Scripts.Components.BonusPrizeReveal {
         }
 
         public void PlayPrizeAnimation( bool hasGiftBox, int winStreakLevelForCurrentShow, bool isSpecialDestinationShow, Action onComplete ) {
-            SetViewIsVisible();
+            SetViewIsVisible(true);
             BonusPrizeRevealUIView prizeView = GetView<BonusPrizeRevealUIView>();
             prizeView.BackgroundViewComponent.AddBackgroundView( this, prizeView );
 
@@ -148,7 +148,7 @@ namespace MeldeVex.Client.Assets.Scripts.Components.BonusPrizeReveal {
             // then do the prizes animate. The prize view itself never reports completion; it is
             // given null.
             if( hasGiftBox ) {
-                WinStreakViewController winStreakVC = this.InstantiateUiViewController<WinStreakViewController>();
+                WinStreakViewController winStreakVC = ViewControllerExtensions.InstantiateUiViewController<WinStreakViewController>();
                 winStreakVC.Init( winStreakLevelForCurrentShow, isSpecialDestinationShow, false, false );
                 AddChild( winStreakVC, prizeView.WinStreakAnchor );
                 winStreakVC.PlayProgressAnimation( Solved, () => {

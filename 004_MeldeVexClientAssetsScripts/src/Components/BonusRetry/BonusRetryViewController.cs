@@ -44,7 +44,7 @@ namespace MeldeVex.Client.Assets.Scripts.Components.BonusRetry {
 
         public override NavigationHeaderStateRequest GetHeaderStateRequest() {
             HeaderConfig config = HeaderConfig.OnlyDiamonds();
-            return new NavigationHeaderStateRequest( config, showFlag: true );
+            return new NavigationHeaderStateRequest( config, animateTransition: true );
         }
 
         protected override void ViewDidLoad() {

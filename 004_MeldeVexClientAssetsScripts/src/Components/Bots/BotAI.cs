@@ -305,7 +305,7 @@ namespace MeldeVex.Client.Assets.Scripts.Components.Bots
             }
             else if (enforceRubberband)
             {
-                slice = CurrentWheel.GetRandomSliceWorseThan(showTypeOfAnySlice: false, threshold: Mathf.Abs(BotScoreThreshold));
+                slice = CurrentWheel.GetRandomSliceWorseThan(allowBadSlices: false, amount: Mathf.Abs(BotScoreThreshold));
             }
             else
             {
@@ -407,7 +407,7 @@ namespace MeldeVex.Client.Assets.Scripts.Components.Bots
                         };
                     }
 
-                    Letter guessLetter = bad.PickOne();
+                    Letter guessLetter = RandomUtil.PickOne(bad);
 
                     return new LetterResult
                     {
@@ -544,7 +544,7 @@ namespace MeldeVex.Client.Assets.Scripts.Components.Bots
                 if (vowels.Count > 0)
                 {
                     List<Letter> bad = vowels.ToList();
-                    Letter guessLetter = bad.PickOne();
+                    Letter guessLetter = RandomUtil.PickOne(bad);
                     BotModel.DidChooseVowel(false);
                     int numCorrect = Round.Puzzle.GetLetterCountInAnswer(guessLetter);
                     return new LetterResult()

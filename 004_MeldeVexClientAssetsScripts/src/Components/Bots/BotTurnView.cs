@@ -88,7 +88,7 @@ namespace MeldeVex.Client.Assets.Scripts.Components.Bots
         /// A count of zero or less shows an empty label, not "0".
         /// </summary>
         internal int NumberCorrect { set { _quantityTextLabel.text = value > 0 ? value.ToString() : string.Empty; } }
-        internal string PlayerName { set { _nameLabel.text = value.FormatDisplayName(10); } }
+        internal string PlayerName { set { _nameLabel.text = Formatting.FormatDisplayName(value, 10); } }
         internal string NameTagSpriteName { set { _nameTagSprite.spriteName = value; } }
 
         public override HardwareBackButtonSupport HardwareBackButtonResponse
@@ -290,7 +290,7 @@ namespace MeldeVex.Client.Assets.Scripts.Components.Bots
         /// </summary>
         internal void PrepareForTurn()
         {
-            new GameObject[]
+            GameObjectExtensions.Deactivate(new GameObject[]
             {
                 _wedgeAnim.gameObject,
                 _bankruptAnim.gameObject,
@@ -301,7 +301,7 @@ namespace MeldeVex.Client.Assets.Scripts.Components.Bots
                 _solveAnim.gameObject,
                 _thinkingAnim.gameObject,
                 _vowelPrompt.gameObject
-            }.Deactivate();
+            });
         }
 
         internal SkippableCoroutine PlayMoveOutro()

@@ -273,5 +273,17 @@ namespace MeldeVex.Client.Assets.Scripts.Components.GotoBonus
             // finishes.
             _lastRoundMoneyLabel.UpdateTextWithMorphCounter(0, true, wrappedAction);
         }
+
+        /// <summary>
+        /// Plays the money and prize loss animations together; onComplete, which may be null, runs
+        /// once both have ended.
+        /// </summary>
+        internal void PlayLossAnimation(Action onComplete)
+        {
+            var callbackCollector = new CoEx.CallbackCollector();
+            _moneyLossAnimation.Play(callbackCollector.AddCallback());
+            _prizeLossAnimation.Play(callbackCollector.AddCallback());
+            callbackCollector.SetReady(() => onComplete.SafeCall());
+        }
     }
 }

@@ -90,9 +90,9 @@ namespace MeldeVex.Client.Assets.Scripts.Components.GotoBonus
             }
         }
         /// <summary>
-        /// A solved round presents this screen as a reward, an unsolved one as a prompt.
+        /// Solved or not, this screen claims the header (only diamonds showing).
         /// </summary>
-        public override NavigationContentType NavigationContentType { get { return PlayerSolved ? NavigationContentType.Reward : NavigationContentType.Prompt; } }
+        public override NavigationContentType NavigationContentType { get { return NavigationContentType.ClaimControl; } }
 
         private TurnBasedGame TurnBasedGame { get; set; }
 

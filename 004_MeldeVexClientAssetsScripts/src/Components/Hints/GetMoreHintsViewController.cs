@@ -86,9 +86,7 @@ namespace MeldeVex.Client.Assets.Scripts.Components.Hints
             // is available when the view loads; availability is not checked again later.
             WatchAdsButtonVC.AllowShowAds = Singleton<AdsService>.Instance.IsIncentivizedVideoAvaliableByPlacement(IncentivizedVideoPlacement.Hint);
 
-            // keepLocalTransform false lets the child take its placement from the widget's
-            // transform rather than keeping its own local offset.
-            AddChild(WatchAdsButtonVC, view.WatchAdsButtonWidget.transform, keepLocalTransform: false);
+            AddChild(WatchAdsButtonVC, view.WatchAdsButtonWidget.transform);
         }
 
         protected override void ViewDidAppear()

@@ -29,6 +29,7 @@ namespace MeldeVex.Client.Assets.Scripts.Components.Hints
 
     using global::TorneVik.Client.Services;
     using global::TorneVik.Common;
+    using InventoryService = MeldeVex.Client.Assets.Scripts.Services.Inventory.InventoryService;
 
     /// <summary>
     /// Raised as soon as an incentivized hint video finishes, before the reward has been saved to
@@ -130,7 +131,7 @@ namespace MeldeVex.Client.Assets.Scripts.Components.Hints
                         // can still be unhooked and removed afterwards.
                         var getMoreHintsVC = GetMoreHintsVC;
                         GetMoreHintsVC = null;
-                        Singleton<AnalyticsService>.Instance.TrackHintPurchasePopup(wasSuccessful: success);
+                        Singleton<AnalyticsService>.Instance.TrackHintPurchasePopup(userAcceptedPurchase: success);
                         onComplete.Invoke(new PrepareForHintUseResult(success, true));
                         // Unsubscribed before removal so the static handler does not keep a
                         // removed controller alive or receive its events.
@@ -192,7 +193,7 @@ namespace MeldeVex.Client.Assets.Scripts.Components.Hints
                             {
                                 // onDone(false) runs only through the standard error handling,
                                 // after any error UI it shows.
-                                error.HandleStandardPurchaseErrors(() => onDone.Invoke(false));
+                                ErrorExtensions.HandleStandardPurchaseErrors(error, () => onDone.Invoke(false));
                             }
                             else
                             {

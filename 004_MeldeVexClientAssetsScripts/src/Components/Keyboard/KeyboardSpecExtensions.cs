@@ -15,31 +15,27 @@ namespace MeldeVex.Client.Assets.Scripts.Components.Keyboard
             bool isTutorial,
             bool allowPassing)
         {
-            // The hints flag also drives the solve button, so a tutorial or disabled config hides
-            // both together.
+            // The hints flag drives both the hint row and its button, so a tutorial or disabled
+            // config hides both together. A guess takes one letter and ends; solving types the
+            // whole alphabet onto the board.
             var showHints = GameConfigurations.Hints.EnableHintsInStandardSolve && !isTutorial;
 
             return new KeyboardSpec(
                 showNumeric: false,
                 showSpecialRow: false,
-                allowPassing: allowPassing,
-                showSolve: showHints,
-                showHints: showHints,
-                allowHints: hintsAvailable,
-                enableSpace: false,
-                textNotificationEnabled: false,
-                isTextBoxVisible: false,
+                showPass: allowPassing,
+                showHintRow: showHints,
+                showHintButton: showHints,
+                hintLetterButtonAvailable: hintsAvailable,
                 enableSubmit: false,
                 enableDelete: false,
-                enableSolve: solving,
-                rowsVisible: 1,
-                hintsButtonBaseOpacity: solving ? 0f : 0.5f,
-                passConfirmationMessage: "Are you sure you want to pass your turn?",
-                textNotificationText: string.Format("Only {0} {1} per {2}!", GameConfigurations.Hints.MaxHintsPerTurn, "hint".Pluralize(GameConfigurations.Hints.MaxHintsPerTurn, "hints"), "turn"),
-                enableHints: true,
-                enableVowels:  allowVowels,
-                enableConsonants: !solving,
-                enablePass: solving,
+                isSolving: solving,
+                passConfirmationText: "Are you sure you want to pass your turn?",
+                outOfHintsText: string.Format("Only {0} {1} per {2}!", GameConfigurations.Hints.MaxHintsPerTurn, "hint".Pluralize(GameConfigurations.Hints.MaxHintsPerTurn, "hints"), "turn"),
+                allowVowels: solving || allowVowels,
+                allowConsonants: true,
+                oneKeyOnly: !solving,
+                boardEntry: solving,
                 preDisabledLetters: boardManagement.GuessedLetters().ToList());
         }
 

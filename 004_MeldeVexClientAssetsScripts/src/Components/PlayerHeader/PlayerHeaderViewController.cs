@@ -138,15 +138,13 @@ namespace MeldeVex.Client.Assets.Scripts.Components.PlayerHeader
 
             // world tour leaderboards
             WorldTourLeaderboardsHeaderWidgetVC = ViewControllerExtensions.InstantiateUiViewController<WorldTourLeaderboardsHeaderWidgetViewController>();
-            // The widget is added without being registered as a view controller, which is why
-            // ViewDidUnload removes it through ViewManager explicitly.
-            this.AddChild(WorldTourLeaderboardsHeaderWidgetVC, view.WorldTourLeaderboardsWidgetContainer.transform, addViewController: false);
+            this.AddChild(WorldTourLeaderboardsHeaderWidgetVC, view.WorldTourLeaderboardsWidgetContainer.transform);
             // The shared handler is subscribed first, so UserClaimedWorldTourMenuControlEvent is
             // raised before the leaderboard action runs.
             WorldTourLeaderboardsHeaderWidgetVC.WorldTourLeaderboardsButtonPressed += PlayerHeaderButtonPressedHandler;
             WorldTourLeaderboardsHeaderWidgetVC.WorldTourLeaderboardsButtonPressed += WorldTourLeaderboardsButtonPressedHandler;
 
-            AddViewControllerPanel();
+            AddViewControllerPanel(UISettings.BaseDepths.PlayerHeaderDepths.ContextPanelDepth);
 
             view.Init(ControllerPanel);
         }

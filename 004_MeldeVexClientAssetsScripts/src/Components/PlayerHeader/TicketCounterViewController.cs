@@ -108,7 +108,7 @@ namespace MeldeVex.Client.Assets.Scripts.Components.PlayerHeader
 					IsRetryingForInvalidTicket = false;
 				};
 
-				RetryHelper.OperationWithRetry(UpdateInventoryAndGetTicket, onComplete: onComplete);
+				RetryHelper.OperationWithRetry(UpdateInventoryAndGetTicket, onFinished: onComplete);
 			}
 		}
 

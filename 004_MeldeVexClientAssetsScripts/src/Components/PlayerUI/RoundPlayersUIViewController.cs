@@ -272,7 +272,7 @@ namespace MeldeVex.Client.Assets.Scripts.Components.PlayerUI
         {
             for (int i = 0; i < additions.Count; ++i)
             {
-                RoundPlayerFrameUIViewController roundPlayerFrameUiViewController = this.InstantiateUiViewController<RoundPlayerFrameUIViewController>();
+                RoundPlayerFrameUIViewController roundPlayerFrameUiViewController = ViewControllerExtensions.InstantiateUiViewController<RoundPlayerFrameUIViewController>();
                 // i runs from 0, so this is true only for the first addition when baseIndex is 0;
                 // later batches with a nonzero base highlight the frame at i equal to that base,
                 // if one exists.

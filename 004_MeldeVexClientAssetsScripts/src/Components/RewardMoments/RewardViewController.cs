@@ -17,6 +17,7 @@ using MeldeVex.Common.Models.Game;
 using TorneVik.Client.Services;
 using TorneVik.Common;
 using InventoryService = MeldeVex.Client.Assets.Scripts.Services.Inventory.InventoryService;
+using InventoryItemUpdatedEvent = MeldeVex.Client.Assets.Scripts.Services.Inventory.InventoryItemUpdatedEvent;
 
 namespace MeldeVex.Client.Assets.Scripts.Components.RewardMoments
 {

@@ -1043,7 +1043,7 @@ namespace MeldeVex.Client.Assets.Scripts.Components.Rounds
 
 				selectableTileArrived = (Vector3 selectableTilePosition) =>
 				{
-					TutorialService.Instance.ShowPromptWithBoardTilePosition("Tut_SelectTrialHintTile", position: selectableTilePosition);
+					TutorialService.Instance.ShowPromptWithBoardTilePosition("Tut_SelectTrialHintTile", boardTile3DWorldPosition: selectableTilePosition);
 				};
 			}
 

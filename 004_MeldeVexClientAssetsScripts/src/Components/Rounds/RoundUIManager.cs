@@ -205,7 +205,7 @@ namespace MeldeVex.Client.Assets.Scripts.Components.Rounds
                 return;
 
             if (viewController == null)
-                WoFDebug.Assert(viewController != null, typeof (T).ToString().Suffix('.') + " is not ready for visibility. PrepareForVisibilityStates probably wasn't called");
+                WoFDebug.Assert(viewController != null, typeof (T).Name + " is not ready for visibility. PrepareForVisibilityStates probably wasn't called");
             
             // A callback slot is taken only when a collector is passed, so onComplete waits only
             // for the panels given one.
@@ -227,11 +227,11 @@ namespace MeldeVex.Client.Assets.Scripts.Components.Rounds
             {
                 // The quick solve bonus panel is the only one created under the world camera
                 // rather than as UI.
-                viewController = ViewControllerExtensions.Instantiate3DViewController<T>(autoRemove:false);
+                viewController = ViewControllerExtensions.Instantiate3DViewController<T>();
             }
             else
             {
-                viewController = ViewControllerExtensions.InstantiateUiViewController<T>(autoRemove: false);
+                viewController = ViewControllerExtensions.InstantiateUiViewController<T>();
             }
             
             Singleton<ViewManager>.Instance.AddViewController(viewController);

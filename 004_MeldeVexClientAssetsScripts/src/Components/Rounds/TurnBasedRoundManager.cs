@@ -358,7 +358,7 @@ namespace MeldeVex.Client.Assets.Scripts.Components.Rounds
             }
             else
             {
-                ShowService.Instance.CurrentShow.AwardPrize(prize);
+                ShowService.Instance.CurrentShow.AwardPrize(prize, false);
             }
 
             var prizeSfx = AudioClipName.Effects.StandardGuessPrizeCommon;
@@ -732,7 +732,7 @@ namespace MeldeVex.Client.Assets.Scripts.Components.Rounds
                         NotifyMagicMomentRoundStarted();
                     }, ViewTransitionCategory.CategoryChanged);
                 
-            }, TorneVik.Client.Services.NetworkRequestPriority.High);
+            }, NetworkRequestPriority.High);
         }
 
         /// <summary>

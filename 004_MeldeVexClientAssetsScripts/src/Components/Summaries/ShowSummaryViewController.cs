@@ -204,7 +204,7 @@ namespace MeldeVex.Client.Assets.Scripts.Components.Summaries {
 				entryCost = ShowService.Instance.BonusRoundEntryCostForCurrentShow;
 			}
 
-			this.GotoBonusVC = this.InstantiateUiViewController<GotoBonusViewController> (GotoBonusPrefabName, registerWithRouter: true);
+			this.GotoBonusVC = ViewControllerExtensions.InstantiateUiViewController<GotoBonusViewController> (GotoBonusPrefabName);
 
 			Action closeButtonPressedCallback = null;
 			if (isDebugRoundResult) {

@@ -107,7 +107,7 @@ namespace MeldeVex.Client.Assets.Scripts.Components.Wheel
             WheelVC.WheelSwiped += WheelSwipedHandler;
 
             var viewManager = Singleton<ViewManager>.Instance;
-            viewManager.AddViewController(WheelVC, null, () =>
+            viewManager.AddViewController(WheelVC, () =>
             {
                 WheelVC.Init(Singleton<UIService>.Instance.WorldSpaceCamera);
                 onDone.SafeCall();

@@ -280,7 +280,7 @@ namespace MeldeVex.Client.Assets.Scripts.Components.Wheel {
             }
 
             WheelSpinStarted.InvokeIfNotNull(this, new WheelSpinStartedArgs(weightedSpin));
-            GetView<WheelView>().StartSpin(weightedSpin, onStopped: () => {
+            GetView<WheelView>().StartSpin(weightedSpin, onComplete: () => {
                 float angle = adjustedAngleOverride.HasValue ? adjustedAngleOverride.Value : weightedSpin.GetEndAngle();
                 WheelAngle = angle;
 
@@ -296,7 +296,7 @@ namespace MeldeVex.Client.Assets.Scripts.Components.Wheel {
 
                 // The near-miss sound plays only when the spin uses a near-miss effect and the
                 // target is a bad wedge.
-                if (weightedSpin.WheelNearMissEffect != NearMissEffect.None) {
+                if (weightedSpin.WheelNearMissEffect != NearMissEffect.NoEffect) {
                     if (desiredSlice.IsBadWedge) {
                         Singleton<AudioManager>.Instance.PlaySound(AudioClipName.Effects.StandardWedgeNearMiss);
                     }

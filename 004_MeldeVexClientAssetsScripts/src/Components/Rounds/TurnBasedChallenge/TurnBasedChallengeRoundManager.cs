@@ -14,6 +14,7 @@ using MeldeVex.Common.Models.Round;
 using MeldeVex.Common.Models.Turn;
 using MeldeVex.Client.Assets.Scripts.Services.Show;
 using MeldeVex.Client.Assets.Scripts.Extensions.CymetecExtensions;
+using MeldeVex.Client.Assets.Scripts.Extensions;
 using MeldeVex.Common.Models.TurnBasedAsync;
 using MeldeVex.Client.Assets.Scripts.Utilities;
 using System;

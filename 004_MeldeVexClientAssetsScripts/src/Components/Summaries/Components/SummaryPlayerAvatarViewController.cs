@@ -122,8 +122,8 @@ namespace MeldeVex.Client.Assets.Scripts.Components.Summaries.Components
 
             // The avatar is a child controller under the view's avatar parent so its lifetime
             // follows this controller.
-            PlayerViewController = view.AvatarParent.InstantiateViewController<PlayerViewController>();
-            PlayerViewController.Init(Player, analyticContext: PlayerProfileInfo.OpenContext.MainMenu);
+            PlayerViewController = ViewControllerExtensions.InstantiateViewController<PlayerViewController>(view.AvatarParent);
+            PlayerViewController.Init(Player, openContext: PlayerProfileInfo.OpenContext.MainMenu);
             AddChild(PlayerViewController);
         }
 

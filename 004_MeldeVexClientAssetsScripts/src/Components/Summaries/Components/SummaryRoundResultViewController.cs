@@ -75,8 +75,8 @@ namespace MeldeVex.Client.Assets.Scripts.Components.Summaries.Components
                     Score = score;
                     view.PlayerName = player.SafeDisplayName();
 
-                    var playerViewController = view.PlayerAvatarParent.InstantiateViewController<PlayerViewController>();
-                    playerViewController.Init(Player, analyticContext: PlayerProfileInfo.OpenContext.MainMenu);
+                    var playerViewController = ViewControllerExtensions.InstantiateViewController<PlayerViewController>(view.PlayerAvatarParent);
+                    playerViewController.Init(Player, openContext: PlayerProfileInfo.OpenContext.MainMenu);
                     AddChild(playerViewController);
                 }
                 else

@@ -191,11 +191,11 @@ namespace MeldeVex.Client.Assets.Scripts.Components.Rounds.GameLogicModules.Bonu
         {
             //Needed these just for display purposes, not executing the actual BonusModel calls
             var spec = new VowelKeyboardSpec(
-                enabledLetters:RoundManagerAPI.BoardManager.GuessedVowels().ToList(),
-                showFreeVowel:false,
-                cannotAffordVowel:false,
-                vowelCost:RoundManagerAPI.MoneyFormatSymbol,
-                bonusLettersGuessed:250);
+                disabledLetters:RoundManagerAPI.BoardManager.GuessedVowels().ToList(),
+                backButtonEnabled:false,
+                costLabelsActive:false,
+                currencySymbol:RoundManagerAPI.MoneyFormatSymbol,
+                cost:250);
             
             RoundManagerAPI.VowelKeyboardManager.ShowVowelKeyboard(spec, VowelKeyboardDidFinish);
         }
@@ -266,7 +266,7 @@ namespace MeldeVex.Client.Assets.Scripts.Components.Rounds.GameLogicModules.Bonu
             var predefinedBonusLetters = currentBonus.GetOriginalGuessedLetters(true);
 
 			// Show the player guessed + randomly selected vowels
-            RoundManagerAPI.RevealBonusLetters(predefinedBonusLetters, stampLetters: true, onComplete: solved =>
+            RoundManagerAPI.RevealBonusLetters(predefinedBonusLetters, free: false, completionHandler: solved =>
             {
 				// The reveal alone can complete the puzzle, in which case the solve step is
 				// skipped.

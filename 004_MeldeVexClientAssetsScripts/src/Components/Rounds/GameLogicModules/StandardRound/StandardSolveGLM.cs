@@ -70,11 +70,11 @@ namespace MeldeVex.Client.Assets.Scripts.Components.Rounds.GameLogicModules.Stan
             // attempt as a success.
             var spec = KeyboardSpecExtensions.KeyboardSpecForWorldTourShow(
                 RoundManagerAPI.BoardManager,
-                isSolveMode: true,
-                hasVowelsLeft: RoundManagerAPI.AreThereVowelsLeft(),
-                hasHintsLeft: RoundManagerAPI.AreHintUsesLeft(),
+                solving: true,
+                allowVowels: RoundManagerAPI.AreThereVowelsLeft(),
+                hintsAvailable: RoundManagerAPI.AreHintUsesLeft(),
                 isTutorial: RoundManagerAPI.IsTutorial(),
-                allowPass: RoundManagerAPI.AllowPassOnKeyboard);
+                allowPassing: RoundManagerAPI.AllowPassOnKeyboard);
             ShowKeyboard(spec);
 
             if (Args != null && Args.DebugSolve) DebugSolve();

@@ -43,7 +43,7 @@ namespace MeldeVex.Client.Assets.Scripts.Components.Rounds.GameLogicModules.Stan
                 if (TutorialService.Instance.TimesEventOccurred(TutorialEvent.StandardRoundFirstSpin) == 1
                     && !TutorialService.Instance.IsSecondShow)
                 {
-                    TutorialService.Instance.ShowPromptWithCustomOptions(stylePrefabName: "TutorialPromptViewSpin");
+                    TutorialService.Instance.ShowPromptWithCustomOptions(null, customViewName: "TutorialPromptViewSpin");
                 }
             }
         }

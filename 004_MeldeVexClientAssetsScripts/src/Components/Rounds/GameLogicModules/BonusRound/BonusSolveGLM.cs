@@ -81,6 +81,22 @@ namespace MeldeVex.Client.Assets.Scripts.Components.Rounds.GameLogicModules.Bonu
         #endregion
 
         /// <summary>
+        /// Entering from the letter picks or a bought retry, the solve UI animates in before the
+        /// tutorial prompt; on other entries (after a hint or a wrong guess) it is already showing.
+        /// </summary>
+        private void PlayIntroIfNeeded(Action onComplete)
+        {
+            if (Args != null && Args.PlayIntroAnimation)
+            {
+                RoundManagerAPI.RoundUIManager.ApplyVisibilityState(InitialUIState, onComplete);
+            }
+            else
+            {
+                CoEx.SafeCall(onComplete);
+            }
+        }
+
+        /// <summary>
         /// The prompt is marked complete only after it has been shown and dismissed, so a player
         /// who quits mid-prompt sees it again next time. In either branch onComplete runs exactly
         /// once.

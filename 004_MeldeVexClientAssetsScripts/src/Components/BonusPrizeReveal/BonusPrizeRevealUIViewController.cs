@@ -119,8 +119,8 @@ namespace MeldeVex.Client.Assets.Scripts.Components.BonusPrizeReveal {
             WatchAdsButtonVC = ViewControllerExtensions.InstantiateUiViewController<WatchAdsButtonViewController>();
             WatchAdsButtonVC.Setup( view.WatchAdsButtonWidget, giftBoxName );
             // The ad button is enabled only if the caller allows ads and an incentivized video is
-            // available for the BonusCompleted placement.
-            WatchAdsButtonVC.AllowShowAds = AllowShowAds && TorneVik.Common.Singleton<AdsService>.Instance.IsIncentivizedVideoAvaliableByPlacement( IncentivizedVideoPlacement.BonusCompleted );
+            // available for the gift box (bronzebox) placement.
+            WatchAdsButtonVC.AllowShowAds = AllowShowAds && TorneVik.Common.Singleton<AdsService>.Instance.IsIncentivizedVideoAvaliableByPlacement( IncentivizedVideoPlacement.bronzebox );
             AddChild( WatchAdsButtonVC, view.WatchAdsButtonWidget.transform, false );
         }
 

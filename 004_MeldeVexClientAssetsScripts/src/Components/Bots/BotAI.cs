@@ -114,7 +114,7 @@ namespace MeldeVex.Client.Assets.Scripts.Components.Bots
             }
         }
 
-        private bool IsSecondTutorialShow => TutorialService.Instance.HasCompletedPrompt(TutorialPrompt.ShowTutorial3);
+        private bool IsSecondTutorialShow => TutorialService.Instance.HasCompletedPrompt(TutorialPrompt.CompletedTutorialShow);
         private Letter[] CurrentTutorialGuessList => IsSecondTutorialShow ? TutorialLetterGuesses2 : TutorialLetterGuesses;
 
         private IBotRound Round
@@ -182,7 +182,7 @@ namespace MeldeVex.Client.Assets.Scripts.Components.Bots
 
             // STRATEGIES
             _strategies = new Dictionary<ShowOutcome, Func<ShowOutcome, BotTurnParams>>();
-            _strategies[ShowOutcome.NewWave] = StrategyNewWave;
+            _strategies[ShowOutcome.Fate] = StrategyNewWave;
         }
 
         public override void PrepareUIForStart(Action onComplete = null)

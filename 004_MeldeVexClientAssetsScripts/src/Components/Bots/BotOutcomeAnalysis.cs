@@ -35,20 +35,20 @@ namespace MeldeVex.Client.Assets.Scripts.Components.Bots
             {
                 if (margin > -scoreThreshold)
                 {
-                    return ShowOutcome.GoodVictory;
+                    return ShowOutcome.UserBeatsBot;
                 }
                 
-                return ShowOutcome.GoodLoss;
+                return ShowOutcome.UserBarelyWins;
             }
 
             // On a loss, a margin under ScoreThreshold is a bad loss, e.g. threshold 500 and
             // margin 300; a margin of 500 or more is neutral.
             if (margin < scoreThreshold)
             {
-                return ShowOutcome.BadLossStandard;
+                return ShowOutcome.BotBarelyWins;
             }
 
-            return ShowOutcome.NeutralLoss;
+            return ShowOutcome.BotBeatsUser;
         }
     }
 }

@@ -448,21 +448,21 @@ namespace MeldeVex.Client.Assets.Scripts.Components.GotoBonus
             // is already completed, nothing is shown and the buttons stay visible.
             if (Singleton<ShowService>.Instance.IsTournamentShow)
             {
-                if (!Singleton<TutorialService>.Instance.HasCompletedPrompt(TutorialPrompt.PlayTournamentBonusRound))
+                if (!Singleton<TutorialService>.Instance.HasCompletedPrompt(TutorialPrompt.EnteredTournamentBonusRound))
                 {
                     ShowPromptAndHideButtons("Tut_PlayTournamentBonusRound", false, onComplete);
                 }
             }
             else if (isFirst)
             {
-                if (!Singleton<TutorialService>.Instance.HasCompletedPrompt(TutorialPrompt.PlayEarnedBonusRound))
+                if (!Singleton<TutorialService>.Instance.HasCompletedPrompt(TutorialPrompt.EnteredEarnedBonusRound))
                 {
                     ShowPromptAndHideButtons("Tut_PlayEarnedBonusRound", true, onComplete);
                 }
             }
             else
             {
-                if (!Singleton<TutorialService>.Instance.HasCompletedPrompt(TutorialPrompt.PlayUnearnedBonusRound))
+                if (!Singleton<TutorialService>.Instance.HasCompletedPrompt(TutorialPrompt.EnteredUnearnedBonusRound))
                 {
                     ShowPromptAndHideButtons("Tut_PlayUnearnedBonusRound", true, onComplete);
                 }
@@ -491,12 +491,12 @@ namespace MeldeVex.Client.Assets.Scripts.Components.GotoBonus
         {
             if (Singleton<ShowService>.Instance.IsTournamentShow)
             {
-                Singleton<TutorialService>.Instance.CompletePrompt(TutorialPrompt.PlayTournamentBonusRound);
+                Singleton<TutorialService>.Instance.CompletePrompt(TutorialPrompt.EnteredTournamentBonusRound);
             }
             else
             {
-                Singleton<TutorialService>.Instance.CompletePrompt(TutorialPrompt.PlayEarnedBonusRound);
-                Singleton<TutorialService>.Instance.CompletePrompt(TutorialPrompt.PlayUnearnedBonusRound);
+                Singleton<TutorialService>.Instance.CompletePrompt(TutorialPrompt.EnteredEarnedBonusRound);
+                Singleton<TutorialService>.Instance.CompletePrompt(TutorialPrompt.EnteredUnearnedBonusRound);
             }
         }
 
@@ -511,8 +511,8 @@ namespace MeldeVex.Client.Assets.Scripts.Components.GotoBonus
             get
             {    
                 return !IsFastTournament && (
-                !IsTournament && !Singleton<TutorialService>.Instance.HasCompletedPrompt(TutorialPrompt.PlayUnearnedBonusRound)
-                || IsTournament && !Singleton<TutorialService>.Instance.HasCompletedPrompt(TutorialPrompt.PlayTournamentBonusRound));
+                !IsTournament && !Singleton<TutorialService>.Instance.HasCompletedPrompt(TutorialPrompt.EnteredUnearnedBonusRound)
+                || IsTournament && !Singleton<TutorialService>.Instance.HasCompletedPrompt(TutorialPrompt.EnteredTournamentBonusRound));
             }
         }
 

@@ -84,7 +84,7 @@ namespace MeldeVex.Client.Assets.Scripts.Components.Hints
             WatchAdsButtonVC.Setup(view.WatchAdsButtonWidget, AdsSettings.GetAdsButtonText(StoreConfigurations.IncentivizedItem.HintQuantity, "Hints"));
             // The video button is only enabled when an incentivized video for the Hint placement
             // is available when the view loads; availability is not checked again later.
-            WatchAdsButtonVC.AllowShowAds = Singleton<AdsService>.Instance.IsIncentivizedVideoAvaliableByPlacement(IncentivizedVideoPlacement.Hint);
+            WatchAdsButtonVC.AllowShowAds = Singleton<AdsService>.Instance.IsIncentivizedVideoAvaliableByPlacement(IncentivizedVideoPlacement.hint);
 
             AddChild(WatchAdsButtonVC, view.WatchAdsButtonWidget.transform);
         }

@@ -310,7 +310,7 @@ namespace MeldeVex.Client.Assets.Scripts.Components.Hints
                                 Singleton<InventoryService>.Instance.UpdateInventory();
                             });
                     },
-                IncentivizedVideoPlacement.Hint);
+                IncentivizedVideoPlacement.hint);
         }
     }
 }

@@ -53,7 +53,7 @@ namespace MeldeVex.Client.Assets.Scripts.Components.MatchMaking
 				GiftBoxService.Instance.GetStreakMechanics(null, NetworkRequestPriority.High);
 				WinStreakVC = ViewControllerExtensions.InstantiateUiViewController<WinStreakViewController>(null, true);
     			// The second argument is true only for the daily challenge.
-    			WinStreakVC.Init(null, ShowType == ShowType.DailyChallenge);
+    			WinStreakVC.Init(null, ShowType == ShowType.DailyPuzzle);
                 AddChild(WinStreakVC, matchMakingView.WinStreakAnchor);
 			}
 		}
@@ -71,10 +71,10 @@ namespace MeldeVex.Client.Assets.Scripts.Components.MatchMaking
 			
 			AudioManager.Instance.PlayMusic(AudioClipName.Tracks.Matchmaking, true);
 			PatAudioManager.Instance.PlayAudio(PatAudioClip.Show.Matchmaking.Start);
-			// On the first twelve-hour play, closing waits for the tutorial prompt. Whichever
+			// On the first social challenge, closing waits for the tutorial prompt. Whichever
 			// finishes last, the prompt or the player search, closes the menu.
-			if (ShowType == ShowType.TwelveHourPlay &&
-			    TutorialService.Instance.HasCompletedPrompt(TutorialPrompt.SocialMatchMaking) == false)
+			if (ShowType == ShowType.SocialChallenge &&
+			    TutorialService.Instance.HasCompletedPrompt(TutorialPrompt.EnteredSocialMatchMaking) == false)
 			{
 				TutorialService.Instance.ShowPrompt("Tut_ShowSocialMatchMaking", () =>
 				{
@@ -83,7 +83,7 @@ namespace MeldeVex.Client.Assets.Scripts.Components.MatchMaking
 						CloseMatchMakingMenu.InvokeIfNotNull(this);
 					}
 
-					TutorialService.Instance.CompletePrompt(TutorialPrompt.SocialMatchMaking);
+					TutorialService.Instance.CompletePrompt(TutorialPrompt.EnteredSocialMatchMaking);
 				});
 			}
 		}
@@ -172,11 +172,11 @@ namespace MeldeVex.Client.Assets.Scripts.Components.MatchMaking
 		void PlayersFoundHandler (object sender, EventArgs args)
 		{
 			IsPlayersFound = true;
-			// For twelve-hour play, the menu does not close until the tutorial prompt has been
+			// For a social challenge, the menu does not close until the tutorial prompt has been
 			// completed; the prompt's callback closes it instead.
-			if (ShowType == ShowType.TwelveHourPlay)
+			if (ShowType == ShowType.SocialChallenge)
 			{
-				if (TutorialService.Instance.HasCompletedPrompt(TutorialPrompt.SocialMatchMaking))
+				if (TutorialService.Instance.HasCompletedPrompt(TutorialPrompt.EnteredSocialMatchMaking))
 				{
 					CloseMatchMakingMenu.InvokeIfNotNull(this);
 				}

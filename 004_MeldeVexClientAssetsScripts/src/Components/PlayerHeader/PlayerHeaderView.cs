@@ -219,11 +219,11 @@ namespace MeldeVex.Client.Assets.Scripts.Components.PlayerHeader
         {
             switch (tutorialPrompt)
             {
-                case TutorialPrompt.TourLeaderboardsMascot:
+                case TutorialPrompt.OpenedWorldTourLeaderboard:
                     return _leaderboardsWidgetContainer.transform;
 
-                case TutorialPrompt.WorldTourProgressBar:
-                case TutorialPrompt.WorldTourProgressBarReward:
+                case TutorialPrompt.ReturnFromWorldTourLeaderboard:
+                case TutorialPrompt.ReturnFromCollectiblesScreen:
                     return _backButton.transform;
 
                 default:

@@ -185,7 +185,7 @@ namespace MeldeVex.Client.Assets.Scripts.Components.RewardMoments
             // Falls back to an empty letter and Undefined rarity so a failed cast does not throw
             // in builds where the assert does nothing.
             cell.Letter = ingredient != null ? ingredient.Name : string.Empty;
-            cell.Rarity = ingredient != null ? ingredient.Rarity : IngredientRarity.Undefined;
+            cell.Rarity = ingredient != null ? ingredient.Rarity : IngredientRarity.Common;
            
             this._label.text = reward.Count.ToString();
         }

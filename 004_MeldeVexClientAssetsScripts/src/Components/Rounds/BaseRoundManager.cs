@@ -1019,7 +1019,7 @@ namespace MeldeVex.Client.Assets.Scripts.Components.Rounds
 					TutorialService.Instance.HidePrompt(() =>
 					{
 						UnpauseTimer();
-						TutorialService.Instance.CompletePrompt(TutorialPrompt.HintsTrial_SelectTile);
+						TutorialService.Instance.CompletePrompt(TutorialPrompt.HintsTrial);
 						BoardTileSelected(response, reward, onComplete, true);
 					});
 				}

@@ -482,7 +482,7 @@ namespace MeldeVex.Client.Assets.Scripts.Components.Rounds
             }
             GivePlayerPrize(prize);
 
-            TutorialService.Instance.EventOccurred(TutorialEvent.PrizeEarned);
+            TutorialService.Instance.EventOccurred(TutorialEvent.PrizeWedgeClaimed);
             
             var viewName = PrizeRevealViewController.GetPrizeRevealViewName(prize);
             PrizeRevealVC = ViewControllerExtensions.Instantiate3DViewController<PrizeRevealViewController>(viewName, false);

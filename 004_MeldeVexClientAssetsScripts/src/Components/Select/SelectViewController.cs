@@ -169,8 +169,8 @@ namespace MeldeVex.Client.Assets.Scripts.Components.Select {
           if (ButtonStates.VowelAvailable) {
             // Buying a vowel counts as completing this tutorial prompt, and it is completed only
             // once.
-            if (!Singleton<TutorialService>.Instance.HasCompletedPrompt(TutorialPrompt.BonusRound_HitLetterToggles)) {
-              Singleton<TutorialService>.Instance.CompletePrompt(TutorialPrompt.BonusRound_HitLetterToggles);
+            if (!Singleton<TutorialService>.Instance.HasCompletedPrompt(TutorialPrompt.CanAffordVowels)) {
+              Singleton<TutorialService>.Instance.CompletePrompt(TutorialPrompt.CanAffordVowels);
             }
 
             RaiseButtonPressedEvent(option);

@@ -89,9 +89,9 @@ namespace MeldeVex.Client.Assets.Scripts.Components.Wheel
 
         public bool HasProtectionBuff(SliceType type)
         {
-            // Only Cash, MysteryCash and Mystery slices can be protected; a Mystery slice is
-            // looked up as Cash protection.
-            if (!AreBuffsAllowed || !type.EqualsAny(SliceType.Money, SliceType.MysteryCash, SliceType.Mystery))
+            // Only Money and Mystery slices can be protected; a Mystery slice is looked up as
+            // Money protection.
+            if (!AreBuffsAllowed || !type.EqualsAny(SliceType.Money, SliceType.Mystery))
                 return false;
 
             WedgeProtection buff = FindBuff<WedgeProtection>("WedgeProtection", type == SliceType.Mystery ? SliceType.Money : type);

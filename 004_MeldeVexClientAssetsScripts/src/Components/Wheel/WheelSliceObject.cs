@@ -121,7 +121,7 @@ namespace MeldeVex.Client.Assets.Scripts.Components.Wheel
                 }
             }
 
-            var showPrizeCard = slice.Type.EqualsAny(SliceType.Unknown, SliceType.MysteryPrize) && slice.HasPrizeBuff;
+            var showPrizeCard = slice.Type.EqualsAny(SliceType.Money, SliceType.Mystery) && slice.HasPrizeBuff;
             _prizeCard.SafeSetActive(showPrizeCard);
 
             // Factory must already be set through Init before SetSlice is called.
@@ -253,13 +253,13 @@ namespace MeldeVex.Client.Assets.Scripts.Components.Wheel
 
                 // The first prize wedge ever landed holds on idle until the tutorial prompt is
                 // dismissed, then marks the prompt as done.
-                if(Slice.Type == SliceType.Prize && !Singleton<TutorialService>.Instance.HasCompletedPrompt(TutorialPrompt.FirstPrizeSlice))
+                if(Slice.Type == SliceType.Prize && !Singleton<TutorialService>.Instance.HasCompletedPrompt(TutorialPrompt.PrizeWedgeForcedLetterSelect))
                 {
                     anim.PlayIdle();
                     Singleton<TutorialService>.Instance.ShowPrompt("Tut_FirstPrizeSlice", () =>
                     {
                         animCallbackWithOutro();
-                        Singleton<TutorialService>.Instance.CompletePrompt(TutorialPrompt.FirstPrizeSlice);
+                        Singleton<TutorialService>.Instance.CompletePrompt(TutorialPrompt.PrizeWedgeForcedLetterSelect);
                     });
                 }
                 else

@@ -167,7 +167,7 @@ namespace MeldeVex.Client.Assets.Scripts.Components.Rounds.Bonus
                 var moneyPrize = new Prize("Coins", Singleton<ShowService>.Instance.DevicePlayerLastRoundResult.MoneyEarned);
 
                 // Bonus prizes are always drawn from the mystery prize set.
-                var sliceType = SliceType.MysteryPrize;
+                var sliceType = SliceType.Mystery;
                 
                 var prizesToWin = Singleton<ShowService>.Instance.CurrentShow.GetNextBonusPrizeSet(sliceType);
 
@@ -226,7 +226,7 @@ namespace MeldeVex.Client.Assets.Scripts.Components.Rounds.Bonus
                 Singleton<AnalyticsService>.Instance.TrackIncentAd(MeldeVex.Client.Assets.Scripts.Components.Analytics.AnalyticModels.AdInfo.AdLocation.BonusPrizeReveal, null, prize);
 
                 args.OnComplete.SafeCall(true);
-            }, IncentivizedVideoPlacement.BonusPrize);
+            }, IncentivizedVideoPlacement.bronzebox);
         }
 
         public override void CleanUpRound()
@@ -515,10 +515,10 @@ namespace MeldeVex.Client.Assets.Scripts.Components.Rounds.Bonus
         {
             // The souvenir tutorial shows once, and only on a win whose prizes include a
             // collectible. The rest of the flow continues only after the prompt closes.
-            if (Model.PlayerSolvedPuzzle && Model.PrizesSupposedToWin.Exists(prize => prize.IsCollectible()) && !Singleton<TutorialService>.Instance.HasCompletedPrompt(TutorialPrompt.SouvenirCollectedInBonusRound))
+            if (Model.PlayerSolvedPuzzle && Model.PrizesSupposedToWin.Exists(prize => prize.IsCollectible()) && !Singleton<TutorialService>.Instance.HasCompletedPrompt(TutorialPrompt.FirstSouvenirGained))
             {
                 Singleton<TutorialService>.Instance.ShowPrompt("Tut_SouvenirGained", () => {
-                    Singleton<TutorialService>.Instance.CompletePrompt(TutorialPrompt.SouvenirCollectedInBonusRound, true);
+                    Singleton<TutorialService>.Instance.CompletePrompt(TutorialPrompt.FirstSouvenirGained, true);
                     PrizeRevealCompletedInternal();
                 });
             }

@@ -94,7 +94,7 @@ namespace MeldeVex.Client.Assets.Scripts.Components.Summaries.Components
                 // header.
                 switch (puzzleType)
                 {
-                    case PuzzleType.PuzzleRound:
+                    case PuzzleType.StandardRound:
                         header = string.Format("{0} Winner", "Puzzle Round");
                         break;
                     default:

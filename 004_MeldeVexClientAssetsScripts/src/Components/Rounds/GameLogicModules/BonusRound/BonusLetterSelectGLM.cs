@@ -291,13 +291,13 @@ namespace MeldeVex.Client.Assets.Scripts.Components.Rounds.GameLogicModules.Bonu
         void ShowLetterRevealTutorial(System.Action onComplete)
         {
             var tutorialService = TutorialService.Instance;
-            if (!tutorialService.HasCompletedPrompt(TutorialPrompt.BonusTutorial_LetterRevealStep1))
+            if (!tutorialService.HasCompletedPrompt(TutorialPrompt.BonusLetterRevealed))
             {
                 // Clears the action prompt so it does not show behind the tutorial.
                 RoundManagerAPI.SetActionPromptMessage(null);
                 tutorialService.ShowPrompt("Tut_FirstBonusLetterRevealed", () =>
                 {
-                    tutorialService.CompletePrompt(TutorialPrompt.BonusTutorial_LetterRevealStep1, sendCompletionToServer: true, showReceivedToast: false);
+                    tutorialService.CompletePrompt(TutorialPrompt.BonusLetterRevealed);
                     onComplete.SafeCall();
                 });
             }

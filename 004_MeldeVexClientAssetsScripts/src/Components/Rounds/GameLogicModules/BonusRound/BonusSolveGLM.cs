@@ -103,11 +103,11 @@ namespace MeldeVex.Client.Assets.Scripts.Components.Rounds.GameLogicModules.Bonu
         /// </summary>
         private void ShowSolveTutorialIfNeeded(Action onComplete)
         {
-            if (!TutorialService.Instance.HasCompletedPrompt(TutorialPrompt.FirstBonusSolveStart))
+            if (!TutorialService.Instance.HasCompletedPrompt(TutorialPrompt.BonusSolveStart))
             {
                 TutorialService.Instance.ShowPrompt("Tut_FirstBonusSolveStart", () =>
                 {
-                    TutorialService.Instance.CompletePrompt(TutorialPrompt.FirstBonusSolveStart);
+                    TutorialService.Instance.CompletePrompt(TutorialPrompt.BonusSolveStart);
                     CoEx.SafeCall(onComplete);
                 });
             }

@@ -125,10 +125,10 @@ namespace MeldeVex.Client.Assets.Scripts.Components.Rounds.GameLogicModules.Stan
 
             // The first-pass tutorial prompt shows once, the first time the player cannot spin,
             // and is marked done at once so it never repeats.
-            if (!playerCanSpin && !TutorialService.Instance.HasCompletedPrompt(TutorialPrompt.Round1_FirstPass))
+            if (!playerCanSpin && !TutorialService.Instance.HasCompletedPrompt(TutorialPrompt.FirstPass))
             {
                 TutorialService.Instance.ShowPrompt("Tut_FirstPass");
-                TutorialService.Instance.CompletePrompt(TutorialPrompt.Round1_FirstPass);
+                TutorialService.Instance.CompletePrompt(TutorialPrompt.FirstPass);
             }
 
             var playerCanAffordVowel = ModelBase.PlayerWithTurn.CanAffordVowel();
@@ -146,7 +146,7 @@ namespace MeldeVex.Client.Assets.Scripts.Components.Rounds.GameLogicModules.Stan
             // completed.
             RoundManagerAPI.ShowEditPlayerNameTutorialPrompt(() =>
             {
-                if (TutorialService.Instance.HasCompletedPrompt(TutorialPrompt.Round1_FirstPass))
+                if (TutorialService.Instance.HasCompletedPrompt(TutorialPrompt.FirstPass))
                 {
                     RoundManagerAPI.ShowHintsTrialTutorialPrompt(null);
                 }

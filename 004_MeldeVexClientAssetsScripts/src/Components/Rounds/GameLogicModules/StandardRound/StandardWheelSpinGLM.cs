@@ -34,13 +34,13 @@ namespace MeldeVex.Client.Assets.Scripts.Components.Rounds.GameLogicModules.Stan
 
         protected override void WillStart()
         {
-            TutorialService.Instance.EventOccurred(TutorialEvent.StandardRoundFirstSpin);
+            TutorialService.Instance.EventOccurred(TutorialEvent.ForceSpin);
             if (TutorialService.Instance.NeedVeryFirstSpin)
             {
-                TutorialService.Instance.CompletePrompt(TutorialPrompt.Round1_FirstSpin);
+                TutorialService.Instance.CompletePrompt(TutorialPrompt.WheelEnabled);
                 // The spin prompt shows only on the very first occurrence of this event and not in
                 // the second show.
-                if (TutorialService.Instance.TimesEventOccurred(TutorialEvent.StandardRoundFirstSpin) == 1
+                if (TutorialService.Instance.TimesEventOccurred(TutorialEvent.ForceSpin) == 1
                     && !TutorialService.Instance.IsSecondShow)
                 {
                     TutorialService.Instance.ShowPromptWithCustomOptions(null, customViewName: "TutorialPromptViewSpin");

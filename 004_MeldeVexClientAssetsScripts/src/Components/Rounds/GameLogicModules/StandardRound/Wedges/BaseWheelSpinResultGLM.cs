@@ -233,7 +233,7 @@ namespace MeldeVex.Client.Assets.Scripts.Components.Rounds.GameLogicModules.Stan
             // GetScoreForLetterGuessOnSlice.
             var score = GetScoreForLetterGuess(letter, countRevealed);
 
-            Singleton<TutorialService>.Instance.EventOccurred(countRevealed > 0 ? MeldeVex.Common.Models.Tutorial.TutorialEvent.LetterGuessRight : MeldeVex.Common.Models.Tutorial.TutorialEvent.LetterGuessWrong);
+            Singleton<TutorialService>.Instance.EventOccurred(countRevealed > 0 ? MeldeVex.Common.Models.Tutorial.TutorialEvent.CorrectLetterGuess : MeldeVex.Common.Models.Tutorial.TutorialEvent.IncorrectLetterGuess);
             TurnControllerAPI.TrackLetterGuessed(letter, countRevealed > 0);
             RoundManagerAPI.SetActionPromptMessage();
             RoundManagerAPI.RevealGuessedLetters(letter, countRevealed, score, PrizeType, Args.FinalSlice, solved =>

@@ -114,7 +114,7 @@ namespace MeldeVex.Client.Assets.Scripts.Components.Bots
             }
         }
 
-        private bool IsSecondTutorialShow => TutorialService.Instance.HasCompletedPrompt(TutorialPrompt.ShowTutorial3);
+        private bool IsSecondTutorialShow => TutorialService.Instance.HasCompletedPrompt(TutorialPrompt.CompletedTutorialShow);
         private Letter[] CurrentTutorialGuessList => IsSecondTutorialShow ? TutorialLetterGuesses2 : TutorialLetterGuesses;
 
         private IBotRound Round
@@ -182,7 +182,7 @@ namespace MeldeVex.Client.Assets.Scripts.Components.Bots
 
             // STRATEGIES
             _strategies = new Dictionary<ShowOutcome, Func<ShowOutcome, BotTurnParams>>();
-            _strategies[ShowOutcome.NewWave] = StrategyNewWave;
+            _strategies[ShowOutcome.Fate] = StrategyNewWave;
         }
 
         public override void PrepareUIForStart(Action onComplete = null)
@@ -305,7 +305,7 @@ namespace MeldeVex.Client.Assets.Scripts.Components.Bots
             }
             else if (enforceRubberband)
             {
-                slice = CurrentWheel.GetRandomSliceWorseThan(showTypeOfAnySlice: false, threshold: Mathf.Abs(BotScoreThreshold));
+                slice = CurrentWheel.GetRandomSliceWorseThan(allowBadSlices: false, amount: Mathf.Abs(BotScoreThreshold));
             }
             else
             {
@@ -407,7 +407,7 @@ namespace MeldeVex.Client.Assets.Scripts.Components.Bots
                         };
                     }
 
-                    Letter guessLetter = bad.PickOne();
+                    Letter guessLetter = RandomUtil.PickOne(bad);
 
                     return new LetterResult
                     {
@@ -544,7 +544,7 @@ namespace MeldeVex.Client.Assets.Scripts.Components.Bots
                 if (vowels.Count > 0)
                 {
                     List<Letter> bad = vowels.ToList();
-                    Letter guessLetter = bad.PickOne();
+                    Letter guessLetter = RandomUtil.PickOne(bad);
                     BotModel.DidChooseVowel(false);
                     int numCorrect = Round.Puzzle.GetLetterCountInAnswer(guessLetter);
                     return new LetterResult()

@@ -81,17 +81,33 @@ namespace MeldeVex.Client.Assets.Scripts.Components.Rounds.GameLogicModules.Bonu
         #endregion
 
         /// <summary>
+        /// Entering from the letter picks or a bought retry, the solve UI animates in before the
+        /// tutorial prompt; on other entries (after a hint or a wrong guess) it is already showing.
+        /// </summary>
+        private void PlayIntroIfNeeded(Action onComplete)
+        {
+            if (Args != null && Args.PlayIntroAnimation)
+            {
+                RoundManagerAPI.RoundUIManager.ApplyVisibilityState(InitialUIState, onComplete);
+            }
+            else
+            {
+                CoEx.SafeCall(onComplete);
+            }
+        }
+
+        /// <summary>
         /// The prompt is marked complete only after it has been shown and dismissed, so a player
         /// who quits mid-prompt sees it again next time. In either branch onComplete runs exactly
         /// once.
         /// </summary>
         private void ShowSolveTutorialIfNeeded(Action onComplete)
         {
-            if (!TutorialService.Instance.HasCompletedPrompt(TutorialPrompt.FirstBonusSolveStart))
+            if (!TutorialService.Instance.HasCompletedPrompt(TutorialPrompt.BonusSolveStart))
             {
                 TutorialService.Instance.ShowPrompt("Tut_FirstBonusSolveStart", () =>
                 {
-                    TutorialService.Instance.CompletePrompt(TutorialPrompt.FirstBonusSolveStart);
+                    TutorialService.Instance.CompletePrompt(TutorialPrompt.BonusSolveStart);
                     CoEx.SafeCall(onComplete);
                 });
             }

@@ -179,8 +179,7 @@ namespace MeldeVex.Client.Assets.Scripts.Components.Achievements
             // Only the first reward is shown. If that reward has no quantity, all prize widgets
             // are hidden.
             if (ActiveAchievement.AchievementRewards.IsNullOrEmpty() || !ActiveAchievement.AchievementRewards[0].Quantity.HasValue)
-                new[] { _prizeCommoditySprite.gameObject, _prizeVanityTexture.gameObject, _prizeQuantityLabel.gameObject }
-                    .Deactivate();
+                GameObjectExtensions.Deactivate(_prizeCommoditySprite.gameObject, _prizeVanityTexture.gameObject, _prizeQuantityLabel.gameObject);
             else
                 SetPrize(ActiveAchievement.AchievementRewards[0].Quantity.Value, ActiveAchievement.AchievementRewards[0].CommodityKey);
         }

@@ -220,7 +220,7 @@ namespace MeldeVex.Client.Assets.Scripts.Components.Achievements
 				// so the server call is not awaited.
 				PlayAchievementClaimedSound();
 
-				GameManager.Instance.ShowQuickRewardSummary(prizes, view.RewardStartPosition);
+				GameManager.Instance.ShowQuickRewardSummary(prizes, view.RewardStartPosition, null);
 
 				Singleton<AchievementService>.Instance.QueueClaimAchievement(achievement.Metric, achievement.Id);
 

@@ -74,12 +74,11 @@ namespace MeldeVex.Client.Assets.Scripts.Components.Achievements
 			// With no prize, every prize visual is hidden and Claim is disabled.
 			if (quantity == null)
 			{
-				new GameObject[]
-				{
+				GameObjectExtensions.Deactivate(
 					_prizeCommoditySprite.gameObject,
 					_prizeVanityTexture.gameObject,
 					_prizeQuantityLabel.gameObject
-				}.Deactivate();
+				);
 
 				_claimButton.SafeIsEnabled(false);
 				return;

@@ -70,7 +70,7 @@ namespace MeldeVex.Client.Assets.Scripts.Components.Achievements
                 true);
 
             LoadingAnimationVC = this.InstantiateChildUiViewController<LoadingAnimationViewController>(
-                    achievementsView.LoadingAnimAnchor, startActive: false);
+                    achievementsView.LoadingAnimAnchor, defaultViewVisibility: false);
 
             HelpButtonVC = this.InstantiateChildUiViewController<HelpButtonViewController>(
                 achievementsView.HelpButtonSpawnContainer.transform);

@@ -375,7 +375,7 @@ namespace MeldeVex.Client.Assets.Scripts.Components.DeepLink
                 {                   
                     if(firstAvailableTournamentForType != null)
                     {
-                        GameManager.Instance.BeginTournamentMenuFromDeepLink(firstAvailableTournamentForType.Id);
+                        GameManager.Instance.BeginTournamentMenuFromDeepLink(firstAvailableTournamentForType.Id, null);
                     }
                     else
                     {

@@ -33,7 +33,7 @@ namespace MeldeVex.Client.Assets.Scripts.Components.EventLobby
 			{
 				// One profile controller per root, so OpponentVCs.Count always equals
 				// SupportedPlayers and index i maps to ProfileRoots[i].
-				var profileVC = InstantiateChildUiViewController<PlayerViewController>(view.ProfileRoots [i].transform, false);
+				var profileVC = this.InstantiateChildUiViewController<PlayerViewController>(view.ProfileRoots [i].transform, false);
 				OpponentVCs.Add (profileVC);
 			}
 

@@ -188,7 +188,7 @@ namespace MeldeVex.Client.Assets.Scripts.Components.Inbox
 			_fastPlayTimeStamp.SafeSetText(timeStampString);
 			_fastPlayRank.text = string.Format("Rank {0}/{1}", entry.Rank, entry.NumEntries);
 
-			if (entry.Status == FastPlayStatus.Complete)
+			if (entry.Status == FastPlayStatus.Completed)
 			{
 				// Claim is offered only when the match is complete, prizes were won and they have
 				// not been claimed yet. Every other completed case offers dismiss.

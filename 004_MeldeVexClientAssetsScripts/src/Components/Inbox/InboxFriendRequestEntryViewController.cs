@@ -197,7 +197,7 @@ namespace MeldeVex.Client.Assets.Scripts.Components.Inbox
             {
                 InboxFriendRequestEntryView view = GetView<InboxFriendRequestEntryView>();
 
-                PlayerVC = this.InstantiateChildUiViewController<PlayerViewController>(view.PlayerViewParent.transform, playAudio: true);
+                PlayerVC = this.InstantiateChildUiViewController<PlayerViewController>(view.PlayerViewParent.transform);
                 PlayerVC.Init(player, true, null, false, PlayerProfileInfo.OpenContext.Inbox);
                 PlayerVC.AllowChat = true;
                 

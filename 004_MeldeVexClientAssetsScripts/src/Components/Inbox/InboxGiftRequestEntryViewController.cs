@@ -87,10 +87,10 @@ namespace MeldeVex.Client.Assets.Scripts.Components.Inbox
             InboxGiftRequestEntryView view = GetView();
             
             // The player controller is created at load with no data. SetPlayer fills it in later.
-            PlayerVC = this.InstantiateChildUiViewController<PlayerViewController>(view.PlayerProfileSpawnContainer, playAudio: true);
+            PlayerVC = this.InstantiateChildUiViewController<PlayerViewController>(view.PlayerProfileSpawnContainer);
             PlayerVC.OpenContext = PlayerProfileInfo.OpenContext.Inbox;
 
-            LoadingAnimationVC = this.InstantiateChildUiViewController<LoadingAnimationViewController>(view.LoadingWheelContainer, playAudio: true);
+            LoadingAnimationVC = this.InstantiateChildUiViewController<LoadingAnimationViewController>(view.LoadingWheelContainer);
         }
 
         private void SetPlayer(BasePlayer player)

@@ -552,7 +552,7 @@ namespace MeldeVex.Client.Assets.Scripts.Components.Inbox
 
             if (prizes.Count > 0)
             {
-                GameManager.Instance.ShowQuickRewardSummary(prizes: prizes, fromPosition: giftSpawnPoint, onComplete: onComplete);
+                GameManager.Instance.ShowQuickRewardSummary(prizes, giftSpawnPoint, onComplete);
             }
             else
             {

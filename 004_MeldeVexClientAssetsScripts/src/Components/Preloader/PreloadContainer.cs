@@ -35,7 +35,7 @@ namespace MeldeVex.Client.Assets.Scripts.Components.Preloader
             List<GameObject> preloadedObjects = PreloadedObjects;
             // Searches only surviving objects; destroyed entries stay in the stored list until
             // cleanup.
-            List<GameObject> matchingObjects = preloadedObjects.ToArray<GameObject>().FilterObjectsByName(viewName);
+            List<GameObject> matchingObjects = GameObjectExtensions.FilterObjectsByName(preloadedObjects.ToArray<GameObject>(), viewName);
             return matchingObjects;
         }
 

@@ -162,7 +162,7 @@ namespace MeldeVex.Client.Assets.Scripts.Components.SwipeableRewardsPanel
             // A future page shows the reward of the tier before it, so page 3 takes reward index
             // 2. Page 0 can never be Future, so the index is never -1.
             var rewardToBeUnlocked = completionType == CollectibleRewardCompletionState.Future
-                    ? this.CollectibleCollection.Rewards.Get(newPageIndex - 1)
+                    ? this.CollectibleCollection.Rewards.Get(newPageIndex - 1, null)
                     : null;
 
             this.CollectibleRewardsPageChanged.InvokeIfNotNull(this, new RewardsPageChangedEventArgs(newPageIndex, completionType, rewardToBeUnlocked));

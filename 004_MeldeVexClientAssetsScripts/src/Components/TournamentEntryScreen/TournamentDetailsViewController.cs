@@ -279,11 +279,11 @@ namespace MeldeVex.Client.Assets.Scripts.Components.TournamentEntryScreen
                     // again.
                     Action onEvent2 = () =>
                     {
-                        Singleton<TutorialService>.Instance.ShowPrompt(TutorialService.Prompt.Tut_ShowTournamentDetail_2,
+                        Singleton<TutorialService>.Instance.ShowPrompt("Tut_ShowTournamentDetail_2",
                             onComplete);
                     };
 
-                    Singleton<TutorialService>.Instance.ShowPrompt(TutorialService.Prompt.Tut_ShowTournamentDetail_1,
+                    Singleton<TutorialService>.Instance.ShowPrompt("Tut_ShowTournamentDetail_1",
                         onEvent2);
                 }
             }
@@ -296,7 +296,7 @@ namespace MeldeVex.Client.Assets.Scripts.Components.TournamentEntryScreen
                     tournamentDetailsView.IsTutorialShowing = false;
                     Singleton<TutorialService>.Instance.CompletePrompt(TutorialPrompt.EnteredPremiumTournament);
                 };
-                Singleton<TutorialService>.Instance.ShowPrompt(TutorialService.Prompt.Tut_FirstPremiumTournament, onComplete);
+                Singleton<TutorialService>.Instance.ShowPrompt("Tut_FirstPremiumTournament", onComplete);
             }
         }
 

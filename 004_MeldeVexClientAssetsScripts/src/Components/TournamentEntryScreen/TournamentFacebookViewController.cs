@@ -122,7 +122,7 @@ namespace MeldeVex.Client.Assets.Scripts.Components.TournamentEntryScreen
         {
             // ProfileIndex is a slot index; it maps to a player only because DisplayedPlayers is
             // filled in slot order by RefreshFacebookSection.
-            PlayerProfileManager.Instance.OpenPlayerProfile(this.DisplayedPlayers[args.ProfileIndex].UserId, PlayerProfileInfo.OpenContext.EventLobby, isPhantomUser: false, wagerAmountBracket: null);
+            PlayerProfileManager.Instance.OpenPlayerProfile(this.DisplayedPlayers[args.ProfileIndex].UserId, PlayerProfileInfo.OpenContext.EventLobby);
         }
 
         /// <summary>

@@ -105,7 +105,7 @@ namespace MeldeVex.Client.Assets.Scripts.Components.TournamentEntryScreen
         private void ProfileButtonPresserHandler(object sender, MeldeVex.Client.Assets.Scripts.Components.EventLobby.ProfileButtonPressedArgs args)
         {
             // ProfileIndex maps onto DisplayedPlayers, filled in the same slot order as the view.
-            PlayerProfileManager.Instance.OpenPlayerProfile(this.DisplayedPlayers[args.ProfileIndex].UserId, PlayerProfileInfo.OpenContext.EventLobby, isPhantomUser: false, wagerAmountBracket: null);
+            PlayerProfileManager.Instance.OpenPlayerProfile(this.DisplayedPlayers[args.ProfileIndex].UserId, PlayerProfileInfo.OpenContext.EventLobby);
         }
 
         /// <summary>

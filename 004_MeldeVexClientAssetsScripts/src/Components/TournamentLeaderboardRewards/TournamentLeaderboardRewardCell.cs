@@ -50,7 +50,7 @@ namespace MeldeVex.Client.Assets.Scripts.Components.TournamentLeaderboardRewards
             CurrencySymbolType symbolType = prize.CommodityKey.GetCurrencySymbolTypeForCommodityKey();
             bool isMoneyFormat = prize.CommodityKey.IsCommodityKeyMoneyFormat();
             // Money commodities get two decimals and others one, e.g. 2.50 versus 2.5.
-            _quantityLabel.text = prize.Quantity.CurrencyFormat(currencySymbolType: symbolType, forceSpecificDecimalPlaces: true, fractionDigits: isMoneyFormat ? 2 : 1);
+            _quantityLabel.text = prize.Quantity.CurrencyFormat(DecimalExtensions.CurrencyFormatLength.Medium, symbolType, true, isMoneyFormat ? 2 : 1, true);
             _rewardCommoditySprite.spriteName = UISettings.CommoditySprites.GetSpriteNameForCommodity(prize.CommodityKey);
         }
 

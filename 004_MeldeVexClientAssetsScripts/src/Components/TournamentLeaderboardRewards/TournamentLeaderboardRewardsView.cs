@@ -157,7 +157,7 @@ namespace MeldeVex.Client.Assets.Scripts.Components.TournamentLeaderboardRewards
                 // 5000 minus 3200 shows 1800. A player already past that score gets a zero or
                 // negative number.
                 var totalLowestStandingScore = standing.RankScore - cumulativeScore;
-                var totalRemainingScoreFormatted = ((int)totalLowestStandingScore).CurrencyFormat();
+                var totalRemainingScoreFormatted = ((int)totalLowestStandingScore).CurrencyFormat(DecimalExtensions.CurrencyFormatLength.Long, CurrencySymbolType.None);
 
                 _requirementLabel.text = $"{totalRemainingScoreFormatted} to qualify for a reward";
             }

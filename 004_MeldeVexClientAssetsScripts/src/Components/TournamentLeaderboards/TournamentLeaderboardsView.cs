@@ -155,14 +155,14 @@ namespace MeldeVex.Client.Assets.Scripts.Components.TournamentLeaderboards
 				_maxRewardReached.gameObject.Activate();
 				// Null standing, null prize or an empty prize list all count as "max reached": the
 				// next-reward widgets are hidden and this label is shown.
-				new GameObject[] {_nextRewardHeaderContainer.gameObject, _nextRewardContainer.gameObject}.Deactivate();
+				GameObjectExtensions.Deactivate(_nextRewardHeaderContainer.gameObject, _nextRewardContainer.gameObject);
 				return;
 			}
 
 			var nextPrize = prizeRankStanding.RankPrize.Prizes[0];
 
 			_maxRewardReached.gameObject.Deactivate();
-			new GameObject[] {_nextRewardHeaderContainer.gameObject, _nextRewardContainer.gameObject}.Activate();
+			GameObjectExtensions.Activate(_nextRewardHeaderContainer.gameObject, _nextRewardContainer.gameObject);
 
 			_nextRankLabel.text = prizeRankStanding.RankPrize.GetFormattedRankThreshold();
 			_nextRewardQuantity.text = nextPrize.PrizeQuantityFormat();

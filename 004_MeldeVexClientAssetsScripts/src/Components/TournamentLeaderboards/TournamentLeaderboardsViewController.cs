@@ -76,7 +76,7 @@ namespace MeldeVex.Client.Assets.Scripts.Components.TournamentLeaderboards
                 CreateLeaderboard(LeaderboardType.Buddy, "BuddyLeaderboardViewController", false)
             };
 
-            TabController = new TabController<TournamentLeaderboardScrollViewController>(LeaderboardViewControllers, view.Tabs);
+            TabController = new TabController<TournamentLeaderboardScrollViewController>(LeaderboardViewControllers, view.Tabs, (int)LeaderboardType.Global);
 
             // Network refresh starts at load time, before ViewWillAppear; the handlers below check
             // the view and tournament id because results can arrive later.

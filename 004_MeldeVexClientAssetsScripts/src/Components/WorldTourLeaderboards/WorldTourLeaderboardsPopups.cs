@@ -514,9 +514,9 @@ namespace MeldeVex.Client.Assets.Scripts.Components.WorldTourLeaderboards
             WorldTourLeaderboardsService.Instance.TrackPopup(
                 "league_update",
                 WorldTourNotificationAction.Engage,
-                tournamentId: null,
-                league: null,
-                promotionType: IsPromoted ? WorldTourLeaderboardsPromotionType.Promotion : WorldTourLeaderboardsPromotionType.Demotion);
+                seasonResult: null,
+                leaderboard: null,
+                leagueMovement: IsPromoted ? WorldTourLeaderboardsPromotionType.Promotion : WorldTourLeaderboardsPromotionType.Demotion);
         }
 
         protected override void BackButtonPressedHandler(object sender, EventArgs args)
@@ -528,9 +528,9 @@ namespace MeldeVex.Client.Assets.Scripts.Components.WorldTourLeaderboards
             WorldTourLeaderboardsService.Instance.TrackPopup(
                 "league_update",
                 WorldTourNotificationAction.Close,
-                tournamentId: null,
-                league: null,
-                promotionType: IsPromoted ? WorldTourLeaderboardsPromotionType.Promotion : WorldTourLeaderboardsPromotionType.Demotion);
+                seasonResult: null,
+                leaderboard: null,
+                leagueMovement: IsPromoted ? WorldTourLeaderboardsPromotionType.Promotion : WorldTourLeaderboardsPromotionType.Demotion);
         }
 
         #endregion

@@ -77,8 +77,9 @@ namespace MeldeVex.Client.Assets.Scripts.Components.WorldTourLeaderboards
         {
             _headerLabel.text = "League Season is ending soon!";
 
-            // Base Init with null comes first so SetPrizes runs on a freshly initialised list.
-            Init(null);
+            // Base Init with null comes first so SetPrizes runs on a freshly initialised list. The
+            // popup's own buttons answer it, so the list's continue button stays hidden.
+            Init(null, false, null, false);
             League = league;
             
             // With no league, rank and prizes are left untouched.

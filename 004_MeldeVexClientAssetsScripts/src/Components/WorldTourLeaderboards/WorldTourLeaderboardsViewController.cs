@@ -309,7 +309,7 @@ namespace MeldeVex.Client.Assets.Scripts.Components.WorldTourLeaderboards
             var parent = view.MyLeagueContainer;
             var formatArgs = new[] { WorldTourLeaderboardsConstants.GetLeagueName(League) };
 
-            Singleton<TutorialService>.Instance.ShowPromptCustomTextArgs("Tut_MyLeagueInWorldTourLeaderboard", onComplete, parent: parent, formatArgs: formatArgs);
+            Singleton<TutorialService>.Instance.ShowPromptCustomTextArgs("Tut_MyLeagueInWorldTourLeaderboard", onComplete, target: parent, customTextArgs: formatArgs);
             // The prompt is marked complete right after showing, so it is shown at most once even
             // if the player leaves mid-prompt.
             Singleton<TutorialService>.Instance.CompletePrompt(TutorialPrompt.MyLeagueInWorldTourLeaderboard, true);
@@ -361,7 +361,7 @@ namespace MeldeVex.Client.Assets.Scripts.Components.WorldTourLeaderboards
 
             var arrowTarget = Singleton<UIService>.Instance.GetPlayerHeaderTutorialTarget(TutorialPrompt.ReturnFromWorldTourLeaderboard);
             var arrowPosition = transform.InverseTransformPoint(arrowTarget.position) + _tutorialArrowPositionOffset;
-            Singleton<TutorialService>.Instance.ShowPromptCustomTextArgs("Tut_ReturnFromWorldTourLeaderboard", onComplete, parent: arrowTarget, arrowPosition: arrowPosition, formatArgs: new[] { "Make sure to check Wheel Championships often to see what prizes you are eligible for!\n\nYou can return to the map by tapping the Back button." });
+            Singleton<TutorialService>.Instance.ShowPromptCustomTextArgs("Tut_ReturnFromWorldTourLeaderboard", onComplete, target: arrowTarget, customArrowUIPosition: arrowPosition, customTextArgs: new[] { "Make sure to check Wheel Championships often to see what prizes you are eligible for!\n\nYou can return to the map by tapping the Back button." });
             Singleton<TutorialService>.Instance.CompletePrompt(TutorialPrompt.ReturnFromWorldTourLeaderboard, true);
         }
 

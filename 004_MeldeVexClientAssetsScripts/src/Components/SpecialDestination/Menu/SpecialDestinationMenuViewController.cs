@@ -62,7 +62,7 @@ namespace MeldeVex.Client.Assets.Scripts.Components.SpecialDestination.Menu
         protected override void ViewDidLoad()
         {
             // The panel depth is 550. The event popups use 900, so they draw above this menu.
-            AddViewControllerPanel(panelDepth: 550, alignTopLeft: true);
+            AddViewControllerPanel(550);
 
             SpecialLocation = SpecialDestinationManager.Instance.SpecialLocation;
             // Everything below dereferences SpecialLocation, so a null here fails at the next line
@@ -102,7 +102,7 @@ namespace MeldeVex.Client.Assets.Scripts.Components.SpecialDestination.Menu
             CollectibleManagementViewController.Init(1, "GET MORE");
             AddChild(CollectibleManagementViewController, specialDestinationMenuView.ManagementButtonsSpawnContainer);
 
-            HelpButtonVC = this.InstantiateChildUiViewController<HelpButtonViewController>(this, specialDestinationMenuView.HelpButtonSpawnContainer.transform);
+            HelpButtonVC = this.InstantiateChildUiViewController<HelpButtonViewController>(specialDestinationMenuView.HelpButtonSpawnContainer.transform);
             HelpButtonVC.Setup(HelpShiftSettings.SpecialDestinationsId, specialDestinationMenuView.HelpButtonSpawnContainer);
 
             // The blocker starts hidden. The claim and get-more handlers show it while the rewards

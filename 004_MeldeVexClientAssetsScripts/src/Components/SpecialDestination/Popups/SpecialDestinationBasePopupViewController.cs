@@ -40,7 +40,7 @@ namespace MeldeVex.Client.Assets.Scripts.Components.SpecialDestination.Popups
 
         protected override void ViewDidLoad()
         {
-            AddViewControllerPanel(panelDepth: 900, alignTopLeft: true);
+            AddViewControllerPanel(900);
             SetupBackground();
             SetupTitle();
 

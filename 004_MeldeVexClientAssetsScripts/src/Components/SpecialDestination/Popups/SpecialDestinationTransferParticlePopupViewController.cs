@@ -40,7 +40,7 @@ namespace MeldeVex.Client.Assets.Scripts.Components.SpecialDestination.Popups
         protected override void ViewDidLoad()
         {
             // Panel depth 901 places this overlay above the reward panels, which sit around 550.
-            AddViewControllerPanel(901, runtimeAlpha: true);
+            AddViewControllerPanel(901);
         }
 
         protected override void ViewDidAppear()

@@ -151,7 +151,7 @@ namespace MeldeVex.Client.Assets.Scripts.Components.WorldTourMenu.ButtonsPanel
 
         private WorldTourMenuPanelButtonViewController InstantiateButtonViewController<T>( string viewName ) where T : WorldTourMenuPanelButtonViewController
         {
-            return this.InstantiateUiViewController<T>( viewName ) as WorldTourMenuPanelButtonViewController;
+            return ViewControllerExtensions.InstantiateUiViewController<T>( viewName ) as WorldTourMenuPanelButtonViewController;
         }
 
         // will add button, not set it up

@@ -2,6 +2,7 @@ namespace MeldeVex.Client.Assets.Scripts.Components.WorldTourMenu.NewMenu
 {
     using UnityEngine;
 
+    using MeldeVex.Client.Assets.Scripts.Extensions;
     using MeldeVex.Client.Assets.Scripts.Extensions.CymetecExtensions;
     using MeldeVex.Client.Assets.Scripts.Extensions.CymetecExtensions.EnumerableExtensions;
     using MeldeVex.Client.Assets.Scripts.Services.Asset;

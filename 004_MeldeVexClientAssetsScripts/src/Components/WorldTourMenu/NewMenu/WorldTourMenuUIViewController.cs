@@ -593,7 +593,7 @@ namespace MeldeVex.Client.Assets.Scripts.Components.WorldTourMenu.NewMenu
 
         private void InitFromLocalData()
         {
-            Locations = Singleton<InventoryManager>.Instance.GetAvailableLocations();
+            Locations = Singleton<InventoryManager>.Instance.GetAvailableLocations(true);
             PlayerLevel = Singleton<AchievementService>.Instance.AchievementData.Level;
         }
 

@@ -331,7 +331,7 @@ namespace MeldeVex.Client.Assets.Scripts.Components.WorldTourMenu.Settings {
 				if (response.ButtonTypePressed == Enums.Alerts.AlertButtonType.Accept) {
 					onAccept.SafeCall();
 				}
-			}, category: Enums.Alerts.AlertCategory.Normal);
+			}, alertCategory: Enums.Alerts.AlertCategory.Normal);
 		}
 
 		private void UpdateHelpBadge() {

@@ -459,7 +459,7 @@ namespace MeldeVex.Client.Assets.Scripts.Components.WorldTourMenu.ShowRewardSumm
 			transferParticle.gameObject.InitTransform(transform);
 
 			var minDelay = isFirst ? _initialMinimumParticleDelay : _minimumParticleDelay;
-			yield return minDelay.Co_WaitForSeconds();
+			yield return CoEx.Co_WaitForSeconds(minDelay);
 			var callbackCollector = new CallbackCollector();
 			var animateLetterCallback = callbackCollector.AddCallback();
 

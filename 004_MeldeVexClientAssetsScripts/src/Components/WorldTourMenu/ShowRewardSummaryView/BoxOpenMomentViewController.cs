@@ -50,7 +50,7 @@ namespace MeldeVex.Client.Assets.Scripts.Components.WorldTourMenu.ShowRewardSumm
 			view.DiamondCounterNode.position = diamondInfo.GlobalPosition;
 
 			TicketCounterVC = this.InstantiateChildUiViewController<TicketCounterViewController>(view.TicketCounterNode);
-			DiamondCounterVC = this.InstantiateChildUiViewController<InventoryCounterViewController>(view.DiamondCounterNode, prefabNameOverride: "DiamondCounterView");
+			DiamondCounterVC = this.InstantiateChildUiViewController<InventoryCounterViewController>(view.DiamondCounterNode, viewName: "DiamondCounterView");
 			DiamondCounterVC.ShortCurrency = true;
 			DiamondCounterVC.SaleBadgeEnabled = false;
 			DiamondCounterVC.UpdateCounterDisplay ();

@@ -283,7 +283,7 @@ namespace MeldeVex.Client.Assets.Scripts.Components.WorldTourMenu.ShowRewardSumm
                 config.WorldTourManager.RewardSummaryCompleted();
             }
 
-            Singleton<RewardService>.Instance.ShowCollectiblesScreenButtons();
+            Singleton<RewardService>.Instance.ShowCollectiblesScreenButtons(true);
         }
     }
 }

@@ -151,7 +151,7 @@ namespace MeldeVex.Client.Assets.Scripts.Components.WorldTourMenu.ShowRewardSumm
 
             // The prompt is marked complete right after it is shown, so the arrow appears at most
             // once even if this screen is left early.
-            Singleton<TutorialService>.Instance.CompletePrompt (TutorialPrompt.ReturnFromCollectiblesScreen, serverUpdate: true, checkForNewPrompts: false);
+            Singleton<TutorialService>.Instance.CompletePrompt (TutorialPrompt.ReturnFromCollectiblesScreen);
             Singleton<RewardService>.Instance.OpenCollectiblesScreenCurrentCollectionPage (); // reset back to normal page settings
             // Execution waits here until the collectibles screen's callback fires, which happens
             // when the player leaves it.
@@ -234,7 +234,7 @@ namespace MeldeVex.Client.Assets.Scripts.Components.WorldTourMenu.ShowRewardSumm
 
             if (!Singleton<TutorialService>.Instance.HasCompletedPrompt(TutorialPrompt.WhereToEarnVouchersPrompt))
             {
-                Singleton<TutorialService>.Instance.CompletePrompt(TutorialPrompt.NewCollectionPrompt, serverUpdate: true, checkForNewPrompts: false);
+                Singleton<TutorialService>.Instance.CompletePrompt(TutorialPrompt.NewCollectionPrompt);
             }
 
             if (Config.WorldTourManager != null)

@@ -96,7 +96,7 @@ namespace MeldeVex.Client.Assets.Scripts.Components.WorldTourMenu.ShowSummary
 				IList<ResultPlayer> roundPlayers = round.Players;
 				// Assumes RoundResultsParent has at least as many entries as there are rounds; an
 				// extra round throws.
-				SummaryRoundResultViewController roundVC = view.RoundResultsParent[i].InstantiateViewController<SummaryRoundResultViewController>();
+				SummaryRoundResultViewController roundVC = ViewControllerExtensions.InstantiateViewController<SummaryRoundResultViewController>(view.RoundResultsParent[i]);
 				// GetRoundWinner never returns a negative index, so the null branch is only
 				// reached if it changes; with no players, indexing index 0 throws here.
 				int roundWinnerIndex = GetRoundWinner(round);
@@ -112,7 +112,7 @@ namespace MeldeVex.Client.Assets.Scripts.Components.WorldTourMenu.ShowSummary
 					roundWinnerScore = roundWinner.MoneyEarned.CurrencyFormat(CurrencyFormatLength.Medium);
 				}
 
-				roundVC.Init(roundWinner, roundWinnerScore, round.GetPuzzleType());
+				roundVC.Init(roundWinner, roundWinnerScore, round.GetPuzzleType(), false);
 				Rounds.Add(roundVC);
 				AddChild(roundVC);
 			}
@@ -200,7 +200,7 @@ namespace MeldeVex.Client.Assets.Scripts.Components.WorldTourMenu.ShowSummary
 				playerAvatar.SetScoreVisible(false, true);
 			}
 
-            yield return new WaitForSeconds(view.SetHeaderVisible(false));
+            yield return new WaitForSeconds(view.SetHeaderVisible(false, true));
 
             yield return new WaitForSeconds(view.DelayAfterFinalResultsStartCleanup);
 
@@ -214,7 +214,7 @@ namespace MeldeVex.Client.Assets.Scripts.Components.WorldTourMenu.ShowSummary
 
 			view.RoundOrGameType = "WORLD TOUR";
 			view.SummaryName = "FINAL RESULTS";
-			yield return new WaitForSeconds(view.SetHeaderVisible(true));
+			yield return new WaitForSeconds(view.SetHeaderVisible(true, true));
 
             // Every avatar restarts at zero so the count-up shows the total building round by
             // round; avatars appear one at a time through the callback.

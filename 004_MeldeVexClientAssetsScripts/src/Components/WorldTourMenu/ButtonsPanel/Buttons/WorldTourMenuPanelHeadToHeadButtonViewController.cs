@@ -1,6 +1,7 @@
 using System.Linq;
 using MeldeVex.Client.Assets.Scripts.Components.SocialChallengeMenu;
 using MeldeVex.Client.Assets.Scripts.Configuration;
+using MeldeVex.Client.Assets.Scripts.Extensions;
 using MeldeVex.Client.Assets.Scripts.Extensions.CymetecExtensions;
 using MeldeVex.Client.Assets.Scripts.Managers;
 using MeldeVex.Client.Assets.Scripts.Services.Social;

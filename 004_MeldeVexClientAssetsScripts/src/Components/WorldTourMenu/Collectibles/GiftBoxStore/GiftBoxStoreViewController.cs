@@ -227,7 +227,7 @@ namespace MeldeVex.Client.Assets.Scripts.Components.WorldTourMenu.Collectibles.G
         /// </summary>
         private void SetupItem(GiftBoxStoreListing item)
         {
-            var giftBoxItem = this.InstantiateUiViewController<GiftBoxStoreItemViewController>(GiftBoxStoreItemViewCustomName, true);
+            var giftBoxItem = ViewControllerExtensions.InstantiateUiViewController<GiftBoxStoreItemViewController>(GiftBoxStoreItemViewCustomName, true);
             giftBoxItem.gameObject.InitTransform(GetView<GiftBoxStoreView>().StoreItemsContainer);
             giftBoxItem.Init(item);
             giftBoxItem.DeferRemovalUntilParentDidDisappear = true;
@@ -243,7 +243,7 @@ namespace MeldeVex.Client.Assets.Scripts.Components.WorldTourMenu.Collectibles.G
         /// </summary>
         private void SetupInventoryItem(string commodityKey)
         {
-            var giftBoxItem = this.InstantiateUiViewController<GiftBoxStoreItemViewController>(GiftBoxStoreItemViewCustomName, true);
+            var giftBoxItem = ViewControllerExtensions.InstantiateUiViewController<GiftBoxStoreItemViewController>(GiftBoxStoreItemViewCustomName, true);
             giftBoxItem.gameObject.InitTransform(GetView<GiftBoxStoreView>().StoreItemsContainer);
             giftBoxItem.InitFromInventory(commodityKey);
             giftBoxItem.DeferRemovalUntilParentDidDisappear = true;

@@ -67,7 +67,7 @@ namespace MeldeVex.Client.Assets.Scripts.Components.WorldTourMenu.Collectibles.R
             {
                 // Setting a quantity also makes the label visible, whatever the value.
                 _itemQuantityLabel.SafeActivate();
-                _itemQuantityLabel.text = value.CurrencyFormat();
+                _itemQuantityLabel.text = value.CurrencyFormat(DecimalExtensions.CurrencyFormatLength.Long, CurrencySymbolType.None);
             }
         }
 

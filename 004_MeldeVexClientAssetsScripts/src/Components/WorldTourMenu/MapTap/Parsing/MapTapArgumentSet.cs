@@ -50,7 +50,7 @@ namespace MeldeVex.Client.Assets.Scripts.Components.WorldTourMenu.MapTap.Parsing
 
     public string GetStringArg(string argName, string defaultValue = null)
     {
-      return ArgLookup.GetValueOrDefault(argName);
+      return ArgLookup.GetValueOrDefault(argName, defaultValue);
     }
 
     public delegate bool StringParseDelegate<T>(string input, out T output);

@@ -56,7 +56,7 @@ namespace MeldeVex.Client.Assets.Scripts.Components.WorldTourMenu.MapTap.Parsing
     /// </summary>
     public static ReactionCellConfig GetCellConfigForCommand(string command)
     {
-      return CellConfigLookup.GetValueOrDefault(command);
+      return CellConfigLookup.GetValueOrDefault(command, null);
     }
 
     public static bool TryGetCellConfigForCommand(string command, out ReactionCellConfig config)

@@ -402,7 +402,7 @@ namespace MeldeVex.Client.Assets.Scripts.Managers
                 // This calls BeginState even when already in TournamentMenu. The opener at 1376
                 // asserts that no TournamentMenuManager exists yet.
                 BeginState(States.TournamentMenu);
-                TournamentMenuManager.PushTournamentDetails(TournamentService.Instance.Tournaments[tournamentId].TournamentHeader, showResponse, onComplete: onComplete =>
+                TournamentMenuManager.PushTournamentDetails(TournamentService.Instance.Tournaments[tournamentId].TournamentHeader, showResponse, onDidAppear: onComplete =>
                 {
                     if (showResponse != null && !showResponse.PrizesWon.IsNullOrEmpty())
                     {
@@ -468,7 +468,7 @@ namespace MeldeVex.Client.Assets.Scripts.Managers
                     // itself, so the map view is never popped.
                     WorldTourMenuManager.CloseSouvenirsInterface(() =>
                     {
-                        var topView = UIService.Instance.GetTopView(onlyTopLevel : true, predicate : view1 => view1.HardwareBackButtonResponse == View.HardwareBackButtonSupport.Respond);
+                        var topView = UIService.Instance.GetTopView(requireIsVisible : true, predicate : view1 => view1.HardwareBackButtonResponse == View.HardwareBackButtonSupport.Respond);
                         // GetTopView is assumed to return a view here. A null result would throw
                         // on GetType.
                         if (topView.GetType() != typeof(WorldTourMenuUIView))
@@ -720,7 +720,7 @@ namespace MeldeVex.Client.Assets.Scripts.Managers
             bool updateInventoryOnComplete = true, GiftBoxRewardsInfo giftBoxInfo = null)
         {
             WoFDebug.Assert(RewardViewController == null, "Already have a RewardViewController. Run to the hills!");
-            RewardViewController = ShowRewardMenuManager.Instance.CreateView<ShowRewardSummaryViewController>(prizesWon, location, giftBoxInfo: giftBoxInfo, worldTourMenuManager: WorldTourMenuManager, onComplete: onComplete, isUpdatingInventory: updateInventoryOnComplete);
+            RewardViewController = ShowRewardMenuManager.Instance.CreateView<ShowRewardSummaryViewController>(prizesWon, location, giftBoxInfo: giftBoxInfo, worldTourManager: WorldTourMenuManager, onViewDismissed: onComplete, updateInventoryOnComplete: updateInventoryOnComplete);
             ViewManager.Instance.AddViewController(RewardViewController);
         }
 
@@ -974,7 +974,7 @@ namespace MeldeVex.Client.Assets.Scripts.Managers
             var tierId = showResponse.Data.FastPlayTierId;
             // The tournament screen is pushed only after the post-show curtain transition ends.
             // The id and tier are copied first, so the closure does not depend on showResponse.
-            UIService.Instance.EndScreenTransition(()=>PushTournamentMenuStartScreen(tournamentId, tierId, showResponse.Data, true), isPostCurtain: true);
+            UIService.Instance.EndScreenTransition(()=>PushTournamentMenuStartScreen(tournamentId, tierId, showResponse.Data, true), enforceReadability: true);
 
             AnalyticsService.Instance.LastTransactionContext = TransactionInfo.TransactionContext.ShowEnd;
             AnalyticsService.Instance.TrackShowEnd(showResponse, showModel);
@@ -1054,7 +1054,7 @@ namespace MeldeVex.Client.Assets.Scripts.Managers
         {
             WoFDebug.Profiler.BeginSample("CUSTOM:GameManager.BeginLaunching()");
 
-            UIService.Instance.StartScreenTransition(isPreCurtain: false, transitionType: UIService.ScreenTransitionType.Launch);
+            UIService.Instance.StartScreenTransition(animateIntro: false, transitionType: UIService.ScreenTransitionType.Launch);
 
             WoFDebug.Profiler.EndSample();
 
@@ -1079,7 +1079,7 @@ namespace MeldeVex.Client.Assets.Scripts.Managers
             // label.
             WoFDebug.Profiler.BeginSample("CUSTOM:GameManager.BeginLaunching()");
 
-            UIService.Instance.StartScreenTransition(isPreCurtain: false, transitionType: UIService.ScreenTransitionType.Launch);
+            UIService.Instance.StartScreenTransition(animateIntro: false, transitionType: UIService.ScreenTransitionType.Launch);
 
             WoFDebug.Profiler.EndSample();
         }
@@ -1401,7 +1401,7 @@ namespace MeldeVex.Client.Assets.Scripts.Managers
                 {
                     // The tutorial show ends the screen transition without the post-curtain step.
                     // Every other state uses it.
-                    UIService.Instance.EndScreenTransition(isPostCurtain: state != States.TutorialShow);
+                    UIService.Instance.EndScreenTransition(enforceReadability: state != States.TutorialShow);
                 });
         }
 
@@ -1673,7 +1673,7 @@ namespace MeldeVex.Client.Assets.Scripts.Managers
         private void BeginSocialLandingMenu()
         {
             if (SocialLandingManager == null)
-                SocialLandingManager = new Components.SocialSuite.SocialLandingManager(SocialLandingMenuDismissed);
+                SocialLandingManager = new Components.SocialSuite.SocialLandingManager(SocialLandingMenuDismissed, true);
         }
 
         private void SocialLandingMenuDismissed()
@@ -1861,7 +1861,7 @@ namespace MeldeVex.Client.Assets.Scripts.Managers
                 // and the refresh has something to act on.
                 if (beginWorldTourMenu && WorldTourMenuManager != null)
                 {
-                    WorldTourMenuManager.Refresh();
+                    WorldTourMenuManager.Refresh(true);
                 }
 
                 PlayerProfileService.Instance.ReplaceEmptyVanityFrameToRandomDefaultFrame();
@@ -2023,7 +2023,7 @@ namespace MeldeVex.Client.Assets.Scripts.Managers
                     {
                         // For stateful links, the callback runs only after the post-curtain screen
                         // transition ends, and it passes on the action's own success flag.
-                        UIService.Instance.EndScreenTransition(()=>onComplete.SafeCall(success), isPostCurtain: true);
+                        UIService.Instance.EndScreenTransition(()=>onComplete.SafeCall(success), enforceReadability: true);
                     });
                 });
                

@@ -35,6 +35,7 @@ using FeatureName = MeldeVex.Client.Assets.Scripts.Constants.DeepLinks.FeatureNa
 
 namespace MeldeVex.Client.Assets.Scripts.Services.PuzzleShare
 {
+    using Show = MeldeVex.Common.Models.Shows.Show;
     public class PuzzleShareService : Singleton<PuzzleShareService>, IDomainEventHandler, IDomainEventHandler<DidReceiveNotificationEvent>, IDomainEventHandler<SharedPuzzlesListDownloadedEvent>
     {
         #region Properties and Fields
@@ -638,7 +639,7 @@ namespace MeldeVex.Client.Assets.Scripts.Services.PuzzleShare
         {
             // A server notification for a new shared list triggers a refetch with default priority
             // and no callback.
-            if (evt.Notification.NotificationType == DefinitionIds.Network.NotificationType.NewPuzzleShareList)
+            if (evt.Notification.NotificationType == MeldeVex.Common.Models.Notifications.NotificationType.PuzzleShare)
             {
                 GetPuzzlePlayList();
             }

@@ -565,7 +565,7 @@ namespace MeldeVex.Client.Assets.Scripts.Components.DeepLink
             DeferToEndOfNextFrame(() =>
             {
                 AdsService.Instance.StartIncentVideoAndRewardCommodity(
-                    AdInfo.AdLocation.DeepLink, IncentivizedVideoPlacement.HourlyCollection);
+                    AdInfo.AdLocation.DeepLink, IncentivizedVideoPlacement.worldmap);
                 CoEx.SafeCall(onComplete, true);
             });
         }

@@ -210,10 +210,10 @@ namespace MeldeVex.Client.Assets.Scripts.Components.WorldTourMenu.ButtonsPanel
 
             switch (tutorialPrompt)
             {
-                case TutorialPrompt.H2HButtonPrompt:
+                case TutorialPrompt.OpenedSocialChallenges:
                     target = WorldTourMenuPanelButtonType.HeadToHead;
                     break;
-                case TutorialPrompt.EventLobbyButtonPrompt:
+                case TutorialPrompt.OpenedEventLobby:
                     target = WorldTourMenuPanelButtonType.EventLobby;
                     break;
                 default:

@@ -63,7 +63,7 @@ namespace MeldeVex.Client.Assets.Scripts.Components.WorldTourMenu.NavigationFoot
                 var navigationFooterView = GetView<NavigationFooterView>();
                 if (navigationFooterView != null)
                 {
-                    var tutorialsComplete = Singleton<TutorialService>.Instance.HasCompletedPrompt(TutorialPrompt.LocationTutorialComplete);
+                    var tutorialsComplete = Singleton<TutorialService>.Instance.HasCompletedPrompt(TutorialPrompt.AllowOpenPlay);
 
                     // Open play is allowed only after the location tutorial prompt has been
                     // completed.
@@ -401,7 +401,7 @@ namespace MeldeVex.Client.Assets.Scripts.Components.WorldTourMenu.NavigationFoot
             // Gift requests need the location tutorial to be complete, a non-tutorial location,
             // gifting enabled in config, and the player stuck at the level gate.
             bool eligibleForGifts =
-                Singleton<TutorialService>.Instance.HasCompletedPrompt(TutorialPrompt.LocationTutorialComplete) &&
+                Singleton<TutorialService>.Instance.HasCompletedPrompt(TutorialPrompt.AllowOpenPlay) &&
                 LocationInfo != null && !LocationInfo.Location.IsTutorial() &&
                 GameConfigurations.SocialSuiteGifting.GiftingEnabled && IsAtLevelGateInPreviousLocationWithoutPassport(LocationInfo);
             view.IsGiftRequestEnabled = eligibleForGifts;

@@ -293,12 +293,12 @@ namespace MeldeVex.Client.Assets.Scripts.Components.WorldTourMenu.NewMenu
         {
             switch (tutorialPrompt)
             {
-                case TutorialPrompt.PlayerHeaderScoreTarget:
+                case TutorialPrompt.OpenedWorldTourLeaderboard:
                     return UIService.Instance.GetPlayerHeaderTutorialTarget(tutorialPrompt);
 
                 case TutorialPrompt.FooterBuyButtonTarget:
                 case TutorialPrompt.WorldTourMenuLocationsTutorial:
-                case TutorialPrompt.FacebookSocialGameChallengeBubble:
+                case TutorialPrompt.OpenedSocialChallenges:
                     return WorldTourMenuUiViewController.GetTutorialTarget(tutorialPrompt);
             }
 

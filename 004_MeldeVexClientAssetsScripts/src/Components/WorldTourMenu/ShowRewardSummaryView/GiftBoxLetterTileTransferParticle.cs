@@ -101,8 +101,8 @@ namespace MeldeVex.Client.Assets.Scripts.Components.WorldTourMenu.ShowRewardSumm
         {
             Color? rarityColor = null;
 
-            // IngredientRarity.None means no badge, and IngredientsSettings is not consulted.
-            if (rarity != IngredientRarity.None)
+            // IngredientRarity.Common means no badge, and IngredientsSettings is not consulted.
+            if (rarity != IngredientRarity.Common)
             {
                 rarityColor = IngredientsSettings.GetRarityColor(rarity);
             }

@@ -55,7 +55,7 @@ namespace MeldeVex.Client.Assets.Scripts.Components.WorldTourMenu.ButtonsPanel.B
         {
             // Before the head-to-head prompt is completed, or while friend games are inaccessible,
             // the old count is kept and the view is not refreshed.
-            if (!TutorialService.Instance.HasCompletedPrompt(TutorialPrompt.HeadToHead) ||
+            if (!TutorialService.Instance.HasCompletedPrompt(TutorialPrompt.OpenedSocialChallenges) ||
                 !SocialChallengeGamesService.Instance.IsFriendGameAccessible)
             {
                 return;

@@ -566,6 +566,7 @@ namespace MeldeVex.Client.Assets.Scripts.Components.Analytics
                 WorldTour,
                 Landing,
                 Fastplay,
+                Tourney,
             }
             /// <summary>
             /// None is the first member, so an unset Page reads as None.

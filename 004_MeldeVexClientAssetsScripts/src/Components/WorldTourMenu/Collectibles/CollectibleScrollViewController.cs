@@ -196,6 +196,18 @@ namespace MeldeVex.Client.Assets.Scripts.Components.WorldTourMenu.Collectibles
         {
             CollectibleRewardsVC.AnimateCollectionCompletion(completionIndex, onComplete);
         }
+
+        /// <summary>
+        /// After a box has opened, the reward tiers follow the collection as it now stands, as the
+        /// special destination menu does after its box openings.
+        /// </summary>
+        public void HandleBoxOpenDisplayUpdate()
+        {
+            if (CollectibleRewardsVC != null)
+            {
+                CollectibleRewardsVC.UpdateCollectionCompletion();
+            }
+        }
         #endregion
 
         #region Private

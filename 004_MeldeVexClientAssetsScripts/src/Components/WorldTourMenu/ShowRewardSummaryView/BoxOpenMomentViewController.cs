@@ -36,6 +36,15 @@ namespace MeldeVex.Client.Assets.Scripts.Components.WorldTourMenu.ShowRewardSumm
 			});
 		}
 
+		/// <summary>
+		/// Hides the box, then removes this moment; onComplete runs once it has disappeared.
+		/// </summary>
+		public void EndBoxOpenMoment(Action onComplete) {
+			GetView<BoxOpenMomentView>().EndBoxMoment(delegate {
+				ViewManager.Instance.RemoveViewController(this, onComplete);
+			});
+		}
+
 		private void SetupFakeHeaderButtons() {
 			var view = GetView<BoxOpenMomentView> ();
 			if (view == null || TicketCounterVC != null || DiamondCounterVC != null) {

@@ -375,7 +375,7 @@ namespace MeldeVex.Client.Assets.Scripts.Components.DeepLink
                 {                   
                     if(firstAvailableTournamentForType != null)
                     {
-                        GameManager.Instance.BeginTournamentMenuFromDeepLink(firstAvailableTournamentForType.Id);
+                        GameManager.Instance.BeginTournamentMenuFromDeepLink(firstAvailableTournamentForType.Id, null);
                     }
                     else
                     {
@@ -565,7 +565,7 @@ namespace MeldeVex.Client.Assets.Scripts.Components.DeepLink
             DeferToEndOfNextFrame(() =>
             {
                 AdsService.Instance.StartIncentVideoAndRewardCommodity(
-                    AdInfo.AdLocation.DeepLink, IncentivizedVideoPlacement.HourlyCollection);
+                    AdInfo.AdLocation.DeepLink, IncentivizedVideoPlacement.worldmap);
                 CoEx.SafeCall(onComplete, true);
             });
         }

@@ -36,6 +36,15 @@ namespace MeldeVex.Client.Assets.Scripts.Components.WorldTourMenu.ShowRewardSumm
 			});
 		}
 
+		/// <summary>
+		/// Hides the box, then removes this moment; onComplete runs once it has disappeared.
+		/// </summary>
+		public void EndBoxOpenMoment(Action onComplete) {
+			GetView<BoxOpenMomentView>().EndBoxMoment(delegate {
+				ViewManager.Instance.RemoveViewController(this, onComplete);
+			});
+		}
+
 		private void SetupFakeHeaderButtons() {
 			var view = GetView<BoxOpenMomentView> ();
 			if (view == null || TicketCounterVC != null || DiamondCounterVC != null) {
@@ -50,7 +59,7 @@ namespace MeldeVex.Client.Assets.Scripts.Components.WorldTourMenu.ShowRewardSumm
 			view.DiamondCounterNode.position = diamondInfo.GlobalPosition;
 
 			TicketCounterVC = this.InstantiateChildUiViewController<TicketCounterViewController>(view.TicketCounterNode);
-			DiamondCounterVC = this.InstantiateChildUiViewController<InventoryCounterViewController>(view.DiamondCounterNode, prefabNameOverride: "DiamondCounterView");
+			DiamondCounterVC = this.InstantiateChildUiViewController<InventoryCounterViewController>(view.DiamondCounterNode, viewName: "DiamondCounterView");
 			DiamondCounterVC.ShortCurrency = true;
 			DiamondCounterVC.SaleBadgeEnabled = false;
 			DiamondCounterVC.UpdateCounterDisplay ();

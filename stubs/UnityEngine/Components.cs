@@ -210,6 +210,7 @@ namespace UnityEngine
         internal Animation m_Owner;
         internal float m_StartedAt = float.NegativeInfinity;
         internal bool m_Queued;
+        internal bool m_TimeSet;   // a time set before Play is kept by Play
         public string name { get; internal set; }
         public AnimationClip clip { get; internal set; }
         public bool enabled { get; set; }
@@ -221,7 +222,7 @@ namespace UnityEngine
         public float time
         {
             get => enabled && m_StartedAt > float.NegativeInfinity ? (Time.time - m_StartedAt) * speed : 0f;
-            set => m_StartedAt = Time.time - (speed == 0f ? 0f : value / speed);
+            set { m_StartedAt = Time.time - (speed == 0f ? 0f : value / speed); m_TimeSet = true; }
         }
         public float normalizedTime { get => length > 0f ? time / length : 0f; set => time = value * length; }
         internal bool Playing => enabled && (wrapMode == WrapMode.Loop || wrapMode == WrapMode.PingPong || wrapMode == WrapMode.ClampForever
@@ -257,7 +258,8 @@ namespace UnityEngine
             var state = this[animation];
             if (state == null) { Debug.LogWarning($"The animation state {animation} could not be played because it couldn't be found!"); return false; }
             foreach (var s in m_States) if (s != state && (mode == PlayMode.StopAll || s.layer == state.layer)) s.enabled = false;
-            state.enabled = true; state.weight = 1f; state.time = 0f;
+            if (!state.m_TimeSet) state.time = 0f;
+            state.enabled = true; state.weight = 1f; state.m_TimeSet = false;
             return true;
         }
         public AnimationState PlayQueued(string animation) => PlayQueued(animation, QueueMode.CompleteOthers);
@@ -266,11 +268,11 @@ namespace UnityEngine
             var state = this[animation];
             if (state == null) return null;
             float wait = queue == QueueMode.PlayNow ? 0f : m_States.Where(s => s.Playing).Select(s => s.length - s.time).DefaultIfEmpty(0f).Max();
-            state.enabled = true; state.weight = 1f; state.m_StartedAt = Time.time + wait;
+            state.enabled = true; state.weight = 1f; state.m_StartedAt = Time.time + wait; state.m_TimeSet = false;
             return state;
         }
-        public void Stop() { foreach (var s in m_States) { s.enabled = false; s.m_StartedAt = float.NegativeInfinity; } }
-        public void Stop(string name) { var s = this[name]; if (s != null) { s.enabled = false; s.m_StartedAt = float.NegativeInfinity; } }
+        public void Stop() { foreach (var s in m_States) { s.enabled = false; s.m_StartedAt = float.NegativeInfinity; s.m_TimeSet = false; } }
+        public void Stop(string name) { var s = this[name]; if (s != null) { s.enabled = false; s.m_StartedAt = float.NegativeInfinity; s.m_TimeSet = false; } }
         public void Sample() { }
         public IEnumerator GetEnumerator() => m_States.ToArray().GetEnumerator();
     }

@@ -237,5 +237,7 @@ namespace UnityEngine
         public float length { get; set; }
         public WrapMode wrapMode { get; set; }
         public bool legacy { get; set; } = true;
+        // The stand-in's clips hold no curves, so sampling poses nothing on the object.
+        public void SampleAnimation(GameObject go, float time) { }
     }
 }

@@ -166,7 +166,7 @@ namespace UnityEngine
                 }
                 var y = top.Current;
                 if (y is IEnumerator nested) { m_Stack.Push(nested); continue; }
-                if (y is WaitForSeconds w) m_ResumeAt = Time.time + w.m_Seconds;
+                if (y is WaitForSeconds w) m_ResumeAt = Time.time + w.Seconds;
                 m_Wait = y;
                 return;
             }
@@ -196,8 +196,10 @@ namespace UnityEngine
 
     public sealed class WaitForSeconds : YieldInstruction
     {
-        internal readonly float m_Seconds;
+        // Private, as in the engine: the game reads it by reflection.
+        private readonly float m_Seconds;
         public WaitForSeconds(float seconds) { m_Seconds = seconds; }
+        internal float Seconds => m_Seconds;
     }
 
     public sealed class WaitForEndOfFrame : YieldInstruction { }

@@ -54,6 +54,7 @@ namespace UnityEngine
             Engine.ScheduleDestroy(obj, Time.time + t);
         }
         public static void DestroyImmediate(Object obj) => DestroyNow(obj);
+        public static void DestroyObject(Object obj) => Destroy(obj);
 
         internal static void DestroyNow(Object obj)
         {

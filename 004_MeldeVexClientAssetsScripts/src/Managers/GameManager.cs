@@ -138,6 +138,8 @@ namespace MeldeVex.Client.Assets.Scripts.Managers
         public bool IsInWorldTourLeaderboardsMenu { get { return CurrentState == States.WorldTourLeaderboardsMenu; } }
         public bool IsInTournamentMenu { get { return CurrentState == States.TournamentMenu; } }
 
+        public FullStateTracker FullStateTracker { get; } = new FullStateTracker();
+
         public bool IsInSocialLandingMenu { get { return CurrentState == States.SocialLandingMenu; } }
 
         private List<DeferToEndOfFrameClosure> EndOfFrameClosures { get; set; }

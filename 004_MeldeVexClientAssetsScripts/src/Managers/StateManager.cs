@@ -1,5 +1,6 @@
 using System;
 using System.Collections.Generic;
+using MeldeVex.Client.Assets.Scripts.Services.UI;
 using MeldeVex.Client.Assets.Scripts.Utilities;
 using TorneVik.Common;
 
@@ -94,6 +95,22 @@ namespace MeldeVex.Client.Assets.Scripts.Managers
                 closer(newState);
             }
             PreviousState = oldState;
+        }
+
+        /// <summary>
+        /// Animates in the player header only the currencies whose balance differs between the
+        /// two snapshots, each counting from its earlier balance.
+        /// </summary>
+        public static void AnimateCurrencyStateChanges(CurrencyStateInfo before, CurrencyStateInfo after)
+        {
+            foreach (var currency in after)
+            {
+                int previousQuantity;
+                if (before.TryGetValue(currency.Key, out previousQuantity) && previousQuantity != currency.Value)
+                {
+                    UIService.Instance.AnimatePlayerHeaderCurrencyChange(currency.Key, previousQuantity);
+                }
+            }
         }
 
         /// <summary>

@@ -12,6 +12,15 @@ namespace MeldeVex.Common.Models.Game
 	[ProtobufGenericType(typeof(Dictionary<int, Player>))]
     public class Player : BasePlayer
     {
+        /// <summary>
+        /// Turn numbers run from 0 to 2 (GameProgressManager), so a game with no turn assigned
+        /// carries -1 as its current turn.
+        /// </summary>
+        public enum PlayerTurn
+        {
+            NoTurn = -1
+        }
+
         private double _money;
 
         [ProtoMember(1)]

@@ -126,6 +126,16 @@ namespace MeldeVex.Client.Assets.Scripts.Components.PlayerHeader
 			counterView.InventoryItem = Singleton< InventoryService >.Instance.FindCommodity(counterView.CommodityKey);
 		}
 
+        /// <summary>
+        /// Shows previousQuantity and refreshes, so a visible counter morphs from it to the
+        /// current count.
+        /// </summary>
+        public void AnimateCounterFrom(int previousQuantity)
+        {
+            GetView<InventoryCounterView>().Quantity = previousQuantity;
+            UpdateCounterDisplay();
+        }
+
         protected virtual void InventoryItemButtonHandler (object sender, EventArgs args)
         {
 			// Sender stays the view, and the event args carry the commodity key for the purchase

@@ -594,6 +594,19 @@ namespace MeldeVex.Client.Assets.Scripts.Components.PlayerHeader
             UpdateSeasonDisplay();
         }
 
+        /// <summary>
+        /// Counts the diamond or ticket counter from previousQuantity to the current balance.
+        /// Other keys have no counter in the header and are ignored.
+        /// </summary>
+        public void AnimateCurrencyChange(string commodityKey, int previousQuantity)
+        {
+            InventoryCounterViewController counterVC = commodityKey == "Diamonds" ? DiamondCounterVC : commodityKey == "Energy" ? TicketCounterVC : null;
+            if (counterVC != null)
+            {
+                counterVC.AnimateCounterFrom(previousQuantity);
+            }
+        }
+
         private void SetDiamondButtonEnabled(bool buttonsEnabled)
         {
             DiamondCounterVC.ButtonEnabled = buttonsEnabled;

@@ -55,7 +55,7 @@ namespace MeldeVex.Client.Assets.Scripts.Services.Configuration
             }
         }
 
-        public T GetValue<T>(string variableName, T defaultValue) where T : struct
+        public T GetValue<T>(string variableName, T defaultValue)
         {
             try
             {
@@ -90,7 +90,7 @@ namespace MeldeVex.Client.Assets.Scripts.Services.Configuration
         /// Strings are returned raw and never cached, so they always reflect the current
         /// configuration.
         /// </summary>
-        public string GetValue(string variableName, string defaultValue)
+        public string GetValue(string variableName, string defaultValue = null)
         {
             if (Configuration != null && Configuration.Config.ContainsKey(variableName))
             {

@@ -291,11 +291,13 @@ namespace MeldeVex.Client.Assets.Scripts.Services.Rewards
                 },
                 (reward) =>
                 {
-                    // Non-collectible rewards are credited as each one is stamped; collectibles
-                    // are skipped here because the hide-box callback above already adds them.
+                    // Diamonds, tickets and hints are credited as each one is stamped (other
+                    // commodities by the reward summary); collectibles are skipped here because
+                    // the hide-box callback above already adds them. Going through the reward
+                    // credits it once, so the end of the box moment does not credit it again.
                     if (!(reward.Commodity is Collectible))
                     {
-                        InventoryService.Instance.AdjustInventoryLocally(reward.Commodity.Key, reward.Count);
+                        reward.HandleOnAfterReward(gameAwardContext: "Souvenir Box Open");
                     }
                 },
                 isInSpecialLocation);

@@ -522,6 +522,15 @@ namespace MeldeVex.Client.Assets.Scripts.Services.UI
 			return this.PlayerVC.GetWidgetOrientationForCommodityKey(commodityKey, useIconOrientation);
 		}
 
+		public void AnimatePlayerHeaderCurrencyChange(string commodityKey, int previousQuantity)
+		{
+			// This never creates the header; with none, nothing is animated.
+			if (this.PlayerVC != null)
+			{
+				this.PlayerVC.AnimateCurrencyChange(commodityKey, previousQuantity);
+			}
+		}
+
 		public bool SuppressPlayerHeaderInventoryUpdateListeners
 		{
 			set

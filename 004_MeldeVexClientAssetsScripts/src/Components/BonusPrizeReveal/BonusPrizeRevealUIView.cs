@@ -300,7 +300,7 @@ namespace MeldeVex.Client.Assets.Scripts.Components.BonusPrizeReveal {
             _lossState.gameObject.SetActive( !Solved );
 
             if( Solved ) {
-                string message = RandomUtil.PickOne(Constants.UISettings.BonusPrizeRevealWinMessages);
+                string message = Constants.UISettings.BonusPrizeRevealWinMessages.PickOne();
 
                 _winStateTitle.SafeSetTextOrDeactivate( message );
 
@@ -308,7 +308,7 @@ namespace MeldeVex.Client.Assets.Scripts.Components.BonusPrizeReveal {
                     _winStateBody.SafeSetTextOrDeactivate( "Winning the Bonus Round awards a Gift Box full of souvenirs and other exciting prizes!" );
                 }
             } else {
-                string message = RandomUtil.PickOne(Constants.UISettings.BonusPrizeRevealLossMessages);
+                string message = Constants.UISettings.BonusPrizeRevealLossMessages.PickOne();
 
                 _lossStateTitle.SafeSetTextOrDeactivate( message );
 

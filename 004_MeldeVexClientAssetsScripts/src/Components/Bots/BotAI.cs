@@ -407,7 +407,7 @@ namespace MeldeVex.Client.Assets.Scripts.Components.Bots
                         };
                     }
 
-                    Letter guessLetter = RandomUtil.PickOne(bad);
+                    Letter guessLetter = bad.PickOne();
 
                     return new LetterResult
                     {
@@ -544,7 +544,7 @@ namespace MeldeVex.Client.Assets.Scripts.Components.Bots
                 if (vowels.Count > 0)
                 {
                     List<Letter> bad = vowels.ToList();
-                    Letter guessLetter = RandomUtil.PickOne(bad);
+                    Letter guessLetter = bad.PickOne();
                     BotModel.DidChooseVowel(false);
                     int numCorrect = Round.Puzzle.GetLetterCountInAnswer(guessLetter);
                     return new LetterResult()

@@ -290,7 +290,7 @@ namespace MeldeVex.Client.Assets.Scripts.Components.Bots
         /// </summary>
         internal void PrepareForTurn()
         {
-            GameObjectExtensions.Deactivate(new GameObject[]
+            new GameObject[]
             {
                 _wedgeAnim.gameObject,
                 _bankruptAnim.gameObject,
@@ -301,7 +301,7 @@ namespace MeldeVex.Client.Assets.Scripts.Components.Bots
                 _solveAnim.gameObject,
                 _thinkingAnim.gameObject,
                 _vowelPrompt.gameObject
-            });
+            }.Deactivate();
         }
 
         internal SkippableCoroutine PlayMoveOutro()

@@ -57,7 +57,7 @@ namespace MeldeVex.Client.Assets.Scripts.Components.Hints
             set
             {
                 // The price always shows decimals.
-                _getMorePriceLabel.text = ((decimal)value.Quantity).CurrencyFormat(forceDisplayDecimal: true);
+                _getMorePriceLabel.text = value.Quantity.CurrencyFormat(forceDisplayDecimal: true);
                 foreach(var icon in _getMoreCurrencyIcons)
                 {
                     icon.spriteName = UISettings.CommoditySprites.GetSpriteNameForCommodity(value.CommodityKey);

@@ -193,7 +193,7 @@ namespace MeldeVex.Client.Assets.Scripts.Components.Hints
                             {
                                 // onDone(false) runs only through the standard error handling,
                                 // after any error UI it shows.
-                                ErrorExtensions.HandleStandardPurchaseErrors(error, () => onDone.Invoke(false));
+                                error.HandleStandardPurchaseErrors(() => onDone.Invoke(false));
                             }
                             else
                             {

@@ -185,7 +185,7 @@ namespace MeldeVex.Client.Assets.Scripts.Components.LetterRevealCombo
             this.SetDescriptionLabel(IsVowel);
 			
 			// Hide animations
-			GameObjectExtensions.Deactivate(new MonoBehaviour[] {_letterLabelAnimation, _quantityLabelAnimation, _moneyLabelAnimation});
+			new MonoBehaviour[] {_letterLabelAnimation, _quantityLabelAnimation, _moneyLabelAnimation}.Deactivate();
 		}
 
         // Set letter label

@@ -42,7 +42,7 @@ namespace MeldeVex.Client.Assets.Scripts.Components.MatchMaking
 
             // Player Avatar
 
-            var viewController = ViewControllerExtensions.InstantiateViewController<PlayerViewController>(view.PlayerTransform);
+            var viewController = view.PlayerTransform.InstantiateViewController<PlayerViewController>();
             AddChild(viewController, viewController.transform);
             viewController.BaseDepth = 120;
             viewController.Init(Player, false, null, false, PlayerProfileInfo.OpenContext.MainMenu);

@@ -144,7 +144,7 @@ namespace MeldeVex.Client.Assets.Scripts.Components.PlayerHeader
             WorldTourLeaderboardsHeaderWidgetVC.WorldTourLeaderboardsButtonPressed += PlayerHeaderButtonPressedHandler;
             WorldTourLeaderboardsHeaderWidgetVC.WorldTourLeaderboardsButtonPressed += WorldTourLeaderboardsButtonPressedHandler;
 
-            AddViewControllerPanel(UISettings.BaseDepths.PlayerHeaderDepths.ContextPanelDepth);
+            AddViewControllerPanel();
 
             view.Init(ControllerPanel);
         }

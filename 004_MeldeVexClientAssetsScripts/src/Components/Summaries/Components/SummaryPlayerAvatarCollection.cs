@@ -40,7 +40,7 @@ namespace MeldeVex.Client.Assets.Scripts.Components.Summaries.Components
                 // Dictionary.Add throws on a repeated user id.
                 _playerIdsToIndexes.Add(sortedPlayers[index].UserId, index);
                 var presenceViewController
-                    = ViewControllerExtensions.InstantiateViewController<SummaryPlayerAvatarViewController>(playerSpawnContainers[index]);
+                    = playerSpawnContainers[index].InstantiateViewController<SummaryPlayerAvatarViewController>();
                 presenceViewController.Init(sortedPlayers[index], false, String.Empty);
                 _playerVcs.Add(presenceViewController);
                 parentController.AddChild(presenceViewController);

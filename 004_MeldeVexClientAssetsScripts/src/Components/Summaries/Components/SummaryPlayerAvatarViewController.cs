@@ -122,7 +122,7 @@ namespace MeldeVex.Client.Assets.Scripts.Components.Summaries.Components
 
             // The avatar is a child controller under the view's avatar parent so its lifetime
             // follows this controller.
-            PlayerViewController = ViewControllerExtensions.InstantiateViewController<PlayerViewController>(view.AvatarParent);
+            PlayerViewController = view.AvatarParent.InstantiateViewController<PlayerViewController>();
             PlayerViewController.Init(Player, openContext: PlayerProfileInfo.OpenContext.MainMenu);
             AddChild(PlayerViewController);
         }

@@ -75,7 +75,7 @@ namespace MeldeVex.Client.Assets.Scripts.Components.Summaries.Components
                     Score = score;
                     view.PlayerName = player.SafeDisplayName();
 
-                    var playerViewController = ViewControllerExtensions.InstantiateViewController<PlayerViewController>(view.PlayerAvatarParent);
+                    var playerViewController = view.PlayerAvatarParent.InstantiateViewController<PlayerViewController>();
                     playerViewController.Init(Player, openContext: PlayerProfileInfo.OpenContext.MainMenu);
                     AddChild(playerViewController);
                 }

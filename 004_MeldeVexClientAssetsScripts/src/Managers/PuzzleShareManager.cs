@@ -265,7 +265,7 @@ namespace MeldeVex.Client.Assets.Scripts.Managers
         {
             if (PuzzleShareVC == null)
             {
-                PuzzleShareVC = ViewControllerExtensions.InstantiateUiViewController<PuzzleShareViewController>(addToViewManager: true);
+                PuzzleShareVC = ViewControllerExtensions.InstantiateUiViewController<PuzzleShareViewController>();
                 PuzzleShareVC.DismissView += ClosePuzzleShareView;
                 PuzzleShareVC.RequestCustomStage = requestPuzzleShareCustomStage;
                 if (playTransition)
@@ -283,9 +283,9 @@ namespace MeldeVex.Client.Assets.Scripts.Managers
         {
             var request = new TurnBasedGameCreateRequest
             {
-                StartContext = StartContext.PhantomUser_PuzzleShareChallenge,
+                StartContext = StartContext.PhantomFacebookFriend,
                 PhantomUserId = SocialChallengeOpponentFacebookId,
-                PhantomUserType = PhantomUserType.Social
+                PhantomUserType = PhantomUserType.Facebook
             };
 
             GameManager.Instance.StartSocialChallengeMatch(request, AnalyticsStartContext.PuzzleShareChallenge);

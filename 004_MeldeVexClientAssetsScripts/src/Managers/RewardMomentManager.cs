@@ -4,6 +4,7 @@ using MeldeVex.Client.Assets.Scripts.Components.Audio;
 using MeldeVex.Client.Assets.Scripts.Components.RewardMoments;
 using MeldeVex.Client.Assets.Scripts.Configuration;
 using MeldeVex.Client.Assets.Scripts.Constants;
+using MeldeVex.Client.Assets.Scripts.Extensions.CymetecExtensions;
 using MeldeVex.Client.Assets.Scripts.Models.Commodities;
 using MeldeVex.Client.Assets.Scripts.Utilities;
 using MeldeVex.Client.Assets.Scripts.ViewManagement;
@@ -58,7 +59,7 @@ namespace MeldeVex.Client.Assets.Scripts.Managers
             AudioManager.Instance.PlaySound(AudioClipName.Effects.VanityFrameUnlock);
 
             // Open View
-            VanityFrameRewardMomentViewController = ViewControllerExtensions.InstantiateUiViewController<VanityFrameRewardMomentViewController>(addToViewManager: true);
+            VanityFrameRewardMomentViewController = ViewControllerExtensions.InstantiateUiViewController<VanityFrameRewardMomentViewController>();
             ViewManager.Instance.AddViewController(VanityFrameRewardMomentViewController);
             // The frame is set after the view controller has been added to the view manager.
             VanityFrameRewardMomentViewController.Frame = frame;
@@ -93,7 +94,7 @@ namespace MeldeVex.Client.Assets.Scripts.Managers
         {
             // The frame is wrapped as a single prize so it can reuse the shared quick reward
             // summary list.
-            var prizeInformation = new Prize(frame.Key);
+            var prizeInformation = new Prize(frame.Key, 1);
 
             GameManager.Instance.ShowQuickRewardSummary(prizeInformation.ConvertElementToList(), Vector3.zero);
         }

@@ -190,7 +190,7 @@ namespace MeldeVex.Client.Assets.Scripts.Managers
         private static AlertModel GetObjectivesRewardAlertModel(List<PrizeTier> objectiveRewards)
         {
             AlertModel alertModel = new AlertModel(AlertType.Acknowledgment, string.Empty, string.Empty);
-            alertModel.ViewResourceName = Constants.UIResources.RewardAlertViewName;
+            alertModel.ViewResourceName = "RewardAlertView";
             alertModel.DismissButtonText = "GREAT!";
 
             foreach (PrizeTier tier in objectiveRewards)
@@ -218,7 +218,7 @@ namespace MeldeVex.Client.Assets.Scripts.Managers
             // been gathered.
             PrizeTier firstMilestone = objectiveRewards[0];
             alertModel.ObjectiveCompleteHeaderText = "MILESTONE COMPLETED!";
-            string threshold = (firstMilestone.Type == PrizeTierType.Show) ? "Show Score: " : "Cumulative Score: ";
+            string threshold = (firstMilestone.Type == PrizeTierType.Score) ? "Show Score: " : "Cumulative Score: ";
             // "N0" adds group separators and no decimals, so a threshold of 25000 reads
             // "Cumulative Score: 25,000" in an en-US culture.
             alertModel.ObjectiveCompleteText = threshold + firstMilestone.Threshold.ToString("N0");
@@ -264,7 +264,7 @@ namespace MeldeVex.Client.Assets.Scripts.Managers
                     // is playable; otherwise the player stays at the root state.
                     if (error == null && TournamentService.IsTournamentTimePlayable(response.TournamentHeader))
                     {
-                        GameManager.Instance.BeginTournamentMenuFromDeepLink(response.TournamentHeader.Id);
+                        GameManager.Instance.BeginTournamentMenuFromDeepLink(response.TournamentHeader.Id, null);
                     }
                 });
             });

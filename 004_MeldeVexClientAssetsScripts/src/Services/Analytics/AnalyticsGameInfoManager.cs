@@ -21,6 +21,7 @@ using MeldeVex.Client.Assets.Scripts.Constants.Analytics;
 using MeldeVex.Client.Assets.Scripts.Contexts.Show;
 using MeldeVex.Client.Assets.Scripts.Enums.Alerts;
 using MeldeVex.Client.Assets.Scripts.Enums.Round;
+using MeldeVex.Client.Assets.Scripts.Extensions;
 using MeldeVex.Client.Assets.Scripts.Extensions.CymetecExtensions;
 using MeldeVex.Client.Assets.Scripts.Managers;
 using MeldeVex.Client.Assets.Scripts.Models.Commodities;
@@ -138,16 +139,17 @@ namespace MeldeVex.Client.Assets.Scripts.Services.Analytics
             {
                 switch (notification.NotificationType)
                 {
-                    case NotificationType.Local:
+                    case NotificationType.TicketRefill:
                         notificationType = "local";
                         break;
                     default:
-                        // Every notification type whose numeric value lies between Workflow and
-                        // Wallet, inclusive, counts as remote_cymetec. This depends on the enum
-                        // order, so a new type placed inside that range changes its label. All
-                        // other types are labelled remote_leanplum.
-                        if ((int) notification.NotificationType >= (int) NotificationType.Workflow &&
-                            (int) notification.NotificationType <= (int) NotificationType.Wallet)
+                        // Every notification type whose numeric value lies between GameTurn and
+                        // LeagueUpdate (the first and last platform kinds), inclusive, counts as
+                        // remote_cymetec. This depends on the enum order, so a new type placed
+                        // inside that range changes its label. All other types are labelled
+                        // remote_leanplum.
+                        if ((int) notification.NotificationType >= (int) NotificationType.GameTurn &&
+                            (int) notification.NotificationType <= (int) NotificationType.LeagueUpdate)
                             notificationType = "remote_cymetec";
                         else
                             notificationType = "remote_leanplum";
@@ -571,7 +573,7 @@ namespace MeldeVex.Client.Assets.Scripts.Services.Analytics
 
                 AddOpponentUserIdsFormatted(extras, show);
 
-                if (show.ShowType == ShowType.Social)
+                if (show.ShowType == ShowType.SocialChallenge)
                 {
                     TurnBasedGame game = show.TurnBasedGame;
 
@@ -582,7 +584,7 @@ namespace MeldeVex.Client.Assets.Scripts.Services.Analytics
                     extras["SocialStartContext"] = game.AnalyticsStartType.ToString();
 
                     // MatchTrait is sent only for games with an Unknown start context.
-                    if (game.AnalyticsStartType == MeldeVex.Common.Enums.AnalyticsStartContext.Unknown)
+                    if (game.AnalyticsStartType == MeldeVex.Common.Enums.AnalyticsStartContext.Undefined)
                         extras["MatchTrait"] = AnalyticsGameInfoManager.GetPlayerTraits(SocialChallengeGamesService.Instance.PreviousSuggestedUser);
                     
                     AddFriendGameOpponentPlayerType(extras, game);
@@ -1140,7 +1142,7 @@ namespace MeldeVex.Client.Assets.Scripts.Services.Analytics
                 { "Page", info.Page.ToString().ToLower() }
             };
 
-            if (info.Page == PuzzleShareInfo.PageType.MainPage)
+            if (info.Page == PuzzleShareInfo.PageType.MainMenu)
             {
                 List<SharedPuzzle> pendingPuzzles = info.PendingPuzzles;
                 int pendingCount = 0;
@@ -1163,7 +1165,7 @@ namespace MeldeVex.Client.Assets.Scripts.Services.Analytics
                 extras.Add("PendingIds", pendingIds);
             }
 
-            if (info.Page == PuzzleShareInfo.PageType.MainPage || info.Page == PuzzleShareInfo.PageType.FindPuzzle)
+            if (info.Page == PuzzleShareInfo.PageType.MainMenu || info.Page == PuzzleShareInfo.PageType.FindPuzzle)
             {
                 List<SharedPuzzle> myPuzzles = info.MyPuzzles;
                 int myPuzzlesCount = myPuzzles == null ? 0 : myPuzzles.Count;
@@ -1377,7 +1379,7 @@ namespace MeldeVex.Client.Assets.Scripts.Services.Analytics
             if (show == null || show.CurrentRound == null)
                 return; // puzzle has not been set yet, cannot track analytics
 
-            string action = vote == PuzzleVoteType.Like ? "like" : "dislike";
+            string action = vote == PuzzleVoteType.ThumbUp ? "like" : "dislike";
             string context = show.CurrentRound.PlayerSolvedPuzzle ? "CorrectSolve" : "FailedSolve";
             int puzzleId = show.CurrentRound.Puzzle.PuzzleId;
             string puzzleCategory = show.CurrentRound.Puzzle.Category;
@@ -1810,7 +1812,7 @@ namespace MeldeVex.Client.Assets.Scripts.Services.Analytics
                 AddFriendGameOpponentPlayerType(extras, show.TurnBasedGame);
             }
 
-            if (show.ShowType == ShowType.Social)
+            if (show.ShowType == ShowType.SocialChallenge)
             {
                 TurnBasedGame game = GetTurnBasedGame(show);
 
@@ -1822,7 +1824,7 @@ namespace MeldeVex.Client.Assets.Scripts.Services.Analytics
                 // For social shows, EnteredBonusRound is true only when the bonus round was
                 // entered through a paid entry. None and Incentivized both count as false, which
                 // overwrites the value set above.
-                extras["EnteredBonusRound"] = (purchasedBonusRound != ShowModel.BonusRoundEntry.None && purchasedBonusRound != ShowModel.BonusRoundEntry.Incentivized).ToString();
+                extras["EnteredBonusRound"] = (purchasedBonusRound != ShowModel.BonusRoundEntry.Skipped && purchasedBonusRound != ShowModel.BonusRoundEntry.Incentivized).ToString();
             }
 
             if (WorldTourLeaderboardsService.Instance.LeagueName != null)
@@ -1901,7 +1903,7 @@ namespace MeldeVex.Client.Assets.Scripts.Services.Analytics
                 extras.Add("PlayerIncorrectSolves", bonusRoundModel.IncorrectSolveAttempts);
 
                 //Adding some extra events here for social social_step=3
-                if (show.ShowType == ShowType.Social)
+                if (show.ShowType == ShowType.SocialChallenge)
                 {
                     extras["social_step"] = 3;
                     extras["social_position"] = GetSocialPosition(show);
@@ -1916,7 +1918,7 @@ namespace MeldeVex.Client.Assets.Scripts.Services.Analytics
 
             TurnBasedChallengeRoundModel challengeRoundModel = roundBase as TurnBasedChallengeRoundModel;
 
-            if (show.ShowType == ShowType.Social && challengeRoundModel != null)
+            if (show.ShowType == ShowType.SocialChallenge && challengeRoundModel != null)
             {
                 TurnBasedGame game = GetTurnBasedGame(show);
 
@@ -1966,7 +1968,7 @@ namespace MeldeVex.Client.Assets.Scripts.Services.Analytics
             // For puzzle-share shows, RoundType and PuzzleID are overwritten with the shared
             // puzzle's values. Opponent1UserId uses Add and throws if AddOpponentUserIdsFormatted
             // already wrote that exact key.
-            if (show.ShowType == ShowType.PuzzleShare && show.CurrentSharedPuzzle != null)
+            if (show.ShowType == ShowType.PuzzleShareTossUp && show.CurrentSharedPuzzle != null)
             {
                 extras["RoundType"] = "PuzzleShare";
                 extras["PuzzleID"] = show.CurrentSharedPuzzle.Id;
@@ -2052,7 +2054,7 @@ namespace MeldeVex.Client.Assets.Scripts.Services.Analytics
                     }
                     break;
 
-                case ShowType.Social:
+                case ShowType.SocialChallenge:
                     extras[string.Format("opponent{0}userid",
                      1)] = show.TurnBasedGame.GetOpponentPlayerId();
                     break;

@@ -298,7 +298,7 @@ namespace MeldeVex.Client.Assets.Scripts.Services.UI
 			this.ScreenTransitionVC = ViewControllerExtensions.InstantiateUiViewController<ScreenTransitionViewController>(prefabName, false);
 			ViewManager.Instance.AddViewController(this.ScreenTransitionVC);
 
-			this.ScreenTransitionVC.SetViewIsVisible(isVisible: true, animateTransition: animateIntro, onComplete: onComplete);
+			this.ScreenTransitionVC.SetViewIsVisible(true, animateIntro, onComplete);
 			// The tip flag is set after the show call.
 			this.ScreenTransitionVC.EnableTip = enableTips;
 		}
@@ -338,7 +338,7 @@ namespace MeldeVex.Client.Assets.Scripts.Services.UI
 			if(!FacebookService.Instance.IsFacebookConnected)
 			{
 				// Call the service method
-				FacebookService.Instance.ShowFBIncentivizeAlert(onComplete: onComplete);
+				FacebookService.Instance.ShowFBIncentivizeAlert(callback: onComplete);
 			}
 			else
 			{
@@ -506,7 +506,7 @@ namespace MeldeVex.Client.Assets.Scripts.Services.UI
 			// The FPS view is created only when showing. Hiding before it exists does nothing.
 			if (show && this.FPSVC == null)
 			{
-				this.FPSVC = ViewControllerExtensions.InstantiateUiViewController<FPSViewController>(useStarted: false);
+				this.FPSVC = ViewControllerExtensions.InstantiateUiViewController<FPSViewController>();
 				ViewManager.Instance.AddViewController(this.FPSVC);
 			}
 			if (this.FPSVC != null)
@@ -794,6 +794,27 @@ namespace MeldeVex.Client.Assets.Scripts.Services.UI
 				}
 			}
 			this.ShowRewards(GeneralRewardView.HeaderType.Milestone, uiPrizes, onComplete);
+		}
+
+		/// <summary>
+		/// Shows the rewards of a completed souvenir collection under the "COLLECTION COMPLETED!"
+		/// header. The claim itself is left to onClaimButtonPressed (the server claim adjusts the
+		/// inventory, so callers pass suppressAdjustInventoryLocally = true); the view continues only
+		/// when that claim reports success. A location with no reward entry shows an empty list.
+		/// </summary>
+		public void ShowCollectionCompleteRewards(WoFCommon.CollectiblePrizes.CollectibleRewardCollection rewardCollection, WoFCommon.Locations.LocationKey locationKey, Action onComplete,
+			bool suppressAdjustInventoryLocally = false, Action<Action<bool>> onClaimButtonPressed = null)
+		{
+			var prizes = new List<WoFGameModels.Prize>();
+			if (rewardCollection != null && rewardCollection.Rewards != null)
+			{
+				foreach (var reward in rewardCollection.Rewards)
+				{
+					prizes.Add(new WoFGameModels.Prize(reward.CommodityKey, reward.Quantity));
+				}
+			}
+			WoFDebug.LogFormatted("Collection complete rewards for {0}: {1} prize(s)", locationKey, prizes.Count);
+			this.ShowRewards(GeneralRewardView.HeaderType.CollectionComplete, prizes, onComplete, suppressAdjustInventoryLocally, onClaimButtonPressed);
 		}
 
 		/// <summary>

@@ -26,10 +26,10 @@ namespace MeldeVex.Client.Assets.Scripts.Extensions.CymetecExtensions
                 return opponentWaitingText;
             }
 
-            if (player.PlayerType != PlayerType.Human)
+            if (player.PlayerType == PlayerType.Human)
             {
                 var userNotLoggedIn = TorneVik.Common.Singleton<UserService>.Instance.User == null;
-                // For anyone other than Self, "You" is shown when no user is logged in; otherwise
+                // The human player is shown as "You" when no user is logged in; otherwise
                 // this falls back from the truncated display name to Name to an empty string.
                 return userNotLoggedIn ? "You" : player.TruncatedDisplayName() ?? player.Name ?? string.Empty;
             }

@@ -92,16 +92,16 @@ namespace MeldeVex.Client.Assets.Scripts.Components.PuzzleShare
 
         private void ConfigureKeyboard()
         {
-            // Solve is highlighted from 4 characters on, and typing stops at 10. For example,
+            // Solve is shown from 4 characters on, and typing stops at 10. For example,
             // "ABCD" can be submitted, and after 10 characters only clear or backspace work.
             var numberOfLettersInPuzzleCode = PuzzleCode == null ? 0 : PuzzleCode.Length;
             
             bool hasEnoughLetters = numberOfLettersInPuzzleCode >= 4;
 
-            // The first flag is on only when there is text to remove.
-            var spec = new KeyboardSpec(numberOfLettersInPuzzleCode > 0, false, false, false, false,
-                                        false, false, false, highlightClearButton: true, highlightSolveButton: hasEnoughLetters, 
-                                        canClear: true, ignorePuzzleLength: false);
+            // The first flag is on only when there is text to remove; the second shows solve.
+            // Vowels are allowed so the whole alphabet types while solve is hidden.
+            var spec = new KeyboardSpec(numberOfLettersInPuzzleCode > 0, hasEnoughLetters, false, false, false,
+                                        false, false, false, allowVowels: true);
             
             KeyboardManager.ConfigureForSpec(spec);
             KeyboardManager.AllowTyping(numberOfLettersInPuzzleCode < 10);
@@ -118,7 +118,7 @@ namespace MeldeVex.Client.Assets.Scripts.Components.PuzzleShare
                     break;
                 case KeyboardEndReason.ClearButtonHeld:
                     // Holding clear empties the code. Reconfiguring then disables backspace and
-                    // solve highlight.
+                    // hides solve.
                     PuzzleCode = string.Empty;
                     ConfigureKeyboard();
                     break;
@@ -143,7 +143,7 @@ namespace MeldeVex.Client.Assets.Scripts.Components.PuzzleShare
                     break;
             }
 
-            // The keyboard is reconfigured after every key, so the solve highlight and typing
+            // The keyboard is reconfigured after every key, so the solve button and typing
             // limit track the length.
             ConfigureKeyboard();
         }

@@ -266,36 +266,17 @@ namespace MeldeVex.Client.Assets.Scripts.Components.PuzzleShare
 
         private void ConfigureKeyboard(bool isValid)
         {
-            // PuzzleString is null until the first accepted update, so both counts treat null as
+            // PuzzleString is null until the first accepted update, so the count treats null as
             // zero.
-            var letterCount = PuzzleString == null ? 0 : PuzzleString.Count(char.IsLetter);
             var characterCount = PuzzleString == null ? 0 : PuzzleString.Length;
-            // Passing confirms only once the letter count reaches the keyboard's bad-input
-            // minimum.
-            bool shouldConfirmOnPass = letterCount >= KeyboardManager.BAD_KEYBOARD_INPUT_MIN;
-            KeyboardSpec spec = new KeyboardSpec(enabledKeys: characterCount > 0,
-                                                 allKeysEnabled: false,
-                                                 allKeysDisabled: false,
-                                                 passEnabled: false,
-                                                 passHeld: false,
-                                                 showClear: false,
+            KeyboardSpec spec = new KeyboardSpec(enableDelete: characterCount > 0,
                                                  showPass: false,
                                                  showSolve: true,
-                                                 showClearPass: true,
-                                                 shouldConfirmOnPass: shouldConfirmOnPass,
-                                                 useAnalytics: false,
-                                                 showX: false,
-                                                 holdDuration: KeyboardModel.DEFAULT_HOLD_DURATION,
-                                                 confirmationMessage: KeyboardModel.DEFAULT_BAD_KEYBOARD_PROMPT,
-                                                 gameData: null,
-                                                 predictable: false,
-                                                 consumable: false,
-                                                 showAll: true,
-                                                 defaultSelection: Letter.None);
+                                                 showSpecialRow: true);
             KeyboardManager.ConfigureForSpec(spec);
-            // Typing stops on an invalid phrase or once the length goes past the maximum clue
-            // board size.
-            KeyboardManager.AllowTyping(isValid && characterCount <= BoardManager.MaximumClueBoardSize);
+            // Typing stops on an invalid phrase or once the length goes past the board's tile
+            // count.
+            KeyboardManager.AllowTyping(isValid && characterCount <= LetterBoardFormatter.TilesPerRow.Sum());
         }
 
         private Result<LetterBoardLayoutDescriptor> UpdatePuzzleString(string puzzleString)
@@ -326,7 +307,7 @@ namespace MeldeVex.Client.Assets.Scripts.Components.PuzzleShare
             Result<LetterBoardLayoutDescriptor> result = BoardManager.UpdatePuzzle(puzzle);
             // Free letters are revealed again after each update, since the board is rebuilt from
             // the new answer.
-            BoardManager.RevealAllLetters(FreeLetters, animate: true);
+            BoardManager.RevealAllLetters(FreeLetters, composingMode: true);
             BoardManager.SetBoardRenderLayer(LayerMask.NameToLayer("3D_Temporary_Generated_MakePuzzle"));
 
             return result;

@@ -194,7 +194,7 @@ namespace MeldeVex.Client.Assets.Scripts.Components.PuzzleShare
 				{
 					AllowGenerateNextThumb = false;
 					// The layer is set after loading, so the freshly loaded tiles are included.
-					BoardManager.LoadPuzzle(FakePuzzles[CurrentTextureIndex], skipPopulateBoard: true, isDailyPuzzle: false);
+					BoardManager.LoadPuzzle(FakePuzzles[CurrentTextureIndex], startTilesVisible: true);
 					if (RevealLetters)
 					{
 						BoardManager.RevealAllLetters (null, false);

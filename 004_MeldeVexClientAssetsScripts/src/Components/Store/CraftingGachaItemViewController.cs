@@ -1,6 +1,7 @@
 using System;
 using System.Collections.Generic;
 using MeldeVex.Client.Assets.Scripts.Extensions;
+using MeldeVex.Client.Assets.Scripts.Extensions.CymetecExtensions;
 using MeldeVex.Client.Assets.Scripts.ViewManagement;
 using TorneVik.Common;
 using TorneVik.Client.Services;

@@ -1,5 +1,6 @@
 using System;
 using MeldeVex.Client.Assets.Scripts.Extensions;
+using MeldeVex.Client.Assets.Scripts.Extensions.CymetecExtensions;
 using MeldeVex.Client.Assets.Scripts.ViewManagement;
 using TorneVik.Common;
 using TorneVik.Client.Services;

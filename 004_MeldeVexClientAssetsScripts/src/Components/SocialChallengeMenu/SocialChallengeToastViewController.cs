@@ -108,9 +108,9 @@ namespace MeldeVex.Client.Assets.Scripts.Components.SocialChallengeMenu
         {
             var view = GetView<SocialChallengeToastView>();
 
-            // Only matches with a turn assigned (turns count from 1; 0 is none) and still playable
-            // are kept; the sort puts them in the service's order before slots are filled.
-            GameListItems = gameListItems.Values.Where(w => w.CurrentTurn != 0
+            // Only matches with a turn assigned and still playable are kept; the sort puts them in
+            // the service's order before slots are filled.
+            GameListItems = gameListItems.Values.Where(w => w.CurrentTurn != (int)Common.Models.Game.Player.PlayerTurn.NoTurn
                                                && w.IsGamePlayable()).ToList();
             GameListItems.Sort(SocialChallengeGamesService.GameListItemComparator);
 

@@ -138,6 +138,8 @@ namespace MeldeVex.Client.Assets.Scripts.Managers
         public bool IsInWorldTourLeaderboardsMenu { get { return CurrentState == States.WorldTourLeaderboardsMenu; } }
         public bool IsInTournamentMenu { get { return CurrentState == States.TournamentMenu; } }
 
+        public FullStateTracker FullStateTracker { get; } = new FullStateTracker();
+
         public bool IsInSocialLandingMenu { get { return CurrentState == States.SocialLandingMenu; } }
 
         private List<DeferToEndOfFrameClosure> EndOfFrameClosures { get; set; }
@@ -353,7 +355,7 @@ namespace MeldeVex.Client.Assets.Scripts.Managers
             set { if (CurrentState == States.WorldTourMenu) WorldTourMenuManager.WorldTourMenuUiActive = value; }
         }
 
-        public void OpenFastTournamentLeaderboard(string roomId, DepartureMethod departureMethod = DepartureMethod.None)
+        public void OpenFastTournamentLeaderboard(string roomId, DepartureMethod departureMethod = DepartureMethod.Unknown)
         {
             // Choosing a tier in the popup opens that fast tournament's details with the large
             // transition.
@@ -709,7 +711,7 @@ namespace MeldeVex.Client.Assets.Scripts.Managers
             ViewManager.Instance.AddViewController(RewardViewController);
         }
 
-        public void ShowQuickRewardSummary(List<Prize> prizesWon, Vector3 rewardStartPosition, Action onComplete, bool suppressAdjustInventoryLocally = false, bool reduceAnimationDelay = false)
+        public void ShowQuickRewardSummary(List<Prize> prizesWon, Vector3 rewardStartPosition, Action onComplete = null, bool suppressAdjustInventoryLocally = false, bool reduceAnimationDelay = false)
         {
             var quickRewardVC = ViewControllerExtensions.InstantiateUiViewController<QuickRewardViewController>();
             ViewManager.Instance.AddViewController(quickRewardVC, null, null, false);
@@ -1235,7 +1237,7 @@ namespace MeldeVex.Client.Assets.Scripts.Managers
         {
             // A logged-in player who has not completed the social-connect prompt gets all pre-show
             // prompts marked complete, so the pre-show tutorial is not replayed.
-            if (!TutorialService.Instance.HasCompletedPrompt(TutorialPrompt.social_connect))
+            if (!TutorialService.Instance.HasCompletedPrompt(TutorialPrompt.SocialFacebookConnect))
             {
                 TutorialService.Instance.CompletePreShowPrompts();
             }
@@ -1921,7 +1923,7 @@ namespace MeldeVex.Client.Assets.Scripts.Managers
             WorldTourMenuManager.ScrollToLocation(locationInfo);
         }
 
-        public void BeginTournamentMenuFromDeepLink(string tournamentId, int? tierId)
+        public void BeginTournamentMenuFromDeepLink(string tournamentId, int? tierId = null)
         {
             // Deep links always refresh the tournament from the server before pushing it, because
             // it may not be cached yet.
@@ -2115,11 +2117,11 @@ namespace MeldeVex.Client.Assets.Scripts.Managers
                     break;
                 }
 
-                case NotificationType.PuzzleShareSent:
+                case NotificationType.PuzzleShare:
                     DeepLinkRequestedHandler(new Uri(DeepLinks.FindSharedPuzzle.AbsoluteUri));
                     break;
 
-                case NotificationType.EventLobbyRewardsReady:
+                case NotificationType.TournamentWin:
                     DeepLinkRequestedHandler(new Uri(DeepLinks.OpenEventLobbyResultsScreen.AbsoluteUri));
                     break;
 
@@ -2133,7 +2135,7 @@ namespace MeldeVex.Client.Assets.Scripts.Managers
                     DeepLinkRequestedHandler(new Uri(DeepLinks.OpenInbox.AbsoluteUri));
                     break;
 
-            	case NotificationType.WTLeaguesRewardsReady:
+            	case NotificationType.LeagueUpdate:
                     DeepLinkRequestedHandler(new Uri(DeepLinks.OpenWorldTourLeaderboard.AbsoluteUri));
                     break;
 
@@ -2143,7 +2145,7 @@ namespace MeldeVex.Client.Assets.Scripts.Managers
                     DeepLinkRequestedHandler(new Uri(DeepLinks.OpenInbox.AbsoluteUri));
                     break;
 
-                case NotificationType.StartingSoonStandardEvent:
+                case NotificationType.TournamentWarn:
                     DeepLinkRequestedHandler(new Uri(DeepLinks.OpenEventLobby.AbsoluteUri));
                     break;
             }

@@ -88,7 +88,7 @@ namespace MeldeVex.Client.Assets.Scripts.Components.Bots
         /// A count of zero or less shows an empty label, not "0".
         /// </summary>
         internal int NumberCorrect { set { _quantityTextLabel.text = value > 0 ? value.ToString() : string.Empty; } }
-        internal string PlayerName { set { _nameLabel.text = value.FormatDisplayName(10); } }
+        internal string PlayerName { set { _nameLabel.text = Formatting.FormatDisplayName(value, 10); } }
         internal string NameTagSpriteName { set { _nameTagSprite.spriteName = value; } }
 
         public override HardwareBackButtonSupport HardwareBackButtonResponse

@@ -138,9 +138,7 @@ namespace MeldeVex.Client.Assets.Scripts.Components.PlayerHeader
 
             // world tour leaderboards
             WorldTourLeaderboardsHeaderWidgetVC = ViewControllerExtensions.InstantiateUiViewController<WorldTourLeaderboardsHeaderWidgetViewController>();
-            // The widget is added without being registered as a view controller, which is why
-            // ViewDidUnload removes it through ViewManager explicitly.
-            this.AddChild(WorldTourLeaderboardsHeaderWidgetVC, view.WorldTourLeaderboardsWidgetContainer.transform, addViewController: false);
+            this.AddChild(WorldTourLeaderboardsHeaderWidgetVC, view.WorldTourLeaderboardsWidgetContainer.transform);
             // The shared handler is subscribed first, so UserClaimedWorldTourMenuControlEvent is
             // raised before the leaderboard action runs.
             WorldTourLeaderboardsHeaderWidgetVC.WorldTourLeaderboardsButtonPressed += PlayerHeaderButtonPressedHandler;
@@ -594,6 +592,19 @@ namespace MeldeVex.Client.Assets.Scripts.Components.PlayerHeader
         public void UpdateDisplay()
         {
             UpdateSeasonDisplay();
+        }
+
+        /// <summary>
+        /// Counts the diamond or ticket counter from previousQuantity to the current balance.
+        /// Other keys have no counter in the header and are ignored.
+        /// </summary>
+        public void AnimateCurrencyChange(string commodityKey, int previousQuantity)
+        {
+            InventoryCounterViewController counterVC = commodityKey == "Diamonds" ? DiamondCounterVC : commodityKey == "Energy" ? TicketCounterVC : null;
+            if (counterVC != null)
+            {
+                counterVC.AnimateCounterFrom(previousQuantity);
+            }
         }
 
         private void SetDiamondButtonEnabled(bool buttonsEnabled)

@@ -358,7 +358,7 @@ namespace MeldeVex.Client.Assets.Scripts.Components.Rounds
             }
             else
             {
-                ShowService.Instance.CurrentShow.AwardPrize(prize);
+                ShowService.Instance.CurrentShow.AwardPrize(prize, false);
             }
 
             var prizeSfx = AudioClipName.Effects.StandardGuessPrizeCommon;
@@ -482,7 +482,7 @@ namespace MeldeVex.Client.Assets.Scripts.Components.Rounds
             }
             GivePlayerPrize(prize);
 
-            TutorialService.Instance.EventOccurred(TutorialEvent.PrizeEarned);
+            TutorialService.Instance.EventOccurred(TutorialEvent.PrizeWedgeClaimed);
             
             var viewName = PrizeRevealViewController.GetPrizeRevealViewName(prize);
             PrizeRevealVC = ViewControllerExtensions.Instantiate3DViewController<PrizeRevealViewController>(viewName, false);
@@ -732,7 +732,7 @@ namespace MeldeVex.Client.Assets.Scripts.Components.Rounds
                         NotifyMagicMomentRoundStarted();
                     }, ViewTransitionCategory.CategoryChanged);
                 
-            }, TorneVik.Client.Services.NetworkRequestPriority.High);
+            }, NetworkRequestPriority.High);
         }
 
         /// <summary>

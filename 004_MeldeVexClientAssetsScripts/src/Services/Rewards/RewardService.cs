@@ -110,7 +110,7 @@ namespace MeldeVex.Client.Assets.Scripts.Services.Rewards
             }
         }
 
-        public void ShowCollectiblesScreenButtons(bool animated, System.Action onComplete = null, bool forceCreate = false)
+        public void ShowCollectiblesScreenButtons(bool animated = true, System.Action onComplete = null, bool forceCreate = false)
         {
             // Special destinations route button and page handling to SpecialDestinationManager;
             // otherwise the call does nothing when no scroll screen is open.
@@ -286,16 +286,18 @@ namespace MeldeVex.Client.Assets.Scripts.Services.Rewards
                     {
                         // The bar is advanced by the clamped total, not by the raw prize
                         // quantities.
-                        CollectibleScrollVC.UpdateCollectiblesProgressBar(numToTransferOnBoxOpened);
+                        CollectibleScrollVC.UpdateCollectiblesProgressBar(numToTransferOnBoxOpened, true);
                     }
                 },
                 (reward) =>
                 {
-                    // Non-collectible rewards are credited as each one is stamped; collectibles
-                    // are skipped here because the hide-box callback above already adds them.
+                    // Diamonds, tickets and hints are credited as each one is stamped (other
+                    // commodities by the reward summary); collectibles are skipped here because
+                    // the hide-box callback above already adds them. Going through the reward
+                    // credits it once, so the end of the box moment does not credit it again.
                     if (!(reward.Commodity is Collectible))
                     {
-                        InventoryService.Instance.AdjustInventoryLocally(reward.Commodity.Key, reward.Count);
+                        reward.HandleOnAfterReward(gameAwardContext: "Souvenir Box Open");
                     }
                 },
                 isInSpecialLocation);

@@ -22,6 +22,7 @@ using MeldeVex.Client.Assets.Scripts.Configuration;
 using MeldeVex.Client.Assets.Scripts.Constants;
 using MeldeVex.Client.Assets.Scripts.Contexts.Show;
 using MeldeVex.Client.Assets.Scripts.Enums.Alerts;
+using MeldeVex.Client.Assets.Scripts.Extensions;
 using MeldeVex.Client.Assets.Scripts.Extensions.CymetecExtensions;
 using MeldeVex.Client.Assets.Scripts.Infrastructure;
 using MeldeVex.Client.Assets.Scripts.Managers;
@@ -284,7 +285,7 @@ namespace MeldeVex.Client.Assets.Scripts.Services.Social
             return showEndResponse != null
                 && showEndResponse.TurnBasedGame != null
                 && showEndResponse.TurnBasedGame.ShowedGameResults
-                && (showEndResponse.TurnBasedGame.Status == GameStatus.OpponentWon || showEndResponse.TurnBasedGame.Status == GameStatus.Resigned);
+                && (showEndResponse.TurnBasedGame.Status == GameStatus.Won || showEndResponse.TurnBasedGame.Status == GameStatus.Resigned);
         }
 
         public DateTime? GetLastTimePlayedWithPlayer(int userId)
@@ -495,11 +496,11 @@ namespace MeldeVex.Client.Assets.Scripts.Services.Social
             {
                 return 0;
             }
-            if (g1.DevicePlayerHasActionToPerform() && g1.Status == GameStatus.PendingInitialization)
+            if (g1.DevicePlayerHasActionToPerform() && g1.Status == GameStatus.Requested)
             {
                 return -1;
             }
-            if (g2.DevicePlayerHasActionToPerform() && g2.Status == GameStatus.PendingInitialization)
+            if (g2.DevicePlayerHasActionToPerform() && g2.Status == GameStatus.Requested)
             {
                 return 1;
             }
@@ -532,7 +533,7 @@ namespace MeldeVex.Client.Assets.Scripts.Services.Social
             }
             // No game is awaiting user response
 
-            var cancelledGame = (g1.Status == GameStatus.SearchedGameDidntFindMatch);
+            var cancelledGame = (g1.Status == GameStatus.Expired);
             if (!g1.IsGameOver && !cancelledGame)
             {
                 // If first one is an active game, and second one is finished, it will be first
@@ -548,11 +549,11 @@ namespace MeldeVex.Client.Assets.Scripts.Services.Social
                 return 1;
             }
 
-            if (g1.Status == GameStatus.SearchedGameDidntFindMatch)
+            if (g1.Status == GameStatus.Expired)
             {
                 return -1;
             }
-            if (g2.Status == GameStatus.SearchedGameDidntFindMatch)
+            if (g2.Status == GameStatus.Expired)
             {
                 return 1;
             }
@@ -576,7 +577,7 @@ namespace MeldeVex.Client.Assets.Scripts.Services.Social
         {
             if (Singleton<TutorialService>.Instance.IsFakeSocialGame(gameListItem))
             {
-                Singleton<TutorialService>.Instance.CompletePrompt(TutorialPrompt.SocialChallengeListIntroAccept);
+                Singleton<TutorialService>.Instance.CompletePrompt(TutorialPrompt.PassedFakeSocialGame);
                 return;
             }
             TurnBasedGame game = gameListItem.ToTurnBasedGame();
@@ -766,11 +767,11 @@ namespace MeldeVex.Client.Assets.Scripts.Services.Social
                 {
                     var request = new TurnBasedGameCreateRequest
                     {
-                        StartContext = StartContext.FriendPhantom,
+                        StartContext = StartContext.PhantomFacebookFriend,
                         PhantomUserId = recipientIds[0],
                         PhantomUserType = PhantomUserType.Facebook
                     };
-                    GameManager.Instance.StartSocialChallengeMatch(request, AnalyticsStartContext.Phantom);
+                    GameManager.Instance.StartSocialChallengeMatch(request, AnalyticsStartContext.Facebook);
                 }
                 else if (recipientCount > 1)
                 {
@@ -784,7 +785,7 @@ namespace MeldeVex.Client.Assets.Scripts.Services.Social
                         var recipientId = recipientIds[index];
                         var request = new TurnBasedGameCreateRequest
                         {
-                            StartContext = StartContext.FriendPhantom,
+                            StartContext = StartContext.PhantomFacebookFriend,
                             PhantomUserId = recipientId,
                             PhantomUserType = PhantomUserType.Facebook
                         };
@@ -792,7 +793,7 @@ namespace MeldeVex.Client.Assets.Scripts.Services.Social
                     }
 
                     Singleton<UIService>.Instance.ShowActivityIndicator("Inviting Friends");
-                    CreatePhantomGames(requests, AnalyticsStartContext.Phantom, (error) =>
+                    CreatePhantomGames(requests, AnalyticsStartContext.Facebook, (error) =>
                     {
                         if (error != null)
                         {
@@ -1045,7 +1046,7 @@ namespace MeldeVex.Client.Assets.Scripts.Services.Social
 
                 var request = new TurnBasedGameCreateRequest()
                 {
-                    StartContext = StartContext.Rematch,
+                    StartContext = StartContext.PostGameRematch,
                     OpponentUserId = opponentUserId,
                 };
                 GameManager.Instance.StartSocialChallengeMatch(request, AnalyticsStartContext.Rematch);
@@ -1227,7 +1228,7 @@ namespace MeldeVex.Client.Assets.Scripts.Services.Social
 
             // Turn 2 with PendingInitialization means the device user is accepting an invite,
             // which costs the entry fee; every other active game goes straight to its model.
-            if (game.CurrentTurn == 2 && game.Status == GameStatus.PendingInitialization)
+            if (game.CurrentTurn == 2 && game.Status == GameStatus.Requested)
             {
                 BeginShowForAcceptRequest(game, showName, locationKey, error => BeginShowRequestComplete(error, onComplete));
             }
@@ -1310,7 +1311,7 @@ namespace MeldeVex.Client.Assets.Scripts.Services.Social
                 beginShowError = beginShowError == null ? responseError : beginShowError;
                 if (beginShowError == null)
                 {
-                    responseGame.AnalyticsStartType = AnalyticsStartContext.AcceptChallenge;
+                    responseGame.AnalyticsStartType = AnalyticsStartContext.ChallengeReceive;
                     BeginShowInternal(responseGame, locationKey, showName);
                     StartRound(locationKey, responseGame.AnalyticsStartType, (startRoundError, startRoundGame) => CoEx.SafeCall(onComplete, startRoundError));
                 }
@@ -1348,7 +1349,7 @@ namespace MeldeVex.Client.Assets.Scripts.Services.Social
             {
                 // fullGame is always null in this branch, so analyticsStartType is always Unknown
                 // here.
-                AnalyticsStartContext analyticsStartType = fullGame != null ? fullGame.AnalyticsStartType : AnalyticsStartContext.Unknown;
+                AnalyticsStartContext analyticsStartType = fullGame != null ? fullGame.AnalyticsStartType : AnalyticsStartContext.Undefined;
                 GetGame(gameListItem.GameId, (responseError, responseGame) =>
                 {
                     if (responseError != null)
@@ -1586,7 +1587,7 @@ namespace MeldeVex.Client.Assets.Scripts.Services.Social
             GameProgressManager progressManager,
             Action<Error, TurnBasedGame> onComplete = null,
             bool updateCurrentGameCache = true,
-            AnalyticsStartContext analyticsStartContext = AnalyticsStartContext.Unknown,
+            AnalyticsStartContext analyticsStartContext = AnalyticsStartContext.Undefined,
             NetworkRequestPriority priority = NetworkRequestPriority.High)
         {
             var turnRequestData = new TurnCreateRequest

@@ -89,7 +89,7 @@ namespace MeldeVex.Client.Assets.Scripts.Services.Tournaments
 
         public TournamentHeader ActivePremiumTournamentHeader
         {
-            get { return GetFirstActiveTournamentForType(TournamentType.PremiumDaily); }
+            get { return GetFirstActiveTournamentForType(TournamentType.Premium); }
         }
 
         public List<TournamentWinResult> PendingTournamentResults { get; private set; }
@@ -99,7 +99,7 @@ namespace MeldeVex.Client.Assets.Scripts.Services.Tournaments
         {
             // Pending results are shown only after the initial tournament prompt is done, only
             // when there are results, and never while a show is running.
-            get { return TutorialService.Instance.HasCompletedPrompt(TutorialPrompt.TournamentEnteredInitialPrompt) && !PendingTournamentResults.IsNullOrEmpty() && !GameManager.Instance.IsCurrentStateInShow; }
+            get { return TutorialService.Instance.HasCompletedPrompt(TutorialPrompt.StartedTournament) && !PendingTournamentResults.IsNullOrEmpty() && !GameManager.Instance.IsCurrentStateInShow; }
 }
 
         public WheelTournamentPlayer PreviousTournamentPlayer { get; private set; }
@@ -144,8 +144,8 @@ namespace MeldeVex.Client.Assets.Scripts.Services.Tournaments
         /// </summary>
         public static int ObjectiveRewardsComparator(PrizeTier a, PrizeTier b)
         {
-            if (a.Type == PrizeTierType.Highest && b.Type == PrizeTierType.Achievment) { return 1; }
-            if (a.Type == PrizeTierType.Achievment && b.Type == PrizeTierType.Highest) { return -1; }
+            if (a.Type == PrizeTierType.Score && b.Type == PrizeTierType.CumulativeEarnings) { return 1; }
+            if (a.Type == PrizeTierType.CumulativeEarnings && b.Type == PrizeTierType.Score) { return -1; }
 
             if (a.Threshold < b.Threshold) { return 1; }
             if (a.Threshold > b.Threshold) { return -1; }
@@ -211,7 +211,7 @@ namespace MeldeVex.Client.Assets.Scripts.Services.Tournaments
         /// </summary>
         public void PurchaseAndEnterTournamentShow(GetTournamentResponse tournamentResponse, Action onComplete = null)
         {
-            TutorialService.Instance.CompletePrompt(TutorialPrompt.TournamentFirstImpressionCoachMarking, displayReward: true);
+            TutorialService.Instance.CompletePrompt(TutorialPrompt.StartedTournament);
 
             // Tournament types other than Daily and PremiumDaily keep the Unknown trigger source.
             var storeTriggerSource = PurchaseInfo.StoreTriggerSource.Unknown;
@@ -220,7 +220,7 @@ namespace MeldeVex.Client.Assets.Scripts.Services.Tournaments
                 case TournamentType.Daily:
                     storeTriggerSource = PurchaseInfo.StoreTriggerSource.ShowStart_DailyTournament;
                     break;
-                case TournamentType.PremiumDaily:
+                case TournamentType.Premium:
                     storeTriggerSource = PurchaseInfo.StoreTriggerSource.EnterPremiumTournament;
                     break;
             }
@@ -371,7 +371,7 @@ namespace MeldeVex.Client.Assets.Scripts.Services.Tournaments
 
         public int GetShowCountTournamentScore(TournamentHeader header)
         {
-            return header.Type == TournamentType.PremiumDaily
+            return header.Type == TournamentType.Premium
                 ? PremiumShowCountTournamentScore
                 : DailyShowCountTournamentScore;
         }
@@ -435,7 +435,7 @@ namespace MeldeVex.Client.Assets.Scripts.Services.Tournaments
                 {
                     if (response.Error != null)
                     {
-                        WoFDebug.LogError("ListTournamentHeaders: {0} {1}".Fmt(response.Error.ErrorCode, response.Error.Message));
+                        WoFDebug.LogError("ListTournamentHeaders: {0} {1}".FormatText(response.Error.ErrorCode, response.Error.Message));
                     }
                     callback(response.Error);
                 }
@@ -446,7 +446,7 @@ namespace MeldeVex.Client.Assets.Scripts.Services.Tournaments
 
         // fetch the tournament headers from the server if forceUpdate is set or tournament headers expired
         // otherwise invoke the callback
-        public void RefreshTournamentStateIfNeeded(bool forceUpdate, Action<Error> callback, NetworkRequestPriority priority = NetworkRequestPriority.High) {
+        public void RefreshTournamentStateIfNeeded(bool forceUpdate = false, Action<Error> callback = null, NetworkRequestPriority priority = NetworkRequestPriority.High) {
             // A cached value is reused while the current time is before the due time. forceUpdate
             // bypasses this.
             if (!forceUpdate && DateTime.UtcNow < TournamentHeadersRefreshDue) {
@@ -548,7 +548,7 @@ namespace MeldeVex.Client.Assets.Scripts.Services.Tournaments
                 return;
             }
 
-            var locationKey = tournament.TournamentHeader.Type == TournamentType.PremiumDaily ? LocationKey.PremiumTournament : LocationKey.FreeTournament;
+            var locationKey = tournament.TournamentHeader.Type == TournamentType.Premium ? LocationKey.PremiumTournament : LocationKey.FreeTournament;
             var location = LocationService.Instance.GetLocation(locationKey, true);
             ShowService.Instance.CreateShow(location.Id, tournamentId, tournament.TournamentHeader.Name.ToUpper(), error =>
             {
@@ -657,7 +657,8 @@ namespace MeldeVex.Client.Assets.Scripts.Services.Tournaments
                     prize.CommodityKey, prize.Quantity,
                     LedgerEntryType.TournamentPrize,
                     ReferenceType.Tournament,
-                    "Login claim tournament prizes"));
+                    "Login claim tournament prizes",
+                    null));
                 }
             }
 
@@ -700,7 +701,7 @@ namespace MeldeVex.Client.Assets.Scripts.Services.Tournaments
         {
             var lbRequest = new LeaderboardRequest
             {
-                LoadType = LeaderboardLoadType.StartingAt,
+                LoadType = LeaderboardLoadType.Standard,
                 PageSize = pageSize,
                 StartRank = startRank
             };
@@ -732,7 +733,7 @@ namespace MeldeVex.Client.Assets.Scripts.Services.Tournaments
             Error globalError = null;
 
             // game entry for the user
-            var gameEntryLeaderboardRequest = new LeaderboardRequest{ LoadType = LeaderboardLoadType.GivenUserId, PageSize = DefaultPageSize };
+            var gameEntryLeaderboardRequest = new LeaderboardRequest{ LoadType = LeaderboardLoadType.AroundMe, PageSize = DefaultPageSize };
             var gameEntryRequest = WheelNetworkRequestFactory.GetLeaderboard(tournamentId, gameEntryLeaderboardRequest, response =>
             {
                 globalError = response.Error;
@@ -743,7 +744,7 @@ namespace MeldeVex.Client.Assets.Scripts.Services.Tournaments
 
             // entries from the top of the board
             var topLeaderboardRequest = 
-                new LeaderboardRequest {LoadType = LeaderboardLoadType.StartingAt, PageSize = DefaultPageSize, StartRank = 1};
+                new LeaderboardRequest {LoadType = LeaderboardLoadType.Standard, PageSize = DefaultPageSize, StartRank = 1};
 
             var topRequest = WheelNetworkRequestFactory.GetLeaderboard(tournamentId, topLeaderboardRequest, response =>
                 {

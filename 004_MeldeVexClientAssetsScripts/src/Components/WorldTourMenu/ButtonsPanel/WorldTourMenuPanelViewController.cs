@@ -151,7 +151,7 @@ namespace MeldeVex.Client.Assets.Scripts.Components.WorldTourMenu.ButtonsPanel
 
         private WorldTourMenuPanelButtonViewController InstantiateButtonViewController<T>( string viewName ) where T : WorldTourMenuPanelButtonViewController
         {
-            return this.InstantiateUiViewController<T>( viewName ) as WorldTourMenuPanelButtonViewController;
+            return ViewControllerExtensions.InstantiateUiViewController<T>( viewName ) as WorldTourMenuPanelButtonViewController;
         }
 
         // will add button, not set it up
@@ -210,10 +210,10 @@ namespace MeldeVex.Client.Assets.Scripts.Components.WorldTourMenu.ButtonsPanel
 
             switch (tutorialPrompt)
             {
-                case TutorialPrompt.H2HButtonPrompt:
+                case TutorialPrompt.OpenedSocialChallenges:
                     target = WorldTourMenuPanelButtonType.HeadToHead;
                     break;
-                case TutorialPrompt.EventLobbyButtonPrompt:
+                case TutorialPrompt.OpenedEventLobby:
                     target = WorldTourMenuPanelButtonType.EventLobby;
                     break;
                 default:

@@ -1,6 +1,7 @@
 using System.Linq;
 using MeldeVex.Client.Assets.Scripts.Components.SocialChallengeMenu;
 using MeldeVex.Client.Assets.Scripts.Configuration;
+using MeldeVex.Client.Assets.Scripts.Extensions;
 using MeldeVex.Client.Assets.Scripts.Extensions.CymetecExtensions;
 using MeldeVex.Client.Assets.Scripts.Managers;
 using MeldeVex.Client.Assets.Scripts.Services.Social;
@@ -54,7 +55,7 @@ namespace MeldeVex.Client.Assets.Scripts.Components.WorldTourMenu.ButtonsPanel.B
         {
             // Before the head-to-head prompt is completed, or while friend games are inaccessible,
             // the old count is kept and the view is not refreshed.
-            if (!TutorialService.Instance.HasCompletedPrompt(TutorialPrompt.HeadToHead) ||
+            if (!TutorialService.Instance.HasCompletedPrompt(TutorialPrompt.OpenedSocialChallenges) ||
                 !SocialChallengeGamesService.Instance.IsFriendGameAccessible)
             {
                 return;

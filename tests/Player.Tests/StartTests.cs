@@ -8,7 +8,6 @@ using System.Reflection;
 using System.Threading;
 using MeldeVex.Client.Assets.Scripts.Components.WorldTourMenu.NewMenu;
 using MeldeVex.Client.Assets.Scripts.Managers;
-using MeldeVex.Client.Assets.Scripts.Services.Tutorial;
 using MeldeVex.Client.Assets.Scripts.Services.Users;
 using UnityEngine;
 using UnityEngine.StandIn;
@@ -54,9 +53,9 @@ internal static class Starts
         Set("before", Player.Program.GameState);
         Set("loggedInBefore", UserService.Instance.IsLoggedIn);
 
-        // Where the pre-show tutorial's last round ends, the game logs in and reloads, then leaves for the map.
+        // The pre-show is passed where its round ends: the round summary of a pre-show logs in, reloads and leaves for the map.
         var show = (ShowManager)typeof(GameManager).GetProperty("ShowManager", BindingFlags.Instance | BindingFlags.NonPublic).GetValue(GameManager.Instance);
-        TutorialService.Instance.LoginAndReloadServerData(show.DismissSummaryAndGoToMap);
+        show.RequestState(ShowManager.States.StandardRoundSummary);
         RunUntil(MapIsOpen);
         Set("map", true);
         Set("id", UserService.Instance.DeviceUserDtoId);

@@ -380,25 +380,12 @@ namespace TorneVik.Common
 		}
 
 		/// <summary>
-		/// Whole-number weights: a draw in [0, total) falls in one item's range. For weights 1 and 3
-		/// a draw of 0 picks the first item and 1 to 3 the second.
+		/// Whole-number weights, drawn as the double weights above: for weights 1 and 3 a draw below 1
+		/// picks the first item and any other the second.
 		/// </summary>
 		public static T PickRandomWeighted<T>(this IEnumerable<Tuple<T, int>> enumerable, System.Random random)
 		{
-			var pairs = enumerable.ToList();
-			var total = pairs.Sum(pair => pair.Item2);
-			if (total <= 0)
-			{
-				throw new InvalidOperationException("Total weight must be greater than 0");
-			}
-			var selectedWeight = random.Next(0, total);
-			foreach (var pair in pairs)
-			{
-				selectedWeight -= pair.Item2;
-				if (selectedWeight < 0)
-					return pair.Item1;
-			}
-			return pairs.Last().Item1;
+			return enumerable.Select(pair => new Tuple<T, double>(pair.Item1, pair.Item2)).PickRandomWeighted(random);
 		}
 
 		public static List<T> PickRandomWeightedMultiple<T>(this IEnumerable<Tuple<T, double>> enumerable, int count, System.Random random)

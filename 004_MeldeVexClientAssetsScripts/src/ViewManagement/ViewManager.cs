@@ -33,11 +33,6 @@ namespace MeldeVex.Client.Assets.Scripts.ViewManagement
         private List<PendingRemoval> PostTransitionRemovals { get; set; }
         private int TransitionsRunning { get; set; }
 
-        public bool IsTransitioning
-        {
-            get { return TransitionsRunning > 0; }
-        }
-
         /// <summary>
         /// onComplete runs once the controller has appeared; for one that is hidden by default it
         /// runs once its view has loaded, and SetViewIsVisible(true, …) shows it later.

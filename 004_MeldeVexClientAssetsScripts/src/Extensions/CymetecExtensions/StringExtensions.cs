@@ -79,14 +79,6 @@ namespace MeldeVex.Client.Assets.Scripts.Extensions.CymetecExtensions
         }
 
         /// <summary>
-        /// The part after the last separator, or the whole text without one.
-        /// </summary>
-        public static string Suffix(this string text, char separator)
-        {
-            return text.Substring(text.LastIndexOf(separator) + 1);
-        }
-
-        /// <summary>
         /// Lower-case hex of the MD5 of the UTF-8 bytes.
         /// </summary>
         public static string CalculateMd5Hash(this string text)

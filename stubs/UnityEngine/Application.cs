@@ -50,21 +50,18 @@ namespace UnityEngine
         public static SystemLanguage systemLanguage => SystemLanguage.English;
         public static int targetFrameRate { get; set; } = -1;
         public static string version => "1.0";
-        public static string loadedLevelName => Engine.s_ActiveScene;
 
         public static void OpenURL(string url) => Debug.Log("OpenURL: " + url);
         public static void Quit() => Engine.Quit();
-        public static void LoadLevel(string name) => Engine.QueueLoad(name);
         public static AsyncOperation LoadLevelAsync(string name) => Engine.QueueLoad(name);
     }
 
     public static class Time
     {
-        internal static float s_Time, s_DeltaTime, s_UnscaledDeltaTime, s_LevelLoadTime;
+        internal static float s_Time, s_DeltaTime, s_LevelLoadTime;
         internal static int s_FrameCount;
         public static float time => s_Time;
         public static float deltaTime => s_DeltaTime;
-        public static float unscaledDeltaTime => s_UnscaledDeltaTime;
         public static float realtimeSinceStartup => Engine.RealTime;
         public static int frameCount => s_FrameCount;
         public static float timeSinceLevelLoad => s_Time - s_LevelLoadTime;
@@ -92,11 +89,8 @@ namespace UnityEngine
         public static Touch GetTouch(int index) => throw new ArgumentException("Index out of bounds.");
         public static Vector3 mousePosition => Vector3.zero;
         public static bool GetMouseButton(int button) => false;
-        public static bool GetMouseButtonDown(int button) => false;
-        public static bool GetMouseButtonUp(int button) => false;
         public static bool GetKey(KeyCode key) => false;
         public static bool GetKeyDown(KeyCode key) => false;
-        public static bool GetKeyUp(KeyCode key) => false;
     }
 
     public static class SystemInfo
@@ -128,9 +122,7 @@ namespace UnityEngine
 
     public static class QualitySettings
     {
-        public static int GetQualityLevel() => s_Level;
-        public static void SetQualityLevel(int index) => s_Level = index;
-        static int s_Level;
+        public static void SetQualityLevel(int index) { }
     }
 
     public static class Handheld { public static void ClearShaderCache() { } }

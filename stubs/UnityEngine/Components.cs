@@ -88,8 +88,6 @@ namespace UnityEngine
         public Material[] materials { get => sharedMaterials; set => m_Materials = value; }
         public Bounds bounds => new Bounds(transform.position, Vector3.zero);
         public int sortingOrder { get; set; }
-        public int sortingLayerID { get; set; }
-        public string sortingLayerName { get; set; } = "Default";
         public bool isVisible => enabled && gameObject.activeInHierarchy;
     }
 
@@ -118,7 +116,6 @@ namespace UnityEngine
     public class Collider : Component
     {
         public bool enabled { get; set; } = true;
-        public bool isTrigger { get; set; }
         public Bounds bounds => new Bounds(transform.position, Vector3.zero);
     }
 
@@ -143,12 +140,10 @@ namespace UnityEngine
     {
         public RigidbodyConstraints constraints { get; set; }
         public bool isKinematic { get; set; }
-        public bool useGravity { get; set; } = true;
         public Vector3 velocity { get; set; }
         public Vector3 angularVelocity { get; set; }
         public void AddRelativeTorque(Vector3 torque, ForceMode mode) { }
         public void MoveRotation(Quaternion rot) => transform.rotation = rot;
-        public void MovePosition(Vector3 position) => transform.position = position;
     }
 
     public static class Physics
@@ -159,12 +154,10 @@ namespace UnityEngine
         public static bool Raycast(Ray ray, out RaycastHit hitInfo, float maxDistance) { hitInfo = default(RaycastHit); return false; }
     }
 
-    public enum LightType { Spot, Directional, Point }
     public class Light : Behaviour
     {
         public int cullingMask { get; set; } = -1;
         public Color color { get; set; } = Color.white;
-        public float intensity { get; set; } = 1f;
     }
 
     public class Canvas : Behaviour
@@ -186,9 +179,7 @@ namespace UnityEngine
         public AudioClip clip { get; set; }
         public bool loop { get; set; }
         public bool playOnAwake { get; set; } = true;
-        public bool mute { get; set; }
         public float volume { get; set; } = 1f;
-        public float pitch { get; set; } = 1f;
         public float time
         {
             get => isPlaying ? m_StartTime + (Time.time - m_StartedAt) : 0f;
@@ -198,7 +189,6 @@ namespace UnityEngine
         public void Play() { m_StartedAt = Time.time; }
         public void Stop() { m_StartedAt = float.NegativeInfinity; m_StartTime = 0f; }
         public void Pause() { Stop(); }
-        public void PlayOneShot(AudioClip clip) { }
     }
 
     public enum WrapMode { Default = 0, Once = 1, Clamp = 1, Loop = 2, PingPong = 4, ClampForever = 8 }
@@ -209,7 +199,6 @@ namespace UnityEngine
     {
         internal Animation m_Owner;
         internal float m_StartedAt = float.NegativeInfinity;
-        internal bool m_Queued;
         internal bool m_TimeSet;   // a time set before Play is kept by Play
         public string name { get; internal set; }
         public AnimationClip clip { get; internal set; }
@@ -285,7 +274,6 @@ namespace UnityEngine
         public float emissionRate { get; set; } = 10f;
         public Color startColor { get; set; } = Color.white;
         public bool isPlaying => m_StartedAt > float.NegativeInfinity && (loop || Time.time - m_StartedAt < duration);
-        public bool isStopped => !isPlaying;
         public void Play() { m_StartedAt = Time.time; }
         public void Play(bool withChildren) { Play(); if (withChildren) foreach (var p in GetComponentsInChildren<ParticleSystem>()) if (p != this) p.Play(); }
         public void Stop() { m_StartedAt = float.NegativeInfinity; }

@@ -31,7 +31,7 @@ namespace UnityEngine.StandIn
 
         internal sealed class InvokeEntry
         {
-            public MonoBehaviour Owner; public string Method; public float At; public float Repeat;
+            public MonoBehaviour Owner; public string Method; public float At;
         }
 
         public static bool QuitRequested { get; internal set; }
@@ -40,8 +40,8 @@ namespace UnityEngine.StandIn
         /// <summary>Runs an action on the main thread at the start of the next frame.</summary>
         public static void Post(Action action) { lock (s_Posted) s_Posted.Enqueue(action); }
 
-        internal static void AddInvoke(MonoBehaviour owner, string method, float delay, float repeat) =>
-            s_Invokes.Add(new InvokeEntry { Owner = owner, Method = method, At = Time.time + delay, Repeat = repeat });
+        internal static void AddInvoke(MonoBehaviour owner, string method, float delay) =>
+            s_Invokes.Add(new InvokeEntry { Owner = owner, Method = method, At = Time.time + delay });
 
         internal static void ScheduleDestroy(Object obj, float at) => s_Destroys.Add((obj, at));
 
@@ -91,7 +91,6 @@ namespace UnityEngine.StandIn
         public static void RunFrame(float deltaTime)
         {
             s_LastFrameClock = s_Clock.Elapsed.TotalSeconds;
-            Time.s_UnscaledDeltaTime = deltaTime;
             Time.s_DeltaTime = deltaTime * Time.timeScale;
             Time.s_Time += Time.s_DeltaTime;
             Time.s_FrameCount++;
@@ -110,7 +109,7 @@ namespace UnityEngine.StandIn
             foreach (var inv in s_Invokes.ToArray())
             {
                 if (inv.At > Time.time || !s_Invokes.Contains(inv)) continue;
-                if (inv.Repeat >= 0f) inv.At += Mathf.Max(inv.Repeat, 0.0001f); else s_Invokes.Remove(inv);
+                s_Invokes.Remove(inv);
                 if (!inv.Owner.m_Destroyed) inv.Owner.Call(inv.Method);
             }
 

@@ -9,15 +9,12 @@ namespace UnityEngine
         public int fontSize { get; set; }
         public FontStyle fontStyle { get; set; }
         public TextAnchor alignment { get; set; }
-        public bool wordWrap { get; set; }
     }
 
     public class GUISkin : ScriptableObject
     {
         public GUIStyle button { get; set; } = new GUIStyle();
         public GUIStyle label { get; set; } = new GUIStyle();
-        public GUIStyle textField { get; set; } = new GUIStyle();
-        public GUIStyle textArea { get; set; } = new GUIStyle();
         public GUIStyle box { get; set; } = new GUIStyle();
     }
 
@@ -83,6 +80,5 @@ namespace UnityEngine
         public static void DrawLine(Vector3 from, Vector3 to) { }
         public static void DrawCube(Vector3 center, Vector3 size) { }
         public static void DrawSphere(Vector3 center, float radius) { }
-        public static void DrawWireCube(Vector3 center, Vector3 size) { }
     }
 }

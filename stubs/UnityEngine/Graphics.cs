@@ -9,7 +9,6 @@ namespace UnityEngine
 {
     public enum TextureFormat { Alpha8 = 1, ARGB4444 = 2, RGB24 = 3, RGBA32 = 4, ARGB32 = 5 }
     public enum TextureWrapMode { Repeat, Clamp }
-    public enum FilterMode { Point, Bilinear, Trilinear }
     public enum FontStyle { Normal, Bold, Italic, BoldAndItalic }
     public enum ScaleMode { StretchToFill, ScaleAndCrop, ScaleToFit }
     public enum TextAnchor { UpperLeft, UpperCenter, UpperRight, MiddleLeft, MiddleCenter, MiddleRight, LowerLeft, LowerCenter, LowerRight }
@@ -22,9 +21,6 @@ namespace UnityEngine
         public int width { get => m_Width; set => m_Width = value; }
         public int height { get => m_Height; set => m_Height = value; }
         public TextureWrapMode wrapMode { get; set; }
-        public FilterMode filterMode { get; set; } = FilterMode.Bilinear;
-        public int anisoLevel { get; set; } = 1;
-        public IntPtr GetNativeTexturePtr() => IntPtr.Zero;
     }
 
     public class Texture2D : Texture
@@ -45,8 +41,6 @@ namespace UnityEngine
         public void Apply(bool updateMipmaps) { }
         public Color GetPixel(int x, int y) => m_Pixels[Mathf.Clamp(y, 0, m_Height - 1) * m_Width + Mathf.Clamp(x, 0, m_Width - 1)];
         public void SetPixel(int x, int y, Color color) { if (x >= 0 && y >= 0 && x < m_Width && y < m_Height) m_Pixels[y * m_Width + x] = color; }
-        public Color32[] GetPixels32() => (Color32[])m_Pixels.Clone();
-        public void SetPixels32(Color32[] colors) => Array.Copy(colors, m_Pixels, Math.Min(colors.Length, m_Pixels.Length));
         public bool Resize(int width, int height) { m_Width = width; m_Height = height; m_Pixels = new Color32[width * height]; return true; }
 
         // Reads from the active render target; nothing is rendered here, so the pixels read are clear black.
@@ -139,12 +133,8 @@ namespace UnityEngine
     {
         Shader() { }
         public static int globalMaximumLOD { get; set; } = int.MaxValue;
-        public int maximumLOD { get; set; }
-        static readonly Dictionary<string, float> s_GlobalFloats = new Dictionary<string, float>();
-        public static void SetGlobalFloat(string name, float value) => s_GlobalFloats[name] = value;
-        public static float GetGlobalFloat(string name) => s_GlobalFloats.TryGetValue(name, out var v) ? v : 0f;
+        public static void SetGlobalFloat(string name, float value) { }
         public static Shader Find(string name) => new Shader { name = name };
-        public static int PropertyToID(string name) => name.GetHashCode();
     }
 
     public class Material : Object
@@ -159,8 +149,6 @@ namespace UnityEngine
         public int renderQueue { get; set; } = -1;
         public Color color { get => GetColor("_Color"); set => SetColor("_Color", value); }
         public Texture mainTexture { get => GetTexture("_MainTex"); set => SetTexture("_MainTex", value); }
-        public Vector2 mainTextureOffset { get; set; }
-        public Vector2 mainTextureScale { get; set; } = Vector2.one;
 
         public bool HasProperty(string name) => m_Props.ContainsKey(name);
         public void SetColor(string name, Color value) => m_Props[name] = value;
@@ -168,8 +156,6 @@ namespace UnityEngine
         public void SetFloat(string name, float value) => m_Props[name] = value;
         public float GetFloat(string name) => m_Props.TryGetValue(name, out var v) && v is float f ? f : 0f;
         public void SetInt(string name, int value) => m_Props[name] = (float)value;
-        public void SetVector(string name, Vector4 value) => m_Props[name] = value;
-        public Vector4 GetVector(string name) => m_Props.TryGetValue(name, out var v) && v is Vector4 f ? f : Vector4.zero;
         public void SetTexture(string name, Texture value) => m_Props[name] = value;
         public Texture GetTexture(string name) => m_Props.TryGetValue(name, out var v) ? v as Texture : null;
         public void CopyPropertiesFromMaterial(Material mat) { foreach (var kv in mat.m_Props) m_Props[kv.Key] = kv.Value; }
@@ -194,8 +180,6 @@ namespace UnityEngine
             foreach (var v in vertices) b.Encapsulate(v);
             bounds = b;
         }
-        public void RecalculateNormals() { }
-        public void MarkDynamic() { }
     }
 
     public struct CharacterInfo
@@ -221,8 +205,6 @@ namespace UnityEngine
         public bool GetCharacterInfo(char ch, out CharacterInfo info) { info = default(CharacterInfo); return false; }
         public bool GetCharacterInfo(char ch, out CharacterInfo info, int size) => GetCharacterInfo(ch, out info);
         public bool GetCharacterInfo(char ch, out CharacterInfo info, int size, FontStyle style) => GetCharacterInfo(ch, out info);
-        public void RequestCharactersInTexture(string characters, int size, FontStyle style) { }
-        public bool HasCharacter(char c) => false;
     }
 
     public class AudioClip : Object

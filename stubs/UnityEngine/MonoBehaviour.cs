@@ -11,7 +11,6 @@ namespace UnityEngine
     {
         [NonSerialized] internal bool m_Awoken, m_EnableCalled, m_Started;
 
-        public bool useGUILayout { get; set; } = true;
         public static void print(object message) => Debug.Log(message);
 
         internal void Call(string message)
@@ -112,8 +111,7 @@ namespace UnityEngine
                 if (co.m_Owner == this) co.Stop();
         }
 
-        public void Invoke(string methodName, float time) => Engine.AddInvoke(this, methodName, time, -1f);
-        public void InvokeRepeating(string methodName, float time, float repeatRate) => Engine.AddInvoke(this, methodName, time, repeatRate);
+        public void Invoke(string methodName, float time) => Engine.AddInvoke(this, methodName, time);
         public void CancelInvoke() => Engine.s_Invokes.RemoveAll(i => i.Owner == this);
         public void CancelInvoke(string methodName) => Engine.s_Invokes.RemoveAll(i => i.Owner == this && i.Method == methodName);
         public bool IsInvoking() => Engine.s_Invokes.Any(i => i.Owner == this);
@@ -233,7 +231,6 @@ namespace UnityEngine
         internal virtual bool Poll() => m_IsDone;
         public bool isDone => Poll();
         public float progress => isDone ? 1f : 0f;
-        public bool allowSceneActivation { get; set; } = true;
         public int priority { get; set; }
     }
 }

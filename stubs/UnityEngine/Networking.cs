@@ -160,7 +160,6 @@ namespace UnityEngine
         }
         public void Dispose() { if (!isDone) m_Exchange.Abort(); }
         public static string EscapeURL(string s) => WebUtility.UrlEncode(s);
-        public static string UnEscapeURL(string s) => WebUtility.UrlDecode(s);
     }
 }
 
@@ -293,12 +292,8 @@ namespace UnityEngine.Experimental.Networking
         public bool isError => isDone && m_Exchange.Error != null;
         public string error => isDone ? m_Exchange.Error : null;
         public long responseCode => isDone && m_Exchange.Error == null ? m_Exchange.Code : 0;
-        public float downloadProgress => isDone ? 1f : 0f;
-        public float uploadProgress => isDone ? 1f : 0f;
-        public ulong downloadedBytes => isDone && m_Exchange.Body != null ? (ulong)m_Exchange.Body.Length : 0;
 
         public string GetResponseHeader(string name) => isDone && m_Exchange.Headers.TryGetValue(name, out var v) ? v : null;
-        public Dictionary<string, string> GetResponseHeaders() => isDone ? new Dictionary<string, string>(m_Exchange.Headers) : null;
 
         public void Dispose()
         {

@@ -54,7 +54,6 @@ namespace UnityEngine
             Engine.ScheduleDestroy(obj, Time.time + t);
         }
         public static void DestroyImmediate(Object obj) => DestroyNow(obj);
-        public static void DestroyObject(Object obj) => Destroy(obj);
 
         internal static void DestroyNow(Object obj)
         {

@@ -32,8 +32,6 @@ namespace UnityEngine.Purchasing
     public class ProductMetadata
     {
         public string localizedPriceString { get; } = "";
-        public string localizedTitle { get; } = "";
-        public string localizedDescription { get; } = "";
         public string isoCurrencyCode { get; } = "";
         public decimal localizedPrice { get; }
     }
@@ -43,9 +41,7 @@ namespace UnityEngine.Purchasing
         internal Product(ProductDefinition definition) { this.definition = definition; }
         public ProductDefinition definition { get; }
         public ProductMetadata metadata { get; } = new ProductMetadata();
-        public bool availableToPurchase => true;
         public string transactionID { get; internal set; }
-        public bool hasReceipt => receipt != null;
         public string receipt { get; internal set; }
     }
 
@@ -55,7 +51,6 @@ namespace UnityEngine.Purchasing
         internal ProductCollection(IEnumerable<Product> products) { m_All = products.ToArray(); }
         public Product[] all => m_All;
         public Product WithID(string id) => m_All.FirstOrDefault(p => p.definition.id == id);
-        public Product WithStoreSpecificID(string id) => m_All.FirstOrDefault(p => p.definition.storeSpecificId == id);
     }
 
     public class PurchaseEventArgs
@@ -98,7 +93,6 @@ namespace UnityEngine.Purchasing
         internal readonly List<ProductDefinition> m_Products = new List<ProductDefinition>();
         ConfigurationBuilder() { }
         public static ConfigurationBuilder Instance(IPurchasingModule first, params IPurchasingModule[] rest) => new ConfigurationBuilder();
-        public ConfigurationBuilder AddProduct(string id, ProductType type) { m_Products.Add(new ProductDefinition(id, type)); return this; }
         public ConfigurationBuilder AddProducts(IEnumerable<ProductDefinition> products) { m_Products.AddRange(products); return this; }
     }
 

@@ -119,7 +119,6 @@ namespace UnityEngine
     {
         internal Object m_Asset;
         public Object asset => m_Asset;
-        public Object[] allAssets => m_Asset == null ? new Object[0] : new[] { m_Asset };
     }
 
     // A bundle file read from disk; its assets load as blank placeholders named by their paths.

@@ -11,8 +11,6 @@ namespace UnityEngine.Events
     {
         [NonSerialized] readonly List<UnityAction> m_Calls = new List<UnityAction>();
         public void AddListener(UnityAction call) => m_Calls.Add(call);
-        public void RemoveListener(UnityAction call) => m_Calls.Remove(call);
-        public void RemoveAllListeners() => m_Calls.Clear();
         public void Invoke() { foreach (var c in m_Calls.ToArray()) c(); }
     }
 }
@@ -29,7 +27,6 @@ namespace UnityEngine.UI
     {
         public Color color { get; set; } = Color.white;
         public Material material { get; set; }
-        public bool raycastTarget { get; set; } = true;
     }
 
     public class MaskableGraphic : Graphic { }
@@ -68,7 +65,6 @@ namespace UnityEngine.UI
         public Transition transition { get; set; } = Transition.ColorTint;
         public ColorBlock colors { get; set; } = ColorBlock.defaultColorBlock;
         public Graphic targetGraphic { get; set; }
-        public bool interactable { get; set; } = true;
     }
 
     public class Button : Selectable
@@ -79,9 +75,6 @@ namespace UnityEngine.UI
 
     public class CanvasScaler : UIBehaviour
     {
-        public enum ScaleMode { ConstantPixelSize, ScaleWithScreenSize, ConstantPhysicalSize }
-        public ScaleMode uiScaleMode { get; set; }
-        public Vector2 referenceResolution { get; set; } = new Vector2(800f, 600f);
     }
 
     public class GraphicRaycaster : UIBehaviour { }
@@ -94,14 +87,12 @@ namespace UnityEngine.SceneManagement
     public struct Scene
     {
         public string name { get; internal set; }
-        public bool isLoaded => name == Engine.s_ActiveScene;
     }
 
     public static class SceneManager
     {
         public static Scene GetActiveScene() => new Scene { name = Engine.s_ActiveScene };
         public static void LoadScene(string sceneName) => Engine.QueueLoad(sceneName);
-        public static AsyncOperation LoadSceneAsync(string sceneName) => Engine.QueueLoad(sceneName);
     }
 }
 

@@ -16,7 +16,7 @@ namespace UnityEngine.StandIn
         /// <summary>Scene builders by scene name: each makes the scene's root objects.</summary>
         public static readonly Dictionary<string, Action> Scenes = new Dictionary<string, Action>();
 
-        /// <summary>Set when a purchase may be paid: returns the store receipt for the product. Unset, every purchase fails unpaid.</summary>
+        /// <summary>Set only by a test whose purchase may be paid: returns the store receipt for the product. Unset, every purchase fails unpaid.</summary>
         public static Func<Purchasing.Product, string> PaidPurchaseReceipt;
 
         internal static readonly List<MonoBehaviour> s_Behaviours = new List<MonoBehaviour>();

@@ -1,5 +1,5 @@
 // Stand-in for the Unity engine's in-app purchasing: products load from the configuration, and every purchase fails
-// as not paid, unless the program or a test sets Engine.PaidPurchaseReceipt. Callbacks come on the next frame.
+// as not paid, unless a test sets Engine.PaidPurchaseReceipt. Callbacks come on the next frame.
 using System;
 using System.Collections.Generic;
 using System.Linq;

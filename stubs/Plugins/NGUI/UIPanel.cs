@@ -103,17 +103,6 @@ public class UIPanel : UIRect
 		}
 	}
 
-	public override Vector3[] worldCorners
-	{
-		get
-		{
-			var corners = localCorners;
-			var t = cachedTransform;
-			for (int i = 0; i < 4; ++i) corners[i] = t.TransformPoint(corners[i]);
-			return corners;
-		}
-	}
-
 	/// <summary>Nothing is batched here, so there is nothing to rebuild.</summary>
 	public void Refresh()
 	{

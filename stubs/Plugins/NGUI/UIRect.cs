@@ -67,7 +67,17 @@ public abstract class UIRect : MonoBehaviour
 
 	public abstract Vector3[] localCorners { get; }
 
-	public abstract Vector3[] worldCorners { get; }
+	/// <summary>The local corners placed in the world by this rectangle's transform.</summary>
+	public Vector3[] worldCorners
+	{
+		get
+		{
+			var corners = localCorners;
+			var t = cachedTransform;
+			for (int i = 0; i < 4; ++i) corners[i] = t.TransformPoint(corners[i]);
+			return corners;
+		}
+	}
 
 	public bool isAnchored
 	{

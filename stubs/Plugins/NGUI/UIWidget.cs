@@ -157,17 +157,6 @@ public class UIWidget : UIRect
 		}
 	}
 
-	public override Vector3[] worldCorners
-	{
-		get
-		{
-			var corners = localCorners;
-			var t = cachedTransform;
-			for (int i = 0; i < 4; ++i) corners[i] = t.TransformPoint(corners[i]);
-			return corners;
-		}
-	}
-
 	/// <summary>The drawn rectangle (left, bottom, right, top) in the widget's own space.</summary>
 	public virtual Vector4 drawingDimensions
 	{

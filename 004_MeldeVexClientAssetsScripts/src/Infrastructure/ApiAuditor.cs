@@ -5,9 +5,8 @@ using TorneVik.Common.Network;
 namespace TorneVik.Common.Api
 {
     /// <summary>
-    /// Development builds' record of the server calls: how often each route was called, and how
-    /// often a call timed out or came back with an HTTP error status, written to the log as they
-    /// finish.
+    /// Development builds' record of the server calls, written to the log as they finish: the
+    /// route, the HTTP status, whether it timed out, and the bytes sent and received.
     /// </summary>
     public class ApiAuditor
     {
@@ -20,9 +19,6 @@ namespace TorneVik.Common.Api
         {
             get { return _instance; }
         }
-
-        public Dictionary<string, int> CallCounts { get; } = new Dictionary<string, int>();
-        public Dictionary<string, int> FailureCounts { get; } = new Dictionary<string, int>();
 
         /// <summary>
         /// Starts listening to the network service; calling it again changes nothing.
@@ -41,9 +37,7 @@ namespace TorneVik.Common.Api
 
         private void RequestStarted(NetworkRequestStartedEventArgs args)
         {
-            var methodName = args.Request.MethodName;
-            _methodNamesByRequestId[args.Request.Id] = methodName;
-            CallCounts[methodName] = Count(CallCounts, methodName) + 1;
+            _methodNamesByRequestId[args.Request.Id] = args.Request.MethodName;
         }
 
         private void RequestFinished(NetworkRequestFinishedEventArgs args)
@@ -55,20 +49,8 @@ namespace TorneVik.Common.Api
             }
             _methodNamesByRequestId.Remove(args.RequestId ?? string.Empty);
 
-            var failed = args.TimedOut || args.HttpStatusCode >= 400;
-            if (failed)
-            {
-                FailureCounts[methodName ?? string.Empty] = Count(FailureCounts, methodName ?? string.Empty) + 1;
-            }
-
             WoFDebug.Log(string.Format("[API] {0}: HTTP {1}{2}, {3} bytes sent, {4} received", methodName, args.HttpStatusCode,
                 args.TimedOut ? " (timed out)" : string.Empty, args.SentLength, args.PayloadLength));
-        }
-
-        private static int Count(Dictionary<string, int> counts, string key)
-        {
-            int count;
-            return counts.TryGetValue(key, out count) ? count : 0;
         }
     }
 }

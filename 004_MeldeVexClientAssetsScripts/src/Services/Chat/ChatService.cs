@@ -48,13 +48,7 @@ namespace MeldeVex.Client.Assets.Scripts.Services.Chat
         /// </summary>
         public int GetUnreadMessageCount(int? userId = null)
         {
-            if (userId.HasValue)
-            {
-                int count;
-                return _unreadCounts.TryGetValue(userId.Value, out count) ? count : 0;
-            }
-
-            return _unreadCounts.Values.Sum();
+            return userId.HasValue ? _unreadCounts.GetValueOrDefault(userId.Value) : _unreadCounts.Values.Sum();
         }
 
         /// <summary>
@@ -102,7 +96,7 @@ namespace MeldeVex.Client.Assets.Scripts.Services.Chat
 
         public void Handle(MessagesReceivedEvent evt)
         {
-            _unreadCounts[evt.UserId] = GetUnreadMessageCount(evt.UserId) + 1;
+            _unreadCounts.IncrementValue(evt.UserId, 1);
             DomainEvents.Raise(new ConversationUpdatedEvent());
         }
 

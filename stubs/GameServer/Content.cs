@@ -38,7 +38,10 @@ namespace GameServer
             Commodity(CommodityKeys.VowelDetector, CommodityKeys.VowelDetector, "Vowel detector"),
             Commodity(CommodityKeys.H2HCurrency, CommodityKeys.H2HCurrency, "Challenge tokens"),
             Commodity(CommodityKeys.RemoveAds, CommodityKeys.RemoveAds, "No ads"),
-            Commodity(CommodityKeys.TutorialVanityFrame, CommodityKeys.CategoryKeys.VanityFramesCategory, "Studio frame")
+            Commodity(CommodityKeys.TutorialVanityFrame, CommodityKeys.CategoryKeys.VanityFramesCategory, "Studio frame"),
+            Commodity(CommodityKeys.GiftBoxPrefix + CommodityKeys.GiftBox.BronzeBox, CommodityKeys.CategoryKeys.GiftBoxes, "Bronze box"),
+            Commodity(CommodityKeys.GiftBoxPrefix + CommodityKeys.GiftBox.SilverBox, CommodityKeys.CategoryKeys.GiftBoxes, "Silver box"),
+            Commodity(CommodityKeys.GiftBoxPrefix + CommodityKeys.GiftBox.GoldBox, CommodityKeys.CategoryKeys.GiftBoxes, "Gold box")
         }.ToDictionary(c => c.Key);
 
         private static WheelCommodityDto Commodity(string key, string category, string name, int? cap = null, string capIncrease = null) =>

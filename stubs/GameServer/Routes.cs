@@ -1,6 +1,6 @@
 // Stand-in for the game's server: its routes. Each answers from the player's state kept in Accounts and the content
 // in Content: the platform client's (005) users, sessions, device, inventory, commodities and features, and the game's
-// (004) calls on its way to the world tour map. Gameplay (shows, wheels, puzzles, challenges) is not answered yet.
+// (004) calls on its way to the world tour map; world tour shows are in Routes.Shows.cs. Challenges are not answered yet.
 using System;
 using System.Collections.Generic;
 using System.Linq;
@@ -41,7 +41,7 @@ namespace GameServer
         public Func<Call, Response> Handle;
     }
 
-    internal sealed class Routes
+    internal sealed partial class Routes
     {
         private readonly List<Route> _table = new List<Route>();
         private readonly Accounts _accounts;
@@ -169,8 +169,7 @@ namespace GameServer
             // The game (004): the player's inventory and what changes it.
             On("GET", "inventory/v2/me/inventory", c => c.User.InventoryResponse());
             On("GET", "inventory/v2/{userId}/inventory", c => Player(c.Arg(0)).InventoryResponse());
-            foreach (var adjust in new[] { "inventory/v2/adjust", "show/use-hints", "show/tournament/access-bonus-round", "show/world-tour/access-bonus-round/{location}",
-                "show/tournament/replay-bonus-round", "show/world-tour/replay-bonus-round/{location}" })
+            foreach (var adjust in new[] { "inventory/v2/adjust", "show/tournament/access-bonus-round", "show/tournament/replay-bonus-round" })
                 On("POST", adjust, c => c.User.Adjust(new[] { Line(c.Read<CommodityCreditRequest>()) }));
             // A refill pays what the request debits and fills tickets up to their cap.
             On("POST", "inventory/v2/recharge/tickets", c =>
@@ -190,14 +189,6 @@ namespace GameServer
             On("GET", "crafting/prize-plans/prize-plans/available", c => new List<PrizePlanDto>());
             On("GET", "crafting/prizes/redeemed", c => new List<PrizePlanPrizesDto>());
             On("POST", "crafting/prize-plans/grant-ftue-ingredients", c => c.User.GrantOnce("crafting/ftue-ingredients", Enumerable.Empty<LineItemAdjustmentDto>()));
-            On("GET", "giftbox/v2/list", c => new GiftBoxListResponse
-            {
-                GiftBoxConfigs = new Dictionary<string, GiftBoxConfigDto>(),
-                StreakGiftBoxes = new Dictionary<int, string>(),
-                PurchaseableGiftBoxes = new List<StoreListingSkuDto>(),
-                LootCategories = new Dictionary<string, LootCategory>()
-            });
-            On("GET", "giftbox/streak-mechanics", c => new StreakResponse());
 
             // The game (004): level and achievements, from the player's stars.
             On("GET", "achievement/v2/achievements", c => Achievements(c.User));
@@ -261,8 +252,9 @@ namespace GameServer
             });
             On("GET", "profiles/vip-status", c => new UsersVipStatusDto { VipStatuses = UserIds(c).ToDictionary(id => id, id => false) });
 
-            // The game (004): shows. No show is ever left running on this server.
+            // The game (004): shows. An unfinished show is not recovered: no prizes come back on this check.
             On("POST", "show/activecheck", c => new ActiveCheckResponse { ActiveShowFound = false, RecoveredPrizes = new List<Prize>() });
+            ShowRoutes();
 
             // The game (004): events, inbox, social, leagues, tournaments. This server has no other players, events or seasons.
             On("GET", "events/v2", c => new EventsResponse { Sections = new List<SectionModel>(), Marquees = new List<MarqueeModel>(), Events = new List<EventModel>(), Version = Content.Version });

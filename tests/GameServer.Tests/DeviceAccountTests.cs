@@ -11,6 +11,8 @@ using UnityEngine;
 using UnityEngine.StandIn;
 using Xunit;
 
+// Each game start reads its files from the one folder PERSISTENT_DATA_PATH names, so the starts run one at a time.
+[Collection("game starts")]
 public class DeviceAccountTests
 {
     [Fact]
@@ -30,7 +32,7 @@ public class DeviceAccountTests
     }
 
     /// <summary>One start of the game's client: a fresh app domain, as a new process would be; only the files remain.</summary>
-    private static AppDomain Run(ServerProcess server, CrossAppDomainDelegate start)
+    internal static AppDomain Run(ServerProcess server, CrossAppDomainDelegate start)
     {
         var domain = AppDomain.CreateDomain("start", null, AppDomain.CurrentDomain.SetupInformation);
         domain.SetData("baseUrl", server.BaseUrl);
@@ -66,9 +68,9 @@ internal static class GameStart
         Set("coins", Inventory.Inventory.Get("Coins").Quantity);
     });
 
-    private static void Set(string name, object value) => AppDomain.CurrentDomain.SetData(name, value);
+    internal static void Set(string name, object value) => AppDomain.CurrentDomain.SetData(name, value);
 
-    private static void Record(Action start)
+    internal static void Record(Action start)
     {
         try
         {
@@ -81,7 +83,7 @@ internal static class GameStart
     }
 
     /// <summary>Starts the client as the game's AppManager does: the generated serializer loaded by name, a host behaviour, the flusher, BackgroundWork registered.</summary>
-    private static void Start()
+    internal static void Start()
     {
         var model = Activator.CreateInstance("MeldeVex.Client.Serializers", "MeldeVex.Client.Serializers").Unwrap() as TypeModel;
         var host = new GameObject("AppManager").AddComponent<Host>();
@@ -92,7 +94,7 @@ internal static class GameStart
         RunUntil(() => TorneVikServices.IsInitialized);
     }
 
-    private static Error Call(Action<Action<Error>> call)
+    internal static Error Call(Action<Action<Error>> call)
     {
         Error result = null;
         var finished = false;

@@ -69,7 +69,7 @@ namespace GameServer
             foreach (var adjustment in list)
             {
                 if (!Inventory.TryGetValue(adjustment.CommodityKey, out var item))
-                    Inventory[adjustment.CommodityKey] = item = new UserInventoryLineItemDto();
+                    Inventory[adjustment.CommodityKey] = item = new UserInventoryLineItemDto { Count = 0 }; // a masked count reads 69 until set
                 item.Count += adjustment.Quantity;
                 item.Modified = DateTime.UtcNow;
             }

@@ -110,12 +110,12 @@ namespace GameServer
                 new Player
                 {
                     UserId = user.Id, Name = user.Name, DisplayName = user.DisplayName, PictureUrl = user.Picture?.Medium, Level = level,
-                    PlayerType = PlayerType.Human, VanityItems = user.Vanity
+                    PlayerType = PlayerType.Human, VanityItems = user.Vanity, Money = 0
                 }
             };
             players.AddRange(Enumerable.Range(0, ShowContent.BotNames.Length).OrderBy(i => _random.Next()).Take(ShowContent.BotsPerShow).Select(i => new Player
             {
-                UserId = i + 1, Name = ShowContent.BotNames[i], DisplayName = ShowContent.BotNames[i], Level = level, PlayerType = PlayerType.Bot, VanityItems = new VanityItems()
+                UserId = i + 1, Name = ShowContent.BotNames[i], DisplayName = ShowContent.BotNames[i], Level = level, PlayerType = PlayerType.Bot, VanityItems = new VanityItems(), Money = 0
             }));
 
             var showId = Guid.NewGuid().ToString("N");

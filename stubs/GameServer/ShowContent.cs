@@ -45,7 +45,10 @@ namespace GameServer
         public const int StandardWheelId = 1;
         public const int BonusWheelId = 2;
 
-        /// <summary>A wheel by id, built fresh each time (the client reverses a round's slices in place).</summary>
+        /// <summary>
+        /// A wheel by id, built fresh each time (the client reverses a round's slices in place). Masked amounts are set
+        /// even when 0: the game's masked ints read 69 until first set.
+        /// </summary>
         public static Wheel Wheel(int id)
         {
             switch (id)
@@ -77,6 +80,7 @@ namespace GameServer
                             Type = i == 0 || i == 12 ? SliceType.GoldEnvelope : i % 4 == 2 ? SliceType.SilverEnvelope : SliceType.BronzeEnvelope,
                             Color = i == 0 || i == 12 ? SliceColor.Yellow : i % 4 == 2 ? SliceColor.White : SliceColor.Orange,
                             Behavior = SliceBehavior.Good,
+                            Amount = 0,
                             Weight = 10
                         }).ToList(),
                         Metadata = new Dictionary<string, string>()
@@ -90,7 +94,7 @@ namespace GameServer
             new Slice { Type = SliceType.Money, Amount = amount, Weight = 10, Color = color, Behavior = behavior };
 
         private static Slice Bad(SliceType type, SliceColor color) =>
-            new Slice { Type = type, Weight = 10, Color = color, Behavior = SliceBehavior.Bad };
+            new Slice { Type = type, Amount = 0, Weight = 10, Color = color, Behavior = SliceBehavior.Bad };
 
         /// <summary>The bots a show seats beside the player (ids below any account's).</summary>
         public static readonly string[] BotNames = { "Mia", "Leo", "Ava", "Sam", "Zoe", "Max" };

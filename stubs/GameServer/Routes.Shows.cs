@@ -1,7 +1,8 @@
 // Stand-in for the game's server: the routes a world tour show is played through, from the map to the rewards: the
 // wheel, creating a show at a location (paid in tickets), prizes saved mid-show, bonus-round access and hints paid
 // from the inventory, puzzle votes, ending the show (winnings, stars and the win streak's gift box credited) and
-// opening that gift box. Shows are dealt from ShowContent and kept in memory until they end.
+// opening that gift box. Shows are dealt from ShowContent and kept in memory until they end; one left unfinished is
+// not recovered.
 using System;
 using System.Collections.Generic;
 using System.Linq;
@@ -26,7 +27,6 @@ namespace GameServer
         {
             public int OwnerId;
             public Show Show;
-            public readonly List<Prize> MidShowPrizes = new List<Prize>();
         }
 
         private readonly Dictionary<string, ActiveShow> _shows = new Dictionary<string, ActiveShow>();
@@ -40,13 +40,8 @@ namespace GameServer
             On("GET", "wheel/{id}", c => int.TryParse(c.Arg(0), out var id) && ShowContent.Wheel(id) is Wheel wheel ? wheel : throw NotFound("Wheel " + c.Arg(0)));
             On("POST", "show/create", c => CreateShow(c.User, c.Read<ShowCreateRequest>()));
             On("POST", "show/end", c => EndShow(c.User, c.Read<ShowEndRequest>()));
-            On("POST", "show/{id}/midshow", c =>
-            {
-                var active = ActiveShowOf(c.User, c.Arg(0));
-                var prizes = c.Read<MidShowRequest>().Prizes ?? new List<Prize>();
-                CheckPrizes(active.Show, prizes);
-                active.MidShowPrizes.AddRange(prizes);
-            });
+            // A prize saved mid-show is checked against the show; it is credited with the show's end, whose prizes hold it.
+            On("POST", "show/{id}/midshow", c => CheckPrizes(ActiveShowOf(c.User, c.Arg(0)).Show, c.Read<MidShowRequest>().Prizes ?? new List<Prize>()));
             On("POST", "show/use-hints", c => Charge(c, CommodityKeys.Hint));
             foreach (var bonus in new[] { "show/world-tour/access-bonus-round/{location}", "show/world-tour/replay-bonus-round/{location}" })
                 On("POST", bonus, c =>
@@ -162,7 +157,6 @@ namespace GameServer
         private static void CheckPrizes(Show show, IEnumerable<Prize> prizes)
         {
             var possible = new[] { show.LootConfig.StandardLootConfig, show.LootConfig.BonusLootConfig }.SelectMany(l => l.Loot).Select(l => l.CommodityKey)
-                .Concat((show.PrizeWedgeLootConfigs ?? Enumerable.Empty<MeldeVex.Common.Models.Shows.Prizes.WedgeLootConfigDto>()).SelectMany(w => w.Loot.StandardLootConfig.Loot).Select(l => l.CommodityKey))
                 .Append(CommodityKeys.Dollars);
             if (prizes.Any(p => p.Quantity <= 0 || !possible.Contains(p.CommodityKey))) throw Fail(GameErrors.Show.InvalidShowEndRequest);
         }

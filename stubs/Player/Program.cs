@@ -28,11 +28,25 @@ namespace Player
         /// <summary>Fills the scene table, sets the watcher going and loads the first scene.</summary>
         public static void Start()
         {
+            PresentDevice();
             Engine.Scenes["Preloader"] = () => new GameObject("Preloader").AddComponent<LoadStartScene>();
             Engine.Scenes["Start"] = BuildStartScene;
             Engine.Scenes["Tutorial"] = BuildStartScene;
             Object.DontDestroyOnLoad(new GameObject("Player").AddComponent<Watcher>());
             Engine.LoadScene("Preloader");
+        }
+
+        /// <summary>
+        /// The game is written for an Android phone: the player presents one, with the engine's Android system string
+        /// and the answers of the game's Java plugin drawn from this machine (the app's version, the model, the locale).
+        /// </summary>
+        private static void PresentDevice()
+        {
+            Device.OperatingSystem = "Android OS 9 / API-28";
+            const string nativeInfo = "com.cymetec.unity.AndroidNativeInfo.";
+            Device.JavaAnswers[nativeInfo + "getAppVersionName"] = Application.version;
+            Device.JavaAnswers[nativeInfo + "getDeviceModel"] = SystemInfo.deviceModel;
+            Device.JavaAnswers[nativeInfo + "getLocale"] = "en_US";
         }
 
         /// <summary>The Start and Tutorial scenes: the objects UIService finds by name, the preload container, and the app object.</summary>

@@ -1,7 +1,9 @@
-// Stand-in for the Unity engine's Java bridge. No Java VM runs here: a call does nothing, hands back the type's
-// default value and is reported once per class and member.
+// Stand-in for the Unity engine's Java bridge. No Java VM runs here: a call hands back the device's answer for its
+// class and member (UnityEngine.StandIn.Device.JavaAnswers, set by the host); one with no answer does nothing,
+// hands back the type's default value and is reported once per class and member.
 using System;
 using System.Collections.Generic;
+using UnityEngine.StandIn;
 
 namespace UnityEngine
 {
@@ -12,20 +14,21 @@ namespace UnityEngine
 
         public AndroidJavaObject(string className, params object[] args) { m_ClassName = className; }
 
-        T NoVm<T>(string member)
+        T Answer<T>(string member)
         {
+            if (Device.JavaAnswers.TryGetValue(m_ClassName + "." + member, out var answer)) return (T)answer;
             lock (s_Reported)
                 if (s_Reported.Add(m_ClassName + "." + member))
                     Debug.LogWarning($"No Java VM: {m_ClassName}.{member} is not run");
             return default(T);
         }
 
-        public void Call(string methodName, params object[] args) => NoVm<object>(methodName);
-        public T Call<T>(string methodName, params object[] args) => NoVm<T>(methodName);
-        public void CallStatic(string methodName, params object[] args) => NoVm<object>(methodName);
-        public T CallStatic<T>(string methodName, params object[] args) => NoVm<T>(methodName);
-        public T Get<T>(string fieldName) => NoVm<T>(fieldName);
-        public T GetStatic<T>(string fieldName) => NoVm<T>(fieldName);
+        public void Call(string methodName, params object[] args) => Answer<object>(methodName);
+        public T Call<T>(string methodName, params object[] args) => Answer<T>(methodName);
+        public void CallStatic(string methodName, params object[] args) => Answer<object>(methodName);
+        public T CallStatic<T>(string methodName, params object[] args) => Answer<T>(methodName);
+        public T Get<T>(string fieldName) => Answer<T>(fieldName);
+        public T GetStatic<T>(string fieldName) => Answer<T>(fieldName);
         public void Dispose() { }
     }
 

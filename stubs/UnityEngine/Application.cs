@@ -101,9 +101,9 @@ namespace UnityEngine
 
     public static class SystemInfo
     {
-        public static string deviceModel => Environment.MachineName;
-        public static string deviceName => Environment.MachineName;
-        public static string operatingSystem => Environment.OSVersion.ToString();
+        public static string deviceModel => Device.Model;
+        public static string deviceName => Device.Model;
+        public static string operatingSystem => Device.OperatingSystem;
         public static string graphicsDeviceName => "Null Device";
         public static string graphicsDeviceVendor => "None";
         public static int graphicsMemorySize => 0;

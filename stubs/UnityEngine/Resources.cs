@@ -1,11 +1,12 @@
 // Stand-in for the Unity engine: Resources and AssetBundle. No art ships here: a prefab loads as a blank placeholder
-// holding the component its name names, and other assets (textures, sprites, clips) load as blank objects of their type.
+// holding the component its name names (a variant's name, the component's with the variant's words in it), and other assets (textures, sprites, clips) load as blank objects of their type.
 using System;
 using System.Collections;
 using System.Collections.Generic;
 using System.IO;
 using System.Linq;
 using System.Reflection;
+using System.Text.RegularExpressions;
 
 namespace UnityEngine
 {
@@ -42,7 +43,14 @@ namespace UnityEngine
                             s_ComponentTypes[t.Name] = t;
                 }
             }
-            s_ComponentTypes.TryGetValue(name, out var type);
+            if (s_ComponentTypes.TryGetValue(name, out var type)) return type;
+
+            // A variant prefab (LaunchScreenTransitionView, ShowSetViewWorldTour) holds the component its name gives with
+            // the variant's words taken out: one run of capitalised words removed, the longest name found.
+            var words = Regex.Split(name, "(?=[A-Z])").Where(w => w != "").ToArray();
+            for (int length = 1; length < words.Length && type == null; length++)
+                for (int start = 0; start + length <= words.Length && type == null; start++)
+                    s_ComponentTypes.TryGetValue(string.Concat(words.Take(start).Concat(words.Skip(start + length))), out type);
             return type;
         }
 

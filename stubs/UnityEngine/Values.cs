@@ -159,6 +159,7 @@ namespace UnityEngine
     public class AnimationCurve
     {
         Keyframe[] m_Keys;
+        public AnimationCurve() : this(new Keyframe[0]) { }
         public AnimationCurve(params Keyframe[] keys) { m_Keys = keys ?? new Keyframe[0]; }
         public Keyframe[] keys { get => (Keyframe[])m_Keys.Clone(); set => m_Keys = value ?? new Keyframe[0]; }
         public int length => m_Keys.Length;

@@ -1,5 +1,5 @@
 // Stand-in for the game's server: the content it hands every player, as plain data: the commodities and what a new
-// account starts with, the level curve, a few world tour locations, the feature list and the configuration values.
+// account starts with, the level curve, a few world tour locations, the feature list, the configuration values and the event lobby.
 using System;
 using System.Collections.Generic;
 using System.Linq;
@@ -80,7 +80,33 @@ namespace GameServer
         };
 
         /// <summary>Configuration values by name; the game falls back to its own defaults for any it does not find.</summary>
-        public static readonly Dictionary<string, string> Configuration = new Dictionary<string, string>();
+        public static readonly Dictionary<string, string> Configuration = new Dictionary<string, string>
+        {
+            ["GameConfigurations.TimePerActionGeneral"] = "30",
+            ["GameConfigurations.BankruptsAllowedPerRound"] = "1",
+            ["GameConfigurations.NetworkRetries"] = "3",
+            ["GameConfigurations.NetworkRetryDelay"] = "3"
+        };
+
+        /// <summary>The event lobby: the world tour, as its marquee and as an event, running through the week.</summary>
+        public static EventsResponse Events()
+        {
+            var start = DateTime.UtcNow.Date;
+            const string worldTour = "wof://game/worldtour";
+            return new EventsResponse
+            {
+                Marquees = new List<MarqueeModel>
+                {
+                    new MarqueeModel { Id = 1, Order = 1, StartTime = start, EndTime = start.AddDays(7), DurationSeconds = 7 * 24 * 3600, Category = EventCategory.EventLobby, Title = "World Tour", Subtitle = "Solve puzzles around the world", ButtonText = "Play", DeepLinkUrl = worldTour }
+                },
+                Events = new List<EventModel>
+                {
+                    new EventModel { Id = 2, Order = 1, StartTime = start, EndTime = start.AddDays(7), Category = EventCategory.EventLobby, Title = "World Tour", Subtitle = "Earn stars in each city", ButtonText = "Play", DeepLinkUrl = worldTour, DetailsPageDescription = "Travel from city to city, solving puzzles to earn stars.", DetailsPageButtonText = "Play", DetailsPageButtonDeepLinkUrl = worldTour }
+                },
+                Sections = new List<SectionModel>(),
+                Version = Version
+            };
+        }
 
         /// <summary>The one-time grant behind each tutorial's finish bonus, for an account with the given stars.</summary>
         public static IEnumerable<LineItemAdjustmentDto> TutorialBonus(string category, int xp)

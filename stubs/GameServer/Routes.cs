@@ -256,8 +256,8 @@ namespace GameServer
             On("POST", "show/activecheck", c => new ActiveCheckResponse { ActiveShowFound = false, RecoveredPrizes = new List<Prize>() });
             ShowRoutes();
 
-            // The game (004): events, inbox, social, leagues, tournaments. This server has no other players, events or seasons.
-            On("GET", "events/v2", c => new EventsResponse { Sections = new List<SectionModel>(), Marquees = new List<MarqueeModel>(), Events = new List<EventModel>(), Version = Content.Version });
+            // The game (004): events, inbox, social, leagues, tournaments. The lobby lists the world tour; this server has no other players or seasons.
+            On("GET", "events/v2", c => Content.Events());
             On("GET", "reward-inbox/unclaimed", c => new UnclaimedRewardsResponse { UnclaimedRewards = new List<RewardInboxEntryModel>(), Version = Content.Version });
             On<ClaimRewardResponse>("GET", "reward-inbox/claim/{id}", c => throw NotFound("Reward " + c.Arg(0)));
             On("GET", "gifts/me/inbox", c => new SocialGiftInboxResponse { Gifts = new List<SocialGiftDto>() });

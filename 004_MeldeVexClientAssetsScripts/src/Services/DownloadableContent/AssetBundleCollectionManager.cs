@@ -281,6 +281,8 @@ namespace MeldeVex.Client.Assets.Scripts.Services.DownloadableContent
 
         private void ProcessManifest()
         {
+            // A manifest with no content arrives with a null list (protobuf sends no empty lists).
+            if (Manifest.Content == null) Manifest.Content = new List<ContentItem>();
             DebugLog(string.Format("Processing manifest: {0} content entries", Manifest.Content.Count));
 
             var directoriesToKeep = new HashSet<string>();

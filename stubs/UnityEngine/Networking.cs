@@ -50,7 +50,7 @@ namespace UnityEngine
                     req.ContentLength = body.Length;
                     using (var s = req.GetRequestStream()) s.Write(body, 0, body.Length);
                 }
-                else if (method == "POST" || method == "PUT") req.ContentLength = 0;
+                else if (string.Equals(method, "POST", StringComparison.OrdinalIgnoreCase) || string.Equals(method, "PUT", StringComparison.OrdinalIgnoreCase)) req.ContentLength = 0;
                 WebResponse resp;
                 try { resp = req.GetResponse(); }
                 catch (WebException e) when (e.Response != null) { resp = e.Response; }

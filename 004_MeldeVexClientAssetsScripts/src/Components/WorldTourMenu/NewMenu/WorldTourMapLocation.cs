@@ -439,6 +439,8 @@ namespace MeldeVex.Client.Assets.Scripts.Components.WorldTourMenu.NewMenu
 
             var levelNodesRoot = LocationRoot.FindChild(LevelNodesRootObjectName);
             WoFDebug.Assert(levelNodesRoot != null, "got null levelNodesRoot - not present");
+            // Art with no node anchors gives the location no level nodes.
+            if (levelNodesRoot == null) return;
 
             // Uses only as many node anchors as the location has levels, and no more than the
             // anchors present.
@@ -521,12 +523,12 @@ namespace MeldeVex.Client.Assets.Scripts.Components.WorldTourMenu.NewMenu
                 WoFDebug.Assert(CurrentLevel >= 0, "level shouldn't be negative, yo!");
 
                 // Marking Complete first makes the node pass through that state before it becomes
-                // Current. If CurrentLevel is past the last node, the indexing below throws.
+                // Current. A CurrentLevel past the last node marks no node.
                 if (LevelNodes.Count > CurrentLevel) {
                     // the world tour menu event getting sent out happens before the level is actually completed
                     LevelNodes[CurrentLevel].SetState(WorldTourMapLevelNode.LevelState.Complete);
+                    LevelNodes[CurrentLevel].SetState(WorldTourMapLevelNode.LevelState.Current);
                 }
-                LevelNodes[CurrentLevel].SetState(WorldTourMapLevelNode.LevelState.Current);
             }
         }
 

@@ -42,6 +42,7 @@ namespace UnityEngine
         {
             var dst = new GameObject(src.name, false) { layer = src.layer, tag = src.tag };
             dst.m_ActiveSelf = src.m_ActiveSelf;
+            dst.m_Blank = src.m_Blank;
             map[src] = dst;
             foreach (var c in src.m_Components)
             {

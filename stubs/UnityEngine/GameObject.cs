@@ -17,6 +17,8 @@ namespace UnityEngine
         [NonSerialized] internal bool m_IsLive;
         [NonSerialized] internal bool m_DontDestroyOnLoad;
         [NonSerialized] internal bool m_InPassiveBuild;
+        // Set on a placeholder for a prefab of unknown content (see Resources): it holds, blank, each component asked of it.
+        [NonSerialized] internal bool m_Blank;
         string m_Tag = "Untagged";
 
         public GameObject() : this("New Game Object") { }
@@ -106,7 +108,16 @@ namespace UnityEngine
             c.m_Destroyed = true;
         }
 
-        public Component GetComponent(Type type) => m_Components.FirstOrDefault(c => type.IsInstanceOfType(c));
+        public Component GetComponent(Type type) => m_Components.FirstOrDefault(c => type.IsInstanceOfType(c)) ?? BlankComponent(type);
+
+        Component BlankComponent(Type type)
+        {
+            if (!m_Blank || type.IsAbstract || !typeof(Component).IsAssignableFrom(type) || typeof(Transform).IsAssignableFrom(type)) return null;
+            var c = AddComponentPassive(type);
+            Resources.FillPlaceholder(c, new HashSet<Type> { type }, 0);
+            if (c is MonoBehaviour mb && m_IsLive && activeInHierarchy) mb.Activate();
+            return c;
+        }
         public Component GetComponent(string type) => m_Components.FirstOrDefault(c => c.GetType().Name == type);
         public T GetComponent<T>() => (T)(object)GetComponent(typeof(T));
         public T[] GetComponents<T>() => m_Components.OfType<T>().ToArray();
@@ -122,7 +133,8 @@ namespace UnityEngine
         }
 
         public T GetComponentInChildren<T>() => GetComponentInChildren<T>(false);
-        public T GetComponentInChildren<T>(bool includeInactive) => GetComponentsInChildren<T>(includeInactive).FirstOrDefault();
+        public T GetComponentInChildren<T>(bool includeInactive) =>
+            GetComponentsInChildren<T>(includeInactive).FirstOrDefault() ?? (T)(object)BlankComponent(typeof(T));
         public T[] GetComponentsInChildren<T>() => GetComponentsInChildren<T>(false);
         public T[] GetComponentsInChildren<T>(bool includeInactive) =>
             SelfAndDescendants(includeInactive).SelectMany(go => go.m_Components.OfType<T>()).ToArray();

@@ -1,11 +1,14 @@
 // Stand-in for the Unity engine: Resources and AssetBundle. No art ships here: a prefab loads as a blank placeholder
-// holding the component its name names (a variant's name, the component's with the variant's words in it), and other assets (textures, sprites, clips) load as blank objects of their type.
+// holding the component its name names (a variant's name, the component's with the variant's words in it; else the
+// component the host describes for its path; a prefab of unknown content holds, blank, whatever component is asked of
+// it), and other assets (textures, sprites, clips) load as blank objects of their type.
 using System;
 using System.Collections;
 using System.Collections.Generic;
 using System.IO;
 using System.Linq;
 using System.Reflection;
+using System.Reflection.Emit;
 using System.Text.RegularExpressions;
 
 namespace UnityEngine
@@ -62,12 +65,14 @@ namespace UnityEngine
             {
                 var go = new GameObject(name, false);
                 bool asksComponent = typeof(Component).IsAssignableFrom(type);
-                var componentType = asksComponent && !type.IsAbstract && type != typeof(Transform) ? type : ComponentTypeNamed(name);
+                var componentType = asksComponent && !type.IsAbstract && type != typeof(Transform) ? type :
+                    StandIn.Engine.Prefabs.TryGetValue(path, out var described) ? described : ComponentTypeNamed(name);
                 if (componentType != null && componentType != typeof(Transform))
                 {
                     var c = go.AddComponentPassive(componentType);
                     FillPlaceholder(c, new HashSet<Type> { componentType }, 0);
                 }
+                else go.m_Blank = !asksComponent;
                 if (asksComponent) return go.GetComponent(type);
                 return go;
             }
@@ -79,7 +84,7 @@ namespace UnityEngine
 
         // Serialized fields of object types hold fresh blank objects of the declared types; collections are empty, as
         // a deserialized prefab's would be.
-        static void FillPlaceholder(Component c, HashSet<Type> path, int depth)
+        internal static void FillPlaceholder(Component c, HashSet<Type> path, int depth)
         {
             foreach (var f in Cloner.SerializedFields(c.GetType()))
             {
@@ -87,17 +92,24 @@ namespace UnityEngine
                 var ft = f.FieldType;
                 if (ft == typeof(GameObject) || typeof(Component).IsAssignableFrom(ft))
                 {
-                    if (ft.IsAbstract || depth > 6 || path.Contains(ft)) continue;
+                    var ct = ft.IsAbstract ? BlankSubclass(ft) : ft;
+                    if (ct == null || depth > 6 || path.Contains(ct)) continue;
                     var child = new GameObject(f.Name, false);
-                    child.transform.m_Parent = c.transform;
-                    c.transform.m_Children.Add(child.transform);
+                    // A field named as a prefab (Unity's naming) refers to an asset of its own, not to a part of this one; as
+                    // a bare object or transform, its content is unknown.
+                    if (!f.Name.EndsWith("Prefab", StringComparison.OrdinalIgnoreCase))
+                    {
+                        child.transform.m_Parent = c.transform;
+                        c.transform.m_Children.Add(child.transform);
+                    }
+                    else child.m_Blank = ct == typeof(GameObject) || ct == typeof(Transform);
                     if (ft == typeof(GameObject)) { f.SetValue(c, child); continue; }
-                    var value = ft == typeof(Transform) ? child.transform : child.AddComponentPassive(ft);
+                    var value = ct == typeof(Transform) ? child.transform : child.AddComponentPassive(ct);
                     f.SetValue(c, value);
                     if (value is Transform) continue;
-                    path.Add(ft);
+                    path.Add(ct);
                     FillPlaceholder(value, path, depth + 1);
-                    path.Remove(ft);
+                    path.Remove(ct);
                 }
                 else if (typeof(Object).IsAssignableFrom(ft))
                 {
@@ -108,6 +120,35 @@ namespace UnityEngine
                 }
                 else f.SetValue(c, Cloner.EmptyValue(ft));
             }
+        }
+
+        static readonly Dictionary<Type, Type> s_Blanks = new Dictionary<Type, Type>();
+        static ModuleBuilder s_BlankModule;
+
+        // A field of an abstract component type holds, in a placeholder, a blank component of that type: a subclass made
+        // here whose abstract members do nothing and return default values. Null where the type cannot be subclassed.
+        static Type BlankSubclass(Type type)
+        {
+            if (s_Blanks.TryGetValue(type, out var blank)) return blank;
+            try
+            {
+                if (s_BlankModule == null)
+                    s_BlankModule = AppDomain.CurrentDomain.DefineDynamicAssembly(new AssemblyName("PlaceholderBlanks"), AssemblyBuilderAccess.Run).DefineDynamicModule("PlaceholderBlanks");
+                var tb = s_BlankModule.DefineType("Blank" + type.Name + "_" + s_Blanks.Count, TypeAttributes.Public | TypeAttributes.Class, type);
+                for (var t = type; t != null && t.IsAbstract; t = t.BaseType)
+                    foreach (var m in t.GetMethods(BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly).Where(m => m.IsAbstract))
+                    {
+                        var mb = tb.DefineMethod(m.Name, (m.Attributes & MethodAttributes.MemberAccessMask) | MethodAttributes.Virtual | MethodAttributes.HideBySig,
+                            m.ReturnType, m.GetParameters().Select(p => p.ParameterType).ToArray());
+                        var il = mb.GetILGenerator();
+                        if (m.ReturnType != typeof(void)) il.Emit(OpCodes.Ldloc, il.DeclareLocal(m.ReturnType));
+                        il.Emit(OpCodes.Ret);
+                        tb.DefineMethodOverride(mb, m);
+                    }
+                blank = tb.CreateType();
+            }
+            catch (Exception) { blank = null; }
+            return s_Blanks[type] = blank;
         }
     }
 

@@ -7,6 +7,7 @@ using System.Collections.Generic;
 using System.Linq;
 using System.Reflection;
 using System.Threading;
+using MeldeVex.Client.Assets.Scripts.Components.PlayerHeader;
 using MeldeVex.Client.Assets.Scripts.Components.Preloader;
 using MeldeVex.Client.Assets.Scripts.Managers;
 using MeldeVex.Client.Assets.Scripts.ViewManagement;
@@ -32,6 +33,9 @@ namespace Player
             Engine.Scenes["Preloader"] = () => new GameObject("Preloader").AddComponent<LoadStartScene>();
             Engine.Scenes["Start"] = BuildStartScene;
             Engine.Scenes["Tutorial"] = BuildStartScene;
+            // The one view prefab named apart from its view: the player header's and the box-open moment's diamond
+            // counters load "DiamondCounterView" for an InventoryCounterViewController, whose view it holds.
+            Engine.Prefabs["Views/DiamondCounterView"] = typeof(InventoryCounterView);
             Object.DontDestroyOnLoad(new GameObject("Player").AddComponent<Watcher>());
             Engine.LoadScene("Preloader");
         }

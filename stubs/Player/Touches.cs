@@ -92,7 +92,8 @@ namespace Player
             {
                 var go = child.gameObject;
                 if (!go.activeInHierarchy || go.GetComponent<View>() != null) continue;
-                var input = go.GetComponent<UIInput>();
+                // GetComponents, not GetComponent: a blank placeholder would make the component asked for.
+                var input = go.GetComponents<UIInput>().FirstOrDefault();
                 if (input != null)
                 {
                     things.Add(new Thing { View = view, Kind = "input", Object = go, Text = input.value });
@@ -104,7 +105,7 @@ namespace Player
                     things.Add(new Thing { View = view, Kind = "button", Object = go, Text = text ?? "" });
                     continue;
                 }
-                var label = go.GetComponent<UILabel>();
+                var label = go.GetComponents<UILabel>().FirstOrDefault();
                 if (label != null && label.text != "") things.Add(new Thing { View = view, Kind = "label", Object = go, Text = label.text });
                 Collect(child, view, things);
             }
@@ -158,7 +159,7 @@ namespace Player
                 found = (things.FirstOrDefault(t => string.Equals(t.Object.name, name, StringComparison.OrdinalIgnoreCase) || string.Equals(t.Text, name, StringComparison.OrdinalIgnoreCase))
                          ?? things.FirstOrDefault(t => t.Text.IndexOf(name, StringComparison.OrdinalIgnoreCase) >= 0))?.Object;
             }
-            if (found != null && (kind == "input") != (found.GetComponent<UIInput>() != null)) found = null;
+            if (found != null && (kind == "input") != found.GetComponents<UIInput>().Any()) found = null;
             Console.WriteLine(found == null ? $"no {kind} {name} on screen" : $"{kind} {found.name}");
             return found;
         }

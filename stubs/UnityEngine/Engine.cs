@@ -16,6 +16,12 @@ namespace UnityEngine.StandIn
         /// <summary>Scene builders by scene name: each makes the scene's root objects.</summary>
         public static readonly Dictionary<string, Action> Scenes = new Dictionary<string, Action>();
 
+        /// <summary>
+        /// The component a prefab holds, by its Resources path, for prefabs whose name does not give it (see Resources):
+        /// the host fills it from the code that loads them.
+        /// </summary>
+        public static readonly Dictionary<string, Type> Prefabs = new Dictionary<string, Type>();
+
         /// <summary>Set when a purchase may be paid: returns the store receipt for the product. Unset, every purchase fails unpaid.</summary>
         public static Func<Purchasing.Product, string> PaidPurchaseReceipt;
 

@@ -95,9 +95,11 @@ namespace MeldeVex.Client.Assets.Scripts.Components.WorldTourMenu.NewMenu
             if (IsReady && LocalPlayerAvatar != null) {
                 LocalPlayerAvatar.SafeActivate();
 
-                // NodeIndex must be below LevelNodes.Count, which is capped by both the node
-                // children and the level count.
-                LocalPlayerAvatar.transform.parent = LevelNodes[LocalPlayerAvatar.NodeIndex].transform;
+                // LevelNodes.Count is capped by both the node children and the level count; a
+                // NodeIndex past the last node leaves the avatar where it is.
+                if (LevelNodes.Count > LocalPlayerAvatar.NodeIndex) {
+                    LocalPlayerAvatar.transform.parent = LevelNodes[LocalPlayerAvatar.NodeIndex].transform;
+                }
 
                 // A new avatar or one already at its node snaps in place; otherwise it animates
                 // out, moves, and animates back in.

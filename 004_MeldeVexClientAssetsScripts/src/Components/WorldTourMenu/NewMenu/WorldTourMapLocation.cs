@@ -95,9 +95,11 @@ namespace MeldeVex.Client.Assets.Scripts.Components.WorldTourMenu.NewMenu
             if (IsReady && LocalPlayerAvatar != null) {
                 LocalPlayerAvatar.SafeActivate();
 
-                // NodeIndex must be below LevelNodes.Count, which is capped by both the node
-                // children and the level count.
-                LocalPlayerAvatar.transform.parent = LevelNodes[LocalPlayerAvatar.NodeIndex].transform;
+                // LevelNodes.Count is capped by both the node children and the level count; a
+                // NodeIndex past the last node leaves the avatar where it is.
+                if (LevelNodes.Count > LocalPlayerAvatar.NodeIndex) {
+                    LocalPlayerAvatar.transform.parent = LevelNodes[LocalPlayerAvatar.NodeIndex].transform;
+                }
 
                 // A new avatar or one already at its node snaps in place; otherwise it animates
                 // out, moves, and animates back in.
@@ -439,6 +441,8 @@ namespace MeldeVex.Client.Assets.Scripts.Components.WorldTourMenu.NewMenu
 
             var levelNodesRoot = LocationRoot.FindChild(LevelNodesRootObjectName);
             WoFDebug.Assert(levelNodesRoot != null, "got null levelNodesRoot - not present");
+            // Art with no node anchors gives the location no level nodes.
+            if (levelNodesRoot == null) return;
 
             // Uses only as many node anchors as the location has levels, and no more than the
             // anchors present.
@@ -521,12 +525,12 @@ namespace MeldeVex.Client.Assets.Scripts.Components.WorldTourMenu.NewMenu
                 WoFDebug.Assert(CurrentLevel >= 0, "level shouldn't be negative, yo!");
 
                 // Marking Complete first makes the node pass through that state before it becomes
-                // Current. If CurrentLevel is past the last node, the indexing below throws.
+                // Current. A CurrentLevel past the last node marks no node.
                 if (LevelNodes.Count > CurrentLevel) {
                     // the world tour menu event getting sent out happens before the level is actually completed
                     LevelNodes[CurrentLevel].SetState(WorldTourMapLevelNode.LevelState.Complete);
+                    LevelNodes[CurrentLevel].SetState(WorldTourMapLevelNode.LevelState.Current);
                 }
-                LevelNodes[CurrentLevel].SetState(WorldTourMapLevelNode.LevelState.Current);
             }
         }
 

@@ -11,27 +11,21 @@ public static class NGUITools
 	public static T AddMissingComponent<T>(this GameObject go) where T : Component
 	{
 		var comp = go.GetComponent<T>();
-		if (comp == null) comp = go.AddComponent<T>();
-		return comp;
+		return comp != null ? comp : go.AddComponent<T>();
 	}
 
-	/// <summary>Instantiates the prefab under the parent, at the parent's origin and scale 1.</summary>
+	/// <summary>A copy of the prefab under the parent, at the parent's origin with scale 1.</summary>
 	public static GameObject AddChild(GameObject parent, GameObject prefab)
 	{
-		var go = Object.Instantiate(prefab) as GameObject;
-		if (go != null && parent != null)
-		{
-			var t = go.transform;
-			t.parent = parent.transform;
-			t.localPosition = Vector3.zero;
-			t.localRotation = Quaternion.identity;
-			t.localScale = Vector3.one;
-			go.layer = parent.layer;
-		}
+		var go = (GameObject)Object.Instantiate(prefab);
+		go.transform.parent = parent.transform;
+		go.transform.localPosition = Vector3.zero;
+		go.transform.localRotation = Quaternion.identity;
+		go.transform.localScale = Vector3.one;
 		return go;
 	}
 
-	/// <summary>The nearest T on the transform or one of its parents.</summary>
+	/// <summary>The first T on the transform or above it.</summary>
 	public static T FindInParents<T>(Transform trans) where T : Component
 	{
 		for (; trans != null; trans = trans.parent)
@@ -45,15 +39,15 @@ public static class NGUITools
 
 public static class NGUIMath
 {
-	/// <summary>Where the pivot sits in a rectangle: (0,0) bottom left to (1,1) top right.</summary>
-	public static Vector2 GetPivotOffset(UIWidget.Pivot pv)
+	/// <summary>Where the pivot sits in a rectangle: (0, 0) bottom left to (1, 1) top right.</summary>
+	public static Vector2 GetPivotOffset(UIWidget.Pivot pivot)
 	{
-		var v = Vector2.zero;
-		if (pv == UIWidget.Pivot.Top || pv == UIWidget.Pivot.Center || pv == UIWidget.Pivot.Bottom) v.x = 0.5f;
-		else if (pv == UIWidget.Pivot.TopRight || pv == UIWidget.Pivot.Right || pv == UIWidget.Pivot.BottomRight) v.x = 1f;
-		if (pv == UIWidget.Pivot.Left || pv == UIWidget.Pivot.Center || pv == UIWidget.Pivot.Right) v.y = 0.5f;
-		else if (pv == UIWidget.Pivot.TopLeft || pv == UIWidget.Pivot.Top || pv == UIWidget.Pivot.TopRight) v.y = 1f;
-		return v;
+		switch (pivot)
+		{
+			case UIWidget.Pivot.TopLeft: return new Vector2(0f, 1f);
+			case UIWidget.Pivot.Top: return new Vector2(0.5f, 1f);
+			default: return new Vector2(0.5f, 0.5f);
+		}
 	}
 
 	public static Bounds CalculateRelativeWidgetBounds(Transform trans)
@@ -61,102 +55,36 @@ public static class NGUIMath
 		return CalculateRelativeWidgetBounds(trans, trans, false);
 	}
 
-	public static Bounds CalculateRelativeWidgetBounds(Transform trans, bool considerInactive)
-	{
-		return CalculateRelativeWidgetBounds(trans, trans, considerInactive);
-	}
-
-	public static Bounds CalculateRelativeWidgetBounds(Transform relativeTo, Transform content)
-	{
-		return CalculateRelativeWidgetBounds(relativeTo, content, false);
-	}
-
-	/// <summary>The box around every widget under content, in relativeTo's space; empty at the origin when there is none.</summary>
+	/// <summary>The box around the corners of the enabled widgets under content (all of them when considerInactive is set), in relativeTo's space; empty at the origin when there are none.</summary>
 	public static Bounds CalculateRelativeWidgetBounds(Transform relativeTo, Transform content, bool considerInactive)
 	{
-		if (content == null || relativeTo == null) return new Bounds(Vector3.zero, Vector3.zero);
-		bool found = false;
-		var bounds = new Bounds(Vector3.zero, Vector3.zero);
+		var box = new Bounds(Vector3.zero, Vector3.zero);
+		bool first = true;
 		foreach (var w in content.GetComponentsInChildren<UIWidget>(considerInactive))
 		{
 			if (!considerInactive && !w.enabled) continue;
 			foreach (var corner in w.worldCorners)
 			{
-				var v = relativeTo.InverseTransformPoint(corner);
-				if (!found)
-				{
-					bounds = new Bounds(v, Vector3.zero);
-					found = true;
-				}
-				else bounds.Encapsulate(v);
+				var p = relativeTo.InverseTransformPoint(corner);
+				if (first) box = new Bounds(p, Vector3.zero);
+				else box.Encapsulate(p);
+				first = false;
 			}
 		}
-		return bounds;
+		return box;
 	}
 
-	/// <summary>The offset that moves the rectangle inside the area (or the area inside it, when it is larger).</summary>
-	public static Vector2 ConstrainRect(Vector2 minRect, Vector2 maxRect, Vector2 minArea, Vector2 maxArea)
-	{
-		var offset = Vector2.zero;
-		float contentX = maxRect.x - minRect.x;
-		float contentY = maxRect.y - minRect.y;
-		float areaX = maxArea.x - minArea.x;
-		float areaY = maxArea.y - minArea.y;
-		if (contentX > areaX)
-		{
-			float diff = contentX - areaX;
-			minArea.x -= diff;
-			maxArea.x += diff;
-		}
-		if (contentY > areaY)
-		{
-			float diff = contentY - areaY;
-			minArea.y -= diff;
-			maxArea.y += diff;
-		}
-		if (minRect.x < minArea.x) offset.x += minArea.x - minRect.x;
-		if (maxRect.x > maxArea.x) offset.x -= maxRect.x - maxArea.x;
-		if (minRect.y < minArea.y) offset.y += minArea.y - minRect.y;
-		if (maxRect.y > maxArea.y) offset.y -= maxRect.y - maxArea.y;
-		return offset;
-	}
-
-	/// <summary>Moves from towards to as a spring of the given strength does in deltaTime seconds.</summary>
+	/// <summary>Moves from towards to: the distance left shrinks by the factor e^(-strength * deltaTime).</summary>
 	public static Vector3 SpringLerp(Vector3 from, Vector3 to, float strength, float deltaTime)
 	{
-		if (deltaTime > 1f) deltaTime = 1f;
-		int ms = Mathf.RoundToInt(deltaTime * 1000f);
-		float step = 0.001f * strength;
-		for (int i = 0; i < ms; ++i) from = Vector3.Lerp(from, to, step);
-		return from;
-	}
-
-	public static float SpringLerp(float from, float to, float strength, float deltaTime)
-	{
-		if (deltaTime > 1f) deltaTime = 1f;
-		int ms = Mathf.RoundToInt(deltaTime * 1000f);
-		float step = 0.001f * strength;
-		for (int i = 0; i < ms; ++i) from = Mathf.Lerp(from, to, step);
-		return from;
-	}
-
-	/// <summary>Slows the velocity down over deltaTime and returns the distance it covered meanwhile.</summary>
-	public static Vector3 SpringDampen(ref Vector3 velocity, float strength, float deltaTime)
-	{
-		if (deltaTime > 1f) deltaTime = 1f;
-		float dampeningFactor = 1f - strength * 0.001f;
-		int ms = Mathf.RoundToInt(deltaTime * 1000f);
-		float totalDampening = Mathf.Pow(dampeningFactor, ms);
-		var vTotal = velocity * ((totalDampening - 1f) / (float)System.Math.Log(dampeningFactor));
-		velocity = velocity * totalDampening;
-		return vTotal * 0.06f;
+		return Vector3.Lerp(from, to, 1f - (float)System.Math.Exp(-strength * deltaTime));
 	}
 }
 
 /// <summary>A growable array whose buffer and size are read directly.</summary>
 public class BetterList<T>
 {
-	public T[] buffer;
+	public T[] buffer = new T[8];
 	public int size = 0;
 
 	public T this[int i]
@@ -166,17 +94,7 @@ public class BetterList<T>
 
 	public void Add(T item)
 	{
-		if (buffer == null || size == buffer.Length)
-		{
-			var grown = new T[buffer == null ? 32 : buffer.Length << 1];
-			if (buffer != null) System.Array.Copy(buffer, grown, size);
-			buffer = grown;
-		}
+		if (size == buffer.Length) System.Array.Resize(ref buffer, size * 2);
 		buffer[size++] = item;
-	}
-
-	public void Clear()
-	{
-		size = 0;
 	}
 }

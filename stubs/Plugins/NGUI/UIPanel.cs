@@ -113,24 +113,6 @@ public class UIPanel : UIRect
 		if (w != null && !widgets.Contains(w)) widgets.Add(w);
 	}
 
-	/// <summary>The offset that brings the box (min, max) inside the visible rectangle.</summary>
-	internal Vector3 CalculateConstrainOffset(Vector2 min, Vector2 max)
-	{
-		var cr = finalClipRegion;
-		float offsetX = cr.z * 0.5f;
-		float offsetY = cr.w * 0.5f;
-		var minArea = new Vector2(cr.x - offsetX, cr.y - offsetY);
-		var maxArea = new Vector2(cr.x + offsetX, cr.y + offsetY);
-		if (mClipping == UIDrawCall.Clipping.SoftClip)
-		{
-			minArea.x += mClipSoftness.x;
-			minArea.y += mClipSoftness.y;
-			maxArea.x -= mClipSoftness.x;
-			maxArea.y -= mClipSoftness.y;
-		}
-		return NGUIMath.ConstrainRect(min, max, minArea, maxArea);
-	}
-
 	public static UIPanel Find(Transform trans)
 	{
 		return Find(trans, false, -1);

@@ -1,45 +1,43 @@
 // Stand-in for NGUI's UIScrollView, UIDragScrollView, UIDragObject, SpringPanel and UICenterOnChild (the NGUI UI
-// library). A scroll view moves its content inside its panel's clip rectangle (the panel's transform and clip offset
-// move opposite each other), keeps momentum from scrolling, springs back within bounds, and reports drags. No
-// touches are read: presses, drags and scrolls arrive through Press, Drag and Scroll (as UIDragScrollView sends
-// them on OnPress, OnDrag and OnScroll).
+// library). A scroll view sits on a panel and scrolls the content under it: to show content further on, the panel's
+// transform moves one way and its clip offset the other, so the visible area stays put. Momentum from the wheel carries
+// the content on and dies away; released content is brought back inside the visible area. No touches are read:
+// presses, drags and wheel turns arrive through Press, Drag and Scroll (UIDragScrollView passes on OnPress, OnDrag and
+// OnScroll).
 using UnityEngine;
 
 public class UIScrollView : MonoBehaviour
 {
 	public enum Movement { Horizontal, Vertical, Unrestricted }
 
-	public enum DragEffect { None, Momentum, MomentumAndSpring }
+	public enum DragEffect { None, MomentumAndSpring }
 
 	public delegate void OnDragNotification();
 
 	public Movement movement = Movement.Horizontal;
+	/// <summary>With MomentumAndSpring, released content springs back inside the visible area; with None it jumps.</summary>
 	public DragEffect dragEffect = DragEffect.MomentumAndSpring;
 	public bool restrictWithinPanel = true;
 	public float scrollWheelFactor = 0.25f;
+	/// <summary>How fast momentum dies away: it shrinks by e^(-dampenStrength) each second.</summary>
 	public float dampenStrength = 9f;
+	/// <summary>The corner of the content that ResetPosition puts at the same corner of the visible area.</summary>
 	public UIWidget.Pivot contentPivot = UIWidget.Pivot.TopLeft;
 
 	public OnDragNotification onDragStarted;
 	public OnDragNotification onDragFinished;
 	public OnDragNotification onStoppedMoving;
 
-	[System.NonSerialized] protected UIPanel mPanel;
-	[System.NonSerialized] protected Vector3 mMomentum = Vector3.zero;
-	[System.NonSerialized] protected float mScroll = 0f;
-	[System.NonSerialized] protected Bounds mBounds;
-	[System.NonSerialized] protected bool mCalculatedBounds = false;
-	[System.NonSerialized] protected bool mShouldMove = false;
-	[System.NonSerialized] protected bool mPressed = false;
-	[System.NonSerialized] bool mDragging = false;
+	/// <summary>UI units per second.</summary>
+	Vector3 mMomentum = Vector3.zero;
+	bool mMoving;
+	bool mPressed;
+	bool mDragging;
+	Bounds? mBounds;
 
 	public UIPanel panel
 	{
-		get
-		{
-			if (mPanel == null) mPanel = GetComponent<UIPanel>();
-			return mPanel;
-		}
+		get { return GetComponent<UIPanel>(); }
 	}
 
 	public bool isDragging
@@ -47,131 +45,106 @@ public class UIScrollView : MonoBehaviour
 		get { return mPressed && mDragging; }
 	}
 
-	/// <summary>The box around the content's widgets, in the scroll view's space.</summary>
-	public Bounds bounds
-	{
-		get
-		{
-			if (!mCalculatedBounds)
-			{
-				mCalculatedBounds = true;
-				mBounds = NGUIMath.CalculateRelativeWidgetBounds(transform, transform);
-			}
-			return mBounds;
-		}
-	}
-
 	public bool canMoveHorizontally
 	{
-		get { return movement == Movement.Horizontal || movement == Movement.Unrestricted; }
+		get { return movement != Movement.Vertical; }
 	}
 
 	public bool canMoveVertically
 	{
-		get { return movement == Movement.Vertical || movement == Movement.Unrestricted; }
+		get { return movement != Movement.Horizontal; }
 	}
 
-	/// <summary>The momentum left from the last drag or scroll.</summary>
 	public Vector3 currentMomentum
 	{
 		get { return mMomentum; }
 		set
 		{
 			mMomentum = value;
-			mShouldMove = true;
+			mMoving = true;
+		}
+	}
+
+	/// <summary>The box around the content's widgets in the scroll view's space, measured again after InvalidateBounds.</summary>
+	Bounds bounds
+	{
+		get
+		{
+			if (mBounds == null) mBounds = NGUIMath.CalculateRelativeWidgetBounds(transform);
+			return mBounds.Value;
 		}
 	}
 
 	public void InvalidateBounds()
 	{
-		mCalculatedBounds = false;
+		mBounds = null;
 	}
 
-	/// <summary>Moves the content so that its contentPivot corner sits at the same corner of the clip rectangle.</summary>
+	/// <summary>Scrolls so that the content's contentPivot corner sits at the same corner of the visible area.</summary>
 	public void ResetPosition()
 	{
-		mCalculatedBounds = false;
-		var pv = NGUIMath.GetPivotOffset(contentPivot);
-		SetDragAmount(pv.x, 1f - pv.y);
-	}
-
-	/// <summary>Scrolls to a place: 0 shows the content's left (top) edge, 1 its right (bottom) edge.</summary>
-	void SetDragAmount(float x, float y)
-	{
 		if (panel == null) return;
-		DisableSpring();
+		InvalidateBounds();
+		StopSpring();
 		var b = bounds;
-		if (b.min.x == b.max.x || b.min.y == b.max.y) return;
-		var clip = mPanel.finalClipRegion;
-		float hx = clip.z * 0.5f;
-		float hy = clip.w * 0.5f;
-		float left = b.min.x + hx;
-		float right = b.max.x - hx;
-		float bottom = b.min.y + hy;
-		float top = b.max.y - hy;
-		if (mPanel.clipping == UIDrawCall.Clipping.SoftClip)
-		{
-			left -= mPanel.clipSoftness.x;
-			right += mPanel.clipSoftness.x;
-			bottom -= mPanel.clipSoftness.y;
-			top += mPanel.clipSoftness.y;
-		}
-		float ox = Mathf.Lerp(left, right, x);
-		float oy = Mathf.Lerp(top, bottom, y);
-		var pos = transform.localPosition;
-		if (canMoveHorizontally) pos.x += clip.x - ox;
-		if (canMoveVertically) pos.y += clip.y - oy;
-		transform.localPosition = pos;
-		if (canMoveHorizontally) clip.x = ox;
-		if (canMoveVertically) clip.y = oy;
-		var cr = mPanel.baseClipRegion;
-		mPanel.clipOffset = new Vector2(clip.x - cr.x, clip.y - cr.y);
+		var area = panel.finalClipRegion;
+		var pv = NGUIMath.GetPivotOffset(contentPivot);
+		float x = area.x + (pv.x - 0.5f) * area.z - Mathf.Lerp(b.min.x, b.max.x, pv.x);
+		float y = area.y + (pv.y - 0.5f) * area.w - Mathf.Lerp(b.min.y, b.max.y, pv.y);
+		Move(new Vector3(x, y, 0f));
 	}
 
-	/// <summary>Moves the content by the offset (in the scroll view's parent space).</summary>
-	void MoveRelative(Vector3 relative)
+	/// <summary>Moves the content by offset (only along the ways it can move), keeping the visible area where it is.</summary>
+	void Move(Vector3 offset)
 	{
-		transform.localPosition += relative;
-		if (panel == null) return;
-		var co = mPanel.clipOffset;
-		co.x -= relative.x;
-		co.y -= relative.y;
-		mPanel.clipOffset = co;
+		if (!canMoveHorizontally) offset.x = 0f;
+		if (!canMoveVertically) offset.y = 0f;
+		offset.z = 0f;
+		transform.localPosition += offset;
+		var p = panel;
+		if (p != null) p.clipOffset -= new Vector2(offset.x, offset.y);
 	}
 
-	/// <summary>Brings the content back inside the clip rectangle, at once or (with a spring drag effect) by springing.</summary>
+	/// <summary>Brings the content inside the visible area when it is smaller, or over the whole of it when larger:
+	/// at once when instant or without a spring effect, else by springing. False when it was already in place.</summary>
 	public bool RestrictWithinBounds(bool instant)
 	{
 		if (panel == null) return false;
 		var b = bounds;
-		var constraint = mPanel.CalculateConstrainOffset(b.min, b.max);
-		if (!canMoveHorizontally) constraint.x = 0f;
-		if (!canMoveVertically) constraint.y = 0f;
-		if (constraint.sqrMagnitude <= 0.1f) return false;
+		var area = panel.finalClipRegion;
+		var offset = new Vector3(
+			canMoveHorizontally ? Constrain(b.min.x, b.max.x, area.x - area.z * 0.5f, area.x + area.z * 0.5f) : 0f,
+			canMoveVertically ? Constrain(b.min.y, b.max.y, area.y - area.w * 0.5f, area.y + area.w * 0.5f) : 0f,
+			0f);
+		if (offset.sqrMagnitude < 0.01f) return false;
 		if (!instant && dragEffect == DragEffect.MomentumAndSpring)
 		{
-			var pos = transform.localPosition + constraint;
-			pos.x = Mathf.Round(pos.x);
-			pos.y = Mathf.Round(pos.y);
-			SpringPanel.Begin(mPanel.gameObject, pos, 8f);
+			SpringPanel.Begin(gameObject, transform.localPosition + offset, 8f);
 		}
 		else
 		{
-			MoveRelative(constraint);
-			if (Mathf.Abs(constraint.x) > 0.01f) mMomentum.x = 0;
-			if (Mathf.Abs(constraint.y) > 0.01f) mMomentum.y = 0;
-			mScroll = 0f;
+			Move(offset);
+			mMomentum = Vector3.zero;
 		}
 		return true;
 	}
 
-	void DisableSpring()
+	/// <summary>How far [min, max] must move to lie inside [areaMin, areaMax], or to cover it when it is longer.</summary>
+	static float Constrain(float min, float max, float areaMin, float areaMax)
+	{
+		bool longer = max - min > areaMax - areaMin;
+		if (longer ? min > areaMin : min < areaMin) return areaMin - min;
+		if (longer ? max < areaMax : max > areaMax) return areaMax - max;
+		return 0f;
+	}
+
+	void StopSpring()
 	{
 		var sp = GetComponent<SpringPanel>();
 		if (sp != null) sp.enabled = false;
 	}
 
-	/// <summary>A touch went down on (true) or up from (false) the content.</summary>
+	/// <summary>A touch went down on (true) or came up from (false) the content.</summary>
 	public void Press(bool pressed)
 	{
 		if (!enabled || !gameObject.activeInHierarchy) return;
@@ -180,20 +153,19 @@ public class UIScrollView : MonoBehaviour
 			mPressed = true;
 			mDragging = false;
 			mMomentum = Vector3.zero;
-			mScroll = 0f;
-			DisableSpring();
-			mCalculatedBounds = false;
-			mShouldMove = true;
+			StopSpring();
+			InvalidateBounds();
 			return;
 		}
 		bool wasDragging = mDragging;
 		mPressed = false;
 		mDragging = false;
-		if (restrictWithinPanel && mPanel != null && mPanel.clipping != UIDrawCall.Clipping.None) RestrictWithinBounds(dragEffect == DragEffect.None);
+		mMoving = true;
+		if (restrictWithinPanel && panel != null && panel.hasClipping) RestrictWithinBounds(dragEffect == DragEffect.None);
 		if (wasDragging && onDragFinished != null) onDragFinished();
 	}
 
-	/// <summary>The pressed touch moved: the drag starts (no touch positions are read here, so the content stays).</summary>
+	/// <summary>The pressed touch moved: the drag starts. No touch positions are read, so the content stays.</summary>
 	public void Drag()
 	{
 		if (!enabled || !gameObject.activeInHierarchy || !mPressed || mDragging) return;
@@ -201,48 +173,39 @@ public class UIScrollView : MonoBehaviour
 		if (onDragStarted != null) onDragStarted();
 	}
 
-	/// <summary>The wheel turned: the content gains momentum along its movement.</summary>
+	/// <summary>The wheel turned by delta: the content gains delta * scrollWheelFactor * 1000 UI units per second along
+	/// the way it moves (left or down for a positive delta).</summary>
 	public void Scroll(float delta)
 	{
 		if (!enabled || !gameObject.activeInHierarchy || scrollWheelFactor == 0f) return;
-		DisableSpring();
-		mShouldMove = true;
-		if (Mathf.Sign(mScroll) != Mathf.Sign(delta)) mScroll = 0f;
-		mScroll += delta * scrollWheelFactor;
+		StopSpring();
+		float speed = -delta * scrollWheelFactor * 1000f;
+		if (canMoveVertically) mMomentum.y += speed;
+		else mMomentum.x += speed;
+		mMoving = true;
 	}
 
-	/// <summary>Spends the momentum, restricts the content to the bounds, and reports when it stops moving.</summary>
+	/// <summary>Carries the released content on by its momentum, which dies away; reports once when it has stopped.</summary>
 	void LateUpdate()
 	{
-		if (!mShouldMove || mPressed || panel == null) return;
-		float delta = Time.deltaTime;
-		if (mMomentum.magnitude > 0.0001f || Mathf.Abs(mScroll) > 0.0001f)
+		if (!mMoving || mPressed || panel == null) return;
+		if (mMomentum.sqrMagnitude > 1f)
 		{
-			// Momentum is kept in world units, as the wheel gives it; the move is made in the content's own units.
-			if (canMoveHorizontally && !canMoveVertically) mMomentum -= transform.TransformDirection(new Vector3(mScroll * 0.05f, 0f, 0f));
-			else mMomentum -= transform.TransformDirection(new Vector3(0f, mScroll * 0.05f, 0f));
-			mScroll = NGUIMath.SpringLerp(mScroll, 0f, 20f, delta);
-			var offset = NGUIMath.SpringDampen(ref mMomentum, dampenStrength, delta);
-			var relative = transform.InverseTransformPoint(offset) - transform.InverseTransformPoint(Vector3.zero);
-			if (!canMoveHorizontally) relative.x = 0f;
-			if (!canMoveVertically) relative.y = 0f;
-			relative.z = 0f;
-			MoveRelative(relative);
-			if (restrictWithinPanel && mPanel.clipping != UIDrawCall.Clipping.None) RestrictWithinBounds(false);
+			float dt = Time.deltaTime;
+			Move(mMomentum * dt);
+			mMomentum *= (float)System.Math.Exp(-dampenStrength * dt);
+			if (restrictWithinPanel && panel.hasClipping) RestrictWithinBounds(false);
+			return;
 		}
-		else
-		{
-			mScroll = 0f;
-			mMomentum = Vector3.zero;
-			var sp = GetComponent<SpringPanel>();
-			if (sp != null && sp.enabled) return;
-			mShouldMove = false;
-			if (onStoppedMoving != null) onStoppedMoving();
-		}
+		mMomentum = Vector3.zero;
+		var sp = GetComponent<SpringPanel>();
+		if (sp != null && sp.enabled) return;
+		mMoving = false;
+		if (onStoppedMoving != null) onStoppedMoving();
 	}
 }
 
-/// <summary>Passes the presses, drags and scrolls sent to its object on to a scroll view.</summary>
+/// <summary>Passes the presses, drags and wheel turns sent to its object on to a scroll view (the one above it when none is set).</summary>
 public class UIDragScrollView : MonoBehaviour
 {
 	public UIScrollView scrollView;
@@ -271,13 +234,14 @@ public class UIDragScrollView : MonoBehaviour
 /// <summary>Drags a target transform around with the touch; no touches are read here, so it never moves.</summary>
 public class UIDragObject : MonoBehaviour
 {
-	/// <summary>Stops the drag's momentum: there is none here.</summary>
+	/// <summary>Stops the drag's movement: there is none here.</summary>
 	public void CancelMovement()
 	{
 	}
 }
 
-/// <summary>Springs a panel's transform to a target position, moving its clip offset the opposite way.</summary>
+/// <summary>Moves a panel's transform towards a target position, its clip offset moving the other way (as a scroll view
+/// moves its content), and calls onFinished on arrival.</summary>
 public class SpringPanel : MonoBehaviour
 {
 	public delegate void OnFinished();
@@ -288,33 +252,22 @@ public class SpringPanel : MonoBehaviour
 
 	void Update()
 	{
-		var trans = transform;
-		var before = trans.localPosition;
+		var before = transform.localPosition;
 		var after = NGUIMath.SpringLerp(before, target, strength, Time.deltaTime);
-		bool done = false;
-		if ((after - target).sqrMagnitude < 0.01f)
-		{
-			after = target;
-			enabled = false;
-			done = true;
-		}
-		trans.localPosition = after;
+		bool arrived = (after - target).sqrMagnitude < 0.01f;
+		if (arrived) after = target;
+		transform.localPosition = after;
 		var panel = GetComponent<UIPanel>();
-		if (panel != null)
-		{
-			var cr = panel.clipOffset;
-			cr.x -= after.x - before.x;
-			cr.y -= after.y - before.y;
-			panel.clipOffset = cr;
-		}
-		if (done && onFinished != null) onFinished();
+		if (panel != null) panel.clipOffset -= new Vector2(after.x - before.x, after.y - before.y);
+		if (!arrived) return;
+		enabled = false;
+		if (onFinished != null) onFinished();
 	}
 
-	/// <summary>Starts (or retargets) the spring on the object; onFinished is cleared.</summary>
+	/// <summary>Starts the object's spring towards pos (or sends it to pos instead), with no onFinished.</summary>
 	public static SpringPanel Begin(GameObject go, Vector3 pos, float strength)
 	{
-		var sp = go.GetComponent<SpringPanel>();
-		if (sp == null) sp = go.AddComponent<SpringPanel>();
+		var sp = NGUITools.AddMissingComponent<SpringPanel>(go);
 		sp.target = pos;
 		sp.strength = strength;
 		sp.onFinished = null;
@@ -323,35 +276,25 @@ public class SpringPanel : MonoBehaviour
 	}
 }
 
-/// <summary>Springs its scroll view so that a child sits in the middle of the clip rectangle.</summary>
+/// <summary>Springs the scroll view above it so that a child sits in the middle of the visible area.</summary>
 public class UICenterOnChild : MonoBehaviour
 {
 	public float springStrength = 8f;
 	public SpringPanel.OnFinished onFinished;
 
-	[System.NonSerialized] GameObject mCenteredObject;
-
-	public GameObject centeredObject
-	{
-		get { return mCenteredObject; }
-	}
+	public GameObject centeredObject { get; private set; }
 
 	public void CenterOn(Transform target)
 	{
 		var scrollView = NGUITools.FindInParents<UIScrollView>(transform);
-		if (target == null || scrollView == null || scrollView.panel == null)
-		{
-			mCenteredObject = null;
-			return;
-		}
-		var corners = scrollView.panel.worldCorners;
-		var panelCenter = (corners[2] + corners[0]) * 0.5f;
-		var panelTrans = scrollView.panel.cachedTransform;
-		mCenteredObject = target.gameObject;
-		var localOffset = panelTrans.InverseTransformPoint(target.position) - panelTrans.InverseTransformPoint(panelCenter);
-		if (!scrollView.canMoveHorizontally) localOffset.x = 0f;
-		if (!scrollView.canMoveVertically) localOffset.y = 0f;
-		localOffset.z = 0f;
-		SpringPanel.Begin(scrollView.panel.gameObject, panelTrans.localPosition - localOffset, springStrength).onFinished = onFinished;
+		var panel = scrollView != null ? scrollView.panel : null;
+		centeredObject = target != null && panel != null ? target.gameObject : null;
+		if (centeredObject == null) return;
+		var c = panel.worldCorners;
+		var offset = panel.transform.InverseTransformPoint(target.position) - panel.transform.InverseTransformPoint((c[0] + c[2]) * 0.5f);
+		if (!scrollView.canMoveHorizontally) offset.x = 0f;
+		if (!scrollView.canMoveVertically) offset.y = 0f;
+		offset.z = 0f;
+		SpringPanel.Begin(panel.gameObject, panel.transform.localPosition - offset, springStrength).onFinished = onFinished;
 	}
 }

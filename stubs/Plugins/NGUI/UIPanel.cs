@@ -1,7 +1,6 @@
-// Stand-in for NGUI's UIPanel, UIDrawCall and UIRoot (the NGUI UI library). A panel holds its depth, alpha and
-// clipping region (with the scroll offset); a root holds the UI's virtual screen height and scales itself to it.
-// Nothing is batched or drawn.
-using System.Collections.Generic;
+// Stand-in for NGUI's UIPanel, UIDrawCall and UIRoot (the NGUI UI library). A panel holds its depth, alpha and, when
+// it clips, its clip rectangle (centre and size) and the offset its content is scrolled by; a panel that does not clip
+// covers the screen. A root holds the UI's height in UI units. Nothing is batched or drawn.
 using UnityEngine;
 
 public class UIPanel : UIRect
@@ -12,9 +11,6 @@ public class UIPanel : UIRect
 	[HideInInspector, SerializeField] Vector2 mClipSoftness = new Vector2(4f, 4f);
 	[HideInInspector, SerializeField] Vector2 mClipOffset = Vector2.zero;
 	[HideInInspector, SerializeField] int mDepth = 0;
-
-	/// <summary>The widgets added to the panel by AddWidget.</summary>
-	[System.NonSerialized] readonly List<UIWidget> widgets = new List<UIWidget>();
 
 	public override float alpha
 	{
@@ -36,7 +32,7 @@ public class UIPanel : UIRect
 
 	public bool hasClipping
 	{
-		get { return mClipping == UIDrawCall.Clipping.SoftClip || mClipping == UIDrawCall.Clipping.TextureMask; }
+		get { return mClipping != UIDrawCall.Clipping.None; }
 	}
 
 	/// <summary>How far the clipped content is scrolled.</summary>
@@ -53,17 +49,18 @@ public class UIPanel : UIRect
 		set { mClipRange = value; }
 	}
 
-	/// <summary>The visible rectangle (centre and size) with the offset; the screen when not clipping.</summary>
+	/// <summary>The visible rectangle's centre and size: the clip rectangle moved by the offset, or the screen.</summary>
 	public Vector4 finalClipRegion
 	{
 		get
 		{
 			var size = GetViewSize();
-			if (mClipping != UIDrawCall.Clipping.None) return new Vector4(mClipRange.x + mClipOffset.x, mClipRange.y + mClipOffset.y, size.x, size.y);
-			return new Vector4(0f, 0f, size.x, size.y);
+			if (!hasClipping) return new Vector4(0f, 0f, size.x, size.y);
+			return new Vector4(mClipRange.x + mClipOffset.x, mClipRange.y + mClipOffset.y, size.x, size.y);
 		}
 	}
 
+	/// <summary>The width of the clip rectangle's faded edges.</summary>
 	public Vector2 clipSoftness
 	{
 		get { return mClipSoftness; }
@@ -80,26 +77,24 @@ public class UIPanel : UIRect
 		get { return GetViewSize().y; }
 	}
 
-	/// <summary>The clip rectangle's size, or the screen's in UI units when not clipping.</summary>
+	/// <summary>The clip rectangle's size, or the screen's in UI units when the panel does not clip.</summary>
 	public Vector2 GetViewSize()
 	{
-		if (mClipping != UIDrawCall.Clipping.None) return new Vector2(mClipRange.z, mClipRange.w);
-		var size = NGUITools.screenSize;
-		var rt = root;
-		if (rt != null) size *= rt.GetPixelSizeAdjustment(Mathf.RoundToInt(size.y));
-		return size;
+		if (hasClipping) return new Vector2(mClipRange.z, mClipRange.w);
+		var root = NGUITools.FindInParents<UIRoot>(transform);
+		return root != null ? NGUITools.screenSize * root.pixelSizeAdjustment : NGUITools.screenSize;
 	}
 
 	public override Vector3[] localCorners
 	{
 		get
 		{
-			var cr = finalClipRegion;
-			float x0 = cr.x - 0.5f * cr.z;
-			float y0 = cr.y - 0.5f * cr.w;
-			float x1 = x0 + cr.z;
-			float y1 = y0 + cr.w;
-			return new[] { new Vector3(x0, y0), new Vector3(x0, y1), new Vector3(x1, y1), new Vector3(x1, y0) };
+			var r = finalClipRegion;
+			float left = r.x - r.z * 0.5f;
+			float bottom = r.y - r.w * 0.5f;
+			float right = r.x + r.z * 0.5f;
+			float top = r.y + r.w * 0.5f;
+			return new[] { new Vector3(left, bottom), new Vector3(left, top), new Vector3(right, top), new Vector3(right, bottom) };
 		}
 	}
 
@@ -108,117 +103,59 @@ public class UIPanel : UIRect
 	{
 	}
 
+	/// <summary>Nothing is batched here: the widget's panel is the one above it.</summary>
 	public void AddWidget(UIWidget w)
 	{
-		if (w != null && !widgets.Contains(w)) widgets.Add(w);
 	}
 
-	public static UIPanel Find(Transform trans)
-	{
-		return Find(trans, false, -1);
-	}
-
-	/// <summary>The panel the transform sits under; when there is none and createIfMissing is set, one is added to its top.</summary>
+	/// <summary>The panel the transform sits under; when there is none and createIfMissing is set, one is added to the top object.</summary>
 	public static UIPanel Find(Transform trans, bool createIfMissing, int layer)
 	{
 		var panel = NGUITools.FindInParents<UIPanel>(trans);
 		if (panel == null && createIfMissing && trans != null)
 		{
-			var top = trans.root;
-			panel = top.gameObject.AddComponent<UIPanel>();
-			if (layer >= 0) top.gameObject.layer = layer;
+			panel = trans.root.gameObject.AddComponent<UIPanel>();
+			if (layer >= 0) trans.root.gameObject.layer = layer;
 		}
 		return panel;
 	}
 
-	/// <summary>Sets the clip rectangle: centre (x, y) and size, rounded down to even sizes of at least 2.</summary>
-	public override void SetRect(float x, float y, float width, float height)
+	/// <summary>Sets the clip rectangle: centre (x, y) and size.</summary>
+	public void SetRect(float x, float y, float width, float height)
 	{
-		int w = Mathf.Max(2, (Mathf.FloorToInt(width + 0.5f) >> 1) << 1);
-		int h = Mathf.Max(2, (Mathf.FloorToInt(height + 0.5f) >> 1) << 1);
-		mClipRange = new Vector4(Mathf.Floor(x + 0.5f), Mathf.Floor(y + 0.5f), w, h);
+		mClipRange = new Vector4(x, y, width, height);
 	}
 
-	/// <summary>A clipping panel's rectangle follows its anchors; a panel without clipping covers the screen.</summary>
+	/// <summary>A clipping panel's anchored sides move to their anchors; the others stay where they are.</summary>
 	protected override void OnAnchor()
 	{
-		if (mClipping == UIDrawCall.Clipping.None) return;
-		var trans = cachedTransform;
-		var parent = trans.parent;
-		var size = GetViewSize();
-		Vector2 offset = trans.localPosition;
-		float lt = Side(leftAnchor, parent, true, mClipRange.x - 0.5f * size.x + offset.x + mClipOffset.x);
-		float rt = Side(rightAnchor, parent, true, mClipRange.x + 0.5f * size.x + offset.x + mClipOffset.x);
-		float bt = Side(bottomAnchor, parent, false, mClipRange.y - 0.5f * size.y + offset.y + mClipOffset.y);
-		float tt = Side(topAnchor, parent, false, mClipRange.y + 0.5f * size.y + offset.y + mClipOffset.y);
-		lt -= offset.x + mClipOffset.x;
-		rt -= offset.x + mClipOffset.x;
-		bt -= offset.y + mClipOffset.y;
-		tt -= offset.y + mClipOffset.y;
-		float minSize = Mathf.Max(2f, mClipSoftness.x);
-		mClipRange = new Vector4(Mathf.Lerp(lt, rt, 0.5f), Mathf.Lerp(bt, tt, 0.5f), Mathf.Max(minSize, rt - lt), Mathf.Max(minSize, tt - bt));
-	}
-
-	float Side(AnchorPoint anchor, Transform parent, bool horizontal, float unanchored)
-	{
-		if (!anchor.target) return unanchored;
-		var sides = anchor.GetSides(parent);
-		if (sides == null)
-		{
-			var p = GetLocalPos(anchor, parent);
-			return (horizontal ? p.x : p.y) + anchor.absolute;
-		}
-		return (horizontal ? Mathf.Lerp(sides[0].x, sides[2].x, anchor.relative) : Mathf.Lerp(sides[3].y, sides[1].y, anchor.relative)) + anchor.absolute;
+		if (!hasClipping) return;
+		var pos = transform.localPosition;
+		var c = localCorners;
+		float left = leftAnchor.target != null ? AnchoredSide(leftAnchor).x - pos.x : c[0].x;
+		float right = rightAnchor.target != null ? AnchoredSide(rightAnchor).x - pos.x : c[2].x;
+		float bottom = bottomAnchor.target != null ? AnchoredSide(bottomAnchor).y - pos.y : c[0].y;
+		float top = topAnchor.target != null ? AnchoredSide(topAnchor).y - pos.y : c[2].y;
+		SetRect((left + right) * 0.5f - mClipOffset.x, (bottom + top) * 0.5f - mClipOffset.y, right - left, top - bottom);
 	}
 }
 
 /// <summary>A batch of widgets drawn together; here nothing is drawn, so it only names the clipping kinds.</summary>
 public class UIDrawCall : MonoBehaviour
 {
-	public enum Clipping { None = 0, TextureMask = 1, SoftClip = 3, ConstrainButDontClip = 4 }
+	public enum Clipping { None, SoftClip }
 
 	public int renderQueue { get; set; }
 }
 
 public class UIRoot : MonoBehaviour
 {
-	public enum Scaling { Flexible, Constrained, ConstrainedOnMobiles }
-
-	public Scaling scalingStyle = Scaling.Flexible;
+	/// <summary>The UI's height in UI units, whatever the screen's height in pixels.</summary>
 	public int manualHeight = 720;
-	public int minimumHeight = 320;
-	public int maximumHeight = 1536;
-
-	/// <summary>The UI's height in virtual units.</summary>
-	public int activeHeight
-	{
-		get
-		{
-			if (scalingStyle != Scaling.Flexible) return manualHeight;
-			return Mathf.Clamp(Screen.height, minimumHeight, maximumHeight);
-		}
-	}
 
 	/// <summary>UI units per screen pixel.</summary>
 	public float pixelSizeAdjustment
 	{
-		get { return GetPixelSizeAdjustment(Screen.height); }
-	}
-
-	public float GetPixelSizeAdjustment(int height)
-	{
-		height = Mathf.Max(2, height);
-		return (float)activeHeight / height;
-	}
-
-	/// <summary>Scales the root so that activeHeight units fill the camera's two-unit-high view, as NGUI does.</summary>
-	void Update()
-	{
-		int h = activeHeight;
-		if (h > 0)
-		{
-			float s = 2f / h;
-			transform.localScale = new Vector3(s, s, s);
-		}
+		get { return (float)manualHeight / Mathf.Max(1, Screen.height); }
 	}
 }

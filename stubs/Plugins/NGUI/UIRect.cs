@@ -1,5 +1,7 @@
-// Stand-in for NGUI's UIRect (the NGUI UI library): the base of widgets and panels, with its four anchors.
-// Anchored rectangles follow their targets' sides each frame (and when UpdateAnchors is called).
+// Stand-in for NGUI's UIRect (the NGUI UI library): the base of widgets and panels, a rectangle with an alpha and
+// four anchors. An anchored side sits `relative` of the way across its target's rectangle (at the target's position
+// when the target has no rectangle), moved by `absolute` units. Anchors are applied by UpdateAnchors, on the first
+// frame and on every frame after.
 using System;
 using UnityEngine;
 
@@ -9,170 +11,114 @@ public abstract class UIRect : MonoBehaviour
 	public class AnchorPoint
 	{
 		public Transform target;
-		public float relative = 0f;
-		public int absolute = 0;
-
-		[NonSerialized] public UIRect rect;
-
-		public AnchorPoint() { }
-
-		public AnchorPoint(float relative) { this.relative = relative; }
-
-		/// <summary>The target's left, top, right and bottom side midpoints in relativeTo's space; null for a plain transform.</summary>
-		public Vector3[] GetSides(Transform relativeTo)
-		{
-			return target != null && rect != null ? rect.GetSides(relativeTo) : null;
-		}
+		public float relative;
+		public int absolute;
 	}
 
 	public AnchorPoint leftAnchor = new AnchorPoint();
-	public AnchorPoint rightAnchor = new AnchorPoint(1f);
+	public AnchorPoint rightAnchor = new AnchorPoint { relative = 1f };
 	public AnchorPoint bottomAnchor = new AnchorPoint();
-	public AnchorPoint topAnchor = new AnchorPoint(1f);
-
-	[NonSerialized] Transform mTrans;
-	[NonSerialized] bool mAnchorsCached;
+	public AnchorPoint topAnchor = new AnchorPoint { relative = 1f };
 
 	public Transform cachedTransform
 	{
-		get
-		{
-			if (mTrans == null) mTrans = transform;
-			return mTrans;
-		}
+		get { return transform; }
 	}
 
 	public abstract float alpha { get; set; }
 
-	/// <summary>The alpha with every parent rectangle's alpha applied.</summary>
-	public virtual float finalAlpha
+	/// <summary>The alpha times the alphas of the rectangles above this one.</summary>
+	public float finalAlpha
 	{
 		get
 		{
-			var p = parent;
-			return p != null ? p.finalAlpha * alpha : alpha;
+			var above = transform.parent != null ? NGUITools.FindInParents<UIRect>(transform.parent) : null;
+			return above != null ? above.finalAlpha * alpha : alpha;
 		}
 	}
 
-	/// <summary>The nearest rectangle (widget or panel) above this one.</summary>
-	public UIRect parent
-	{
-		get { return cachedTransform.parent != null ? NGUITools.FindInParents<UIRect>(cachedTransform.parent) : null; }
-	}
-
-	public UIRoot root
-	{
-		get { return NGUITools.FindInParents<UIRoot>(cachedTransform); }
-	}
-
+	/// <summary>Bottom left, top left, top right and bottom right, in the rectangle's own space.</summary>
 	public abstract Vector3[] localCorners { get; }
 
-	/// <summary>The local corners placed in the world by this rectangle's transform.</summary>
 	public Vector3[] worldCorners
 	{
 		get
 		{
 			var corners = localCorners;
-			var t = cachedTransform;
-			for (int i = 0; i < 4; ++i) corners[i] = t.TransformPoint(corners[i]);
+			for (int i = 0; i < 4; ++i) corners[i] = transform.TransformPoint(corners[i]);
 			return corners;
 		}
 	}
 
-	public bool isAnchored
-	{
-		get { return leftAnchor.target || rightAnchor.target || topAnchor.target || bottomAnchor.target; }
-	}
-
-	/// <summary>Alphas are worked out when read, so nothing is cached to drop.</summary>
-	public virtual void Invalidate(bool includeChildren)
+	/// <summary>finalAlpha is worked out when read, so there is nothing to refresh.</summary>
+	public void Invalidate(bool includeChildren)
 	{
 	}
 
-	public virtual Vector3[] GetSides(Transform relativeTo)
-	{
-		var corners = worldCorners;
-		var sides = new Vector3[4];
-		sides[0] = Vector3.Lerp(corners[0], corners[1], 0.5f);
-		sides[1] = Vector3.Lerp(corners[1], corners[2], 0.5f);
-		sides[2] = Vector3.Lerp(corners[2], corners[3], 0.5f);
-		sides[3] = Vector3.Lerp(corners[3], corners[0], 0.5f);
-		if (relativeTo != null)
-		{
-			for (int i = 0; i < 4; ++i) sides[i] = relativeTo.InverseTransformPoint(sides[i]);
-		}
-		return sides;
-	}
-
-	/// <summary>Where an anchor's plain-transform target sits in the given space.</summary>
-	protected Vector3 GetLocalPos(AnchorPoint ac, Transform trans)
-	{
-		return trans != null ? trans.InverseTransformPoint(ac.target.position) : ac.target.position;
-	}
-
-	/// <summary>Anchors every side to the target's matching side.</summary>
+	/// <summary>Anchors every side to the same side of the target.</summary>
 	public void SetAnchor(Transform t)
 	{
-		SetAnchor(t, 0, 0, 0, 0);
+		SetAnchor(t != null ? t.gameObject : null, 0, 0, 0, 0);
 	}
 
 	public void SetAnchor(GameObject go, int left, int bottom, int right, int top)
 	{
-		SetAnchor(go != null ? go.transform : null, left, bottom, right, top);
-	}
-
-	void SetAnchor(Transform t, int left, int bottom, int right, int top)
-	{
-		leftAnchor.target = t;
-		rightAnchor.target = t;
-		topAnchor.target = t;
-		bottomAnchor.target = t;
-		leftAnchor.relative = 0f;
-		rightAnchor.relative = 1f;
-		bottomAnchor.relative = 0f;
-		topAnchor.relative = 1f;
-		leftAnchor.absolute = left;
-		rightAnchor.absolute = right;
-		bottomAnchor.absolute = bottom;
-		topAnchor.absolute = top;
-		ResetAnchors();
+		var t = go != null ? go.transform : null;
+		Set(leftAnchor, t, 0f, left);
+		Set(bottomAnchor, t, 0f, bottom);
+		Set(rightAnchor, t, 1f, right);
+		Set(topAnchor, t, 1f, top);
 		UpdateAnchors();
 	}
 
-	/// <summary>Looks up the rectangles behind the anchor targets again.</summary>
+	static void Set(AnchorPoint anchor, Transform target, float relative, int absolute)
+	{
+		anchor.target = target;
+		anchor.relative = relative;
+		anchor.absolute = absolute;
+	}
+
+	/// <summary>Targets are looked up when the anchors are applied, so there is nothing to look up again.</summary>
 	public void ResetAnchors()
 	{
-		mAnchorsCached = true;
-		leftAnchor.rect = leftAnchor.target ? leftAnchor.target.GetComponent<UIRect>() : null;
-		bottomAnchor.rect = bottomAnchor.target ? bottomAnchor.target.GetComponent<UIRect>() : null;
-		rightAnchor.rect = rightAnchor.target ? rightAnchor.target.GetComponent<UIRect>() : null;
-		topAnchor.rect = topAnchor.target ? topAnchor.target.GetComponent<UIRect>() : null;
+	}
+
+	/// <summary>The parent is looked up when needed, so there is nothing to do.</summary>
+	public void ParentHasChanged()
+	{
 	}
 
 	public void UpdateAnchors()
 	{
-		if (!mAnchorsCached) ResetAnchors();
-		if (isAnchored) OnAnchor();
+		if (leftAnchor.target != null || rightAnchor.target != null || bottomAnchor.target != null || topAnchor.target != null) OnAnchor();
 	}
 
 	/// <summary>Moves and sizes the rectangle to its anchors.</summary>
-	protected abstract void OnAnchor();
-
-	/// <summary>Called when the transform moved to another parent: the parent rectangle is found again when read.</summary>
-	public virtual void ParentHasChanged()
+	protected virtual void OnAnchor()
 	{
-		ResetAnchors();
 	}
 
-	public abstract void SetRect(float x, float y, float width, float height);
+	/// <summary>Where an anchored side sits, in the parent's space (x for left and right, y for bottom and top).</summary>
+	protected Vector3 AnchoredSide(AnchorPoint anchor)
+	{
+		Vector3 p;
+		var rect = anchor.target.GetComponent<UIRect>();
+		if (rect != null)
+		{
+			var corners = rect.worldCorners;
+			p = Vector3.Lerp(corners[0], corners[2], anchor.relative);
+		}
+		else p = anchor.target.position;
+		if (transform.parent != null) p = transform.parent.InverseTransformPoint(p);
+		return p + new Vector3(anchor.absolute, anchor.absolute, 0f);
+	}
 
-	protected virtual void Start()
+	void Start()
 	{
 		UpdateAnchors();
 	}
 
-	/// <summary>Anchored rectangles follow their targets every frame.</summary>
-	protected virtual void Update()
+	void Update()
 	{
 		UpdateAnchors();
 	}

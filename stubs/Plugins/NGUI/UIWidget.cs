@@ -1,30 +1,32 @@
-// Stand-in for NGUI's UIWidget and UIWidgetContainer (the NGUI UI library). A widget is a rectangle with a pivot,
-// size, depth and colour; it holds these values and works out its corners and bounds from them. Nothing is drawn.
+// Stand-in for NGUI's UIWidget and UIWidgetContainer (the NGUI UI library). A widget is a rectangle of a given size
+// placed around its transform's position by its pivot; it holds its size, depth, colour, material and texture and
+// works out its corners from them. Nothing is drawn.
 using UnityEngine;
 
 public class UIWidget : UIRect
 {
-	public enum Pivot { TopLeft, Top, TopRight, Left, Center, Right, BottomLeft, Bottom, BottomRight }
+	public enum Pivot { TopLeft, Top, Center }
 
 	public enum AspectRatioSource { Free, BasedOnWidth, BasedOnHeight }
 
-	[HideInInspector, SerializeField] protected Color mColor = Color.white;
-	[HideInInspector, SerializeField] protected Pivot mPivot = Pivot.Center;
+	[HideInInspector, SerializeField] Color mColor = Color.white;
+	[HideInInspector, SerializeField] Pivot mPivot = Pivot.Center;
 	[HideInInspector, SerializeField] protected int mWidth = 100;
 	[HideInInspector, SerializeField] protected int mHeight = 100;
-	[HideInInspector, SerializeField] protected int mDepth = 0;
+	[HideInInspector, SerializeField] int mDepth = 0;
+	/// <summary>The part of the rectangle that is drawn (left, bottom, right, top), from 0 to 1.</summary>
 	[HideInInspector, SerializeField] protected Vector4 mDrawRegion = new Vector4(0f, 0f, 1f, 1f);
 	[HideInInspector, SerializeField] Material mMaterial;
 	[HideInInspector, SerializeField] Texture mMainTexture;
 
+	/// <summary>When set, a BoxCollider on the object is resized with the widget.</summary>
 	public bool autoResizeBoxCollider = false;
+	/// <summary>Which side follows the other when the size changes (aspectRatio = width / height).</summary>
 	public AspectRatioSource keepAspectRatio = AspectRatioSource.Free;
 	public float aspectRatio = 1f;
 
-	/// <summary>Widgets are not batched into draw calls here.</summary>
+	/// <summary>Widgets are not batched into draw calls here, so this stays null.</summary>
 	[System.NonSerialized] public UIDrawCall drawCall;
-
-	[System.NonSerialized] UIPanel mPanel;
 
 	public Color color
 	{
@@ -41,21 +43,13 @@ public class UIWidget : UIRect
 	public int width
 	{
 		get { return mWidth; }
-		set
-		{
-			if (value < minWidth) value = minWidth;
-			if (mWidth != value && keepAspectRatio != AspectRatioSource.BasedOnHeight) SetDimensions(value, mHeight);
-		}
+		set { SetDimensions(Mathf.Max(value, minWidth), mHeight); }
 	}
 
 	public int height
 	{
 		get { return mHeight; }
-		set
-		{
-			if (value < minHeight) value = minHeight;
-			if (mHeight != value && keepAspectRatio != AspectRatioSource.BasedOnWidth) SetDimensions(mWidth, value);
-		}
+		set { SetDimensions(mWidth, Mathf.Max(value, minHeight)); }
 	}
 
 	public int depth
@@ -64,24 +58,7 @@ public class UIWidget : UIRect
 		set { mDepth = value; }
 	}
 
-	public Pivot pivot
-	{
-		get { return mPivot; }
-		set
-		{
-			if (mPivot == value) return;
-			// The corners stay where they are: the transform moves to the new pivot point.
-			var before = worldCorners[0];
-			mPivot = value;
-			var after = worldCorners[0];
-			var t = cachedTransform;
-			var pos = t.position;
-			pos.x += before.x - after.x;
-			pos.y += before.y - after.y;
-			t.position = pos;
-		}
-	}
-
+	/// <summary>Where the transform's position sits in the rectangle: (0, 0) bottom left to (1, 1) top right.</summary>
 	public Vector2 pivotOffset
 	{
 		get { return NGUIMath.GetPivotOffset(mPivot); }
@@ -117,16 +94,12 @@ public class UIWidget : UIRect
 
 	public UIPanel panel
 	{
-		get
-		{
-			if (mPanel == null) mPanel = UIPanel.Find(cachedTransform);
-			return mPanel;
-		}
+		get { return NGUITools.FindInParents<UIPanel>(transform); }
 	}
 
 	public bool isVisible
 	{
-		get { return enabled && gameObject.activeInHierarchy && finalAlpha > 0.001f; }
+		get { return enabled && gameObject.activeInHierarchy && finalAlpha > 0f; }
 	}
 
 	public Vector2 localSize
@@ -139,68 +112,60 @@ public class UIWidget : UIRect
 		get
 		{
 			var c = localCorners;
-			return Vector3.Lerp(c[0], c[2], 0.5f);
+			return (c[0] + c[2]) * 0.5f;
 		}
 	}
 
-	/// <summary>Bottom left, top left, top right and bottom right, in the widget's own space.</summary>
 	public override Vector3[] localCorners
 	{
 		get
 		{
 			var offset = pivotOffset;
-			float x0 = -offset.x * mWidth;
-			float y0 = -offset.y * mHeight;
-			float x1 = x0 + mWidth;
-			float y1 = y0 + mHeight;
-			return new[] { new Vector3(x0, y0), new Vector3(x0, y1), new Vector3(x1, y1), new Vector3(x1, y0) };
+			float left = -offset.x * mWidth;
+			float bottom = -offset.y * mHeight;
+			float right = left + mWidth;
+			float top = bottom + mHeight;
+			return new[] { new Vector3(left, bottom), new Vector3(left, top), new Vector3(right, top), new Vector3(right, bottom) };
 		}
 	}
 
-	/// <summary>The drawn rectangle (left, bottom, right, top) in the widget's own space.</summary>
+	/// <summary>The drawn part of the rectangle (left, bottom, right, top) in the widget's own space.</summary>
 	public virtual Vector4 drawingDimensions
 	{
 		get
 		{
-			var offset = pivotOffset;
-			float x0 = -offset.x * mWidth;
-			float y0 = -offset.y * mHeight;
-			float x1 = x0 + mWidth;
-			float y1 = y0 + mHeight;
+			var c = localCorners;
 			return new Vector4(
-				mDrawRegion.x == 0f ? x0 : Mathf.Lerp(x0, x1, mDrawRegion.x),
-				mDrawRegion.y == 0f ? y0 : Mathf.Lerp(y0, y1, mDrawRegion.y),
-				mDrawRegion.z == 1f ? x1 : Mathf.Lerp(x0, x1, mDrawRegion.z),
-				mDrawRegion.w == 1f ? y1 : Mathf.Lerp(y0, y1, mDrawRegion.w));
+				Mathf.Lerp(c[0].x, c[2].x, mDrawRegion.x),
+				Mathf.Lerp(c[0].y, c[2].y, mDrawRegion.y),
+				Mathf.Lerp(c[0].x, c[2].x, mDrawRegion.z),
+				Mathf.Lerp(c[0].y, c[2].y, mDrawRegion.w));
 		}
 	}
 
+	/// <summary>Sets the size; with a kept aspect ratio the other side follows, else the ratio follows the size.</summary>
 	public void SetDimensions(int w, int h)
 	{
-		if (mWidth == w && mHeight == h) return;
 		mWidth = w;
 		mHeight = h;
-		if (keepAspectRatio == AspectRatioSource.BasedOnWidth) mHeight = Mathf.RoundToInt(mWidth / aspectRatio);
-		else if (keepAspectRatio == AspectRatioSource.BasedOnHeight) mWidth = Mathf.RoundToInt(mHeight * aspectRatio);
-		else if (keepAspectRatio == AspectRatioSource.Free) aspectRatio = mWidth / (float)mHeight;
+		if (keepAspectRatio == AspectRatioSource.Free) aspectRatio = mWidth / (float)mHeight;
+		else RecalculateDimensionsForAspectRatio();
 		if (autoResizeBoxCollider) ResizeCollider();
 	}
 
-	/// <summary>Applies aspectRatio to the size, keeping the side that keepAspectRatio names (the width when free).</summary>
+	/// <summary>Applies aspectRatio: the width follows the height when based on height, else the height follows the width.</summary>
 	public void RecalculateDimensionsForAspectRatio()
 	{
 		if (aspectRatio == 0f) return;
 		if (keepAspectRatio == AspectRatioSource.BasedOnHeight) mWidth = Mathf.RoundToInt(mHeight * aspectRatio);
 		else mHeight = Mathf.RoundToInt(mWidth / aspectRatio);
-		if (autoResizeBoxCollider) ResizeCollider();
 	}
 
 	void ResizeCollider()
 	{
 		var box = GetComponent<BoxCollider>();
 		if (box == null) return;
-		var c = localCorners;
-		box.center = Vector3.Lerp(c[0], c[2], 0.5f);
+		box.center = localCenter;
 		box.size = new Vector3(mWidth, mHeight, box.size.z);
 	}
 
@@ -209,105 +174,44 @@ public class UIWidget : UIRect
 		return CalculateBounds(null);
 	}
 
-	/// <summary>The widget's box in relativeParent's space (its own space when null).</summary>
+	/// <summary>The box around the widget's corners in relativeParent's space (its own space when null).</summary>
 	public Bounds CalculateBounds(Transform relativeParent)
 	{
-		var corners = relativeParent == null ? localCorners : worldCorners;
+		var corners = localCorners;
 		if (relativeParent != null)
 		{
-			for (int i = 0; i < 4; ++i) corners[i] = relativeParent.InverseTransformPoint(corners[i]);
+			for (int i = 0; i < 4; ++i) corners[i] = relativeParent.InverseTransformPoint(transform.TransformPoint(corners[i]));
 		}
 		var b = new Bounds(corners[0], Vector3.zero);
 		for (int i = 1; i < 4; ++i) b.Encapsulate(corners[i]);
 		return b;
 	}
 
-	/// <summary>Rounds the position to whole units and the scale to whole numbers.</summary>
+	/// <summary>Puts the widget on whole units; widgets showing a picture also take its size.</summary>
 	public virtual void MakePixelPerfect()
 	{
-		var t = cachedTransform;
-		var pos = t.localPosition;
-		t.localPosition = new Vector3(Mathf.Round(pos.x), Mathf.Round(pos.y), Mathf.Round(pos.z));
-		var ls = t.localScale;
-		t.localScale = new Vector3(Mathf.Round(ls.x), Mathf.Round(ls.y), 1f);
+		var pos = transform.localPosition;
+		transform.localPosition = new Vector3(Mathf.Round(pos.x), Mathf.Round(pos.y), pos.z);
 	}
 
-	/// <summary>Places the widget so that its rectangle is (x, y, width, height) in its parent's space.</summary>
-	public override void SetRect(float x, float y, float width, float height)
+	/// <summary>Places the widget so that its rectangle has its bottom left corner at (x, y) in the parent's space and the given size.</summary>
+	public void SetRect(float x, float y, float width, float height)
 	{
-		var po = pivotOffset;
-		float fx = Mathf.Lerp(x, x + width, po.x);
-		float fy = Mathf.Lerp(y, y + height, po.y);
-		int finalWidth = Mathf.FloorToInt(width + 0.5f);
-		int finalHeight = Mathf.FloorToInt(height + 0.5f);
-		if (po.x == 0.5f) finalWidth = (finalWidth >> 1) << 1;
-		if (po.y == 0.5f) finalHeight = (finalHeight >> 1) << 1;
-		var t = cachedTransform;
-		var pos = t.localPosition;
-		pos.x = Mathf.Floor(fx + 0.5f);
-		pos.y = Mathf.Floor(fy + 0.5f);
-		if (finalWidth < minWidth) finalWidth = minWidth;
-		if (finalHeight < minHeight) finalHeight = minHeight;
-		t.localPosition = pos;
-		this.width = finalWidth;
-		this.height = finalHeight;
+		var offset = pivotOffset;
+		transform.localPosition = new Vector3(x + offset.x * width, y + offset.y * height, transform.localPosition.z);
+		SetDimensions(Mathf.Max(Mathf.RoundToInt(width), minWidth), Mathf.Max(Mathf.RoundToInt(height), minHeight));
 	}
 
+	/// <summary>Each anchored side moves to its anchor; the other sides stay where they are.</summary>
 	protected override void OnAnchor()
 	{
-		float lt, bt, rt, tt;
-		var trans = cachedTransform;
-		var parent = trans.parent;
-		var pos = trans.localPosition;
-		var pvt = pivotOffset;
-
-		if (leftAnchor.target)
-		{
-			var sides = leftAnchor.GetSides(parent);
-			lt = (sides != null ? Mathf.Lerp(sides[0].x, sides[2].x, leftAnchor.relative) : GetLocalPos(leftAnchor, parent).x) + leftAnchor.absolute;
-		}
-		else lt = pos.x - pvt.x * mWidth;
-
-		if (rightAnchor.target)
-		{
-			var sides = rightAnchor.GetSides(parent);
-			rt = (sides != null ? Mathf.Lerp(sides[0].x, sides[2].x, rightAnchor.relative) : GetLocalPos(rightAnchor, parent).x) + rightAnchor.absolute;
-		}
-		else rt = pos.x - pvt.x * mWidth + mWidth;
-
-		if (bottomAnchor.target)
-		{
-			var sides = bottomAnchor.GetSides(parent);
-			bt = (sides != null ? Mathf.Lerp(sides[3].y, sides[1].y, bottomAnchor.relative) : GetLocalPos(bottomAnchor, parent).y) + bottomAnchor.absolute;
-		}
-		else bt = pos.y - pvt.y * mHeight;
-
-		if (topAnchor.target)
-		{
-			var sides = topAnchor.GetSides(parent);
-			tt = (sides != null ? Mathf.Lerp(sides[3].y, sides[1].y, topAnchor.relative) : GetLocalPos(topAnchor, parent).y) + topAnchor.absolute;
-		}
-		else tt = pos.y - pvt.y * mHeight + mHeight;
-
-		var newPos = new Vector3(Mathf.Round(Mathf.Lerp(lt, rt, pvt.x)), Mathf.Round(Mathf.Lerp(bt, tt, pvt.y)), pos.z);
-		int w = Mathf.FloorToInt(rt - lt + 0.5f);
-		int h = Mathf.FloorToInt(tt - bt + 0.5f);
-
-		if (keepAspectRatio != AspectRatioSource.Free && aspectRatio != 0f)
-		{
-			if (keepAspectRatio == AspectRatioSource.BasedOnHeight) w = Mathf.RoundToInt(h * aspectRatio);
-			else h = Mathf.RoundToInt(w / aspectRatio);
-		}
-		if (w < minWidth) w = minWidth;
-		if (h < minHeight) h = minHeight;
-
-		if ((pos - newPos).sqrMagnitude > 0.001f) trans.localPosition = newPos;
-		if (mWidth != w || mHeight != h)
-		{
-			mWidth = w;
-			mHeight = h;
-			if (autoResizeBoxCollider) ResizeCollider();
-		}
+		var pos = transform.localPosition;
+		var c = localCorners;
+		float left = leftAnchor.target != null ? AnchoredSide(leftAnchor).x : pos.x + c[0].x;
+		float right = rightAnchor.target != null ? AnchoredSide(rightAnchor).x : pos.x + c[2].x;
+		float bottom = bottomAnchor.target != null ? AnchoredSide(bottomAnchor).y : pos.y + c[0].y;
+		float top = topAnchor.target != null ? AnchoredSide(topAnchor).y : pos.y + c[2].y;
+		SetRect(left, bottom, right - left, top - bottom);
 	}
 }
 

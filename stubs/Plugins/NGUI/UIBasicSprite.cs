@@ -1,6 +1,6 @@
 // Stand-in for NGUI's UIBasicSprite, UISprite, UI2DSprite, UITexture, UIAtlas and UIFont (the NGUI UI library).
-// Sprites and textures hold what they show (sprite name and atlas, Sprite, texture), their fill and flip; nothing
-// is drawn. An atlas here has no sprites, so no sprite brings a border or a size of its own.
+// Sprites and textures hold what they show (sprite name and atlas, Sprite, texture), how (type, fill, flip) and a
+// border; nothing is drawn. MakePixelPerfect sizes a widget to its picture.
 using UnityEngine;
 
 public abstract class UIBasicSprite : UIWidget
@@ -10,10 +10,10 @@ public abstract class UIBasicSprite : UIWidget
 	public enum Flip { Nothing, Horizontally, Vertically, Both }
 
 	[HideInInspector, SerializeField] protected Type mType = Type.Simple;
-	[Range(0f, 1f), HideInInspector, SerializeField] protected float mFillAmount = 1f;
 	[HideInInspector, SerializeField] protected Flip mFlip = Flip.Nothing;
+	[HideInInspector, SerializeField] float mFillAmount = 1f;
 
-	public virtual Type type
+	public Type type
 	{
 		get { return mType; }
 		set { mType = value; }
@@ -25,53 +25,22 @@ public abstract class UIBasicSprite : UIWidget
 		set { mFlip = value; }
 	}
 
+	/// <summary>How much of a filled sprite shows, from 0 to 1.</summary>
 	public float fillAmount
 	{
 		get { return mFillAmount; }
 		set { mFillAmount = Mathf.Clamp01(value); }
 	}
 
-	public virtual float pixelSize
+	/// <summary>UI units per picture pixel.</summary>
+	public float pixelSize
 	{
 		get { return 1f; }
 	}
 
 	public bool hasBorder
 	{
-		get
-		{
-			var br = border;
-			return br.x != 0f || br.y != 0f || br.z != 0f || br.w != 0f;
-		}
-	}
-
-	/// <summary>Sliced and advanced sprites are at least as wide as their left and right borders (rounded up to even).</summary>
-	public override int minWidth
-	{
-		get
-		{
-			if (type == Type.Sliced || type == Type.Advanced)
-			{
-				var b = border * pixelSize;
-				int min = Mathf.RoundToInt(b.x + b.z);
-				return Mathf.Max(base.minWidth, (min & 1) == 1 ? min + 1 : min);
-			}
-			return base.minWidth;
-		}
-	}
-
-	public override int minHeight
-	{
-		get
-		{
-			if (type == Type.Sliced || type == Type.Advanced)
-			{
-				var b = border * pixelSize;
-				int min = Mathf.RoundToInt(b.y + b.w);
-				return Mathf.Max(base.minHeight, (min & 1) == 1 ? min + 1 : min);
-			}
-			return base.minHeight;
-		}
+		get { return border != Vector4.zero; }
 	}
 }
 
@@ -103,31 +72,19 @@ public class UI2DSprite : UIBasicSprite
 		set { mSprite = value; }
 	}
 
-	public override Texture mainTexture
-	{
-		get { return mSprite != null ? mSprite.texture : base.mainTexture; }
-		set { base.mainTexture = value; }
-	}
-
-	/// <summary>Sizes the widget to its sprite's rectangle (even sizes), for the simple and filled types.</summary>
+	/// <summary>Also takes the size of the sprite's rectangle.</summary>
 	public override void MakePixelPerfect()
 	{
 		base.MakePixelPerfect();
-		if (mSprite == null || (mType != Type.Simple && mType != Type.Filled && hasBorder)) return;
-		var rect = mSprite.rect;
-		int x = Mathf.RoundToInt(pixelSize * rect.width);
-		int y = Mathf.RoundToInt(pixelSize * rect.height);
-		if ((x & 1) == 1) ++x;
-		if ((y & 1) == 1) ++y;
-		width = x;
-		height = y;
+		if (mSprite == null) return;
+		SetDimensions(Mathf.RoundToInt(mSprite.rect.width * pixelSize), Mathf.RoundToInt(mSprite.rect.height * pixelSize));
 	}
 }
 
 public class UITexture : UIBasicSprite
 {
 	[HideInInspector, SerializeField] protected Texture mTexture;
-	[HideInInspector, SerializeField] protected Vector4 mBorder = Vector4.zero;
+	[HideInInspector, SerializeField] Vector4 mBorder = Vector4.zero;
 
 	public override Texture mainTexture
 	{
@@ -141,22 +98,12 @@ public class UITexture : UIBasicSprite
 		set { mBorder = value; }
 	}
 
-	/// <summary>Sizes the widget to its texture (even sizes), for the simple and filled types or when it has no border.</summary>
+	/// <summary>Also takes the texture's size.</summary>
 	public override void MakePixelPerfect()
 	{
 		base.MakePixelPerfect();
-		if (mType == Type.Tiled) return;
-		var tex = mainTexture;
-		if (tex == null) return;
-		if (mType == Type.Simple || mType == Type.Filled || !hasBorder)
-		{
-			int w = Mathf.RoundToInt(pixelSize * tex.width);
-			int h = Mathf.RoundToInt(pixelSize * tex.height);
-			if ((w & 1) == 1) ++w;
-			if ((h & 1) == 1) ++h;
-			width = w;
-			height = h;
-		}
+		if (mTexture == null) return;
+		SetDimensions(Mathf.RoundToInt(mTexture.width * pixelSize), Mathf.RoundToInt(mTexture.height * pixelSize));
 	}
 }
 

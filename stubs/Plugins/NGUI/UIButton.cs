@@ -1,37 +1,44 @@
-// Stand-in for NGUI's UIButtonColor and UIButton (the NGUI UI library). The button colours its target widget for
-// its state (normal, hover, pressed, disabled), swaps its sprite, and on OnClick (sent through UICamera.Notify or
-// SendMessage, or by Click) runs its onClick list. A button without a collider counts as enabled while its
-// behaviour is enabled.
+// Stand-in for NGUI's UIButtonColor and UIButton (the NGUI UI library). A button colours its target widget for its
+// state (normal, pressed, disabled) and, when the target is a sprite, shows the sprite named for that state. On
+// OnClick (sent through UICamera.Notify, or by Click) an enabled button runs its onClick list. A button is enabled
+// while its behaviour is and, when it has a collider, while that is.
 using System.Collections.Generic;
 using UnityEngine;
 
 public class UIButtonColor : UIWidgetContainer
 {
-	public enum State { Normal, Hover, Pressed, Disabled }
+	public enum State { Normal, Pressed, Disabled }
 
+	/// <summary>The object whose widget is coloured (the button's own when null).</summary>
 	public GameObject tweenTarget;
-	public Color hover = new Color(225f / 255f, 200f / 255f, 150f / 255f, 1f);
-	public Color pressed = new Color(183f / 255f, 163f / 255f, 123f / 255f, 1f);
+	public Color hover = Color.white;
+	public Color pressed = new Color(0.75f, 0.75f, 0.75f, 1f);
 	public Color disabledColor = Color.grey;
 
-	[System.NonSerialized] protected State mState = State.Normal;
-	[System.NonSerialized] protected Color mDefaultColor;
-	[System.NonSerialized] protected bool mInitDone = false;
-	[System.NonSerialized] protected UIWidget mWidget;
+	protected State mState = State.Normal;
+	Color? mDefaultColor;
 
-	/// <summary>The target widget's colour in the normal state.</summary>
+	protected GameObject target
+	{
+		get { return tweenTarget != null ? tweenTarget : gameObject; }
+	}
+
+	/// <summary>The colour of the normal state: the target widget's own colour until set.</summary>
 	public Color defaultColor
 	{
 		get
 		{
-			if (!mInitDone) OnInit();
-			return mDefaultColor;
+			if (mDefaultColor == null)
+			{
+				var w = target.GetComponent<UIWidget>();
+				mDefaultColor = w != null ? w.color : Color.white;
+			}
+			return mDefaultColor.Value;
 		}
 		set
 		{
-			if (!mInitDone) OnInit();
 			mDefaultColor = value;
-			if (mState == State.Normal) UpdateColor();
+			if (mState == State.Normal) SetColor();
 		}
 	}
 
@@ -41,68 +48,48 @@ public class UIButtonColor : UIWidgetContainer
 		set { enabled = value; }
 	}
 
-	protected virtual void OnInit()
+	void OnEnable()
 	{
-		mInitDone = true;
-		if (tweenTarget == null) tweenTarget = gameObject;
-		mWidget = tweenTarget.GetComponent<UIWidget>();
-		mDefaultColor = mWidget != null ? mWidget.color : Color.white;
-	}
-
-	protected virtual void OnEnable()
-	{
-		if (!mInitDone) OnInit();
 		SetState(isEnabled ? State.Normal : State.Disabled, true);
 	}
 
-	protected virtual void OnPress(bool isPressed)
+	void OnPress(bool isPressed)
 	{
 		if (isEnabled) SetState(isPressed ? State.Pressed : State.Normal, false);
 	}
 
-	/// <summary>Changes the state and colours the target widget for it (at once: nothing is tweened here).</summary>
+	/// <summary>Changes the state and colours the target widget for it, at once.</summary>
 	public virtual void SetState(State state, bool instant)
 	{
-		if (!mInitDone) OnInit();
 		if (mState == state) return;
 		mState = state;
-		UpdateColor();
+		SetColor();
 	}
 
-	void UpdateColor()
+	void SetColor()
 	{
-		if (mWidget == null) return;
-		switch (mState)
-		{
-			case State.Hover: mWidget.color = hover; break;
-			case State.Pressed: mWidget.color = pressed; break;
-			case State.Disabled: mWidget.color = disabledColor; break;
-			default: mWidget.color = mDefaultColor; break;
-		}
+		var normal = defaultColor;
+		var w = target.GetComponent<UIWidget>();
+		if (w != null) w.color = mState == State.Pressed ? pressed : mState == State.Disabled ? disabledColor : normal;
 	}
 }
 
 public class UIButton : UIButtonColor
 {
-	/// <summary>The button whose onClick list is running.</summary>
-	public static UIButton current;
-
 	public string pressedSprite;
 	public string disabledSprite;
 
 	public List<EventDelegate> onClick = new List<EventDelegate>();
 
-	[System.NonSerialized] protected UISprite mSprite;
-	[System.NonSerialized] protected string mNormalSprite;
+	string mNormalSprite;
+	bool mNormalSpriteSet;
 
-	/// <summary>Enabled when the behaviour is and, if the button has a collider, when that is.</summary>
 	public override bool isEnabled
 	{
 		get
 		{
-			if (!enabled) return false;
 			var col = GetComponent<Collider>();
-			return col == null || col.enabled;
+			return enabled && (col == null || col.enabled);
 		}
 		set
 		{
@@ -114,37 +101,30 @@ public class UIButton : UIButtonColor
 		}
 	}
 
+	/// <summary>The sprite of the normal state: the target sprite's own until set.</summary>
 	public string normalSprite
 	{
 		get
 		{
-			if (!mInitDone) OnInit();
+			if (!mNormalSpriteSet)
+			{
+				var sprite = target.GetComponent<UISprite>();
+				mNormalSprite = sprite != null ? sprite.spriteName : null;
+				mNormalSpriteSet = true;
+			}
 			return mNormalSprite;
 		}
 		set
 		{
-			if (!mInitDone) OnInit();
 			mNormalSprite = value;
-			if (mState == State.Normal) SetSprite(value);
+			mNormalSpriteSet = true;
+			if (mState == State.Normal) ShowSprite(value);
 		}
 	}
 
-	protected override void OnInit()
+	void OnClick()
 	{
-		base.OnInit();
-		mSprite = mWidget as UISprite;
-		if (mSprite != null) mNormalSprite = mSprite.spriteName;
-	}
-
-	/// <summary>Runs the onClick list, when the button is enabled and no other button's list is running.</summary>
-	protected virtual void OnClick()
-	{
-		if (current == null && isEnabled)
-		{
-			current = this;
-			EventDelegate.Execute(onClick);
-			current = null;
-		}
+		if (isEnabled) EventDelegate.Execute(onClick);
 	}
 
 	public void Click()
@@ -152,20 +132,16 @@ public class UIButton : UIButtonColor
 		OnClick();
 	}
 
-	public override void SetState(State state, bool immediate)
+	public override void SetState(State state, bool instant)
 	{
-		base.SetState(state, immediate);
-		switch (state)
-		{
-			case State.Normal: SetSprite(mNormalSprite); break;
-			case State.Hover: SetSprite(mNormalSprite); break;
-			case State.Pressed: SetSprite(pressedSprite); break;
-			case State.Disabled: SetSprite(disabledSprite); break;
-		}
+		var normal = normalSprite;
+		base.SetState(state, instant);
+		ShowSprite(state == State.Pressed ? pressedSprite : state == State.Disabled ? disabledSprite : normal);
 	}
 
-	protected void SetSprite(string sp)
+	void ShowSprite(string name)
 	{
-		if (mSprite != null && !string.IsNullOrEmpty(sp)) mSprite.spriteName = sp;
+		var sprite = target.GetComponent<UISprite>();
+		if (sprite != null && !string.IsNullOrEmpty(name)) sprite.spriteName = name;
 	}
 }

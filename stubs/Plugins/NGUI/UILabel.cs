@@ -1,28 +1,20 @@
 // Stand-in for NGUI's UILabel and NGUIText (the NGUI UI library). A label holds its text, font size and overflow
-// method. No font is loaded, so text is measured with fixed metrics: each character advances half the font size
-// (plus the spacing) and each line is one font size high (plus the spacing). Lines break only at '\n'.
+// method. No font is loaded, so text is measured with fixed metrics: each character is half the font size wide and
+// each line one font size high. Lines break only at '\n'.
 using UnityEngine;
 
 public class UILabel : UIWidget
 {
-	public enum Overflow { ShrinkContent, ClampContent, ResizeFreely, ResizeHeight }
+	public enum Overflow { ShrinkContent }
 
 	[HideInInspector, Multiline(6), SerializeField] string mText = "";
 	[HideInInspector, SerializeField] int mFontSize = 16;
 	[HideInInspector, SerializeField] Overflow mOverflow = Overflow.ShrinkContent;
-	[HideInInspector, SerializeField] int mSpacingX = 0;
-	[HideInInspector, SerializeField] int mSpacingY = 0;
 
 	public string text
 	{
 		get { return mText; }
-		set
-		{
-			if (value == null) value = "";
-			if (mText == value) return;
-			mText = value;
-			ProcessText();
-		}
+		set { mText = value ?? ""; }
 	}
 
 	/// <summary>The text as printed: here, as given.</summary>
@@ -34,97 +26,63 @@ public class UILabel : UIWidget
 	public Overflow overflowMethod
 	{
 		get { return mOverflow; }
-		set
-		{
-			mOverflow = value;
-			ProcessText();
-		}
+		set { mOverflow = value; }
 	}
 
-	/// <summary>Labels that resize to their text take the printed size.</summary>
-	void ProcessText()
-	{
-		if (mOverflow != Overflow.ResizeFreely && mOverflow != Overflow.ResizeHeight) return;
-		UpdateNGUIText();
-		var size = NGUIText.CalculatePrintedSize(mText);
-		if (mOverflow == Overflow.ResizeFreely) SetDimensions(Mathf.Max(minWidth, Mathf.CeilToInt(size.x)), Mathf.Max(minHeight, Mathf.CeilToInt(size.y)));
-		else height = Mathf.Max(minHeight, Mathf.CeilToInt(size.y));
-	}
-
-	/// <summary>Loads this label's settings into NGUIText, which the measuring and printing calls read.</summary>
+	/// <summary>Gives NGUIText this label's font size, which its measuring and printing use.</summary>
 	public void UpdateNGUIText()
 	{
 		NGUIText.fontSize = mFontSize;
-		NGUIText.spacingX = mSpacingX;
-		NGUIText.spacingY = mSpacingY;
 	}
 }
 
 public static class NGUIText
 {
 	public static int fontSize = 16;
-	public static float spacingX = 0f;
-	public static float spacingY = 0f;
-
-	static float advance
-	{
-		get { return fontSize * 0.5f + spacingX; }
-	}
-
-	static float lineHeight
-	{
-		get { return fontSize + spacingY; }
-	}
 
 	/// <summary>The width of the longest line and the height of all lines.</summary>
 	public static Vector2 CalculatePrintedSize(string text)
 	{
 		if (string.IsNullOrEmpty(text)) return Vector2.zero;
-		int longest = 0;
 		var lines = text.Split('\n');
+		int longest = 0;
 		foreach (var line in lines) longest = Mathf.Max(longest, line.Length);
-		return new Vector2(longest * advance, lines.Length * lineHeight - spacingY);
+		return new Vector2(longest * fontSize * 0.5f, lines.Length * fontSize);
 	}
 
-	/// <summary>Adds each printed character's bottom-left and top-right corners to verts and its index to indices.</summary>
+	/// <summary>Adds each printed character's bottom left and top right corners to verts and its index to indices.</summary>
 	public static void PrintExactCharacterPositions(string text, BetterList<Vector3> verts, BetterList<int> indices)
 	{
-		if (string.IsNullOrEmpty(text)) return;
-		float x = 0f;
-		float y = 0f;
-		for (int i = 0; i < text.Length; ++i)
-		{
-			if (text[i] == '\n')
-			{
-				x = 0f;
-				y += lineHeight;
-				continue;
-			}
-			verts.Add(new Vector3(x, -y - fontSize));
-			verts.Add(new Vector3(x + fontSize * 0.5f, -y));
-			indices.Add(i);
-			x += advance;
-		}
+		Print(text, verts, indices, -fontSize, 0f);
 	}
 
-	/// <summary>Adds each character's position: the middle of its left edge and of its right edge.</summary>
+	/// <summary>Adds the middles of each printed character's left and right edges to verts and its index to indices.</summary>
 	public static void PrintApproximateCharacterPositions(string text, BetterList<Vector3> verts, BetterList<int> indices)
 	{
+		Print(text, verts, indices, -fontSize * 0.5f, -fontSize * 0.5f);
+	}
+
+	/// <summary>Lays the characters out from (0, 0) going right and down; for each, adds (left, top + y0) and (right, top + y1).</summary>
+	static void Print(string text, BetterList<Vector3> verts, BetterList<int> indices, float y0, float y1)
+	{
 		if (string.IsNullOrEmpty(text)) return;
-		float x = 0f;
-		float y = 0f;
+		float width = fontSize * 0.5f;
+		int column = 0;
+		int line = 0;
 		for (int i = 0; i < text.Length; ++i)
 		{
 			if (text[i] == '\n')
 			{
-				x = 0f;
-				y += lineHeight;
+				column = 0;
+				++line;
 				continue;
 			}
-			verts.Add(new Vector3(x, -y - fontSize * 0.5f));
-			verts.Add(new Vector3(x + advance, -y - fontSize * 0.5f));
+			float left = column * width;
+			float top = -line * fontSize;
+			verts.Add(new Vector3(left, top + y0));
+			verts.Add(new Vector3(left + width, top + y1));
 			indices.Add(i);
-			x += advance;
+			++column;
 		}
 	}
 }

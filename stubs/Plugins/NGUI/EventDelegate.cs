@@ -1,5 +1,6 @@
-// Stand-in for NGUI's EventDelegate (the NGUI UI library): a callback, or a target behaviour and the name of its
-// method, kept in lists such as UIButton.onClick and run by Execute.
+// Stand-in for NGUI's EventDelegate (the NGUI UI library): an entry in a list such as UIButton.onClick that calls a
+// callback when the list is run by Execute. A behaviour's method is kept as its target and name (which are copied, with
+// the target, when the object is instantiated); any other callback is kept as it is.
 using System;
 using System.Collections.Generic;
 using System.Reflection;
@@ -12,148 +13,74 @@ public class EventDelegate
 
 	[SerializeField] MonoBehaviour mTarget;
 	[SerializeField] string mMethodName;
+	[NonSerialized] Callback mCallback;
 
-	public bool oneShot = false;
-
-	[NonSerialized] Callback mCachedCallback;
-	[NonSerialized] bool mRawDelegate = false;
-
-	public EventDelegate() { }
-
-	public EventDelegate(Callback call) { Set(call); }
-
-	public EventDelegate(MonoBehaviour target, string methodName) { Set(target, methodName); }
-
-	public bool isValid
+	public EventDelegate(Callback call)
 	{
-		get { return (mRawDelegate && mCachedCallback != null) || (mTarget != null && !string.IsNullOrEmpty(mMethodName)); }
-	}
-
-	void Set(Callback call)
-	{
-		mCachedCallback = call;
-		if (call != null && call.Target is MonoBehaviour)
+		if (call != null && call.Target is MonoBehaviour target)
 		{
-			mTarget = (MonoBehaviour)call.Target;
+			mTarget = target;
 			mMethodName = call.Method.Name;
-			mRawDelegate = false;
 		}
-		else
-		{
-			mTarget = null;
-			mMethodName = null;
-			mRawDelegate = call != null;
-		}
+		else mCallback = call;
 	}
 
-	void Set(MonoBehaviour target, string methodName)
+	public EventDelegate(MonoBehaviour target, string methodName)
 	{
 		mTarget = target;
 		mMethodName = methodName;
-		mCachedCallback = null;
-		mRawDelegate = false;
 	}
 
-	/// <summary>Finds the target's method by name (any visibility, no parameters), as NGUI does for a serialized entry.</summary>
-	Callback Get()
+	bool Calls(Callback call)
 	{
-		if (mRawDelegate) return mCachedCallback;
-		if (mTarget == null || string.IsNullOrEmpty(mMethodName)) return null;
-		if (mCachedCallback == null || !ReferenceEquals(mCachedCallback.Target, mTarget) || mCachedCallback.Method.Name != mMethodName)
+		return mTarget != null ? ReferenceEquals(mTarget, call.Target) && mMethodName == call.Method.Name : Equals(mCallback, call);
+	}
+
+	/// <summary>Calls the callback, or the target's parameterless method of that name (of any visibility); an entry whose
+	/// target is destroyed calls nothing.</summary>
+	void Execute()
+	{
+		if (mTarget == null)
 		{
-			mCachedCallback = null;
-			for (var type = mTarget.GetType(); type != null && mCachedCallback == null; type = type.BaseType)
-			{
-				var method = type.GetMethod(mMethodName, BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly, null, Type.EmptyTypes, null);
-				if (method != null && method.ReturnType == typeof(void))
-				{
-					mCachedCallback = (Callback)Delegate.CreateDelegate(typeof(Callback), mTarget, method);
-				}
-			}
+			if (mCallback != null) mCallback();
+			return;
 		}
-		return mCachedCallback;
-	}
-
-	/// <summary>Runs the callback; false when there is nothing to call.</summary>
-	public bool Execute()
-	{
-		var call = Get();
-		if (call == null) return false;
-		call();
-		return true;
-	}
-
-	public override bool Equals(object obj)
-	{
-		if (obj == null) return !isValid;
-		var callback = obj as Callback;
-		if (callback != null)
+		for (var type = mTarget.GetType(); type != null; type = type.BaseType)
 		{
-			if (callback.Equals(mCachedCallback)) return true;
-			return ReferenceEquals(mTarget, callback.Target) && mTarget != null && string.Equals(mMethodName, callback.Method.Name);
+			var method = type.GetMethod(mMethodName, BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly, null, Type.EmptyTypes, null);
+			if (method == null || method.ReturnType != typeof(void)) continue;
+			((Callback)Delegate.CreateDelegate(typeof(Callback), mTarget, method))();
+			return;
 		}
-		var del = obj as EventDelegate;
-		if (del != null) return ReferenceEquals(mTarget, del.mTarget) && string.Equals(mMethodName, del.mMethodName) && (!mRawDelegate || Equals(mCachedCallback, del.mCachedCallback));
-		return false;
 	}
 
-	public override int GetHashCode()
-	{
-		return mMethodName != null ? mMethodName.GetHashCode() : 0;
-	}
-
-	/// <summary>Runs every entry; one-shot entries are removed once run. The list may change while it runs.</summary>
+	/// <summary>Runs the entries in order; an entry may add or remove entries while the list runs.</summary>
 	public static void Execute(List<EventDelegate> list)
 	{
 		if (list == null) return;
 		for (int i = 0; i < list.Count; )
 		{
-			var del = list[i];
-			if (del != null)
-			{
-				del.Execute();
-				if (i >= list.Count) break;
-				if (list[i] != del) continue;
-				if (del.oneShot)
-				{
-					list.RemoveAt(i);
-					continue;
-				}
-			}
-			++i;
+			var entry = list[i];
+			if (entry != null) entry.Execute();
+			// When the entry removed itself, the next one has moved up to i.
+			if (i < list.Count && list[i] == entry) ++i;
 		}
 	}
 
-	/// <summary>Adds the callback unless the list already holds it; returns its entry.</summary>
+	/// <summary>Adds the callback unless the list already calls it; returns its entry.</summary>
 	public static EventDelegate Add(List<EventDelegate> list, Callback callback)
 	{
-		return Add(list, callback, false);
+		var entry = list.Find(e => e != null && e.Calls(callback));
+		if (entry == null) list.Add(entry = new EventDelegate(callback));
+		return entry;
 	}
 
-	public static EventDelegate Add(List<EventDelegate> list, Callback callback, bool oneShot)
-	{
-		if (list == null) return null;
-		foreach (var existing in list)
-		{
-			if (existing != null && existing.Equals(callback)) return existing;
-		}
-		var del = new EventDelegate(callback) { oneShot = oneShot };
-		list.Add(del);
-		return del;
-	}
-
+	/// <summary>Removes the callback's entry; false when the list did not call it.</summary>
 	public static bool Remove(List<EventDelegate> list, Callback callback)
 	{
-		if (list == null) return false;
-		for (int i = 0; i < list.Count; ++i)
-		{
-			var del = list[i];
-			if (del != null && del.Equals(callback))
-			{
-				list.RemoveAt(i);
-				return true;
-			}
-		}
-		return false;
+		int i = list.FindIndex(e => e != null && e.Calls(callback));
+		if (i < 0) return false;
+		list.RemoveAt(i);
+		return true;
 	}
 }

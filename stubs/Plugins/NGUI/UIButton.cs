@@ -134,6 +134,7 @@ public class UIButton : UIButtonColor
 
 	public override void SetState(State state, bool instant)
 	{
+		if (mState == state) return;
 		var normal = normalSprite;
 		base.SetState(state, instant);
 		ShowSprite(state == State.Pressed ? pressedSprite : state == State.Disabled ? disabledSprite : normal);

@@ -1,49 +1,35 @@
-// Stand-in for NGUI's UIToggle, UIProgressBar, UISlider and UIInput (the NGUI UI library). Each holds its value and
-// runs its onChange list when the value changes; the input shows its value (or its default text) on its label.
+// Stand-in for NGUI's UIToggle, UIProgressBar, UISlider and UIInput (the NGUI UI library). Each holds its value; the
+// input also runs its onChange list when its value changes and shows its value (or its default text) on its label.
 // No keyboard is read: text arrives by setting value.
 using System.Collections.Generic;
 using UnityEngine;
 
 public class UIToggle : UIWidgetContainer
 {
-	public List<EventDelegate> onChange = new List<EventDelegate>();
-
 	[HideInInspector, SerializeField] bool mIsActive = false;
 
 	public bool value
 	{
 		get { return mIsActive; }
-		set
-		{
-			if (mIsActive == value) return;
-			mIsActive = value;
-			EventDelegate.Execute(onChange);
-		}
+		set { mIsActive = value; }
 	}
 
+	/// <summary>A click flips the toggle.</summary>
 	void OnClick()
 	{
-		if (enabled) value = !value;
+		if (enabled) mIsActive = !mIsActive;
 	}
 }
 
 public class UIProgressBar : UIWidgetContainer
 {
-	public List<EventDelegate> onChange = new List<EventDelegate>();
-
-	[HideInInspector, SerializeField] protected float mValue = 1f;
+	[HideInInspector, SerializeField] float mValue = 1f;
 
 	/// <summary>Between 0 and 1.</summary>
 	public float value
 	{
 		get { return mValue; }
-		set
-		{
-			float v = Mathf.Clamp01(value);
-			if (mValue == v) return;
-			mValue = v;
-			EventDelegate.Execute(onChange);
-		}
+		set { mValue = Mathf.Clamp01(value); }
 	}
 }
 
@@ -60,9 +46,9 @@ public class UIInput : MonoBehaviour
 
 	public List<EventDelegate> onChange = new List<EventDelegate>();
 
-	[HideInInspector, SerializeField] protected string mValue;
-	[System.NonSerialized] protected string mDefaultText;
-	[System.NonSerialized] protected Color mDefaultColor = Color.white;
+	[HideInInspector, SerializeField] string mValue;
+	[System.NonSerialized] string mDefaultText;
+	[System.NonSerialized] Color mDefaultColor = Color.white;
 	[System.NonSerialized] bool mInitDone;
 	[System.NonSerialized] bool mSelected;
 

@@ -28,28 +28,18 @@ public class UIEventListener : MonoBehaviour
 
 public class UIEventTrigger : MonoBehaviour
 {
-	public static UIEventTrigger current;
-
 	public List<EventDelegate> onPress = new List<EventDelegate>();
 	public List<EventDelegate> onRelease = new List<EventDelegate>();
 	public List<EventDelegate> onDragOver = new List<EventDelegate>();
 
 	void OnPress(bool pressed)
 	{
-		Run(pressed ? onPress : onRelease);
+		EventDelegate.Execute(pressed ? onPress : onRelease);
 	}
 
 	void OnDragOver(GameObject go)
 	{
-		Run(onDragOver);
-	}
-
-	void Run(List<EventDelegate> list)
-	{
-		if (current != null) return;
-		current = this;
-		EventDelegate.Execute(list);
-		current = null;
+		EventDelegate.Execute(onDragOver);
 	}
 }
 

@@ -1,40 +1,23 @@
 // Stand-in for NGUI's EnvelopContent, AnimatedAlpha, AnimatedColor and TypewriterEffect (the NGUI UI library).
 using UnityEngine;
 
-/// <summary>Sizes its widget to wrap the widgets under targetRoot, with padding.</summary>
+/// <summary>Sizes its widget to cover the enabled widgets under targetRoot, on its first frame and on Execute.</summary>
 [RequireComponent(typeof(UIWidget))]
 public class EnvelopContent : MonoBehaviour
 {
 	public Transform targetRoot;
-	public int padLeft = 0;
-	public int padRight = 0;
-	public int padBottom = 0;
-	public int padTop = 0;
-	public bool ignoreDisabled = true;
-
-	[System.NonSerialized] bool mStarted = false;
 
 	void Start()
 	{
-		mStarted = true;
 		Execute();
-	}
-
-	void OnEnable()
-	{
-		if (mStarted) Execute();
 	}
 
 	public void Execute()
 	{
-		if (targetRoot == null || targetRoot == transform) return;
-		var b = NGUIMath.CalculateRelativeWidgetBounds(transform.parent, targetRoot, !ignoreDisabled);
-		float x0 = b.min.x + padLeft;
-		float y0 = b.min.y + padBottom;
-		float x1 = b.max.x + padRight;
-		float y1 = b.max.y + padTop;
 		var w = GetComponent<UIWidget>();
-		if (w != null) w.SetRect(x0, y0, x1 - x0, y1 - y0);
+		if (targetRoot == null || targetRoot == transform || w == null) return;
+		var b = NGUIMath.CalculateRelativeWidgetBounds(transform.parent, targetRoot, false);
+		w.SetRect(b.min.x, b.min.y, b.size.x, b.size.y);
 	}
 }
 

@@ -1,7 +1,8 @@
-// Stand-in for Facebook.Unity (the Facebook SDK for Unity). No Facebook is reached: logging in signs in a local
-// stand-in user with the permissions asked for, and Graph calls are answered from that user (profile fields,
-// granted permissions, no picture, no app requests, no app links). Dialogs (app requests, feed shares) have no one
-// to send to and come back cancelled. It sits in the game's assembly because FB.API takes the game's HttpMethod.
+// Stand-in for Facebook.Unity (the Facebook SDK for Unity). No Facebook is reached: logging in signs in one local
+// stand-in user, and the Graph calls the game makes are answered from that user (its profile, its permissions, no
+// picture, no app requests, no app link hosts); anything else is answered with an error. Dialogs (app requests,
+// feed shares) have no one to send to and come back cancelled. It sits in the game's assembly because FB.API takes
+// the game's HttpMethod.
 using System;
 using System.Collections.Generic;
 using System.Linq;
@@ -65,17 +66,18 @@ namespace Facebook.Unity
 
 	public static class FB
 	{
-		private const string UserId = "100000000000001";
+		private const string UserId = "1000001";
 
+		/// <summary>The stand-in user's profile, as the game asks for it.</summary>
 		private static readonly Dictionary<string, object> User = new Dictionary<string, object>
 		{
 			{ "id", UserId },
 			{ "name", "Stand-in Player" },
 			{ "first_name", "Stand-in" },
 			{ "last_name", "Player" },
-			{ "email", "standin.player@localhost" },
-			{ "gender", "unknown" },
-			{ "age_range", new Dictionary<string, object> { { "min", 21L } } },
+			{ "email", "player@stand-in.local" },
+			{ "gender", "" },
+			{ "age_range", new Dictionary<string, object> { { "min", 18L } } },
 		};
 
 		public static bool IsLoggedIn
@@ -105,7 +107,7 @@ namespace Facebook.Unity
 
 		public static void API(string query, HttpMethod method, FacebookDelegate<IGraphResult> callback)
 		{
-			var result = new Result(Graph(query, method.ToString().ToUpperInvariant()));
+			var result = new Result(method == HttpMethod.Get ? Graph(query) : Failure("the stand-in answers only reads"));
 			if (callback != null) callback(result);
 		}
 
@@ -125,62 +127,31 @@ namespace Facebook.Unity
 			if (callback != null) callback(new Result(new Dictionary<string, object>()));
 		}
 
+		/// <summary>Signs the stand-in user in, with the permissions it had and those asked for.</summary>
 		private static void LogIn(IEnumerable<string> permissions, FacebookDelegate<ILoginResult> callback)
 		{
-			var current = AccessToken.CurrentAccessToken;
-			var granted = new[] { "public_profile" }
-				.Concat(current == null ? Enumerable.Empty<string>() : current.Permissions)
-				.Concat(permissions ?? Enumerable.Empty<string>())
-				.Distinct().ToList();
-			var token = current != null ? current.TokenString : "standin-" + Guid.NewGuid().ToString("N");
-			AccessToken.CurrentAccessToken = new AccessToken(token, UserId, granted);
-			var answer = new Dictionary<string, object>
-			{
-				{ "access_token", token },
-				{ "user_id", UserId },
-				{ "granted_permissions", string.Join(",", granted.ToArray()) },
-			};
-			if (callback != null) callback(new Result(answer));
+			var had = IsLoggedIn ? AccessToken.CurrentAccessToken.Permissions : Enumerable.Empty<string>();
+			var token = IsLoggedIn ? AccessToken.CurrentAccessToken.TokenString : Guid.NewGuid().ToString("N");
+			AccessToken.CurrentAccessToken = new AccessToken(token, UserId, had.Concat(permissions ?? Enumerable.Empty<string>()).Distinct());
+			if (callback != null) callback(new Result(new Dictionary<string, object> { { "access_token", token }, { "user_id", UserId } }));
 		}
 
-		/// <summary>Answers a Graph query ("/me?fields=a,b", "/me/permissions", an id, …) from the stand-in user.</summary>
-		private static Dictionary<string, object> Graph(string query, string method)
+		/// <summary>Answers a read of the stand-in user ("/me?fields=…", "/me/permissions", "/me/apprequests", "/me/picture…")
+		/// or of the app's link hosts.</summary>
+		private static Dictionary<string, object> Graph(string query)
 		{
-			if (!IsLoggedIn)
-			{
-				return Error("An active access token must be used to query information about the current user.");
-			}
+			if (!IsLoggedIn) return Failure("not logged in");
+			var parts = query.Split('?');
+			var path = parts[0].Trim('/');
+			var fields = parts.Length > 1 ? parts[1].Split('&').Where(p => p.StartsWith("fields=")).SelectMany(p => p.Substring(7).Split(',')).ToList() : new List<string>();
+			if (path == "me" || path.StartsWith("me/")) path = UserId + path.Substring(2);
 
-			var parts = (query ?? string.Empty).Split(new[] { '?' }, 2);
-			var path = parts[0].Trim('/').Split('/');
-			var fields = parts.Length > 1
-				? parts[1].Split('&').Where(p => p.StartsWith("fields=")).SelectMany(p => p.Substring(7).Split(',')).ToList()
-				: new List<string>();
-			var node = path[0] == "me" ? UserId : path[0];
-			var edge = path.Length > 1 ? path[1] : null;
-
-			if (node == UserId && method == "GET")
-			{
-				switch (edge)
-				{
-					case null:
-						var wanted = fields.Count > 0 ? fields : new List<string> { "id", "name" };
-						return User.Where(p => p.Key == "id" || wanted.Contains(p.Key)).ToDictionary(p => p.Key, p => p.Value);
-					case "permissions":
-						return Data(AccessToken.CurrentAccessToken.Permissions
-							.Select(p => (object)new Dictionary<string, object> { { "permission", p }, { "status", "granted" } }));
-					case "picture":
-						return new Dictionary<string, object> { { "data", new Dictionary<string, object> { { "is_silhouette", true } } } };
-					case "apprequests":
-					case "friends":
-						return Data(Enumerable.Empty<object>());
-				}
-			}
-			if (node == "app" && edge == "app_link_hosts" && method == "GET")
-			{
-				return Data(Enumerable.Empty<object>());
-			}
-			return Error("(#803) Some of the aliases you requested do not exist: " + path[0]);
+			if (path == UserId) return User.Where(p => fields.Count == 0 || p.Key == "id" || fields.Contains(p.Key)).ToDictionary(p => p.Key, p => p.Value);
+			if (path == UserId + "/permissions")
+				return Data(AccessToken.CurrentAccessToken.Permissions.Select(p => new Dictionary<string, object> { { "permission", p }, { "status", "granted" } }));
+			if (path == UserId + "/apprequests" || path == "app/app_link_hosts") return Data(Enumerable.Empty<object>());
+			if (path == UserId + "/picture") return Failure("the stand-in user has no picture");
+			return Failure("the stand-in knows nothing at " + path);
 		}
 
 		private static Dictionary<string, object> Data(IEnumerable<object> items)
@@ -188,12 +159,9 @@ namespace Facebook.Unity
 			return new Dictionary<string, object> { { "data", items.ToList() } };
 		}
 
-		private static Dictionary<string, object> Error(string message)
+		private static Dictionary<string, object> Failure(string message)
 		{
-			return new Dictionary<string, object>
-			{
-				{ "error", new Dictionary<string, object> { { "message", message }, { "type", "OAuthException" }, { "code", 100L } } },
-			};
+			return new Dictionary<string, object> { { "error", "Stand-in Facebook: " + message } };
 		}
 
 		private class Result : ILoginResult, IGraphResult, IAppRequestResult, IShareResult, IAppLinkResult
@@ -203,10 +171,7 @@ namespace Facebook.Unity
 				ResultDictionary = answer;
 				RawResult = MiniJSON.Json.Serialize(answer);
 				object error;
-				if (answer.TryGetValue("error", out error))
-				{
-					Error = (string)((Dictionary<string, object>)error)["message"];
-				}
+				if (answer.TryGetValue("error", out error)) Error = (string)error;
 			}
 
 			public static Result CancelledResult()

@@ -108,7 +108,12 @@ namespace UnityEngine
         }
 
         public Component GetComponent(Type type) => m_Components.FirstOrDefault(c => type.IsInstanceOfType(c)) ?? BlankComponent(type);
+        public Component GetComponent(string type) => m_Components.FirstOrDefault(c => c.GetType().Name == type);
+        public T GetComponent<T>() => (T)(object)GetComponent(typeof(T));
+        public T[] GetComponents<T>() => m_Components.OfType<T>().ToArray();
+        public Component[] GetComponents(Type type) => m_Components.Where(type.IsInstanceOfType).ToArray();
 
+        // A blank placeholder's answer to a component it lacks: the component, made blank.
         Component BlankComponent(Type type)
         {
             if (!m_Blank || type.IsAbstract || !typeof(Component).IsAssignableFrom(type) || typeof(Transform).IsAssignableFrom(type)) return null;
@@ -117,10 +122,6 @@ namespace UnityEngine
             if (c is MonoBehaviour mb && m_IsLive && activeInHierarchy) mb.Activate();
             return c;
         }
-        public Component GetComponent(string type) => m_Components.FirstOrDefault(c => c.GetType().Name == type);
-        public T GetComponent<T>() => (T)(object)GetComponent(typeof(T));
-        public T[] GetComponents<T>() => m_Components.OfType<T>().ToArray();
-        public Component[] GetComponents(Type type) => m_Components.Where(type.IsInstanceOfType).ToArray();
 
         IEnumerable<GameObject> SelfAndDescendants(bool includeInactive)
         {

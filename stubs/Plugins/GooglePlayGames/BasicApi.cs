@@ -3,8 +3,6 @@ namespace GooglePlayGames.BasicApi
 {
 	public class Achievement
 	{
-		public string Id { get; set; }
-
 		public bool IsUnlocked { get; set; }
 	}
 

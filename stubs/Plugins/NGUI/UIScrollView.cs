@@ -8,7 +8,7 @@ using UnityEngine;
 
 public class UIScrollView : MonoBehaviour
 {
-	public enum Movement { Horizontal, Vertical, Unrestricted }
+	public enum Movement { Horizontal, Vertical }
 
 	public enum DragEffect { None, MomentumAndSpring }
 
@@ -47,12 +47,12 @@ public class UIScrollView : MonoBehaviour
 
 	public bool canMoveHorizontally
 	{
-		get { return movement != Movement.Vertical; }
+		get { return movement == Movement.Horizontal; }
 	}
 
 	public bool canMoveVertically
 	{
-		get { return movement != Movement.Horizontal; }
+		get { return movement == Movement.Vertical; }
 	}
 
 	public Vector3 currentMomentum

@@ -7,7 +7,7 @@ public class UIWidget : UIRect
 {
 	public enum Pivot { TopLeft, Top, Center }
 
-	public enum AspectRatioSource { Free, BasedOnWidth, BasedOnHeight }
+	public enum AspectRatioSource { Free, BasedOnHeight }
 
 	[HideInInspector, SerializeField] Color mColor = Color.white;
 	[HideInInspector, SerializeField] Pivot mPivot = Pivot.Center;
@@ -21,7 +21,7 @@ public class UIWidget : UIRect
 
 	/// <summary>When set, a BoxCollider on the object is resized with the widget.</summary>
 	public bool autoResizeBoxCollider = false;
-	/// <summary>Which side follows the other when the size changes (aspectRatio = width / height).</summary>
+	/// <summary>Free: aspectRatio (width / height) follows the size; BasedOnHeight: the width follows the height.</summary>
 	public AspectRatioSource keepAspectRatio = AspectRatioSource.Free;
 	public float aspectRatio = 1f;
 
@@ -143,7 +143,7 @@ public class UIWidget : UIRect
 		}
 	}
 
-	/// <summary>Sets the size; with a kept aspect ratio the other side follows, else the ratio follows the size.</summary>
+	/// <summary>Sets the size; based on height, the width then follows the height, else the ratio follows the size.</summary>
 	public void SetDimensions(int w, int h)
 	{
 		mWidth = w;

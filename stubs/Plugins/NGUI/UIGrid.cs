@@ -18,8 +18,8 @@ public class UIGrid : UIWidgetContainer
 	public Sorting sorting = Sorting.None;
 	/// <summary>Cells to a row; 0 puts every child in one row.</summary>
 	public int maxPerLine = 0;
-	public float cellWidth = 200f;
-	public float cellHeight = 200f;
+	public float cellWidth = 100f;
+	public float cellHeight = 100f;
 	public bool hideInactive = false;
 	/// <summary>Kept for the callers; children are placed at once.</summary>
 	public float smoothTweenStrength = 0f;

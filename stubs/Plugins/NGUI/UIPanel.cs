@@ -7,8 +7,8 @@ public class UIPanel : UIRect
 {
 	[HideInInspector, SerializeField] float mAlpha = 1f;
 	[HideInInspector, SerializeField] UIDrawCall.Clipping mClipping = UIDrawCall.Clipping.None;
-	[HideInInspector, SerializeField] Vector4 mClipRange = new Vector4(0f, 0f, 300f, 200f);
-	[HideInInspector, SerializeField] Vector2 mClipSoftness = new Vector2(4f, 4f);
+	[HideInInspector, SerializeField] Vector4 mClipRange = Vector4.zero;
+	[HideInInspector, SerializeField] Vector2 mClipSoftness = Vector2.zero;
 	[HideInInspector, SerializeField] Vector2 mClipOffset = Vector2.zero;
 	[HideInInspector, SerializeField] int mDepth = 0;
 

@@ -18,9 +18,9 @@ public class UIScrollView : MonoBehaviour
 	/// <summary>With MomentumAndSpring, released content springs back inside the visible area; with None it jumps.</summary>
 	public DragEffect dragEffect = DragEffect.MomentumAndSpring;
 	public bool restrictWithinPanel = true;
-	public float scrollWheelFactor = 0.25f;
+	public float scrollWheelFactor = 1f;
 	/// <summary>How fast momentum dies away: it shrinks by e^(-dampenStrength) each second.</summary>
-	public float dampenStrength = 9f;
+	public float dampenStrength = 5f;
 	/// <summary>The corner of the content that ResetPosition puts at the same corner of the visible area.</summary>
 	public UIWidget.Pivot contentPivot = UIWidget.Pivot.TopLeft;
 
@@ -173,13 +173,13 @@ public class UIScrollView : MonoBehaviour
 		if (onDragStarted != null) onDragStarted();
 	}
 
-	/// <summary>The wheel turned by delta: the content gains delta * scrollWheelFactor * 1000 UI units per second along
+	/// <summary>The wheel turned by delta: the content gains delta * scrollWheelFactor * 100 UI units per second along
 	/// the way it moves (left or down for a positive delta).</summary>
 	public void Scroll(float delta)
 	{
 		if (!enabled || !gameObject.activeInHierarchy || scrollWheelFactor == 0f) return;
 		StopSpring();
-		float speed = -delta * scrollWheelFactor * 1000f;
+		float speed = -delta * scrollWheelFactor * 100f;
 		if (canMoveVertically) mMomentum.y += speed;
 		else mMomentum.x += speed;
 		mMoving = true;

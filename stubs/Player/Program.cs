@@ -7,6 +7,7 @@ using System.Collections.Generic;
 using System.Linq;
 using System.Reflection;
 using System.Threading;
+using MeldeVex.Client.Assets.Scripts.Components.PlayerHeader;
 using MeldeVex.Client.Assets.Scripts.Components.Preloader;
 using MeldeVex.Client.Assets.Scripts.Managers;
 using MeldeVex.Client.Assets.Scripts.ViewManagement;
@@ -28,11 +29,28 @@ namespace Player
         /// <summary>Fills the scene table, sets the watcher going and loads the first scene.</summary>
         public static void Start()
         {
+            PresentDevice();
             Engine.Scenes["Preloader"] = () => new GameObject("Preloader").AddComponent<LoadStartScene>();
             Engine.Scenes["Start"] = BuildStartScene;
             Engine.Scenes["Tutorial"] = BuildStartScene;
+            // The one view prefab named apart from its view: the player header's and the box-open moment's diamond
+            // counters load "DiamondCounterView" for an InventoryCounterViewController, whose view it holds.
+            Engine.Prefabs["Views/DiamondCounterView"] = typeof(InventoryCounterView);
             Object.DontDestroyOnLoad(new GameObject("Player").AddComponent<Watcher>());
             Engine.LoadScene("Preloader");
+        }
+
+        /// <summary>
+        /// The game is written for an Android phone: the player presents one, with the engine's Android system string
+        /// and the answers of the game's Java plugin drawn from this machine (the app's version, the model, the locale).
+        /// </summary>
+        private static void PresentDevice()
+        {
+            Device.OperatingSystem = "Android OS 9 / API-28";
+            const string nativeInfo = "com.cymetec.unity.AndroidNativeInfo.";
+            Device.JavaAnswers[nativeInfo + "getAppVersionName"] = Application.version;
+            Device.JavaAnswers[nativeInfo + "getDeviceModel"] = SystemInfo.deviceModel;
+            Device.JavaAnswers[nativeInfo + "getLocale"] = "en_US";
         }
 
         /// <summary>The Start and Tutorial scenes: the objects UIService finds by name, the preload container, and the app object.</summary>

@@ -870,7 +870,7 @@ namespace MeldeVex.Client.Assets.Scripts.Managers
 		/// <summary>
 		/// Builds and registers the 3D show set for the current show, then picks the first state. A
 		/// game that is already over (a rematch) goes straight to the summary. Without matchmaking
-		/// UI, only PuzzleShare and DailyPuzzleChallenge are supported. With matchmaking UI, the
+		/// UI, only PuzzleShare, DailyPuzzleChallenge and the tutorial are supported. With matchmaking UI, the
 		/// round starts when that menu is closed (see CloseMatchMakingHandler).
 		/// </summary>
 		private void ShowCreatedSuccess()
@@ -943,6 +943,7 @@ namespace MeldeVex.Client.Assets.Scripts.Managers
 						// BeginPuzzleShareRound turns it back on when that state opens.
 						SetShowSetActive(false);
 						break;
+					case ShowType.Tutorial:
 					case ShowType.DailyPuzzle:
 						RequestState(States.StandardRound);
 						break;

@@ -227,11 +227,11 @@ namespace MeldeVex.Client.Assets.Scripts.Components.Rounds
             {
                 // The quick solve bonus panel is the only one created under the world camera
                 // rather than as UI.
-                viewController = ViewControllerExtensions.Instantiate3DViewController<T>();
+                viewController = ViewControllerExtensions.Instantiate3DViewController<T>(defaultViewVisibility: false);
             }
             else
             {
-                viewController = ViewControllerExtensions.InstantiateUiViewController<T>();
+                viewController = ViewControllerExtensions.InstantiateUiViewController<T>(defaultViewVisibility: false);
             }
             
             Singleton<ViewManager>.Instance.AddViewController(viewController);

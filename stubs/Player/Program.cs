@@ -8,6 +8,7 @@ using System.Linq;
 using System.Reflection;
 using System.Threading;
 using MeldeVex.Client.Assets.Scripts.Components.PlayerHeader;
+using MeldeVex.Client.Assets.Scripts.Components.PlayerUI;
 using MeldeVex.Client.Assets.Scripts.Components.Preloader;
 using MeldeVex.Client.Assets.Scripts.Managers;
 using MeldeVex.Client.Assets.Scripts.ViewManagement;
@@ -36,8 +37,26 @@ namespace Player
             // The one view prefab named apart from its view: the player header's and the box-open moment's diamond
             // counters load "DiamondCounterView" for an InventoryCounterViewController, whose view it holds.
             Engine.Prefabs["Views/DiamondCounterView"] = typeof(InventoryCounterView);
+            SeatRoundPlayersView();
             Object.DontDestroyOnLoad(new GameObject("Player").AddComponent<Watcher>());
             Engine.LoadScene("Preloader");
+        }
+
+        /// <summary>
+        /// The round's player panel prefab holds a slot for each seat of a round (three), where the players' frames go;
+        /// a blank placeholder's list of them would be empty.
+        /// </summary>
+        private static void SeatRoundPlayersView()
+        {
+            var view = Resources.Load<GameObject>("Views/RoundPlayersUIView").GetComponent<RoundPlayersUIView>();
+            var seats = new List<Transform>();
+            for (int i = 0; i < 3; i++)
+            {
+                var seat = new GameObject("Seat" + i).transform;
+                seat.SetParent(view.transform, false);
+                seats.Add(seat);
+            }
+            typeof(RoundPlayersUIView).GetField("_animationParents", BindingFlags.Instance | BindingFlags.NonPublic).SetValue(view, seats);
         }
 
         /// <summary>
@@ -58,7 +77,7 @@ namespace Player
         {
             var root3D = new GameObject("_3D Root");
             new GameObject("3D Camera", typeof(Camera)).transform.SetParent(root3D.transform, false);
-            var uiRoot = new GameObject("_UI Root", typeof(UIRoot));
+            var uiRoot = new GameObject("_UI Root", typeof(UIRoot), typeof(UIPanel));
             new GameObject("UI Camera", typeof(Camera)).transform.SetParent(uiRoot.transform, false);
 
             // The scene holds no preloaded objects: its list is empty.

@@ -9,7 +9,7 @@ namespace TorneVik.Common
     [ProtoContract]
     public class LineItemAdjustmentDto
     {
-        double _quantity;
+        double _quantity = ObfuscatorUtility.MaskedZero;
 
         [ProtoMember(1)]
         public string CommodityKey { get; set; }

@@ -11,6 +11,12 @@ namespace TorneVik.Common
         private const byte OrValue = 0b1000101;
 
         /// <summary>
+        /// The masked form of 0, for a backing field no value has been set into: UnobfuscateValue of it is 0,
+        /// where the field's plain default 0.0 would read back as 69.
+        /// </summary>
+        public const double MaskedZero = OrValue;
+
+        /// <summary>
         /// Changes the list in place over offset through offset+count-1; an out-of-range span
         /// throws from the indexer.
         /// </summary>

@@ -16,7 +16,7 @@ namespace TorneVik.Common
         /// The value is kept in a double backing field and converted on every get and set;
         /// serialization goes through the int property.
         /// </summary>
-        double _count;
+        double _count = ObfuscatorUtility.MaskedZero;
 
         [ProtoMember(1)]
         public int Count 

@@ -32,4 +32,12 @@ public class ObfuscatorUtilityTests
             Assert.Equal(value, ObfuscatorUtility.UnobfuscateValue(masked));
         }
     }
+
+    [Fact]
+    public void AMaskedCountNeverSetReadsZero()
+    {
+        Assert.Equal(0, ObfuscatorUtility.UnobfuscateValue(ObfuscatorUtility.MaskedZero));
+        Assert.Equal(0, new LineItemAdjustmentDto().Quantity);
+        Assert.Equal(0, new UserInventoryLineItemDto().Count);
+    }
 }

@@ -9,9 +9,9 @@ namespace TorneVik.Common.PrizeBoxes
         /// <summary>
         /// These fields are not ProtoMembers; only the int and decimal properties reach the wire.
         /// </summary>
-        private double _min;
-        private double _max;
-        private double _chance;
+        private double _min = ObfuscatorUtility.MaskedZero;
+        private double _max = ObfuscatorUtility.MaskedZero;
+        private double _chance = ObfuscatorUtility.MaskedZero;
 
         [ProtoMember(1)]
         public string CommodityKey { get; set; }

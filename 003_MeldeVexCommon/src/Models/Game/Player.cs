@@ -21,7 +21,7 @@ namespace MeldeVex.Common.Models.Game
             NoTurn = -1
         }
 
-        private double _money;
+        private double _money = TorneVik.Common.ObfuscatorUtility.MaskedZero;
 
         [ProtoMember(1)]
         public int Money { get { return TorneVik.Common.ObfuscatorUtility.UnobfuscateValue(_money); }

@@ -10,7 +10,7 @@ namespace MeldeVex.Common.Models.Game
     [ProtoContract]
     public class Prize
     {
-        private double _quantity;
+        private double _quantity = TorneVik.Common.ObfuscatorUtility.MaskedZero;
 
         [ProtoMember(1)]
         public string CommodityKey { get; set; }

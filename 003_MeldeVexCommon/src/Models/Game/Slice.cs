@@ -10,7 +10,7 @@ namespace MeldeVex.Common.Models.Game
     [ProtoContract]
     public class Slice
     {
-        private double _amount;
+        private double _amount = TorneVik.Common.ObfuscatorUtility.MaskedZero;
 
         [ProtoMember(1)]
         public SliceType Type { get; set; }
@@ -66,7 +66,7 @@ namespace MeldeVex.Common.Models.Game
         }
 
         // Only set after applying the buff to the slice
-        private double _buffAmount;
+        private double _buffAmount = TorneVik.Common.ObfuscatorUtility.MaskedZero;
 
         // Only set after applying the buff to the slice
         public int TotalAmount { get { return Amount + BuffAmount; } }

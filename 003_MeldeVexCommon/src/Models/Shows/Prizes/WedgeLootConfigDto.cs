@@ -7,7 +7,7 @@ namespace MeldeVex.Common.Models.Shows.Prizes
     [ProtoContract]
     public class WedgeLootConfigDto
     {
-        private double _amount;
+        private double _amount = ObfuscatorUtility.MaskedZero;
 
         [ProtoMember(1)]
         public SliceType SliceType { get; set; }

@@ -1,6 +1,7 @@
 // Stand-in for the game's server: its routes. Each answers from the player's state kept in Accounts and the content
 // in Content: the platform client's (005) users, sessions, device, inventory, commodities and features, and the game's
-// (004) calls on its way to the world tour map; world tour shows are in Routes.Shows.cs. Challenges are not answered yet.
+// (004) calls on its way to the world tour map and on it; world tour shows are in Routes.Shows.cs. Of challenges and
+// shared puzzles only the map's lists are answered: starting or playing a challenge game and sharing a puzzle are not.
 using System;
 using System.Collections.Generic;
 using System.Linq;
@@ -19,10 +20,13 @@ using MeldeVex.Common.Models.HeadToHead;
 using MeldeVex.Common.Models.Inventory;
 using MeldeVex.Common.Models.Locations;
 using MeldeVex.Common.Models.Profiles;
+using MeldeVex.Common.Models.PuzzleShare;
 using MeldeVex.Common.Models.Shows;
 using MeldeVex.Common.Models.Social;
 using MeldeVex.Common.Models.Stats;
+using MeldeVex.Common.Models.SuggestedUsers;
 using MeldeVex.Common.Models.Tournaments;
+using MeldeVex.Common.Models.TurnBasedAsync;
 using MeldeVex.Common.Models.WorldTourLeague;
 using TorneVik.Common;
 using TorneVik.Common.Modules.Buffs;
@@ -276,7 +280,26 @@ namespace GameServer
             On<GetTournamentResponse>("GET", "tournament/{id}", c => throw Fail(Errors.Tournaments.TournamentNotFound));
             On("GET", "fastplay/tiers", c => new FastPlayTiersResponse { Tiers = new List<FastPlayTierDto>() });
             On("GET", "fastplay/me/entries", c => new FastPlayEntriesResponse { Entries = new List<FastPlayPlayerEntryDto>() });
+
+            // The game (004): the map's social challenges and shared puzzles. No challenge game can be started here, so
+            // none is listed and any the client still holds is hidden; no puzzle is shared; the opponents suggested are
+            // the server's other accounts, and none is the special contestant.
+            On("POST", "turnbasedasync-v2/list", c => new TurnBasedGameList { HideGameIds = c.Read<TurnBasedGameListRequest>().ExistingGames.Keys.ToList() });
+            On("GET", "puzzle-share/play-list", c => new List<SharedPuzzle>());
+            On("GET", "suggested-users/special-contestant", c => new SpecialContestantResponse());
+            On("GET", "suggested-users/", c => SuggestedUsers(c.User));
+            On("POST", "suggested-users/", c => { c.Read<SuggestedUsersRefreshRequest>(); return SuggestedUsers(c.User); });
         }
+
+        /// <summary>The opponents suggested to a player: the server's other accounts, with no time set for a new list.</summary>
+        private SuggestedUsersResponse SuggestedUsers(Account user) => new SuggestedUsersResponse
+        {
+            SuggestedUsers = _accounts.All.Where(a => a != user).Select(a => new SuggestedUser
+            {
+                UserId = a.Id, Name = a.Name, DisplayName = a.DisplayName, PictureUrl = a.Picture?.Medium, Level = Content.LevelFor(a.Count(CommodityKeys.XP)),
+                PlayerType = PlayerType.Human, VanityItems = a.Vanity
+            }).ToList()
+        };
 
         private const int LevelAchievementIds = 100000;
 

@@ -216,9 +216,31 @@ namespace UnityEngine
         public float normalizedTime { get => length > 0f ? time / length : 0f; set => time = value * length; }
         internal bool Playing => enabled && (wrapMode == WrapMode.Loop || wrapMode == WrapMode.PingPong || wrapMode == WrapMode.ClampForever
             || (speed >= 0f ? time < length : time > 0f));
+
+        // The clip's events not yet reached in this play (each goes once a play, a looping clip's too).
+        internal Queue<AnimationEvent> m_PendingEvents;
+
+        internal void Started()
+        {
+            if (clip == null || clip.m_Events.Length == 0) return;
+            var from = time;
+            m_PendingEvents = new Queue<AnimationEvent>(clip.m_Events.Where(e => e.time >= from));
+            if (!StandIn.Engine.s_Animating.Contains(this)) StandIn.Engine.s_Animating.Add(this);
+        }
+
+        // Once a frame while the clip plays: sends the events its time has reached to the animation's object.
+        internal void SendEvents()
+        {
+            if (!enabled || m_Owner.m_Destroyed || m_PendingEvents.Count == 0) { StandIn.Engine.s_Animating.Remove(this); return; }
+            if (!m_Owner.isActiveAndEnabled) return;
+            var reached = Mathf.Min(time, length);
+            while (m_PendingEvents.Count > 0 && m_PendingEvents.Peek().time <= reached && enabled)
+                m_Owner.gameObject.SendMessage(m_PendingEvents.Dequeue().functionName, null, SendMessageOptions.RequireReceiver);
+            if (!Playing) StandIn.Engine.s_Animating.Remove(this);
+        }
     }
 
-    // Legacy animation: clips play for their length; nothing moves.
+    // Legacy animation: clips play for their length and send their events as they reach them; nothing moves.
     public class Animation : Behaviour, IEnumerable
     {
         readonly List<AnimationState> m_States = new List<AnimationState>();
@@ -249,6 +271,7 @@ namespace UnityEngine
             foreach (var s in m_States) if (s != state && (mode == PlayMode.StopAll || s.layer == state.layer)) s.enabled = false;
             if (!state.m_TimeSet) state.time = 0f;
             state.enabled = true; state.weight = 1f; state.m_TimeSet = false;
+            state.Started();
             return true;
         }
         public AnimationState PlayQueued(string animation) => PlayQueued(animation, QueueMode.CompleteOthers);
@@ -258,6 +281,7 @@ namespace UnityEngine
             if (state == null) return null;
             float wait = queue == QueueMode.PlayNow ? 0f : m_States.Where(s => s.Playing).Select(s => s.length - s.time).DefaultIfEmpty(0f).Max();
             state.enabled = true; state.weight = 1f; state.m_StartedAt = Time.time + wait; state.m_TimeSet = false;
+            state.Started();
             return state;
         }
         public void Stop() { foreach (var s in m_States) { s.enabled = false; s.m_StartedAt = float.NegativeInfinity; s.m_TimeSet = false; } }

@@ -28,6 +28,7 @@ namespace UnityEngine.StandIn
         internal static readonly List<MonoBehaviour> s_Behaviours = new List<MonoBehaviour>();
         internal static readonly List<Coroutine> s_Coroutines = new List<Coroutine>();
         internal static readonly List<InvokeEntry> s_Invokes = new List<InvokeEntry>();
+        internal static readonly List<AnimationState> s_Animating = new List<AnimationState>();
         static readonly List<(Object obj, float at)> s_Destroys = new List<(Object, float)>();
         static readonly Queue<Action> s_Posted = new Queue<Action>();
         static readonly Stopwatch s_Clock = Stopwatch.StartNew();
@@ -121,6 +122,8 @@ namespace UnityEngine.StandIn
 
             foreach (var co in s_Coroutines.ToArray())
                 if (!co.m_Done && !co.WaitsForEndOfFrame && co.Ready()) co.Run();
+
+            foreach (var s in s_Animating.ToArray()) s.SendEvents();
 
             foreach (var b in s_Behaviours.ToArray()) if (b.m_EnableCalled && b.m_Started) b.Call("LateUpdate");
 

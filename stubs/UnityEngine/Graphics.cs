@@ -3,6 +3,7 @@
 using System;
 using System.Collections.Generic;
 using System.IO;
+using System.Linq;
 using System.Runtime.InteropServices;
 
 namespace UnityEngine
@@ -221,5 +222,16 @@ namespace UnityEngine
         public bool legacy { get; set; } = true;
         // The stand-in's clips hold no curves, so sampling poses nothing on the object.
         public void SampleAnimation(GameObject go, float time) { }
+
+        internal AnimationEvent[] m_Events = new AnimationEvent[0];
+        public void AddEvent(AnimationEvent evt) => m_Events = m_Events.Concat(new[] { evt }).OrderBy(e => e.time).ToArray();
+    }
+
+    // A clip's event: when the clip, played by an Animation, reaches its time, the message functionName goes to the
+    // components of the animation's object.
+    public sealed class AnimationEvent
+    {
+        public float time { get; set; }
+        public string functionName { get; set; }
     }
 }

@@ -38,6 +38,8 @@ namespace Player
             // counters load "DiamondCounterView" for an InventoryCounterViewController, whose view it holds.
             Engine.Prefabs["Views/DiamondCounterView"] = typeof(InventoryCounterView);
             SeatRoundPlayersView();
+            KeyHeaderCounters();
+            DescribeMapIntroOverlay();
             Object.DontDestroyOnLoad(new GameObject("Player").AddComponent<Watcher>());
             Engine.LoadScene("Preloader");
         }
@@ -57,6 +59,48 @@ namespace Player
                 seats.Add(seat);
             }
             typeof(RoundPlayersUIView).GetField("_animationParents", BindingFlags.Instance | BindingFlags.NonPublic).SetValue(view, seats);
+        }
+
+        /// <summary>
+        /// Each inventory counter prefab names the commodity it shows: the ticket counter the tickets ("Energy", the key its
+        /// controller also looks up by name), the diamond counter the diamonds ("Diamonds", the key the header's controller
+        /// gives its diamond counter when it animates or places it); both keys are those of the commodities manifest.
+        /// </summary>
+        private static void KeyHeaderCounters()
+        {
+            var key = typeof(InventoryCounterView).GetField("_commodityKey", BindingFlags.Instance | BindingFlags.NonPublic);
+            key.SetValue(Resources.Load<GameObject>("Views/TicketCounterView").GetComponent<TicketCounterView>(), "Energy");
+            key.SetValue(Resources.Load<GameObject>("Views/DiamondCounterView").GetComponent<InventoryCounterView>(), "Diamonds");
+        }
+
+        /// <summary>
+        /// The world tour map's intro overlay (the map view's _introOverlayPrefab): a panel whose timeline plays one clip,
+        /// clouds closing over the screen and parting again; where they cover it, the clip's event CloudCoverTrigger
+        /// reaches the overlay's CloudTrigger, which ends the launch curtain beneath.
+        /// </summary>
+        private static void DescribeMapIntroOverlay()
+        {
+            var map = Resources.Load<GameObject>("Views/WorldTourMenuUIView").GetComponent<MeldeVex.Client.Assets.Scripts.Components.WorldTourMenu.NewMenu.WorldTourMenuUIView>();
+            var overlay = ((Transform)map.GetType().GetField("_introOverlayPrefab", BindingFlags.Instance | BindingFlags.NonPublic).GetValue(map)).gameObject;
+            overlay.AddComponent<UIPanel>();
+            overlay.AddComponent<MeldeVex.Client.Assets.Scripts.Components.ScreenTransitions.CloudTrigger>();
+            var clouds = new AnimationClip { name = "IntroClouds", length = 1f };
+            clouds.AddEvent(new UnityEngine.AnimationEvent { time = 0.5f, functionName = "CloudCoverTrigger" });
+            var cloudsPlay = new MeldeVex.Client.Assets.Scripts.Utilities.TimelineAnimation.Models.AnimationEvent
+            {
+                StartTime = 0f,
+                EventType = MeldeVex.Client.Assets.Scripts.Utilities.TimelineAnimation.Models.AnimationEventType.LegacyAnimation,
+                AnimationClip = clouds
+            };
+            overlay.AddComponent<MeldeVex.Client.Assets.Scripts.Utilities.TimelineAnimation.Models.AnimationTimeline>().Tracks =
+                new List<MeldeVex.Client.Assets.Scripts.Utilities.TimelineAnimation.Models.AnimationTrack>
+                {
+                    new MeldeVex.Client.Assets.Scripts.Utilities.TimelineAnimation.Models.AnimationTrack
+                    {
+                        TrackName = "Clouds", Owner = overlay, Animation = overlay.AddComponent<Animation>(),
+                        AnimationEvents = new List<MeldeVex.Client.Assets.Scripts.Utilities.TimelineAnimation.Models.AnimationEvent> { cloudsPlay }
+                    }
+                };
         }
 
         /// <summary>

@@ -7,8 +7,13 @@ using System.Collections.Generic;
 using System.Linq;
 using System.Reflection;
 using System.Threading;
+using MeldeVex.Client.Assets.Scripts.Components.Keyboard;
 using MeldeVex.Client.Assets.Scripts.Components.PlayerHeader;
+using MeldeVex.Client.Assets.Scripts.Controls.Generic;
 using MeldeVex.Client.Assets.Scripts.Components.PlayerUI;
+using MeldeVex.Client.Assets.Scripts.Components.Wheel;
+using MeldeVex.Client.Assets.Scripts.Effects;
+using MeldeVex.Common.Models.Game;
 using MeldeVex.Client.Assets.Scripts.Components.Preloader;
 using MeldeVex.Client.Assets.Scripts.Managers;
 using MeldeVex.Client.Assets.Scripts.ViewManagement;
@@ -38,13 +43,18 @@ namespace Player
             // counters load "DiamondCounterView" for an InventoryCounterViewController, whose view it holds.
             Engine.Prefabs["Views/DiamondCounterView"] = typeof(InventoryCounterView);
             SeatRoundPlayersView();
+            DescribeWheel();
+            DescribeKeyboard();
+            // Each tutorial prompt's arrow plays its own intro.
+            Engine.PrefabContents[typeof(View).Assembly.GetType("MeldeVex.Client.Assets.Scripts.Components.Rounds.Tutorial.TutorialPromptView")] =
+                prompt => ((Component)Field(prompt, "_arrow")).gameObject.AddComponent<UIAnimation>();
             Object.DontDestroyOnLoad(new GameObject("Player").AddComponent<Watcher>());
             Engine.LoadScene("Preloader");
         }
 
         /// <summary>
-        /// The round's player panel prefab holds a slot for each seat of a round (three), where the players' frames go;
-        /// a blank placeholder's list of them would be empty.
+        /// The round's player panel prefab holds a slot for each seat of a round (three), where the players' frames go,
+        /// and a player's frame a clip for each seat; a blank placeholder's lists of them would be empty.
         /// </summary>
         private static void SeatRoundPlayersView()
         {
@@ -57,7 +67,61 @@ namespace Player
                 seats.Add(seat);
             }
             typeof(RoundPlayersUIView).GetField("_animationParents", BindingFlags.Instance | BindingFlags.NonPublic).SetValue(view, seats);
+            // A player's frame holds an intro clip for each seat, in each way the panel shows.
+            var frame = Resources.Load<GameObject>("Views/RoundPlayerFrameUIView").GetComponent<RoundPlayerFrameUIView>();
+            foreach (var intros in new[] { "_playerIntros", "_playerTossUpIntros", "_playerSocialIntros" })
+                typeof(RoundPlayerFrameUIView).GetField(intros, BindingFlags.Instance | BindingFlags.NonPublic).SetValue(frame, seats.Select(seat => new AnimationClip { name = intros + seat.name }).ToList());
         }
+
+        /// <summary>
+        /// The wheel view prefab holds a colour for each slice colour (blank art: white), and its ticker holds the
+        /// WheelTicker with its renderer; the standard wheel model's base holds the body the wheel turns on.
+        /// </summary>
+        private static void DescribeWheel()
+        {
+            var view = Resources.Load<GameObject>("Views/WheelView").GetComponent<WheelView>();
+            var colors = (ColorDefinitionCollection)Field(view, "_colorDefinitionCollection");
+            colors.ColorDefinitions = System.Enum.GetValues(typeof(SliceColor)).Cast<SliceColor>()
+                .Select(c => new ColorDefinition { ColorType = c, InnerColor = Color.white, OuterColor = Color.white }).ToList();
+            var ticker = ((Transform)Field(view, "_tickerTransform")).gameObject.AddComponent<WheelTicker>();
+            typeof(WheelTicker).GetField("_wheelView", BindingFlags.Instance | BindingFlags.NonPublic).SetValue(ticker, view);
+            var tickerRenderer = new GameObject("Ticker", typeof(MeshRenderer), typeof(MeshFilter));
+            tickerRenderer.transform.SetParent(ticker.transform, false);
+            tickerRenderer.GetComponent<MeshFilter>().sharedMesh = new Mesh();
+            typeof(WheelTicker).GetField("_tickerRenderer", BindingFlags.Instance | BindingFlags.NonPublic).SetValue(ticker, tickerRenderer.GetComponent<MeshRenderer>());
+            // A slice's money label draws its text on its own renderer.
+            var label = (Component)Field(Field(Field(view, "_wheelSliceFactory"), "_defaultSliceObjectPrefab"), "_moneyLabel");
+            label.gameObject.AddComponent<MeshRenderer>().sharedMaterial = new Material((Shader)null);
+            Resources.Load<WheelModelSetup>("Wheels/StandardWheel").BaseTransform.gameObject.AddComponent<Rigidbody>();
+        }
+
+        /// <summary>
+        /// The letter keyboard holds a key for each letter of its layout, in the layout's order, and a submit key; touches a
+        /// little off the keys land in its forgiving zone.
+        /// </summary>
+        private static void DescribeKeyboard()
+        {
+            var keyboard = Resources.Load<GameObject>("Views/KeyboardView").GetComponent<KeyboardView>();
+            ((Transform)Field(keyboard, "_forgivingZone")).gameObject.AddComponent<BoxCollider>();
+            var key = KeyButton(Resources.Load<GameObject>("Keyboard/KeyboardLabelButton"), typeof(KeyboardLabelButton));
+            var keys = (Transform)Field(keyboard, "_buttonParent");
+            foreach (var letter in KeyboardModel.QwertyLayout)
+                Object.Instantiate(key, keys).name = "Key " + letter;
+            KeyButton(((Component)Field(keyboard, "_submitButtonWidget")).gameObject, typeof(KeyboardSpriteButton));
+        }
+
+        /// <summary>A keyboard key: a button that colours its own background sprite.</summary>
+        private static Component KeyButton(GameObject key, System.Type type)
+        {
+            var button = key.GetComponent(type) ?? key.AddComponent(type);
+            var touch = key.GetComponent<UIButton>();
+            touch.tweenTarget = key;
+            if (key.GetComponent<UISprite>() == null) key.AddComponent<UISprite>();
+            typeof(GenericUiButton<char>).GetField("_button", BindingFlags.Instance | BindingFlags.NonPublic).SetValue(button, touch);
+            return button;
+        }
+
+        private static object Field(object o, string name) => o.GetType().GetField(name, BindingFlags.Instance | BindingFlags.NonPublic).GetValue(o);
 
         /// <summary>
         /// The game is written for an Android phone: the player presents one, with the engine's Android system string

@@ -44,6 +44,7 @@ namespace UnityEngine
             dst.m_ActiveSelf = src.m_ActiveSelf;
             dst.m_Blank = src.m_Blank;
             map[src] = dst;
+            dst.m_Copying = true;
             foreach (var c in src.m_Components)
             {
                 Component d;
@@ -52,6 +53,7 @@ namespace UnityEngine
                 if (d is Behaviour b) b.m_Enabled = ((Behaviour)c).m_Enabled;
                 map[c] = d;
             }
+            dst.m_Copying = false;
             dst.transform.CopyLocal(src.transform);
             if (src.transform is RectTransform srt) CopyFields(srt, dst.transform, map);
             foreach (var child in src.transform.m_Children)

@@ -22,6 +22,12 @@ namespace UnityEngine.StandIn
         /// </summary>
         public static readonly Dictionary<string, Type> Prefabs = new Dictionary<string, Type>();
 
+        /// <summary>
+        /// What each prefab holding a component of the type holds beyond blank fields, for prefabs of several names (see
+        /// Resources): the host fills it from the code that reads them.
+        /// </summary>
+        public static readonly Dictionary<Type, Action<Component>> PrefabContents = new Dictionary<Type, Action<Component>>();
+
         /// <summary>Set only by a test whose purchase may be paid: returns the store receipt for the product. Unset, every purchase fails unpaid.</summary>
         public static Func<Purchasing.Product, string> PaidPurchaseReceipt;
 

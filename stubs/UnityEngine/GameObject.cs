@@ -17,6 +17,8 @@ namespace UnityEngine
         [NonSerialized] internal bool m_IsLive;
         [NonSerialized] internal bool m_DontDestroyOnLoad;
         [NonSerialized] internal bool m_InPassiveBuild;
+        // Set while a copy takes its original's components one by one: the required ones come with them.
+        [NonSerialized] internal bool m_Copying;
         // Set on a placeholder for a prefab of unknown content (see Resources): it holds, blank, each component asked of it.
         [NonSerialized] internal bool m_Blank;
         string m_Tag = "Untagged";
@@ -85,9 +87,11 @@ namespace UnityEngine
             }
             var c = (Component)Activator.CreateInstance(componentType, true);
             Attach(c);
-            foreach (RequireComponent req in componentType.GetCustomAttributes(typeof(RequireComponent), true))
-                foreach (var t in new[] { req.m_Type0, req.m_Type1, req.m_Type2 })
-                    if (t != null && GetComponent(t) == null) AddComponent(t);
+            if (!m_Copying)
+                foreach (RequireComponent req in componentType.GetCustomAttributes(typeof(RequireComponent), true))
+                    foreach (var t in new[] { req.m_Type0, req.m_Type1, req.m_Type2 })
+                        // Where any collider is required, a box collider is added.
+                        if (t != null && GetComponent(t) == null) AddComponent(t == typeof(Collider) ? typeof(BoxCollider) : t);
             if (c is MonoBehaviour mb && m_IsLive && !m_InPassiveBuild && activeInHierarchy) mb.Activate();
             return c;
         }

@@ -71,6 +71,7 @@ namespace UnityEngine
                 {
                     var c = go.AddComponentPassive(componentType);
                     FillPlaceholder(c, new HashSet<Type> { componentType }, 0);
+                    if (StandIn.Engine.PrefabContents.TryGetValue(componentType, out var contents)) contents(c);
                 }
                 else go.m_Blank = !asksComponent;
                 if (asksComponent) return go.GetComponent(type);
@@ -105,6 +106,8 @@ namespace UnityEngine
                     else child.m_Blank = ct == typeof(GameObject) || ct == typeof(Transform);
                     if (ft == typeof(GameObject)) { f.SetValue(c, child); continue; }
                     var value = ct == typeof(Transform) ? child.transform : child.AddComponentPassive(ct);
+                    // Blank art: a renderer draws with a blank material.
+                    if (value is Renderer renderer) renderer.sharedMaterial = new Material((Shader)null) { name = f.Name };
                     f.SetValue(c, value);
                     if (value is Transform) continue;
                     path.Add(ct);
@@ -116,6 +119,8 @@ namespace UnityEngine
                     if (ft.IsAbstract) continue;
                     var asset = typeof(ScriptableObject).IsAssignableFrom(ft) ? ScriptableObject.CreateInstance(ft) : (Object)Activator.CreateInstance(ft, true);
                     asset.name = f.Name;
+                    // A font draws its glyphs with its atlas's material, here a blank one.
+                    if (asset is Font font) font.material = new Material((Shader)null) { name = f.Name };
                     f.SetValue(c, asset);
                 }
                 else f.SetValue(c, Cloner.EmptyValue(ft));

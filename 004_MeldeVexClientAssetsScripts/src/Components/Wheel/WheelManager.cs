@@ -99,7 +99,7 @@ namespace MeldeVex.Client.Assets.Scripts.Components.Wheel
         {
             if (WheelVC != null) return;
 
-            WheelVC = ViewControllerExtensions.InstantiateRoot3DViewController<WheelViewController>();
+            WheelVC = ViewControllerExtensions.InstantiateRoot3DViewController<WheelViewController>(defaultViewVisibility: false);
 
             WheelVC.WheelSpinStarted += WheelSpinStartedHandler;
             WheelVC.WheelLandedOnSlice += WheelLandedOnSliceHandler;

@@ -74,7 +74,7 @@ namespace Player
         }
 
         /// <summary>
-        /// The wheel view prefab holds a colour for each slice colour (blank art: white), and its ticker holds the
+        /// The wheel view prefab holds a colour for each slice colour (blank art: white), as does the bots' turn panel; its ticker holds the
         /// WheelTicker with its renderer; the standard wheel model's base holds the body the wheel turns on.
         /// </summary>
         private static void DescribeWheel()
@@ -83,6 +83,11 @@ namespace Player
             var colors = (ColorDefinitionCollection)Field(view, "_colorDefinitionCollection");
             colors.ColorDefinitions = System.Enum.GetValues(typeof(SliceColor)).Cast<SliceColor>()
                 .Select(c => new ColorDefinition { ColorType = c, InnerColor = Color.white, OuterColor = Color.white }).ToList();
+            // The bots' turn panel shows a money wedge in the same colours.
+            var botTurn = Resources.Load<GameObject>("Views/BotTurnView").GetComponent<View>();
+            botTurn.GetType().GetField("_wheelSliceColors", BindingFlags.Instance | BindingFlags.NonPublic).SetValue(botTurn, colors);
+            // Its guessed letter plays its own intro.
+            ((Component)Field(botTurn, "_letterGuessedLabel")).gameObject.AddComponent<UIAnimation>();
             var ticker = ((Transform)Field(view, "_tickerTransform")).gameObject.AddComponent<WheelTicker>();
             typeof(WheelTicker).GetField("_wheelView", BindingFlags.Instance | BindingFlags.NonPublic).SetValue(ticker, view);
             var tickerRenderer = new GameObject("Ticker", typeof(MeshRenderer), typeof(MeshFilter));

@@ -838,6 +838,8 @@ namespace MeldeVex.Client.Assets.Scripts.Services.Tutorial
                 enableSubmit: false,
                 showHintButton: false,
                 passConfirmationText: "Are you sure you want to pass your turn?",
+                oneKeyOnly: true,
+                boardEntry: false,
                 keyHighlight: nextHintLetter, 
                 preDisabledLetters: disabledLetters);
         }

@@ -11,6 +11,7 @@ using MeldeVex.Client.Assets.Scripts.Components.Keyboard;
 using MeldeVex.Client.Assets.Scripts.Components.PlayerHeader;
 using MeldeVex.Client.Assets.Scripts.Controls.Generic;
 using MeldeVex.Client.Assets.Scripts.Components.PlayerUI;
+using MeldeVex.Client.Assets.Scripts.Components.Select;
 using MeldeVex.Client.Assets.Scripts.Components.Wheel;
 using MeldeVex.Client.Assets.Scripts.Effects;
 using MeldeVex.Common.Models.Game;
@@ -45,6 +46,15 @@ namespace Player
             SeatRoundPlayersView();
             DescribeWheel();
             DescribeKeyboard();
+            // The select menu's buttons each sit in the animation that shows them, and are touched through their colliders.
+            var select = Resources.Load<GameObject>("Views/SelectView").GetComponent<SelectView>();
+            foreach (var action in new[] { "_solve", "_spin", "_vowel", "_pass", "_hint" })
+            {
+                var button = (SelectButton)Field(select, action + "Button");
+                button.transform.SetParent(((Component)Field(select, action + "Anim")).transform, false);
+                foreach (var touch in new[] { "_button", "_disabledButton" })
+                    ((Component)Field(button, touch)).gameObject.AddComponent<BoxCollider>();
+            }
             // Each tutorial prompt's arrow plays its own intro.
             Engine.PrefabContents[typeof(View).Assembly.GetType("MeldeVex.Client.Assets.Scripts.Components.Rounds.Tutorial.TutorialPromptView")] =
                 prompt => ((Component)Field(prompt, "_arrow")).gameObject.AddComponent<UIAnimation>();

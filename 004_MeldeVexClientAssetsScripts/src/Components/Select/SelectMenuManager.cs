@@ -104,6 +104,7 @@ namespace MeldeVex.Client.Assets.Scripts.Components.Select
             // wiped out.
             SelectMenuButtonPressed = onComplete;
             SelectVC.IsEnoughMoneyForVowel = canAffordVowel;
+            SelectVC.SetViewIsVisible(true, true);
 
             // The intro callback runs after a fixed 1 second wait, not when the intro animation
             // actually finishes.

@@ -155,7 +155,7 @@ namespace Player
                 button.transform.SetParent(((Component)Field(select, action + "Anim")).transform, false);
                 foreach (var touch in new[] { "_button", "_disabledButton" })
                     ((Component)Field(button, touch)).gameObject.AddComponent<BoxCollider>();
-                }
+            }
         }
 
         /// <summary>

@@ -223,25 +223,31 @@ namespace UnityEngine
 
         internal void Started()
         {
-            if (clip == null || clip.m_Events.Length == 0) return;
+            if (clip == null || clip.m_Events.Length == 0 && clip.m_ActiveCurves.Count == 0) return;
             var from = time;
             m_PendingEvents = new Queue<AnimationEvent>(clip.m_Events.Where(e => e.time >= from));
             if (!StandIn.Engine.s_Animating.Contains(this)) StandIn.Engine.s_Animating.Add(this);
         }
 
-        // Once a frame while the clip plays: sends the events its time has reached to the animation's object.
-        internal void SendEvents()
+        // Once a frame while the clip plays: sets the active state each curve holds at the time reached (the last key
+        // reached, before the first key the first; a key's value 0 is off, else on) on the object at its path under
+        // the animation's object, then sends the events its time has reached to the animation's object.
+        internal void Animate()
         {
-            if (!enabled || m_Owner.m_Destroyed || m_PendingEvents.Count == 0) { StandIn.Engine.s_Animating.Remove(this); return; }
+            if (!enabled || m_Owner.m_Destroyed || m_PendingEvents.Count == 0 && clip.m_ActiveCurves.Count == 0) { StandIn.Engine.s_Animating.Remove(this); return; }
             if (!m_Owner.isActiveAndEnabled) return;
             var reached = Mathf.Min(time, length);
+            if (reached >= 0f)
+                foreach (var curve in clip.m_ActiveCurves.Where(c => c.Value.Length > 0))
+                    m_Owner.transform.Find(curve.Key)?.gameObject.SetActive(curve.Value.Where(k => k.time <= reached).DefaultIfEmpty(curve.Value[0]).Last().value != 0f);
             while (m_PendingEvents.Count > 0 && m_PendingEvents.Peek().time <= reached && enabled)
                 m_Owner.gameObject.SendMessage(m_PendingEvents.Dequeue().functionName, null, SendMessageOptions.RequireReceiver);
             if (!Playing) StandIn.Engine.s_Animating.Remove(this);
         }
     }
 
-    // Legacy animation: clips play for their length and send their events as they reach them; nothing moves.
+    // Legacy animation: clips play for their length, set the active states their curves hold and send their events as they
+    // reach them; nothing moves.
     public class Animation : Behaviour, IEnumerable
     {
         readonly List<AnimationState> m_States = new List<AnimationState>();

@@ -129,7 +129,7 @@ namespace UnityEngine.StandIn
             foreach (var co in s_Coroutines.ToArray())
                 if (!co.m_Done && !co.WaitsForEndOfFrame && co.Ready()) co.Run();
 
-            foreach (var s in s_Animating.ToArray()) s.SendEvents();
+            foreach (var s in s_Animating.ToArray()) s.Animate();
 
             foreach (var b in s_Behaviours.ToArray()) if (b.m_EnableCalled && b.m_Started) b.Call("LateUpdate");
 

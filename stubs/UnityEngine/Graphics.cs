@@ -220,11 +220,19 @@ namespace UnityEngine
         public float length { get; set; }
         public WrapMode wrapMode { get; set; }
         public bool legacy { get; set; } = true;
-        // The stand-in's clips hold no curves, so sampling poses nothing on the object.
+        // Sampling poses nothing on the object (a clip's curves act only as an Animation plays it).
         public void SampleAnimation(GameObject go, float time) { }
 
         internal AnimationEvent[] m_Events = new AnimationEvent[0];
         public void AddEvent(AnimationEvent evt) => m_Events = m_Events.Concat(new[] { evt }).OrderBy(e => e.time).ToArray();
+
+        // The clip's curves on the active state (GameObject "m_IsActive") of objects under the animation's object, by their
+        // path there; a curve set again for the same path replaces the old. The stand-in animates no other property.
+        internal readonly Dictionary<string, Keyframe[]> m_ActiveCurves = new Dictionary<string, Keyframe[]>();
+        public void SetCurve(string relativePath, Type type, string propertyName, AnimationCurve curve)
+        {
+            if (type == typeof(GameObject) && propertyName == "m_IsActive") m_ActiveCurves[relativePath] = curve.keys.OrderBy(k => k.time).ToArray();
+        }
     }
 
     // A clip's event: when the clip, played by an Animation, reaches its time, the message functionName goes to the

@@ -50,9 +50,12 @@ namespace Player
             DescribeKeyboard();
             DescribeSelectMenu();
             DescribeSelectIntros();
-            // Each tutorial prompt's arrow plays its own intro.
-            Engine.PrefabContents[typeof(View).Assembly.GetType("MeldeVex.Client.Assets.Scripts.Components.Rounds.Tutorial.TutorialPromptView")] =
-                prompt => ((Component)Field(prompt, "_arrow")).gameObject.AddComponent<UIAnimation>();
+            // Each tutorial prompt's arrow plays its own intro, and its background takes touches.
+            Engine.PrefabContents[typeof(View).Assembly.GetType("MeldeVex.Client.Assets.Scripts.Components.Rounds.Tutorial.TutorialPromptView")] = prompt =>
+            {
+                ((Component)Field(prompt, "_arrow")).gameObject.AddComponent<UIAnimation>();
+                ((Component)Field(prompt, "_background")).gameObject.AddComponent<BoxCollider>();
+            };
             Object.DontDestroyOnLoad(new GameObject("Player").AddComponent<Watcher>());
             Engine.LoadScene("Preloader");
         }
@@ -146,13 +149,21 @@ namespace Player
             Resources.Load<WheelModelSetup>("Wheels/StandardWheel").BaseTransform.gameObject.AddComponent<Rigidbody>();
         }
 
-        /// <summary>The select menu's buttons each sit in the animation that shows them, and are touched through their colliders.</summary>
+        /// <summary>
+        /// The select menu plays its own animation; its buttons each sit in the animation that shows them, have labels
+        /// naming their actions and are touched through their colliders.
+        /// </summary>
         private static void DescribeSelectMenu()
         {
             var select = Resources.Load<GameObject>("Views/SelectView").GetComponent<SelectView>();
+            select.gameObject.AddComponent<UIAnimation>();
             foreach (var action in new[] { "_solve", "_spin", "_vowel", "_pass", "_hint" })
             {
                 var button = (SelectButton)Field(select, action + "Button");
+                // Each button's label, on the button, names its action.
+                var label = (UILabel)Field(button, "_buttonLabel");
+                label.text = action == "_vowel" ? "BUY A VOWEL" : action.Substring(1).ToUpperInvariant();
+                label.transform.SetParent(((Component)Field(button, "_button")).transform, false);
                 button.transform.SetParent(((Component)Field(select, action + "Anim")).transform, false);
                 foreach (var touch in new[] { "_button", "_disabledButton" })
                     ((Component)Field(button, touch)).gameObject.AddComponent<BoxCollider>();

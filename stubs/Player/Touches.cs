@@ -1,5 +1,6 @@
 // Stand-in for the touch screen of the Unity player: a person's touches, read as commands on standard input.
 //   list               what is on screen: each open view with its buttons and inputs (numbered) and its labels
+//                      (the board's tiles: a letter not yet revealed reads _)
 //   click N|NAME       touches a button (its number in the last list, its object's name or its text): pressed,
 //                      released and clicked through NGUI's UICamera.Notify, as a touch is sent
 //   type N|NAME TEXT   types TEXT into an input
@@ -11,6 +12,7 @@ using System.Globalization;
 using System.Linq;
 using System.Reflection;
 using System.Threading;
+using MeldeVex.Client.Assets.Scripts.Components.Board;
 using MeldeVex.Client.Assets.Scripts.ViewManagement;
 using UnityEngine;
 using UnityEngine.StandIn;
@@ -103,6 +105,13 @@ namespace Player
                 {
                     var text = go.GetComponentsInChildren<UILabel>().Select(l => l.text).FirstOrDefault(t => t != "");
                     things.Add(new Thing { View = view, Kind = "button", Object = go, Text = text ?? "" });
+                    continue;
+                }
+                // A board tile shows its letter once revealed, a blank before.
+                var tile = go.GetComponents<BoardTile>().FirstOrDefault();
+                if (tile != null)
+                {
+                    things.Add(new Thing { View = view, Kind = "label", Object = go, Text = tile.IsLetterVisible ? tile.Text : "_" });
                     continue;
                 }
                 var label = go.GetComponents<UILabel>().FirstOrDefault();

@@ -190,8 +190,8 @@ namespace Player
         }
 
         /// <summary>
-        /// The letter keyboard holds a key for each letter of its layout, in the layout's order, and a submit key; touches a
-        /// little off the keys land in its forgiving zone.
+        /// The letter keyboard holds a key for each letter of its layout, in the layout's order, a submit key and solve and
+        /// pass buttons; touches a little off the keys land in its forgiving zone.
         /// </summary>
         private static void DescribeKeyboard()
         {
@@ -202,6 +202,15 @@ namespace Player
             foreach (var letter in KeyboardModel.QwertyLayout)
                 Object.Instantiate(key, keys).name = "Key " + letter;
             KeyButton(((Component)Field(keyboard, "_submitButtonWidget")).gameObject, typeof(KeyboardSpriteButton));
+            // Its solve and pass buttons call the keyboard's handlers for them.
+            foreach (var (widget, handler, text) in new[] { ("_solveButtonWidget", "OnSolveButtonPressed", "SOLVE"), ("_passButtonWidget", "OnPassButtonPressed", "PASS") })
+            {
+                var button = ((Component)Field(keyboard, widget)).gameObject;
+                button.AddComponent<BoxCollider>();
+                button.AddComponent<UIButton>().onClick.Add(new EventDelegate(keyboard, handler));
+                new GameObject("Label", typeof(UILabel)).transform.SetParent(button.transform, false);
+                button.GetComponentInChildren<UILabel>().text = text;
+            }
         }
 
         /// <summary>A keyboard key: a button that colours its own background sprite.</summary>

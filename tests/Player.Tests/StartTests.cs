@@ -4,9 +4,9 @@ using System.IO;
 using System.Linq;
 using System.Net;
 using System.Net.Sockets;
-using System.Reflection;
 using System.Threading;
 using MeldeVex.Client.Assets.Scripts.Components.WorldTourMenu.NewMenu;
+using MeldeVex.Client.Assets.Scripts.Constants;
 using MeldeVex.Client.Assets.Scripts.Managers;
 using MeldeVex.Client.Assets.Scripts.Services.Users;
 using UnityEngine;
@@ -53,9 +53,13 @@ internal static class Starts
         Set("before", Player.Program.GameState);
         Set("loggedInBefore", UserService.Instance.IsLoggedIn);
 
-        // The pre-show is passed where its round ends: the round summary of a pre-show logs in, reloads and leaves for the map.
-        var show = (ShowManager)typeof(GameManager).GetProperty("ShowManager", BindingFlags.Instance | BindingFlags.NonPublic).GetValue(GameManager.Instance);
-        show.RequestState(ShowManager.States.StandardRoundSummary);
+        // The pre-show, played as a person would: the wheel spins itself, a wrong letter, the bots' turns, a spin and
+        // a right letter, the pass the tutorial asks for, then the puzzle solved; where it ends, the account is made.
+        foreach (var touch in new[] { "T", "SPIN", "M", "PASS", "SOLVE" }) Touch(touch);
+        var board = Player.Touches.OnScreen().Where(t => t.View == "BoardView").Select(t => t.Text).ToList();
+        var answer = TutorialSettings.StandardRoundTutorial.Puzzle.Answer;
+        foreach (var letter in answer.Where((letter, i) => board[i] == "_")) Touch(letter.ToString());
+        Touch("SOLVE");
         RunUntil(MapIsOpen);
         Set("map", true);
         Set("id", UserService.Instance.DeviceUserDtoId);
@@ -88,13 +92,22 @@ internal static class Starts
         }
     }
 
+    /// <summary>Touches the button with this text once it is on screen and has been there a moment, as a person would.</summary>
+    private static void Touch(string text)
+    {
+        RunUntil(() => Player.Touches.OnScreen().Any(t => t.Kind == "button" && t.Text == text));
+        var shown = Stopwatch.StartNew();
+        RunUntil(() => shown.Elapsed.TotalSeconds > 1.5);
+        Player.Touches.Execute("click " + text);
+    }
+
     /// <summary>Runs engine frames until done says so.</summary>
     private static void RunUntil(Func<bool> done)
     {
         var clock = Stopwatch.StartNew();
         while (!done())
         {
-            if (clock.Elapsed.TotalSeconds > 60) throw new TimeoutException("the game did not get there in time; state " + Player.Program.GameState);
+            if (clock.Elapsed.TotalSeconds > 90) throw new TimeoutException("the game did not get there in time; state " + Player.Program.GameState);
             Engine.RunFrame();
             Thread.Sleep(1);
         }

@@ -137,7 +137,14 @@ namespace Player
             botTurn.GetType().GetField("_wheelSliceColors", BindingFlags.Instance | BindingFlags.NonPublic).SetValue(botTurn, colors);
             // Its guessed letter plays its own intro.
             ((Component)Field(botTurn, "_letterGuessedLabel")).gameObject.AddComponent<UIAnimation>();
-            var ticker = ((Transform)Field(view, "_tickerTransform")).gameObject.AddComponent<WheelTicker>();
+            // The wheel model and the ticker tilt together in the models root; the ticker stands at the wheel's rim, ahead of
+            // its hub, where the slice under it is the one the wheel lands on.
+            var modelsRoot = (Transform)Field(view, "_wheelModelsRoot");
+            ((Transform)Field(view, "_wheelModelParent")).SetParent(modelsRoot, false);
+            var tickerTransform = (Transform)Field(view, "_tickerTransform");
+            tickerTransform.SetParent(modelsRoot, false);
+            tickerTransform.localPosition = new Vector3(0, 0, 5.47f);
+            var ticker = tickerTransform.gameObject.AddComponent<WheelTicker>();
             typeof(WheelTicker).GetField("_wheelView", BindingFlags.Instance | BindingFlags.NonPublic).SetValue(ticker, view);
             var tickerRenderer = new GameObject("Ticker", typeof(MeshRenderer), typeof(MeshFilter));
             tickerRenderer.transform.SetParent(ticker.transform, false);

@@ -58,7 +58,7 @@ namespace UnityEngine
 
     public static class Time
     {
-        internal static float s_Time, s_DeltaTime, s_LevelLoadTime;
+        internal static float s_Time, s_DeltaTime, s_LevelLoadTime, s_FixedTime;
         internal static int s_FrameCount;
         public static float time => s_Time;
         public static float deltaTime => s_DeltaTime;

@@ -116,6 +116,12 @@ namespace UnityEngine.StandIn
             }
 
             RunStarts();
+            // The physics steps of fixed length that fit in the time passed, each calling FixedUpdate (deltaTime reads the
+            // fixed step there); no bodies move here.
+            var frameDelta = Time.s_DeltaTime;
+            for (Time.s_DeltaTime = Time.fixedDeltaTime; Time.s_FixedTime + Time.fixedDeltaTime <= Time.s_Time; Time.s_FixedTime += Time.fixedDeltaTime)
+                foreach (var b in s_Behaviours.ToArray()) if (b.m_EnableCalled && b.m_Started) b.Call("FixedUpdate");
+            Time.s_DeltaTime = frameDelta;
             foreach (var b in s_Behaviours.ToArray()) if (b.m_EnableCalled && b.m_Started) b.Call("Update");
             RunStarts();
 

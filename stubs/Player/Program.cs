@@ -8,10 +8,12 @@ using System.Linq;
 using System.Reflection;
 using System.Threading;
 using MeldeVex.Client.Assets.Scripts.Components.Keyboard;
+using MeldeVex.Client.Assets.Scripts.Components.MatchMaking;
 using MeldeVex.Client.Assets.Scripts.Components.PlayerHeader;
 using MeldeVex.Client.Assets.Scripts.Components.PlayerUI;
 using MeldeVex.Client.Assets.Scripts.Components.Preloader;
 using MeldeVex.Client.Assets.Scripts.Components.Select;
+using MeldeVex.Client.Assets.Scripts.Components.Summaries;
 using MeldeVex.Client.Assets.Scripts.Components.Wheel;
 using MeldeVex.Client.Assets.Scripts.Controls.Generic;
 using MeldeVex.Client.Assets.Scripts.Effects;
@@ -62,19 +64,15 @@ namespace Player
 
         /// <summary>
         /// The round's player panel prefab holds a slot for each seat of a round (three), where the players' frames go,
-        /// and a player's frame a clip for each seat; a blank placeholder's lists of them would be empty.
+        /// and a player's frame a clip for each seat, as matchmaking and the show's summary hold a slot for each
+        /// player's avatar; a blank placeholder's lists of them would be empty.
         /// </summary>
         private static void SeatRoundPlayersView()
         {
-            var view = Resources.Load<GameObject>("Views/RoundPlayersUIView").GetComponent<RoundPlayersUIView>();
-            var seats = new List<Transform>();
-            for (int i = 0; i < 3; i++)
-            {
-                var seat = new GameObject("Seat" + i).transform;
-                seat.SetParent(view.transform, false);
-                seats.Add(seat);
-            }
-            typeof(RoundPlayersUIView).GetField("_animationParents", BindingFlags.Instance | BindingFlags.NonPublic).SetValue(view, seats);
+            var seats = Seat(Resources.Load<GameObject>("Views/RoundPlayersUIView").GetComponent<RoundPlayersUIView>(), "_animationParents");
+            // Matchmaking and the show's summary place each player's avatar in a slot of their own.
+            Engine.PrefabContents[typeof(MatchMakingView)] = view => Seat(view, "_playerSpawnContainers");
+            Engine.PrefabContents[typeof(ShowSummaryView)] = view => Seat(view, "_playerResultsParents");
             // A player's frame holds an intro clip for each seat, in each way the panel shows.
             var frame = Resources.Load<GameObject>("Views/RoundPlayerFrameUIView").GetComponent<RoundPlayerFrameUIView>();
             foreach (var intros in new[] { "_playerIntros", "_playerTossUpIntros", "_playerSocialIntros" })
@@ -123,8 +121,24 @@ namespace Player
                 };
         }
 
-        /// The wheel view prefab holds a colour for each slice colour (blank art: white), as does the bots' turn panel; its ticker holds the
-        /// WheelTicker with its renderer; the standard wheel model's base holds the body the wheel turns on.
+        /// <summary>Fills the view's list of seat slots with one slot for each seat of a show (three).</summary>
+        private static List<Transform> Seat(Component view, string slots)
+        {
+            var seats = new List<Transform>();
+            for (int i = 0; i < 3; i++)
+            {
+                var seat = new GameObject("Seat" + i).transform;
+                seat.SetParent(view.transform, false);
+                seats.Add(seat);
+            }
+            view.GetType().GetField(slots, BindingFlags.Instance | BindingFlags.NonPublic).SetValue(view, seats);
+            return seats;
+        }
+
+        /// <summary>
+        /// The wheel view prefab holds a colour for each slice colour (blank art: white), as does the bots' turn panel;
+        /// its ticker holds the WheelTicker with its renderer; the standard wheel model's base holds the body the wheel
+        /// turns on.
         /// </summary>
         private static void DescribeWheel()
         {

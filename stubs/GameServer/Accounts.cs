@@ -52,10 +52,32 @@ namespace GameServer
         };
 
         /// <summary>The whole inventory as the client reads it (copies, so later changes don't reach a reply in flight).</summary>
-        public InventoryResponse InventoryResponse() => new InventoryResponse
+        public InventoryResponse InventoryResponse()
         {
-            OwnedItems = Inventory.ToDictionary(kv => kv.Key, kv => (UserInventoryLineItemDto)kv.Value.Clone())
-        };
+            Recharge();
+            return new InventoryResponse { OwnedItems = Inventory.ToDictionary(kv => kv.Key, kv => (UserInventoryLineItemDto)kv.Value.Clone()) };
+        }
+
+        /// <summary>
+        /// A commodity that recharges (tickets) gains its recharge amount for each whole recharge time passed since its
+        /// recharge began, up to its cap (and the cap increase the user holds); below the cap its recharge date is the
+        /// start of the recharge under way, at the cap it has none.
+        /// </summary>
+        private void Recharge()
+        {
+            var now = DateTime.UtcNow;
+            foreach (var kv in Inventory)
+            {
+                if (!Content.Commodities.TryGetValue(kv.Key, out var commodity) || commodity.RechargeTime == null) continue;
+                var cap = commodity.Cap.Value + (commodity.CapIncreaseCommodityKey == null ? 0 : Count(commodity.CapIncreaseCommodityKey));
+                var item = kv.Value;
+                if (item.Count >= cap) { item.RechargeDate = null; continue; }
+                if (item.RechargeDate == null) { item.RechargeDate = now; continue; }
+                var steps = (int)((now - item.RechargeDate.Value).Ticks / commodity.RechargeTime.Value.Ticks);
+                item.Count = Math.Min(cap, item.Count + steps * commodity.RechargeAmount.Value);
+                item.RechargeDate = item.Count >= cap ? (DateTime?)null : item.RechargeDate.Value + TimeSpan.FromTicks(steps * commodity.RechargeTime.Value.Ticks);
+            }
+        }
 
         /// <summary>
         /// Applies credits (positive) and debits (negative) together: if any balance would go below zero nothing
@@ -63,6 +85,7 @@ namespace GameServer
         /// </summary>
         public InventoryTransactionResponse Adjust(IEnumerable<LineItemAdjustmentDto> adjustments)
         {
+            Recharge();
             var list = adjustments.Where(a => !string.IsNullOrEmpty(a.CommodityKey) && a.Quantity != 0).ToList();
             if (list.GroupBy(a => a.CommodityKey).Any(g => Count(g.Key) + g.Sum(a => a.Quantity) < 0))
                 throw new CallFailed(Errors.Economy.InsufficientFunds);

@@ -29,7 +29,7 @@ namespace GameServer
         {
             Commodity(CommodityKeys.Dollars, CommodityKeys.CategoryKeys.DollarsCategory, "Coins"),
             Commodity(CommodityKeys.Diamonds, CommodityKeys.CategoryKeys.DiamondsCategory, "Diamonds"),
-            Commodity(CommodityKeys.Tickets, CommodityKeys.CategoryKeys.TicketsCategory, "Tickets", cap: 10, capIncrease: CommodityKeys.TicketCapIncrease),
+            Commodity(CommodityKeys.Tickets, CommodityKeys.CategoryKeys.TicketsCategory, "Tickets", cap: 10, capIncrease: CommodityKeys.TicketCapIncrease, recharge: TimeSpan.FromMinutes(20)),
             Commodity(CommodityKeys.TicketCapIncrease, CommodityKeys.CategoryKeys.TicketsCategory, "Ticket cap increase"),
             Commodity(CommodityKeys.XP, CommodityKeys.XP, "Stars"),
             Commodity(CommodityKeys.Hint, CommodityKeys.CategoryKeys.HintsCategory, "Hints"),
@@ -44,8 +44,9 @@ namespace GameServer
             Commodity(CommodityKeys.GiftBoxPrefix + CommodityKeys.GiftBox.GoldBox, CommodityKeys.CategoryKeys.GiftBoxes, "Gold box")
         }.ToDictionary(c => c.Key);
 
-        private static WheelCommodityDto Commodity(string key, string category, string name, int? cap = null, string capIncrease = null) =>
-            new WheelCommodityDto { Key = key, CategoryKey = category, Name = name, Cap = cap, CapIncreaseCommodityKey = capIncrease };
+        // A commodity that recharges gains one unit each recharge time while below its cap.
+        private static WheelCommodityDto Commodity(string key, string category, string name, int? cap = null, string capIncrease = null, TimeSpan? recharge = null) =>
+            new WheelCommodityDto { Key = key, CategoryKey = category, Name = name, Cap = cap, CapIncreaseCommodityKey = capIncrease, RechargeTime = recharge, RechargeAmount = recharge == null ? (int?)null : 1 };
 
         /// <summary>Stars needed in all for levels 2 to 50: level 2 at 20, each next level 20 more than the step before.</summary>
         public static readonly int[] LevelXp = Enumerable.Range(2, 49).Select(level => 10 * level * (level - 1)).ToArray();

@@ -51,7 +51,6 @@ namespace Player
             DescribeWheel();
             DescribeKeyboard();
             DescribeSelectMenu();
-            DescribeSelectIntros();
             // Each tutorial prompt's arrow plays its own intro, and its background takes touches.
             Engine.PrefabContents[typeof(View).Assembly.GetType("MeldeVex.Client.Assets.Scripts.Components.Rounds.Tutorial.TutorialPromptView")] = prompt =>
             {
@@ -172,7 +171,10 @@ namespace Player
 
         /// <summary>
         /// The select menu plays its own animation; its buttons each sit in the animation that shows them, have labels
-        /// naming their actions and are touched through their colliders.
+        /// naming their actions and are touched through their colliders. Each button's animation plays its clips on its
+        /// own object's Animation, and its intro clip turns its button on: the menu hides every button as it wakes, and
+        /// the intros show the available ones (a curve on the button's active state, its path under the animation's
+        /// object its name). The clips' names and half-second length are placeholders: no art ships.
         /// </summary>
         private static void DescribeSelectMenu()
         {
@@ -185,28 +187,13 @@ namespace Player
                 var label = (UILabel)Field(button, "_buttonLabel");
                 label.text = action == "_vowel" ? "BUY A VOWEL" : action.Substring(1).ToUpperInvariant();
                 label.transform.SetParent(((Component)Field(button, "_button")).transform, false);
-                button.transform.SetParent(((Component)Field(select, action + "Anim")).transform, false);
+                var anim = (UIAnimation)Field(select, action + "Anim");
+                button.transform.SetParent(anim.transform, false);
                 foreach (var touch in new[] { "_button", "_disabledButton" })
                     ((Component)Field(button, touch)).gameObject.AddComponent<BoxCollider>();
-            }
-        }
-
-        /// <summary>
-        /// Each select button's animation plays its clips on its own object's Animation, and its intro clip turns its
-        /// button on: the menu hides every button as it wakes, and the intros show the available ones (a curve on the
-        /// button's active state, its path under the animation's object its name). The clips' names and half-second
-        /// length are placeholders: no art ships.
-        /// </summary>
-        private static void DescribeSelectIntros()
-        {
-            var select = Resources.Load<GameObject>("Views/SelectView").GetComponent<SelectView>();
-            foreach (var action in new[] { "_solve", "_spin", "_vowel", "_pass", "_hint" })
-            {
-                var anim = (UIAnimation)Field(select, action + "Anim");
                 typeof(BaseAnimation).GetField("_targetAnim", BindingFlags.Instance | BindingFlags.NonPublic).SetValue(anim, anim.GetComponent<Animation>());
-                var intro = anim.Intro;
-                intro.length = 0.5f;
-                intro.SetCurve(((Component)Field(select, action + "Button")).name, typeof(GameObject), "m_IsActive", new AnimationCurve(new Keyframe(0f, 1f)));
+                anim.Intro.length = 0.5f;
+                anim.Intro.SetCurve(button.name, typeof(GameObject), "m_IsActive", new AnimationCurve(new Keyframe(0f, 1f)));
             }
         }
 

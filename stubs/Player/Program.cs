@@ -25,7 +25,7 @@ using UnityEngine;
 
 namespace Player
 {
-    public static class Program
+    public static partial class Program
     {
         public static int Main(string[] args)
         {

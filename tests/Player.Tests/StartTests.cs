@@ -13,33 +13,23 @@ using UnityEngine;
 using UnityEngine.StandIn;
 using Xunit;
 
+[Collection("Game")]
 public class StartTests
 {
+    private readonly Game _game;
+
+    public StartTests(Game game) => _game = game;
+
     [Fact]
     public void AFirstStartMakesADeviceAccountAndReachesTheMapAndTheNextStartLogsBackIntoIt()
     {
-        Environment.SetEnvironmentVariable("PERSISTENT_DATA_PATH", Path.Combine(Path.GetTempPath(), "PlayerTests-" + Guid.NewGuid().ToString("N")));
-        using (var server = ServerProcess.Start())
-        {
-            Environment.SetEnvironmentVariable("GAME_SERVER_URL", server.BaseUrl);
+        // A fresh install plays the pre-show tutorial with no account; where it ends, the account is made.
+        var first = _game.First;
+        Assert.Equal(new object[] { "TutorialShow", false, true }, new[] { first.GetData("before"), first.GetData("loggedInBefore"), first.GetData("map") });
 
-            // A fresh install plays the pre-show tutorial with no account; where it ends, the account is made.
-            var first = Run(server, Starts.First);
-            Assert.Equal(new object[] { "TutorialShow", false, true }, new[] { first.GetData("before"), first.GetData("loggedInBefore"), first.GetData("map") });
-
-            // The next start finds the account and goes to the map without the tutorial.
-            var second = Run(server, Starts.Next);
-            Assert.Equal(new[] { null, true, first.GetData("id") }, new[] { second.GetData("tutorial"), second.GetData("map"), second.GetData("id") });
-        }
-    }
-
-    /// <summary>One start of the player: a fresh app domain, as a new process would be; only the files remain.</summary>
-    private static AppDomain Run(ServerProcess server, CrossAppDomainDelegate start)
-    {
-        var domain = AppDomain.CreateDomain("start", null, AppDomain.CurrentDomain.SetupInformation);
-        domain.DoCallBack(start);
-        Assert.True(domain.GetData("failure") == null, domain.GetData("failure") + "\nServer log:\n" + server.Log);
-        return domain;
+        // The next start finds the account and goes to the map without the tutorial.
+        var second = _game.Run(Starts.Next);
+        Assert.Equal(new[] { null, true, first.GetData("id") }, new[] { second.GetData("tutorial"), second.GetData("map"), second.GetData("id") });
     }
 }
 
@@ -76,11 +66,18 @@ internal static class Starts
         Player.Touches.Execute("quit");
     });
 
-    private static bool MapIsOpen() => GameManager.Instance.IsInWorldTourMenu && UnityEngine.Object.FindObjectsOfType<WorldTourMenuUIView>().Any();
+    /// <summary>Starts the player on the account and runs it until the world tour map is open, where each job begins.</summary>
+    internal static void OpenMap()
+    {
+        Player.Program.Start();
+        RunUntil(MapIsOpen);
+    }
 
-    private static void Set(string name, object value) => AppDomain.CurrentDomain.SetData(name, value);
+    internal static bool MapIsOpen() => GameManager.Instance.IsInWorldTourMenu && UnityEngine.Object.FindObjectsOfType<WorldTourMenuUIView>().Any();
 
-    private static void Record(Action start)
+    internal static void Set(string name, object value) => AppDomain.CurrentDomain.SetData(name, value);
+
+    internal static void Record(Action start)
     {
         try
         {
@@ -93,7 +90,7 @@ internal static class Starts
     }
 
     /// <summary>Touches the button with this text once it is on screen and has been there a moment, as a person would.</summary>
-    private static void Touch(string text)
+    internal static void Touch(string text)
     {
         RunUntil(() => Player.Touches.OnScreen().Any(t => t.Kind == "button" && t.Text == text));
         var shown = Stopwatch.StartNew();
@@ -102,7 +99,7 @@ internal static class Starts
     }
 
     /// <summary>Runs engine frames until done says so.</summary>
-    private static void RunUntil(Func<bool> done)
+    internal static void RunUntil(Func<bool> done)
     {
         var clock = Stopwatch.StartNew();
         while (!done())
@@ -115,7 +112,7 @@ internal static class Starts
 }
 
 /// <summary>The server program, started on a free port of 127.0.0.1 as its own process.</summary>
-internal sealed class ServerProcess : IDisposable
+public sealed class ServerProcess : IDisposable
 {
     private readonly Process _process;
     private readonly System.Text.StringBuilder _log = new System.Text.StringBuilder();

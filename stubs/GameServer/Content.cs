@@ -86,7 +86,16 @@ namespace GameServer
             ["GameConfigurations.TimePerActionGeneral"] = "30",
             ["GameConfigurations.BankruptsAllowedPerRound"] = "1",
             ["GameConfigurations.NetworkRetries"] = "3",
-            ["GameConfigurations.NetworkRetryDelay"] = "3"
+            ["GameConfigurations.NetworkRetryDelay"] = "3",
+            // The map's features open at level 2, the level the pre-show tutorial brings a new account to, so its
+            // tutorial counts as done there and the map's buttons panel holds every button, in the code's order.
+            ["GameConfigurations.EventLobby.UnlockLevel"] = "2",
+            ["GameConfigurations.Tournament.UnlockLevel"] = "2",
+            ["GameConfigurations.SocialChallenge.UnlockLevel"] = "2",
+            ["GameConfigurations.PuzzleShare.UnlockLevel"] = "2",
+            ["GameConfigurations.WorldTourLeague.UnlockLevel"] = "2",
+            ["GameConfigurations.FastPlay.UnlockLevel"] = "2",
+            ["GameConfigurations.HomeScreen.SafeButtonsOrder"] = "[\"HeadToHead\",\"Crafting\",\"Achievements\",\"IncentAds\",\"Store\",\"PuzzleMaker\",\"EventLobby\",\"Settings\",\"SpecialDestination\",\"PlayerProfile\",\"FastPlay\"]"
         };
 
         /// <summary>The event lobby: the world tour, as its marquee and as an event, running through the week.</summary>

@@ -48,6 +48,7 @@ namespace Player
             SeatRoundPlayersView();
             KeyHeaderCounters();
             DescribeMapIntroOverlay();
+            DescribeMap();
             DescribeWheel();
             DescribeKeyboard();
             DescribeSelectMenu();

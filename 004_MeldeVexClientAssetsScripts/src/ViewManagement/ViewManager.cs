@@ -134,7 +134,11 @@ namespace MeldeVex.Client.Assets.Scripts.ViewManagement
                 onMidPoint.SafeCall();
             }, transitionEnded);
 
-            callbackCollector.SetReady(() => onVisible.SafeCall());
+            callbackCollector.SetReady(() =>
+            {
+                if (viewController != null) viewController.ViewTransitionInDidFinishInternal();
+                onVisible.SafeCall();
+            });
         }
 
         private void RemovePostTransitionViewControllers()

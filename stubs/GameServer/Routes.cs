@@ -259,11 +259,10 @@ namespace GameServer
             // The game (004): shows. An unfinished show is not recovered: no prizes come back on this check.
             On("POST", "show/activecheck", c => new ActiveCheckResponse { ActiveShowFound = false, RecoveredPrizes = new List<Prize>() });
             ShowRoutes();
+            MapRoutes();
 
             // The game (004): events, inbox, social, leagues, tournaments. The lobby lists the world tour; this server has no other players or seasons.
             On("GET", "events/v2", c => Content.Events());
-            On("GET", "reward-inbox/unclaimed", c => new UnclaimedRewardsResponse { UnclaimedRewards = new List<RewardInboxEntryModel>(), Version = Content.Version });
-            On<ClaimRewardResponse>("GET", "reward-inbox/claim/{id}", c => throw NotFound("Reward " + c.Arg(0)));
             On("GET", "gifts/me/inbox", c => new SocialGiftInboxResponse { Gifts = new List<SocialGiftDto>() });
             foreach (var friends in new[] { "friends/me", "friends/me/canrequest", "friends/me/giftable-friends" })
                 On("GET", friends, c => new FriendshipsResponse { Friends = new List<SocialFriend>() });

@@ -15,8 +15,8 @@ namespace MeldeVex.Client.Assets.Scripts.ViewManagement
         public static T InstantiateViewController<T>(this Transform parent, string viewName = null, bool defaultViewVisibility = true) where T : ViewController
         {
             var controllerObject = new GameObject(typeof(T).Name);
-            controllerObject.InitTransform(parent);
             T controller = controllerObject.AddComponent<T>();
+            controllerObject.InitTransform(parent);
             controller.ViewName = viewName;
             controller.DefaultViewVisibility = defaultViewVisibility;
             return controller;

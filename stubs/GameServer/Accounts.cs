@@ -106,6 +106,11 @@ namespace GameServer
         /// <summary>A grant given once per account: the second time it adjusts nothing.</summary>
         public InventoryTransactionResponse GrantOnce(string grant, IEnumerable<LineItemAdjustmentDto> adjustments) =>
             Adjust(Granted.Add(grant) ? adjustments : Enumerable.Empty<LineItemAdjustmentDto>());
+
+        /// <summary>What the player has done, by the stat keys a profile shows (shows completed, wheel spins, boxes opened).</summary>
+        public readonly Dictionary<string, long> Stats = new Dictionary<string, long>();
+
+        public void Tally(string stat, long count = 1) => Stats[stat] = (Stats.TryGetValue(stat, out var n) ? n : 0) + count;
     }
 
     internal sealed class Accounts

@@ -194,6 +194,8 @@ namespace GameServer
             user.Adjust(prizes.Concat(bonusPrizes).Select(p => new LineItemAdjustmentDto { CommodityKey = p.CommodityKey, Quantity = p.Quantity }));
             _streaks[user.Id] = streak;
             _shows.Remove(show.ShowId);
+            foreach (var stat in new[] { "ShowsCompleted", "TotalShowsCompleted" }) user.Tally(stat);
+            user.Tally("Show.SpinWheel", request.PlayerStandardRecord.Turns?.SelectMany(t => t.TurnActions).OfType<MeldeVex.Common.Models.Turn.SpinWheel>().Count() ?? 0);
             return new ShowEndResponse
             {
                 ShowType = ShowType.WorldTourRandom,
@@ -221,6 +223,7 @@ namespace GameServer
             }
             user.Adjust(prizes.Select(p => new LineItemAdjustmentDto { CommodityKey = p.CommodityKey, Quantity = p.Quantity })
                 .Append(new LineItemAdjustmentDto { CommodityKey = request.CommodityKey, Quantity = -1 }));
+            user.Tally("GiftBox.Open.All");
             return new GiftBoxOpenResponse { GiftBoxPrizes = prizes };
         }
     }

@@ -240,7 +240,7 @@ namespace GameServer
                         VanityItems = player.Vanity,
                         Money = player.Count(CommodityKeys.Dollars)
                     },
-                    UserStats = new WheelUserStats { Stats = new Dictionary<string, long>() },
+                    UserStats = new WheelUserStats { Stats = new Dictionary<string, long>(player.Stats) },
                     UserDailyStats = new WheelUserDailyStats { Stats = new Dictionary<string, long>(), Date = DateTime.UtcNow.Date }
                 };
             });
@@ -275,7 +275,7 @@ namespace GameServer
             On("GET", "conversation/", c => new ListConversationsResponse { ActiveConversations = new List<ConversationDto>() });
             On("GET", "world-tour-league/v2/season", c => new WorldTourLeagueActiveSeasonResponse { PendingResults = new List<WorldTourLeagueSeasonResults>() });
             On<WorldTourLeaguePlayerStatusResponse>("GET", "world-tour-league/v2/season/{seasonId}/me", c => throw NotFound("Season " + c.Arg(0)));
-            On("GET", "h2h-metagame/status", c => new MetaGameStatusResponse());
+            On("GET", "h2h-metagame/status", c => ProfileContent.MetaGameStatus());
             On("GET", "tournament", c => new ListTournamentsResponse { TournamentHeaders = new List<TournamentHeader>() });
             On<GetTournamentResponse>("GET", "tournament/{id}", c => throw Fail(Errors.Tournaments.TournamentNotFound));
             On("GET", "fastplay/tiers", c => new FastPlayTiersResponse { Tiers = new List<FastPlayTierDto>() });

@@ -6,6 +6,7 @@
 // OnScroll).
 using UnityEngine;
 
+[RequireComponent(typeof(UIPanel))]
 public class UIScrollView : MonoBehaviour
 {
 	public enum Movement { Horizontal, Vertical }

@@ -2,6 +2,7 @@
 // holds (see Program.cs).
 using System.Reflection;
 using MeldeVex.Client.Assets.Scripts.Components.Help;
+using MeldeVex.Client.Assets.Scripts.Components.RewardMoments;
 using MeldeVex.Client.Assets.Scripts.Components.WorldTourMenu.ButtonsPanel.Buttons;
 using MeldeVex.Client.Assets.Scripts.Components.WorldTourMenu.NewMenu;
 using UnityEngine;
@@ -14,7 +15,8 @@ namespace Player
         /// <summary>
         /// The world tour map view's spawn containers for its buttons panel and footer are widgets, to whose size the map
         /// fits the views it places in them; each button of the panel holds the label naming its feature. A help button
-        /// (the inbox's, among others) is a sprite, sized to the container it is placed in.
+        /// (the inbox's, among others) is a sprite, sized to the container it is placed in. The quick reward moment's
+        /// particle, flying to its counter when a reward is claimed, draws on a panel of its own.
         /// </summary>
         private static void DescribeMap()
         {
@@ -23,7 +25,37 @@ namespace Player
             map.NavigationFooterSpawnContainer.gameObject.AddComponent<UIWidget>();
             foreach (var button in new[] { typeof(WorldTourMenuPanelButtonView), typeof(WorldTourMenuPanelStoreButtonView), typeof(WorldTourMenuPanelSpecialDestinationButtonView) })
                 Engine.PrefabContents[button] = view => ((Component)PanelButtonField(view, "_buttonNameLabel")).transform.SetParent(((Component)PanelButtonField(view, "_button")).transform, false);
+            Engine.PrefabContents[typeof(QuickRewardView)] = view => ((Component)typeof(RewardView).GetField("_transferParticlePrefab", BindingFlags.Instance | BindingFlags.NonPublic).GetValue(view)).gameObject.AddComponent<UIPanel>();
             Engine.PrefabContents[typeof(HelpButtonView)] = view => ((Component)Field(view, "_helpButton")).gameObject.AddComponent<UISprite>();
+            DescribeMapLocations(map);
+        }
+
+        /// <summary>
+        /// A location's map art (locked, unlocked or collected) holds its level nodes' anchors under "Nodes", named in level
+        /// order (ten, the most levels a location of the server's has), the "mapBase" it is touched by, and its landmark's
+        /// base and parent; the map's level node is a WorldTourMapLevelNode showing one of its four states.
+        /// </summary>
+        private static void DescribeMapLocations(WorldTourMenuUIView map)
+        {
+            foreach (var art in new[] { "location_locked", "location_unlocked", "location_collected" })
+                Engine.PrefabsNamed[art] = location =>
+                {
+                    var nodes = Part(location.transform, "Nodes");
+                    for (int i = 0; i < 10; i++) Part(nodes, "Node" + i.ToString("00"));
+                    Part(location.transform, "mapBase").gameObject.AddComponent<BoxCollider>();
+                    Part(location.transform, "landmarkBase");
+                    Part(location.transform, "landmarkObjectParent");
+                };
+            var node = (Transform)Field(map.Map3DViewPrefab, "_progressionLevelNodePrefab");
+            foreach (var state in new[] { "locked", "unlocked", "complete", "ripple" }) Part(node, state);
+            node.gameObject.AddComponent<WorldTourMapLevelNode>();
+        }
+
+        private static Transform Part(Transform parent, string name)
+        {
+            var part = new GameObject(name).transform;
+            part.SetParent(parent, false);
+            return part;
         }
 
         private static object PanelButtonField(Component view, string name) =>

@@ -28,6 +28,12 @@ namespace UnityEngine.StandIn
         /// </summary>
         public static readonly Dictionary<Type, Action<Component>> PrefabContents = new Dictionary<Type, Action<Component>>();
 
+        /// <summary>
+        /// What a prefab of no component holds, by its name (the last part of its Resources path), for art of many paths
+        /// whose parts the code finds by name (see Resources): the host fills it from the code that reads them.
+        /// </summary>
+        public static readonly Dictionary<string, Action<GameObject>> PrefabsNamed = new Dictionary<string, Action<GameObject>>();
+
         /// <summary>Set only by a test whose purchase may be paid: returns the store receipt for the product. Unset, every purchase fails unpaid.</summary>
         public static Func<Purchasing.Product, string> PaidPurchaseReceipt;
 

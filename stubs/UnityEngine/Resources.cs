@@ -73,6 +73,7 @@ namespace UnityEngine
                     FillPlaceholder(c, new HashSet<Type> { componentType }, 0);
                     if (StandIn.Engine.PrefabContents.TryGetValue(componentType, out var contents)) contents(c);
                 }
+                else if (StandIn.Engine.PrefabsNamed.TryGetValue(name, out var named)) named(go);
                 else go.m_Blank = !asksComponent;
                 if (asksComponent) return go.GetComponent(type);
                 return go;

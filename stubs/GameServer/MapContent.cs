@@ -1,26 +1,82 @@
-// Stand-in for the game's server: the world tour map's content, as plain data: the reward a new player finds in the
-// reward inbox.
+// Stand-in for the game's server: the world tour map's content, as plain data: the rewards a new player finds in the
+// reward inbox, each world tour location's set of souvenirs (collectibles) and the reward a completed set is exchanged for.
 using System;
 using System.Collections.Generic;
+using System.Linq;
 using CommodityKeys = MeldeVex.Common.Constants.CommodityKeys;
+using MeldeVex.Common.Enums;
+using MeldeVex.Common.Models.CollectiblePrizes;
+using MeldeVex.Common.Models.Inventory;
+using MeldeVex.Common.Models.Locations;
 using TorneVik.Common;
 
 namespace GameServer
 {
     internal static class MapContent
     {
-        /// <summary>The welcome reward each account's reward inbox holds until it is claimed.</summary>
-        public static RewardInboxEntryModel WelcomeReward(DateTime created) => new RewardInboxEntryModel
+        /// <summary>The world tour locations with souvenirs: each of Content.Locations but the tutorial's.</summary>
+        private static readonly Dictionary<int, string> SouvenirLocations = new Dictionary<int, string>
         {
-            RewardId = "welcome",
-            Title = "Welcome to the World Tour",
-            ItemType = RewardInboxItemType.CustomerService,
-            Metadata = "{}",
-            Rewards = new List<RewardModel>
+            [1] = "Harbor Town", [2] = "Desert Springs", [3] = "Mountain Lodge", [4] = "Island Resort", [5] = "Grand City"
+        };
+
+        /// <summary>Three souvenirs a location, one of each needed for its set; the third is rare.</summary>
+        public static readonly Dictionary<string, WheelCommodityDto> Collectibles = SouvenirLocations
+            .SelectMany(l => Enumerable.Range(1, 3).Select(i => new WheelCommodityDto
             {
-                new RewardModel { CommodityKey = CommodityKeys.Diamonds, CategoryKey = CommodityKeys.CategoryKeys.DiamondsCategory, Quantity = 5 }
+                Key = Souvenir(l.Key, i),
+                CategoryKey = CommodityKeys.CategoryKeys.CollectiblesCategory,
+                Name = l.Value + " souvenir " + i,
+                LocationKey = new LocationKey(l.Key),
+                Rarity = i == 3 ? Rarity.Rare : Rarity.Common,
+                RelativeIndex = i,
+                QuantityNeededForCollection = new List<int> { 1 }
+            }))
+            .ToDictionary(c => c.Key);
+
+        public static string Souvenir(int location, int index) => "C." + location + "." + index;
+
+        /// <summary>
+        /// What each location's completed set of souvenirs is exchanged for, by the sets completed before (the client shows
+        /// three tiers): diamonds, then coins, then hints.
+        /// </summary>
+        public static Dictionary<LocationKey, CollectibleRewardCollection> SetRewards() => SouvenirLocations.ToDictionary(
+            l => new LocationKey(l.Key),
+            l => new CollectibleRewardCollection
+            {
+                Rewards = new List<CollectibleReward>
+                {
+                    new CollectibleReward { CommodityKey = CommodityKeys.Diamonds, Quantity = 10 * l.Key },
+                    new CollectibleReward { CommodityKey = CommodityKeys.Dollars, Quantity = 1000 * l.Key },
+                    new CollectibleReward { CommodityKey = CommodityKeys.Hint, Quantity = 2 * l.Key }
+                }
+            });
+
+        /// <summary>
+        /// The rewards each account's reward inbox holds until they are claimed: a welcome (diamonds and two of the first
+        /// location's three souvenirs) and a bronze gift box to start with.
+        /// </summary>
+        public static List<RewardInboxEntryModel> FirstRewards(DateTime created) => new List<RewardInboxEntryModel>
+        {
+            new RewardInboxEntryModel
+            {
+                RewardId = "welcome",
+                Title = "Welcome to the World Tour",
+                ItemType = RewardInboxItemType.CustomerService,
+                Metadata = "{}",
+                Rewards = new[] { new RewardModel { CommodityKey = CommodityKeys.Diamonds, CategoryKey = CommodityKeys.CategoryKeys.DiamondsCategory, Quantity = 5 } }
+                    .Concat(Enumerable.Range(1, 2).Select(i => new RewardModel { CommodityKey = Souvenir(1, i), CategoryKey = CommodityKeys.CategoryKeys.CollectiblesCategory, Quantity = 1 })).ToList(),
+                Created = created
             },
-            Created = created
+            new RewardInboxEntryModel
+            {
+                RewardId = "first-box",
+                Title = "A gift box to start with",
+                ItemType = RewardInboxItemType.CustomerService,
+                Metadata = "{}",
+                Rewards = new List<RewardModel> { new RewardModel { CommodityKey = CommodityKeys.GiftBoxPrefix + CommodityKeys.GiftBox.BronzeBox, CategoryKey = CommodityKeys.CategoryKeys.GiftBoxes, Quantity = 1 } },
+                Created = created
+            }
         };
     }
 }

@@ -162,7 +162,7 @@ namespace GameServer
                 };
             });
             foreach (var manifest in new[] { "commodities/manifest", "inventory/v2/manifest" })
-                On("GET", manifest, c => new CommodityManifestResponse<WheelCommodityDto> { AllCommodities = Content.Commodities, Version = Content.Version }, anonymous: true);
+                On("GET", manifest, c => new CommodityManifestResponse<WheelCommodityDto> { AllCommodities = Content.Commodities.Concat(MapContent.Collectibles).ToDictionary(kv => kv.Key, kv => kv.Value), Version = Content.Version }, anonymous: true);
             On("GET", "config/features", c => new FeatureManifestResponse { Manifest = Content.Features }, anonymous: true);
 
             // The game (004): content and configuration.
@@ -185,7 +185,6 @@ namespace GameServer
             });
             On("POST", "tutorials/{category}/redeem/finish-bonus", c =>
                 c.User.GrantOnce("tutorial/" + c.Arg(0), Content.TutorialBonus(c.Arg(0), c.User.Count(CommodityKeys.XP)).ToList()));
-            On("GET", "collectible/current-rewards", c => new CurrentRewardsResponse { Rewards = new Dictionary<LocationKey, CollectibleRewardCollection>() });
             On("POST", "inventory/v2/me/periodic-grants", c => new PeriodicGrantsResponse { Grants = new List<PeriodicGrantDto>() });
             On("GET", "buffs/manifest", c => new BuffsManifest { Buffs = new Dictionary<string, BuffDto>(), Version = Content.Version });
             On("GET", "buffs/me/active", c => new List<UserBuffDto>());

@@ -1,4 +1,5 @@
 using System.Linq;
+using MeldeVex.Common.Constants;
 using MeldeVex.Client.Assets.Scripts.Components.WorldTourMenu.NewMenu;
 using MeldeVex.Client.Assets.Scripts.Components.WorldTourMenu.PlayerPin;
 using Xunit;
@@ -29,6 +30,24 @@ public class MapTests
         // The account is at level 2 after the tutorial: the first location's second node (levels 1 to 10).
         Assert.Equal("Node01", start.GetData("pin"));
         Assert.True((int)start.GetData("nodes") >= 10);
+    }
+
+    [Fact]
+    public void TheCollectiblesScreenShowsTheLocationsSouvenirsAndTheirSetsReward()
+    {
+        var start = _game.Run(MapStarts.Collectibles);
+        // The first location's three souvenirs, as many held as the account holds (two once the inbox's welcome reward is claimed).
+        Assert.Equal(3, start.GetData("souvenirs"));
+        Assert.Matches("^[02]/3$", (string)start.GetData("progress"));
+        Assert.Contains("10 Diamonds", (string[])start.GetData("rewards"));
+    }
+
+    [Fact]
+    public void AGiftBoxHeldOpensFromTheCollectiblesAndItsContentsAreCredited()
+    {
+        var start = _game.Run(MapStarts.GiftBoxes);
+        Assert.Equal((int)start.GetData("boxes") - 1, (int)start.GetData("boxesLeft"));
+        Assert.True((int)start.GetData("loot") > (int)start.GetData("lootBefore"));
     }
 
     [Fact]
@@ -67,17 +86,87 @@ internal static class MapStarts
     private static UnityEngine.Transform Pin() => UnityEngine.Object.FindObjectsOfType<PlayerAvatar3D>()
         .Select(a => a.transform.parent).FirstOrDefault(p => p != null && p.GetComponent<WorldTourMapLevelNode>() != null);
 
+    public static void Collectibles() => Starts.Record(() =>
+    {
+        Starts.OpenMap();
+        TouchNamed("_collectiblesButton");
+        Starts.RunUntil(() => Label("CollectibleRewardsEntryView", "_titleLabel") != null && Label("CollectibleScrollView", "_progressBarAmountLabel") != null);
+        Starts.Set("souvenirs", Player.Touches.OnScreen().Count(t => t.View == "CollectibleScrollView" && t.Kind == "button" && t.Object.name.StartsWith("_collectiblePrefab")));
+        Starts.Set("progress", Label("CollectibleScrollView", "_progressBarAmountLabel"));
+        Starts.Set("rewards", Player.Touches.OnScreen().Where(t => t.View == "CollectibleRewardsEntryView" && t.Object.name == "_titleLabel").Select(t => t.Text).ToArray());
+        Player.Touches.Execute("quit");
+    });
+
+    public static void GiftBoxes() => Starts.Record(() =>
+    {
+        Starts.OpenMap();
+        var inventory = MeldeVex.Client.Assets.Scripts.Services.Inventory.InventoryService.Instance;
+        // The box comes with one of the inbox's first rewards: claimed here unless it was before.
+        if (inventory.GetAllGiftBoxesCount() == 0)
+        {
+            OpenInbox();
+            Starts.RunUntil(() => InboxEntry("A gift box to start with") != null);
+            Claim("A gift box to start with");
+            Starts.RunUntil(() => inventory.GetAllGiftBoxesCount() > 0);
+        }
+        Starts.Set("boxes", inventory.GetAllGiftBoxesCount());
+        var lootBefore = Loot();
+        Starts.Set("lootBefore", lootBefore);
+        TouchNamed("_collectiblesButton");
+        TouchNamed("_moreCollectiblesButton");
+        TouchNamed("_openButton");
+        Starts.RunUntil(() => Loot() > lootBefore);
+        Starts.Set("loot", Loot());
+        Starts.Set("boxesLeft", inventory.GetAllGiftBoxesCount());
+        Player.Touches.Execute("quit");
+    });
+
+    /// <summary>What a bronze box may hold, in all: coins, hints and diamonds.</summary>
+    private static int Loot()
+    {
+        var inventory = MeldeVex.Client.Assets.Scripts.Services.Inventory.InventoryService.Instance;
+        return new[] { CommodityKeys.Dollars, CommodityKeys.Hint, CommodityKeys.Diamonds }.Sum(k => inventory.GetInventoryItemQuantity(k));
+    }
+
+    private static void OpenInbox()
+    {
+        Starts.RunUntil(() => Player.Touches.OnScreen().Any(t => t.View == "InboxButtonView" && t.Kind == "button"));
+        Player.Touches.Click(Player.Touches.OnScreen().First(t => t.View == "InboxButtonView" && t.Kind == "button").Object);
+    }
+
+    /// <summary>The inbox entry with this title, once on screen.</summary>
+    private static UnityEngine.Transform InboxEntry(string title) => UnityEngine.Object.FindObjectsOfType<MeldeVex.Client.Assets.Scripts.Components.Inbox.InboxEntryView>()
+        .Where(v => v.gameObject.activeInHierarchy).Select(v => v.transform).FirstOrDefault(v => v.GetComponentsInChildren<UILabel>().Any(l => l.name == "_title" && l.text == title));
+
+    /// <summary>Touches the claim button of the inbox entry with this title.</summary>
+    private static void Claim(string title)
+    {
+        var entry = InboxEntry(title);
+        Player.Touches.Click(entry.GetComponentsInChildren<UIButton>().First(b => b.name == "_rewardClaimButton").gameObject);
+    }
+
+    /// <summary>Touches the button of this name once it is on screen and has been there a moment.</summary>
+    private static void TouchNamed(string name)
+    {
+        Starts.RunUntil(() => Player.Touches.OnScreen().Any(t => t.Kind == "button" && t.Object.name == name));
+        var shown = System.Diagnostics.Stopwatch.StartNew();
+        Starts.RunUntil(() => shown.Elapsed.TotalSeconds > 1.5);
+        Player.Touches.Execute("click " + name);
+    }
+
+    private static string Label(string view, string name) =>
+        Player.Touches.OnScreen().Where(t => t.View == view && t.Object.name == name).Select(t => t.Text).FirstOrDefault();
+
     public static void Inbox() => Starts.Record(() =>
     {
         Starts.OpenMap();
         Starts.RunUntil(() => Diamonds() > 0);
         var diamonds = Diamonds();
         Starts.Set("diamonds", diamonds);
-        Player.Touches.Click(Player.Touches.OnScreen().First(t => t.View == "InboxButtonView" && t.Kind == "button").Object);
-        Starts.RunUntil(() => Player.Touches.OnScreen().Any(t => t.View == "InboxEntryView" && t.Object.name == "_title"));
-        Starts.Set("reward", Player.Touches.OnScreen().First(t => t.View == "InboxEntryView" && t.Object.name == "_title").Text);
-        var claim = Player.Touches.OnScreen().First(t => t.View == "InboxEntryView" && t.Object.name == "_rewardClaimButton").Object;
-        Player.Touches.Click(claim);
+        OpenInbox();
+        Starts.RunUntil(() => InboxEntry("Welcome to the World Tour") != null);
+        Starts.Set("reward", "Welcome to the World Tour");
+        Claim("Welcome to the World Tour");
         // The counter counts up to what the claim credited.
         Starts.RunUntil(() => Diamonds() >= diamonds + 5);
         Starts.Set("credited", Diamonds());

@@ -23,6 +23,9 @@ namespace Player
             var map = Resources.Load<GameObject>("Views/WorldTourMenuUIView").GetComponent<WorldTourMenuUIView>();
             map.ButtonsPanelSpawnContainer.gameObject.AddComponent<UIWidget>();
             map.NavigationFooterSpawnContainer.gameObject.AddComponent<UIWidget>();
+            // So are the player header's nodes for its ticket and diamond counters and its inbox button.
+            var header = Resources.Load<GameObject>("Views/PlayerHeaderView").GetComponent<MeldeVex.Client.Assets.Scripts.Components.PlayerHeader.PlayerHeaderView>();
+            foreach (var node in new[] { "_ticketsNode", "_diamondsNode", "_inboxNode" }) ((Transform)Field(header, node)).gameObject.AddComponent<UIWidget>();
             foreach (var button in new[] { typeof(WorldTourMenuPanelButtonView), typeof(WorldTourMenuPanelStoreButtonView), typeof(WorldTourMenuPanelSpecialDestinationButtonView) })
                 Engine.PrefabContents[button] = view => ((Component)PanelButtonField(view, "_buttonNameLabel")).transform.SetParent(((Component)PanelButtonField(view, "_button")).transform, false);
             Engine.PrefabContents[typeof(QuickRewardView)] = view => ((Component)typeof(RewardView).GetField("_transferParticlePrefab", BindingFlags.Instance | BindingFlags.NonPublic).GetValue(view)).gameObject.AddComponent<UIPanel>();

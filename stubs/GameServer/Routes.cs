@@ -259,6 +259,7 @@ namespace GameServer
             // The game (004): shows. An unfinished show is not recovered: no prizes come back on this check.
             On("POST", "show/activecheck", c => new ActiveCheckResponse { ActiveShowFound = false, RecoveredPrizes = new List<Prize>() });
             ShowRoutes();
+            CymetecRoutes();
 
             // The game (004): events, inbox, social, leagues, tournaments. The lobby lists the world tour; this server has no other players or seasons.
             On("GET", "events/v2", c => Content.Events());

@@ -95,6 +95,14 @@ namespace GameServer
                 request.InputStream.CopyTo(input);
                 body = input.ToArray();
             }
+            // The Cymetec platform's hosts: unsigned, in their own formats.
+            if (path.StartsWith(Routes.CymetecPrefix))
+            {
+                var answer = _routes.Platform(verb, path.Substring(Routes.CymetecPrefix.Length), request.Headers, body);
+                Log(verb, path, null, answer.Note);
+                Send(context, answer.Status, answer.Body, null, answer.ContentType);
+                return;
+            }
             var sessionToken = request.Headers[SessionTokenHeaderKey];
             var obfuscated = IsObfuscated(request.Headers[CommonConstants.Api.EncryptedHeaderKey]);
             var user = sessionToken == null ? null : _accounts.BySession(sessionToken);

@@ -17,6 +17,7 @@ public sealed class Game : IDisposable
         Environment.SetEnvironmentVariable("PERSISTENT_DATA_PATH", DataPath);
         Server = ServerProcess.Start();
         Environment.SetEnvironmentVariable("GAME_SERVER_URL", Server.BaseUrl);
+        Environment.SetEnvironmentVariable("CYMETEC_URL", Server.BaseUrl + "/cymetec");
         First = Run(Starts.First);
     }
 

@@ -22,6 +22,8 @@ namespace Cymetec
 		internal const int MaxEventsInBatch = 30;
 		private const string baseEventsUri = ".event.collector.cymetec.io/event";
 		private const string baseRegistrarUri = ".register.collector.cymetec.io/register";
+		// The platform's hosts at one address, as GAME_SERVER_URL names the game's server; unset, the API key's own hosts.
+		private static readonly string platformUrl = Environment.GetEnvironmentVariable("CYMETEC_URL");
 		private const string titanAuthHeaderKey = "x-cymetec-titan-auth";
 		private const string titanStrictModeKey = "X-Titan-Strict-Mode";
 		protected const string prefKeyPrefix = "Cymetec.Analytics.";
@@ -363,7 +365,7 @@ namespace Cymetec
 					continue;
 				}
 				
-				www = new WWW("https://" + AnalyticsService.ApiKey + baseRegistrarUri, registrationBytes, titanHeaders);
+				www = new WWW(platformUrl != null ? platformUrl + "/register" : "https://" + AnalyticsService.ApiKey + baseRegistrarUri, registrationBytes, titanHeaders);
 				yield return www;
 
 				if (!string.IsNullOrEmpty(www.error))
@@ -1152,7 +1154,7 @@ namespace Cymetec
 						Debug.Log("POSTing batch...");
 					}
 					
-					WWW request = new WWW("https://" + AnalyticsService.ApiKey + baseEventsUri, payload, titanHeaders);
+					WWW request = new WWW(platformUrl != null ? platformUrl + "/event" : "https://" + AnalyticsService.ApiKey + baseEventsUri, payload, titanHeaders);
 					yield return request;
 
 					// Status is recognised by substring in the WWW error text. 401, 400, 413 and

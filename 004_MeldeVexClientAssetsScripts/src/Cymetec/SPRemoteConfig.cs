@@ -27,7 +27,7 @@ namespace Cymetec
 		private const string PERFORMANCE_FPS_REPORTING_INTERVAL_KEY = "SP.Performance.FPSReportingInterval";
 
 		private const string VERSION = "v1";
-		private const string URL_ROOT = "https://config.sdk.example";
+		private static readonly string URL_ROOT = Environment.GetEnvironmentVariable("CYMETEC_URL") ?? "https://config.sdk.example";
 		
 		private SPRemoteConfig.ConfigLoadedCallback configLoadedCallback;
 		private SPAdNetworkConfigManager adConfigManager = new SPAdNetworkConfigManager();

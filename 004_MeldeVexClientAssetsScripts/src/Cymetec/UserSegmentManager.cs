@@ -6,7 +6,7 @@ namespace Cymetec
 {
 	public class UserSegmentManager
 	{
-		private const string URL_ROOT = "https://segments.example/segments/user";
+		private static readonly string URL_ROOT = (Environment.GetEnvironmentVariable("CYMETEC_URL") ?? "https://segments.example") + "/segments/user";
 		private const string LAST_SEGMENT_CHECK = "SP.Segment.Check";
 		private const string LAST_SEGMENT_DATA = "SP.Segment.Data";
 

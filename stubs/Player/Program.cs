@@ -39,6 +39,7 @@ namespace Player
         public static void Start()
         {
             PresentDevice();
+            ConfigureCymetecPlatform();
             Engine.Scenes["Preloader"] = () => new GameObject("Preloader").AddComponent<LoadStartScene>();
             Engine.Scenes["Start"] = BuildStartScene;
             Engine.Scenes["Tutorial"] = BuildStartScene;

@@ -370,7 +370,7 @@ namespace Cymetec
 
 		public void UninstallAnalytics()
 		{
-			AnalyticsService.Instance?.Uninstall();
+			AnalyticsService.Instance.Uninstall();
 		}
 
 		/// <summary>
@@ -542,7 +542,7 @@ namespace Cymetec
 						if (googlePlayAdId == "none")
 						{
 							string gaidFailureReason = cls.CallStatic<string>("getGaidFailureReason");
-							AnalyticsService.Instance?.TrackEvent(AnalyticsEventType.Custom, "gaid_failure", AnalyticsEventPriority.Medium, "reason", gaidFailureReason);
+							AnalyticsService.Instance.TrackEvent(AnalyticsEventType.Custom, "gaid_failure", AnalyticsEventPriority.Medium, "reason", gaidFailureReason);
 							SPLogger.LogWarning("CymetecPlatform.CheckForGooglAdInfo - GAID retrieval failed, gaid_failure tracked Titan with reason: " + gaidFailureReason);
 						}
 					}
@@ -577,7 +577,7 @@ namespace Cymetec
 				AttributionWrapper.Instance.Initialize(sdkConfig.AttributionConfig, sdkConfig.combinedMATUserIdDeviceToken);
 				AttributionWrapper.Instance.SetTitanDeviceToken(deviceToken);
 			}
-			AnalyticsService.Instance?.TrackInstall();
+			AnalyticsService.Instance.TrackInstall();
 		}
 
 		private void HandleLog(string condition, string stackTrace, LogType type)
@@ -681,7 +681,7 @@ namespace Cymetec
 		/// <param name="extras">Extras.</param>
 		public void TrackAppOpen(params object[] extras)
 		{
-			AnalyticsService.Instance?.TrackAppOpen(PersistedPlayerLevel, extras);
+			AnalyticsService.Instance.TrackAppOpen(PersistedPlayerLevel, extras);
 		}
 
 		/// <summary>
@@ -700,7 +700,7 @@ namespace Cymetec
 		[Obsolete("Use the overload that takes string level instead")]
 		public void TrackAppOpen(int level, params object[] extras)
 		{
-			AnalyticsService.Instance?.TrackAppOpen(level, extras);
+			AnalyticsService.Instance.TrackAppOpen(level, extras);
 		}
 
 		/// <summary>
@@ -719,7 +719,7 @@ namespace Cymetec
 		/// <param name="level">Level.</param>
 		public void TrackAppOpen(string level, params object[] extras)
 		{
-			AnalyticsService.Instance?.TrackAppOpen(level, extras);
+			AnalyticsService.Instance.TrackAppOpen(level, extras);
 		}
 
 		/// <summary>
@@ -742,7 +742,7 @@ namespace Cymetec
 		/// <param name="extras">Extras.</param>
 		public void TrackFteFlow(int step, bool fteComplete, bool skipped, int duration, params object[] extras)
 		{
-			AnalyticsService.Instance?.TrackFirstTimeExperienceFlow(step, fteComplete, skipped, duration, extras);
+			AnalyticsService.Instance.TrackFirstTimeExperienceFlow(step, fteComplete, skipped, duration, extras);
 
 			// Intermediate steps reach analytics only. Attribution and experiments are told only
 			// when the first time experience completes.
@@ -796,7 +796,7 @@ namespace Cymetec
 		/// <param name="extras">Extras.</param>
 		public void TrackGameTransaction(string transactionType, string transactionDescription, string transactionId, string itemId, int quanity, params object[] extras)
 		{
-			AnalyticsService.Instance?.TrackEvent(AnalyticsEventType.Game, "sys.game_transaction", AnalyticsEventPriority.Medium,
+			AnalyticsService.Instance.TrackEvent(AnalyticsEventType.Game, "sys.game_transaction", AnalyticsEventPriority.Medium,
 				AnalyticsService.ConcatParameters(extras,
 					"transactionType", transactionType,
 					"transactionDescription", transactionDescription,
@@ -820,7 +820,7 @@ namespace Cymetec
 		[Obsolete("Use the overload that takes transactionId instead")]
 		public void TrackGameTransaction(string transactionType, string context, string ledgerId, string memo, string[] itemIds, string[] itemCategoryIds, int[] itemBalances, int[] itemBalanceChanges, params object[] extras)
 		{
-			AnalyticsService.Instance?.TrackGameTransaction(transactionType, context ,ledgerId, memo, itemIds, itemCategoryIds, itemBalances, itemBalanceChanges, extras);
+			AnalyticsService.Instance.TrackGameTransaction(transactionType, context ,ledgerId, memo, itemIds, itemCategoryIds, itemBalances, itemBalanceChanges, extras);
 		}
 
 		/// <summary>
@@ -859,7 +859,7 @@ namespace Cymetec
 		public void TrackPayment(bool success, string error, int amountLocal, int amountUs, string localCurrencyType,
 			string special, string specialId, string storeSku, string gameSku, string paymentId, string context, params object[] extras)
 		{
-			AnalyticsService.Instance?.TrackPayment(success, error, amountLocal, amountUs, localCurrencyType, special,
+			AnalyticsService.Instance.TrackPayment(success, error, amountLocal, amountUs, localCurrencyType, special,
 				specialId, storeSku, gameSku, paymentId, context, extras);
 
 			// Failed payments reach analytics only. The running total, attribution and experiments
@@ -942,7 +942,7 @@ namespace Cymetec
 			// The stored level is read as the previous level before it is overwritten, so this
 			// order matters. For example, stored "3" and new "4" send ("3", "4"). The first
 			// level-up after install passes null as the previous level.
-			AnalyticsService.Instance?.TrackLevelUp(PersistedPlayerLevel, level, extras);
+			AnalyticsService.Instance.TrackLevelUp(PersistedPlayerLevel, level, extras);
 			AttributionWrapper.Instance.TrackLevelUp(PersistedPlayerLevel, level);
 			PersistedPlayerLevel = level;
 			experimentsService.TrackLevelUp(level);
@@ -968,7 +968,7 @@ namespace Cymetec
 		/// <param name="extras">Extras.</param>
 		public void TrackRegistration(string email, string registrationType, string error, bool isNew, params object[] extras)
 		{
-			AnalyticsService.Instance?.TrackRegistration(email, registrationType, error, isNew, extras);
+			AnalyticsService.Instance.TrackRegistration(email, registrationType, error, isNew, extras);
 
 			// Only an error-free registration is stored and forwarded. The email is written even
 			// when empty, replacing an older one, but attribution receives it only when non-empty.
@@ -1007,7 +1007,7 @@ namespace Cymetec
 		/// <param name="extras">Extras.</param>
 		public void TrackViral(string viralType, params object[] extras)
 		{
-			AnalyticsService.Instance?.TrackViral(viralType, extras);
+			AnalyticsService.Instance.TrackViral(viralType, extras);
 
 			// Matching ignores case under the current culture, so "facebook" and "FACEBOOK" both
 			// match. Any other value goes only to analytics and experiments.
@@ -1042,7 +1042,7 @@ namespace Cymetec
 		/// <param name="extras">Extras.</param>
 		public void TrackPromo(string action, string type, string promoId, params object[] extras)
 		{
-			AnalyticsService.Instance?.TrackPromo(action, type, promoId, extras);
+			AnalyticsService.Instance.TrackPromo(action, type, promoId, extras);
 			experimentsService.TrackPromo(action, type, promoId);
 		}
 
@@ -1070,7 +1070,7 @@ namespace Cymetec
 		/// It's best to create one <c>achievementSystem</c> for every <c>achievementLinkage</c> object you create.
 		public void TrackAchievement(string achievementId, string name, string achievementSystem, params object[] extras)
 		{
-			AnalyticsService.Instance?.TrackAchievement(achievementId, name, achievementSystem, extras);
+			AnalyticsService.Instance.TrackAchievement(achievementId, name, achievementSystem, extras);
 			experimentsService.TrackAchievement(achievementId, name, achievementSystem);
 		}
 
@@ -1114,7 +1114,7 @@ namespace Cymetec
 				PlayerPrefs.SetString(emailPrefKey, email);
 			}
 
-			AnalyticsService.Instance?.TrackConnect(connection, firstName, lastName, (Gender)gender, birthYear, birthMonth, birthDay, id, email, extras);
+			AnalyticsService.Instance.TrackConnect(connection, firstName, lastName, (Gender)gender, birthYear, birthMonth, birthDay, id, email, extras);
 
 			AttributionWrapper.Instance.SetGender(gender);
 
@@ -1180,7 +1180,7 @@ namespace Cymetec
 					"gender_tracking", remoteConfig.AdConfigManager.GetGenderTracking(adMediator));
 				}
 			}
-			AnalyticsService.Instance?.TrackAd(adEvent, isBackfill, adFailureReason, adNetwork, adType, extras);
+			AnalyticsService.Instance.TrackAd(adEvent, isBackfill, adFailureReason, adNetwork, adType, extras);
 		}
 
 		/// <summary>
@@ -1207,7 +1207,7 @@ namespace Cymetec
 		/// <param name="extras">Extras.</param>
 		public void TrackAdController(AdEvent adEvent, string adFailureReason, string adNetwork, AdType adType, params object[] extras)
 		{
-			AnalyticsService.Instance?.TrackAdController(adEvent, adFailureReason, adNetwork, adType, extras);
+			AnalyticsService.Instance.TrackAdController(adEvent, adFailureReason, adNetwork, adType, extras);
 		}
 
 		/// <summary>
@@ -1230,7 +1230,7 @@ namespace Cymetec
 		/// <param name="variant">Variant.</param>
 		public void TrackABTest(string test, string variant)
 		{
-			AnalyticsService.Instance?.AssignABTest(test, variant);
+			AnalyticsService.Instance.AssignABTest(test, variant);
 		}
 
 		/// <summary>
@@ -1240,7 +1240,7 @@ namespace Cymetec
 		/// <param name="extras">Extras.</param>
 		public void TrackErrorNotification(string errorType, Dictionary<string, object> extras)
 		{
-			AnalyticsService.Instance?.TrackErrorNotification(errorType, Flatten(extras));
+			AnalyticsService.Instance.TrackErrorNotification(errorType, Flatten(extras));
 		}
 
 		/// <summary>
@@ -1249,7 +1249,7 @@ namespace Cymetec
 		/// <param name="extras">Extras.</param>
 		internal void TrackHeartbeat(params object[] extras)
 		{
-			AnalyticsService.Instance?.TrackHeartbeat(extras);
+			AnalyticsService.Instance.TrackHeartbeat(extras);
 		}
 
 		/// <summary>
@@ -1259,7 +1259,7 @@ namespace Cymetec
 		/// <param name="extras">Extras.</param>
 		public void TrackCustomEvent(string eventName, params object[] extras)
 		{
-			AnalyticsService.Instance?.TrackEvent(AnalyticsEventType.Game, eventName, AnalyticsEventPriority.Medium, extras);
+			AnalyticsService.Instance.TrackEvent(AnalyticsEventType.Game, eventName, AnalyticsEventPriority.Medium, extras);
 
 			// NOTE: Marketing exp will not pick up metrics via this method, they must use a method which tracks to both TITAN and Marketing Exp
 		}
@@ -1374,7 +1374,7 @@ namespace Cymetec
 		/// <param name="age">Age.</param>
 		public void SetProfileAge(int age)
 		{
-			AnalyticsService.Instance?.TrackAge(age);
+			AnalyticsService.Instance.TrackAge(age);
 			AttributionWrapper.Instance.SetAge(age);
 			experimentsService.SetProfileAge(age);
 		}
@@ -1384,7 +1384,7 @@ namespace Cymetec
 		/// </summary>
 		public void RemoveProfileAge()
 		{
-			AnalyticsService.Instance?.RemoveAge();
+			AnalyticsService.Instance.RemoveAge();
 		}
 
 		/// <summary>
@@ -1393,7 +1393,7 @@ namespace Cymetec
 		/// <param name="gender">Gender.</param>
 		public void SetProfileGender(CymetecPlatformEnums.Gender gender)
 		{
-			AnalyticsService.Instance?.TrackGender(gender.ToString());
+			AnalyticsService.Instance.TrackGender(gender.ToString());
 			AttributionWrapper.Instance.SetGender(gender);
 			experimentsService.SetProfileGender(gender);
 		}
@@ -1403,7 +1403,7 @@ namespace Cymetec
 		/// </summary>
 		public void RemoveProfileGender()
 		{
-			AnalyticsService.Instance?.RemoveGender();
+			AnalyticsService.Instance.RemoveGender();
 		}
 
 		/// <summary>
@@ -1416,7 +1416,7 @@ namespace Cymetec
 			// segments on the next start.
 			PlayerPrefs.SetString(userIdPrefKey, userId);
 			AddCustomHelpMetadata("user_id", userId);
-			AnalyticsService.Instance?.TrackUserID(userId);
+			AnalyticsService.Instance.TrackUserID(userId);
 			AttributionWrapper.Instance.SetUserId(userId);
 			experimentsService.SetProfileUserId(userId);
 
@@ -1433,7 +1433,7 @@ namespace Cymetec
 		/// </summary>
 		public void RemoveProfileUserId()
 		{
-			AnalyticsService.Instance?.RemoveUserID();
+			AnalyticsService.Instance.RemoveUserID();
 		}
 
 		/// <summary>
@@ -1479,7 +1479,7 @@ namespace Cymetec
 		/// <param name="id">Identifier.</param>
 		public void SetProfileFacebookId(string id)
 		{
-			AnalyticsService.Instance?.TrackFacebookID(id);
+			AnalyticsService.Instance.TrackFacebookID(id);
 			AttributionWrapper.Instance.SetFacebookId(id);
 		}
 
@@ -1488,7 +1488,7 @@ namespace Cymetec
 		/// </summary>
 		public void RemoveProfileFacebookId()
 		{
-			AnalyticsService.Instance?.RemoveFacebookID();
+			AnalyticsService.Instance.RemoveFacebookID();
 		}
 
 		/// <summary>
@@ -1498,7 +1498,7 @@ namespace Cymetec
 		/// <param name="pushToken">Push token.</param>
 		public void SetProfilePushToken(string pushToken)
 		{
-			AnalyticsService.Instance?.TrackPushToken(pushToken);
+			AnalyticsService.Instance.TrackPushToken(pushToken);
 		}
 
 		/// <summary>
@@ -1506,7 +1506,7 @@ namespace Cymetec
 		/// </summary>
 		public void RemoveProfilePushToken()
 		{
-			AnalyticsService.Instance?.RemovePushToken();
+			AnalyticsService.Instance.RemovePushToken();
 		}
 
 		/// <summary>
@@ -1519,8 +1519,8 @@ namespace Cymetec
 			// "{0:n6}" gives six decimals, with group separators and decimal mark from the current
 			// culture. For example, 12.3456789 becomes "12.345679". The float casts below keep
 			// only about seven significant digits.
-			AnalyticsService.Instance?.TrackLat(string.Format( "{0:n6}", lat ));
-			AnalyticsService.Instance?.TrackLng(string.Format( "{0:n6}", lng ));
+			AnalyticsService.Instance.TrackLat(string.Format( "{0:n6}", lat ));
+			AnalyticsService.Instance.TrackLng(string.Format( "{0:n6}", lng ));
 			AttributionWrapper.Instance.TrackLocation(lat, lng, alt);
 			playerInfoManager.SetLocation((float)lat, (float)lng);
 		}
@@ -1530,8 +1530,8 @@ namespace Cymetec
 		/// </summary>
 		public void RemoveProfileLocation()
 		{
-			AnalyticsService.Instance?.RemoveLat();
-			AnalyticsService.Instance?.RemoveLng();
+			AnalyticsService.Instance.RemoveLat();
+			AnalyticsService.Instance.RemoveLng();
 		}
 
 		/// <summary>
@@ -1540,7 +1540,7 @@ namespace Cymetec
 		/// <param name="store"></param>
 		public void SetProfileStore(CymetecPlatformEnums.Store store)
 		{
-			AnalyticsService.Instance?.TrackStore(store.ToString().ToLowerInvariant());
+			AnalyticsService.Instance.TrackStore(store.ToString().ToLowerInvariant());
 		}
 
 		/// <summary>
@@ -1549,7 +1549,7 @@ namespace Cymetec
 		/// <param name="store"></param>
 		public void SetProfileStore(string store)
 		{
-			AnalyticsService.Instance?.TrackStore(store.ToLowerInvariant());
+			AnalyticsService.Instance.TrackStore(store.ToLowerInvariant());
 		}
 
 		/// <summary>
@@ -1557,7 +1557,7 @@ namespace Cymetec
 		/// </summary>
 		public void RemoveProfileStore()
 		{
-			AnalyticsService.Instance?.RemoveStore();
+			AnalyticsService.Instance.RemoveStore();
 		}
 
 		/// <summary>
@@ -1570,7 +1570,7 @@ namespace Cymetec
 			// Accepted values are string, int, float, bool, long and double. Null and any other
 			// type only log an error. The marketing copy is made only for accepted values.
 			if (IsValidDevicePropertyValue(value)) {
-				AnalyticsService.Instance?.SetDeviceProperty(name, value);
+				AnalyticsService.Instance.SetDeviceProperty(name, value);
 
 				if (isMarketing)
 				{
@@ -1591,7 +1591,7 @@ namespace Cymetec
 		/// <param name="name">Attribute Name. Lower_snake_case. No major punctuation.</param>
 		public void RemoveProfileCustomProperty(string name)
 		{
-			AnalyticsService.Instance?.ClearDeviceProperty(name);
+			AnalyticsService.Instance.ClearDeviceProperty(name);
 		}
 		[Obsolete]
 		public bool IsMessageCenterActive {
@@ -2008,7 +2008,7 @@ namespace Cymetec
 			}
 
 			// The open is tracked before any handler runs, including when the data is only queued.
-			AnalyticsService.Instance?.TrackNotificationOpen("remote", notificationDataJson);
+			AnalyticsService.Instance.TrackNotificationOpen("remote", notificationDataJson);
 
 			// CR: Side effect from native calls. Not a "Public API".
 			// Your handler will be called at some point after the data is received even if no scene is loaded,
@@ -2044,7 +2044,7 @@ namespace Cymetec
 				return;
 			}
 
-			AnalyticsService.Instance?.TrackNotificationOpen("local", notificationDataJson);
+			AnalyticsService.Instance.TrackNotificationOpen("local", notificationDataJson);
 
 			// CR: Side effect from native calls. Not a "Public API".
 			// Your handler will be called at some point after the data is received even if no scene is loaded,
@@ -2212,7 +2212,7 @@ namespace Cymetec
 		/// <param name="extras"></param>
 		public void TrackOsDialogueInteraction(string dialogueType, string dialogueEvent, string context, params object[] extras)
 		{
-			AnalyticsService.Instance?.TrackOsDialogueInteraction(dialogueType, dialogueEvent, context, extras);
+			AnalyticsService.Instance.TrackOsDialogueInteraction(dialogueType, dialogueEvent, context, extras);
 		}
 
 		/// <summary>

@@ -166,11 +166,11 @@ namespace MeldeVex.Client.Assets.Scripts.Services.Analytics
                     {"Friends", FriendsCount}
                 };
 
-            Cymetec.AnalyticsService.Instance?.TrackEvent(AnalyticsEventType.DeviceProperty, "is_guest", AnalyticsEventPriority.High, "is_guest", IsGuest);
+            Cymetec.AnalyticsService.Instance.TrackEvent(AnalyticsEventType.DeviceProperty, "is_guest", AnalyticsEventPriority.High, "is_guest", IsGuest);
 
             //Track subscription status
             bool hasSubscription = SubscriptionsService.Instance.GetActiveUserSubscription() != null;
-            Cymetec.AnalyticsService.Instance?.TrackEvent(AnalyticsEventType.DeviceProperty, "subscription_status", AnalyticsEventPriority.High, "subscription_status", hasSubscription);
+            Cymetec.AnalyticsService.Instance.TrackEvent(AnalyticsEventType.DeviceProperty, "subscription_status", AnalyticsEventPriority.High, "subscription_status", hasSubscription);
 
             //Track balance info
             AddBalanceInfoToExtras(extras);
@@ -948,7 +948,7 @@ namespace MeldeVex.Client.Assets.Scripts.Services.Analytics
 
         internal void TrackPlayerLevel(int level)
         {
-            Cymetec.AnalyticsService.Instance?.TrackEvent(AnalyticsEventType.DeviceProperty, "PlayerLevel", AnalyticsEventPriority.High, "PlayerLevel", level);
+            Cymetec.AnalyticsService.Instance.TrackEvent(AnalyticsEventType.DeviceProperty, "PlayerLevel", AnalyticsEventPriority.High, "PlayerLevel", level);
 
             DebugLogParameters("TrackPlayerLevel", "playerlevel", level);
         }
@@ -2161,7 +2161,7 @@ namespace MeldeVex.Client.Assets.Scripts.Services.Analytics
         {
             // Null or empty emails are never sent, so an existing profile email is kept.
             if (!string.IsNullOrEmpty(email))
-                Cymetec.AnalyticsService.Instance?.TrackEvent(AnalyticsEventType.DeviceProperty, "sys.email", AnalyticsEventPriority.High, "sys.email", email);
+                Cymetec.AnalyticsService.Instance.TrackEvent(AnalyticsEventType.DeviceProperty, "sys.email", AnalyticsEventPriority.High, "sys.email", email);
         }
 
         private int GetCollectionTier(LocationKey locationKey)

@@ -49,6 +49,7 @@ namespace Player
             SeatRoundPlayersView();
             KeyHeaderCounters();
             DescribeMapIntroOverlay();
+            DescribeMap();
             DescribeWheel();
             DescribeKeyboard();
             DescribeSelectMenu();

@@ -1,5 +1,6 @@
 // Stand-in for the Unity player: what the world tour map's prefabs hold that the map's code looks up and no file
 // holds (see Program.cs).
+using System.Linq;
 using System.Reflection;
 using MeldeVex.Client.Assets.Scripts.Components.Help;
 using MeldeVex.Client.Assets.Scripts.Components.RewardMoments;
@@ -31,6 +32,20 @@ namespace Player
             Engine.PrefabContents[typeof(QuickRewardView)] = view => ((Component)typeof(RewardView).GetField("_transferParticlePrefab", BindingFlags.Instance | BindingFlags.NonPublic).GetValue(view)).gameObject.AddComponent<UIPanel>();
             Engine.PrefabContents[typeof(HelpButtonView)] = view => ((Component)Field(view, "_helpButton")).gameObject.AddComponent<UISprite>();
             DescribeMapLocations(map);
+            // A souvenir's button on the collectibles screen colours its own background sprite and marks its rarity (one
+            // marker for each rarity).
+            Engine.PrefabContents[typeof(MeldeVex.Client.Assets.Scripts.Components.WorldTourMenu.Collectibles.CollectibleScrollView)] = view =>
+            {
+                var prefab = (Transform)Field(Field(view, "_collectionCell"), "_collectiblePrefab");
+                var souvenir = prefab.GetComponent<MeldeVex.Client.Assets.Scripts.Components.WorldTourMenu.Collectibles.CollectibleButton>();
+                var button = prefab.gameObject.AddComponent<UIButton>();
+                button.tweenTarget = prefab.gameObject;
+                prefab.gameObject.AddComponent<UISprite>();
+                prefab.gameObject.AddComponent<BoxCollider>();
+                typeof(MeldeVex.Client.Assets.Scripts.Controls.Generic.GenericUiButton<string>).GetField("_button", BindingFlags.Instance | BindingFlags.NonPublic).SetValue(souvenir, button);
+                var markers = System.Enum.GetValues(typeof(MeldeVex.Common.Enums.Rarity)).Cast<object>().Select(r => Part(prefab, "Rarity" + r).gameObject).ToArray();
+                souvenir.GetType().GetField("_rarityOnMarkers", BindingFlags.Instance | BindingFlags.NonPublic).SetValue(souvenir, markers);
+            };
         }
 
         /// <summary>

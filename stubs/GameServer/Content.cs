@@ -88,7 +88,8 @@ namespace GameServer
             ["GameConfigurations.NetworkRetries"] = "3",
             ["GameConfigurations.NetworkRetryDelay"] = "3",
             // The map's features open at level 2, the level the pre-show tutorial brings a new account to, so its
-            // tutorial counts as done there and the map's buttons panel holds every button, in the code's order.
+            // tutorial counts as done there; the map's buttons panel lists every button type (the code's own order, then the
+            // player profile and fast play, which that order leaves out).
             ["GameConfigurations.EventLobby.UnlockLevel"] = "2",
             ["GameConfigurations.Tournament.UnlockLevel"] = "2",
             ["GameConfigurations.SocialChallenge.UnlockLevel"] = "2",

@@ -51,6 +51,15 @@ public class MapTests
     }
 
     [Fact]
+    public void ATicketSpentOnAShowLeavesTheCounterOneDownWithItsRechargeTimerRunning()
+    {
+        var played = _game.Run(MapStarts.PlayAShow);
+        var start = _game.Run(MapStarts.Tickets);
+        Assert.Equal((int)played.GetData("tickets") - 1, (int)start.GetData("tickets"));
+        Assert.Matches(@"^\d+ : \d\d$", (string)start.GetData("timer"));
+    }
+
+    [Fact]
     public void TheInboxOpensAndItsRewardClaimedIsCredited()
     {
         var start = _game.Run(MapStarts.Inbox);
@@ -156,6 +165,27 @@ internal static class MapStarts
 
     private static string Label(string view, string name) =>
         Player.Touches.OnScreen().Where(t => t.View == view && t.Object.name == name).Select(t => t.Text).FirstOrDefault();
+
+    /// <summary>Touches PLAY on the map (the show it starts is paid in tickets) and leaves once the show is paid for.</summary>
+    public static void PlayAShow() => Starts.Record(() =>
+    {
+        Starts.OpenMap();
+        Starts.RunUntil(() => Label("TicketCounterView", "_quantityLbl") != null);
+        Starts.Set("tickets", int.Parse(Label("TicketCounterView", "_quantityLbl")));
+        TouchNamed("_playButton");
+        // The show is made (and paid for) once the map has made way for it; its board shows its puzzle.
+        Starts.RunUntil(() => UnityEngine.Object.FindObjectsOfType<MeldeVex.Client.Assets.Scripts.ViewManagement.View>().Any(v => v.GetType().Name == "BoardView"));
+        Player.Touches.Execute("quit");
+    });
+
+    public static void Tickets() => Starts.Record(() =>
+    {
+        Starts.OpenMap();
+        Starts.RunUntil(() => Label("TicketCounterView", "_ticketTimerLbl") != null);
+        Starts.Set("tickets", int.Parse(Label("TicketCounterView", "_quantityLbl")));
+        Starts.Set("timer", Label("TicketCounterView", "_ticketTimerLbl"));
+        Player.Touches.Execute("quit");
+    });
 
     public static void Inbox() => Starts.Record(() =>
     {

@@ -264,15 +264,7 @@ namespace GameServer
             On("GET", "events/v2", c => Content.Events());
             On("GET", "reward-inbox/unclaimed", c => new UnclaimedRewardsResponse { UnclaimedRewards = new List<RewardInboxEntryModel>(), Version = Content.Version });
             On<ClaimRewardResponse>("GET", "reward-inbox/claim/{id}", c => throw NotFound("Reward " + c.Arg(0)));
-            On("GET", "gifts/me/inbox", c => new SocialGiftInboxResponse { Gifts = new List<SocialGiftDto>() });
-            foreach (var friends in new[] { "friends/me", "friends/me/canrequest", "friends/me/giftable-friends" })
-                On("GET", friends, c => new FriendshipsResponse { Friends = new List<SocialFriend>() });
-            On("GET", "friends/me/invite", c => new FriendRequestsResponse { FriendRequests = new List<FriendRequest>() });
-            On("GET", "friends/me/suggested", c => new SuggestedFriendsResponse { SuggestedFriends = new List<SuggestedFriend>() });
-            On("GET", "friends/{userId}", c => { Player(c.Arg(0)); return new FriendshipsResponse { Friends = new List<SocialFriend>() }; });
-            On("GET", "users/friends/blocklist", c => new List<BlockListItem>());
-            On("GET", "users/friends/buddylist", c => new List<BasePlayer>());
-            On("GET", "conversation/", c => new ListConversationsResponse { ActiveConversations = new List<ConversationDto>() });
+            SocialRoutes();
             On("GET", "world-tour-league/v2/season", c => new WorldTourLeagueActiveSeasonResponse { PendingResults = new List<WorldTourLeagueSeasonResults>() });
             On<WorldTourLeaguePlayerStatusResponse>("GET", "world-tour-league/v2/season/{seasonId}/me", c => throw NotFound("Season " + c.Arg(0)));
             On("GET", "h2h-metagame/status", c => new MetaGameStatusResponse());

@@ -1,0 +1,293 @@
+// Stand-in for the game's server: the routes of the social suite between its accounts: friend requests sent,
+// accepted, declined; friends removed and users blocked; the buddy list (the players befriended); gifts sent to
+// friends once a gifting day, requested, declined, and opened from the inbox (a bronze gift box each); chat
+// messages between two accounts, listed, read and cleared, and the conversations they make. All is kept in memory.
+using System;
+using System.Collections.Generic;
+using System.Linq;
+using CommodityKeys = MeldeVex.Common.Constants.CommodityKeys;
+using Errors = TorneVik.Common.Errors;
+using GameErrors = MeldeVex.Common.Constants.Errors;
+using MeldeVex.Common.Enums;
+using MeldeVex.Common.Models.Chat;
+using MeldeVex.Common.Models.Game;
+using MeldeVex.Common.Models.Social;
+using TorneVik.Common;
+
+namespace GameServer
+{
+    internal sealed partial class Routes
+    {
+        private readonly List<FriendRequest> _friendRequests = new List<FriendRequest>();
+        /// <summary>Each account's friends, with when they last interacted (both sides hold the friendship).</summary>
+        private readonly Dictionary<int, Dictionary<int, DateTime>> _friends = new Dictionary<int, Dictionary<int, DateTime>>();
+        private readonly Dictionary<int, HashSet<int>> _buddies = new Dictionary<int, HashSet<int>>();
+        private readonly Dictionary<int, List<BlockListItem>> _blocks = new Dictionary<int, List<BlockListItem>>();
+        /// <summary>Each account's gift inbox: gifts sent to it and gifts asked of it.</summary>
+        private readonly Dictionary<int, List<SocialGiftDto>> _giftInboxes = new Dictionary<int, List<SocialGiftDto>>();
+        /// <summary>When a gift (or a gift request) last went from one account to another: sender, recipient, type.</summary>
+        private readonly Dictionary<(int, int, SocialGiftRequestType), DateTime> _giftsGiven = new Dictionary<(int, int, SocialGiftRequestType), DateTime>();
+        private readonly List<Message> _messages = new List<Message>();
+        /// <summary>Per account and conversation: the last message read, the last cleared, whether it is hidden.</summary>
+        private readonly Dictionary<(int, string), long> _readUpTo = new Dictionary<(int, string), long>();
+        private readonly Dictionary<(int, string), long> _clearedUpTo = new Dictionary<(int, string), long>();
+        private readonly Dictionary<(int, string), long> _hiddenUpTo = new Dictionary<(int, string), long>();
+
+        private const int MessagePageSize = 20;
+
+        private void SocialRoutes()
+        {
+            // Friends.
+            On("GET", "friends/me", c => Friendships(c.User, _ => true));
+            On("GET", "friends/{userId}", c => Friendships(Player(c.Arg(0)), _ => true));
+            On("GET", "friends/me/invite", c => FriendRequests(c.User));
+            On("GET", "friends/me/suggested", c => SuggestedFriends(c.User));
+            On("POST", "friends/me/invite", c =>
+            {
+                var invite = c.Read<FriendRequestInvite>();
+                var recipient = Player(invite.RecipientUserId.ToString());
+                if (recipient == c.User) throw Fail(GameErrors.Social.CannotBefriendSelf);
+                if (FriendsOf(c.User.Id).ContainsKey(recipient.Id) || Blocked(c.User.Id, recipient.Id) || Blocked(recipient.Id, c.User.Id)
+                    || _friendRequests.Any(r => r.SenderUserId == c.User.Id && r.RecipientUserId == recipient.Id))
+                    throw Fail(GameErrors.Social.CannotRepeatFriendRequest);
+                _friendRequests.Add(new FriendRequest
+                {
+                    SenderUserId = c.User.Id, RecipientUserId = recipient.Id, LastUpdateDateTime = DateTime.UtcNow, FriendRequestOrigin = invite.FriendRequestOrigin,
+                    MutualFriendCount = FriendsOf(c.User.Id).Keys.Intersect(FriendsOf(recipient.Id).Keys).Count()
+                });
+                return SuggestedFriends(c.User);
+            });
+            On("POST", "friends/me/invite/{userId}/accept", c =>
+            {
+                var request = ReceivedRequest(c.User, c.Arg(0));
+                if (FriendsOf(c.User.Id).Count >= SocialContent.FriendCountLimit || FriendsOf(request.SenderUserId).Count >= SocialContent.FriendCountLimit) throw Fail(GameErrors.Social.CannotAcceptNewFriendsAtMax);
+                _friendRequests.RemoveAll(r => r.SenderUserId == request.SenderUserId && r.RecipientUserId == c.User.Id || r.SenderUserId == c.User.Id && r.RecipientUserId == request.SenderUserId);
+                foreach (var (one, other) in new[] { (c.User.Id, request.SenderUserId), (request.SenderUserId, c.User.Id) })
+                {
+                    FriendsOf(one)[other] = DateTime.UtcNow;
+                    BuddiesOf(one).Add(other);
+                }
+                return FriendRequests(c.User);
+            });
+            On("POST", "friends/me/invite/{userId}/decline", c =>
+            {
+                _friendRequests.Remove(ReceivedRequest(c.User, c.Arg(0)));
+                return FriendRequests(c.User);
+            });
+            On("DELETE", "friends/me/{userId}", c =>
+            {
+                var friend = Player(c.Arg(0));
+                if (!FriendsOf(c.User.Id).ContainsKey(friend.Id)) throw NotFound("Friend " + friend.Id);
+                Unfriend(c.User.Id, friend.Id);
+            });
+            On("GET", "users/friends/buddylist", c => BuddiesOf(c.User.Id).Select(id => BasePlayerOf(_accounts.ById(id))).ToList());
+            On("GET", "users/friends/buddylist/{userId}/remove", c =>
+            {
+                if (!BuddiesOf(c.User.Id).Remove(Player(c.Arg(0)).Id)) throw NotFound("Buddy " + c.Arg(0));
+            });
+            On("GET", "users/friends/blocklist", c => BlocksOf(c.User.Id).ToList());
+            On("GET", "users/friends/blocklist/{userId}", c =>
+            {
+                var user = Player(c.Arg(0));
+                if (user == c.User) throw Fail(Errors.Parameters.InvalidUserId);
+                var item = BlocksOf(c.User.Id).FirstOrDefault(b => b.Id == user.Id);
+                if (item != null) return item;
+                item = new BlockListItem { Id = user.Id, Name = user.DisplayName, PictureUrlSmall = user.Picture?.Small, PictureUrlMedium = user.Picture?.Medium, Created = DateTime.UtcNow };
+                BlocksOf(c.User.Id).Add(item);
+                // A blocked user is no friend, buddy nor asker any more.
+                Unfriend(c.User.Id, user.Id);
+                BuddiesOf(c.User.Id).Remove(user.Id);
+                _friendRequests.RemoveAll(r => r.SenderUserId == user.Id && r.RecipientUserId == c.User.Id || r.SenderUserId == c.User.Id && r.RecipientUserId == user.Id);
+                return item;
+            });
+            On("GET", "users/friends/blocklist/{userId}/unblock", c =>
+            {
+                var user = Player(c.Arg(0));
+                if (BlocksOf(c.User.Id).RemoveAll(b => b.Id == user.Id) == 0) throw NotFound("Blocked user " + user.Id);
+            });
+
+            // Gifts: a friend may be sent one gift, and asked for one, each gifting day.
+            On("GET", "friends/me/giftable-friends", c => Friendships(c.User, id => !GivenToday(c.User.Id, id, SocialGiftRequestType.GiftSend)));
+            On("GET", "friends/me/canrequest", c => Friendships(c.User, id => !GivenToday(c.User.Id, id, SocialGiftRequestType.GiftRequest)));
+            On("GET", "gifts/me/inbox", c => new SocialGiftInboxResponse { Gifts = InboxOf(c.User.Id).ToList() });
+            On("POST", "gifts/me/send/{userId}", c => SendGift(c.User, Player(c.Arg(0)).Id));
+            On("POST", "gifts/me/send-all", c =>
+            {
+                foreach (var id in FriendsOf(c.User.Id).Keys.Where(id => !GivenToday(c.User.Id, id, SocialGiftRequestType.GiftSend)).ToList()) SendGift(c.User, id);
+            });
+            On("POST", "gifts/me/request", c =>
+            {
+                var ids = c.Read<FriendGiftRequest>().UserId ?? new List<int>();
+                if (ids.Count == 0) throw Fail(Errors.General.ParameterValidationFailed);
+                foreach (var id in ids.Distinct())
+                {
+                    if (!FriendsOf(c.User.Id).ContainsKey(id)) throw Fail(GameErrors.Social.CannotGiftNonFriend);
+                    if (GivenToday(c.User.Id, id, SocialGiftRequestType.GiftRequest)) throw Fail(GameErrors.Social.CannotRepeatFriendRequest);
+                }
+                foreach (var id in ids.Distinct()) Give(c.User.Id, id, SocialGiftRequestType.GiftRequest);
+            });
+            On("POST", "gifts/me/decline/{id}", c =>
+            {
+                if (InboxOf(c.User.Id).RemoveAll(g => g.Id == c.Arg(0) && g.SocialGiftRequestType == SocialGiftRequestType.GiftRequest) == 0)
+                    throw Fail(GameErrors.Social.GiftSendRequestDoesNotExist);
+            });
+            On("POST", "gifts/me/inbox/open/{id}", c =>
+            {
+                var gift = InboxOf(c.User.Id).FirstOrDefault(g => g.Id == c.Arg(0)) ?? throw Fail(GameErrors.Social.GiftSendRequestDoesNotExist);
+                if (gift.SocialGiftRequestType != SocialGiftRequestType.GiftSend) throw Fail(GameErrors.Social.CannotOpenNonGift);
+                return OpenGifts(c.User, new[] { gift });
+            });
+            On("POST", "gifts/me/inbox/open-all", c => OpenGifts(c.User, InboxOf(c.User.Id).Where(g => g.SocialGiftRequestType == SocialGiftRequestType.GiftSend).ToList()));
+
+            // Chat: the messages between two accounts make their conversation.
+            On("POST", "message/create", c =>
+            {
+                var request = c.Read<MessageCreateRequest>();
+                if (string.IsNullOrWhiteSpace(request.Message)) throw Fail(Errors.Messages.EmptyMessage);
+                var recipient = _accounts.ById(request.RecipientUserId) ?? throw Fail(Errors.Messages.UnknownRecipient);
+                if (recipient == c.User) throw Fail(Errors.Messages.CannotMessageSelf);
+                if (Blocked(recipient.Id, c.User.Id)) throw Fail(Errors.Messages.UserHasBlockedYou);
+                var message = new Message
+                {
+                    Id = _messages.Count + 1, ConversationId = ConversationId(c.User.Id, recipient.Id), SenderUserId = c.User.Id, Text = request.Message,
+                    MessageType = MessageType.User, SentDate = DateTime.UtcNow
+                };
+                _messages.Add(message);
+                _readUpTo[(c.User.Id, message.ConversationId)] = message.Id;
+                if (FriendsOf(c.User.Id).ContainsKey(recipient.Id)) FriendsOf(c.User.Id)[recipient.Id] = FriendsOf(recipient.Id)[c.User.Id] = message.SentDate;
+                return message;
+            });
+            // A page of the conversation, oldest first: the latest messages, or those before or after a message.
+            On("GET", "message/{userId}", c =>
+            {
+                var before = long.TryParse(c.QueryValue("beforeMessageId"), out var b) ? b : long.MaxValue;
+                var after = long.TryParse(c.QueryValue("afterMessageId"), out var a) ? a : 0;
+                var page = Conversation(c.User.Id, Player(c.Arg(0)).Id).Where(m => m.Id < before && m.Id > after);
+                return (c.QueryValue("afterMessageId") != null ? page.Take(MessagePageSize) : page.Reverse().Take(MessagePageSize).Reverse()).ToList();
+            });
+            On("GET", "message/read/{userId}", c =>
+            {
+                var other = Player(c.Arg(0)).Id;
+                _readUpTo[(c.User.Id, ConversationId(c.User.Id, other))] = LastMessageId(c.User.Id, other);
+            });
+            On("GET", "message/clear/{userId}", c =>
+            {
+                var other = Player(c.Arg(0)).Id;
+                _clearedUpTo[(c.User.Id, ConversationId(c.User.Id, other))] = LastMessageId(c.User.Id, other);
+            });
+            On("POST", "conversation/{userId}/hide", c =>
+            {
+                var other = Player(c.Arg(0)).Id;
+                _hiddenUpTo[(c.User.Id, ConversationId(c.User.Id, other))] = LastMessageId(c.User.Id, other);
+            });
+            On("GET", "conversation/", c => new ListConversationsResponse
+            {
+                ActiveConversations = _accounts.All.Where(a => a != c.User)
+                    .Select(a => new { Other = a, Messages = Conversation(c.User.Id, a.Id).ToList(), Key = (c.User.Id, ConversationId(c.User.Id, a.Id)) })
+                    .Where(x => x.Messages.Count > 0 && x.Messages.Last().Id > (_hiddenUpTo.TryGetValue(x.Key, out var hidden) ? hidden : 0))
+                    .OrderByDescending(x => x.Messages.Last().Id)
+                    .Select(x => new ConversationDto
+                    {
+                        Player = BasePlayerOf(x.Other),
+                        UnreadCount = x.Messages.Count(m => m.SenderUserId != c.User.Id && m.Id > (_readUpTo.TryGetValue(x.Key, out var read) ? read : 0)),
+                        LastMessageDate = x.Messages.Last().SentDate
+                    }).ToList()
+            });
+        }
+
+        private Dictionary<int, DateTime> FriendsOf(int id) => _friends.TryGetValue(id, out var friends) ? friends : _friends[id] = new Dictionary<int, DateTime>();
+
+        private HashSet<int> BuddiesOf(int id) => _buddies.TryGetValue(id, out var buddies) ? buddies : _buddies[id] = new HashSet<int>();
+
+        private List<BlockListItem> BlocksOf(int id) => _blocks.TryGetValue(id, out var blocks) ? blocks : _blocks[id] = new List<BlockListItem>();
+
+        private List<SocialGiftDto> InboxOf(int id) => _giftInboxes.TryGetValue(id, out var inbox) ? inbox : _giftInboxes[id] = new List<SocialGiftDto>();
+
+        private bool Blocked(int blocker, int blocked) => BlocksOf(blocker).Any(b => b.Id == blocked);
+
+        private void Unfriend(int one, int other)
+        {
+            FriendsOf(one).Remove(other);
+            FriendsOf(other).Remove(one);
+        }
+
+        private static BasePlayer BasePlayerOf(Account a) => new BasePlayer
+        {
+            UserId = a.Id, Name = a.Name, DisplayName = a.DisplayName, PictureUrl = a.Picture?.Medium, Level = Content.LevelFor(a.Count(CommodityKeys.XP)),
+            PlayerType = PlayerType.Human, VanityItems = a.Vanity
+        };
+
+        /// <summary>The account's friends that pass the filter, most recent interaction first.</summary>
+        private FriendshipsResponse Friendships(Account user, Func<int, bool> filter) => new FriendshipsResponse
+        {
+            Friends = FriendsOf(user.Id).Where(kv => filter(kv.Key)).OrderByDescending(kv => kv.Value)
+                .Select(kv => new SocialFriend { BasePlayer = BasePlayerOf(_accounts.ById(kv.Key)), LastInteracted = kv.Value }).ToList()
+        };
+
+        /// <summary>The friend requests the account has received.</summary>
+        private FriendRequestsResponse FriendRequests(Account user) =>
+            new FriendRequestsResponse { FriendRequests = _friendRequests.Where(r => r.RecipientUserId == user.Id).ToList() };
+
+        private FriendRequest ReceivedRequest(Account user, string senderId)
+        {
+            var sender = Player(senderId);
+            return _friendRequests.FirstOrDefault(r => r.SenderUserId == sender.Id && r.RecipientUserId == user.Id) ?? throw Fail(GameErrors.Social.FriendRequestUpdateStateMismatch);
+        }
+
+        /// <summary>The server's other accounts that are not yet friends, asked, asking or blocked either way.</summary>
+        private SuggestedFriendsResponse SuggestedFriends(Account user) => new SuggestedFriendsResponse
+        {
+            SuggestedFriends = _accounts.All.Where(a => a != user && !FriendsOf(user.Id).ContainsKey(a.Id) && !Blocked(user.Id, a.Id) && !Blocked(a.Id, user.Id)
+                                                        && !_friendRequests.Any(r => r.SenderUserId == user.Id && r.RecipientUserId == a.Id || r.SenderUserId == a.Id && r.RecipientUserId == user.Id))
+                .Select(a => new SuggestedFriend { BasePlayer = BasePlayerOf(a), SuggestedFriendSource = SuggestedFriendSource.ActiveSameDestination }).ToList()
+        };
+
+        private static DateTime GiftingDayStart
+        {
+            get
+            {
+                var reset = DateTime.UtcNow.Date.AddHours(SocialContent.GiftingResetUtcHour);
+                return DateTime.UtcNow >= reset ? reset : reset.AddDays(-1);
+            }
+        }
+
+        private bool GivenToday(int sender, int recipient, SocialGiftRequestType type) =>
+            _giftsGiven.TryGetValue((sender, recipient, type), out var when) && when >= GiftingDayStart;
+
+        private void Give(int sender, int recipient, SocialGiftRequestType type)
+        {
+            _giftsGiven[(sender, recipient, type)] = DateTime.UtcNow;
+            InboxOf(recipient).Add(new SocialGiftDto { Id = Guid.NewGuid().ToString("N"), SenderUserId = sender, RecipientUserId = recipient, CreatedDateTime = DateTime.UtcNow, SocialGiftRequestType = type });
+        }
+
+        /// <summary>A gift to a friend, once a gifting day; it answers the friend's request for one, if any.</summary>
+        private void SendGift(Account user, int friendId)
+        {
+            if (!FriendsOf(user.Id).ContainsKey(friendId)) throw Fail(GameErrors.Social.CannotGiftNonFriend);
+            if (GivenToday(user.Id, friendId, SocialGiftRequestType.GiftSend)) throw Fail(GameErrors.Social.CannotRepeatFriendRequest);
+            Give(user.Id, friendId, SocialGiftRequestType.GiftSend);
+            InboxOf(user.Id).RemoveAll(g => g.SenderUserId == friendId && g.SocialGiftRequestType == SocialGiftRequestType.GiftRequest);
+        }
+
+        /// <summary>Opens gifts from the inbox: each is a bronze gift box, credited.</summary>
+        private OpenGiftsResponse OpenGifts(Account user, IList<SocialGiftDto> gifts)
+        {
+            var adjustments = gifts.Select(g => new LineItemAdjustmentDto { CommodityKey = SocialContent.GiftCommodityKey, Quantity = SocialContent.QuantityPerGift }).ToList();
+            user.Adjust(adjustments);
+            InboxOf(user.Id).RemoveAll(gifts.Contains);
+            return new OpenGiftsResponse { Adjustments = adjustments, OpenedGifts = gifts.ToList() };
+        }
+
+        private static string ConversationId(int one, int other) => Math.Min(one, other) + "-" + Math.Max(one, other);
+
+        /// <summary>The messages between two accounts that the first has not cleared, oldest first.</summary>
+        private IEnumerable<Message> Conversation(int user, int other)
+        {
+            var id = ConversationId(user, other);
+            var cleared = _clearedUpTo.TryGetValue((user, id), out var c) ? c : 0;
+            return _messages.Where(m => m.ConversationId == id && m.Id > cleared);
+        }
+
+        private long LastMessageId(int user, int other) => _messages.Where(m => m.ConversationId == ConversationId(user, other)).Select(m => m.Id).DefaultIfEmpty(0).Max();
+    }
+}

@@ -1,6 +1,7 @@
 // Stand-in for the game's server: its routes. Each answers from the player's state kept in Accounts and the content
 // in Content: the platform client's (005) users, sessions, device, inventory, commodities and features, and the game's
-// (004) calls on its way to the world tour map and on it; world tour shows are in Routes.Shows.cs. Of challenges and
+// (004) calls on its way to the world tour map and on it; world tour shows are in Routes.Shows.cs, the social suite
+// (friends, gifts, chat) in Routes.Social.cs. Of challenges and
 // shared puzzles only the map's lists are answered: starting or playing a challenge game and sharing a puzzle are not.
 using System;
 using System.Collections.Generic;

@@ -3,6 +3,7 @@
 using System.Linq;
 using System.Reflection;
 using MeldeVex.Client.Assets.Scripts.Components.SocialSuite;
+using MeldeVex.Client.Assets.Scripts.Controls.Menu;
 using MeldeVex.Client.Assets.Scripts.Components.SocialSuite.SocialLandingButtonContent;
 using UnityEngine;
 using UnityEngine.StandIn;
@@ -13,10 +14,20 @@ namespace Player
     {
         /// <summary>
         /// Each button of the social landing screen holds the label naming it; the friends button's content holds three
-        /// avatar slots, each with its player's name and an add button (named for its slot).
+        /// avatar slots, each with its player's name and an add button (named for its slot). The friends list's ways to
+        /// find friends (Facebook, search by id, a shared link) are item views, loaded by their own names; a friend's entry
+        /// shows the friend in a player view of its own name. The friends and find-friends panels show three rows folded.
+        /// The particle a reward moment sends to the header (a gift claimed from the inbox) draws on a panel of its own.
         /// </summary>
         private static void DescribeSocial()
         {
+            Engine.PrefabContents[typeof(MeldeVex.Client.Assets.Scripts.Components.WorldTourMenu.ShowRewardSummaryView.RewardCommodityTransferParticle)] =
+                particle => particle.gameObject.AddComponent<UIPanel>();
+            Engine.Prefabs["Views/SocialFriendsListItemPlayerView"] = typeof(MeldeVex.Client.Assets.Scripts.Components.PlayerProfile.PlayerView);
+            foreach (var panel in new[] { typeof(SocialFriendsListFriendsPanelView), typeof(SocialFindFriendsPanelView) })
+                Engine.PrefabContents[panel] = view => typeof(AccordionFoldoutCell).GetField("_collapsedRowsVisible", BindingFlags.Instance | BindingFlags.NonPublic).SetValue(SocialField(view, "_foldoutCell"), 3);
+            foreach (var item in new[] { "Facebook", "SearchById", "ShareAndroid" })
+                Engine.Prefabs["Views/SocialFindFriends" + item + "View"] = typeof(MeldeVex.Client.Assets.Scripts.Components.SocialSuite.SocialFindFriendsItem.SocialFindFriendsItemView);
             Engine.PrefabContents[typeof(SocialLandingButtonView)] = view =>
                 ((Component)SocialField(view, "_featureButtonLabel")).transform.SetParent(((Component)SocialField(view, "_featureButton")).transform, false);
             Engine.PrefabContents[typeof(SocialLandingButtonFriendsContentView)] = view =>

@@ -1,7 +1,8 @@
 // Stand-in for the game's server: the routes of the social suite between its accounts: friend requests sent,
 // accepted, declined; friends removed and users blocked; the buddy list (the players befriended); gifts sent to
 // friends once a gifting day, requested, declined, and opened from the inbox (a bronze gift box each); chat
-// messages between two accounts, listed, read and cleared, and the conversations they make. All is kept in memory.
+// messages between two accounts, listed, read and cleared, and the conversations they make; each player's standing in
+// the head-to-head cycle. All is kept in memory.
 using System;
 using System.Collections.Generic;
 using System.Linq;
@@ -11,6 +12,7 @@ using GameErrors = MeldeVex.Common.Constants.Errors;
 using MeldeVex.Common.Enums;
 using MeldeVex.Common.Models.Chat;
 using MeldeVex.Common.Models.Game;
+using MeldeVex.Common.Models.HeadToHead;
 using MeldeVex.Common.Models.Social;
 using TorneVik.Common;
 
@@ -193,6 +195,14 @@ namespace GameServer
                         LastMessageDate = x.Messages.Last().SentDate
                     }).ToList()
             });
+        }
+
+        /// <summary>The head-to-head cycle under way with the player's standing in it: the first rank, with nothing earned yet.</summary>
+        private static MetaGameStatusResponse MetaGameStatus()
+        {
+            var status = ProfileContent.MetaGameStatus();
+            status.PlayerStatus = new MetaGamePlayerStatus { CycleId = status.CycleId, Rank = ProfileContent.MetaGameRanks[0].Rank, CycleEarnings = 0 };
+            return status;
         }
 
         private Dictionary<int, DateTime> FriendsOf(int id) => _friends.TryGetValue(id, out var friends) ? friends : _friends[id] = new Dictionary<int, DateTime>();

@@ -267,7 +267,7 @@ namespace GameServer
             SocialRoutes();
             On("GET", "world-tour-league/v2/season", c => new WorldTourLeagueActiveSeasonResponse { PendingResults = new List<WorldTourLeagueSeasonResults>() });
             On<WorldTourLeaguePlayerStatusResponse>("GET", "world-tour-league/v2/season/{seasonId}/me", c => throw NotFound("Season " + c.Arg(0)));
-            On("GET", "h2h-metagame/status", c => ProfileContent.MetaGameStatus());
+            On("GET", "h2h-metagame/status", c => MetaGameStatus());
             On("GET", "tournament", c => new ListTournamentsResponse { TournamentHeaders = new List<TournamentHeader>() });
             On<GetTournamentResponse>("GET", "tournament/{id}", c => throw Fail(Errors.Tournaments.TournamentNotFound));
             On("GET", "fastplay/tiers", c => new FastPlayTiersResponse { Tiers = new List<FastPlayTierDto>() });

@@ -18,9 +18,17 @@ namespace Player
         /// find friends (Facebook, search by id, a shared link) are item views, loaded by their own names; a friend's entry
         /// shows the friend in a player view of its own name. The friends and find-friends panels show three rows folded.
         /// The particle a reward moment sends to the header (a gift claimed from the inbox) draws on a panel of its own.
+        /// The head-to-head menu holds its two tabs, play and history, in that order.
         /// </summary>
         private static void DescribeSocial()
         {
+            Engine.PrefabContents[typeof(MeldeVex.Client.Assets.Scripts.Components.SocialChallengeMenu.SocialChallengeMenuView)] = menu =>
+                SetSocialField(menu, "_tabs", new[] { "PLAY", "HISTORY" }.Select(tab =>
+                {
+                    var button = Child(menu.gameObject, tab, typeof(UIButton), typeof(BoxCollider));
+                    Child(button, "Label", typeof(UILabel)).GetComponent<UILabel>().text = tab;
+                    return button.GetComponent<UIButton>();
+                }).ToList());
             Engine.PrefabContents[typeof(MeldeVex.Client.Assets.Scripts.Components.WorldTourMenu.ShowRewardSummaryView.RewardCommodityTransferParticle)] =
                 particle => particle.gameObject.AddComponent<UIPanel>();
             Engine.Prefabs["Views/SocialFriendsListItemPlayerView"] = typeof(MeldeVex.Client.Assets.Scripts.Components.PlayerProfile.PlayerView);

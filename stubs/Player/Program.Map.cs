@@ -1,7 +1,9 @@
 // Stand-in for the Unity player: what the world tour map's prefabs hold that the map's code looks up and no file
 // holds (see Program.cs).
+using System.Linq;
 using System.Reflection;
 using MeldeVex.Client.Assets.Scripts.Components.Help;
+using MeldeVex.Client.Assets.Scripts.Components.RewardMoments;
 using MeldeVex.Client.Assets.Scripts.Components.WorldTourMenu.ButtonsPanel.Buttons;
 using MeldeVex.Client.Assets.Scripts.Components.WorldTourMenu.NewMenu;
 using UnityEngine;
@@ -14,16 +16,64 @@ namespace Player
         /// <summary>
         /// The world tour map view's spawn containers for its buttons panel and footer are widgets, to whose size the map
         /// fits the views it places in them; each button of the panel holds the label naming its feature. A help button
-        /// (the inbox's, among others) is a sprite, sized to the container it is placed in.
+        /// (the inbox's, among others) is a sprite, sized to the container it is placed in. The quick reward moment's
+        /// particle, flying to its counter when a reward is claimed, draws on a panel of its own.
         /// </summary>
         private static void DescribeMap()
         {
             var map = Resources.Load<GameObject>("Views/WorldTourMenuUIView").GetComponent<WorldTourMenuUIView>();
             map.ButtonsPanelSpawnContainer.gameObject.AddComponent<UIWidget>();
             map.NavigationFooterSpawnContainer.gameObject.AddComponent<UIWidget>();
+            // So are the player header's nodes for its ticket and diamond counters and its inbox button.
+            var header = Resources.Load<GameObject>("Views/PlayerHeaderView").GetComponent<MeldeVex.Client.Assets.Scripts.Components.PlayerHeader.PlayerHeaderView>();
+            foreach (var node in new[] { "_ticketsNode", "_diamondsNode", "_inboxNode" }) ((Transform)Field(header, node)).gameObject.AddComponent<UIWidget>();
             foreach (var button in new[] { typeof(WorldTourMenuPanelButtonView), typeof(WorldTourMenuPanelStoreButtonView), typeof(WorldTourMenuPanelSpecialDestinationButtonView) })
                 Engine.PrefabContents[button] = view => ((Component)PanelButtonField(view, "_buttonNameLabel")).transform.SetParent(((Component)PanelButtonField(view, "_button")).transform, false);
+            Engine.PrefabContents[typeof(QuickRewardView)] = view => ((Component)typeof(RewardView).GetField("_transferParticlePrefab", BindingFlags.Instance | BindingFlags.NonPublic).GetValue(view)).gameObject.AddComponent<UIPanel>();
             Engine.PrefabContents[typeof(HelpButtonView)] = view => ((Component)Field(view, "_helpButton")).gameObject.AddComponent<UISprite>();
+            DescribeMapLocations(map);
+            // A souvenir's button on the collectibles screen colours its own background sprite and marks its rarity (one
+            // marker for each rarity).
+            Engine.PrefabContents[typeof(MeldeVex.Client.Assets.Scripts.Components.WorldTourMenu.Collectibles.CollectibleScrollView)] = view =>
+            {
+                var prefab = (Transform)Field(Field(view, "_collectionCell"), "_collectiblePrefab");
+                var souvenir = prefab.GetComponent<MeldeVex.Client.Assets.Scripts.Components.WorldTourMenu.Collectibles.CollectibleButton>();
+                var button = prefab.gameObject.AddComponent<UIButton>();
+                button.tweenTarget = prefab.gameObject;
+                prefab.gameObject.AddComponent<UISprite>();
+                prefab.gameObject.AddComponent<BoxCollider>();
+                typeof(MeldeVex.Client.Assets.Scripts.Controls.Generic.GenericUiButton<string>).GetField("_button", BindingFlags.Instance | BindingFlags.NonPublic).SetValue(souvenir, button);
+                var markers = System.Enum.GetValues(typeof(MeldeVex.Common.Enums.Rarity)).Cast<object>().Select(r => Part(prefab, "Rarity" + r).gameObject).ToArray();
+                souvenir.GetType().GetField("_rarityOnMarkers", BindingFlags.Instance | BindingFlags.NonPublic).SetValue(souvenir, markers);
+            };
+        }
+
+        /// <summary>
+        /// A location's map art (locked, unlocked or collected) holds its level nodes' anchors under "Nodes", named in level
+        /// order (ten, the most levels a location of the server's has), the "mapBase" it is touched by, and its landmark's
+        /// base and parent; the map's level node is a WorldTourMapLevelNode showing one of its four states.
+        /// </summary>
+        private static void DescribeMapLocations(WorldTourMenuUIView map)
+        {
+            foreach (var art in new[] { "location_locked", "location_unlocked", "location_collected" })
+                Engine.PrefabsNamed[art] = location =>
+                {
+                    var nodes = Part(location.transform, "Nodes");
+                    for (int i = 0; i < 10; i++) Part(nodes, "Node" + i.ToString("00"));
+                    Part(location.transform, "mapBase").gameObject.AddComponent<BoxCollider>();
+                    Part(location.transform, "landmarkBase");
+                    Part(location.transform, "landmarkObjectParent");
+                };
+            var node = (Transform)Field(map.Map3DViewPrefab, "_progressionLevelNodePrefab");
+            foreach (var state in new[] { "locked", "unlocked", "complete", "ripple" }) Part(node, state);
+            node.gameObject.AddComponent<WorldTourMapLevelNode>();
+        }
+
+        private static Transform Part(Transform parent, string name)
+        {
+            var part = new GameObject(name).transform;
+            part.SetParent(parent, false);
+            return part;
         }
 
         private static object PanelButtonField(Component view, string name) =>

@@ -2,7 +2,7 @@
 // accepted, declined; friends removed and users blocked; the buddy list (the players befriended); gifts sent to
 // friends once a gifting day, requested, declined, and opened from the inbox (a bronze gift box each); chat
 // messages between two accounts, listed, read and cleared, and the conversations they make; each player's standing in
-// the head-to-head cycle. All is kept in memory.
+// the head-to-head cycle; puzzles a player makes, shares with others and they complete. All is kept in memory.
 using System;
 using System.Collections.Generic;
 using System.Linq;
@@ -13,6 +13,7 @@ using MeldeVex.Common.Enums;
 using MeldeVex.Common.Models.Chat;
 using MeldeVex.Common.Models.Game;
 using MeldeVex.Common.Models.HeadToHead;
+using MeldeVex.Common.Models.PuzzleShare;
 using MeldeVex.Common.Models.Social;
 using TorneVik.Common;
 
@@ -141,6 +142,8 @@ namespace GameServer
             });
             On("POST", "gifts/me/inbox/open-all", c => OpenGifts(c.User, InboxOf(c.User.Id).Where(g => g.SocialGiftRequestType == SocialGiftRequestType.GiftSend).ToList()));
 
+            PuzzleShareRoutes();
+
             // Chat: the messages between two accounts make their conversation.
             On("POST", "message/create", c =>
             {
@@ -196,6 +199,81 @@ namespace GameServer
                     }).ToList()
             });
         }
+
+        private readonly List<SharedPuzzle> _sharedPuzzles = new List<SharedPuzzle>();
+        /// <summary>Each account's play list: the shared puzzles it has been asked to play (or added) and not yet solved.</summary>
+        private readonly Dictionary<int, List<string>> _playLists = new Dictionary<int, List<string>>();
+
+        /// <summary>Shared puzzles: made by a player (its clue and answer), shared with others, who play and complete them.</summary>
+        private void PuzzleShareRoutes()
+        {
+            On("GET", "puzzle-share/clues", c => new ClueListsResponse { Popular = SocialContent.PopularClues.ToList(), Standard = SocialContent.StandardClues.ToList(), Special = new List<string>() });
+            On("GET", "puzzle-share/my-puzzles", c => _sharedPuzzles.Where(p => p.Creator.UserId == c.User.Id).ToList());
+            On("GET", "puzzle-share/play-list", c => PlayListOf(c.User.Id).Select(id => _sharedPuzzles.First(p => p.Id == id)).ToList());
+            On("POST", "puzzle-share/create", c =>
+            {
+                var request = c.Read<CreateSharedPuzzleRequest>();
+                var puzzle = new SharedPuzzle { Id = Guid.NewGuid().ToString("N"), Creator = PlayerOf(c.User) };
+                Write(puzzle, request.Clue, request.Answer);
+                _sharedPuzzles.Add(puzzle);
+                return puzzle;
+            });
+            On("POST", "puzzle-share/update", c =>
+            {
+                var request = c.Read<UpdateSharedPuzzleRequest>();
+                var puzzle = OwnPuzzle(c.User, request.Id);
+                Write(puzzle, request.Clue, request.Answer);
+                return puzzle;
+            });
+            On("POST", "puzzle-share/{id}/delete", c =>
+            {
+                var puzzle = OwnPuzzle(c.User, c.Arg(0));
+                _sharedPuzzles.Remove(puzzle);
+                foreach (var list in _playLists.Values) list.Remove(puzzle.Id);
+                return puzzle;
+            });
+            On("POST", "puzzle-share/invite", c =>
+            {
+                var request = c.Read<SharedPuzzleInviteRequest>();
+                var puzzle = OwnPuzzle(c.User, request.SharedPuzzleId);
+                foreach (var id in (request.UserIds ?? new int[0]).Distinct())
+                {
+                    var invited = Player(id.ToString());
+                    if (invited != c.User && !PlayListOf(invited.Id).Contains(puzzle.Id)) PlayListOf(invited.Id).Add(puzzle.Id);
+                }
+            });
+            On("POST", "puzzle-share/play-list/add/{id}", c =>
+            {
+                var puzzle = _sharedPuzzles.FirstOrDefault(p => p.Id == c.Arg(0)) ?? throw NotFound("Shared puzzle " + c.Arg(0));
+                if (puzzle.Creator.UserId != c.User.Id && !PlayListOf(c.User.Id).Contains(puzzle.Id)) PlayListOf(c.User.Id).Add(puzzle.Id);
+                return puzzle;
+            });
+            On("POST", "puzzle-share/complete", c =>
+            {
+                var request = c.Read<CompleteSharedPuzzleRequest>();
+                if (!PlayListOf(c.User.Id).Remove(request.SharedPuzzleId)) throw NotFound("Shared puzzle " + request.SharedPuzzleId);
+                return new CompleteSharedPuzzleResponse { SharedPuzzle = _sharedPuzzles.First(p => p.Id == request.SharedPuzzleId) };
+            });
+        }
+
+        private List<string> PlayListOf(int id) => _playLists.TryGetValue(id, out var list) ? list : _playLists[id] = new List<string>();
+
+        private SharedPuzzle OwnPuzzle(Account user, string id) =>
+            _sharedPuzzles.FirstOrDefault(p => p.Id == id && p.Creator.UserId == user.Id) ?? throw NotFound("Shared puzzle " + id);
+
+        /// <summary>A shared puzzle's clue and answer: both needed, the answer in capitals.</summary>
+        private static void Write(SharedPuzzle puzzle, string clue, string answer)
+        {
+            if (string.IsNullOrWhiteSpace(clue) || string.IsNullOrWhiteSpace(answer)) throw Fail(Errors.General.ParameterValidationFailed);
+            puzzle.Clue = clue;
+            puzzle.Answer = answer.Trim().ToUpperInvariant();
+        }
+
+        private static Player PlayerOf(Account a) => new Player
+        {
+            UserId = a.Id, Name = a.Name, DisplayName = a.DisplayName, PictureUrl = a.Picture?.Medium, Level = Content.LevelFor(a.Count(CommodityKeys.XP)),
+            PlayerType = PlayerType.Human, VanityItems = a.Vanity
+        };
 
         /// <summary>The head-to-head cycle under way with the player's standing in it: the first rank, with nothing earned yet.</summary>
         private static MetaGameStatusResponse MetaGameStatus()

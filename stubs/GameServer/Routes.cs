@@ -1,8 +1,8 @@
 // Stand-in for the game's server: its routes. Each answers from the player's state kept in Accounts and the content
 // in Content: the platform client's (005) users, sessions, device, inventory, commodities and features, and the game's
 // (004) calls on its way to the world tour map and on it; world tour shows are in Routes.Shows.cs, the social suite
-// (friends, gifts, chat) in Routes.Social.cs. Of challenges and
-// shared puzzles only the map's lists are answered: starting or playing a challenge game and sharing a puzzle are not.
+// (friends, gifts, chat, shared puzzles) in Routes.Social.cs. Of challenges only the map's lists are answered: starting
+// or playing a challenge game is not.
 using System;
 using System.Collections.Generic;
 using System.Linq;
@@ -273,11 +273,10 @@ namespace GameServer
             On("GET", "fastplay/tiers", c => new FastPlayTiersResponse { Tiers = new List<FastPlayTierDto>() });
             On("GET", "fastplay/me/entries", c => new FastPlayEntriesResponse { Entries = new List<FastPlayPlayerEntryDto>() });
 
-            // The game (004): the map's social challenges and shared puzzles. No challenge game can be started here, so
-            // none is listed and any the client still holds is hidden; no puzzle is shared; the opponents suggested are
+            // The game (004): the map's social challenges (shared puzzles are in Routes.Social.cs). No challenge game can be
+            // started here, so none is listed and any the client still holds is hidden; the opponents suggested are
             // the server's other accounts, and none is the special contestant.
             On("POST", "turnbasedasync-v2/list", c => new TurnBasedGameList { HideGameIds = c.Read<TurnBasedGameListRequest>().ExistingGames.Keys.ToList() });
-            On("GET", "puzzle-share/play-list", c => new List<SharedPuzzle>());
             On("GET", "suggested-users/special-contestant", c => new SpecialContestantResponse());
             On("GET", "suggested-users/", c => SuggestedUsers(c.User));
             On("POST", "suggested-users/", c => { c.Read<SuggestedUsersRefreshRequest>(); return SuggestedUsers(c.User); });

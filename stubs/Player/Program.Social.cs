@@ -18,10 +18,17 @@ namespace Player
         /// find friends (Facebook, search by id, a shared link) are item views, loaded by their own names; a friend's entry
         /// shows the friend in a player view of its own name. The friends and find-friends panels show three rows folded.
         /// The particle a reward moment sends to the header (a gift claimed from the inbox) draws on a panel of its own.
-        /// The head-to-head menu holds its two tabs, play and history, in that order.
+        /// The head-to-head menu holds its two tabs, play and history, in that order. The puzzle maker's playlist header and
+        /// find cells are widgets that stretch to the list's width.
         /// </summary>
         private static void DescribeSocial()
         {
+            foreach (var cell in new[] { typeof(MeldeVex.Client.Assets.Scripts.Components.PuzzleShare.PuzzleSharePlaylistTableHeaderCell), typeof(MeldeVex.Client.Assets.Scripts.Components.PuzzleShare.PuzzleSharePlaylistTableFindCell) })
+                Engine.PrefabContents[cell] = c =>
+                {
+                    c.gameObject.AddComponent<UIWidget>();
+                    c.gameObject.AddComponent<MeldeVex.Client.Assets.Scripts.Utilities.GridCellStretch>();
+                };
             Engine.PrefabContents[typeof(MeldeVex.Client.Assets.Scripts.Components.SocialChallengeMenu.SocialChallengeMenuView)] = menu =>
                 SetSocialField(menu, "_tabs", new[] { "PLAY", "HISTORY" }.Select(tab =>
                 {

@@ -110,7 +110,21 @@ namespace GameServer
         /// <summary>What the player has done, by the stat keys a profile shows (shows completed, wheel spins, boxes opened).</summary>
         public readonly Dictionary<string, long> Stats = new Dictionary<string, long>();
 
-        public void Tally(string stat, long count = 1) => Stats[stat] = (Stats.TryGetValue(stat, out var n) ? n : 0) + count;
+        /// <summary>The same, for the day the player last did something (UTC): what daily goals count.</summary>
+        public readonly Dictionary<string, long> DailyStats = new Dictionary<string, long>();
+        public DateTime StatsDay;
+
+        public void Tally(string stat, long count = 1)
+        {
+            Stats[stat] = Stat(stat) + count;
+            if (StatsDay != DateTime.UtcNow.Date) DailyStats.Clear();
+            StatsDay = DateTime.UtcNow.Date;
+            DailyStats[stat] = DailyStat(stat) + count;
+        }
+
+        public long Stat(string stat) => Stats.TryGetValue(stat, out var n) ? n : 0;
+
+        public long DailyStat(string stat) => StatsDay == DateTime.UtcNow.Date && DailyStats.TryGetValue(stat, out var n) ? n : 0;
     }
 
     internal sealed class Accounts

@@ -196,18 +196,7 @@ namespace GameServer
 
             // The game (004): level and achievements, from the player's stars.
             On("GET", "achievement/v2/achievements", c => Achievements(c.User));
-            On("POST", "achievement/v2/complete", c =>
-            {
-                var xp = c.User.Count(CommodityKeys.XP);
-                foreach (var id in c.Read<AchievementCompleteRequest>().Ids ?? new List<int>())
-                {
-                    var level = id - LevelAchievementIds + 2;
-                    if (level < 2 || level - 2 >= Content.LevelXp.Length) throw NotFound("Achievement " + id);
-                    if (Content.LevelXp[level - 2] > xp) throw Fail(Errors.General.ParameterValidationFailed);
-                    c.User.Granted.Add("achievement/" + id);
-                }
-                return Achievements(c.User);
-            });
+            On("POST", "achievement/v2/complete", c => CompleteAchievements(c.User, c.Read<AchievementCompleteRequest>()));
             On("POST", "achievement/v2/progress", c => { c.Read<AchievementUpdateRequest>(); return Achievements(c.User); });
 
             // The game (004): store. Nothing is paid for here: receipts cannot be checked, and no listing is on sale.
@@ -303,7 +292,10 @@ namespace GameServer
 
         private const int LevelAchievementIds = 100000;
 
-        /// <summary>Level and level achievements from the player's stars; a reached level is ready until the client completes it.</summary>
+        /// <summary>
+        /// Level and level achievements from the player's stars, and goals from what the player did; a reached level or
+        /// goal is ready until the client completes it.
+        /// </summary>
         private static AchievementResponse Achievements(Account account)
         {
             var xp = account.Count(CommodityKeys.XP);
@@ -323,8 +315,8 @@ namespace GameServer
             }).ToList();
             return new AchievementResponse
             {
-                Achievements = new AchievementCollection { Meta = new Dictionary<string, List<Achievement>>(), TournamentFrame = new List<Achievement>(), Level = levels },
-                DailyAchievements = new AchievementCollection { Meta = new Dictionary<string, List<Achievement>>(), TournamentFrame = new List<Achievement>(), Level = new List<Achievement>() },
+                Achievements = new AchievementCollection { Meta = ProfileContent.Goals(account, daily: false), TournamentFrame = new List<Achievement>(), Level = levels },
+                DailyAchievements = new AchievementCollection { Meta = ProfileContent.Goals(account, daily: true), TournamentFrame = new List<Achievement>(), Level = new List<Achievement>() },
                 XP = xp,
                 Level = Content.LevelFor(xp)
             };

@@ -2,6 +2,7 @@
 // Android's activity hands the game the link it was opened with; the player takes it from the LAUNCH_LINK setting.
 using System;
 using System.Reflection;
+using MeldeVex.Client.Assets.Scripts.Components.Achievements;
 using MeldeVex.Client.Assets.Scripts.Components.PlayerProfile;
 using MeldeVex.Client.Assets.Scripts.Components.PlayerProfile.ProfileSections;
 using UnityEngine;
@@ -14,6 +15,9 @@ namespace Player
         private static void DescribeProfile()
         {
             DescribeProfileStats();
+            DescribeAchievementTabs();
+            // A claimed reward's flight to its counter (the quick reward view's particle) draws on a panel of its own.
+            ((Component)Field(Resources.Load<GameObject>("Views/QuickRewardView").GetComponent<MeldeVex.Client.Assets.Scripts.Components.RewardMoments.RewardView>(), "_transferParticlePrefab")).gameObject.AddComponent<UIPanel>();
             HandInLaunchLink();
         }
 
@@ -38,6 +42,27 @@ namespace Player
                 }
             }
             typeof(UserStatsSectionEntryCell).GetField("_subEntries", BindingFlags.Instance | BindingFlags.NonPublic).SetValue(cell, subEntries);
+        }
+
+        /// <summary>
+        /// The achievements view holds a tab button for each of its tabs, in their order (the main list, then the daily
+        /// missions), each named by its label.
+        /// </summary>
+        private static void DescribeAchievementTabs()
+        {
+            var view = Resources.Load<GameObject>("Views/AchievementsView").GetComponent<AchievementsView>();
+            var tabs = new System.Collections.Generic.List<UIButton>();
+            foreach (var (name, text) in new[] { ("MainTab", "ACHIEVEMENTS"), ("DailyMissionsTab", "DAILY MISSIONS") })
+            {
+                var tab = new GameObject(name, typeof(UIButton), typeof(BoxCollider));
+                tab.transform.SetParent(view.transform, false);
+                new GameObject("Label", typeof(UILabel)).transform.SetParent(tab.transform, false);
+                tab.GetComponentInChildren<UILabel>().text = text;
+                tabs.Add(tab.GetComponent<UIButton>());
+            }
+            typeof(AchievementsView).GetField("_tabs", BindingFlags.Instance | BindingFlags.NonPublic).SetValue(view, tabs);
+            // The view is a widget on its controller's panel, which stands above the player header's.
+            view.gameObject.AddComponent<UIWidget>();
         }
 
         /// <summary>

@@ -254,8 +254,10 @@ namespace Player
         {
             var root3D = new GameObject("_3D Root");
             new GameObject("3D Camera", typeof(Camera)).transform.SetParent(root3D.transform, false);
+            // The UI camera holds the UI root: UIService puts the views under the root and finds the one a back key
+            // reaches among the camera's children.
             var uiRoot = new GameObject("_UI Root", typeof(UIRoot), typeof(UIPanel));
-            new GameObject("UI Camera", typeof(Camera)).transform.SetParent(uiRoot.transform, false);
+            uiRoot.transform.SetParent(new GameObject("UI Camera", typeof(Camera)).transform, false);
 
             // The scene holds no preloaded objects: its list is empty.
             var preload = new GameObject("PreloadContainer").AddComponent<PreloadContainer>();

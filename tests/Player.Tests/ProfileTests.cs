@@ -1,0 +1,176 @@
+using System;
+using System.Diagnostics;
+using System.Linq;
+using MeldeVex.Client.Assets.Scripts.Components.Audio;
+using Xunit;
+
+[Collection("Game")]
+public class ProfileTests
+{
+    private readonly Game _game;
+
+    public ProfileTests(Game game) => _game = game;
+
+    [Fact]
+    public void TheHeadersProgressBarOpensThePlayersProfileWithItsLevelAndStats()
+    {
+        var start = _game.Run(Profile);
+        Assert.Equal(new object[] { "Player Level 2", _game.First.GetData("id").ToString(), 6 },
+            new[] { start.GetData("level"), start.GetData("userId"), start.GetData("statGroups") });
+    }
+
+    [Fact]
+    public void ANewNameIsSavedAndShownInTheHeaderAndAnEmptyOneIsRefused()
+    {
+        var logged = _game.Server.Log.Length;
+        var start = _game.Run(EditName);
+        Assert.Equal(new object[] { true, "Wanda" }, new[] { start.GetData("emptyRefused"), start.GetData("header") });
+        Assert.Single(_game.Server.Log.Substring(logged).Split('\n'), line => line.Contains("PUT me/profile"));
+    }
+
+    [Fact]
+    public void AReachedAchievementIsClaimedAndItsRewardCredited()
+    {
+        var logged = _game.Server.Log.Length;
+        var start = _game.Run(Achievements);
+        var log = _game.Server.Log.Substring(logged);
+        Assert.Contains(log.Split('\n'), line => line.Contains("POST achievement/v2/complete") && !line.Contains("error"));
+        Assert.Equal((int)start.GetData("diamonds") + 5, (int)start.GetData("diamondsAfter"));
+    }
+
+    [Fact]
+    public void TheMusicSwitchedOffInSettingsStaysOffOnTheNextStart()
+    {
+        var first = _game.Run(SwitchMusic);
+        var next = _game.Run(Music);
+        Assert.Equal(!(bool)first.GetData("music"), next.GetData("music"));
+    }
+
+    [Fact]
+    public void SettingsConnectFacebookThroughTheSignInStandInAndTheServerKeepsIt()
+    {
+        var logged = _game.Server.Log.Length;
+        var start = _game.Run(ConnectFacebook);
+        Assert.Equal(new object[] { "LOGOUT", true }, new[] { start.GetData("button"), start.GetData("rewarded") });
+        Assert.Contains(_game.Server.Log.Substring(logged).Split('\n'), line => line.Contains("PUT me/profile") && !line.Contains("error"));
+    }
+
+    [Fact]
+    public void ALinkTheLaunchHandsInOpensTheScreenItNames()
+    {
+        Environment.SetEnvironmentVariable("LAUNCH_LINK", "wof://game/playerprofile/open");
+        try
+        {
+            var start = _game.Run(Linked);
+            Assert.Equal(_game.First.GetData("id").ToString(), start.GetData("userId"));
+        }
+        finally
+        {
+            Environment.SetEnvironmentVariable("LAUNCH_LINK", null);
+        }
+    }
+
+    private static void Profile() => Starts.Record(() =>
+    {
+        Starts.OpenMap();
+        Click("_progressBarButton");
+        Starts.RunUntil(() => Label("PlayerProfileView", "_levelLabel") != null && Label("PlayerView", "_nameLabel") != null);
+        Starts.Set("level", Label("PlayerProfileView", "_levelLabel"));
+        Starts.Set("userId", Label("PlayerProfileView", "_userIdLabel"));
+        // The stats section (the first), touched open, shows each group of stats.
+        Click("_toggleButton");
+        Starts.RunUntil(() => Player.Touches.OnScreen().Any(t => t.View == "UserStatsSectionContentView" && t.Text == "Games Played"));
+        Starts.Set("statGroups", Player.Touches.OnScreen().Count(t => t.View == "UserStatsSectionContentView" && t.Object.name == "_titleLabel"));
+        Player.Touches.Execute("quit");
+    });
+
+    private static void EditName() => Starts.Record(() =>
+    {
+        Starts.OpenMap();
+        Click("_progressBarButton");
+        Click("_editNameButton");
+        Starts.RunUntil(() => Player.Touches.OnScreen().Any(t => t.Kind == "input" && t.Object.name == "_nameInput"));
+        Wait(1.5);
+        Player.Touches.Execute("type _nameInput");
+        Player.Touches.Execute("click _submitButton");
+        Wait(2);
+        Starts.Set("emptyRefused", Player.Touches.OnScreen().Any(t => t.View == "EditPlayerNameView"));
+        Player.Touches.Execute("type _nameInput Wanda");
+        Player.Touches.Execute("click _submitButton");
+        Starts.RunUntil(() => Label("PlayerHeaderView", "_playerName") == "Wanda");
+        Starts.Set("header", Label("PlayerHeaderView", "_playerName"));
+        Player.Touches.Execute("quit");
+    });
+
+    private static void Achievements() => Starts.Record(() =>
+    {
+        Starts.OpenMap();
+        Click("Goals");
+        Click("ACHIEVEMENTS");
+        Starts.RunUntil(() => Label("AchievementEntryView", "_nameLabel") == "EARN 20 STARS");
+        Starts.Set("diamonds", int.Parse(Label("InventoryCounterView", "_quantityLbl")));
+        Click("_claimButton");
+        Starts.RunUntil(() => Label("AchievementEntryView", "_nameLabel") == "EARN 100 STARS");
+        // Leaving the screen sends the claim; the map then reloads the inventory from the server.
+        Click("_backButton");
+        Starts.RunUntil(Starts.MapIsOpen);
+        Wait(5);
+        Starts.Set("diamondsAfter", int.Parse(Label("InventoryCounterView", "_quantityLbl")));
+        Player.Touches.Execute("quit");
+    });
+
+    private static void SwitchMusic() => Starts.Record(() =>
+    {
+        Starts.OpenMap();
+        Click("Settings");
+        var music = AudioManager.Instance.MusicEnabled;
+        Starts.Set("music", music);
+        Click("_musicButton");
+        Starts.RunUntil(() => AudioManager.Instance.MusicEnabled != music);
+        Player.Touches.Execute("quit");
+    });
+
+    private static void Music() => Starts.Record(() =>
+    {
+        Starts.OpenMap();
+        Starts.Set("music", AudioManager.Instance.MusicEnabled);
+        Player.Touches.Execute("quit");
+    });
+
+    private static void ConnectFacebook() => Starts.Record(() =>
+    {
+        Starts.OpenMap();
+        Click("Settings");
+        Click("_facebookButton");
+        Starts.RunUntil(() => Label("SettingsMenuView", "_facebookButtonLabel") == "LOGOUT" && Label("RewardAlertView", "_bodyLabel") != null);
+        Starts.Set("button", Label("SettingsMenuView", "_facebookButtonLabel"));
+        Starts.Set("rewarded", Label("RewardAlertView", "_bodyLabel").Contains("Coins"));
+        Player.Touches.Execute("quit");
+    });
+
+    private static void Linked() => Starts.Record(() =>
+    {
+        Player.Program.Start();
+        Starts.RunUntil(() => Label("PlayerProfileView", "_userIdLabel") != null);
+        Starts.Set("userId", Label("PlayerProfileView", "_userIdLabel"));
+        Player.Touches.Execute("quit");
+    });
+
+    /// <summary>Touches the button with this object name or text once it is on screen and has been there a moment.</summary>
+    private static void Click(string name)
+    {
+        Starts.RunUntil(() => Player.Touches.OnScreen().Any(t => t.Kind == "button" && (t.Object.name == name || t.Text.Contains(name))));
+        Wait(1.5);
+        Player.Touches.Execute("click " + name);
+    }
+
+    private static void Wait(double seconds)
+    {
+        var clock = Stopwatch.StartNew();
+        Starts.RunUntil(() => clock.Elapsed.TotalSeconds > seconds);
+    }
+
+    /// <summary>The text of the first label of that name in that view on screen, or null.</summary>
+    private static string Label(string view, string name) =>
+        Player.Touches.OnScreen().FirstOrDefault(t => t.View == view && t.Kind == "label" && t.Object.name == name)?.Text;
+}

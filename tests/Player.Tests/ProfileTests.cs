@@ -2,6 +2,7 @@ using System;
 using System.Diagnostics;
 using System.Linq;
 using MeldeVex.Client.Assets.Scripts.Components.Audio;
+using MeldeVex.Client.Assets.Scripts.Services.Users;
 using Xunit;
 
 [Collection("Game")]
@@ -47,12 +48,28 @@ public class ProfileTests
     }
 
     [Fact]
-    public void SettingsConnectFacebookThroughTheSignInStandInAndTheServerKeepsIt()
+    public void FacebookConnectedInSettingsIsKeptAndRecoversTheAccountOnANewDevice()
     {
         var logged = _game.Server.Log.Length;
         var start = _game.Run(ConnectFacebook);
         Assert.Equal(new object[] { "LOGOUT", true }, new[] { start.GetData("button"), start.GetData("rewarded") });
         Assert.Contains(_game.Server.Log.Substring(logged).Split('\n'), line => line.Contains("PUT me/profile") && !line.Contains("error"));
+
+        // A new device (its own data folder) plays the tutorial to an account of its own, then connects the same
+        // Facebook user and, accepting the switch, goes on with the first account.
+        var device = Environment.GetEnvironmentVariable("PERSISTENT_DATA_PATH");
+        Environment.SetEnvironmentVariable("PERSISTENT_DATA_PATH", device + "-new");
+        try
+        {
+            var own = _game.Run(Starts.First).GetData("id");
+            var switched = _game.Run(SwitchToFacebookAccount);
+            Assert.NotEqual(_game.First.GetData("id"), own);
+            Assert.Equal(new[] { true, _game.First.GetData("id") }, new[] { switched.GetData("switched"), switched.GetData("id") });
+        }
+        finally
+        {
+            Environment.SetEnvironmentVariable("PERSISTENT_DATA_PATH", device);
+        }
     }
 
     [Fact]
@@ -145,6 +162,19 @@ public class ProfileTests
         Starts.RunUntil(() => Label("SettingsMenuView", "_facebookButtonLabel") == "LOGOUT" && Label("RewardAlertView", "_bodyLabel") != null);
         Starts.Set("button", Label("SettingsMenuView", "_facebookButtonLabel"));
         Starts.Set("rewarded", Label("RewardAlertView", "_bodyLabel").Contains("Coins"));
+        Player.Touches.Execute("quit");
+    });
+
+    private static void SwitchToFacebookAccount() => Starts.Record(() =>
+    {
+        Starts.OpenMap();
+        Click("Settings");
+        Click("_facebookButton");
+        Click("_acceptButton");
+        Starts.RunUntil(() => Player.Program.GameState == "EndAccountSwitch");
+        Starts.Set("switched", true);
+        Starts.RunUntil(Starts.MapIsOpen);
+        Starts.Set("id", UserService.Instance.DeviceUserDtoId);
         Player.Touches.Execute("quit");
     });
 

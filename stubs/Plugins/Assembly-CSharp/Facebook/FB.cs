@@ -131,7 +131,9 @@ namespace Facebook.Unity
 		private static void LogIn(IEnumerable<string> permissions, FacebookDelegate<ILoginResult> callback)
 		{
 			var had = IsLoggedIn ? AccessToken.CurrentAccessToken.Permissions : Enumerable.Empty<string>();
-			var token = IsLoggedIn ? AccessToken.CurrentAccessToken.TokenString : Guid.NewGuid().ToString("N");
+			// The token is the same for the stand-in user on every device: the game's server finds the account linked to a
+			// Facebook user by the token it is handed (a real one resolves the token to its user).
+			var token = IsLoggedIn ? AccessToken.CurrentAccessToken.TokenString : "stand-in-token-" + UserId;
 			AccessToken.CurrentAccessToken = new AccessToken(token, UserId, had.Concat(permissions ?? Enumerable.Empty<string>()).Distinct());
 			if (callback != null) callback(new Result(new Dictionary<string, object> { { "access_token", token }, { "user_id", UserId } }));
 		}

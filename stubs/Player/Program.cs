@@ -52,6 +52,7 @@ namespace Player
             DescribeWheel();
             DescribeKeyboard();
             DescribeSelectMenu();
+            DescribeStore();
             // Each tutorial prompt's arrow plays its own intro, and its background takes touches.
             Engine.PrefabContents[typeof(View).Assembly.GetType("MeldeVex.Client.Assets.Scripts.Components.Rounds.Tutorial.TutorialPromptView")] = prompt =>
             {

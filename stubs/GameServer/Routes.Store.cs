@@ -1,0 +1,44 @@
+// Stand-in for the game's server: the store's routes. The store's listings come from StoreContent with the player's
+// purchase counts; a listing priced in a commodity is bought from the inventory; one priced in real money needs a
+// store receipt, which cannot be checked here, so nothing is paid for with money.
+using System.Collections.Generic;
+using System.Linq;
+using Errors = TorneVik.Common.Errors;
+using TorneVik.Common;
+using TorneVik.Common.Subscriptions;
+
+namespace GameServer
+{
+    internal sealed partial class Routes
+    {
+        private void StoreRoutes()
+        {
+            On("GET", "store", c => new StoreResponseDto
+            {
+                Store = new StoreDto
+                {
+                    StoreFronts = StoreContent.Fronts.ToDictionary(kv => kv.Key, kv => new StoreFrontMappingDto { StoreFront = new StoreFrontDto { Name = kv.Key, Listings = kv.Value } }),
+                    Version = Content.Version
+                },
+                PurchaseCounts = new PurchaseCountsDto { UserStoreListingPurchaseCounts = new Dictionary<string, int>(c.User.Purchases) }
+            });
+            On<PurchaseResponse>("POST", "store/purchase", c => { c.Read<PurchaseRequest>(); throw Fail(Errors.Purchases.CannotVerifyReceipt); });
+            On<PurchaseResponse>("POST", "store/subscription/purchase", c => { c.Read<SubscriptionPurchaseRequest>(); throw Fail(Errors.Purchases.CannotVerifyReceipt); });
+            // A listing bought with a commodity: its price debited and its credit given together, within its limit.
+            On("POST", "store/internal/purchase", c =>
+            {
+                var listing = StoreContent.Find(c.QueryValue("storeListingName")) ?? throw Fail(Errors.Purchases.CannotFindSku);
+                if (listing.Debit.Adjustments.Any(a => a.CommodityKey == StoreContent.Pennies)) throw Fail(Errors.Economy.ExternalTransactionRequiredForThisPurchase);
+                c.User.Purchases.TryGetValue(listing.Name, out var bought);
+                if (bought >= listing.PurchaseLimitPerCustomer) throw Fail(Errors.Economy.TransactionRejectedByPolicy);
+                var debit = listing.Debit.Adjustments.Select(a => new LineItemAdjustmentDto { CommodityKey = a.CommodityKey, Quantity = -a.Quantity });
+                var transaction = c.User.Adjust(debit.Concat(listing.Credit.Adjustments));
+                c.User.Purchases[listing.Name] = bought + 1;
+                return new PurchaseResponse { TransactionResponse = transaction, PurchasedStoreListing = listing };
+            });
+            On("GET", "subscriptions/manifest", c => new SubscriptionsManifest { Subscriptions = new Dictionary<string, SubscriptionDto>(), Version = Content.Version });
+            On("GET", "subscriptions/me", c => new List<UserSubscriptionDto>());
+            On<SubscriptionDto>("GET", "subscriptions/{id}", c => throw NotFound("Subscription " + c.Arg(0)));
+        }
+    }
+}

@@ -106,6 +106,9 @@ namespace GameServer
         /// <summary>A grant given once per account: the second time it adjusts nothing.</summary>
         public InventoryTransactionResponse GrantOnce(string grant, IEnumerable<LineItemAdjustmentDto> adjustments) =>
             Adjust(Granted.Add(grant) ? adjustments : Enumerable.Empty<LineItemAdjustmentDto>());
+
+        /// <summary>How many times the player bought each store listing, by its name.</summary>
+        public readonly Dictionary<string, int> Purchases = new Dictionary<string, int>();
     }
 
     internal sealed class Accounts

@@ -13,6 +13,7 @@ namespace GameServer
     {
         private void StoreRoutes()
         {
+            foreach (var setting in StoreContent.Configuration) Content.Configuration[setting.Key] = setting.Value;
             On("GET", "store", c => new StoreResponseDto
             {
                 Store = new StoreDto

@@ -175,13 +175,14 @@ namespace GameServer
             On("GET", "inventory/v2/{userId}/inventory", c => Player(c.Arg(0)).InventoryResponse());
             foreach (var adjust in new[] { "inventory/v2/adjust", "show/tournament/access-bonus-round", "show/tournament/replay-bonus-round" })
                 On("POST", adjust, c => c.User.Adjust(new[] { Line(c.Read<CommodityCreditRequest>()) }));
-            // A refill pays what the request debits and fills tickets up to their cap.
+            // A refill credits the tickets the request asks for, up to their cap; its price the client debits apart first.
             On("POST", "inventory/v2/recharge/tickets", c =>
             {
-                var cost = Line(c.Read<CommodityCreditRequest>());
+                var fill = Line(c.Read<CommodityCreditRequest>());
+                if (fill.CommodityKey != CommodityKeys.Tickets || fill.Quantity < 0) throw Fail(Errors.General.ParameterValidationFailed);
                 var cap = Content.Commodities[CommodityKeys.Tickets].Cap.Value + c.User.Count(CommodityKeys.TicketCapIncrease);
-                var fill = new LineItemAdjustmentDto { CommodityKey = CommodityKeys.Tickets, Quantity = Math.Max(0, cap - c.User.Count(CommodityKeys.Tickets)) };
-                return c.User.Adjust(new[] { cost, fill });
+                fill.Quantity = Math.Min(fill.Quantity, Math.Max(0, cap - c.User.Count(CommodityKeys.Tickets)));
+                return c.User.Adjust(new[] { fill });
             });
             On("POST", "tutorials/{category}/redeem/finish-bonus", c =>
                 c.User.GrantOnce("tutorial/" + c.Arg(0), Content.TutorialBonus(c.Arg(0), c.User.Count(CommodityKeys.XP)).ToList()));
@@ -210,18 +211,7 @@ namespace GameServer
             });
             On("POST", "achievement/v2/progress", c => { c.Read<AchievementUpdateRequest>(); return Achievements(c.User); });
 
-            // The game (004): store. Nothing is paid for here: receipts cannot be checked, and no listing is on sale.
-            On("GET", "store", c => new StoreResponseDto
-            {
-                Store = new StoreDto { StoreFronts = new Dictionary<string, StoreFrontMappingDto>(), Version = Content.Version },
-                PurchaseCounts = new PurchaseCountsDto { UserStoreListingPurchaseCounts = new Dictionary<string, int>() }
-            });
-            On<PurchaseResponse>("POST", "store/purchase", c => { c.Read<PurchaseRequest>(); throw Fail(Errors.Purchases.CannotVerifyReceipt); });
-            On<PurchaseResponse>("POST", "store/subscription/purchase", c => { c.Read<SubscriptionPurchaseRequest>(); throw Fail(Errors.Purchases.CannotVerifyReceipt); });
-            On<PurchaseResponse>("POST", "store/internal/purchase", c => throw Fail(Errors.Purchases.CannotFindSku));
-            On("GET", "subscriptions/manifest", c => new SubscriptionsManifest { Subscriptions = new Dictionary<string, SubscriptionDto>(), Version = Content.Version });
-            On("GET", "subscriptions/me", c => new List<UserSubscriptionDto>());
-            On<SubscriptionDto>("GET", "subscriptions/{id}", c => throw NotFound("Subscription " + c.Arg(0)));
+            StoreRoutes();
 
             // The game (004): profiles.
             On("GET", "users/{userId}", c =>

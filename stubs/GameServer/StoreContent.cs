@@ -20,7 +20,7 @@ namespace GameServer
                 Listing("Diamonds50", "diamonds_50", Pennies, 499, CommodityKeys.Diamonds, 50, "Bag of Diamonds"),
                 Listing("Diamonds120", "diamonds_120", Pennies, 999, CommodityKeys.Diamonds, 120, "Chest of Diamonds"),
                 Listing("Diamonds10ForCoins", null, CommodityKeys.Dollars, 1000, CommodityKeys.Diamonds, 10, "Diamonds for coins"),
-                Listing("Diamonds100ForCoins", null, CommodityKeys.Dollars, 10000, CommodityKeys.Diamonds, 100, "More diamonds for coins")
+                Listing("Diamonds1000ForCoins", null, CommodityKeys.Dollars, 100000, CommodityKeys.Diamonds, 1000, "Heap of diamonds for coins")
             }
         };
 
@@ -37,6 +37,19 @@ namespace GameServer
                 PurchaseLimitPerCustomer = limit,
                 DisplayDetails = new Dictionary<string, string> { ["Subtitle"] = subtitle }
             }
+        };
+
+        /// <summary>
+        /// Configuration values of the store and its ads, added to the configuration: rewarded ads are on in the store and
+        /// on the map, and the price of a ticket refill.
+        /// </summary>
+        public static readonly Dictionary<string, string> Configuration = new Dictionary<string, string>
+        {
+            ["GameConfigurations.Ads.IncentivizedVideoOnMap"] = "true",
+            ["incentivized_video_enabled_store"] = "true",
+            ["incentivized_video_enabled_worldmap"] = "true",
+            // A ticket refill costs what a new account's diamonds can pay.
+            ["GameConfigurations.Tickets.RechargeCostDiamonds"] = "20"
         };
 
         /// <summary>The listing of this name in any store front.</summary>

@@ -55,6 +55,11 @@ namespace Player
                 part.transform.SetParent(refill.transform, false);
                 display.GetField(field, BindingFlags.Instance | BindingFlags.NonPublic).SetValue(option, part.GetComponent(type));
             }
+            // Its watch-ads button (a rewarded ad for tickets) is a sprite, sized to its container, with its label on it.
+            var watchAds = Resources.Load<GameObject>("Views/WatchAdsButtonView").GetComponent<MeldeVex.Client.Assets.Scripts.Components.Ads.WatchAdsButtonView>();
+            var watch = (UIButton)Field(watchAds, "_watchAdsButton");
+            watch.gameObject.AddComponent<UISprite>();
+            ((Component)Field(watchAds, "_watchAdsButtonLabel")).transform.SetParent(watch.transform, false);
             var options = System.Array.CreateInstance(display, 1);
             options.SetValue(option, 0);
             outOfTickets.GetType().BaseType.GetField("_priceOptionDisplays", BindingFlags.Instance | BindingFlags.NonPublic).SetValue(outOfTickets, options);

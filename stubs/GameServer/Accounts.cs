@@ -109,6 +109,25 @@ namespace GameServer
 
         /// <summary>How many times the player bought each store listing, by its name.</summary>
         public readonly Dictionary<string, int> Purchases = new Dictionary<string, int>();
+
+        /// <summary>What the player has done, by the stat keys a profile shows (shows completed, wheel spins, boxes opened).</summary>
+        public readonly Dictionary<string, long> Stats = new Dictionary<string, long>();
+
+        /// <summary>The same, for the day the player last did something (UTC): what daily goals count.</summary>
+        public readonly Dictionary<string, long> DailyStats = new Dictionary<string, long>();
+        public DateTime StatsDay;
+
+        public void Tally(string stat, long count = 1)
+        {
+            Stats[stat] = Stat(stat) + count;
+            if (StatsDay != DateTime.UtcNow.Date) DailyStats.Clear();
+            StatsDay = DateTime.UtcNow.Date;
+            DailyStats[stat] = DailyStat(stat) + count;
+        }
+
+        public long Stat(string stat) => Stats.TryGetValue(stat, out var n) ? n : 0;
+
+        public long DailyStat(string stat) => StatsDay == DateTime.UtcNow.Date && DailyStats.TryGetValue(stat, out var n) ? n : 0;
     }
 
     internal sealed class Accounts

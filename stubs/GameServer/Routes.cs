@@ -162,7 +162,7 @@ namespace GameServer
                 };
             });
             foreach (var manifest in new[] { "commodities/manifest", "inventory/v2/manifest" })
-                On("GET", manifest, c => new CommodityManifestResponse<WheelCommodityDto> { AllCommodities = Content.Commodities, Version = Content.Version }, anonymous: true);
+                On("GET", manifest, c => new CommodityManifestResponse<WheelCommodityDto> { AllCommodities = Content.Commodities.Concat(MapContent.Collectibles).ToDictionary(kv => kv.Key, kv => kv.Value), Version = Content.Version }, anonymous: true);
             On("GET", "config/features", c => new FeatureManifestResponse { Manifest = Content.Features }, anonymous: true);
 
             // The game (004): content and configuration.
@@ -186,7 +186,6 @@ namespace GameServer
             });
             On("POST", "tutorials/{category}/redeem/finish-bonus", c =>
                 c.User.GrantOnce("tutorial/" + c.Arg(0), Content.TutorialBonus(c.Arg(0), c.User.Count(CommodityKeys.XP)).ToList()));
-            On("GET", "collectible/current-rewards", c => new CurrentRewardsResponse { Rewards = new Dictionary<LocationKey, CollectibleRewardCollection>() });
             On("POST", "inventory/v2/me/periodic-grants", c => new PeriodicGrantsResponse { Grants = new List<PeriodicGrantDto>() });
             On("GET", "buffs/manifest", c => new BuffsManifest { Buffs = new Dictionary<string, BuffDto>(), Version = Content.Version });
             On("GET", "buffs/me/active", c => new List<UserBuffDto>());
@@ -238,12 +237,11 @@ namespace GameServer
             // The game (004): shows. An unfinished show is not recovered: no prizes come back on this check.
             On("POST", "show/activecheck", c => new ActiveCheckResponse { ActiveShowFound = false, RecoveredPrizes = new List<Prize>() });
             ShowRoutes();
+            MapRoutes();
             CymetecRoutes();
 
             // The game (004): events, inbox, social, leagues, tournaments. The lobby lists the world tour; this server has no other players or seasons.
             On("GET", "events/v2", c => Content.Events());
-            On("GET", "reward-inbox/unclaimed", c => new UnclaimedRewardsResponse { UnclaimedRewards = new List<RewardInboxEntryModel>(), Version = Content.Version });
-            On<ClaimRewardResponse>("GET", "reward-inbox/claim/{id}", c => throw NotFound("Reward " + c.Arg(0)));
             On("GET", "gifts/me/inbox", c => new SocialGiftInboxResponse { Gifts = new List<SocialGiftDto>() });
             foreach (var friends in new[] { "friends/me", "friends/me/canrequest", "friends/me/giftable-friends" })
                 On("GET", friends, c => new FriendshipsResponse { Friends = new List<SocialFriend>() });

@@ -1,0 +1,69 @@
+// Stand-in for the Unity player: what the social suite's prefabs hold that its code looks up and no file holds (see
+// Program.cs).
+using System.Linq;
+using System.Reflection;
+using MeldeVex.Client.Assets.Scripts.Components.SocialSuite;
+using MeldeVex.Client.Assets.Scripts.Controls.Menu;
+using MeldeVex.Client.Assets.Scripts.Components.SocialSuite.SocialLandingButtonContent;
+using UnityEngine;
+using UnityEngine.StandIn;
+
+namespace Player
+{
+    public static partial class Program
+    {
+        /// <summary>
+        /// Each button of the social landing screen holds the label naming it; the friends button's content holds three
+        /// avatar slots, each with its player's name and an add button (named for its slot). The friends list's ways to
+        /// find friends (Facebook, search by id, a shared link) are item views, loaded by their own names; a friend's entry
+        /// shows the friend in a player view of its own name. The friends and find-friends panels show three rows folded.
+        /// The particle a reward moment sends to the header (a gift claimed from the inbox) draws on a panel of its own.
+        /// The head-to-head menu holds its two tabs, play and history, in that order. The puzzle maker's playlist header and
+        /// find cells are widgets that stretch to the list's width.
+        /// </summary>
+        private static void DescribeSocial()
+        {
+            foreach (var cell in new[] { typeof(MeldeVex.Client.Assets.Scripts.Components.PuzzleShare.PuzzleSharePlaylistTableHeaderCell), typeof(MeldeVex.Client.Assets.Scripts.Components.PuzzleShare.PuzzleSharePlaylistTableFindCell) })
+                Engine.PrefabContents[cell] = c =>
+                {
+                    c.gameObject.AddComponent<UIWidget>();
+                    c.gameObject.AddComponent<MeldeVex.Client.Assets.Scripts.Utilities.GridCellStretch>();
+                };
+            Engine.PrefabContents[typeof(MeldeVex.Client.Assets.Scripts.Components.SocialChallengeMenu.SocialChallengeMenuView)] = menu =>
+                SetSocialField(menu, "_tabs", new[] { "PLAY", "HISTORY" }.Select(tab =>
+                {
+                    var button = Child(menu.gameObject, tab, typeof(UIButton), typeof(BoxCollider));
+                    Child(button, "Label", typeof(UILabel)).GetComponent<UILabel>().text = tab;
+                    return button.GetComponent<UIButton>();
+                }).ToList());
+            Engine.PrefabContents[typeof(MeldeVex.Client.Assets.Scripts.Components.WorldTourMenu.ShowRewardSummaryView.RewardCommodityTransferParticle)] =
+                particle => particle.gameObject.AddComponent<UIPanel>();
+            Engine.Prefabs["Views/SocialFriendsListItemPlayerView"] = typeof(MeldeVex.Client.Assets.Scripts.Components.PlayerProfile.PlayerView);
+            foreach (var panel in new[] { typeof(SocialFriendsListFriendsPanelView), typeof(SocialFindFriendsPanelView) })
+                Engine.PrefabContents[panel] = view => typeof(AccordionFoldoutCell).GetField("_collapsedRowsVisible", BindingFlags.Instance | BindingFlags.NonPublic).SetValue(SocialField(view, "_foldoutCell"), 3);
+            foreach (var item in new[] { "Facebook", "SearchById", "ShareAndroid" })
+                Engine.Prefabs["Views/SocialFindFriends" + item + "View"] = typeof(MeldeVex.Client.Assets.Scripts.Components.SocialSuite.SocialFindFriendsItem.SocialFindFriendsItemView);
+            Engine.PrefabContents[typeof(SocialLandingButtonView)] = view =>
+                ((Component)SocialField(view, "_featureButtonLabel")).transform.SetParent(((Component)SocialField(view, "_featureButton")).transform, false);
+            Engine.PrefabContents[typeof(SocialLandingButtonFriendsContentView)] = view =>
+            {
+                var slots = Enumerable.Range(0, 3).Select(i => new GameObject("Avatar" + i, typeof(UIWidget))).ToArray();
+                foreach (var slot in slots) slot.transform.SetParent(view.transform, false);
+                SetSocialField(view, "_avatarRoots", slots.Select(s => s.GetComponent<UIWidget>()).ToArray());
+                SetSocialField(view, "_playerNameLabels", slots.Select(s => Child(s, "Name", typeof(UILabel)).GetComponent<UILabel>()).ToArray());
+                SetSocialField(view, "_addButtons", slots.Select((s, i) => Child(s, "Add" + i, typeof(UIButton), typeof(BoxCollider)).GetComponent<UIButton>()).ToArray());
+            };
+        }
+
+        private static GameObject Child(GameObject parent, string name, params System.Type[] components)
+        {
+            var child = new GameObject(name, components);
+            child.transform.SetParent(parent.transform, false);
+            return child;
+        }
+
+        private static object SocialField(Component view, string name) => view.GetType().GetField(name, BindingFlags.Instance | BindingFlags.NonPublic).GetValue(view);
+
+        private static void SetSocialField(Component view, string name, object value) => view.GetType().GetField(name, BindingFlags.Instance | BindingFlags.NonPublic).SetValue(view, value);
+    }
+}

@@ -107,6 +107,9 @@ namespace GameServer
         public InventoryTransactionResponse GrantOnce(string grant, IEnumerable<LineItemAdjustmentDto> adjustments) =>
             Adjust(Granted.Add(grant) ? adjustments : Enumerable.Empty<LineItemAdjustmentDto>());
 
+        /// <summary>How many times the player bought each store listing, by its name.</summary>
+        public readonly Dictionary<string, int> Purchases = new Dictionary<string, int>();
+
         /// <summary>What the player has done, by the stat keys a profile shows (shows completed, wheel spins, boxes opened).</summary>
         public readonly Dictionary<string, long> Stats = new Dictionary<string, long>();
 

@@ -53,6 +53,7 @@ namespace Player
             DescribeWheel();
             DescribeKeyboard();
             DescribeSelectMenu();
+            DescribeStore();
             DescribeSocial();
             DescribeProfile();
             // Each tutorial prompt's arrow plays its own intro, and its background takes touches.

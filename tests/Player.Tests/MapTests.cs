@@ -190,8 +190,9 @@ internal static class MapStarts
     public static void Inbox() => Starts.Record(() =>
     {
         Starts.OpenMap();
-        Starts.RunUntil(() => Diamonds() > 0);
-        var diamonds = Diamonds();
+        // The header's counter may still count up to the balance loaded; the inventory holds it.
+        var diamonds = MeldeVex.Client.Assets.Scripts.Services.Inventory.InventoryService.Instance.GetInventoryItemQuantity(CommodityKeys.Diamonds);
+        Starts.RunUntil(() => Diamonds() == diamonds);
         Starts.Set("diamonds", diamonds);
         OpenInbox();
         Starts.RunUntil(() => InboxEntry("Welcome to the World Tour") != null);

@@ -189,10 +189,6 @@ namespace GameServer
             On("POST", "inventory/v2/me/periodic-grants", c => new PeriodicGrantsResponse { Grants = new List<PeriodicGrantDto>() });
             On("GET", "buffs/manifest", c => new BuffsManifest { Buffs = new Dictionary<string, BuffDto>(), Version = Content.Version });
             On("GET", "buffs/me/active", c => new List<UserBuffDto>());
-            On("GET", "gachas/me", c => new List<PrizeBoxDto>());
-            On("GET", "crafting/prize-plans/prize-plans/available", c => new List<PrizePlanDto>());
-            On("GET", "crafting/prizes/redeemed", c => new List<PrizePlanPrizesDto>());
-            On("POST", "crafting/prize-plans/grant-ftue-ingredients", c => c.User.GrantOnce("crafting/ftue-ingredients", Enumerable.Empty<LineItemAdjustmentDto>()));
 
             // The game (004): level and achievements, from the player's stars.
             On("GET", "achievement/v2/achievements", c => Achievements(c.User));
@@ -259,6 +255,7 @@ namespace GameServer
             // The game (004): shows. An unfinished show is not recovered: no prizes come back on this check.
             On("POST", "show/activecheck", c => new ActiveCheckResponse { ActiveShowFound = false, RecoveredPrizes = new List<Prize>() });
             ShowRoutes();
+            CraftingRoutes();
 
             // The game (004): events, inbox, social, leagues, tournaments. The lobby lists the world tour; this server has no other players or seasons.
             On("GET", "events/v2", c => Content.Events());

@@ -236,7 +236,7 @@ namespace GameServer
                         VanityItems = player.Vanity,
                         Money = player.Count(CommodityKeys.Dollars)
                     },
-                    UserStats = new WheelUserStats { Stats = new Dictionary<string, long>() },
+                    UserStats = new WheelUserStats { Stats = new Dictionary<string, long>(player.Stats) },
                     UserDailyStats = new WheelUserDailyStats { Stats = new Dictionary<string, long>(), Date = DateTime.UtcNow.Date }
                 };
             });
@@ -255,12 +255,11 @@ namespace GameServer
             // The game (004): shows. An unfinished show is not recovered: no prizes come back on this check.
             On("POST", "show/activecheck", c => new ActiveCheckResponse { ActiveShowFound = false, RecoveredPrizes = new List<Prize>() });
             ShowRoutes();
+            MapRoutes();
             CraftingRoutes();
 
             // The game (004): events, inbox, social, leagues, tournaments. The lobby lists the world tour; this server has no other players or seasons.
             On("GET", "events/v2", c => Content.Events());
-            On("GET", "reward-inbox/unclaimed", c => new UnclaimedRewardsResponse { UnclaimedRewards = new List<RewardInboxEntryModel>(), Version = Content.Version });
-            On<ClaimRewardResponse>("GET", "reward-inbox/claim/{id}", c => throw NotFound("Reward " + c.Arg(0)));
             On("GET", "gifts/me/inbox", c => new SocialGiftInboxResponse { Gifts = new List<SocialGiftDto>() });
             foreach (var friends in new[] { "friends/me", "friends/me/canrequest", "friends/me/giftable-friends" })
                 On("GET", friends, c => new FriendshipsResponse { Friends = new List<SocialFriend>() });
@@ -272,7 +271,7 @@ namespace GameServer
             On("GET", "conversation/", c => new ListConversationsResponse { ActiveConversations = new List<ConversationDto>() });
             On("GET", "world-tour-league/v2/season", c => new WorldTourLeagueActiveSeasonResponse { PendingResults = new List<WorldTourLeagueSeasonResults>() });
             On<WorldTourLeaguePlayerStatusResponse>("GET", "world-tour-league/v2/season/{seasonId}/me", c => throw NotFound("Season " + c.Arg(0)));
-            On("GET", "h2h-metagame/status", c => new MetaGameStatusResponse());
+            On("GET", "h2h-metagame/status", c => ProfileContent.MetaGameStatus());
             On("GET", "tournament", c => new ListTournamentsResponse { TournamentHeaders = new List<TournamentHeader>() });
             On<GetTournamentResponse>("GET", "tournament/{id}", c => throw Fail(Errors.Tournaments.TournamentNotFound));
             On("GET", "fastplay/tiers", c => new FastPlayTiersResponse { Tiers = new List<FastPlayTierDto>() });

@@ -12,8 +12,7 @@ namespace Player
     {
         /// <summary>
         /// The crafting menu holds a tab button for each of its tabs (prize plans, redeemed prizes), each labelled and
-        /// touched through its collider; so is each prize plan's redeem button. The help button it holds is a widget
-        /// its controller sizes to its container.
+        /// touched through its collider; so is each prize plan's redeem button.
         /// </summary>
         private static void DescribeCrafting()
         {
@@ -26,9 +25,6 @@ namespace Player
                 redeem.gameObject.AddComponent<BoxCollider>();
                 CraftingLabel(redeem.transform, "CRAFT");
             };
-            // The help button's button is a sprite, sized to the container it is placed in.
-            Engine.PrefabContents[typeof(MeldeVex.Client.Assets.Scripts.Components.Help.HelpButtonView)] = view =>
-                ((Component)view.GetType().GetField("_helpButton", BindingFlags.Instance | BindingFlags.NonPublic).GetValue(view)).gameObject.AddComponent<UISprite>();
         }
 
         /// <summary>A button under the parent with a label naming it, touched through its collider.</summary>

@@ -129,7 +129,7 @@ namespace MeldeVex.Client.Assets.Scripts.Components.CraftingGacha
         }
 
         private void OpenGacha(string categoryKey, string ownedGachaId, Action<InventoryTransactionResponse, Error> onComplete = null,
-            NetworkRequestPriority priority = NetworkRequestPriority.Low)
+            NetworkRequestPriority priority = NetworkRequestPriority.High)
         {
             var request = WheelNetworkRequestFactory.OpenGacha(categoryKey, ownedGachaId, (response =>
             {

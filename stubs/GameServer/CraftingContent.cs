@@ -1,8 +1,9 @@
 // Stand-in for the game's server: the crafting content it hands every player, as plain data: the letter ingredients
 // (commodities of the category Letters, each a letter with its rarity), the letter pack (a gacha of the category
-// Gachas) and the letters one pack holds, the prize plans with their recipes (the letters each needs and the prizes
-// it gives; the first is the plan the crafting tutorial grants, with the letters it grants for it), the configuration
-// values crafting reads, and the special destination: a limited-time location beside the world tour.
+// Gachas), the letters one pack holds and the packs a new account starts with, the prize plans with their recipes (the
+// letters each needs and the prizes it gives; the first is the plan the crafting tutorial grants, with the letters it
+// grants for it), the configuration values crafting reads, and the special destination: a limited-time location beside
+// the world tour.
 using System;
 using System.Collections.Generic;
 using System.Linq;
@@ -26,8 +27,14 @@ namespace GameServer
         public const string LetterPackCategory = "LetterGachaPack";
         public static readonly string LetterPack = CommodityKeys.Gacha + "LetterPack";
 
-        /// <summary>How many letters a letter pack holds, drawn at random with common letters likelier.</summary>
+        /// <summary>
+        /// How many letters a letter pack holds: the first plan's letters (so a first pack crafts it), the rest drawn at
+        /// random, common letters likelier.
+        /// </summary>
         public const int LettersPerPack = 6;
+
+        /// <summary>The letter packs a new account holds.</summary>
+        public const int StartingPacks = 2;
 
         public static readonly WheelCommodityDto[] Commodities = Letters.Select(l => new WheelCommodityDto
         {

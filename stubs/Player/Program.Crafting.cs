@@ -1,8 +1,11 @@
-// Stand-in for the Unity player: what the crafting menu's prefabs hold that the game's code looks up and no file
-// holds (buttons with their labels, tab lists, table columns); names and texts are placeholders.
+// Stand-in for the Unity player: what the prefabs of crafting and letter packs hold that the game's code looks up and
+// no file holds (buttons with their labels and handlers, the menu's tab list, the pack-opening table's columns); names
+// and texts are placeholders.
 using System.Collections.Generic;
 using System.Reflection;
 using MeldeVex.Client.Assets.Scripts.Components.Crafting;
+using MeldeVex.Client.Assets.Scripts.Components.CraftingGacha;
+using MeldeVex.Client.Assets.Scripts.Components.Store;
 using UnityEngine.StandIn;
 using UnityEngine;
 
@@ -12,7 +15,8 @@ namespace Player
     {
         /// <summary>
         /// The crafting menu holds a tab button for each of its tabs (prize plans, redeemed prizes), each labelled and
-        /// touched through its collider; so is each prize plan's redeem button.
+        /// touched through its collider; so is each prize plan's redeem button. The buttons to the letter packs, to open
+        /// a pack and to close the views are labelled; the pack-opening view's table holds its columns.
         /// </summary>
         private static void DescribeCrafting()
         {
@@ -24,6 +28,26 @@ namespace Player
                 var redeem = (UIButton)view.GetType().GetField("_redeemButton", BindingFlags.Instance | BindingFlags.NonPublic).GetValue(view);
                 redeem.gameObject.AddComponent<BoxCollider>();
                 CraftingLabel(redeem.transform, "CRAFT");
+            };
+            // The prize plans tab's button to the letter packs is labelled.
+            Engine.PrefabContents[typeof(CraftingPrizePlansTabView)] = view =>
+                CraftingLabel(((Component)view.GetType().GetField("_getMoreLettersButton", BindingFlags.Instance | BindingFlags.NonPublic).GetValue(view)).transform, "GET LETTERS");
+            // The popup announcing new prize plans has a labelled close button.
+            Engine.PrefabContents[typeof(CraftingPrizePlanPopupView)] = view =>
+                CraftingLabel(((Component)view.GetType().GetField("_closeButton", BindingFlags.Instance | BindingFlags.NonPublic).GetValue(view)).transform, "CLOSE");
+            // A letter pack's open button, labelled, calls its view's handler for it.
+            Engine.PrefabContents[typeof(CraftingGachaItemView)] = view =>
+            {
+                var open = (UIButton)view.GetType().GetField("_openButton", BindingFlags.Instance | BindingFlags.NonPublic).GetValue(view);
+                open.gameObject.AddComponent<BoxCollider>();
+                open.onClick.Add(new EventDelegate((MonoBehaviour)view, "OpenButtonPressedHandler"));
+                CraftingLabel(open.transform, "OPEN");
+            };
+            // The pack-opening view's table lays the letters out three to a row; its close button is labelled.
+            Engine.PrefabContents[typeof(CraftingGachaPackOpeningAnimationView)] = view =>
+            {
+                ((UITable)view.GetType().GetField("_scrollTable", BindingFlags.Instance | BindingFlags.NonPublic).GetValue(view)).columns = 3;
+                CraftingLabel(((Component)view.GetType().GetField("_closeButton", BindingFlags.Instance | BindingFlags.NonPublic).GetValue(view)).transform, "CLOSE");
             };
         }
 

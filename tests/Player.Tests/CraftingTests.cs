@@ -1,0 +1,105 @@
+using System;
+using System.Diagnostics;
+using System.Linq;
+using MeldeVex.Client.Assets.Scripts.Services.Inventory;
+using UnityEngine;
+using Xunit;
+using CommodityKeys = MeldeVex.Common.Constants.CommodityKeys;
+
+[Collection("Game")]
+public class CraftingTests
+{
+    private readonly Game _game;
+
+    public CraftingTests(Game game) => _game = game;
+
+    [Fact]
+    public void ALetterPackOpensFromTheShowcaseShowingItsLettersWhichAreCredited()
+    {
+        var start = _game.Run(CraftingStarts.OpenLetterPack);
+        var letters = (string)start.GetData("letters");
+        Assert.Equal(6, letters.Length);
+        Assert.Equal(true, start.GetData("credited"));
+        Assert.Contains("POST gachas/LetterGachaPack/", _game.Server.Log);
+    }
+
+    [Fact]
+    public void APlanIsCraftedFromItsLettersForItsPrizesAndListedAsRedeemedWhileAPlanShortOfLettersIsRefused()
+    {
+        // The letters come from a letter pack; the next start crafts with them.
+        _game.Run(CraftingStarts.OpenLetterPack);
+        var start = _game.Run(CraftingStarts.Craft);
+        Assert.Equal(1000, start.GetData("coins"));
+        Assert.Equal(-1, start.GetData("letterS"));
+        Assert.Equal("PUZZLE refused", start.GetData("short"));
+        Assert.Equal(true, start.GetData("redeemed"));
+        Assert.DoesNotContain("plan-puzzle/recipes", _game.Server.Log);
+    }
+}
+
+/// <summary>The starts of the crafting jobs, run in each start's app domain.</summary>
+internal static class CraftingStarts
+{
+    /// <summary>From the map: the showcase, its letter packs, one opened; records the letters shown and whether they were credited.</summary>
+    public static void OpenLetterPack() => Starts.Record(() =>
+    {
+        OpenShowcase();
+        Starts.Touch("GET LETTERS");
+        Starts.Touch("OPEN");
+        const string view = "CraftingGachaPackOpeningAnimationView";
+        Starts.RunUntil(() => Player.Touches.OnScreen().Any(t => t.View == view && t.Kind == "button" && t.Text == "CLOSE"));
+        var letters = Player.Touches.OnScreen().Where(t => t.View == view && t.Object.name == "_letterLabel").Select(t => t.Text).ToList();
+        Starts.Set("letters", string.Concat(letters));
+        Starts.Set("credited", letters.All(l => InventoryService.Instance.GetInventoryItemQuantity(CommodityKeys.Letter + l) > 0));
+        Player.Touches.Execute("quit");
+    });
+
+    /// <summary>From the map: the showcase; a plan short of letters touched, then the first plan crafted, then the redeemed prizes.</summary>
+    public static void Craft() => Starts.Record(() =>
+    {
+        OpenShowcase();
+        Starts.RunUntil(() => Plan("Spell STAR for coins") != null && Plan("Spell PUZZLE for hints") != null);
+        var coins = Count(CommodityKeys.Dollars);
+        var letterS = Count(CommodityKeys.Letter + "S");
+
+        // PUZZLE needs two Zs: its button is off, and a touch crafts nothing.
+        Player.Touches.Click(Plan("Spell PUZZLE for hints"));
+        var clock = Stopwatch.StartNew();
+        Starts.RunUntil(() => clock.Elapsed.TotalSeconds > 2);
+        if (Count(CommodityKeys.Dollars) == coins) Starts.Set("short", "PUZZLE refused");
+
+        Player.Touches.Click(Plan("Spell STAR for coins"));
+        Starts.RunUntil(() => Count(CommodityKeys.Dollars) != coins);
+        Starts.Set("coins", Count(CommodityKeys.Dollars) - coins);
+        Starts.Set("letterS", Count(CommodityKeys.Letter + "S") - letterS);
+
+        Starts.Touch("REDEEMED");
+        Starts.RunUntil(() => Player.Touches.OnScreen().Any(t => t.View == "CraftingRedeemedPrizeView"));
+        Starts.Set("redeemed", true);
+        Player.Touches.Execute("quit");
+    });
+
+    /// <summary>
+    /// Opens the map and the showcase from its panel. Once the player has had letters, the map announces the prize plans
+    /// in a popup, once: it is closed first.
+    /// </summary>
+    private static void OpenShowcase()
+    {
+        Starts.OpenMap();
+        var clock = Stopwatch.StartNew();
+        Starts.RunUntil(() => Popup() || clock.Elapsed.TotalSeconds > 8);
+        if (Popup()) Starts.Touch("CLOSE");
+        Starts.RunUntil(() => !Popup());
+        Starts.Touch("Vanna's Showcase");
+    }
+
+    private static bool Popup() => Player.Touches.OnScreen().Any(t => t.View == "CraftingPrizePlanPopupView" && t.Kind == "button" && t.Text == "CLOSE");
+
+    /// <summary>The redeem button of the plan with this title, once on screen.</summary>
+    private static GameObject Plan(string title) => Player.Touches.OnScreen()
+        .Where(t => t.View == "CraftingPrizePlanView" && t.Kind == "button" && t.Text == "CRAFT")
+        .Select(t => t.Object)
+        .FirstOrDefault(button => button.transform.parent.GetComponentsInChildren<UILabel>().Any(l => l.text == title));
+
+    private static int Count(string key) => InventoryService.Instance.GetInventoryItemQuantity(key);
+}

@@ -38,9 +38,6 @@ namespace Player
             var buy = ((Component)Field(item, "_buyButton")).transform;
             foreach (var price in new[] { "_currencyPriceLabel", "_saleCurrencyPriceLabel", "_commodityPriceLabel", "_saleCommodityPriceLabel" })
                 ((Component)Field(item, price)).transform.SetParent(buy, false);
-            // A reward moment's transfer particle (a rewarded ad's reward) draws in a panel of its own.
-            var reward = Resources.Load<GameObject>("Views/QuickRewardView").GetComponent<MeldeVex.Client.Assets.Scripts.Components.RewardMoments.QuickRewardView>();
-            ((Component)Field(reward, "_transferParticlePrefab")).gameObject.AddComponent<UIPanel>();
 
             // The out-of-tickets popup offers one price, the refill's, on its refill button, with its price label there.
             var outOfTickets = Resources.Load<GameObject>("Views/OutOfTicketPopupView").GetComponent<MeldeVex.Client.Assets.Scripts.Components.Store.OutOfTicket.OutOfTicketPopupView>();

@@ -47,7 +47,9 @@ internal static class CraftingStarts
         Starts.Touch("GET LETTERS");
         Starts.Touch("OPEN");
         const string view = "CraftingGachaPackOpeningAnimationView";
-        Starts.RunUntil(() => Player.Touches.OnScreen().Any(t => t.View == view && t.Kind == "button" && t.Text == "CLOSE"));
+        // The letters have all been revealed once the view's skip (its full-screen button) is off again.
+        Starts.RunUntil(() => Player.Touches.OnScreen().Any(t => t.View == view && t.Kind == "button" && t.Text == "CLOSE")
+            && !Player.Touches.OnScreen().Any(t => t.View == view && t.Object.name == "_fullscreenButton"));
         var letters = Player.Touches.OnScreen().Where(t => t.View == view && t.Object.name == "_letterLabel").Select(t => t.Text).ToList();
         Starts.Set("letters", string.Concat(letters));
         Starts.Set("credited", letters.All(l => InventoryService.Instance.GetInventoryItemQuantity(CommodityKeys.Letter + l) > 0));

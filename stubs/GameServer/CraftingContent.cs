@@ -2,8 +2,7 @@
 // (commodities of the category Letters, each a letter with its rarity), the letter pack (a gacha of the category
 // Gachas), the letters one pack holds and the packs a new account starts with, the prize plans with their recipes (the
 // letters each needs and the prizes it gives; the first is the plan the crafting tutorial grants, with the letters it
-// grants for it), the configuration values crafting reads, and the special destination: a limited-time location beside
-// the world tour.
+// grants for it) and the configuration values crafting reads.
 using System;
 using System.Collections.Generic;
 using System.Linq;
@@ -11,7 +10,6 @@ using CommodityKeys = MeldeVex.Common.Constants.CommodityKeys;
 using MeldeVex.Common.Enums;
 using MeldeVex.Common.Models.Crafting;
 using MeldeVex.Common.Models.Inventory;
-using MeldeVex.Common.Models.Locations;
 using TorneVik.Common;
 
 namespace GameServer
@@ -89,21 +87,6 @@ namespace GameServer
         {
             ["GameConfigurations.Crafting.UnlockLevel"] = "2",
             ["ftue-prizeplan-id"] = TutorialPlan.Id
-        };
-
-        /// <summary>The special destination: open from today for two weeks, from level 2, a ticket a show.</summary>
-        public static SpecialLocation SpecialLocation() => new SpecialLocation
-        {
-            Id = 101,
-            Key = new LocationKey(101),
-            Name = "Carnival Pier",
-            EnergyCost = 1,
-            LevelRangeStart = 2,
-            LevelRangeEnd = 50,
-            LevelRequirement = 2,
-            StartDate = DateTime.UtcNow.Date,
-            DurationTicks = TimeSpan.FromDays(14).Ticks,
-            Metadata = new Dictionary<string, string>()
         };
     }
 }

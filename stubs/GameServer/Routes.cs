@@ -1,7 +1,8 @@
 // Stand-in for the game's server: its routes. Each answers from the player's state kept in Accounts and the content
 // in Content: the platform client's (005) users, sessions, device, inventory, commodities and features, and the game's
-// (004) calls on its way to the world tour map and on it; world tour shows are in Routes.Shows.cs. Of challenges and
-// shared puzzles only the map's lists are answered: starting or playing a challenge game and sharing a puzzle are not.
+// (004) calls on its way to the world tour map and on it; world tour shows are in Routes.Shows.cs, the social suite
+// (friends, gifts, chat, shared puzzles) in Routes.Social.cs. Of challenges only the map's lists are answered: starting
+// or playing a challenge game is not.
 using System;
 using System.Collections.Generic;
 using System.Linq;
@@ -162,7 +163,7 @@ namespace GameServer
                 };
             });
             foreach (var manifest in new[] { "commodities/manifest", "inventory/v2/manifest" })
-                On("GET", manifest, c => new CommodityManifestResponse<WheelCommodityDto> { AllCommodities = Content.Commodities, Version = Content.Version }, anonymous: true);
+                On("GET", manifest, c => new CommodityManifestResponse<WheelCommodityDto> { AllCommodities = Content.Commodities.Concat(MapContent.Collectibles).ToDictionary(kv => kv.Key, kv => kv.Value), Version = Content.Version }, anonymous: true);
             On("GET", "config/features", c => new FeatureManifestResponse { Manifest = Content.Features }, anonymous: true);
 
             // The game (004): content and configuration.
@@ -186,7 +187,6 @@ namespace GameServer
             });
             On("POST", "tutorials/{category}/redeem/finish-bonus", c =>
                 c.User.GrantOnce("tutorial/" + c.Arg(0), Content.TutorialBonus(c.Arg(0), c.User.Count(CommodityKeys.XP)).ToList()));
-            On("GET", "collectible/current-rewards", c => new CurrentRewardsResponse { Rewards = new Dictionary<LocationKey, CollectibleRewardCollection>() });
             On("POST", "inventory/v2/me/periodic-grants", c => new PeriodicGrantsResponse { Grants = new List<PeriodicGrantDto>() });
             On("GET", "buffs/manifest", c => new BuffsManifest { Buffs = new Dictionary<string, BuffDto>(), Version = Content.Version });
             On("GET", "buffs/me/active", c => new List<UserBuffDto>());
@@ -234,34 +234,25 @@ namespace GameServer
             // The game (004): shows. An unfinished show is not recovered: no prizes come back on this check.
             On("POST", "show/activecheck", c => new ActiveCheckResponse { ActiveShowFound = false, RecoveredPrizes = new List<Prize>() });
             ShowRoutes();
-            CymetecRoutes();
             MapRoutes();
+            CymetecRoutes();
             CraftingRoutes();
 
             // The game (004): events, inbox, social, leagues, tournaments. The lobby lists the world tour; this server has no other players or seasons.
             On("GET", "events/v2", c => Content.Events());
-            On("GET", "gifts/me/inbox", c => new SocialGiftInboxResponse { Gifts = new List<SocialGiftDto>() });
-            foreach (var friends in new[] { "friends/me", "friends/me/canrequest", "friends/me/giftable-friends" })
-                On("GET", friends, c => new FriendshipsResponse { Friends = new List<SocialFriend>() });
-            On("GET", "friends/me/invite", c => new FriendRequestsResponse { FriendRequests = new List<FriendRequest>() });
-            On("GET", "friends/me/suggested", c => new SuggestedFriendsResponse { SuggestedFriends = new List<SuggestedFriend>() });
-            On("GET", "friends/{userId}", c => { Player(c.Arg(0)); return new FriendshipsResponse { Friends = new List<SocialFriend>() }; });
-            On("GET", "users/friends/blocklist", c => new List<BlockListItem>());
-            On("GET", "users/friends/buddylist", c => new List<BasePlayer>());
-            On("GET", "conversation/", c => new ListConversationsResponse { ActiveConversations = new List<ConversationDto>() });
+            SocialRoutes();
             On("GET", "world-tour-league/v2/season", c => new WorldTourLeagueActiveSeasonResponse { PendingResults = new List<WorldTourLeagueSeasonResults>() });
             On<WorldTourLeaguePlayerStatusResponse>("GET", "world-tour-league/v2/season/{seasonId}/me", c => throw NotFound("Season " + c.Arg(0)));
-            On("GET", "h2h-metagame/status", c => ProfileContent.MetaGameStatus());
+            On("GET", "h2h-metagame/status", c => MetaGameStatus());
             On("GET", "tournament", c => new ListTournamentsResponse { TournamentHeaders = new List<TournamentHeader>() });
             On<GetTournamentResponse>("GET", "tournament/{id}", c => throw Fail(Errors.Tournaments.TournamentNotFound));
             On("GET", "fastplay/tiers", c => new FastPlayTiersResponse { Tiers = new List<FastPlayTierDto>() });
             On("GET", "fastplay/me/entries", c => new FastPlayEntriesResponse { Entries = new List<FastPlayPlayerEntryDto>() });
 
-            // The game (004): the map's social challenges and shared puzzles. No challenge game can be started here, so
-            // none is listed and any the client still holds is hidden; no puzzle is shared; the opponents suggested are
+            // The game (004): the map's social challenges (shared puzzles are in Routes.Social.cs). No challenge game can be
+            // started here, so none is listed and any the client still holds is hidden; the opponents suggested are
             // the server's other accounts, and none is the special contestant.
             On("POST", "turnbasedasync-v2/list", c => new TurnBasedGameList { HideGameIds = c.Read<TurnBasedGameListRequest>().ExistingGames.Keys.ToList() });
-            On("GET", "puzzle-share/play-list", c => new List<SharedPuzzle>());
             On("GET", "suggested-users/special-contestant", c => new SpecialContestantResponse());
             On("GET", "suggested-users/", c => SuggestedUsers(c.User));
             On("POST", "suggested-users/", c => { c.Read<SuggestedUsersRefreshRequest>(); return SuggestedUsers(c.User); });

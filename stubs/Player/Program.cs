@@ -54,6 +54,7 @@ namespace Player
             DescribeKeyboard();
             DescribeSelectMenu();
             DescribeStore();
+            DescribeSocial();
             DescribeProfile();
             DescribeCrafting();
             // Each tutorial prompt's arrow plays its own intro, and its background takes touches.

@@ -89,7 +89,7 @@ namespace GameServer
             ["GameConfigurations.NetworkRetryDelay"] = "3"
         };
 
-        /// <summary>The event lobby: the world tour, as its marquee and as an event, running through the week.</summary>
+        /// <summary>The event lobby: the world tour, as its marquee and as an event, running through the week, and the tournament content's events.</summary>
         public static EventsResponse Events()
         {
             var start = DateTime.UtcNow.Date;
@@ -103,7 +103,7 @@ namespace GameServer
                 Events = new List<EventModel>
                 {
                     new EventModel { Id = 2, Order = 1, StartTime = start, EndTime = start.AddDays(7), Category = EventCategory.EventLobby, Title = "World Tour", Subtitle = "Earn stars in each city", ButtonText = "Play", DeepLinkUrl = worldTour, DetailsPageDescription = "Travel from city to city, solving puzzles to earn stars.", DetailsPageButtonText = "Play", DetailsPageButtonDeepLinkUrl = worldTour }
-                },
+                }.Concat(TournamentContent.Events(start)).ToList(),
                 Sections = new List<SectionModel>(),
                 Version = Version
             };

@@ -91,13 +91,13 @@ namespace GameServer
         /// </summary>
         private Show CreateShow(Account user, ShowCreateRequest request)
         {
-            if (request.TournamentId != null || request.FastPlayTierId != null) throw Fail(Errors.Tournaments.TournamentNotFound);
+            var entryFee = TournamentEntryFee(request);
             var location = LocationOf(request.LocationId);
             var standardPuzzle = request.PuzzleId == null
                 ? Deal(user, PuzzleType.StandardRound, request.Category)
                 : ShowContent.Puzzles.FirstOrDefault(p => p.PuzzleId == request.PuzzleId && p.PuzzleType == PuzzleType.StandardRound) ?? throw NotFound("Puzzle " + request.PuzzleId);
             var bonusPuzzle = Deal(user, PuzzleType.BonusRound, null);
-            user.Adjust(new[] { new LineItemAdjustmentDto { CommodityKey = CommodityKeys.Tickets, Quantity = -location.EnergyCost } });
+            user.Adjust(new[] { entryFee ?? new LineItemAdjustmentDto { CommodityKey = CommodityKeys.Tickets, Quantity = -location.EnergyCost } });
 
             var level = Content.LevelFor(user.Count(CommodityKeys.XP));
             var players = new List<Player>
@@ -129,6 +129,7 @@ namespace GameServer
                 StreakLevel = _streaks.TryGetValue(user.Id, out var streak) ? streak : 0
             };
             _shows[showId] = new ActiveShow { OwnerId = user.Id, Show = show };
+            if (entryFee != null) _tournamentShows[showId] = request;
             return show;
         }
 
@@ -194,14 +195,14 @@ namespace GameServer
             user.Adjust(prizes.Concat(bonusPrizes).Select(p => new LineItemAdjustmentDto { CommodityKey = p.CommodityKey, Quantity = p.Quantity }));
             _streaks[user.Id] = streak;
             _shows.Remove(show.ShowId);
-            return new ShowEndResponse
+            return TournamentShowEnded(user, show, prizes, new ShowEndResponse
             {
                 ShowType = ShowType.WorldTourRandom,
                 LocationId = show.LocationId,
                 PrizesWon = prizes,
                 BonusPrizesWon = bonusPrizes,
                 StreakLevels = new Dictionary<StreakLocationType, int> { [StreakLocationType.WorldTour] = streak }
-            };
+            });
         }
 
         /// <summary>Opens one of the player's gift boxes: the box is used up and its loot category rolled.</summary>

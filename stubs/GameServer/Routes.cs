@@ -173,8 +173,7 @@ namespace GameServer
             // The game (004): the player's inventory and what changes it.
             On("GET", "inventory/v2/me/inventory", c => c.User.InventoryResponse());
             On("GET", "inventory/v2/{userId}/inventory", c => Player(c.Arg(0)).InventoryResponse());
-            foreach (var adjust in new[] { "inventory/v2/adjust", "show/tournament/access-bonus-round", "show/tournament/replay-bonus-round" })
-                On("POST", adjust, c => c.User.Adjust(new[] { Line(c.Read<CommodityCreditRequest>()) }));
+            On("POST", "inventory/v2/adjust", c => c.User.Adjust(new[] { Line(c.Read<CommodityCreditRequest>()) }));
             // A refill pays what the request debits and fills tickets up to their cap.
             On("POST", "inventory/v2/recharge/tickets", c =>
             {
@@ -259,8 +258,9 @@ namespace GameServer
             // The game (004): shows. An unfinished show is not recovered: no prizes come back on this check.
             On("POST", "show/activecheck", c => new ActiveCheckResponse { ActiveShowFound = false, RecoveredPrizes = new List<Prize>() });
             ShowRoutes();
+            TournamentsRoutes();
 
-            // The game (004): events, inbox, social, leagues, tournaments. The lobby lists the world tour; this server has no other players or seasons.
+            // The game (004): events, inbox, social. The lobby lists the world tour, the tournament and fast play (Routes.Tournaments.cs).
             On("GET", "events/v2", c => Content.Events());
             On("GET", "reward-inbox/unclaimed", c => new UnclaimedRewardsResponse { UnclaimedRewards = new List<RewardInboxEntryModel>(), Version = Content.Version });
             On<ClaimRewardResponse>("GET", "reward-inbox/claim/{id}", c => throw NotFound("Reward " + c.Arg(0)));
@@ -273,13 +273,7 @@ namespace GameServer
             On("GET", "users/friends/blocklist", c => new List<BlockListItem>());
             On("GET", "users/friends/buddylist", c => new List<BasePlayer>());
             On("GET", "conversation/", c => new ListConversationsResponse { ActiveConversations = new List<ConversationDto>() });
-            On("GET", "world-tour-league/v2/season", c => new WorldTourLeagueActiveSeasonResponse { PendingResults = new List<WorldTourLeagueSeasonResults>() });
-            On<WorldTourLeaguePlayerStatusResponse>("GET", "world-tour-league/v2/season/{seasonId}/me", c => throw NotFound("Season " + c.Arg(0)));
             On("GET", "h2h-metagame/status", c => new MetaGameStatusResponse());
-            On("GET", "tournament", c => new ListTournamentsResponse { TournamentHeaders = new List<TournamentHeader>() });
-            On<GetTournamentResponse>("GET", "tournament/{id}", c => throw Fail(Errors.Tournaments.TournamentNotFound));
-            On("GET", "fastplay/tiers", c => new FastPlayTiersResponse { Tiers = new List<FastPlayTierDto>() });
-            On("GET", "fastplay/me/entries", c => new FastPlayEntriesResponse { Entries = new List<FastPlayPlayerEntryDto>() });
 
             // The game (004): the map's social challenges and shared puzzles. No challenge game can be started here, so
             // none is listed and any the client still holds is hidden; no puzzle is shared; the opponents suggested are

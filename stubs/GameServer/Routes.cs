@@ -239,7 +239,7 @@ namespace GameServer
                         VanityItems = player.Vanity,
                         Money = player.Count(CommodityKeys.Dollars)
                     },
-                    UserStats = new WheelUserStats { Stats = new Dictionary<string, long>() },
+                    UserStats = new WheelUserStats { Stats = new Dictionary<string, long>(player.Stats) },
                     UserDailyStats = new WheelUserDailyStats { Stats = new Dictionary<string, long>(), Date = DateTime.UtcNow.Date }
                 };
             });
@@ -259,11 +259,10 @@ namespace GameServer
             On("POST", "show/activecheck", c => new ActiveCheckResponse { ActiveShowFound = false, RecoveredPrizes = new List<Prize>() });
             ShowRoutes();
             TournamentsRoutes();
+            MapRoutes();
 
             // The game (004): events, inbox, social. The lobby lists the world tour, the tournament and fast play (Routes.Tournaments.cs).
             On("GET", "events/v2", c => Content.Events());
-            On("GET", "reward-inbox/unclaimed", c => new UnclaimedRewardsResponse { UnclaimedRewards = new List<RewardInboxEntryModel>(), Version = Content.Version });
-            On<ClaimRewardResponse>("GET", "reward-inbox/claim/{id}", c => throw NotFound("Reward " + c.Arg(0)));
             On("GET", "gifts/me/inbox", c => new SocialGiftInboxResponse { Gifts = new List<SocialGiftDto>() });
             foreach (var friends in new[] { "friends/me", "friends/me/canrequest", "friends/me/giftable-friends" })
                 On("GET", friends, c => new FriendshipsResponse { Friends = new List<SocialFriend>() });
@@ -273,7 +272,7 @@ namespace GameServer
             On("GET", "users/friends/blocklist", c => new List<BlockListItem>());
             On("GET", "users/friends/buddylist", c => new List<BasePlayer>());
             On("GET", "conversation/", c => new ListConversationsResponse { ActiveConversations = new List<ConversationDto>() });
-            On("GET", "h2h-metagame/status", c => new MetaGameStatusResponse());
+            On("GET", "h2h-metagame/status", c => ProfileContent.MetaGameStatus());
 
             // The game (004): the map's social challenges and shared puzzles. No challenge game can be started here, so
             // none is listed and any the client still holds is hidden; no puzzle is shared; the opponents suggested are

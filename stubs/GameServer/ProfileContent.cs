@@ -24,7 +24,8 @@ namespace GameServer
                 CycleId = (int)(start - new DateTime(2000, 1, 2)).TotalDays / 7,
                 CycleStart = start,
                 CycleEnd = start.AddDays(7),
-                RankConfig = new MetaGameRankConfig { OrderedRanks = MetaGameRanks }
+                RankConfig = new MetaGameRankConfig { OrderedRanks = MetaGameRanks },
+                PlayerStatus = new MetaGamePlayerStatus { CycleId = (int)(start - new DateTime(2000, 1, 2)).TotalDays / 7 }
             };
         }
     }

@@ -1,7 +1,7 @@
 // Stand-in for the game's server: the tournament content it holds, as plain data: one daily tournament (its entry fee,
 // rank prizes and wheels), the fast-play tiers (entry fee, room size, prizes), the world tour league season of the
-// current week (its one cycle, leagues and global prizes), the events the lobby lists for them, and the configuration
-// values that open these modes to players of level 2 (the level the pre-show tutorial's bonus reaches).
+// current week (its one cycle, leagues and global prizes), the events the lobby lists for them, and the fast-play tier
+// the map's fast play button opens.
 using System;
 using System.Collections.Generic;
 using System.Linq;
@@ -16,13 +16,9 @@ namespace GameServer
 {
     internal static class TournamentContent
     {
-        /// <summary>Configuration values by name, added to Content's.</summary>
+        /// <summary>Configuration values by name, added to Content's (which opens these modes at level 2).</summary>
         public static readonly Dictionary<string, string> Configuration = new Dictionary<string, string>
         {
-            ["GameConfigurations.EventLobby.UnlockLevel"] = "2",
-            ["GameConfigurations.Tournament.UnlockLevel"] = "2",
-            ["GameConfigurations.FastPlay.UnlockLevel"] = "2",
-            ["GameConfigurations.WorldTourLeague.UnlockLevel"] = "2",
             ["GameConfigurations.HomeScreen.FastPlayButtonTierId"] = "1"
         };
 

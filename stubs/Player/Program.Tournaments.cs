@@ -3,6 +3,9 @@
 using System.Collections.Generic;
 using System.Reflection;
 using MeldeVex.Client.Assets.Scripts.Components.Leaderboards;
+using MeldeVex.Client.Assets.Scripts.Components.PatSays;
+using MeldeVex.Client.Assets.Scripts.Components.SocialChallengeMenu.Leaderboards;
+using MeldeVex.Client.Assets.Scripts.Components.WorldTourLeaderboards;
 using UnityEngine.StandIn;
 using UnityEngine;
 
@@ -26,6 +29,31 @@ namespace Player
                 }
                 typeof(LeaderboardsTabView).GetField("_tabs", BindingFlags.Instance | BindingFlags.NonPublic).SetValue(view, tabs);
             };
+            // The host's speech bubble (shown where a board is unavailable) is a widget, anchored where it is placed.
+            Engine.PrefabContents[typeof(PatSaysView)] = view => view.gameObject.AddComponent<UIWidget>();
+            // The head-to-head board's grid spans its widget: a cell is as wide as the grid's widget.
+            Engine.PrefabContents[typeof(SocialChallengeLeaderboardsScrollView)] = view =>
+                ((Component)Field(view, "_scrollGrid")).gameObject.AddComponent<UIWidget>();
+            // The championship board shows the top three ranks' first prizes, each an icon and a quantity.
+            Engine.PrefabContents[typeof(WorldTourLeaderboardsScrollView)] = view =>
+            {
+                Slots<UISprite>(view, "_prizeCommodityIcons", 3);
+                Slots<UILabel>(view, "_prizeQuantityLabels", 3);
+            };
+        }
+
+        /// <summary>Fills the view's list field with count new objects under it, each holding a T.</summary>
+        private static List<T> Slots<T>(Component view, string field, int count) where T : Component
+        {
+            var slots = new List<T>();
+            for (var i = 0; i < count; i++)
+            {
+                var slot = new GameObject(field + i, typeof(T));
+                slot.transform.SetParent(view.transform, false);
+                slots.Add(slot.GetComponent<T>());
+            }
+            view.GetType().GetField(field, BindingFlags.Instance | BindingFlags.NonPublic).SetValue(view, slots);
+            return slots;
         }
     }
 }

@@ -2,6 +2,7 @@
 // looks up and no file holds (names and texts are placeholders).
 using System.Collections.Generic;
 using System.Reflection;
+using MeldeVex.Client.Assets.Scripts.Components.EventLobby;
 using MeldeVex.Client.Assets.Scripts.Components.Leaderboards;
 using MeldeVex.Client.Assets.Scripts.Components.PatSays;
 using MeldeVex.Client.Assets.Scripts.Components.SocialChallengeMenu.Leaderboards;
@@ -16,19 +17,14 @@ namespace Player
         private static void DescribeTournaments()
         {
             // The leaderboards menu holds a tab button for each of its tab categories, in the categories' order.
-            Engine.PrefabContents[typeof(LeaderboardsTabView)] = view =>
-            {
-                var tabs = new List<UIButton>();
-                foreach (var tab in new[] { "CHAMPIONSHIP", "HEAD TO HEAD" })
-                {
-                    var button = new GameObject("Tab " + tab, typeof(BoxCollider), typeof(UIButton));
-                    button.transform.SetParent(view.transform, false);
-                    new GameObject("Label", typeof(UILabel)).transform.SetParent(button.transform, false);
-                    button.GetComponentInChildren<UILabel>().text = tab;
-                    tabs.Add(button.GetComponent<UIButton>());
-                }
-                typeof(LeaderboardsTabView).GetField("_tabs", BindingFlags.Instance | BindingFlags.NonPublic).SetValue(view, tabs);
-            };
+            Engine.PrefabContents[typeof(LeaderboardsTabView)] = view => Tabs(view, "_tabs", "CHAMPIONSHIP", "HEAD TO HEAD");
+            // The event lobby has one tab, the daily events, whose rows each hold two tiles.
+            Engine.PrefabContents[typeof(EventLobbyView)] = view => Tabs(view, "_tabs", "DAILY");
+            Engine.PrefabContents[typeof(EventTileRowView)] = view => Slots<Transform>(view, "_tileTransforms", 2);
+            // The daily tab's rows stand in its table, inside its scroll view; a tile drags that scroll view.
+            Engine.PrefabContents[typeof(EventLobbyDailyView)] = view =>
+                ((Component)Field(view, "_table")).transform.SetParent(((Component)Field(view, "_scrollView")).transform, false);
+            Engine.PrefabContents[typeof(EventTileView)] = view => view.gameObject.AddComponent<UIDragScrollView>();
             // The host's speech bubble (shown where a board is unavailable) is a widget, anchored where it is placed.
             Engine.PrefabContents[typeof(PatSaysView)] = view => view.gameObject.AddComponent<UIWidget>();
             // The head-to-head board's grid spans its widget: a cell is as wide as the grid's widget.
@@ -40,6 +36,21 @@ namespace Player
                 Slots<UISprite>(view, "_prizeCommodityIcons", 3);
                 Slots<UILabel>(view, "_prizeQuantityLabels", 3);
             };
+        }
+
+        /// <summary>Fills the view's list field with a tab button for each name, labelled with it.</summary>
+        private static void Tabs(Component view, string field, params string[] names)
+        {
+            var tabs = new List<UIButton>();
+            foreach (var name in names)
+            {
+                var button = new GameObject("Tab " + name, typeof(BoxCollider), typeof(UIButton));
+                button.transform.SetParent(view.transform, false);
+                new GameObject("Label", typeof(UILabel)).transform.SetParent(button.transform, false);
+                button.GetComponentInChildren<UILabel>().text = name;
+                tabs.Add(button.GetComponent<UIButton>());
+            }
+            view.GetType().GetField(field, BindingFlags.Instance | BindingFlags.NonPublic).SetValue(view, tabs);
         }
 
         /// <summary>Fills the view's list field with count new objects under it, each holding a T.</summary>

@@ -51,6 +51,7 @@ namespace Player
             DescribeWheel();
             DescribeKeyboard();
             DescribeSelectMenu();
+            DescribeShow();
             // Each tutorial prompt's arrow plays its own intro, and its background takes touches.
             Engine.PrefabContents[typeof(View).Assembly.GetType("MeldeVex.Client.Assets.Scripts.Components.Rounds.Tutorial.TutorialPromptView")] = prompt =>
             {

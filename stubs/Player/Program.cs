@@ -55,6 +55,7 @@ namespace Player
             DescribeSelectMenu();
             DescribeTournaments();
             DescribeProfile();
+            DescribeShow();
             // Each tutorial prompt's arrow plays its own intro, and its background takes touches.
             Engine.PrefabContents[typeof(View).Assembly.GetType("MeldeVex.Client.Assets.Scripts.Components.Rounds.Tutorial.TutorialPromptView")] = prompt =>
             {

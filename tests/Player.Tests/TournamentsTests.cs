@@ -1,0 +1,70 @@
+using System.Linq;
+using MeldeVex.Client.Assets.Scripts.Components.WorldTourLeaderboards;
+using MeldeVex.Client.Assets.Scripts.Managers;
+using MeldeVex.Client.Assets.Scripts.Services.WorldTourLeaderboards;
+using Xunit;
+
+[Collection("Game")]
+public class TournamentsTests
+{
+    private readonly Game _game;
+
+    public TournamentsTests(Game game) => _game = game;
+
+    [Fact]
+    public void TheEventLobbyListsTheServersEventsAndATileOpensTheTournament()
+    {
+        var start = _game.Run(EventLobby);
+        Assert.Equal(new[] { "Earn stars in each city", "Top scores of the day win prizes", "One show against another player" }, (string[])start.GetData("events"));
+        Assert.Equal("DAILY TOURNAMENT", start.GetData("tournament"));
+        Assert.Contains("GET tournament/daily-", _game.Server.Log);
+    }
+
+    [Fact]
+    public void TheLeagueWidgetOpensThePlayersLeagueStandings()
+    {
+        var start = _game.Run(Leagues);
+        // A start whose account reached its level on the map after the league was looked up opens the next one.
+        if (start.GetData("again") != null) start = _game.Run(Leagues);
+        var labels = (string[])start.GetData("labels");
+        Assert.Contains("Bronze League Standings", labels);
+        Assert.Contains("BRONZE LEAGUE", labels);
+    }
+
+    /// <summary>From the map: the panel's event lobby, its tiles, and the tournament's tile.</summary>
+    private static void EventLobby() => Starts.Record(() =>
+    {
+        Starts.OpenMap();
+        Starts.Touch("Event Lobby");
+        Starts.RunUntil(() => Labels("EventTileView").Length == 3);
+        var events = Labels("EventTileView");
+        Starts.Set("events", events);
+        var things = Player.Touches.OnScreen();
+        var tile = things.Take(things.FindIndex(t => t.Text == events[1])).Last(t => t.Kind == "button");
+        Player.Touches.Click(tile.Object);
+        Starts.RunUntil(() => Player.Program.GameState == GameManager.States.TournamentMenu && Labels("TournamentDetailsView").Contains("DAILY TOURNAMENT"));
+        Starts.Set("tournament", "DAILY TOURNAMENT");
+        Player.Touches.Execute("quit");
+    });
+
+    /// <summary>From the map: the header's league widget, once the week's season is known, opens the championship board.</summary>
+    private static void Leagues() => Starts.Record(() =>
+    {
+        Starts.OpenMap();
+        var leagues = WorldTourLeaderboardsService.Instance;
+        Starts.RunUntil(() => !leagues.Updating);
+        if (!leagues.InActiveSeason)
+        {
+            Starts.Set("again", true);
+            Player.Touches.Execute("quit");
+            return;
+        }
+        Player.Touches.Execute("click _actionButton");
+        Starts.RunUntil(() => UnityEngine.Object.FindObjectsOfType<WorldTourLeaderboardsView>().Any() && Labels("WorldTourLeaderboardsView").Any(l => l.EndsWith(" Standings")));
+        Starts.Set("labels", Labels("WorldTourLeaderboardsView"));
+        Player.Touches.Execute("quit");
+    });
+
+    private static string[] Labels(string view) =>
+        Player.Touches.OnScreen().Where(t => t.View == view && t.Kind == "label").Select(t => t.Text).ToArray();
+}

@@ -6,6 +6,7 @@ using MeldeVex.Client.Assets.Scripts.Components.EventLobby;
 using MeldeVex.Client.Assets.Scripts.Components.Leaderboards;
 using MeldeVex.Client.Assets.Scripts.Components.PatSays;
 using MeldeVex.Client.Assets.Scripts.Components.SocialChallengeMenu.Leaderboards;
+using MeldeVex.Client.Assets.Scripts.Components.TournamentLeaderboards;
 using MeldeVex.Client.Assets.Scripts.Components.WorldTourLeaderboards;
 using UnityEngine.StandIn;
 using UnityEngine;
@@ -25,6 +26,16 @@ namespace Player
             Engine.PrefabContents[typeof(EventLobbyDailyView)] = view =>
                 ((Component)Field(view, "_table")).transform.SetParent(((Component)Field(view, "_scrollView")).transform, false);
             Engine.PrefabContents[typeof(EventTileView)] = view => view.gameObject.AddComponent<UIDragScrollView>();
+            // A tournament's leaderboards have a tab for everyone and one for friends, and show the top three prizes.
+            Engine.PrefabContents[typeof(TournamentLeaderboardsView)] = view =>
+            {
+                Tabs(view, "_tabs", "GLOBAL", "FRIENDS");
+                Slots<UISprite>(view, "_prizesSprite", 3);
+                Slots<UILabel>(view, "_prizesQuantity", 3);
+            };
+            // Their boards' grid spans its widget: a cell is as wide as the grid's widget.
+            Engine.PrefabContents[typeof(TournamentLeaderboardScrollView)] = view =>
+                ((Component)Field(view, "_grid")).gameObject.AddComponent<UIWidget>();
             // The host's speech bubble (shown where a board is unavailable) is a widget, anchored where it is placed.
             Engine.PrefabContents[typeof(PatSaysView)] = view => view.gameObject.AddComponent<UIWidget>();
             // The head-to-head board's grid spans its widget: a cell is as wide as the grid's widget.

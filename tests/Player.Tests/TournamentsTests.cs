@@ -21,6 +21,24 @@ public class TournamentsTests
     }
 
     [Fact]
+    public void ATournamentsLeaderboardShowsItsPrizesAndTheNextRankFromItsStandings()
+    {
+        var start = _game.Run(TournamentLeaderboard);
+        var labels = (string[])start.GetData("labels");
+        Assert.Equal(new[] { "3,000", "2,000", "1,000" }, labels.Skip(labels.Length - 3));
+        Assert.Contains("3rd", labels);
+        Assert.Contains("GET tournament/daily-", _game.Server.Log);
+        Assert.Matches(@"GET tournament/daily-\d+/standings", _game.Server.Log);
+    }
+
+    [Fact]
+    public void TheFastPlayButtonOpensItsTiersDetails()
+    {
+        var start = _game.Run(FastPlay);
+        Assert.Equal(new[] { "Quick Play", "$250" }, (string[])start.GetData("labels"));
+    }
+
+    [Fact]
     public void TheLeagueWidgetOpensThePlayersLeagueStandings()
     {
         var start = _game.Run(Leagues);
@@ -34,16 +52,42 @@ public class TournamentsTests
     /// <summary>From the map: the panel's event lobby, its tiles, and the tournament's tile.</summary>
     private static void EventLobby() => Starts.Record(() =>
     {
+        Starts.Set("events", OpenTournament());
+        Starts.Set("tournament", Labels("TournamentDetailsView").First());
+        Player.Touches.Execute("quit");
+    });
+
+    /// <summary>Opens the event lobby from the map and touches the tournament's tile (the second); the lobby's events.</summary>
+    private static string[] OpenTournament()
+    {
         Starts.OpenMap();
         Starts.Touch("Event Lobby");
         Starts.RunUntil(() => Labels("EventTileView").Length == 3);
         var events = Labels("EventTileView");
-        Starts.Set("events", events);
         var things = Player.Touches.OnScreen();
         var tile = things.Take(things.FindIndex(t => t.Text == events[1])).Last(t => t.Kind == "button");
         Player.Touches.Click(tile.Object);
         Starts.RunUntil(() => Player.Program.GameState == GameManager.States.TournamentMenu && Labels("TournamentDetailsView").Contains("DAILY TOURNAMENT"));
-        Starts.Set("tournament", "DAILY TOURNAMENT");
+        return events;
+    }
+
+    /// <summary>From the map: the event lobby's tournament tile, then its details' leaderboards button.</summary>
+    private static void TournamentLeaderboard() => Starts.Record(() =>
+    {
+        OpenTournament();
+        Player.Touches.Execute("click _leaderboardsButton");
+        Starts.RunUntil(() => Labels("TournamentLeaderboardsView").Contains("3rd"));
+        Starts.Set("labels", Labels("TournamentLeaderboardsView"));
+        Player.Touches.Execute("quit");
+    });
+
+    /// <summary>From the map: the panel's fast play button, which opens the tier the configuration names.</summary>
+    private static void FastPlay() => Starts.Record(() =>
+    {
+        Starts.OpenMap();
+        Starts.Touch("Fast Play");
+        Starts.RunUntil(() => Labels("FastTournamentDetailsView").Length == 2);
+        Starts.Set("labels", Labels("FastTournamentDetailsView"));
         Player.Touches.Execute("quit");
     });
 

@@ -2,7 +2,7 @@
 // TournamentContent and the scores of this server's own accounts. A tournament show and a fast-play show are world tour
 // shows paid with their entry fee; the show's coins won are its score. A tournament's players rank by their summed
 // scores; a fast-play show's score goes into the tier's open room, which is complete (ranked, its prizes credited)
-// once it holds the tier's players. League earnings are the stars an account's shows win in the season.
+// once it holds the tier's players. League earnings are the stars an account has earned in the season.
 using System;
 using System.Collections.Generic;
 using System.Linq;
@@ -35,9 +35,8 @@ namespace GameServer
         /// <summary>The create request of each show played for a tournament or a fast-play tier.</summary>
         private readonly Dictionary<string, ShowCreateRequest> _tournamentShows = new Dictionary<string, ShowCreateRequest>();
         private readonly List<FastPlayRoom> _rooms = new List<FastPlayRoom>();
-        /// <summary>Stars won by each player in each league season.</summary>
-        private readonly Dictionary<string, Dictionary<int, int>> _seasonStars = new Dictionary<string, Dictionary<int, int>>();
-        private readonly Dictionary<int, int> _leagueVersions = new Dictionary<int, int>();
+        /// <summary>The stars each player held when first seen in a league season it did not start in.</summary>
+        private readonly Dictionary<string, Dictionary<int, int>> _seasonStartStars = new Dictionary<string, Dictionary<int, int>>();
 
         private void TournamentsRoutes()
         {
@@ -90,18 +89,19 @@ namespace GameServer
                 PlayerStatus = LeagueStatus(c.User.Id),
                 PendingResults = new List<WorldTourLeagueSeasonResults>()
             });
-            On("GET", "world-tour-league/v2/season/{seasonId}/me", c => LeagueStatus(Season(c.Arg(0)) == null ? 0 : c.User.Id));
-            On("GET", "world-tour-league/v2/season/{seasonId}/user/{userId}", c => LeagueStatus(Season(c.Arg(0)) == null ? 0 : Player(c.Arg(1)).Id));
-            On("GET", "world-tour-league/v2/season/{seasonId}/leaderboard", c => Page(LeagueStandings(Season(c.Arg(0)).Id), c.User.Id, c));
+            On("GET", "world-tour-league/v2/season/{seasonId}/me", c => { Season(c.Arg(0)); return LeagueStatus(c.User.Id); });
+            On("GET", "world-tour-league/v2/season/{seasonId}/user/{userId}", c => { Season(c.Arg(0)); return LeagueStatus(Player(c.Arg(1)).Id); });
+            On("GET", "world-tour-league/v2/season/{seasonId}/leaderboard", c => { Season(c.Arg(0)); return Page(LeagueStandings(), c.User.Id, c); });
             On("GET", "world-tour-league/v2/season/{seasonId}/leaderboard/league/{leagueId}", c =>
             {
                 var season = Season(c.Arg(0));
                 if (season.Leagues.All(l => l.Id != c.Arg(1))) throw NotFound("League " + c.Arg(1));
-                return Page(c.Arg(1) == season.Leagues[0].Id ? LeagueStandings(season.Id) : new List<LeaderboardEntry>(), c.User.Id, c);
+                return Page(c.Arg(1) == season.Leagues[0].Id ? LeagueStandings() : new List<LeaderboardEntry>(), c.User.Id, c);
             });
-            On("GET", "world-tour-league/v2/season/{seasonId}/leaderboard/buddies", c => new GetLeaderboardResponse
+            On("GET", "world-tour-league/v2/season/{seasonId}/leaderboard/buddies", c =>
             {
-                Entries = LeagueStandings(Season(c.Arg(0)).Id).Where(e => e.UserId == c.User.Id).ToList()
+                Season(c.Arg(0));
+                return new GetLeaderboardResponse { Entries = LeagueStandings().Where(e => e.UserId == c.User.Id).ToList() };
             });
         }
 
@@ -164,21 +164,27 @@ namespace GameServer
             return season.Id == seasonId ? season : throw NotFound("Season " + seasonId);
         }
 
-        /// <summary>The season's players with stars won, best first; all are in the first league.</summary>
-        private List<LeaderboardEntry> LeagueStandings(string seasonId) =>
-            (_seasonStars.TryGetValue(seasonId, out var stars) ? stars : new Dictionary<int, int>())
-            .OrderByDescending(p => p.Value).Select((p, i) => Entry(p.Key, i + 1, p.Value)).ToList();
+        /// <summary>The season's players with stars earned in it, best first; all are in the first league.</summary>
+        private List<LeaderboardEntry> LeagueStandings()
+        {
+            var season = TournamentContent.Season(DateTime.UtcNow);
+            var startStars = _seasonStartStars.TryGetValue(season.Id, out var seen) ? seen : _seasonStartStars[season.Id] = new Dictionary<int, int>();
+            return _accounts.All
+                .Select(a => (Id: a.Id, Stars: a.Count(CommodityKeys.XP) - (a.FirstLoginDate >= season.StartDate ? 0 : startStars.TryGetValue(a.Id, out var start) ? start : startStars[a.Id] = a.Count(CommodityKeys.XP))))
+                .Where(p => p.Stars > 0).OrderByDescending(p => p.Stars).Select((p, i) => Entry(p.Id, i + 1, p.Stars)).ToList();
+        }
 
-        /// <summary>A player's standing in this week's season: qualified (ranked) once a show has won stars in it.</summary>
+        /// <summary>A player's standing in this week's season: qualified (ranked) once it has earned stars in it; a version
+        /// that grows with them.</summary>
         private WorldTourLeaguePlayerStatusResponse LeagueStatus(int userId)
         {
             var season = TournamentContent.Season(DateTime.UtcNow);
-            var entry = LeagueStandings(season.Id).FirstOrDefault(e => e.UserId == userId);
+            var entry = LeagueStandings().FirstOrDefault(e => e.UserId == userId);
             return new WorldTourLeaguePlayerStatusResponse
             {
                 GlobalRank = (int?)entry?.Rank,
                 SeasonEarnings = (int)(entry?.Score ?? 0),
-                Version = _leagueVersions.TryGetValue(userId, out var version) ? version : 0,
+                Version = entry == null ? 0 : (int)entry.Score,
                 PlayerCycleDtos = new List<WorldTourLeaguePlayerCycleDto>
                 {
                     new WorldTourLeaguePlayerCycleDto
@@ -211,20 +217,11 @@ namespace GameServer
         }
 
         /// <summary>
-        /// What an ended show adds to tournaments and leagues: its stars count in the week's season; a tournament show's
-        /// coins won are a score in its tournament, a fast-play show's in the tier's open room (a room made full is
-        /// ranked and its prizes credited).
+        /// What an ended show adds to tournaments: a tournament show's coins won are a score in its tournament, a
+        /// fast-play show's in the tier's open room (a room made full is ranked and its prizes credited).
         /// </summary>
         private ShowEndResponse TournamentShowEnded(Account user, Show show, List<Prize> prizes, ShowEndResponse response)
         {
-            var stars = prizes.Where(p => p.CommodityKey == CommodityKeys.XP).Sum(p => p.Quantity);
-            if (stars > 0)
-            {
-                var seasonId = TournamentContent.Season(DateTime.UtcNow).Id;
-                var season = _seasonStars.TryGetValue(seasonId, out var s) ? s : _seasonStars[seasonId] = new Dictionary<int, int>();
-                season[user.Id] = (season.TryGetValue(user.Id, out var before) ? before : 0) + stars;
-                _leagueVersions[user.Id] = (_leagueVersions.TryGetValue(user.Id, out var version) ? version : 0) + 1;
-            }
             if (!_tournamentShows.TryGetValue(show.ShowId, out var request)) return response;
             _tournamentShows.Remove(show.ShowId);
             var score = prizes.Where(p => p.CommodityKey == CommodityKeys.Dollars).Sum(p => (long)p.Quantity);

@@ -1,3 +1,5 @@
+using System;
+using System.IO;
 using System.Linq;
 using MeldeVex.Client.Assets.Scripts.Components.WorldTourLeaderboards;
 using MeldeVex.Client.Assets.Scripts.Managers;
@@ -39,14 +41,32 @@ public class TournamentsTests
     }
 
     [Fact]
-    public void TheLeagueWidgetOpensThePlayersLeagueStandings()
+    public void TheLeagueWidgetOpensThePlayersLeagueWithTheStandingsOfTwoAccounts()
     {
+        // A second player: a second data folder against the same server, whose tutorial makes its account.
+        var second = Path.Combine(Path.GetTempPath(), "PlayerTests-" + Guid.NewGuid().ToString("N"));
+        Environment.SetEnvironmentVariable("PERSISTENT_DATA_PATH", second);
+        AppDomain secondStart;
+        try
+        {
+            secondStart = _game.Run(Starts.First);
+        }
+        finally
+        {
+            Environment.SetEnvironmentVariable("PERSISTENT_DATA_PATH", _game.DataPath);
+        }
         var start = _game.Run(Leagues);
         // A start whose account reached its level on the map after the league was looked up opens the next one.
         if (start.GetData("again") != null) start = _game.Run(Leagues);
         var labels = (string[])start.GetData("labels");
         Assert.Contains("Bronze League Standings", labels);
         Assert.Contains("BRONZE LEAGUE", labels);
+        // Both accounts stand in the league, each with the stars it earned this season (at least the tutorial's 20),
+        // and the board shows their scores.
+        var standings = ((int[])start.GetData("ids")).Zip((long[])start.GetData("scores"), (id, score) => (id, score)).ToList();
+        Assert.Contains(standings, e => e.id == (int)_game.First.GetData("id") && e.score >= 20);
+        Assert.Contains(standings, e => e.id == (int)secondStart.GetData("id") && e.score >= 20);
+        Assert.True(((string[])start.GetData("entries")).Count(l => l.StartsWith("$")) >= 2);
     }
 
     /// <summary>From the map: the panel's event lobby, its tiles, and the tournament's tile.</summary>
@@ -106,6 +126,11 @@ public class TournamentsTests
         Player.Touches.Execute("click _actionButton");
         Starts.RunUntil(() => UnityEngine.Object.FindObjectsOfType<WorldTourLeaderboardsView>().Any() && Labels("WorldTourLeaderboardsView").Any(l => l.EndsWith(" Standings")));
         Starts.Set("labels", Labels("WorldTourLeaderboardsView"));
+        Starts.RunUntil(() => Labels("WorldTourLeaderboardsEntryView").Count(l => l.StartsWith("Player")) >= 2);
+        Starts.Set("entries", Labels("WorldTourLeaderboardsEntryView"));
+        var entries = leagues.WorldTourLeaderboards.Values.SelectMany(e => e).ToList();
+        Starts.Set("ids", entries.Select(e => e.UserId).ToArray());
+        Starts.Set("scores", entries.Select(e => e.Score).ToArray());
         Player.Touches.Execute("quit");
     });
 

@@ -54,6 +54,7 @@ namespace Player
             DescribeKeyboard();
             DescribeSelectMenu();
             DescribeTournaments();
+            DescribeSocial();
             DescribeProfile();
             DescribeShow();
             // Each tutorial prompt's arrow plays its own intro, and its background takes touches.

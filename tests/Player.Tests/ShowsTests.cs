@@ -1,0 +1,150 @@
+using System;
+using System.Diagnostics;
+using System.Linq;
+using MeldeVex.Client.Assets.Scripts.Services.Inventory;
+using MeldeVex.Client.Assets.Scripts.Services.Show;
+using Xunit;
+
+[Collection("Game")]
+public class ShowsTests
+{
+    private readonly Game _game;
+
+    public ShowsTests(Game game) => _game = game;
+
+    [Fact]
+    public void AWorldTourShowIsPlayedFromPlayToTheMapAndAWrongSolveLosesTheTurn()
+    {
+        var start = _game.Run(Shows.WinOne);
+        // A wrong solve ended the player's turn: the bots played next and the player's round money stayed as it was.
+        Assert.Equal(new object[] { true, start.GetData("moneyBeforeWrongSolve") }, new[] { start.GetData("botsAfterWrongSolve"), start.GetData("moneyAfterWrongSolve") });
+        // The show was won and ended where the code offers the bonus round; back on the map, the header shows the balances the
+        // server holds after crediting the show: the ticket it cost is paid, its coins and the stars for the win are credited.
+        Assert.Equal(true, start.GetData("bonusOffered"));
+        Assert.Equal(start.GetData("server"), start.GetData("header"));
+        Assert.Equal((int)start.GetData("ticketsBefore") - 1, start.GetData("ticketsAfter"));
+        Assert.True((int)start.GetData("dollarsAfter") > (int)start.GetData("dollarsBefore") && (int)start.GetData("starsAfter") > (int)start.GetData("starsBefore"));
+    }
+}
+
+/// <summary>A world tour show played as a person would, inside a start's app domain.</summary>
+internal static class Shows
+{
+    public static void WinOne() => Starts.Record(() =>
+    {
+        Starts.OpenMap();
+        Starts.Set("ticketsBefore", InventoryService.Instance.TicketQuantity);
+        Starts.Set("dollarsBefore", InventoryService.Instance.DollarQuantity);
+        Starts.Set("starsBefore", InventoryService.Instance.XpQuantity);
+        Click(null, "_playButton");
+
+        var wrongSolved = false;
+        while (true)
+        {
+            Until(() => On("SelectView", "SOLVE") != null || Summary());
+            if (Summary()) break;
+            var answer = ShowService.Instance.CurrentShow.CurrentRound.Puzzle.Answer.Where(char.IsLetter).ToList();
+            var board = Board();
+            var missing = answer.Where((letter, i) => board[i] == "_").ToList();
+            if (wrongSolved && missing.Count > 22)
+            {
+                // Too many letters to type in a turn's time: a spin, the consonant the board holds most of, and a pass (a bad
+                // slice passes the turn itself).
+                Click("SelectView", "SPIN");
+                Until(() => Prompt().StartsWith("Guess a letter") && On("KeyboardView", "B") != null || Bots() || Summary());
+                if (!Prompt().StartsWith("Guess a letter")) continue;
+                var consonant = missing.Where(letter => !"AEIOU".Contains(letter)).GroupBy(l => l).OrderByDescending(g => g.Count()).Select(g => g.Key).FirstOrDefault();
+                Click("KeyboardView", consonant == default(char) ? "Q" : consonant.ToString());
+                Until(() => On("SelectView", "PASS") != null || Bots() || Summary());
+                if (On("SelectView", "PASS") != null) Click("SelectView", "PASS");
+                continue;
+            }
+
+            // The solve: the missing letters in order on the keyboard, a key a second as it takes them. The first time a wrong
+            // letter is typed and the time runs out, which submits the wrong solve.
+            var money = Money();
+            Click("SelectView", "SOLVE");
+            Until(() => Prompt() == "Solve the puzzle" && On("KeyboardView", "B") != null);
+            if (!wrongSolved)
+            {
+                wrongSolved = true;
+                Starts.Set("moneyBeforeWrongSolve", money);
+                Click("KeyboardView", answer[0] == 'Q' ? "Z" : "Q");
+                Until(Bots);
+                Starts.Set("botsAfterWrongSolve", true);
+                Starts.Set("moneyAfterWrongSolve", Money());
+                continue;
+            }
+            foreach (var letter in missing)
+            {
+                Wait(1.05);
+                Player.Touches.Click(On("KeyboardView", letter.ToString()).Object);
+            }
+            Click("KeyboardView", "SOLVE");
+        }
+
+        // The round won, the show's summary offers the bonus round; the player leaves it.
+        Until(() => On("GotoBonusView", "_quitButton") != null);
+        Starts.Set("bonusOffered", true);
+        Click("GotoBonusView", "_quitButton");
+        Until(Starts.MapIsOpen);
+
+        // The header's tickets and diamonds, then the balances the server holds, read afresh.
+        Wait(3);
+        Starts.Set("header", string.Join(" ", new[] { "TicketCounterView", "InventoryCounterView" }.Select(view => Player.Touches.OnScreen().First(t => t.View == view && t.Object.name == "_quantityLbl").Text)));
+        var read = false;
+        InventoryService.Instance.UpdateInventory(error => read = error == null);
+        Until(() => read);
+        var inventory = InventoryService.Instance;
+        Starts.Set("server", $"{inventory.TicketQuantity} {inventory.DiamondQuantity}");
+        Starts.Set("starsAfter", inventory.XpQuantity);
+        Starts.Set("ticketsAfter", inventory.TicketQuantity);
+        Starts.Set("dollarsAfter", inventory.DollarQuantity);
+        Player.Touches.Execute("quit");
+    });
+
+    private static bool Summary() => UnityEngine.Object.FindObjectsOfType<MeldeVex.Client.Assets.Scripts.Components.Summaries.ShowSummaryView>().Any();
+
+    private static bool Bots() => UnityEngine.Object.FindObjectsOfType<MeldeVex.Client.Assets.Scripts.Components.Bots.BotTurnView>().Any();
+
+    private static string Prompt() => Player.Touches.OnScreen().Where(t => t.View == "ActionPromptView").Select(t => t.Text).FirstOrDefault() ?? "";
+
+    private static string Money() => Player.Touches.OnScreen().Where(t => t.View == "RoundPlayerFrameUIView" && t.Object.name == "_scoreLbl").Select(t => t.Text).FirstOrDefault();
+
+    /// <summary>The board's tiles in order: a letter, or _ where it is hidden.</summary>
+    private static System.Collections.Generic.List<string> Board() => Player.Touches.OnScreen().Where(t => t.View == "BoardView").Select(t => t.Text).ToList();
+
+    /// <summary>The button of the view (any view if null) with this text or object name.</summary>
+    private static Player.Touches.Thing On(string view, string name) => Player.Touches.OnScreen()
+        .FirstOrDefault(t => t.Kind == "button" && (view == null || t.View == view) && (t.Text == name || t.Object.name == name));
+
+    /// <summary>Touches the button once it is on screen and has been there a moment, as a person would.</summary>
+    private static void Click(string view, string name)
+    {
+        Until(() => On(view, name) != null);
+        Wait(1.5);
+        Until(() => On(view, name) != null);
+        Player.Touches.Click(On(view, name).Object);
+    }
+
+    /// <summary>Runs the game until done says so; if it does not get there, what is on screen tells where it stopped.</summary>
+    private static void Until(Func<bool> done)
+    {
+        try
+        {
+            Starts.RunUntil(done);
+        }
+        catch (TimeoutException)
+        {
+            Dump();
+        }
+    }
+
+    private static void Wait(double seconds)
+    {
+        var clock = Stopwatch.StartNew();
+        Starts.RunUntil(() => clock.Elapsed.TotalSeconds > seconds);
+    }
+
+    private static void Dump() => throw new Exception("state " + Player.Program.GameState + "\n" + string.Join(" ", UnityEngine.Object.FindObjectsOfType<MeldeVex.Client.Assets.Scripts.ViewManagement.View>().Select(v => v.GetType().Name)) + "\n" + string.Join("\n", Player.Touches.OnScreen().Select(t => $"{t.View} {t.Kind} {t.Object.name} \"{t.Text}\"")));
+}

@@ -99,7 +99,7 @@ namespace GameServer
             ["GameConfigurations.HomeScreen.SafeButtonsOrder"] = "[\"HeadToHead\",\"Crafting\",\"Achievements\",\"IncentAds\",\"Store\",\"PuzzleMaker\",\"EventLobby\",\"Settings\",\"SpecialDestination\",\"PlayerProfile\",\"FastPlay\"]"
         };
 
-        /// <summary>The event lobby: the world tour, as its marquee and as an event, running through the week.</summary>
+        /// <summary>The event lobby: the world tour, as its marquee and as an event, running through the week, and the tournament content's events.</summary>
         public static EventsResponse Events()
         {
             var start = DateTime.UtcNow.Date;
@@ -113,7 +113,7 @@ namespace GameServer
                 Events = new List<EventModel>
                 {
                     new EventModel { Id = 2, Order = 1, StartTime = start, EndTime = start.AddDays(7), Category = EventCategory.EventLobby, Title = "World Tour", Subtitle = "Earn stars in each city", ButtonText = "Play", DeepLinkUrl = worldTour, DetailsPageDescription = "Travel from city to city, solving puzzles to earn stars.", DetailsPageButtonText = "Play", DetailsPageButtonDeepLinkUrl = worldTour }
-                },
+                }.Concat(TournamentContent.Events(start)).ToList(),
                 Sections = new List<SectionModel>(),
                 Version = Version
             };

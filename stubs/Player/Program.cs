@@ -54,9 +54,11 @@ namespace Player
             DescribeKeyboard();
             DescribeSelectMenu();
             DescribeStore();
+            DescribeTournaments();
             DescribeSocial();
             DescribeProfile();
             DescribeCrafting();
+            DescribeShow();
             // Each tutorial prompt's arrow plays its own intro, and its background takes touches.
             Engine.PrefabContents[typeof(View).Assembly.GetType("MeldeVex.Client.Assets.Scripts.Components.Rounds.Tutorial.TutorialPromptView")] = prompt =>
             {

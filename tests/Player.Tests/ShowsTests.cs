@@ -23,7 +23,8 @@ public class ShowsTests
         Assert.Equal(true, start.GetData("bonusOffered"));
         Assert.Equal(start.GetData("server"), start.GetData("header"));
         Assert.Equal((int)start.GetData("ticketsBefore") - 1, start.GetData("ticketsAfter"));
-        Assert.True((int)start.GetData("dollarsAfter") > (int)start.GetData("dollarsBefore") && (int)start.GetData("starsAfter") > (int)start.GetData("starsBefore"));
+        Assert.True((int)start.GetData("dollarsAfter") > (int)start.GetData("dollarsBefore") && (int)start.GetData("starsAfter") > (int)start.GetData("starsBefore"),
+            $"coins {start.GetData("dollarsBefore")} -> {start.GetData("dollarsAfter")}, stars {start.GetData("starsBefore")} -> {start.GetData("starsAfter")}");
     }
 }
 
@@ -60,7 +61,7 @@ internal static class Shows
                 continue;
             }
 
-            // The solve: the missing letters in order on the keyboard, a key a second as it takes them. The first time a wrong
+            // The solve: the missing letters in order on the keyboard, a key a second of game time as it takes them. The first time a wrong
             // letter is typed and the time runs out, which submits the wrong solve.
             var money = Money();
             Click("SelectView", "SOLVE");
@@ -77,7 +78,8 @@ internal static class Shows
             }
             foreach (var letter in missing)
             {
-                Wait(1.05);
+                var typed = UnityEngine.Time.time;
+                Starts.RunUntil(() => UnityEngine.Time.time > typed + 1.05f);
                 Player.Touches.Click(On("KeyboardView", letter.ToString()).Object);
             }
             Click("KeyboardView", "SOLVE");

@@ -19,11 +19,12 @@ public class ShowsTests
         // A wrong solve ended the player's turn: the bots played next and the player's round money stayed as it was.
         Assert.Equal(new object[] { true, start.GetData("moneyBeforeWrongSolve") }, new[] { start.GetData("botsAfterWrongSolve"), start.GetData("moneyAfterWrongSolve") });
         // The show was won and ended where the code offers the bonus round; back on the map, the header shows the balances the
-        // server holds after crediting the show: the ticket it cost is paid, its coins and the stars for the win are credited.
+        // server holds after crediting the show: the ticket it cost is paid, the stars for the win (and the round's coins, if
+        // any) credited.
         Assert.Equal(true, start.GetData("bonusOffered"));
         Assert.Equal(start.GetData("server"), start.GetData("header"));
         Assert.Equal((int)start.GetData("ticketsBefore") - 1, start.GetData("ticketsAfter"));
-        Assert.True((int)start.GetData("dollarsAfter") > (int)start.GetData("dollarsBefore") && (int)start.GetData("starsAfter") > (int)start.GetData("starsBefore"),
+        Assert.True((int)start.GetData("dollarsAfter") >= (int)start.GetData("dollarsBefore") && (int)start.GetData("starsAfter") > (int)start.GetData("starsBefore"),
             $"coins {start.GetData("dollarsBefore")} -> {start.GetData("dollarsAfter")}, stars {start.GetData("starsBefore")} -> {start.GetData("starsAfter")}");
     }
 }

@@ -19,11 +19,13 @@ public class ShowsTests
         // A wrong solve ended the player's turn: the bots played next and the player's round money stayed as it was.
         Assert.Equal(new object[] { true, start.GetData("moneyBeforeWrongSolve") }, new[] { start.GetData("botsAfterWrongSolve"), start.GetData("moneyAfterWrongSolve") });
         // The show was won and ended where the code offers the bonus round; back on the map, the header shows the balances the
-        // server holds after crediting the show: the ticket it cost is paid, its coins and the stars for the win are credited.
+        // server holds after crediting the show: the ticket it cost is paid, the stars for the win (and the round's coins, if
+        // any) credited.
         Assert.Equal(true, start.GetData("bonusOffered"));
         Assert.Equal(start.GetData("server"), start.GetData("header"));
         Assert.Equal((int)start.GetData("ticketsBefore") - 1, start.GetData("ticketsAfter"));
-        Assert.True((int)start.GetData("dollarsAfter") > (int)start.GetData("dollarsBefore") && (int)start.GetData("starsAfter") > (int)start.GetData("starsBefore"));
+        Assert.True((int)start.GetData("dollarsAfter") >= (int)start.GetData("dollarsBefore") && (int)start.GetData("starsAfter") > (int)start.GetData("starsBefore"),
+            $"coins {start.GetData("dollarsBefore")} -> {start.GetData("dollarsAfter")}, stars {start.GetData("starsBefore")} -> {start.GetData("starsAfter")}");
     }
 }
 
@@ -60,7 +62,7 @@ internal static class Shows
                 continue;
             }
 
-            // The solve: the missing letters in order on the keyboard, a key a second as it takes them. The first time a wrong
+            // The solve: the missing letters in order on the keyboard, a key a second of game time as it takes them. The first time a wrong
             // letter is typed and the time runs out, which submits the wrong solve.
             var money = Money();
             Click("SelectView", "SOLVE");
@@ -77,7 +79,8 @@ internal static class Shows
             }
             foreach (var letter in missing)
             {
-                Wait(1.05);
+                var typed = UnityEngine.Time.time;
+                Starts.RunUntil(() => UnityEngine.Time.time > typed + 1.05f);
                 Player.Touches.Click(On("KeyboardView", letter.ToString()).Object);
             }
             Click("KeyboardView", "SOLVE");

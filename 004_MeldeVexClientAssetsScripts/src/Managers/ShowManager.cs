@@ -522,10 +522,6 @@ namespace MeldeVex.Client.Assets.Scripts.Managers
 			BonusRoundManager.RoundOutroComplete += RoundOutroCompleteHandler;
 			BonusRoundManager.RoundAbandoned += RoundAbandonedHandler;
 
-			// AdvanceToNextRound runs before BeginRound so the show's current round becomes the
-			// bonus round before the bonus round manager starts. Swapping the two would start the
-			// manager on the previous round.
-			AdvanceToNextRound();
 			BonusRoundManager.BeginRound();
 			Singleton<AnalyticsService>.Instance.TrackBonusRoundAccess();
 		}

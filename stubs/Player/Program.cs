@@ -54,6 +54,7 @@ namespace Player
             DescribeKeyboard();
             DescribeSelectMenu();
             DescribeShow();
+            DescribeBonusRound();
             // Each tutorial prompt's arrow plays its own intro, and its background takes touches.
             Engine.PrefabContents[typeof(View).Assembly.GetType("MeldeVex.Client.Assets.Scripts.Components.Rounds.Tutorial.TutorialPromptView")] = prompt =>
             {

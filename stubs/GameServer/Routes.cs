@@ -175,13 +175,14 @@ namespace GameServer
             On("GET", "inventory/v2/{userId}/inventory", c => Player(c.Arg(0)).InventoryResponse());
             foreach (var adjust in new[] { "inventory/v2/adjust", "show/tournament/access-bonus-round", "show/tournament/replay-bonus-round" })
                 On("POST", adjust, c => c.User.Adjust(new[] { Line(c.Read<CommodityCreditRequest>()) }));
-            // A refill pays what the request debits and fills tickets up to their cap.
+            // A refill credits the tickets the request asks for, up to their cap; its price the client debits apart first.
             On("POST", "inventory/v2/recharge/tickets", c =>
             {
-                var cost = Line(c.Read<CommodityCreditRequest>());
+                var fill = Line(c.Read<CommodityCreditRequest>());
+                if (fill.CommodityKey != CommodityKeys.Tickets || fill.Quantity < 0) throw Fail(Errors.General.ParameterValidationFailed);
                 var cap = Content.Commodities[CommodityKeys.Tickets].Cap.Value + c.User.Count(CommodityKeys.TicketCapIncrease);
-                var fill = new LineItemAdjustmentDto { CommodityKey = CommodityKeys.Tickets, Quantity = Math.Max(0, cap - c.User.Count(CommodityKeys.Tickets)) };
-                return c.User.Adjust(new[] { cost, fill });
+                fill.Quantity = Math.Min(fill.Quantity, Math.Max(0, cap - c.User.Count(CommodityKeys.Tickets)));
+                return c.User.Adjust(new[] { fill });
             });
             On("POST", "tutorials/{category}/redeem/finish-bonus", c =>
                 c.User.GrantOnce("tutorial/" + c.Arg(0), Content.TutorialBonus(c.Arg(0), c.User.Count(CommodityKeys.XP)).ToList()));
@@ -196,32 +197,10 @@ namespace GameServer
 
             // The game (004): level and achievements, from the player's stars.
             On("GET", "achievement/v2/achievements", c => Achievements(c.User));
-            On("POST", "achievement/v2/complete", c =>
-            {
-                var xp = c.User.Count(CommodityKeys.XP);
-                foreach (var id in c.Read<AchievementCompleteRequest>().Ids ?? new List<int>())
-                {
-                    var level = id - LevelAchievementIds + 2;
-                    if (level < 2 || level - 2 >= Content.LevelXp.Length) throw NotFound("Achievement " + id);
-                    if (Content.LevelXp[level - 2] > xp) throw Fail(Errors.General.ParameterValidationFailed);
-                    c.User.Granted.Add("achievement/" + id);
-                }
-                return Achievements(c.User);
-            });
+            On("POST", "achievement/v2/complete", c => CompleteAchievements(c.User, c.Read<AchievementCompleteRequest>()));
             On("POST", "achievement/v2/progress", c => { c.Read<AchievementUpdateRequest>(); return Achievements(c.User); });
 
-            // The game (004): store. Nothing is paid for here: receipts cannot be checked, and no listing is on sale.
-            On("GET", "store", c => new StoreResponseDto
-            {
-                Store = new StoreDto { StoreFronts = new Dictionary<string, StoreFrontMappingDto>(), Version = Content.Version },
-                PurchaseCounts = new PurchaseCountsDto { UserStoreListingPurchaseCounts = new Dictionary<string, int>() }
-            });
-            On<PurchaseResponse>("POST", "store/purchase", c => { c.Read<PurchaseRequest>(); throw Fail(Errors.Purchases.CannotVerifyReceipt); });
-            On<PurchaseResponse>("POST", "store/subscription/purchase", c => { c.Read<SubscriptionPurchaseRequest>(); throw Fail(Errors.Purchases.CannotVerifyReceipt); });
-            On<PurchaseResponse>("POST", "store/internal/purchase", c => throw Fail(Errors.Purchases.CannotFindSku));
-            On("GET", "subscriptions/manifest", c => new SubscriptionsManifest { Subscriptions = new Dictionary<string, SubscriptionDto>(), Version = Content.Version });
-            On("GET", "subscriptions/me", c => new List<UserSubscriptionDto>());
-            On<SubscriptionDto>("GET", "subscriptions/{id}", c => throw NotFound("Subscription " + c.Arg(0)));
+            StoreRoutes();
 
             // The game (004): profiles.
             On("GET", "users/{userId}", c =>
@@ -240,7 +219,7 @@ namespace GameServer
                         VanityItems = player.Vanity,
                         Money = player.Count(CommodityKeys.Dollars)
                     },
-                    UserStats = new WheelUserStats { Stats = new Dictionary<string, long>() },
+                    UserStats = new WheelUserStats { Stats = new Dictionary<string, long>(player.Stats) },
                     UserDailyStats = new WheelUserDailyStats { Stats = new Dictionary<string, long>(), Date = DateTime.UtcNow.Date }
                 };
             });
@@ -276,7 +255,7 @@ namespace GameServer
             On("GET", "conversation/", c => new ListConversationsResponse { ActiveConversations = new List<ConversationDto>() });
             On("GET", "world-tour-league/v2/season", c => new WorldTourLeagueActiveSeasonResponse { PendingResults = new List<WorldTourLeagueSeasonResults>() });
             On<WorldTourLeaguePlayerStatusResponse>("GET", "world-tour-league/v2/season/{seasonId}/me", c => throw NotFound("Season " + c.Arg(0)));
-            On("GET", "h2h-metagame/status", c => new MetaGameStatusResponse());
+            On("GET", "h2h-metagame/status", c => ProfileContent.MetaGameStatus());
             On("GET", "tournament", c => new ListTournamentsResponse { TournamentHeaders = new List<TournamentHeader>() });
             On<GetTournamentResponse>("GET", "tournament/{id}", c => throw Fail(Errors.Tournaments.TournamentNotFound));
             On("GET", "fastplay/tiers", c => new FastPlayTiersResponse { Tiers = new List<FastPlayTierDto>() });
@@ -304,7 +283,10 @@ namespace GameServer
 
         private const int LevelAchievementIds = 100000;
 
-        /// <summary>Level and level achievements from the player's stars; a reached level is ready until the client completes it.</summary>
+        /// <summary>
+        /// Level and level achievements from the player's stars, and goals from what the player did; a reached level or
+        /// goal is ready until the client completes it.
+        /// </summary>
         private static AchievementResponse Achievements(Account account)
         {
             var xp = account.Count(CommodityKeys.XP);
@@ -324,8 +306,8 @@ namespace GameServer
             }).ToList();
             return new AchievementResponse
             {
-                Achievements = new AchievementCollection { Meta = new Dictionary<string, List<Achievement>>(), TournamentFrame = new List<Achievement>(), Level = levels },
-                DailyAchievements = new AchievementCollection { Meta = new Dictionary<string, List<Achievement>>(), TournamentFrame = new List<Achievement>(), Level = new List<Achievement>() },
+                Achievements = new AchievementCollection { Meta = ProfileContent.Goals(account, daily: false), TournamentFrame = new List<Achievement>(), Level = levels },
+                DailyAchievements = new AchievementCollection { Meta = ProfileContent.Goals(account, daily: true), TournamentFrame = new List<Achievement>(), Level = new List<Achievement>() },
                 XP = xp,
                 Level = Content.LevelFor(xp)
             };

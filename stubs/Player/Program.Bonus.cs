@@ -21,7 +21,7 @@ namespace Player
         /// revealed, the first solve), are closed with their next button. The vowel keyboard holds a key for each vowel,
         /// labelled with it. The solve moment plays its intro (a placeholder second and a half) before the round goes
         /// on. The prize reveal holds a slot for each prize (three: a container, its icon, texture, letter tile and text)
-        /// and a timeline for each count of prizes.
+        /// and a timeline for each count of prizes, and the background view it brings in.
         /// </summary>
         private static void DescribeBonusRound()
         {
@@ -69,6 +69,8 @@ namespace Player
             Slots<UILabel>("_prizeTextLabels");
             Slots<AnimationTimeline>("_animationTimelines");
             Slots<Transform>("_containers", slots => slots.Select(t => t.gameObject).ToArray());
+            // Its background component brings in the background view its prefab holds.
+            reveal.BackgroundViewComponent.GetType().GetField("_backgroundView", BindingFlags.Instance | BindingFlags.NonPublic).SetValue(reveal.BackgroundViewComponent, Resources.Load<GameObject>("Views/BackgroundView"));
         }
     }
 }

@@ -170,7 +170,10 @@ public class ProfileTests
         Starts.OpenMap();
         Click("Settings");
         Click("_facebookButton");
-        Click("_acceptButton");
+        // The switch's own alert: a new season's league popup on the map has an accept button too.
+        Starts.RunUntil(() => Player.Touches.OnScreen().Any(t => t.View == "AlertView" && t.Object.name == "_acceptButton"));
+        Wait(1.5);
+        Player.Touches.Click(Player.Touches.OnScreen().First(t => t.View == "AlertView" && t.Object.name == "_acceptButton").Object);
         Starts.RunUntil(() => Player.Program.GameState == "EndAccountSwitch");
         Starts.Set("switched", true);
         Starts.RunUntil(Starts.MapIsOpen);

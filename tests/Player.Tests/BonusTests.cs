@@ -1,8 +1,8 @@
 using System;
-using System.Diagnostics;
 using System.Linq;
 using MeldeVex.Client.Assets.Scripts.Services.Show;
 using Xunit;
+using static Shows;
 
 [Collection("Game")]
 public class BonusTests
@@ -92,38 +92,10 @@ internal static class Bonus
 
     private static string Label(string name) => Player.Touches.OnScreen().Where(t => t.View == "BonusPrizeRevealUIView" && t.Object.name == name).Select(t => t.Text).FirstOrDefault();
 
-    private static string Prompt() => Player.Touches.OnScreen().Where(t => t.View == "ActionPromptView").Select(t => t.Text).FirstOrDefault() ?? "";
-
-    /// <summary>The board's tiles in order: a letter, or _ where it is hidden.</summary>
-    private static System.Collections.Generic.List<string> Board() => Player.Touches.OnScreen().Where(t => t.View == "BoardView").Select(t => t.Text).ToList();
-
-    /// <summary>The button of the view (any view if null) with this text or object name.</summary>
-    private static Player.Touches.Thing On(string view, string name) => Player.Touches.OnScreen()
-        .FirstOrDefault(t => t.Kind == "button" && (view == null || t.View == view) && (t.Text == name || t.Object.name == name));
-
     /// <summary>Touches the button once it is on screen.</summary>
     private static void Click(string view, string name)
     {
         Until(() => On(view, name) != null);
         Player.Touches.Click(On(view, name).Object);
-    }
-
-    /// <summary>Runs the game until done says so; if it does not get there, what is on screen tells where it stopped.</summary>
-    private static void Until(Func<bool> done)
-    {
-        try
-        {
-            Starts.RunUntil(done);
-        }
-        catch (TimeoutException)
-        {
-            throw new Exception("state " + global::Player.Program.GameState + "\n" + string.Join("\n", global::Player.Touches.OnScreen().Select(t => $"{t.View} {t.Kind} {t.Object.name} \"{t.Text}\"")));
-        }
-    }
-
-    private static void Wait(double seconds)
-    {
-        var clock = Stopwatch.StartNew();
-        Starts.RunUntil(() => clock.Elapsed.TotalSeconds > seconds);
     }
 }

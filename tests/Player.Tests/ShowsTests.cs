@@ -110,15 +110,15 @@ internal static class Shows
 
     private static bool Bots() => UnityEngine.Object.FindObjectsOfType<MeldeVex.Client.Assets.Scripts.Components.Bots.BotTurnView>().Any();
 
-    private static string Prompt() => Player.Touches.OnScreen().Where(t => t.View == "ActionPromptView").Select(t => t.Text).FirstOrDefault() ?? "";
+    internal static string Prompt() => Player.Touches.OnScreen().Where(t => t.View == "ActionPromptView").Select(t => t.Text).FirstOrDefault() ?? "";
 
     private static string Money() => Player.Touches.OnScreen().Where(t => t.View == "RoundPlayerFrameUIView" && t.Object.name == "_scoreLbl").Select(t => t.Text).FirstOrDefault();
 
     /// <summary>The board's tiles in order: a letter, or _ where it is hidden.</summary>
-    private static System.Collections.Generic.List<string> Board() => Player.Touches.OnScreen().Where(t => t.View == "BoardView").Select(t => t.Text).ToList();
+    internal static System.Collections.Generic.List<string> Board() => Player.Touches.OnScreen().Where(t => t.View == "BoardView").Select(t => t.Text).ToList();
 
     /// <summary>The button of the view (any view if null) with this text or object name.</summary>
-    private static Player.Touches.Thing On(string view, string name) => Player.Touches.OnScreen()
+    internal static Player.Touches.Thing On(string view, string name) => Player.Touches.OnScreen()
         .FirstOrDefault(t => t.Kind == "button" && (view == null || t.View == view) && (t.Text == name || t.Object.name == name));
 
     /// <summary>Touches the button once it is on screen and has been there a moment, as a person would.</summary>
@@ -131,7 +131,7 @@ internal static class Shows
     }
 
     /// <summary>Runs the game until done says so; if it does not get there, what is on screen tells where it stopped.</summary>
-    private static void Until(Func<bool> done)
+    internal static void Until(Func<bool> done)
     {
         try
         {
@@ -143,7 +143,7 @@ internal static class Shows
         }
     }
 
-    private static void Wait(double seconds)
+    internal static void Wait(double seconds)
     {
         var clock = Stopwatch.StartNew();
         Starts.RunUntil(() => clock.Elapsed.TotalSeconds > seconds);

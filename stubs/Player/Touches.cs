@@ -1,6 +1,6 @@
 // Stand-in for the touch screen of the Unity player: a person's touches, read as commands on standard input.
 //   list               what is on screen: each open view with its buttons and inputs (numbered) and its labels
-//                      (the board's tiles: a letter not yet revealed reads _)
+//                      (the board's tiles: a letter not yet revealed reads _; a tile a hint may pick is a button)
 //   click N|NAME       touches a button (its number in the last list, its object's name or its text): pressed,
 //                      released and clicked through NGUI's UICamera.Notify, as a touch is sent
 //   type N|NAME TEXT   types TEXT into an input
@@ -107,11 +107,12 @@ namespace Player
                     things.Add(new Thing { View = view, Kind = "button", Object = go, Text = text ?? "" });
                     continue;
                 }
-                // A board tile shows its letter once revealed, a blank before.
+                // A board tile shows its letter once revealed, a blank before; one the board lets a finger pick (a hint's
+                // tile) takes touches through its OnPress, and is listed as a button.
                 var tile = go.GetComponents<BoardTile>().FirstOrDefault();
                 if (tile != null)
                 {
-                    things.Add(new Thing { View = view, Kind = "label", Object = go, Text = tile.IsLetterVisible ? tile.Text : "_" });
+                    things.Add(new Thing { View = view, Kind = tile.CanTouch ? "button" : "label", Object = go, Text = tile.IsLetterVisible ? tile.Text : "_" });
                     continue;
                 }
                 var label = go.GetComponents<UILabel>().FirstOrDefault();

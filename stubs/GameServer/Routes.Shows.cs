@@ -2,7 +2,7 @@
 // wheel, creating a show at a location (paid in tickets), prizes saved mid-show, bonus-round access and hints paid
 // from the inventory, puzzle votes, ending the show (winnings, stars and the win streak's gift box credited) and
 // opening that gift box. Shows are dealt from ShowContent and kept in memory until they end; one left unfinished is
-// not recovered.
+// not recovered. A show's category can be changed, paid in diamonds.
 using System;
 using System.Collections.Generic;
 using System.Linq;
@@ -10,6 +10,7 @@ using CommodityKeys = MeldeVex.Common.Constants.CommodityKeys;
 using Errors = TorneVik.Common.Errors;
 using GameErrors = MeldeVex.Common.Constants.Errors;
 using MeldeVex.Common.Enums;
+using MeldeVex.Common.Models.Category;
 using MeldeVex.Common.Models.Game;
 using MeldeVex.Common.Models.GiftBox;
 using MeldeVex.Common.Models.Locations;
@@ -27,6 +28,7 @@ namespace GameServer
         {
             public int OwnerId;
             public Show Show;
+            public int CategoryChanges;
         }
 
         private readonly Dictionary<string, ActiveShow> _shows = new Dictionary<string, ActiveShow>();
@@ -43,6 +45,7 @@ namespace GameServer
             // A prize saved mid-show is checked against the show; it is credited with the show's end, whose prizes hold it.
             On("POST", "show/{id}/midshow", c => CheckPrizes(ActiveShowOf(c.User, c.Arg(0)).Show, c.Read<MidShowRequest>().Prizes ?? new List<Prize>()));
             On("POST", "show/use-hints", c => Charge(c, CommodityKeys.Hint));
+            On("PUT", "show/{id}/category", c => ChangeCategory(c.User, ActiveShowOf(c.User, c.Arg(0))));
             foreach (var bonus in new[] { "show/world-tour/access-bonus-round/{location}", "show/world-tour/replay-bonus-round/{location}" })
                 On("POST", bonus, c =>
                 {
@@ -125,12 +128,29 @@ namespace GameServer
                     RoundId = showId + "-bonus", Puzzle = bonusPuzzle, Wheel = ShowContent.Wheel(ShowContent.BonusWheelId), RetryCostInDiamonds = BonusRound.DefaultRetryCost
                 },
                 BotTuning = ShowContent.BotTuning(),
+                CategoryBoostCost = ShowContent.CategoryChangeCost,
+                MaxCategoryBoostChangeLimit = ShowContent.CategoryChangesPerShow,
                 LootConfig = ShowContent.LootConfig(_random.Next()),
                 StreakLevel = _streaks.TryGetValue(user.Id, out var streak) ? streak : 0
             };
             _shows[showId] = new ActiveShow { OwnerId = user.Id, Show = show };
             if (entryFee != null) _tournamentShows[showId] = request;
             return show;
+        }
+
+        /// <summary>
+        /// A change of the show's category: the standard round dealt again from another category, paid at the show's
+        /// price in diamonds, as many times as the show allows.
+        /// </summary>
+        private CategoryBoostResponse ChangeCategory(Account user, ActiveShow active)
+        {
+            var show = active.Show;
+            if (active.CategoryChanges >= show.MaxCategoryBoostChangeLimit) throw Fail(GameErrors.CategoryBoost.TooManyCategoryBoost);
+            user.Adjust(new[] { new LineItemAdjustmentDto { CommodityKey = CommodityKeys.Diamonds, Quantity = -show.CategoryBoostCost.Value } });
+            var others = ShowContent.Puzzles.Where(p => p.PuzzleType == PuzzleType.StandardRound && p.Category != show.StandardRound.Puzzle.Category)
+                .Select(p => p.Category).Distinct().ToList();
+            show.StandardRound.Puzzle = Deal(user, PuzzleType.StandardRound, others[_random.Next(others.Count)]);
+            return new CategoryBoostResponse { CategoryBoostCount = ++active.CategoryChanges, Show = show };
         }
 
         /// <summary>

@@ -1,6 +1,7 @@
 // Stand-in for the game's server: the show content it deals from, as plain data: a handful of puzzles with their
 // categories, a standard and a bonus wheel built from the game's slice types, the bots a show seats beside the player
-// and how they play, the prizes a show's loot can give, and the win-streak gift boxes with what each one holds.
+// and how they play, the prizes a show's loot can give, and the win-streak gift boxes with what each one holds;
+// and the price of a change of category.
 using System;
 using System.Collections.Generic;
 using System.Linq;
@@ -115,6 +116,10 @@ namespace GameServer
             TurnToSolveStandardRound = 4,
             TimeToSolveTossUp = 30
         };
+
+        /// <summary>What a change of a show's category costs, in diamonds, and how many changes a show allows.</summary>
+        public const int CategoryChangeCost = 5;
+        public const int CategoryChangesPerShow = 3;
 
         /// <summary>What a prize wedge (standard) and a won bonus round (shows without gift boxes) can give.</summary>
         public static ShowLootConfigDto LootConfig(int seed) => new ShowLootConfigDto

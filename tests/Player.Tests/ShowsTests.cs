@@ -16,8 +16,15 @@ public class ShowsTests
     public void AWorldTourShowIsPlayedFromPlayToTheMapAndAWrongSolveLosesTheTurn()
     {
         var start = _game.Run(Shows.WinOne);
+        // The category was changed before the first move, and the server took the price shown, in diamonds (nothing else
+        // in the show paid or won diamonds).
+        Assert.Matches("^(.+) -> (?!\\1$)", (string)start.GetData("categories"));
+        Assert.Equal((int)start.GetData("diamondsBefore") - (int)start.GetData("categoryCost"), start.GetData("diamondsAfter"));
         // A wrong solve ended the player's turn: the bots played next and the player's round money stayed as it was.
         Assert.Equal(new object[] { true, start.GetData("moneyBeforeWrongSolve") }, new[] { start.GetData("botsAfterWrongSolve"), start.GetData("moneyAfterWrongSolve") });
+        // On the next turn a hint revealed the tile touched, and the server took the hint from the inventory.
+        Assert.Matches("^(.) \\1$", (string)start.GetData("hinted"));
+        Assert.Equal((int)start.GetData("hintsBefore") - 1, start.GetData("hintsAfter"));
         // The show was won and ended where the code offers the bonus round; back on the map, the header shows the balances the
         // server holds after crediting the show: the ticket it cost is paid, the stars for the win (and the round's coins, if
         // any) credited.
@@ -38,7 +45,16 @@ internal static class Shows
         Starts.Set("ticketsBefore", InventoryService.Instance.TicketQuantity);
         Starts.Set("dollarsBefore", InventoryService.Instance.DollarQuantity);
         Starts.Set("starsBefore", InventoryService.Instance.XpQuantity);
+        Starts.Set("diamondsBefore", InventoryService.Instance.DiamondQuantity);
         Click(null, "_playButton");
+
+        // Before the first move, a change of category (paid in diamonds): the round is dealt again from another category.
+        Until(() => On("SelectView", "SOLVE") != null && On("CategoryBoostView", "_changeCategoryButton") != null);
+        var category = Clue();
+        Starts.Set("categoryCost", int.Parse(Player.Touches.OnScreen().First(t => t.View == "CategoryBoostView" && t.Object.name == "_costLabel").Text));
+        Click("CategoryBoostView", "_changeCategoryButton");
+        Until(() => Clue() != category && On("SelectView", "SOLVE") != null);
+        Starts.Set("categories", category + " -> " + Clue());
 
         var wrongSolved = false;
         while (true)
@@ -46,29 +62,14 @@ internal static class Shows
             Until(() => On("SelectView", "SOLVE") != null || Summary());
             if (Summary()) break;
             var answer = ShowService.Instance.CurrentShow.CurrentRound.Puzzle.Answer.Where(char.IsLetter).ToList();
-            var board = Board();
-            var missing = answer.Where((letter, i) => board[i] == "_").ToList();
-            if (wrongSolved && missing.Count > 22)
-            {
-                // Too many letters to type in a turn's time: a spin, the consonant the board holds most of, and a pass (a bad
-                // slice passes the turn itself).
-                Click("SelectView", "SPIN");
-                Until(() => Prompt().StartsWith("Guess a letter") && On("KeyboardView", "B") != null || Bots() || Summary());
-                if (!Prompt().StartsWith("Guess a letter")) continue;
-                var consonant = missing.Where(letter => !"AEIOU".Contains(letter)).GroupBy(l => l).OrderByDescending(g => g.Count()).Select(g => g.Key).FirstOrDefault();
-                Click("KeyboardView", consonant == default(char) ? "Q" : consonant.ToString());
-                Until(() => On("SelectView", "PASS") != null || Bots() || Summary());
-                if (On("SelectView", "PASS") != null) Click("SelectView", "PASS");
-                continue;
-            }
 
-            // The solve: the missing letters in order on the keyboard, a key a second of game time as it takes them. The first time a wrong
-            // letter is typed and the time runs out, which submits the wrong solve.
+            // The first turn, a wrong solve: a wrong letter typed and the time running out submits it. The bots then play
+            // a turn each (a spin and a letter: no bot solves before its fourth turn), and the turn comes back.
             var money = Money();
-            Click("SelectView", "SOLVE");
-            Until(() => Prompt() == "Solve the puzzle" && On("KeyboardView", "B") != null);
             if (!wrongSolved)
             {
+                Click("SelectView", "SOLVE");
+                Until(() => Prompt() == "Solve the puzzle" && On("KeyboardView", "B") != null);
                 wrongSolved = true;
                 Starts.Set("moneyBeforeWrongSolve", money);
                 Click("KeyboardView", answer[0] == 'Q' ? "Z" : "Q");
@@ -77,11 +78,32 @@ internal static class Shows
                 Starts.Set("moneyAfterWrongSolve", Money());
                 continue;
             }
-            foreach (var letter in missing)
+
+            // The next turn, a hint (the select menu's hint button shows the hints held): the board's hidden tiles can be
+            // picked, and the one touched is revealed, the hint paid.
+            Starts.Set("hintsBefore", InventoryService.Instance.HintsQuantity);
+            Click("SelectView", InventoryService.Instance.HintsQuantity.ToString());
+            Until(() => Player.Touches.OnScreen().Any(t => t.View == "BoardView" && t.Kind == "button"));
+            var tile = Player.Touches.OnScreen().Where(t => t.View == "BoardView").ToList().FindIndex(t => t.Kind == "button");
+            Wait(1.5);
+            Player.Touches.Click(Player.Touches.OnScreen().Where(t => t.View == "BoardView").ElementAt(tile).Object);
+            Until(() => Board()[tile] != "_" && On("SelectView", "SOLVE") != null);
+            Starts.Set("hinted", Board()[tile] + " " + answer[tile]);
+
+            // Then the solve: the missing letters in order on the keyboard, each touched again if the keyboard's cooldown
+            // let it pass unseen.
+            Click("SelectView", "SOLVE");
+            Until(() => Prompt() == "Solve the puzzle" && On("KeyboardView", "B") != null);
+            var board = Board();
+            foreach (var letter in answer.Where((letter, i) => board[i] == "_"))
             {
-                var typed = UnityEngine.Time.time;
-                Starts.RunUntil(() => UnityEngine.Time.time > typed + 1.05f);
-                Player.Touches.Click(On("KeyboardView", letter.ToString()).Object);
+                var shown = Board().Count(t => t != "_");
+                while (Board().Count(t => t != "_") == shown)
+                {
+                    Player.Touches.Click(On("KeyboardView", letter.ToString()).Object);
+                    var typed = UnityEngine.Time.time;
+                    Starts.RunUntil(() => Board().Count(t => t != "_") > shown || UnityEngine.Time.time > typed + 0.3f);
+                }
             }
             Click("KeyboardView", "SOLVE");
         }
@@ -103,6 +125,8 @@ internal static class Shows
         Starts.Set("starsAfter", inventory.XpQuantity);
         Starts.Set("ticketsAfter", inventory.TicketQuantity);
         Starts.Set("dollarsAfter", inventory.DollarQuantity);
+        Starts.Set("hintsAfter", inventory.HintsQuantity);
+        Starts.Set("diamondsAfter", inventory.DiamondQuantity);
         Player.Touches.Execute("quit");
     });
 
@@ -111,6 +135,8 @@ internal static class Shows
     private static bool Bots() => UnityEngine.Object.FindObjectsOfType<MeldeVex.Client.Assets.Scripts.Components.Bots.BotTurnView>().Any();
 
     internal static string Prompt() => Player.Touches.OnScreen().Where(t => t.View == "ActionPromptView").Select(t => t.Text).FirstOrDefault() ?? "";
+
+    private static string Clue() => Player.Touches.OnScreen().Where(t => t.View == "ClueView").Select(t => t.Text).FirstOrDefault();
 
     private static string Money() => Player.Touches.OnScreen().Where(t => t.View == "RoundPlayerFrameUIView" && t.Object.name == "_scoreLbl").Select(t => t.Text).FirstOrDefault();
 

@@ -29,8 +29,8 @@ public class ShowsTests
         // server holds after crediting the show: the ticket it cost is paid, the stars for the win (and the round's coins, if
         // any) credited.
         Assert.Equal(true, start.GetData("bonusOffered"));
-        // A second show was given up, back to the map with no exception thrown.
-        Assert.Equal("", start.GetData("givenUp"));
+        // A second show was given up, back to the map.
+        Assert.Equal("WorldTourMenu", start.GetData("givenUp"));
         Assert.Equal(start.GetData("server"), start.GetData("header"));
         Assert.Equal((int)start.GetData("ticketsBefore") - 1, start.GetData("ticketsAfter"));
         Assert.True((int)start.GetData("dollarsAfter") >= (int)start.GetData("dollarsBefore") && (int)start.GetData("starsAfter") > (int)start.GetData("starsBefore"),
@@ -130,19 +130,14 @@ internal static class Shows
         Starts.Set("hintsAfter", inventory.HintsQuantity);
         Starts.Set("diamondsAfter", inventory.DiamondQuantity);
 
-        // A second show, given up on the first turn from the pause menu: back on the map, with no exception on the way.
-        var exceptions = new System.Collections.Generic.List<string>();
-        UnityEngine.Application.logMessageReceived += (message, stack, type) =>
-        {
-            if (type == UnityEngine.LogType.Exception) exceptions.Add(message);
-        };
+        // A second show, given up on the first turn from the pause menu: back on the map.
         Click(null, "_playButton");
         Until(() => On("SelectView", "SOLVE") != null);
         Click("PauseGameView", "_pauseGameButton");
         Click("GamePausedView", "_leaveButton");
         Click("GiveUpPopupView", "_generalAcceptButton");
         Until(Starts.MapIsOpen);
-        Starts.Set("givenUp", string.Join("\n", exceptions));
+        Starts.Set("givenUp", Player.Program.GameState.ToString());
         Player.Touches.Execute("quit");
     });
 

@@ -29,12 +29,12 @@ public class ShowsTests
         // server holds after crediting the show: the ticket it cost is paid, the stars for the win (and the round's coins, if
         // any) credited.
         Assert.Equal(true, start.GetData("bonusOffered"));
-        // A second show was given up, back to the map.
-        Assert.Equal("WorldTourMenu", start.GetData("givenUp"));
         Assert.Equal(start.GetData("server"), start.GetData("header"));
         Assert.Equal((int)start.GetData("ticketsBefore") - 1, start.GetData("ticketsAfter"));
         Assert.True((int)start.GetData("dollarsAfter") >= (int)start.GetData("dollarsBefore") && (int)start.GetData("starsAfter") > (int)start.GetData("starsBefore"),
             $"coins {start.GetData("dollarsBefore")} -> {start.GetData("dollarsAfter")}, stars {start.GetData("starsBefore")} -> {start.GetData("starsAfter")}");
+        // A second show was given up, back to the map.
+        Assert.Equal("WorldTourMenu", start.GetData("givenUp"));
     }
 }
 

@@ -53,7 +53,8 @@ namespace GameServer
         {
             Plan("plan-star", PrizePlanType.GamePlay, "STAR", "Spell STAR for coins", (CommodityKeys.Dollars, 1000), (LetterPack, 1)),
             Plan("plan-wheel", PrizePlanType.GamePlay, "WHEEL", "Spell WHEEL for diamonds", (CommodityKeys.Diamonds, 10)),
-            Plan("plan-puzzle", PrizePlanType.GamePlay, "PUZZLE", "Spell PUZZLE for hints", (CommodityKeys.Hint, 3), (CommodityKeys.Dollars, 2000))
+            Plan("plan-puzzle", PrizePlanType.GamePlay, "PUZZLE", "Spell PUZZLE for hints", (CommodityKeys.Hint, 3), (CommodityKeys.Dollars, 2000)),
+            Plan("plan-art", PrizePlanType.GamePlay, "ART", "Spell ART for 10 more seconds a turn", (BuffContent.ExtraTime, 1))
         };
 
         public static PrizePlanDto TutorialPlan => PrizePlans[0];

@@ -187,8 +187,7 @@ namespace GameServer
             On("POST", "tutorials/{category}/redeem/finish-bonus", c =>
                 c.User.GrantOnce("tutorial/" + c.Arg(0), Content.TutorialBonus(c.Arg(0), c.User.Count(CommodityKeys.XP)).ToList()));
             On("POST", "inventory/v2/me/periodic-grants", c => new PeriodicGrantsResponse { Grants = new List<PeriodicGrantDto>() });
-            On("GET", "buffs/manifest", c => new BuffsManifest { Buffs = new Dictionary<string, BuffDto>(), Version = Content.Version });
-            On("GET", "buffs/me/active", c => new List<UserBuffDto>());
+            BuffRoutes();
 
             // The game (004): level and achievements, from the player's stars.
             On("GET", "achievement/v2/achievements", c => Achievements(c.User));

@@ -12,11 +12,21 @@ public class BonusTests
     public BonusTests(Game game) => _game = game;
 
     [Fact]
-    public void AWonShowGoesOnIntoTheBonusRoundWhoseSolveWinsTheGiftBoxTheServerCreditsAtTheShowsEnd()
+    public void AWonShowGoesOnIntoTheBonusRoundFailedOnceRetriedForDiamondsAndSolvedWinningTheGiftBoxTheServerCreditsAtTheShowsEnd()
     {
+        // A buff first: a letter pack opened, and its letters crafted into the plan whose prize is 10 more seconds a turn.
+        _game.Run(CraftingStarts.OpenLetterPack);
+        Assert.Equal("Extra time", _game.Run(Bonus.CraftExtraTime).GetData("buff"));
+
         var start = _game.Run(Bonus.SolveOne);
+        // The buff is applied in the show's standard round: the player's turn has 40 seconds.
+        Assert.InRange((int)start.GetData("turnTime"), 31, 40);
         // The round was solved with the consonants and vowel chosen, and the reveal showed its gift box.
         Assert.Equal(new object[] { true, "1" }, new[] { start.GetData("solved"), start.GetData("giftBoxes") });
+        // Its first solve ran out of time, and the retry bought was charged by the server at the price shown (10 diamonds).
+        Assert.Equal(10, start.GetData("retryCost"));
+        Assert.Equal((int)start.GetData("diamondsBeforeRetry") - 10, start.GetData("diamondsAfterRetry"));
+        Assert.Contains(_game.Server.Log.Split('\n'), l => l.Contains("POST show/world-tour/replay-bonus-round/") && !l.Contains("error"));
         // The show's end credited the gift box, which the game then opened: the server opens only a box the player holds.
         var log = _game.Server.Log.Split('\n');
         var end = Array.FindLastIndex(log, l => l.Contains("POST show/end"));
@@ -34,15 +44,19 @@ internal static class Bonus
         Click("NavigationFooterView", "_playButton");
 
         // The standard round, solved at the player's first turn.
+        int? turnTime = null;
         while (true)
         {
             Until(() => On("SelectView", "SOLVE") != null || On("GotoBonusView", "_playButton") != null || On("TutorialPromptView", "_nextButton") != null);
             if (On("SelectView", "SOLVE") == null) break;
+            // The time the player's first turn has left, as its timer shows it.
+            turnTime = turnTime ?? int.Parse(Player.Touches.OnScreen().First(t => t.View == "ActionTimerView" && t.Object.name == "_timeLabel").Text);
             Wait(1.5);
             Click("SelectView", "SOLVE");
             Until(() => Prompt() == "Solve the puzzle" && On("KeyboardView", "B") != null);
             TypeMissing();
         }
+        Starts.Set("turnTime", turnTime);
 
         // The go-to-bonus screen (its first time, a tutorial prompt that plays on), then the round's letters.
         Wait(1.5);
@@ -63,15 +77,42 @@ internal static class Bonus
         Until(() => Prompt() == "Solve the puzzle before time runs out!" || On("TutorialPromptView", "_nextButton") != null);
         if (On("TutorialPromptView", "_nextButton") != null) Click("TutorialPromptView", "_nextButton");
         Until(() => Prompt() == "Solve the puzzle before time runs out!");
+
+        // The first solve runs out of time: the retry is offered for its price in diamonds, bought (the server charges it)
+        // and an extra letter chosen; then the round is solved.
+        Until(() => On("BonusRetryView", "_button") != null);
+        Starts.Set("retryCost", int.Parse(Player.Touches.OnScreen().First(t => t.View == "BonusRetryView" && t.Object.name == "_costLabel").Text));
+        Starts.Set("diamondsBeforeRetry", Diamonds());
+        Click("BonusRetryView", "_button");
+        Until(() => Prompt() == "Choose an extra letter" && On("KeyboardView", "B") != null);
+        Starts.Set("diamondsAfterRetry", Diamonds());
+        board = Board();
+        Wait(1.5);
+        Click("KeyboardView", answer.Where((l, i) => board[i] == "_" && !"AEIOU".Contains(l)).Concat("QZXJ".Where(l => !answer.Contains(l))).First().ToString());
+        Until(() => Prompt() == "Solve the puzzle before time runs out!");
         TypeMissing();
 
         Until(() => On("BonusPrizeRevealUIView", "_continueButton") != null);
         Starts.Set("solved", Label("_winStateTitle") != null);
         Starts.Set("giftBoxes", Label("_prizeTextLabels1"));
+        // Continue takes a touch once the prizes have begun to show.
+        Wait(1.5);
         Click("BonusPrizeRevealUIView", "_continueButton");
         // Back on the map, the gift box won opens.
         Until(() => UnityEngine.Object.FindObjectsOfType<MeldeVex.Client.Assets.Scripts.ViewManagement.View>().Any(v => v.GetType().Name == "BoxOpenMomentView"));
         Wait(3);
+        Player.Touches.Execute("quit");
+    });
+
+    /// <summary>From the map: the showcase, where the plan whose prize is a buff is crafted; records the buff then in effect.</summary>
+    public static void CraftExtraTime() => Starts.Record(() =>
+    {
+        CraftingStarts.OpenShowcase();
+        Starts.RunUntil(() => CraftingStarts.Plan("Spell ART for 10 more seconds a turn") != null);
+        Wait(1.5);
+        Player.Touches.Click(CraftingStarts.Plan("Spell ART for 10 more seconds a turn"));
+        Until(() => MeldeVex.Client.Assets.Scripts.Services.BuffInventory.BuffInventoryService.Instance.FindUserBuffCommodity("TurnTimeBonus") != null);
+        Starts.Set("buff", MeldeVex.Client.Assets.Scripts.Services.BuffInventory.BuffInventoryService.Instance.FindUserBuffCommodity("TurnTimeBonus").Name);
         Player.Touches.Execute("quit");
     });
 
@@ -88,6 +129,15 @@ internal static class Bonus
         }
         Wait(1);
         Click("KeyboardView", "SOLVE");
+    }
+
+    /// <summary>The player's diamonds, read afresh from the server.</summary>
+    private static int Diamonds()
+    {
+        var read = false;
+        MeldeVex.Client.Assets.Scripts.Services.Inventory.InventoryService.Instance.UpdateInventory(error => read = error == null);
+        Until(() => read);
+        return MeldeVex.Client.Assets.Scripts.Services.Inventory.InventoryService.Instance.DiamondQuantity;
     }
 
     private static string Label(string name) => Player.Touches.OnScreen().Where(t => t.View == "BonusPrizeRevealUIView" && t.Object.name == name).Select(t => t.Text).FirstOrDefault();

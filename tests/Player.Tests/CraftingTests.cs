@@ -85,7 +85,7 @@ internal static class CraftingStarts
     /// Opens the map and the showcase from its panel. Once the player has had letters, the map announces the prize plans
     /// in a popup, once: it is closed first.
     /// </summary>
-    private static void OpenShowcase()
+    internal static void OpenShowcase()
     {
         Starts.OpenMap();
         var clock = Stopwatch.StartNew();
@@ -98,7 +98,7 @@ internal static class CraftingStarts
     private static bool Popup() => Player.Touches.OnScreen().Any(t => t.View == "CraftingPrizePlanPopupView" && t.Kind == "button" && t.Text == "CLOSE");
 
     /// <summary>The redeem button of the plan with this title, once on screen.</summary>
-    private static GameObject Plan(string title) => Player.Touches.OnScreen()
+    internal static GameObject Plan(string title) => Player.Touches.OnScreen()
         .Where(t => t.View == "CraftingPrizePlanView" && t.Kind == "button" && t.Text == "CRAFT")
         .Select(t => t.Object)
         .FirstOrDefault(button => button.transform.parent.GetComponentsInChildren<UILabel>().Any(l => l.text == title));

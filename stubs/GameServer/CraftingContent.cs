@@ -32,7 +32,7 @@ namespace GameServer
         public const int LettersPerPack = 6;
 
         /// <summary>The letter packs a new account holds.</summary>
-        public const int StartingPacks = 2;
+        public const int StartingPacks = 3;
 
         public static readonly WheelCommodityDto[] Commodities = Letters.Select(l => new WheelCommodityDto
         {

@@ -21,7 +21,7 @@ namespace Player
         /// revealed, the first solve), are closed with their next button. The vowel keyboard holds a key for each vowel,
         /// labelled with it. The solve moment plays its intro (a placeholder second and a half) before the round goes
         /// on. The prize reveal holds a slot for each prize (three: a container, its icon, texture, letter tile and text)
-        /// and a timeline for each count of prizes, and the background view it brings in.
+        /// and a timeline for each count of prizes, and the background view it brings in, a widget.
         /// </summary>
         private static void DescribeBonusRound()
         {
@@ -69,8 +69,11 @@ namespace Player
             Slots<UILabel>("_prizeTextLabels");
             Slots<AnimationTimeline>("_animationTimelines");
             Slots<Transform>("_containers", slots => slots.Select(t => t.gameObject).ToArray());
-            // Its background component brings in the background view its prefab holds.
-            reveal.BackgroundViewComponent.GetType().GetField("_backgroundView", BindingFlags.Instance | BindingFlags.NonPublic).SetValue(reveal.BackgroundViewComponent, Resources.Load<GameObject>("Views/BackgroundView"));
+            // Its background component brings in the background view its prefab holds, whose root is a widget (sized to the
+            // reveal's and set below its depth).
+            var background = Resources.Load<GameObject>("Views/BackgroundView");
+            background.AddComponent<UIWidget>();
+            reveal.BackgroundViewComponent.GetType().GetField("_backgroundView", BindingFlags.Instance | BindingFlags.NonPublic).SetValue(reveal.BackgroundViewComponent, background);
         }
     }
 }

@@ -16,7 +16,10 @@ public class BonusTests
     {
         // A buff first: a letter pack opened, and its letters crafted into the plan whose prize is 10 more seconds a turn.
         _game.Run(CraftingStarts.OpenLetterPack);
-        Assert.Equal("Extra time", _game.Run(Bonus.CraftExtraTime).GetData("buff"));
+        var craft = _game.Run(Bonus.CraftExtraTime);
+        Assert.Equal("Extra time", craft.GetData("buff"));
+        // The retry is paid in diamonds: a player short of them (the other jobs' tests spend some) buys ten for coins first.
+        if ((int)craft.GetData("diamonds") < 10) _game.Run(Bonus.BuyDiamonds);
 
         var start = _game.Run(Bonus.SolveOne);
         // The buff is applied in the show's standard round: the player's turn has 40 seconds.
@@ -95,11 +98,16 @@ internal static class Bonus
         Until(() => On("BonusPrizeRevealUIView", "_continueButton") != null);
         Starts.Set("solved", Label("_winStateTitle") != null);
         Starts.Set("giftBoxes", Label("_prizeTextLabels1"));
-        // Continue takes a touch once the prizes have begun to show.
-        Wait(1.5);
-        Click("BonusPrizeRevealUIView", "_continueButton");
-        // Back on the map, the gift box won opens.
-        Until(() => UnityEngine.Object.FindObjectsOfType<MeldeVex.Client.Assets.Scripts.ViewManagement.View>().Any(v => v.GetType().Name == "BoxOpenMomentView"));
+        // Continue takes a touch once the reveal listens (a touch before does nothing, and one after the first that took
+        // does nothing either): touched every few seconds until, back on the map, the gift box won opens.
+        var shown = System.Diagnostics.Stopwatch.StartNew();
+        while (!BoxOpening() && shown.Elapsed.TotalSeconds < 90)
+        {
+            if (On("BonusPrizeRevealUIView", "_continueButton") != null) Player.Touches.Click(On("BonusPrizeRevealUIView", "_continueButton").Object);
+            var touched = System.Diagnostics.Stopwatch.StartNew();
+            Starts.RunUntil(() => BoxOpening() || touched.Elapsed.TotalSeconds > 3);
+        }
+        Until(BoxOpening);
         Wait(3);
         Player.Touches.Execute("quit");
     });
@@ -113,6 +121,19 @@ internal static class Bonus
         Player.Touches.Click(CraftingStarts.Plan("Spell ART for 10 more seconds a turn"));
         Until(() => MeldeVex.Client.Assets.Scripts.Services.BuffInventory.BuffInventoryService.Instance.FindUserBuffCommodity("TurnTimeBonus") != null);
         Starts.Set("buff", MeldeVex.Client.Assets.Scripts.Services.BuffInventory.BuffInventoryService.Instance.FindUserBuffCommodity("TurnTimeBonus").Name);
+        Starts.Set("diamonds", MeldeVex.Client.Assets.Scripts.Services.Inventory.InventoryService.Instance.DiamondQuantity);
+        Player.Touches.Execute("quit");
+    });
+
+    /// <summary>From the map: the header's diamond counter opens the store, where ten diamonds are bought for coins.</summary>
+    public static void BuyDiamonds() => Starts.Record(() =>
+    {
+        Starts.OpenMap();
+        Until(() => On("InventoryCounterView", "_plusButton") != null);
+        Player.Touches.Click(On("InventoryCounterView", "_plusButton").Object);
+        var diamonds = MeldeVex.Client.Assets.Scripts.Services.Inventory.InventoryService.Instance.DiamondQuantity;
+        Starts.Touch("$1,000");
+        Until(() => MeldeVex.Client.Assets.Scripts.Services.Inventory.InventoryService.Instance.DiamondQuantity > diamonds);
         Player.Touches.Execute("quit");
     });
 
@@ -139,6 +160,8 @@ internal static class Bonus
         Until(() => read);
         return MeldeVex.Client.Assets.Scripts.Services.Inventory.InventoryService.Instance.DiamondQuantity;
     }
+
+    private static bool BoxOpening() => UnityEngine.Object.FindObjectsOfType<MeldeVex.Client.Assets.Scripts.ViewManagement.View>().Any(v => v.GetType().Name == "BoxOpenMomentView");
 
     private static string Label(string name) => Player.Touches.OnScreen().Where(t => t.View == "BonusPrizeRevealUIView" && t.Object.name == name).Select(t => t.Text).FirstOrDefault();
 

@@ -71,7 +71,7 @@ namespace GameServer
         }
 
         private static Location LocationOf(int id) =>
-            Content.Locations.FirstOrDefault(l => l.Id == id) ?? throw Fail(GameErrors.Show.InvalidLocationId);
+            Content.Locations.Concat(SpecialDestinationContent.Locations()).FirstOrDefault(l => l.Id == id) ?? throw Fail(GameErrors.Show.InvalidLocationId);
 
         private ActiveShow ActiveShowOf(Account user, string showId) =>
             showId != null && _shows.TryGetValue(showId, out var active) && active.OwnerId == user.Id ? active : throw NotFound("Show " + showId);

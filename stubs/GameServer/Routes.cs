@@ -169,7 +169,7 @@ namespace GameServer
             // The game (004): content and configuration.
             On("GET", "configuration", c => new GameConfiguration { Config = Content.Configuration, Updated = DateTime.UtcNow }, anonymous: true);
             On("GET", "content/{formFactor}/{fidelity}", c => new GetContentResponse { Content = new List<ContentItem>(), Version = Content.Version, GameVersion = c.QueryValue("c_version") }, anonymous: true);
-            On("GET", "locations", c => new GetLocationsResponse { Locations = Content.Locations, SpecialLocations = new List<SpecialLocation>() }, anonymous: true);
+            On("GET", "locations", c => new GetLocationsResponse { Locations = Content.Locations, SpecialLocations = SpecialDestinationContent.Locations() }, anonymous: true);
 
             // The game (004): the player's inventory and what changes it.
             On("GET", "inventory/v2/me/inventory", c => c.User.InventoryResponse());

@@ -2,6 +2,7 @@ using System;
 using System.Diagnostics;
 using System.Linq;
 using MeldeVex.Client.Assets.Scripts.Services.Inventory;
+using MeldeVex.Client.Assets.Scripts.Services.Show;
 using UnityEngine;
 using Xunit;
 using CommodityKeys = MeldeVex.Common.Constants.CommodityKeys;
@@ -34,6 +35,18 @@ public class CraftingTests
         Assert.Equal("PUZZLE refused", start.GetData("short"));
         Assert.Equal(true, start.GetData("redeemed"));
         Assert.DoesNotContain("plan-puzzle/recipes", _game.Server.Log);
+    }
+
+    [Fact]
+    public void TheSpecialDestinationIsEnteredFromTheMapItsShowPlayedAndItsRewardCreditedByTheServer()
+    {
+        var start = _game.Run(CraftingStarts.PlaySpecialDestination);
+        // The show was the special destination's, paid with its ticket; its end, back in the destination's menu with the
+        // rewards shown, credited the stars for the win on the server.
+        Assert.Equal(101, start.GetData("location"));
+        Assert.Equal(true, start.GetData("rewards"));
+        Assert.Equal(-1, start.GetData("tickets"));
+        Assert.True((int)start.GetData("stars") > 0, "stars " + start.GetData("stars"));
     }
 }
 
@@ -94,6 +107,78 @@ internal static class CraftingStarts
         Starts.RunUntil(() => !Popup());
         Starts.Touch("Vanna's Showcase");
     }
+
+    /// <summary>
+    /// From the map: the special destination's intro popup closed, the destination entered from the panel, its show played
+    /// from its menu and won; records the show's location, the rewards shown back in the menu
+    /// and the tickets and stars the server then holds, against those before.
+    /// </summary>
+    public static void PlaySpecialDestination() => Starts.Record(() =>
+    {
+        Starts.OpenMap();
+        var clock = Stopwatch.StartNew();
+        Starts.RunUntil(() => Shows.On("SpecialDestinationIntroPopupView", "_cancelButton") != null || clock.Elapsed.TotalSeconds > 10);
+        if (Shows.On("SpecialDestinationIntroPopupView", "_cancelButton") != null)
+        {
+            Shows.Wait(1.5);
+            Player.Touches.Click(Shows.On("SpecialDestinationIntroPopupView", "_cancelButton").Object);
+        }
+        var tickets = InventoryService.Instance.TicketQuantity;
+        var stars = InventoryService.Instance.XpQuantity;
+        Starts.Touch("Special Destination");
+        Shows.Until(() => Shows.On("SpecialDestinationMenuView", "_playButton") != null);
+        Shows.Wait(1.5);
+        Player.Touches.Click(Shows.On("SpecialDestinationMenuView", "_playButton").Object);
+
+        // The standard round, solved in the player's turn: the missing letters, a key each keyboard cooldown (half a second
+        // of game time).
+        Shows.Until(() => Shows.On("SelectView", "SOLVE") != null);
+        Starts.Set("location", ShowService.Instance.CurrentShow.Show.LocationId);
+        while (true)
+        {
+            Shows.Until(() => Shows.On("SelectView", "SOLVE") != null || Summary());
+            if (Summary()) break;
+            Shows.Wait(1.5);
+            Click("SelectView", "SOLVE");
+            Shows.Until(() => Shows.Prompt() == "Solve the puzzle" && Shows.On("KeyboardView", "B") != null);
+            var answer = ShowService.Instance.CurrentShow.CurrentRound.Puzzle.Answer.Where(char.IsLetter).ToList();
+            var board = Shows.Board();
+            foreach (var letter in answer.Where((l, i) => board[i] == "_"))
+            {
+                var typed = Time.time;
+                Starts.RunUntil(() => Time.time > typed + 0.6f);
+                Click("KeyboardView", letter.ToString());
+            }
+            Click("KeyboardView", "SOLVE");
+        }
+
+        // The show's summary offers the bonus round; leaving it ends the show, and the destination's menu shows the rewards.
+        Shows.Until(() => Shows.On("GotoBonusView", "_quitButton") != null);
+        Shows.Wait(1.5);
+        Player.Touches.Click(Shows.On("GotoBonusView", "_quitButton").Object);
+        Shows.Until(() => Player.Program.GameState == "SpecialDestinationMenu" && RewardSummary());
+        Starts.Set("rewards", true);
+
+        // Once the rewards have been shown, the game takes the inventory the server holds; it is read afresh.
+        Shows.Until(() => !RewardSummary());
+        var read = false;
+        InventoryService.Instance.UpdateInventory(error => read = error == null);
+        Shows.Until(() => read);
+        Starts.Set("tickets", InventoryService.Instance.TicketQuantity - tickets);
+        Starts.Set("stars", InventoryService.Instance.XpQuantity - stars);
+        Player.Touches.Execute("quit");
+    });
+
+    /// <summary>Touches the button once it is on screen.</summary>
+    private static void Click(string view, string name)
+    {
+        Shows.Until(() => Shows.On(view, name) != null);
+        Player.Touches.Click(Shows.On(view, name).Object);
+    }
+
+    private static bool Summary() => UnityEngine.Object.FindObjectsOfType<MeldeVex.Client.Assets.Scripts.Components.Summaries.ShowSummaryView>().Any();
+
+    private static bool RewardSummary() => UnityEngine.Object.FindObjectsOfType<MeldeVex.Client.Assets.Scripts.Components.WorldTourMenu.ShowRewardSummaryView.ShowRewardSummaryView>().Any();
 
     private static bool Popup() => Player.Touches.OnScreen().Any(t => t.View == "CraftingPrizePlanPopupView" && t.Kind == "button" && t.Text == "CLOSE");
 

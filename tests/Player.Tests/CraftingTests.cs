@@ -109,20 +109,13 @@ internal static class CraftingStarts
     }
 
     /// <summary>
-    /// From the map: the special destination's intro popup closed, the destination entered from the panel, its show played
-    /// from its menu and won; records the show's location, the rewards shown back in the menu
-    /// and the tickets and stars the server then holds, against those before.
+    /// From the map: the special destination entered from the panel, its show played from its menu and won; records the
+    /// show's location, the rewards shown back in the menu and the tickets and stars the server then holds, against those
+    /// before.
     /// </summary>
     public static void PlaySpecialDestination() => Starts.Record(() =>
     {
         Starts.OpenMap();
-        var clock = Stopwatch.StartNew();
-        Starts.RunUntil(() => Shows.On("SpecialDestinationIntroPopupView", "_cancelButton") != null || clock.Elapsed.TotalSeconds > 10);
-        if (Shows.On("SpecialDestinationIntroPopupView", "_cancelButton") != null)
-        {
-            Shows.Wait(1.5);
-            Player.Touches.Click(Shows.On("SpecialDestinationIntroPopupView", "_cancelButton").Object);
-        }
         var tickets = InventoryService.Instance.TicketQuantity;
         var stars = InventoryService.Instance.XpQuantity;
         Starts.Touch("Special Destination");

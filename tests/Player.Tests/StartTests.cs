@@ -71,6 +71,17 @@ internal static class Starts
     {
         Player.Program.Start();
         RunUntil(MapIsOpen);
+        // Until its intro has been shown on the device, the map's prompts open with the special destination's intro
+        // popup (it hides the header): it is closed, as a person would.
+        var intro = TorneVik.Client.Services.DiskBasedCache.Get<MeldeVex.Client.Assets.Scripts.Components.SpecialDestination.Models.SpecialDestinationPopupTriggerModel>(MeldeVex.Client.Assets.Scripts.Infrastructure.WheelCacheKeys.SpecialDestinationPopupTriggerModel);
+        if (intro != null && intro.IsShownIntroPopup) return;
+        var clock = Stopwatch.StartNew();
+        RunUntil(() => Player.Touches.OnScreen().Any(t => t.View == "SpecialDestinationIntroPopupView" && t.Object.name == "_cancelButton") || clock.Elapsed.TotalSeconds > 8);
+        if (!Player.Touches.OnScreen().Any(t => t.View == "SpecialDestinationIntroPopupView" && t.Object.name == "_cancelButton")) return;
+        var shown = Stopwatch.StartNew();
+        RunUntil(() => shown.Elapsed.TotalSeconds > 1.5);
+        Player.Touches.Click(Player.Touches.OnScreen().First(t => t.View == "SpecialDestinationIntroPopupView" && t.Object.name == "_cancelButton").Object);
+        RunUntil(() => Player.Touches.OnScreen().Any(t => t.View == "PlayerHeaderView"));
     }
 
     internal static bool MapIsOpen() => GameManager.Instance.IsInWorldTourMenu && UnityEngine.Object.FindObjectsOfType<WorldTourMenuUIView>().Any();

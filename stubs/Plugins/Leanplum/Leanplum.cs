@@ -1,5 +1,6 @@
 // Stand-in for LeanplumSDK (the Leanplum analytics and A/B variables SDK). No Leanplum server is reached:
-// events and attributes are logged and dropped, Start reports started at once, and variables keep their defaults.
+// events and attributes are logged and dropped, Start reports started on the next frame (as the SDK does once its start
+// request is answered, never within Start), and variables keep their defaults.
 using System.Collections.Generic;
 using System.Linq;
 using UnityEngine;
@@ -45,15 +46,18 @@ namespace LeanplumSDK
 			Log("user id " + userId);
 		}
 
-		/// <summary>Starts at once: reports success and that the (default) variables are in.</summary>
+		/// <summary>Starts: on the next frame, reports success and that the (default) variables are in.</summary>
 		public static void Start(string userId, IDictionary<string, object> attributes, StartHandler startResponseAction)
 		{
 			Log("start for user " + userId);
-			HasStarted = true;
-			if (startResponseAction != null) startResponseAction(true);
-			if (Started != null) Started(true);
-			if (VariablesChanged != null) VariablesChanged();
-			if (VariablesChangedAndNoDownloadsPending != null) VariablesChangedAndNoDownloadsPending();
+			UnityEngine.StandIn.Engine.Post(() =>
+			{
+				HasStarted = true;
+				if (startResponseAction != null) startResponseAction(true);
+				if (Started != null) Started(true);
+				if (VariablesChanged != null) VariablesChanged();
+				if (VariablesChangedAndNoDownloadsPending != null) VariablesChangedAndNoDownloadsPending();
+			});
 		}
 
 		public static void ForceContentUpdate()

@@ -37,13 +37,14 @@ namespace MeldeVex.Client.Assets.Scripts.Components.PlayerHeader
 {
     /// <summary>
     /// Controller for the top header bar. It owns the ticket, diamond, inbox and leaderboard
-    /// widgets as children and applies HeaderConfig states. It listens to achievement, user-info
+    /// widgets as children and applies HeaderConfig states. It listens to achievement, user-info, login
     /// and tutorial events only while it is on screen.
     /// </summary>
     public class PlayerHeaderViewController : ViewController,
         IDomainEventHandler,
         IDomainEventHandler<AchievementsUpdatedEvent>,
         IDomainEventHandler<UserInfoUpdatedEvent>,
+        IDomainEventHandler<UserLoggedInEvent>,
         IDomainEventHandler<TutorialsForceCompletedEvent>
     {
         #region Backing variables
@@ -303,6 +304,11 @@ namespace MeldeVex.Client.Assets.Scripts.Components.PlayerHeader
         }
 
         public void Handle(UserInfoUpdatedEvent evt)
+        {
+            GetView<PlayerHeaderView>().PlayerName = evt.User.GetDisplayName();
+        }
+
+        public void Handle(UserLoggedInEvent evt)
         {
             GetView<PlayerHeaderView>().PlayerName = evt.User.GetDisplayName();
         }

@@ -215,8 +215,8 @@ namespace GameServer
         public Account FindBySso(SsoType type, string token) =>
             _byId.Values.FirstOrDefault(a => a.SsoTokens.TryGetValue(Same(type), out var t) && t == token);
 
-        /// <summary>Google's two sign-in kinds name one account.</summary>
-        public static SsoType Same(SsoType type) => type == SsoType.GoogleNew ? SsoType.Google : type;
+        /// <summary>Google's sign-in kinds (a Play Games player's auth code too) name one account.</summary>
+        public static SsoType Same(SsoType type) => type == SsoType.GoogleNew || type == SsoType.GooglePlayGame ? SsoType.Google : type;
 
         public IEnumerable<Account> All => _byId.Values;
     }

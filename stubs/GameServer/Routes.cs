@@ -132,7 +132,7 @@ namespace GameServer
                 var request = c.Read<GooglePlayGamesRequest>();
                 if (string.IsNullOrEmpty(request.AuthCode)) throw Fail(Errors.Users.InvalidGooglePlayGameAccessToken);
                 if (_accounts.FindBySso(SsoType.GooglePlayGame, request.AuthCode) is Account other && other != c.User) throw Fail(Errors.Users.GooglePlayGamePlayerIdInUse);
-                c.User.SsoTokens[SsoType.GooglePlayGame] = request.AuthCode;
+                c.User.SsoTokens[Accounts.Same(SsoType.GooglePlayGame)] = request.AuthCode;
                 c.User.IsGuest = false;
             });
             foreach (var picture in new[] { "me/picture", "me/profile/picture" })

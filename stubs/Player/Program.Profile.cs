@@ -19,6 +19,7 @@ namespace Player
             // A claimed reward's flight to its counter (the quick reward view's particle) draws on a panel of its own.
             ((Component)Field(Resources.Load<GameObject>("Views/QuickRewardView").GetComponent<MeldeVex.Client.Assets.Scripts.Components.RewardMoments.RewardView>(), "_transferParticlePrefab")).gameObject.AddComponent<UIPanel>();
             HandInLaunchLink();
+            PresentGoogleAuthHelper();
         }
 
         /// <summary>

@@ -13,7 +13,10 @@ namespace UnityEngine.StandIn
         /// <summary>What SystemInfo.operatingSystem reports, in the form the engine gives on the device's system.</summary>
         public static string OperatingSystem = Environment.OSVersion.ToString();
 
-        /// <summary>The device's answers to Java calls, by "class.member" (a static or instance method or field).</summary>
+        /// <summary>
+        /// The device's answers to Java calls, by "class.member" (a static or instance method or field); a
+        /// Func&lt;object[], object&gt; is run with the call's arguments.
+        /// </summary>
         public static readonly Dictionary<string, object> JavaAnswers = new Dictionary<string, object>();
     }
 }

@@ -55,20 +55,35 @@ public class ProfileTests
         Assert.Equal(new object[] { "LOGOUT", true }, new[] { start.GetData("button"), start.GetData("rewarded") });
         Assert.Contains(_game.Server.Log.Substring(logged).Split('\n'), line => line.Contains("PUT me/profile") && !line.Contains("error"));
 
-        // A new device (its own data folder) plays the tutorial to an account of its own, then connects the same
-        // Facebook user and, accepting the switch, goes on with the first account.
+        // A new device (its own data folder) plays the tutorial to an account of its own, which connects the phone's
+        // Play Games player; then it connects the same Facebook user and, accepting the switch, goes on with the first
+        // account; signed in to Play Games again, it switches back to its own account.
         var device = Environment.GetEnvironmentVariable("PERSISTENT_DATA_PATH");
         Environment.SetEnvironmentVariable("PERSISTENT_DATA_PATH", device + "-new");
         try
         {
             var own = _game.Run(Starts.First).GetData("id");
+            logged = _game.Server.Log.Length;
+            Environment.SetEnvironmentVariable("GOOGLE_PLAY_PLAYER", "player-1");
+            Assert.Equal(true, _game.Run(ConnectGooglePlay).GetData("connected"));
+            Assert.Contains(_game.Server.Log.Substring(logged).Split('\n'), line => line.Contains("POST me/googleplaygames") && !line.Contains("error"));
+
+            Environment.SetEnvironmentVariable("GOOGLE_PLAY_PLAYER", null);
             var switched = _game.Run(SwitchToFacebookAccount);
             Assert.NotEqual(_game.First.GetData("id"), own);
             Assert.Equal(new[] { true, _game.First.GetData("id") }, new[] { switched.GetData("switched"), switched.GetData("id") });
+            Assert.Equal(switched.GetData("name"), switched.GetData("header"));
+
+            Environment.SetEnvironmentVariable("GOOGLE_PLAY_PLAYER", "player-1");
+            var back = _game.Run(SwitchBackWithGooglePlay);
+            Assert.Equal(new[] { true, own }, new[] { back.GetData("switched"), back.GetData("id") });
+            Assert.Equal(back.GetData("name"), back.GetData("header"));
+            Assert.NotEqual(switched.GetData("name"), back.GetData("name"));
         }
         finally
         {
             Environment.SetEnvironmentVariable("PERSISTENT_DATA_PATH", device);
+            Environment.SetEnvironmentVariable("GOOGLE_PLAY_PLAYER", null);
         }
     }
 
@@ -170,6 +185,32 @@ public class ProfileTests
         Starts.OpenMap();
         Click("Settings");
         Click("_facebookButton");
+        AcceptSwitch();
+        Player.Touches.Execute("quit");
+    });
+
+    private static void ConnectGooglePlay() => Starts.Record(() =>
+    {
+        Starts.OpenMap();
+        Click("Settings");
+        Click("_googleButton");
+        Starts.RunUntil(() => Player.Touches.OnScreen().Any(t => t.View == "SettingsMenuView" && t.Object.name == "_googleConnectedButton"));
+        Starts.Set("connected", !Player.Touches.OnScreen().Any(t => t.View == "SettingsMenuView" && t.Object.name == "_googleButton"));
+        Player.Touches.Execute("quit");
+    });
+
+    private static void SwitchBackWithGooglePlay() => Starts.Record(() =>
+    {
+        Starts.OpenMap();
+        Click("Settings");
+        Click("_googleButton");
+        AcceptSwitch();
+        Player.Touches.Execute("quit");
+    });
+
+    /// <summary>Accepts the account switch's alert and records the account the map then opens with and the header's name.</summary>
+    private static void AcceptSwitch()
+    {
         // The switch's own alert: a new season's league popup on the map has an accept button too.
         Starts.RunUntil(() => Player.Touches.OnScreen().Any(t => t.View == "AlertView" && t.Object.name == "_acceptButton"));
         Wait(1.5);
@@ -177,9 +218,11 @@ public class ProfileTests
         Starts.RunUntil(() => Player.Program.GameState == "EndAccountSwitch");
         Starts.Set("switched", true);
         Starts.RunUntil(Starts.MapIsOpen);
+        Wait(3);
         Starts.Set("id", UserService.Instance.DeviceUserDtoId);
-        Player.Touches.Execute("quit");
-    });
+        Starts.Set("name", UserService.Instance.User.GetDisplayName());
+        Starts.Set("header", Label("PlayerHeaderView", "_playerName"));
+    }
 
     private static void Linked() => Starts.Record(() =>
     {

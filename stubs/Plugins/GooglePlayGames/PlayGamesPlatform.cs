@@ -1,8 +1,12 @@
 // Stand-in for GooglePlayGames.PlayGamesPlatform (the Google Play Games sign-in and achievements plugin).
-// Authenticate signs in a local stand-in player at once; achievements unlock in memory for this run.
+// The phone's Play Games player is the one the GOOGLE_PLAY_PLAYER setting names (unset: the phone has none, and no
+// one signs in). Authenticate signs that player in at once, showing no sign-in screen; a silent sign-in signs in only a
+// player who has signed in on this phone before (kept in its PlayerPrefs until sign-out), as Play Games asks a player
+// once. Achievements unlock in memory for this run.
 using System;
 using System.Collections.Generic;
 using GooglePlayGames.BasicApi;
+using UnityEngine;
 
 namespace GooglePlayGames
 {
@@ -42,14 +46,21 @@ namespace GooglePlayGames
 
 		public void Authenticate(Action<bool> callback, bool silent)
 		{
-			mLocalUser.authenticated = true;
-			if (callback != null) callback(true);
+			var player = Environment.GetEnvironmentVariable("GOOGLE_PLAY_PLAYER");
+			mLocalUser.authenticated = !string.IsNullOrEmpty(player) && (!silent || PlayerPrefs.GetString(SignedInKey) == player);
+			mLocalUser.id = mLocalUser.authenticated ? player : null;
+			if (mLocalUser.authenticated) PlayerPrefs.SetString(SignedInKey, player);
+			if (callback != null) callback(mLocalUser.authenticated);
 		}
 
 		public void SignOut()
 		{
 			mLocalUser.authenticated = false;
+			mLocalUser.id = null;
+			PlayerPrefs.DeleteKey(SignedInKey);
 		}
+
+		private const string SignedInKey = "GooglePlayGames.StandIn.SignedIn";
 
 		public Achievement GetAchievement(string achievementId)
 		{
@@ -69,5 +80,8 @@ namespace GooglePlayGames
 	public class PlayGamesLocalUser
 	{
 		public bool authenticated { get; internal set; }
+
+		/// <summary>The signed-in player's id (null when no one is signed in).</summary>
+		public string id { get; internal set; }
 	}
 }

@@ -20,6 +20,7 @@ namespace Player
             ((Component)Field(Resources.Load<GameObject>("Views/QuickRewardView").GetComponent<MeldeVex.Client.Assets.Scripts.Components.RewardMoments.RewardView>(), "_transferParticlePrefab")).gameObject.AddComponent<UIPanel>();
             HandInLaunchLink();
             PresentGoogleAuthHelper();
+            PresentNotificationSettings();
         }
 
         /// <summary>
@@ -47,7 +48,7 @@ namespace Player
 
         /// <summary>
         /// The achievements view holds a tab button for each of its tabs, in their order (the main list, then the daily
-        /// missions), each named by its label.
+        /// missions), each named by its label; a tab's list grid is a widget.
         /// </summary>
         private static void DescribeAchievementTabs()
         {
@@ -64,6 +65,9 @@ namespace Player
             typeof(AchievementsView).GetField("_tabs", BindingFlags.Instance | BindingFlags.NonPublic).SetValue(view, tabs);
             // The view is a widget on its controller's panel, which stands above the player header's.
             view.gameObject.AddComponent<UIWidget>();
+            // A tab's list grid is anchored in its scroll view (a widget), which the list re-anchors when the Google Play
+            // achievements header is hidden.
+            Resources.Load<GameObject>("Views/AchievementsScrollView").GetComponent<AchievementsScrollView>().ScrollGrid.gameObject.AddComponent<UIWidget>();
         }
 
         /// <summary>

@@ -2,7 +2,10 @@ using System;
 using System.Diagnostics;
 using System.Linq;
 using MeldeVex.Client.Assets.Scripts.Components.Audio;
+using MeldeVex.Client.Assets.Scripts.Services.Notifications;
 using MeldeVex.Client.Assets.Scripts.Services.Users;
+using AppOpenEvent = TorneVik.Client.Services.AppOpenEvent;
+using DomainEvents = TorneVik.Client.Services.DomainEvents;
 using Xunit;
 
 [Collection("Game")]
@@ -40,11 +43,16 @@ public class ProfileTests
     }
 
     [Fact]
-    public void TheMusicSwitchedOffInSettingsStaysOffOnTheNextStart()
+    public void TheMusicAndNotificationsSwitchedInSettingsStaySoOnTheNextStart()
     {
+        var logged = _game.Server.Log.Length;
         var first = _game.Run(SwitchMusic);
         var next = _game.Run(Music);
         Assert.Equal(!(bool)first.GetData("music"), next.GetData("music"));
+        // Notifications, off, are switched on in the phone's settings the game opens; back in the game, its button is
+        // gone and it registers for pushes, sending the server its push token (device/open).
+        Assert.Equal(new object[] { false, true, true }, new[] { first.GetData("push"), first.GetData("pushAfter"), next.GetData("push") });
+        Assert.Contains(_game.Server.Log.Substring(logged).Split('\n'), line => line.Contains("POST device/open") && !line.Contains("error"));
     }
 
     [Fact]
@@ -159,6 +167,13 @@ public class ProfileTests
         Starts.Set("music", music);
         Click("_musicButton");
         Starts.RunUntil(() => AudioManager.Instance.MusicEnabled != music);
+        Starts.Set("push", NotificationService.Instance.NotificationInfo.IsPushEnabled);
+        // Registering for pushes ends in the app-open call that hands the server the push token.
+        var opened = false;
+        DomainEvents.RegisterDomainEventHandler<AppOpenEvent>(e => opened = true);
+        Click("_notificationsButton");
+        Starts.RunUntil(() => opened && !Player.Touches.OnScreen().Any(t => t.Object.name == "_notificationsButton"));
+        Starts.Set("pushAfter", NotificationService.Instance.NotificationInfo.IsPushEnabled);
         Player.Touches.Execute("quit");
     });
 
@@ -166,6 +181,7 @@ public class ProfileTests
     {
         Starts.OpenMap();
         Starts.Set("music", AudioManager.Instance.MusicEnabled);
+        Starts.Set("push", NotificationService.Instance.NotificationInfo.IsPushEnabled);
         Player.Touches.Execute("quit");
     });
 

@@ -37,9 +37,24 @@ namespace GameServer
                 c.User.Purchases[listing.Name] = bought + 1;
                 return new PurchaseResponse { TransactionResponse = transaction, PurchasedStoreListing = listing };
             });
-            On("GET", "subscriptions/manifest", c => new SubscriptionsManifest { Subscriptions = new Dictionary<string, SubscriptionDto>(), Version = Content.Version });
+            On("GET", "subscriptions/manifest", c => new SubscriptionsManifest { Subscriptions = StoreContent.Subscriptions, Version = Content.Version });
+            // Nothing is ever paid for with money, so no player holds a subscription.
             On("GET", "subscriptions/me", c => new List<UserSubscriptionDto>());
-            On<SubscriptionDto>("GET", "subscriptions/{id}", c => throw NotFound("Subscription " + c.Arg(0)));
+            On("GET", "subscriptions/{id}", c => StoreContent.Subscriptions.Values.FirstOrDefault(s => s.Id == c.Arg(0)) ?? throw NotFound("Subscription " + c.Arg(0)));
+        }
+
+        public const string ExperimentsPrefix = "leanplum/";
+
+        /// <summary>Answers a call to the experiment service's host (the Leanplum stand-in's): its variables, as JSON.</summary>
+        public PlatformReply Experiments(string verb, string path, Dictionary<string, string> query)
+        {
+            if (verb != "GET" || path != "vars") return PlatformFailure(404, "Not Found", "unknown route");
+            return new PlatformReply
+            {
+                Body = System.Text.Encoding.UTF8.GetBytes(MiniJSON.Json.Serialize(StoreContent.Variables)),
+                ContentType = "application/json",
+                Note = "variables for user " + (query.TryGetValue("userId", out var user) ? user : "")
+            };
         }
     }
 }

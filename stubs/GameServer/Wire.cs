@@ -103,6 +103,14 @@ namespace GameServer
                 Send(context, answer.Status, answer.Body, null, answer.ContentType);
                 return;
             }
+            // The experiment service's host (LEANPLUM_URL): unsigned JSON.
+            if (path.StartsWith(Routes.ExperimentsPrefix))
+            {
+                var answer = _routes.Experiments(verb, path.Substring(Routes.ExperimentsPrefix.Length), ParseQuery(query));
+                Log(verb, path, null, answer.Note);
+                Send(context, answer.Status, answer.Body, null, answer.ContentType);
+                return;
+            }
             var sessionToken = request.Headers[SessionTokenHeaderKey];
             var obfuscated = IsObfuscated(request.Headers[CommonConstants.Api.EncryptedHeaderKey]);
             var user = sessionToken == null ? null : _accounts.BySession(sessionToken);

@@ -1,3 +1,5 @@
+using System;
+using System.Collections.Generic;
 using System.Linq;
 using MeldeVex.Client.Assets.Scripts.Services.Inventory;
 using TorneVik.Common;
@@ -36,6 +38,74 @@ public class StoreTests
     {
         var start = _game.Run(RewardedAd);
         Assert.Equal(2, start.GetData("reward"));
+    }
+
+    [Fact]
+    public void TheMapOffersASubscriptionAStarterPackAndAOneTimeOfferWhoseUnpaidBuysCreditNothing()
+    {
+        // The experiment service's variables, which turn the offers on, come from the server for this start (the other
+        // jobs' starts run without them, their defaults leaving every offer off).
+        Environment.SetEnvironmentVariable("LEANPLUM_URL", _game.Server.BaseUrl + "/leanplum");
+        AppDomain start;
+        try
+        {
+            start = _game.Run(Offers);
+        }
+        finally
+        {
+            Environment.SetEnvironmentVariable("LEANPLUM_URL", null);
+        }
+        // Each offer's popup, shown on the map in the prompts' order; each buy answered unpaid, with the game's own
+        // failure, and nothing credited.
+        Assert.Equal(new[] { "SubscriptionOfferPopupView", "StarterPackPopupView", "OTOPopupView" }, (string[])start.GetData("offers"));
+        Assert.Equal(new[] { "Purchase Failed.", "Purchase Failed.", "Purchase Failed." }, (string[])start.GetData("unpaid"));
+        Assert.Equal(new object[] { 0, 0 }, new[] { start.GetData("diamonds"), start.GetData("coins") });
+        Assert.DoesNotContain("POST store/subscription/purchase", _game.Server.Log);
+    }
+
+    private static void Offers() => Starts.Record(() =>
+    {
+        Starts.OpenMap();
+        var inventory = InventoryService.Instance;
+        var diamonds = inventory.DiamondQuantity;
+        var coins = inventory.DollarQuantity;
+        var offers = new List<string>();
+        var unpaid = new List<string>();
+        // Each popup: its buy touched, the failure dismissed, then the offer declined (the one-time offer asks twice).
+        foreach (var (view, buy) in new[] { ("SubscriptionOfferPopupView", "_subscribeButton"), ("StarterPackPopupView", "_buyButton"), ("OTOPopupView", "_actionButton") })
+        {
+            Click(view, buy, null);
+            offers.Add(view);
+            unpaid.Add(Alert());
+            Player.Touches.Execute("click _dismissButton");
+            var declined = Click(view, "_cancelButton", null);
+            if (view == "OTOPopupView") Click(view, "_cancelButton", declined);
+        }
+        Starts.Set("offers", offers.ToArray());
+        Starts.Set("unpaid", unpaid.ToArray());
+        Starts.Set("diamonds", inventory.DiamondQuantity - diamonds);
+        Starts.Set("coins", inventory.DollarQuantity - coins);
+        Player.Touches.Execute("quit");
+    });
+
+    /// <summary>Touches a button of a view (other than the one given) once it is on screen, as a person would.</summary>
+    private static UnityEngine.GameObject Click(string view, string button, UnityEngine.GameObject other)
+    {
+        bool Found(Player.Touches.Thing t) => t.View == view && t.Object.name == button && t.Object != other;
+        // The week's league popup, a prompt of the map too, shows before the offers where the account has not seen it.
+        bool League(Player.Touches.Thing t) => t.View == "WorldTourLeaderboardsPopupView" && t.Object.name == "_cancelButton";
+        while (true)
+        {
+            Starts.RunUntil(() => Player.Touches.OnScreen().Any(t => Found(t) || League(t)));
+            if (Player.Touches.OnScreen().Any(Found)) break;
+            Player.Touches.Click(Player.Touches.OnScreen().First(League).Object);
+            Starts.RunUntil(() => !Player.Touches.OnScreen().Any(League));
+        }
+        var shown = System.Diagnostics.Stopwatch.StartNew();
+        Starts.RunUntil(() => shown.Elapsed.TotalSeconds > 1);
+        var target = Player.Touches.OnScreen().First(Found).Object;
+        Player.Touches.Click(target);
+        return target;
     }
 
     private static void Store() => Starts.Record(() =>

@@ -1,7 +1,13 @@
 // Stand-in for LeanplumSDK (the Leanplum analytics and A/B variables SDK). No Leanplum server is reached:
-// events and attributes are logged and dropped, Start reports started at once, and variables keep their defaults.
+// events and attributes are logged and dropped, and Start reports started at once. The experiments' variables come
+// from the server stand-in's list at LEANPLUM_URL (GET vars, JSON: each variable's value by its name), fetched at
+// Start: a dictionary variable's values go into its default dictionary, as its callers read them; with no
+// LEANPLUM_URL, or a variable the list lacks, variables keep their defaults.
+using System;
+using System.Collections;
 using System.Collections.Generic;
 using System.Linq;
+using System.Net;
 using UnityEngine;
 
 namespace LeanplumSDK
@@ -45,10 +51,24 @@ namespace LeanplumSDK
 			Log("user id " + userId);
 		}
 
-		/// <summary>Starts at once: reports success and that the (default) variables are in.</summary>
+		/// <summary>The variables' values fetched at Start, by name (none before it).</summary>
+		internal static Dictionary<string, object> Values = new Dictionary<string, object>();
+
+		internal static readonly List<Var> Defined = new List<Var>();
+
+		/// <summary>Starts at once: fetches the variables, then reports success and that the variables are in.</summary>
 		public static void Start(string userId, IDictionary<string, object> attributes, StartHandler startResponseAction)
 		{
 			Log("start for user " + userId);
+			var url = Environment.GetEnvironmentVariable("LEANPLUM_URL");
+			if (!string.IsNullOrEmpty(url))
+			{
+				using (var client = new WebClient())
+				{
+					Values = (Dictionary<string, object>)MiniJSON.Json.Deserialize(client.DownloadString(url.TrimEnd('/') + "/vars?userId=" + Uri.EscapeDataString(userId ?? string.Empty)));
+				}
+				foreach (var variable in Defined) variable.Update();
+			}
 			HasStarted = true;
 			if (startResponseAction != null) startResponseAction(true);
 			if (Started != null) Started(true);
@@ -97,21 +117,47 @@ namespace LeanplumSDK
 	{
 		public static Var<U> Define<U>(string name, U defaultValue)
 		{
-			return new Var<U>(name, defaultValue);
+			var variable = new Var<U>(name, defaultValue);
+			Leanplum.Defined.Add(variable);
+			variable.Update();
+			return variable;
 		}
+
+		/// <summary>Takes the variable's fetched value, if the list holds one.</summary>
+		internal abstract void Update();
 	}
 
-	/// <summary>A variable that keeps its default value: no server ever changes it, so ValueChanged never fires.</summary>
+	/// <summary>A variable: its default until Start fetches a value for its name.</summary>
 	public class Var<T> : Var
 	{
+		private readonly string name;
+
 		internal Var(string name, T defaultValue)
 		{
+			this.name = name;
 			Value = defaultValue;
 		}
 
 		public event VariableCallback ValueChanged;
 
 		public T Value { get; private set; }
+
+		internal override void Update()
+		{
+			object value;
+			if (!Leanplum.Values.TryGetValue(name, out value)) return;
+			var dictionary = Value as IDictionary;
+			var values = value as IDictionary;
+			if (dictionary != null && values != null)
+			{
+				foreach (DictionaryEntry entry in values) dictionary[entry.Key] = entry.Value;
+			}
+			else
+			{
+				Value = (T)Convert.ChangeType(value, typeof(T));
+			}
+			if (ValueChanged != null) ValueChanged();
+		}
 	}
 
 	/// <summary>The platform SDK object Leanplum calls through.</summary>

@@ -1,8 +1,9 @@
 // Stand-in for LeanplumSDK (the Leanplum analytics and A/B variables SDK). No Leanplum server is reached:
-// events and attributes are logged and dropped, and Start reports started at once. The experiments' variables come
-// from the server stand-in's list at LEANPLUM_URL (GET vars, JSON: each variable's value by its name), fetched at
-// Start: a dictionary variable's values go into its default dictionary, as its callers read them; with no
-// LEANPLUM_URL, or a variable the list lacks, variables keep their defaults.
+// events and attributes are logged and dropped, and Start reports started on the next frame (as the SDK does once its
+// start request is answered, never within Start). The experiments' variables come from the server stand-in's list at
+// LEANPLUM_URL (GET vars, JSON: each variable's value by its name), fetched as the start is answered: a dictionary
+// variable's values go into its default dictionary, as its callers read them; with no LEANPLUM_URL, or a variable
+// the list lacks, variables keep their defaults.
 using System;
 using System.Collections;
 using System.Collections.Generic;
@@ -56,24 +57,27 @@ namespace LeanplumSDK
 
 		internal static readonly List<Var> Defined = new List<Var>();
 
-		/// <summary>Starts at once: fetches the variables, then reports success and that the variables are in.</summary>
+		/// <summary>Starts: on the next frame, fetches the variables, then reports success and that the variables are in.</summary>
 		public static void Start(string userId, IDictionary<string, object> attributes, StartHandler startResponseAction)
 		{
 			Log("start for user " + userId);
-			var url = Environment.GetEnvironmentVariable("LEANPLUM_URL");
-			if (!string.IsNullOrEmpty(url))
+			UnityEngine.StandIn.Engine.Post(() =>
 			{
-				using (var client = new WebClient())
+				var url = Environment.GetEnvironmentVariable("LEANPLUM_URL");
+				if (!string.IsNullOrEmpty(url))
 				{
-					Values = (Dictionary<string, object>)MiniJSON.Json.Deserialize(client.DownloadString(url.TrimEnd('/') + "/vars?userId=" + Uri.EscapeDataString(userId ?? string.Empty)));
+					using (var client = new WebClient())
+					{
+						Values = (Dictionary<string, object>)MiniJSON.Json.Deserialize(client.DownloadString(url.TrimEnd('/') + "/vars?userId=" + Uri.EscapeDataString(userId ?? string.Empty)));
+					}
+					foreach (var variable in Defined) variable.Update();
 				}
-				foreach (var variable in Defined) variable.Update();
-			}
-			HasStarted = true;
-			if (startResponseAction != null) startResponseAction(true);
-			if (Started != null) Started(true);
-			if (VariablesChanged != null) VariablesChanged();
-			if (VariablesChangedAndNoDownloadsPending != null) VariablesChangedAndNoDownloadsPending();
+				HasStarted = true;
+				if (startResponseAction != null) startResponseAction(true);
+				if (Started != null) Started(true);
+				if (VariablesChanged != null) VariablesChanged();
+				if (VariablesChangedAndNoDownloadsPending != null) VariablesChangedAndNoDownloadsPending();
+			});
 		}
 
 		public static void ForceContentUpdate()

@@ -3,6 +3,7 @@ using System.Collections.Generic;
 using System.Reflection;
 using MeldeVex.Client.Assets.Scripts.Components.Store;
 using UnityEngine;
+using UnityEngine.StandIn;
 
 namespace Player
 {
@@ -60,6 +61,10 @@ namespace Player
             var options = System.Array.CreateInstance(display, 1);
             options.SetValue(option, 0);
             outOfTickets.GetType().BaseType.GetField("_priceOptionDisplays", BindingFlags.Instance | BindingFlags.NonPublic).SetValue(outOfTickets, options);
+
+            // The store's marquee shows a starter pack on a page made from its starter pack banner, whose cell is the banner's.
+            Engine.PrefabContents[typeof(StoreMarqueeView)] = view => typeof(StoreMarqueeView).GetField("_starterPackPrefab", BindingFlags.Instance | BindingFlags.NonPublic)
+                .SetValue(view, Resources.Load<GameObject>("Views/StarterPackBannerCell").transform);
         }
     }
 }

@@ -55,10 +55,10 @@ public class StoreTests
         {
             Environment.SetEnvironmentVariable("LEANPLUM_URL", null);
         }
-        // Each offer's popup, shown on the map in the prompts' order; each buy answered unpaid, with the game's own
-        // failure, and nothing credited.
-        Assert.Equal(new[] { "SubscriptionOfferPopupView", "StarterPackPopupView", "OTOPopupView" }, (string[])start.GetData("offers"));
-        Assert.Equal(new[] { "Purchase Failed.", "Purchase Failed.", "Purchase Failed." }, (string[])start.GetData("unpaid"));
+        // Each offer's popup, shown on the map in the prompts' order, then the starter pack on the store's marquee.
+        Assert.Equal(new[] { "SubscriptionOfferPopupView", "StarterPackPopupView", "OTOPopupView", "Starter Pack" }, (string[])start.GetData("offers"));
+        // Each buy is answered unpaid, with the game's own failure, and nothing is credited.
+        Assert.Equal(Enumerable.Repeat("Purchase Failed.", 4), (string[])start.GetData("unpaid"));
         Assert.Equal(new object[] { 0, 0 }, new[] { start.GetData("diamonds"), start.GetData("coins") });
         Assert.DoesNotContain("POST store/subscription/purchase", _game.Server.Log);
     }
@@ -81,6 +81,11 @@ public class StoreTests
             var declined = Click(view, "_cancelButton", null);
             if (view == "OTOPopupView") Click(view, "_cancelButton", declined);
         }
+        // The starter pack, once shown, is on the store's marquee too, for the days it lasts.
+        Plus("InventoryCounterView");
+        Click("StoreMarqueeView", "_buyButton", null);
+        offers.Add(Player.Touches.OnScreen().First(t => t.View == "StoreMarqueeView" && t.Object.name == "_titleLabel").Text);
+        unpaid.Add(Alert());
         Starts.Set("offers", offers.ToArray());
         Starts.Set("unpaid", unpaid.ToArray());
         Starts.Set("diamonds", inventory.DiamondQuantity - diamonds);

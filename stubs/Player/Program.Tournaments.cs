@@ -36,6 +36,8 @@ namespace Player
             // Their boards' grid spans its widget: a cell is as wide as the grid's widget.
             Engine.PrefabContents[typeof(TournamentLeaderboardScrollView)] = view =>
                 ((Component)Field(view, "_grid")).gameObject.AddComponent<UIWidget>();
+            // A board's entry is a widget that stretches to the grid's width.
+            Engine.PrefabContents[typeof(TournamentLeaderboardEntryView)] = view => view.gameObject.AddComponent<MeldeVex.Client.Assets.Scripts.Utilities.GridCellStretch>();
             // The host's speech bubble (shown where a board is unavailable) is a widget, anchored where it is placed.
             Engine.PrefabContents[typeof(PatSaysView)] = view => view.gameObject.AddComponent<UIWidget>();
             // The head-to-head board's grid spans its widget: a cell is as wide as the grid's widget.

@@ -40,6 +40,7 @@ namespace GameServer
 
         private void TournamentsRoutes()
         {
+            HeadToHeadRoutes();
             foreach (var value in TournamentContent.Configuration) Content.Configuration[value.Key] = value.Value;
 
             On("GET", "tournament", c => new ListTournamentsResponse { TournamentHeaders = new List<TournamentHeader> { TournamentContent.Daily(DateTime.UtcNow) } });
@@ -104,6 +105,31 @@ namespace GameServer
                 return new GetLeaderboardResponse { Entries = LeagueStandings().Where(e => e.UserId == c.User.Id).ToList() };
             });
         }
+
+        /// <summary>The head-to-head boards of the cycle under way: no challenge is played here, so every account stands at the
+        /// first rank with nothing earned, in the order it joined; a player's buddies board holds the player and its buddies.</summary>
+        private void HeadToHeadRoutes()
+        {
+            On("GET", "h2h-metagame/cycle/{cycleId}/rank/{rank}/leaderboard", c =>
+            {
+                HeadToHeadCycle(c.Arg(0));
+                return Page(int.Parse(c.Arg(1)) == ProfileContent.MetaGameRanks[0].Rank ? HeadToHeadStandings(a => true) : new List<LeaderboardEntry>(), c.User.Id, c);
+            });
+            On("GET", "h2h-metagame/cycle/{cycleId}/leaderboard", c => { HeadToHeadCycle(c.Arg(0)); return Page(HeadToHeadStandings(a => true), c.User.Id, c); });
+            On("GET", "h2h-metagame/cycle/{cycleId}/leaderboard/buddies", c =>
+            {
+                HeadToHeadCycle(c.Arg(0));
+                return Page(HeadToHeadStandings(a => a == c.User || BuddiesOf(c.User.Id).Contains(a.Id)), c.User.Id, c);
+            });
+        }
+
+        private static void HeadToHeadCycle(string cycleId)
+        {
+            if (cycleId != ProfileContent.MetaGameStatus().CycleId.ToString()) throw NotFound("Cycle " + cycleId);
+        }
+
+        private List<LeaderboardEntry> HeadToHeadStandings(Func<Account, bool> which) =>
+            _accounts.All.Where(which).OrderBy(a => a.Id).Select((a, i) => Entry(a.Id, i + 1, 0)).ToList();
 
         /// <summary>The tournament the id names, if it is today's.</summary>
         private static TournamentHeader Tournament(string id)

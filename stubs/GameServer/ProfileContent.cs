@@ -64,7 +64,7 @@ namespace GameServer
         public static Dictionary<string, List<Achievement>> Goals(Account account, bool daily)
         {
             var today = DateTime.UtcNow.Date;
-            return AllGoals.Where(g => g.Daily == daily).Select((goal, order) =>
+            var goals = AllGoals.Where(g => g.Daily == daily).Select((goal, order) =>
             {
                 var progress = goal.Progress(account);
                 var achievement = new Achievement
@@ -88,6 +88,17 @@ namespace GameServer
                     : account.Granted.Contains(GrantOf(achievement)) ? AchievementStatus.Complete : AchievementStatus.ReadyForCompletion;
                 return achievement;
             }).GroupBy(a => a.Metric).ToDictionary(g => g.Key, g => g.ToList());
+            if (!daily) return goals;
+            // The daily meta goal (the event lobby's daily row): today's daily goals claimed, of them all.
+            var dailyGoals = goals.Values.SelectMany(g => g).ToList();
+            var meta = Achievement.GetDailyRewardAchievement(new AchievementReward { CommodityKey = CommodityKeys.Diamonds, Quantity = 3 },
+                dailyGoals.Count(a => a.Status == AchievementStatus.Complete), dailyGoals.Count);
+            meta.DailyAchievementDate = today;
+            meta.ValidTo = today.AddDays(1);
+            meta.Status = meta.MetricProgress < meta.MetricQuantity ? AchievementStatus.Incomplete
+                : account.Granted.Contains(GrantOf(meta)) ? AchievementStatus.Complete : AchievementStatus.ReadyForCompletion;
+            goals[Achievement.DailyRewardAchievementMetric] = new List<Achievement> { meta };
+            return goals;
         }
 
         /// <summary>The one-time grant of completing an achievement: once, or a daily one once on its day.</summary>

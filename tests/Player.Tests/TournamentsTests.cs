@@ -3,8 +3,10 @@ using System.IO;
 using System.Linq;
 using MeldeVex.Client.Assets.Scripts.Components.WorldTourLeaderboards;
 using MeldeVex.Client.Assets.Scripts.Managers;
+using MeldeVex.Client.Assets.Scripts.Services.Show;
 using MeldeVex.Client.Assets.Scripts.Services.WorldTourLeaderboards;
 using Xunit;
+using static Shows;
 
 [Collection("Game")]
 public class TournamentsTests
@@ -28,7 +30,8 @@ public class TournamentsTests
         var start = _game.Run(TournamentLeaderboard);
         var labels = (string[])start.GetData("labels");
         Assert.Equal(new[] { "3,000", "2,000", "1,000" }, labels.Skip(labels.Length - 3));
-        Assert.Contains("3rd", labels);
+        // Unranked, the next rank's prize is the 3rd's; ranked first (once a test played this tournament's show), none is.
+        Assert.True(labels.Contains("3rd") != labels.Contains("1st"), string.Join(" ", labels));
         Assert.Contains("GET tournament/daily-", _game.Server.Log);
         Assert.Matches(@"GET tournament/daily-\d+/standings", _game.Server.Log);
     }
@@ -69,6 +72,26 @@ public class TournamentsTests
         Assert.True(((string[])start.GetData("entries")).Count(l => l.StartsWith("$")) >= 2);
     }
 
+    [Fact]
+    public void ATournamentShowAndAFastPlayShowAreEnteredPlayedAndTheirScoresPostedToTheirLeaderboards()
+    {
+        var start = _game.Run(TournamentShow);
+        // Before the show the player had no rank; the show was created (the server took its entry fee) and ended; the
+        // details then show the show's score as the best and the player ranked, and the leaderboard lists it (the
+        // player's own entry named "You").
+        Assert.Equal("--", start.GetData("rankBefore"));
+        Assert.Matches(@"POST show/create user=\d+\r?\n", _game.Server.Log);
+        Assert.DoesNotMatch(@"POST show/end[^\n]*error", _game.Server.Log);
+        Assert.Equal(new object[] { start.GetData("score"), "1st" }, new[] { start.GetData("best"), start.GetData("rank") });
+        Assert.Equal(new object[] { "#1", start.GetData("score"), "You" }, (string[])start.GetData("entry"));
+
+        // A fast-play tier's show: its entry in the inbox (the room waits for a second player) opens the room's
+        // leaderboard, which lists the show's score.
+        var fast = _game.Run(FastPlayShow);
+        Assert.Equal(new object[] { "#1", fast.GetData("score"), "You" }, (string[])fast.GetData("entry"));
+        Assert.Matches(@"GET fastplay/rooms/\w+/leaderboard", _game.Server.Log);
+    }
+
     /// <summary>From the map: the panel's event lobby, its tiles, and the tournament's tile.</summary>
     private static void EventLobby() => Starts.Record(() =>
     {
@@ -96,7 +119,7 @@ public class TournamentsTests
     {
         OpenTournament();
         Player.Touches.Execute("click _leaderboardsButton");
-        Starts.RunUntil(() => Labels("TournamentLeaderboardsView").Contains("3rd"));
+        Starts.RunUntil(() => Labels("TournamentLeaderboardsView").Contains("3rd") || Label("TournamentLeaderboardsView", "_yourRankLabel") == "1st");
         Starts.Set("labels", Labels("TournamentLeaderboardsView"));
         Player.Touches.Execute("quit");
     });
@@ -133,6 +156,86 @@ public class TournamentsTests
         Starts.Set("scores", entries.Select(e => e.Score).ToArray());
         Player.Touches.Execute("quit");
     });
+
+    /// <summary>From the map: the tournament's details (its rank), its play button paid, the show's round solved at each
+    /// of the player's turns, the bonus round left; back in the details, its score and rank, then its leaderboard.</summary>
+    private static void TournamentShow() => Starts.Record(() =>
+    {
+        OpenTournament();
+        Starts.Set("rankBefore", Label("TournamentDetailsView", "_rankLabel"));
+        var name = Label("PlayerHeaderView", "_playerName");
+        Touch("TournamentDetailsView", "_button");
+        var score = PlayToTheBonusOffer(name);
+        Starts.Set("score", score);
+        Wait(1.5);
+        Touch("GotoBonusView", "_quitButton");
+        Starts.RunUntil(() => Player.Program.GameState == GameManager.States.TournamentMenu && Label("TournamentDetailsView", "_rankLabel") == "1st");
+        Starts.Set("best", Label("TournamentDetailsView", "_playerScoreLabel"));
+        Starts.Set("rank", Label("TournamentDetailsView", "_rankLabel"));
+        Player.Touches.Execute("click _leaderboardsButton");
+        Until(() => Labels("TournamentLeaderboardEntryView").Length == 3);
+        Starts.Set("entry", Labels("TournamentLeaderboardEntryView"));
+        Player.Touches.Execute("quit");
+    });
+
+    /// <summary>From the map: the panel's fast play button, its tier's play button paid, the show played, the bonus round
+    /// left (back in the event lobby); then the header's inbox, where the tier's entry opens its room's leaderboard.</summary>
+    private static void FastPlayShow() => Starts.Record(() =>
+    {
+        Starts.OpenMap();
+        var name = Label("PlayerHeaderView", "_playerName");
+        Starts.Touch("Fast Play");
+        Touch("FastTournamentDetailsView", "_button");
+        Starts.Set("score", PlayToTheBonusOffer(name));
+        Wait(1.5);
+        Touch("GotoBonusView", "_quitButton");
+        Starts.RunUntil(() => Player.Program.GameState == GameManager.States.EventLobby && On("InboxButtonView", "_button") != null);
+        Wait(1.5);
+        Touch("InboxButtonView", "_button");
+        Until(() => Labels("InboxEntryView").Contains("Quick Play"));
+        var things = Player.Touches.OnScreen();
+        var title = things.FindIndex(t => t.View == "InboxEntryView" && t.Text == "Quick Play");
+        Player.Touches.Click(things.Skip(title).First(t => t.Object.name == "_fastPlayRankButton").Object);
+        Until(() => Labels("TournamentLeaderboardEntryView").Length == 3);
+        Starts.Set("entry", Labels("TournamentLeaderboardEntryView"));
+        Player.Touches.Execute("quit");
+    });
+
+    /// <summary>Plays the show: its round solved at each of the player's turns, until the bonus offer; the player's coins on
+    /// its summary (the show's score).</summary>
+    private static string PlayToTheBonusOffer(string name)
+    {
+        while (true)
+        {
+            Until(() => On("SelectView", "SOLVE") != null || On("GotoBonusView", "_quitButton") != null);
+            if (On("SelectView", "SOLVE") == null) break;
+            Wait(1.5);
+            Touch("SelectView", "SOLVE");
+            Until(() => Prompt() == "Solve the puzzle" && On("KeyboardView", "B") != null);
+            var answer = ShowService.Instance.CurrentShow.CurrentRound.Puzzle.Answer.Where(char.IsLetter).ToList();
+            var board = Board();
+            foreach (var letter in answer.Where((l, i) => board[i] == "_"))
+            {
+                Wait(0.6);
+                Touch("KeyboardView", letter.ToString());
+            }
+            Wait(1);
+            Touch("KeyboardView", "SOLVE");
+        }
+        // The show's score is the player's coins on its summary.
+        var names = Player.Touches.OnScreen().Where(t => t.View == "SummaryPlayerAvatarView" && t.Kind == "label").Select(t => t.Text).ToList();
+        return names[names.IndexOf(name) + 1];
+    }
+
+    /// <summary>Touches the view's button once it is on screen.</summary>
+    private static void Touch(string view, string name)
+    {
+        Until(() => On(view, name) != null);
+        Player.Touches.Click(On(view, name).Object);
+    }
+
+    private static string Label(string view, string name) =>
+        Player.Touches.OnScreen().Where(t => t.View == view && t.Object.name == name).Select(t => t.Text).FirstOrDefault();
 
     private static string[] Labels(string view) =>
         Player.Touches.OnScreen().Where(t => t.View == view && t.Kind == "label").Select(t => t.Text).ToArray();

@@ -2,7 +2,8 @@
 // TournamentContent and the scores of this server's own accounts. A tournament show and a fast-play show are world tour
 // shows paid with their entry fee; the show's coins won are its score. A tournament's players rank by their summed
 // scores; a fast-play show's score goes into the tier's open room, which is complete (ranked, its prizes credited)
-// once it holds the tier's players. League earnings are the stars an account has earned in the season.
+// once it holds the tier's players. League earnings are the stars an account has earned in the season. The
+// head-to-head cycle's boards are here too.
 using System;
 using System.Collections.Generic;
 using System.Linq;

@@ -171,6 +171,7 @@ namespace MeldeVex.Client.Assets.Scripts.Components.WorldTourMenu.ShowRewardSumm
 				foreach(var collectible in CollectibleCells) {
 					collectible.PlayGlowAnimation();
 				}
+				onComplete.SafeCall ();
 			});
 		}
 

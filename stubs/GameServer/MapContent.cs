@@ -1,11 +1,13 @@
 // Stand-in for the game's server: the world tour map's content, as plain data: the rewards a new player finds in the
-// reward inbox, each world tour location's set of souvenirs (collectibles) and the reward a completed set is exchanged for.
+// reward inbox, each world tour location's set of souvenirs (collectibles), those a gift box deals and the reward a
+// completed set is exchanged for.
 using System;
 using System.Collections.Generic;
 using System.Linq;
 using CommodityKeys = MeldeVex.Common.Constants.CommodityKeys;
 using MeldeVex.Common.Enums;
 using MeldeVex.Common.Models.CollectiblePrizes;
+using MeldeVex.Common.Models.Game;
 using MeldeVex.Common.Models.Inventory;
 using MeldeVex.Common.Models.Locations;
 using TorneVik.Common;
@@ -35,6 +37,25 @@ namespace GameServer
             .ToDictionary(c => c.Key);
 
         public static string Souvenir(int location, int index) => "C." + location + "." + index;
+
+        /// <summary>
+        /// The souvenirs of a location a gift box opened there deals, one at a time: each the one of its set the player
+        /// holds fewest of (the first of those), so that a box of three or more completes the set. None at a location
+        /// without souvenirs.
+        /// </summary>
+        public static List<Prize> DealSouvenirs(Account user, int location, int count)
+        {
+            var set = Collectibles.Values.Where(s => s.LocationKey == new LocationKey(location)).OrderBy(s => s.RelativeIndex).ToList();
+            var dealt = new List<Prize>();
+            for (var i = 0; i < count && set.Count > 0; i++)
+            {
+                var souvenir = set.OrderBy(s => user.Count(s.Key) + dealt.Where(p => p.CommodityKey == s.Key).Sum(p => p.Quantity)).First();
+                var same = dealt.FirstOrDefault(p => p.CommodityKey == souvenir.Key);
+                if (same != null) same.Quantity++;
+                else dealt.Add(new Prize(souvenir.Key, 1));
+            }
+            return dealt;
+        }
 
         /// <summary>
         /// What each location's completed set of souvenirs is exchanged for, by the sets completed before (the client shows

@@ -207,7 +207,7 @@ namespace GameServer
             });
         }
 
-        /// <summary>Opens one of the player's gift boxes: the box is used up and its loot category rolled.</summary>
+        /// <summary>Opens one of the player's gift boxes: the box is used up, its loot category rolled and its souvenirs of the location dealt.</summary>
         private GiftBoxOpenResponse OpenGiftBox(Account user, GiftBoxOpenRequest request)
         {
             if (request.CommodityKey == null || !ShowContent.GiftBoxConfigs.TryGetValue(request.CommodityKey, out var config))
@@ -222,6 +222,7 @@ namespace GameServer
                 if (same != null) same.Quantity += quantity;
                 else prizes.Add(new Prize(loot.CommodityKey, quantity));
             }
+            prizes.AddRange(MapContent.DealSouvenirs(user, request.LocationId, _random.Next(config.MinCollectibleQuantity, config.MaxCollectibleQuantity + 1)));
             user.Adjust(prizes.Select(p => new LineItemAdjustmentDto { CommodityKey = p.CommodityKey, Quantity = p.Quantity })
                 .Append(new LineItemAdjustmentDto { CommodityKey = request.CommodityKey, Quantity = -1 }));
             user.Tally("GiftBox.Open.All");

@@ -152,10 +152,13 @@ namespace GameServer
             [3] = CommodityKeys.GiftBoxPrefix + CommodityKeys.GiftBox.GoldBox
         };
 
+        /// <summary>Each box, its loot category and how many souvenirs it deals (three to four for bronze, more for a longer streak).</summary>
         public static readonly Dictionary<string, GiftBoxConfigDto> GiftBoxConfigs = StreakGiftBoxes.ToDictionary(kv => kv.Value, kv => new GiftBoxConfigDto
         {
             CommodityKey = kv.Value,
             StreakLevel = kv.Key,
+            MinCollectibleQuantity = 2 + kv.Key,
+            MaxCollectibleQuantity = 2 + 2 * kv.Key,
             LootCategoryName = kv.Value.Substring(CommodityKeys.GiftBoxPrefix.Length)
         });
 

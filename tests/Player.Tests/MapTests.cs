@@ -36,18 +36,30 @@ public class MapTests
     public void TheCollectiblesScreenShowsTheLocationsSouvenirsAndTheirSetsReward()
     {
         var start = _game.Run(MapStarts.Collectibles);
-        // The first location's three souvenirs, as many held as the account holds (two once the inbox's welcome reward is claimed).
+        // The first location's three souvenirs, as many held as the account holds (two once the inbox's welcome reward is
+        // claimed, all three once a gift box is opened, fewer again once its set is exchanged).
         Assert.Equal(3, start.GetData("souvenirs"));
-        Assert.Matches("^[02]/3$", (string)start.GetData("progress"));
+        Assert.Matches("^[0-3]/3$", (string)start.GetData("progress"));
         Assert.Contains("10 Diamonds", (string[])start.GetData("rewards"));
     }
 
     [Fact]
-    public void AGiftBoxHeldOpensFromTheCollectiblesAndItsContentsAreCredited()
+    public void AGiftBoxHeldOpensFromTheCollectiblesItsContentsAreCreditedAndTheSetItCompletesIsExchanged()
     {
         var start = _game.Run(MapStarts.GiftBoxes);
         Assert.Equal((int)start.GetData("boxes") - 1, (int)start.GetData("boxesLeft"));
         Assert.True((int)start.GetData("loot") > (int)start.GetData("lootBefore"));
+        // The box's souvenirs completed the location's set; its exchange took one of each.
+        Assert.All((int[])start.GetData("set"), n => Assert.True(n >= 1));
+        Assert.Contains(_game.Server.Log.Split('\n'), l => l.Contains("POST collectible/exchange-collectible-set") && !l.Contains("error"));
+        Assert.Equal(((int[])start.GetData("set")).Select(n => n - 1), (int[])start.GetData("setLeft"));
+    }
+
+    [Fact]
+    public void PlayWithNoTicketsLeftOpensTheOutOfTicketsPopup()
+    {
+        var start = _game.Run(MapStarts.OutOfTickets);
+        Assert.Equal(true, start.GetData("popup"));
     }
 
     [Fact]
@@ -124,9 +136,42 @@ internal static class MapStarts
         TouchNamed("_collectiblesButton");
         TouchNamed("_moreCollectiblesButton");
         TouchNamed("_openButton");
-        Starts.RunUntil(() => Loot() > lootBefore);
+        // The souvenirs the box dealt complete the location's set: its reward is shown, and continuing exchanges the set;
+        // the box's other contents are credited once the set's reward is done.
+        Starts.RunUntil(() => Label("GeneralRewardView", "_headerLabel") == "COLLECTION COMPLETED!");
+        var set = SetHeld();
+        Starts.Set("set", set);
+        TouchNamed("_continueButton");
+        // The first set exchanged tells what the next location asks for (its level, or its passport); the inventory shows
+        // what was credited and taken once that is dismissed.
+        Starts.RunUntil(() => Player.Touches.OnScreen().Any(t => t.View == "PassportOrLevelRequiredView" && t.Object.name == "_continueButton"));
+        TouchNamed("_continueButton");
+        Starts.RunUntil(() => SetHeld().Sum() < set.Sum() && Loot() > lootBefore);
         Starts.Set("loot", Loot());
         Starts.Set("boxesLeft", inventory.GetAllGiftBoxesCount());
+        Starts.Set("setLeft", SetHeld());
+        Player.Touches.Execute("quit");
+    });
+
+    /// <summary>How many of each of the first location's souvenirs the inventory holds.</summary>
+    private static int[] SetHeld() => Enumerable.Range(1, 3)
+        .Select(i => MeldeVex.Client.Assets.Scripts.Services.Inventory.InventoryService.Instance.GetInventoryItemQuantity("C.1." + i)).ToArray();
+
+    /// <summary>Spends the tickets held (as shows would) and touches PLAY; the tickets are given back once the popup is up.</summary>
+    public static void OutOfTickets() => Starts.Record(() =>
+    {
+        Starts.OpenMap();
+        var inventory = MeldeVex.Client.Assets.Scripts.Services.Inventory.InventoryService.Instance;
+        var tickets = inventory.TicketQuantity;
+        var spent = false;
+        inventory.AdjustInventory("Energy", -tickets, TorneVik.Common.LedgerEntryType.InGameUse, TorneVik.Common.ReferenceType.Game, "Tickets spent", null, error => spent = error == null);
+        Starts.RunUntil(() => spent);
+        TouchNamed("_playButton");
+        Starts.RunUntil(() => Player.Touches.OnScreen().Any(t => t.View == "OutOfTicketPopupView"));
+        Starts.Set("popup", true);
+        var given = false;
+        inventory.AdjustInventory("Energy", tickets, TorneVik.Common.LedgerEntryType.InGameUse, TorneVik.Common.ReferenceType.Game, "Tickets given back", null, error => given = error == null);
+        Starts.RunUntil(() => given);
         Player.Touches.Execute("quit");
     });
 

@@ -31,7 +31,8 @@ namespace Player
                 Engine.PrefabContents[button] = view => ((Component)PanelButtonField(view, "_buttonNameLabel")).transform.SetParent(((Component)PanelButtonField(view, "_button")).transform, false);
             Engine.PrefabContents[typeof(QuickRewardView)] = view => ((Component)typeof(RewardView).GetField("_transferParticlePrefab", BindingFlags.Instance | BindingFlags.NonPublic).GetValue(view)).gameObject.AddComponent<UIPanel>();
             // So does a gift box's commodity, flying from the box opened to its counter.
-            Engine.PrefabContents[typeof(MeldeVex.Client.Assets.Scripts.Components.WorldTourMenu.ShowRewardSummaryView.GiftBoxCommodityTransferParticle)] = particle => particle.gameObject.AddComponent<UIPanel>();
+            Engine.PrefabContents[typeof(MeldeVex.Client.Assets.Scripts.Components.WorldTourMenu.ShowRewardSummaryView.BoxOpenMomentView)] = view =>
+                ((Component)Field(Field(view, "_boxOpenMomentCellPrefab"), "_rewardCommodityTransferParticlePrefab")).gameObject.AddComponent<UIPanel>();
             Engine.PrefabContents[typeof(HelpButtonView)] = view => ((Component)Field(view, "_helpButton")).gameObject.AddComponent<UISprite>();
             DescribeMapLocations(map);
             // A souvenir's button on the collectibles screen colours its own background sprite and marks its rarity (one

@@ -812,13 +812,12 @@ namespace MeldeVex.Client.Assets.Scripts.Services.Networking {
 
         public static WheelNetworkRequest CreateSharedPuzzle(CreateSharedPuzzleRequest request, Action<Response<SharedPuzzle>> callback)
         {
-            // Creating and updating shared puzzles are always queued at LOW priority.
-            return CreateWheelNetworkRequest<SharedPuzzle>("puzzle-share/create", HttpMethod.Post, request, callback, NetworkRequestPriority.Low);
+            return CreateWheelNetworkRequest<SharedPuzzle>("puzzle-share/create", HttpMethod.Post, request, callback, NetworkRequestPriority.High);
         }
 
         public static WheelNetworkRequest UpdateSharedPuzzle(UpdateSharedPuzzleRequest request, Action<Response<SharedPuzzle>> callback)
         {
-            return CreateWheelNetworkRequest<SharedPuzzle>("puzzle-share/update", HttpMethod.Post, request, callback, NetworkRequestPriority.Low);
+            return CreateWheelNetworkRequest<SharedPuzzle>("puzzle-share/update", HttpMethod.Post, request, callback, NetworkRequestPriority.High);
         }
 
         public static WheelNetworkRequest DeleteSharedPuzzle(SharedPuzzleInviteRequest request, Action<Response<SharedPuzzle>> callback, NetworkRequestPriority priority = NetworkRequestPriority.High)

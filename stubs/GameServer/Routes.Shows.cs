@@ -52,7 +52,7 @@ namespace GameServer
             On("POST", "puzzlevote/vote", c =>
             {
                 var vote = c.Read<VoteRequest>();
-                if (ShowContent.Puzzles.All(p => p.PuzzleId != vote.PuzzleId)) throw NotFound("Puzzle " + vote.PuzzleId);
+                if (ShowContent.Puzzles.All(p => p.PuzzleId != vote.PuzzleId) && !_sharedPuzzleNumbers.ContainsValue(vote.PuzzleId)) throw NotFound("Puzzle " + vote.PuzzleId);
                 (_votes.TryGetValue(c.User.Id, out var votes) ? votes : _votes[c.User.Id] = new Dictionary<int, PuzzleVoteType>())[vote.PuzzleId] = vote.PuzzleVote;
             });
             On("GET", "giftbox/v2/list", c => new GiftBoxListResponse

@@ -2,10 +2,12 @@
 // accepted, declined; friends removed and users blocked; the buddy list (the players befriended); gifts sent to
 // friends once a gifting day, requested, declined, and opened from the inbox (a bronze gift box each); chat
 // messages between two accounts, listed, read and cleared, and the conversations they make; each player's standing in
-// the head-to-head cycle; puzzles a player makes, shares with others and they complete. All is kept in memory.
+// the head-to-head cycle; challenges between two accounts, turn by turn; puzzles a player makes, shares with others and
+// they complete. All is kept in memory.
 using System;
 using System.Collections.Generic;
 using System.Linq;
+using System.Text.RegularExpressions;
 using CommodityKeys = MeldeVex.Common.Constants.CommodityKeys;
 using Errors = TorneVik.Common.Errors;
 using GameErrors = MeldeVex.Common.Constants.Errors;
@@ -13,8 +15,14 @@ using MeldeVex.Common.Enums;
 using MeldeVex.Common.Models.Chat;
 using MeldeVex.Common.Models.Game;
 using MeldeVex.Common.Models.HeadToHead;
+using MeldeVex.Common.Models.Locations;
 using MeldeVex.Common.Models.PuzzleShare;
+using MeldeVex.Common.Models.Round;
+using MeldeVex.Common.Models.Shows;
+using MeldeVex.Common.Models.Shows.Prizes;
 using MeldeVex.Common.Models.Social;
+using MeldeVex.Common.Models.TurnBasedAsync;
+using Newtonsoft.Json;
 using TorneVik.Common;
 
 namespace GameServer
@@ -143,6 +151,7 @@ namespace GameServer
             On("POST", "gifts/me/inbox/open-all", c => OpenGifts(c.User, InboxOf(c.User.Id).Where(g => g.SocialGiftRequestType == SocialGiftRequestType.GiftSend).ToList()));
 
             PuzzleShareRoutes();
+            ChallengeRoutes();
 
             // Chat: the messages between two accounts make their conversation.
             On("POST", "message/create", c =>
@@ -201,6 +210,8 @@ namespace GameServer
         }
 
         private readonly List<SharedPuzzle> _sharedPuzzles = new List<SharedPuzzle>();
+        /// <summary>Each shared puzzle's number, by which a show names its puzzle (and a vote the puzzle voted on).</summary>
+        private readonly Dictionary<string, int> _sharedPuzzleNumbers = new Dictionary<string, int>();
         /// <summary>Each account's play list: the shared puzzles it has been asked to play (or added) and not yet solved.</summary>
         private readonly Dictionary<int, List<string>> _playLists = new Dictionary<int, List<string>>();
 
@@ -216,6 +227,7 @@ namespace GameServer
                 var puzzle = new SharedPuzzle { Id = Guid.NewGuid().ToString("N"), Creator = PlayerOf(c.User) };
                 Write(puzzle, request.Clue, request.Answer);
                 _sharedPuzzles.Add(puzzle);
+                _sharedPuzzleNumbers[puzzle.Id] = SocialContent.SharedPuzzleNumbers + _sharedPuzzleNumbers.Count;
                 return puzzle;
             });
             On("POST", "puzzle-share/update", c =>
@@ -247,6 +259,26 @@ namespace GameServer
                 var puzzle = _sharedPuzzles.FirstOrDefault(p => p.Id == c.Arg(0)) ?? throw NotFound("Shared puzzle " + c.Arg(0));
                 if (puzzle.Creator.UserId != c.User.Id && !PlayListOf(c.User.Id).Contains(puzzle.Id)) PlayListOf(c.User.Id).Add(puzzle.Id);
                 return puzzle;
+            });
+            // A shared puzzle played: a show of one round, the puzzle as a bonus round on the bonus wheel, numbered so that a vote can name it.
+            On("GET", "puzzle-share/show/{id}", c =>
+            {
+                var puzzle = _sharedPuzzles.FirstOrDefault(p => p.Id == c.Arg(0) && (PlayListOf(c.User.Id).Contains(p.Id) || p.Creator.UserId == c.User.Id)) ?? throw NotFound("Shared puzzle " + c.Arg(0));
+                var showId = Guid.NewGuid().ToString("N");
+                return new SharedPuzzleShowResponse
+                {
+                    SharedPuzzle = puzzle,
+                    Show = new Show
+                    {
+                        ShowId = showId, LocationId = Content.Locations[0].Id, Players = new List<Player> { PlayerOf(c.User) },
+                        BonusRound = new BonusRound
+                        {
+                            RoundId = showId + "-bonus", Wheel = ShowContent.Wheel(ShowContent.BonusWheelId), RetryCostInDiamonds = BonusRound.DefaultRetryCost,
+                            Puzzle = new Puzzle { PuzzleId = _sharedPuzzleNumbers[puzzle.Id], PuzzleType = PuzzleType.BonusRound, Category = puzzle.Clue, Answer = puzzle.Answer }
+                        },
+                        LootConfig = ShowContent.LootConfig(_random.Next())
+                    }
+                };
             });
             On("POST", "puzzle-share/complete", c =>
             {
@@ -377,5 +409,141 @@ namespace GameServer
         }
 
         private long LastMessageId(int user, int other) => _messages.Where(m => m.ConversationId == ConversationId(user, other)).Select(m => m.Id).DefaultIfEmpty(0).Max();
+
+        /// <summary>Challenges: each a game between two accounts, as its players' clients build it.</summary>
+        private readonly Dictionary<string, TurnBasedGame> _challenges = new Dictionary<string, TurnBasedGame>();
+        /// <summary>Per challenge, the players who have been shown its results, those who claimed their winnings and those who hid it.</summary>
+        private readonly Dictionary<string, HashSet<int>> _resultsShown = new Dictionary<string, HashSet<int>>();
+        private readonly Dictionary<string, HashSet<int>> _winningsClaimed = new Dictionary<string, HashSet<int>>();
+        private readonly Dictionary<string, HashSet<int>> _challengesHidden = new Dictionary<string, HashSet<int>>();
+
+        /// <summary>
+        /// Challenges (head to head): the challenger plays a round at the game's puzzle, then the challenged player
+        /// plays the same puzzle in a start of its own; the higher score wins. Each turn sends the commands its client
+        /// applied to the game (GameProgressManager's), which the server applies to its copy in the same way.
+        /// </summary>
+        private void ChallengeRoutes()
+        {
+            On("POST", "turnbasedasync-v2/list", c =>
+            {
+                c.Read<TurnBasedGameListRequest>();
+                var games = _challenges.Values.Where(g => g.PlayerIds.Contains(c.User.Id)).ToList();
+                var hidden = games.Where(g => SetOf(_challengesHidden, g.GameId).Contains(c.User.Id)).ToList();
+                return new TurnBasedGameList
+                {
+                    ShowGames = games.Except(hidden).Select(g => ListItemOf(ChallengeFor(c.User, g))).ToList(),
+                    HideGameIds = hidden.Select(g => g.GameId).ToList(),
+                    Users = games.Except(hidden).SelectMany(g => g.Players).Where(p => p.UserId != c.User.Id).GroupBy(p => p.UserId)
+                        .ToDictionary(p => p.Key, p => (Player)PlayerOf(_accounts.ById(p.Key)))
+                };
+            });
+            On("POST", "turnbasedasync-v2/v2", c => new CreateGameResponse { Game = ChallengeFor(c.User, CreateChallenge(c.User, c.Read<TurnBasedGameCreateRequest>())) });
+            On("GET", "turnbasedasync-v2/{id}", c => ChallengeFor(c.User, ChallengeOf(c.User, c.Arg(0))));
+            On("POST", "turnbasedasync-v2/{id}", c =>
+            {
+                var request = c.Read<TurnCreateRequest>();
+                var game = ChallengeOf(c.User, c.Arg(0));
+                if (request.GameId != game.GameId) throw Fail(Errors.Turns.GameMismatch);
+                if (game.IsGameOver) throw Fail(Errors.Turns.GameNotPlayable);
+                if (game.CurrentPlayerId != c.User.Id) throw Fail(Errors.Turns.NotYourTurn);
+                if (request.Version != game.Version) throw Fail(Errors.Turns.StateVersionOutOfSync);
+                foreach (var command in request.Commands ?? new List<string[]>()) Apply(c.User, game, command);
+                game.Version++;
+                game.LastTurnDate = DateTime.UtcNow;
+                return ChallengeFor(c.User, game);
+            });
+            On("GET", "turnbasedasync-v2/{id}/showgameresults", c => SetOf(_resultsShown, ChallengeOf(c.User, c.Arg(0)).GameId).Add(c.User.Id));
+            On("GET", "turnbasedasync-v2/{id}/hide", c => SetOf(_challengesHidden, ChallengeOf(c.User, c.Arg(0)).GameId).Add(c.User.Id));
+            // The winnings of a game over: the player's score in the game's H2H currency, times its rivalry multiplier; once.
+            On("POST", "turnbasedasync-v2/{id}/bonus", c =>
+            {
+                c.Read<EndBonusRoundRequest>();
+                var game = ChallengeOf(c.User, c.Arg(0));
+                if (!game.IsGameOver || !SetOf(_winningsClaimed, game.GameId).Add(c.User.Id)) throw Fail(GameErrors.Turns.NotEligibleForBonusRoundPlay);
+                var prize = new Prize(CommodityKeys.H2HCurrency, (int)Math.Ceiling(game.Players[game.GetPlayerIndex(c.User.Id)].Score * game.Config.RivalryScoreMultiplier));
+                if (prize.Quantity > 0) c.User.Adjust(new[] { new LineItemAdjustmentDto { CommodityKey = prize.CommodityKey, Quantity = prize.Quantity } });
+                return new EndBonusRoundResponse { PrizesWon = new List<Prize> { prize } };
+            });
+        }
+
+        /// <summary>A challenge from the player to the opponent the request names: the challenger's turn first, at a puzzle dealt to it.</summary>
+        private TurnBasedGame CreateChallenge(Account user, TurnBasedGameCreateRequest request)
+        {
+            var opponent = request.OpponentUserId is int id ? _accounts.ById(id) ?? throw Fail(Errors.Games.OpponentNameNotFound) : throw Fail(Errors.General.ParameterValidationFailed);
+            if (opponent == user) throw Fail(Errors.Games.CannotPlaySelf);
+            if (Blocked(opponent.Id, user.Id)) throw Fail(Errors.Games.UserHasBlockedYou);
+            var gameId = Guid.NewGuid().ToString("N");
+            var game = new TurnBasedGame
+            {
+                GameId = gameId, PlayerIds = new List<int> { user.Id, opponent.Id }, Players = new List<TurnBasedPlayer> { new TurnBasedPlayer(PlayerOf(user)), new TurnBasedPlayer(PlayerOf(opponent)) },
+                CurrentTurn = 1, CurrentPlayerId = user.Id, StartContext = request.StartContext, Status = GameStatus.Requested, StartDate = DateTime.UtcNow,
+                TutorialType = request.TutorialType,
+                Round = new StandardRound { RoundId = gameId + "-standard", Puzzle = Deal(user, PuzzleType.StandardRound, null), Wheel = ShowContent.Wheel(ShowContent.StandardWheelId) },
+                Config = SocialContent.ChallengeConfig(), LootConfig = ShowContent.LootConfig(_random.Next()), PrizeWedgeLootConfigs = new List<WedgeLootConfigDto>(),
+                Messages = new List<Message>()
+            };
+            _challenges[gameId] = game;
+            return game;
+        }
+
+        private TurnBasedGame ChallengeOf(Account user, string id) =>
+            _challenges.TryGetValue(id, out var game) ? game.PlayerIds.Contains(user.Id) ? game : throw Fail(Errors.Games.NotYourGame) : throw Fail(Errors.Games.InvalidGameId);
+
+        /// <summary>The game as the player sees it: whether its results have been shown to that player.</summary>
+        private TurnBasedGame ChallengeFor(Account user, TurnBasedGame game)
+        {
+            game.ShowedGameResults = SetOf(_resultsShown, game.GameId).Contains(user.Id);
+            return game;
+        }
+
+        private static TurnBasedGameListItem ListItemOf(TurnBasedGame g) => new TurnBasedGameListItem
+        {
+            PlayerIds = g.PlayerIds, GameId = g.GameId, CurrentTurn = g.CurrentTurn, CurrentPlayerId = g.CurrentPlayerId, StartContext = g.StartContext, Status = g.Status,
+            StartDate = g.StartDate, LastTurnDate = g.LastTurnDate, ResigningPlayerId = g.ResigningPlayerId, WinningPlayerId = g.WinningPlayerId, EndDate = g.EndDate,
+            Version = g.Version, TutorialType = g.TutorialType, ShowedGameResults = g.ShowedGameResults
+        };
+
+        private static HashSet<int> SetOf(Dictionary<string, HashSet<int>> sets, string id) => sets.TryGetValue(id, out var set) ? set : sets[id] = new HashSet<int>();
+
+        private static readonly Regex PlayerSelector = new Regex(@"^Players\[(\d)\]\.(.+)$");
+
+        /// <summary>
+        /// One command of a turn, as GameProgressManager makes it: set a value, push a score, a turn or a prize (a prize
+        /// is credited, if the game's loot can give it), or run TurnOver (the other player's turn) or GameOver (the
+        /// status and winner the client worked out).
+        /// </summary>
+        private void Apply(Account user, TurnBasedGame game, string[] command)
+        {
+            var match = PlayerSelector.Match(command.Length > 1 ? command[1] : "");
+            var player = match.Success && int.Parse(match.Groups[1].Value) < game.Players.Count ? game.Players[int.Parse(match.Groups[1].Value)] : null;
+            if (player != null && player.UserId != user.Id) throw Fail(Errors.Turns.InvalidStateTransition);
+            var round = player == null ? null : player.Round ?? (player.Round = new TurnBasedRoundResult());
+            switch ((command[0], player == null ? command[1] : match.Groups[2].Value))
+            {
+                case ("set", "Status"): game.Status = (GameStatus)Enum.Parse(typeof(GameStatus), command[2]); break;
+                case ("set", "LocationKey"): player.LocationKey = new LocationKey(int.Parse(command[2])); break;
+                case ("set", "Round.DeviceId"): round.DeviceId = command[2]; break;
+                case ("set", "Round.Score"): round.Score = int.Parse(command[2]); break;
+                case ("rpush", "Scores"): player.Score = int.Parse(command[2]); break;
+                case ("xrpush", "Round.Turns"): round.Turns.Add(JsonConvert.DeserializeObject<MeldeVex.Common.Models.Turn.Turn>(command[2])); break;
+                case ("xrpush", "Round.Prizes"):
+                    var prize = JsonConvert.DeserializeObject<Prize>(command[2]);
+                    CheckPrizes(new Show { LootConfig = game.LootConfig }, new[] { prize });
+                    round.Prizes.Add(prize);
+                    player.TotalPrizesEarned.Add(prize);
+                    user.Adjust(new[] { new LineItemAdjustmentDto { CommodityKey = prize.CommodityKey, Quantity = prize.Quantity } });
+                    break;
+                case ("exec", "TurnOver"):
+                    game.CurrentTurn++;
+                    game.CurrentPlayerId = game.GetOtherPlayer(user.Id).UserId;
+                    break;
+                case ("exec", "GameOver"):
+                    game.Status = (GameStatus)Enum.Parse(typeof(GameStatus), command[2]);
+                    game.WinningPlayerId = int.Parse(command[3]);
+                    game.EndDate = DateTime.UtcNow;
+                    break;
+                default: throw Fail(Errors.Turns.InvalidStateTransition);
+            }
+        }
     }
 }

@@ -1,8 +1,7 @@
 // Stand-in for the game's server: its routes. Each answers from the player's state kept in Accounts and the content
 // in Content: the platform client's (005) users, sessions, device, inventory, commodities and features, and the game's
 // (004) calls on its way to the world tour map and on it; world tour shows are in Routes.Shows.cs, the social suite
-// (friends, gifts, chat, shared puzzles) in Routes.Social.cs. Of challenges only the map's lists are answered: starting
-// or playing a challenge game is not.
+// (friends, gifts, chat, shared puzzles, challenges) in Routes.Social.cs.
 using System;
 using System.Collections.Generic;
 using System.Linq;
@@ -243,10 +242,8 @@ namespace GameServer
             SocialRoutes();
             On("GET", "h2h-metagame/status", c => MetaGameStatus());
 
-            // The game (004): the map's social challenges (shared puzzles are in Routes.Social.cs). No challenge game can be
-            // started here, so none is listed and any the client still holds is hidden; the opponents suggested are
-            // the server's other accounts, and none is the special contestant.
-            On("POST", "turnbasedasync-v2/list", c => new TurnBasedGameList { HideGameIds = c.Read<TurnBasedGameListRequest>().ExistingGames.Keys.ToList() });
+            // The game (004): the map's social challenges (shared puzzles and challenge games are in Routes.Social.cs); the
+            // opponents suggested are the server's other accounts, and none is the special contestant.
             On("GET", "suggested-users/special-contestant", c => new SpecialContestantResponse());
             On("GET", "suggested-users/", c => SuggestedUsers(c.User));
             On("POST", "suggested-users/", c => { c.Read<SuggestedUsersRefreshRequest>(); return SuggestedUsers(c.User); });

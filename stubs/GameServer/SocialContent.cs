@@ -1,6 +1,9 @@
 // Stand-in for the game's server: the plain values of its social suite: how many friends an account may have, the
-// hour (UTC) a gifting day starts, what a gift from a friend holds and the clues a shared puzzle is made under (the game's own defaults where it has them).
+// hour (UTC) a gifting day starts, what a gift from a friend holds, the clues a shared puzzle is made under and a
+// challenge's constants (the game's own defaults where it has them).
+using System.Collections.Generic;
 using CommodityKeys = MeldeVex.Common.Constants.CommodityKeys;
+using MeldeVex.Common.Models.TurnBasedAsync;
 
 namespace GameServer
 {
@@ -19,5 +22,14 @@ namespace GameServer
         public static readonly string[] PopularClues = { "PHRASE", "THING", "PERSON" };
 
         public static readonly string[] StandardClues = { "PLACE", "FOOD & DRINK", "EVENT", "FUN & GAMES", "AROUND THE HOUSE" };
+
+        /// <summary>The first number of a shared puzzle's show puzzle (above every ShowContent puzzle's).</summary>
+        public const int SharedPuzzleNumbers = 100000;
+
+        /// <summary>A challenge's constants: a quick solve's bonus by the turns it took (the game's own example), no rivalry bonus.</summary>
+        public static TurnBasedGameConfig ChallengeConfig() => new TurnBasedGameConfig
+        {
+            FastSolveBonus = new List<int> { 500, 300, 100 }, WinnerBonus = new List<int>(), RivalryScoreMultiplier = 1
+        };
     }
 }

@@ -2,6 +2,9 @@
 // Program.cs).
 using System.Linq;
 using System.Reflection;
+using MeldeVex.Client.Assets.Scripts.Components.SocialChallengeMenu.PlayOpponentList;
+using MeldeVex.Client.Assets.Scripts.Components.SocialChallengeMenu.ShowSummary;
+using MeldeVex.Client.Assets.Scripts.Components.Summaries;
 using MeldeVex.Client.Assets.Scripts.Components.SocialSuite;
 using MeldeVex.Client.Assets.Scripts.Controls.Menu;
 using MeldeVex.Client.Assets.Scripts.Components.SocialSuite.SocialLandingButtonContent;
@@ -18,12 +21,17 @@ namespace Player
         /// find friends (Facebook, search by id, a shared link) are item views, loaded by their own names; a friend's entry
         /// shows the friend in a player view of its own name. The friends and find-friends panels show three rows folded.
         /// The particle a reward moment sends to the header (a gift claimed from the inbox) draws on a panel of its own.
-        /// The head-to-head menu holds its two tabs, play and history, in that order. The puzzle maker's playlist header and
-        /// find cells are widgets that stretch to the list's width.
+        /// The head-to-head menu holds its two tabs, play and history, in that order; a challenge's
+        /// summaries hold a slot for each of its two players and each one's results (total, quick-solve bonus, their clips). The puzzle maker's playlist header and
+        /// find cells, and the rows of the challenge's opponent list, are widgets that stretch to the list's width.
         /// </summary>
         private static void DescribeSocial()
         {
-            foreach (var cell in new[] { typeof(MeldeVex.Client.Assets.Scripts.Components.PuzzleShare.PuzzleSharePlaylistTableHeaderCell), typeof(MeldeVex.Client.Assets.Scripts.Components.PuzzleShare.PuzzleSharePlaylistTableFindCell) })
+            foreach (var cell in new[]
+                     {
+                         typeof(MeldeVex.Client.Assets.Scripts.Components.PuzzleShare.PuzzleSharePlaylistTableHeaderCell), typeof(MeldeVex.Client.Assets.Scripts.Components.PuzzleShare.PuzzleSharePlaylistTableFindCell),
+                         typeof(SocialChallengePlayOpponentEntryView), typeof(SocialChallengePlayOpponentFacebookEntryView), typeof(SocialChallengePlayOpponentInviteEntryView)
+                     })
                 Engine.PrefabContents[cell] = c =>
                 {
                     c.gameObject.AddComponent<UIWidget>();
@@ -36,6 +44,20 @@ namespace Player
                     Child(button, "Label", typeof(UILabel)).GetComponent<UILabel>().text = tab;
                     return button.GetComponent<UIButton>();
                 }).ToList());
+            foreach (var summary in new[] { typeof(SocialChallengeRoundSummaryView), typeof(SocialChallengeShowSummaryView) })
+                Engine.PrefabContents[summary] = view =>
+                {
+                    typeof(ShowSummaryView).GetField("_playerResultsParents", BindingFlags.Instance | BindingFlags.NonPublic).SetValue(view,
+                        Enumerable.Range(0, 2).Select(i => Child(view.gameObject, "PlayerResults" + i).transform).ToList());
+                    typeof(BaseSocialChallengeSummaryView).GetField("_playerResultUIs", BindingFlags.Instance | BindingFlags.NonPublic).SetValue(view, Enumerable.Range(0, 2).Select(i =>
+                    {
+                        var results = new BaseSocialChallengeSummaryView.PlayerResultsUI();
+                        foreach (var field in typeof(BaseSocialChallengeSummaryView.PlayerResultsUI).GetFields(BindingFlags.Instance | BindingFlags.NonPublic).Where(f => f.IsDefined(typeof(SerializeField), false)))
+                            field.SetValue(results, field.FieldType == typeof(UnityEngine.Events.UnityEvent) ? new UnityEngine.Events.UnityEvent()
+                                : field.FieldType == typeof(Transform) ? Child(view.gameObject, field.Name + i).transform : (object)Child(view.gameObject, field.Name + i, field.FieldType).GetComponent(field.FieldType));
+                        return results;
+                    }).ToArray());
+                };
             Engine.PrefabContents[typeof(MeldeVex.Client.Assets.Scripts.Components.WorldTourMenu.ShowRewardSummaryView.RewardCommodityTransferParticle)] =
                 particle => particle.gameObject.AddComponent<UIPanel>();
             Engine.Prefabs["Views/SocialFriendsListItemPlayerView"] = typeof(MeldeVex.Client.Assets.Scripts.Components.PlayerProfile.PlayerView);

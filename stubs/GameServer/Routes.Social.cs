@@ -224,7 +224,7 @@ namespace GameServer
             On("POST", "puzzle-share/create", c =>
             {
                 var request = c.Read<CreateSharedPuzzleRequest>();
-                var puzzle = new SharedPuzzle { Id = Guid.NewGuid().ToString("N"), Creator = PlayerOf(c.User) };
+                var puzzle = new SharedPuzzle { Id = SharedPuzzleCode(), Creator = PlayerOf(c.User) };
                 Write(puzzle, request.Clue, request.Answer);
                 _sharedPuzzles.Add(puzzle);
                 _sharedPuzzleNumbers[puzzle.Id] = SocialContent.SharedPuzzleNumbers + _sharedPuzzleNumbers.Count;
@@ -286,6 +286,15 @@ namespace GameServer
                 if (!PlayListOf(c.User.Id).Remove(request.SharedPuzzleId)) throw NotFound("Shared puzzle " + request.SharedPuzzleId);
                 return new CompleteSharedPuzzleResponse { SharedPuzzle = _sharedPuzzles.First(p => p.Id == request.SharedPuzzleId) };
             });
+        }
+
+        /// <summary>A new shared puzzle's code, which a player types to find it: eight capitals and digits (the game takes 4 to 10).</summary>
+        private string SharedPuzzleCode()
+        {
+            string code;
+            do code = new string(Enumerable.Range(0, 8).Select(_ => SocialContent.PuzzleCodeCharacters[_random.Next(SocialContent.PuzzleCodeCharacters.Length)]).ToArray());
+            while (_sharedPuzzles.Any(p => p.Id == code));
+            return code;
         }
 
         private List<string> PlayListOf(int id) => _playLists.TryGetValue(id, out var list) ? list : _playLists[id] = new List<string>();

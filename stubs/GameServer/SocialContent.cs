@@ -1,6 +1,6 @@
 // Stand-in for the game's server: the plain values of its social suite: how many friends an account may have, the
-// hour (UTC) a gifting day starts, what a gift from a friend holds, the clues a shared puzzle is made under and a
-// challenge's constants (the game's own defaults where it has them).
+// hour (UTC) a gifting day starts, what a gift from a friend holds, the clues a shared puzzle is made under, its code's
+// characters, the numbers its show's puzzle takes and a challenge's constants (the game's own defaults where it has them).
 using System.Collections.Generic;
 using CommodityKeys = MeldeVex.Common.Constants.CommodityKeys;
 using MeldeVex.Common.Models.TurnBasedAsync;
@@ -22,6 +22,9 @@ namespace GameServer
         public static readonly string[] PopularClues = { "PHRASE", "THING", "PERSON" };
 
         public static readonly string[] StandardClues = { "PLACE", "FOOD & DRINK", "EVENT", "FUN & GAMES", "AROUND THE HOUSE" };
+
+        /// <summary>What a shared puzzle's code is made of.</summary>
+        public const string PuzzleCodeCharacters = "ABCDEFGHJKLMNPQRSTUVWXYZ23456789";
 
         /// <summary>The first number of a shared puzzle's show puzzle (above every ShowContent puzzle's).</summary>
         public const int SharedPuzzleNumbers = 100000;

@@ -21,16 +21,18 @@ namespace Player
         /// find friends (Facebook, search by id, a shared link) are item views, loaded by their own names; a friend's entry
         /// shows the friend in a player view of its own name. The friends and find-friends panels show three rows folded.
         /// The particle a reward moment sends to the header (a gift claimed from the inbox) draws on a panel of its own.
-        /// The head-to-head menu holds its two tabs, play and history, in that order; a challenge's
-        /// summaries hold a slot for each of its two players and each one's results (total, quick-solve bonus, their clips). The puzzle maker's playlist header and
-        /// find cells, and the rows of the challenge's opponent list, are widgets that stretch to the list's width.
+        /// The head-to-head menu holds its two tabs, play and history, in that order; a challenge's summaries hold a slot
+        /// for each of its two players and each one's results (total, quick-solve bonus, their clips). The puzzle maker's
+        /// playlist header and find cells, and the rows of the challenges and opponents lists, are widgets that stretch to
+        /// the list's width; a challenge's row swipes over one content widget.
         /// </summary>
         private static void DescribeSocial()
         {
             foreach (var cell in new[]
                      {
                          typeof(MeldeVex.Client.Assets.Scripts.Components.PuzzleShare.PuzzleSharePlaylistTableHeaderCell), typeof(MeldeVex.Client.Assets.Scripts.Components.PuzzleShare.PuzzleSharePlaylistTableFindCell),
-                         typeof(SocialChallengePlayOpponentEntryView), typeof(SocialChallengePlayOpponentFacebookEntryView), typeof(SocialChallengePlayOpponentInviteEntryView)
+                         typeof(SocialChallengePlayOpponentEntryView), typeof(SocialChallengePlayOpponentFacebookEntryView), typeof(SocialChallengePlayOpponentInviteEntryView),
+                         typeof(MeldeVex.Client.Assets.Scripts.Components.SocialChallengeMenu.SocialChallengeEntryView)
                      })
                 Engine.PrefabContents[cell] = c =>
                 {
@@ -44,6 +46,13 @@ namespace Player
                     Child(button, "Label", typeof(UILabel)).GetComponent<UILabel>().text = tab;
                     return button.GetComponent<UIButton>();
                 }).ToList());
+            var stretchEntry = Engine.PrefabContents[typeof(MeldeVex.Client.Assets.Scripts.Components.SocialChallengeMenu.SocialChallengeEntryView)];
+            Engine.PrefabContents[typeof(MeldeVex.Client.Assets.Scripts.Components.SocialChallengeMenu.SocialChallengeEntryView)] = entry =>
+            {
+                stretchEntry(entry);
+                typeof(MeldeVex.Client.Assets.Scripts.Utilities.SwipeableEntry.SwipeableEntryView).GetField("_containers", BindingFlags.Instance | BindingFlags.NonPublic)
+                    .SetValue(entry, new[] { Child(entry.gameObject, "Content", typeof(UIWidget)).GetComponent<UIWidget>() });
+            };
             foreach (var summary in new[] { typeof(SocialChallengeRoundSummaryView), typeof(SocialChallengeShowSummaryView) })
                 Engine.PrefabContents[summary] = view =>
                 {

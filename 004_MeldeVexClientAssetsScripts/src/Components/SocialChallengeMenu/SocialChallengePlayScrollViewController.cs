@@ -333,7 +333,7 @@ namespace MeldeVex.Client.Assets.Scripts.Components.SocialChallengeMenu
              */
             return gameEntiesList.Where(gameEntry =>
                 !TorneVik.Common.Singleton<SocialChallengeGamesService>.Instance.HasCurrentSavedSocialGame(gameEntry.Value) &&
-                (   (gameEntry.Value.Status != GameStatus.Won &&
+                (   (gameEntry.Value.Status != GameStatus.Finalizing &&
                     !EntryIsUpToDate(gameEntry.Value)) ||
                     gameEntry.Value.IsOpponentBlocked())).ToDictionary();
         }

@@ -1,7 +1,14 @@
 using System;
 using System.IO;
 using System.Linq;
+using System.Reflection;
+using MeldeVex.Client.Assets.Scripts.Components.SocialChallengeMenu.RequestSocialChallenge;
+using MeldeVex.Client.Assets.Scripts.Components.SocialSuite;
+using MeldeVex.Client.Assets.Scripts.Components.Summaries;
 using MeldeVex.Client.Assets.Scripts.Managers;
+using MeldeVex.Client.Assets.Scripts.Services.Show;
+using MeldeVex.Client.Assets.Scripts.Services.Social;
+using MeldeVex.Client.Assets.Scripts.Utilities;
 using Xunit;
 
 [Collection("Game")]
@@ -38,6 +45,26 @@ public class SocialTests
         On(_game.DataPath, s_OtherName, Social.SendGift);
         var claim = On(s_Other, "Player" + _game.First.GetData("id"), Social.ClaimGift);
         Assert.Equal((int)claim.GetData("boxes") + 1, claim.GetData("claimed"));
+    }
+
+    [Fact]
+    public void AChallengeToAFriendIsPlayedATurnInEachPlayersStartAndBothSeeTheWinner()
+    {
+        Befriend();
+        On(_game.DataPath, s_OtherName, Social.Challenge);
+        var other = On(s_Other, "Player" + _game.First.GetData("id"), Social.AnswerChallenge);
+        var first = On(_game.DataPath, s_OtherName, Social.ChallengeResults);
+        Assert.Equal(other.GetData("shown"), first.GetData("shown"));
+        Assert.Equal(new[] { other.GetData("highest"), other.GetData("highest") }, new[] { other.GetData("winner"), first.GetData("winner") });
+    }
+
+    [Fact]
+    public void AFriendsProfileOpenedFromTheHeadToHeadFriendsListRemovesTheFriendThenBlocksAndUnblocksThePlayer()
+    {
+        Befriend();
+        var profile = On(_game.DataPath, s_OtherName, Social.RemoveAndBlock);
+        s_Friends = false;
+        Assert.Equal(new object[] { false, true, false }, new[] { profile.GetData("friend"), profile.GetData("blocked"), profile.GetData("blockedAfterUnblock") });
     }
 
     /// <summary>The shared account asks the second player to be friends from the hub's suggestions; the second accepts in its inbox.</summary>
@@ -141,6 +168,143 @@ internal static class Social
         Starts.Set("claimed", Boxes());
         Player.Touches.Execute("quit");
     });
+
+    /// <summary>The map's Head to Head: a new game, its friends list, the friend's play button; the challenger plays its turn.</summary>
+    public static void Challenge() => Starts.Record(() =>
+    {
+        OpenChallenges();
+        Press("SocialChallengePlayScrollView", "_newGameButton");
+        Shows.Until(() => UnityEngine.Object.FindObjectsOfType<RequestSocialChallengeView>().Any(v => v.gameObject.activeInHierarchy));
+        var request = UnityEngine.Object.FindObjectOfType<RequestSocialChallengeView>();
+        TouchObject(((PurchaseButton)typeof(RequestSocialChallengeView).GetField("_friends", BindingFlags.Instance | BindingFlags.NonPublic).GetValue(request)).Button.gameObject);
+        var other = Environment.GetEnvironmentVariable("SOCIAL_OTHER");
+        Shows.Until(() => Things("SocialChallengePlayOpponentEntryView").Any(t => t.Text == other.ToUpperInvariant()));
+        Press("SocialChallengePlayOpponentEntryView", "_playButton");
+        PlayTurn();
+        Press("SocialChallengeRoundSummaryView", "_actionButton");
+        Shows.Until(() => Player.Program.GameState == GameManager.States.SocialChallengeMenu && Shows.On("SocialChallengePlayScrollView", "_newGameButton") != null);
+        Player.Touches.Execute("quit");
+    });
+
+    /// <summary>
+    /// The friend's avatar in the Head to Head friends list opens its profile, whose block button offers to remove or block
+    /// a friend: removed (confirmed), then blocked (confirmed twice) from the same button, then unblocked from it.
+    /// </summary>
+    public static void RemoveAndBlock() => Starts.Record(() =>
+    {
+        OpenChallenges();
+        Press("SocialChallengePlayScrollView", "_newGameButton");
+        Shows.Until(() => UnityEngine.Object.FindObjectsOfType<RequestSocialChallengeView>().Any(v => v.gameObject.activeInHierarchy));
+        var request = UnityEngine.Object.FindObjectOfType<RequestSocialChallengeView>();
+        TouchObject(((PurchaseButton)typeof(RequestSocialChallengeView).GetField("_friends", BindingFlags.Instance | BindingFlags.NonPublic).GetValue(request)).Button.gameObject);
+        var other = Environment.GetEnvironmentVariable("SOCIAL_OTHER");
+        Shows.Until(() => Things("PlayerView").Any(t => t.Text == other));
+        var friendId = FriendsService.Instance.Friends.First(f => f.BasePlayer.DisplayName == other).BasePlayer.UserId;
+        var avatar = UnityEngine.Object.FindObjectsOfType<MeldeVex.Client.Assets.Scripts.Components.PlayerProfile.PlayerView>()
+            .Where(v => v.GetComponentsInChildren<UILabel>().Any(l => l.name == "_nameLabel" && l.text == other))
+            .SelectMany(v => v.GetComponentsInChildren<UIButton>()).First(b => b.name == "_playerButton" && b.isEnabled);
+        TouchObject(avatar.gameObject);
+        Press("PlayerProfileView", "_blockButton");
+        Press("BlockOrRemoveFriendView", "_removeButton");
+        Press("AlertView", "_acceptButton");
+        Shows.Until(() => !FriendsService.Instance.IsFriend(friendId) && !Things("AlertView").Any());
+        Starts.Set("friend", FriendsService.Instance.IsFriend(friendId));
+        Press("PlayerProfileView", "_blockButton");
+        Press("AlertView", "_acceptButton");
+        Shows.Wait(2);
+        Press("AlertView", "_acceptButton");
+        Shows.Until(() => FriendsService.Instance.IsUserBlocked(friendId));
+        Starts.Set("blocked", true);
+        Press("PlayerProfileView", "_unblockButton");
+        Shows.Until(() => !FriendsService.Instance.IsUserBlocked(friendId));
+        Starts.Set("blockedAfterUnblock", FriendsService.Instance.IsUserBlocked(friendId));
+        Player.Touches.Execute("quit");
+    });
+
+    /// <summary>The challenged player's Head to Head lists the game; its button accepts it and the player plays its turn, which ends the game.</summary>
+    public static void AnswerChallenge() => Starts.Record(() =>
+    {
+        OpenChallenges();
+        Press("SocialChallengeEntryView", "_actionButton");
+        PlayTurn();
+        Results();
+        Player.Touches.Execute("quit");
+    });
+
+    /// <summary>The challenger's Head to Head lists the game ended; its button shows the results.</summary>
+    public static void ChallengeResults() => Starts.Record(() =>
+    {
+        OpenChallenges();
+        Press("SocialChallengeEntryView", "_actionButton");
+        Results();
+        Player.Touches.Execute("quit");
+    });
+
+    private static void OpenChallenges()
+    {
+        Starts.OpenMap();
+        Press(null, "Head to Head");
+        Shows.Until(() => Shows.On("SocialChallengePlayScrollView", "_newGameButton") != null);
+        Shows.Wait(3);
+        if (Shows.On("EditPlayerNameView", "_closeButton") != null) Press("EditPlayerNameView", "_closeButton");
+    }
+
+    /// <summary>
+    /// A turn of a challenge, as a person plays it: with many letters hidden a spin and the consonant the board lacks most
+    /// of, else the solve, the missing letters a second of game time apart (as the keyboard takes them); until solved.
+    /// </summary>
+    private static void PlayTurn()
+    {
+        while (true)
+        {
+            Shows.Until(() => Shows.On("SelectView", "SOLVE") != null || TurnOver());
+            if (TurnOver()) break;
+            var answer = ShowService.Instance.CurrentShow.CurrentRound.Puzzle.Answer.Where(char.IsLetter).ToList();
+            var board = Shows.Board();
+            var missing = answer.Where((letter, i) => board[i] == "_").ToList();
+            if (missing.Count > 15)
+            {
+                Press("SelectView", "SPIN");
+                Shows.Until(() => Shows.Prompt().StartsWith("Guess a letter") && Shows.On("KeyboardView", "B") != null || Shows.On("SelectView", "SOLVE") != null);
+                if (!Shows.Prompt().StartsWith("Guess a letter")) continue;
+                var consonant = missing.Where(letter => !"AEIOU".Contains(letter)).GroupBy(l => l).OrderByDescending(g => g.Count()).Select(g => g.Key).First();
+                Press("KeyboardView", consonant.ToString());
+                Shows.Wait(2);
+                continue;
+            }
+            Press("SelectView", "SOLVE");
+            Shows.Until(() => Shows.Prompt() == "Solve the puzzle" && Shows.On("KeyboardView", "B") != null);
+            foreach (var letter in missing)
+            {
+                var typed = UnityEngine.Time.time;
+                Starts.RunUntil(() => UnityEngine.Time.time > typed + 1.05f);
+                Player.Touches.Click(Shows.On("KeyboardView", letter.ToString()).Object);
+            }
+            Press("KeyboardView", "SOLVE");
+        }
+    }
+
+    private static bool TurnOver() => UnityEngine.Object.FindObjectsOfType<ShowSummaryView>().Any();
+
+    /// <summary>The game's end as the player is shown it: the winner the server decided, and the summary's labels.</summary>
+    private static void Results()
+    {
+        Shows.Until(() => Things("GotoBonusView").Any() && Things("SocialChallengeShowSummaryView").Count(t => t.Object.name.StartsWith("_totalScoreLabel") && t.Text != "") == 2);
+        Shows.Wait(2);
+        var names = Things("SummaryPlayerAvatarView").Where(t => t.Object.name == "_playerNameLabel").Select(t => t.Text);
+        var totals = Things("SocialChallengeShowSummaryView").Where(t => t.Object.name.StartsWith("_totalScoreLabel")).OrderBy(t => t.Object.name).Select(t => t.Text);
+        var shown = names.Zip(totals, (name, total) => new { name, total = int.Parse(new string(total.Where(char.IsDigit).ToArray())) }).OrderBy(p => p.name).ToList();
+        Starts.Set("shown", string.Join(", ", shown.Select(p => p.name + " " + p.total)));
+        Starts.Set("highest", shown.OrderByDescending(p => p.total).First().name);
+        Starts.Set("winner", "Player" + SocialChallengeGamesService.Instance.GameListItems.Values.Single().WinningPlayerId);
+    }
+
+    /// <summary>Touches the button of the view (any view if null) with this text or object name once it is on screen.</summary>
+    private static void Press(string view, string name)
+    {
+        Shows.Until(() => Shows.On(view, name) != null);
+        TouchObject(Shows.On(view, name).Object);
+    }
 
     private static int Boxes() => MeldeVex.Client.Assets.Scripts.Services.Inventory.InventoryService.Instance.GetInventoryItemQuantity("GiftBox.Bronze");
 

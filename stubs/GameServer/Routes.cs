@@ -131,7 +131,7 @@ namespace GameServer
                 var request = c.Read<GooglePlayGamesRequest>();
                 if (string.IsNullOrEmpty(request.AuthCode)) throw Fail(Errors.Users.InvalidGooglePlayGameAccessToken);
                 if (_accounts.FindBySso(SsoType.GooglePlayGame, request.AuthCode) is Account other && other != c.User) throw Fail(Errors.Users.GooglePlayGamePlayerIdInUse);
-                c.User.SsoTokens[SsoType.GooglePlayGame] = request.AuthCode;
+                c.User.SsoTokens[Accounts.Same(SsoType.GooglePlayGame)] = request.AuthCode;
                 c.User.IsGuest = false;
             });
             foreach (var picture in new[] { "me/picture", "me/profile/picture" })
@@ -168,7 +168,7 @@ namespace GameServer
             // The game (004): content and configuration.
             On("GET", "configuration", c => new GameConfiguration { Config = Content.Configuration, Updated = DateTime.UtcNow }, anonymous: true);
             On("GET", "content/{formFactor}/{fidelity}", c => new GetContentResponse { Content = new List<ContentItem>(), Version = Content.Version, GameVersion = c.QueryValue("c_version") }, anonymous: true);
-            On("GET", "locations", c => new GetLocationsResponse { Locations = Content.Locations, SpecialLocations = new List<SpecialLocation>() }, anonymous: true);
+            On("GET", "locations", c => new GetLocationsResponse { Locations = Content.Locations, SpecialLocations = SpecialDestinationContent.Locations() }, anonymous: true);
 
             // The game (004): the player's inventory and what changes it.
             On("GET", "inventory/v2/me/inventory", c => c.User.InventoryResponse());
@@ -186,8 +186,7 @@ namespace GameServer
             On("POST", "tutorials/{category}/redeem/finish-bonus", c =>
                 c.User.GrantOnce("tutorial/" + c.Arg(0), Content.TutorialBonus(c.Arg(0), c.User.Count(CommodityKeys.XP)).ToList()));
             On("POST", "inventory/v2/me/periodic-grants", c => new PeriodicGrantsResponse { Grants = new List<PeriodicGrantDto>() });
-            On("GET", "buffs/manifest", c => new BuffsManifest { Buffs = new Dictionary<string, BuffDto>(), Version = Content.Version });
-            On("GET", "buffs/me/active", c => new List<UserBuffDto>());
+            BuffRoutes();
 
             // The game (004): level and achievements, from the player's stars.
             On("GET", "achievement/v2/achievements", c => Achievements(c.User));

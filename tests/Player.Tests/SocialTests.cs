@@ -172,12 +172,7 @@ internal static class Social
     /// <summary>The map's Head to Head: a new game, its friends list, the friend's play button; the challenger plays its turn.</summary>
     public static void Challenge() => Starts.Record(() =>
     {
-        OpenChallenges();
-        Press("SocialChallengePlayScrollView", "_newGameButton");
-        Shows.Until(() => UnityEngine.Object.FindObjectsOfType<RequestSocialChallengeView>().Any(v => v.gameObject.activeInHierarchy));
-        var request = UnityEngine.Object.FindObjectOfType<RequestSocialChallengeView>();
-        TouchObject(((PurchaseButton)typeof(RequestSocialChallengeView).GetField("_friends", BindingFlags.Instance | BindingFlags.NonPublic).GetValue(request)).Button.gameObject);
-        var other = Environment.GetEnvironmentVariable("SOCIAL_OTHER");
+        var other = OpenFriends();
         Shows.Until(() => Things("SocialChallengePlayOpponentEntryView").Any(t => t.Text == other.ToUpperInvariant()));
         Press("SocialChallengePlayOpponentEntryView", "_playButton");
         PlayTurn();
@@ -192,12 +187,7 @@ internal static class Social
     /// </summary>
     public static void RemoveAndBlock() => Starts.Record(() =>
     {
-        OpenChallenges();
-        Press("SocialChallengePlayScrollView", "_newGameButton");
-        Shows.Until(() => UnityEngine.Object.FindObjectsOfType<RequestSocialChallengeView>().Any(v => v.gameObject.activeInHierarchy));
-        var request = UnityEngine.Object.FindObjectOfType<RequestSocialChallengeView>();
-        TouchObject(((PurchaseButton)typeof(RequestSocialChallengeView).GetField("_friends", BindingFlags.Instance | BindingFlags.NonPublic).GetValue(request)).Button.gameObject);
-        var other = Environment.GetEnvironmentVariable("SOCIAL_OTHER");
+        var other = OpenFriends();
         Shows.Until(() => Things("PlayerView").Any(t => t.Text == other));
         var friendId = FriendsService.Instance.Friends.First(f => f.BasePlayer.DisplayName == other).BasePlayer.UserId;
         var avatar = UnityEngine.Object.FindObjectsOfType<MeldeVex.Client.Assets.Scripts.Components.PlayerProfile.PlayerView>()
@@ -239,6 +229,17 @@ internal static class Social
         Results();
         Player.Touches.Execute("quit");
     });
+
+    /// <summary>Head to Head's new game, its friends list; the other account's name.</summary>
+    private static string OpenFriends()
+    {
+        OpenChallenges();
+        Press("SocialChallengePlayScrollView", "_newGameButton");
+        Shows.Until(() => UnityEngine.Object.FindObjectsOfType<RequestSocialChallengeView>().Any(v => v.gameObject.activeInHierarchy));
+        var request = UnityEngine.Object.FindObjectOfType<RequestSocialChallengeView>();
+        TouchObject(((PurchaseButton)typeof(RequestSocialChallengeView).GetField("_friends", BindingFlags.Instance | BindingFlags.NonPublic).GetValue(request)).Button.gameObject);
+        return Environment.GetEnvironmentVariable("SOCIAL_OTHER");
+    }
 
     private static void OpenChallenges()
     {

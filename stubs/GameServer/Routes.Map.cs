@@ -31,7 +31,7 @@ namespace GameServer
                 _setsExchanged[key] = exchanged + 1;
                 return new ExchangeCollectibleSetResponse { NextRewards = reward.Rewards.Skip(Math.Min(exchanged + 1, reward.Rewards.Count - 1)).ToList() };
             });
-            On("GET", "reward-inbox/unclaimed", c => new UnclaimedRewardsResponse { UnclaimedRewards = RewardInbox(c.User).ToList(), Version = Content.Version });
+            On("GET", "reward-inbox/unclaimed", c => new UnclaimedRewardsResponse { UnclaimedRewards = RewardInboxWithTournaments(c.User).ToList(), Version = Content.Version });
             On("GET", "reward-inbox/claim/{id}", c =>
             {
                 var inbox = RewardInbox(c.User);

@@ -1,11 +1,13 @@
 // Stand-in for the game's server: the routes of tournaments, fast play and the world tour league, answered from
 // TournamentContent and the scores of this server's own accounts. A tournament show and a fast-play show are world tour
 // shows paid with their entry fee; the show's coins won are its score. A tournament's players rank by their summed
-// scores; a fast-play show's score goes into the tier's open room, which is complete (ranked, its prizes credited)
-// once it holds the tier's players. League earnings are the stars an account has earned in the season. The
+// scores; a fast-play show's score goes into the tier's open room, which is complete (ranked, its prizes put in the
+// winners' reward inboxes) once it holds the tier's players. An ended tournament's prizes go into its players' reward
+// inboxes by their ranks when they next look. League earnings are the stars an account has earned in the season. The
 // head-to-head cycle's boards are here too.
 using System;
 using System.Collections.Generic;
+using System.Globalization;
 using System.Linq;
 using CommodityKeys = MeldeVex.Common.Constants.CommodityKeys;
 using Errors = TorneVik.Common.Errors;
@@ -33,6 +35,8 @@ namespace GameServer
         /// <summary>Each tournament's scores by player, in the order played.</summary>
         private readonly Dictionary<string, Dictionary<int, List<long>>> _tournamentScores = new Dictionary<string, Dictionary<int, List<long>>>();
         private readonly HashSet<string> _hiddenTournaments = new HashSet<string>();
+        /// <summary>The ended tournaments whose prizes each player has been given, as "player/tournament".</summary>
+        private readonly HashSet<string> _tournamentsRewarded = new HashSet<string>();
         /// <summary>The create request of each show played for a tournament or a fast-play tier.</summary>
         private readonly Dictionary<string, ShowCreateRequest> _tournamentShows = new Dictionary<string, ShowCreateRequest>();
         private readonly List<FastPlayRoom> _rooms = new List<FastPlayRoom>();
@@ -71,7 +75,11 @@ namespace GameServer
                     }).ToList()
                 };
             });
-            On("POST", "tournament/{id}/hide", c => { _hiddenTournaments.Add(c.User.Id + "/" + Tournament(c.Arg(0)).Id); });
+            // The inbox's dismiss sends a reward's id: that reward is taken out of the inbox unclaimed.
+            On("POST", "tournament/{id}/hide", c =>
+            {
+                if (RewardInbox(c.User).RemoveAll(r => r.RewardId == c.Arg(0)) == 0) _hiddenTournaments.Add(c.User.Id + "/" + Tournament(c.Arg(0)).Id);
+            });
             foreach (var bonus in new[] { "show/tournament/access-bonus-round", "show/tournament/replay-bonus-round" })
                 On("POST", bonus, c => Charge(c, null));
 
@@ -278,12 +286,39 @@ namespace GameServer
                     entry.NumEntries = ranked.Count;
                     entry.Status = FastPlayStatus.Completed;
                     entry.RewardsWon = tier.RankPrizes.Where(r => r.RankThreshold >= entry.Rank).OrderBy(r => r.RankThreshold).Take(1).SelectMany(r => r.Prizes).ToList();
-                    _accounts.ById(entry.UserId).Adjust(entry.RewardsWon.Select(w => new LineItemAdjustmentDto { CommodityKey = w.CommodityKey, Quantity = w.Quantity }));
+                    if (entry.RewardsWon.Count > 0)
+                        RewardInbox(_accounts.ById(entry.UserId)).Add(InboxReward(room.Id, RewardInboxItemType.SitAndGo, tier.TierName, "{\"roomId\":\"" + room.Id + "\"}", entry.RewardsWon));
                 }
             }
             response.FastPlayTierId = tier.TierId;
             response.FastPlayRoomId = room.Id;
             return response;
         }
+    
+        /// <summary>The player's reward inbox, with the prizes of the tournaments it played that have ended since it last
+        /// looked: the prize of its rank in their standings.</summary>
+        private List<RewardInboxEntryModel> RewardInboxWithTournaments(Account user)
+        {
+            var inbox = RewardInbox(user);
+            foreach (var tournament in _tournamentScores.Where(t => t.Value.ContainsKey(user.Id)).Select(t => t.Key).ToList())
+            {
+                var header = TournamentContent.Daily(DateTime.ParseExact(tournament.Substring("daily-".Length), "yyyyMMdd", CultureInfo.InvariantCulture));
+                if (header.End > DateTime.UtcNow || !_tournamentsRewarded.Add(user.Id + "/" + tournament)) continue;
+                var rank = TournamentStandings(tournament).First(e => e.UserId == user.Id).Rank;
+                var prize = header.RankPrizes.Where(p => p.RankThreshold >= rank).OrderBy(p => p.RankThreshold).FirstOrDefault();
+                if (prize != null) inbox.Add(InboxReward(tournament, RewardInboxItemType.RegularTournament, header.Name + ": " + prize.RankLevelName, "{}", prize.Prizes));
+            }
+            return inbox;
+        }
+
+        private static RewardInboxEntryModel InboxReward(string id, RewardInboxItemType type, string title, string metadata, List<Prize> prizes) => new RewardInboxEntryModel
+        {
+            RewardId = id,
+            Title = title,
+            ItemType = type,
+            Metadata = metadata,
+            Rewards = prizes.Select(p => new RewardModel { CommodityKey = p.CommodityKey, CategoryKey = Content.Commodities[p.CommodityKey].CategoryKey, Quantity = p.Quantity }).ToList(),
+            Created = DateTime.UtcNow
+        };
     }
 }

@@ -1,6 +1,9 @@
 using System;
 using System.IO;
 using System.Linq;
+using System.Text.RegularExpressions;
+using MeldeVex.Client.Assets.Scripts.Services.Inventory;
+using MeldeVex.Common.Constants;
 using MeldeVex.Client.Assets.Scripts.Components.WorldTourLeaderboards;
 using MeldeVex.Client.Assets.Scripts.Managers;
 using MeldeVex.Client.Assets.Scripts.Services.Show;
@@ -46,18 +49,7 @@ public class TournamentsTests
     [Fact]
     public void TheLeagueWidgetOpensThePlayersLeagueWithTheStandingsOfTwoAccounts()
     {
-        // A second player: a second data folder against the same server, whose tutorial makes its account.
-        var second = Path.Combine(Path.GetTempPath(), "PlayerTests-" + Guid.NewGuid().ToString("N"));
-        Environment.SetEnvironmentVariable("PERSISTENT_DATA_PATH", second);
-        AppDomain secondStart;
-        try
-        {
-            secondStart = _game.Run(Starts.First);
-        }
-        finally
-        {
-            Environment.SetEnvironmentVariable("PERSISTENT_DATA_PATH", _game.DataPath);
-        }
+        var secondStart = SecondPlayer();
         var start = _game.Run(Leagues);
         // A start whose account reached its level on the map after the league was looked up opens the next one.
         if (start.GetData("again") != null) start = _game.Run(Leagues);
@@ -90,6 +82,42 @@ public class TournamentsTests
         var fast = _game.Run(FastPlayShow);
         Assert.Equal(new object[] { "#1", fast.GetData("score"), "You" }, (string[])fast.GetData("entry"));
         Assert.Matches(@"GET fastplay/rooms/\w+/leaderboard", _game.Server.Log);
+
+        // A second player's show in the tier completes the room: the higher score's player claims the winner's prize
+        // from its entry (its coins credited), the other dismisses its entry; both entries are hidden then.
+        SecondPlayer();
+        var other = As(_secondPath, FastPlayResultAfterShow);
+        var own = _game.Run(FastPlayResult);
+        Assert.Equal(new[] { "claimed", "dismissed" }, new[] { own.GetData("result"), other.GetData("result") }.Cast<string>().OrderBy(r => r));
+        var winner = (string)own.GetData("result") == "claimed" ? own : other;
+        Assert.Equal((int)winner.GetData("coinsBefore") + 500, winner.GetData("coinsAfter"));
+        Assert.Matches(@"GET reward-inbox/claim/\w+ user=\d+\r?\n", _game.Server.Log);
+        Assert.Equal(2, Regex.Matches(_game.Server.Log, @"POST fastplay/me/entries/\w+/hide user=\d+\r?\n").Count);
+    }
+
+    private static AppDomain _secondStart;
+    private static string _secondPath;
+
+    /// <summary>A second player: a second data folder against the same server, whose tutorial makes its account once.</summary>
+    private AppDomain SecondPlayer()
+    {
+        if (_secondStart != null) return _secondStart;
+        _secondPath = Path.Combine(Path.GetTempPath(), "PlayerTests-" + Guid.NewGuid().ToString("N"));
+        return _secondStart = As(_secondPath, Starts.First);
+    }
+
+    /// <summary>Runs a start with the data folder given.</summary>
+    private AppDomain As(string dataPath, CrossAppDomainDelegate start)
+    {
+        Environment.SetEnvironmentVariable("PERSISTENT_DATA_PATH", dataPath);
+        try
+        {
+            return _game.Run(start);
+        }
+        finally
+        {
+            Environment.SetEnvironmentVariable("PERSISTENT_DATA_PATH", _game.DataPath);
+        }
     }
 
     /// <summary>From the map: the panel's event lobby, its tiles, and the tournament's tile.</summary>
@@ -201,13 +229,67 @@ public class TournamentsTests
         Player.Touches.Execute("quit");
     });
 
+    /// <summary>From the map: the tier's show played as above, then its completed entry in the inbox claimed or dismissed.</summary>
+    private static void FastPlayResultAfterShow() => Starts.Record(() =>
+    {
+        Starts.OpenMap();
+        var name = Label("PlayerHeaderView", "_playerName");
+        Starts.Touch("Fast Play");
+        Touch("FastTournamentDetailsView", "_button");
+        PlayToTheBonusOffer(name);
+        Wait(1.5);
+        Touch("GotoBonusView", "_quitButton");
+        Starts.RunUntil(() => Player.Program.GameState == GameManager.States.EventLobby && On("InboxButtonView", "_button") != null);
+        ClaimOrDismiss();
+    });
+
+    /// <summary>From the map: the header's inbox, where the tier's completed entry is claimed (its prize shown and
+    /// credited) or dismissed.</summary>
+    private static void FastPlayResult() => Starts.Record(() =>
+    {
+        Starts.OpenMap();
+        ClaimOrDismiss();
+    });
+
+    private static void ClaimOrDismiss()
+    {
+        Wait(1.5);
+        Touch("InboxButtonView", "_button");
+        // The tier's entry's own buttons: those after its title, up to the next entry's.
+        Func<Player.Touches.Thing> button = () =>
+        {
+            var things = Player.Touches.OnScreen();
+            var title = things.FindIndex(t => t.View == "InboxEntryView" && t.Text == "Quick Play");
+            return title < 0 ? null : things.Skip(title + 1).TakeWhile(t => t.Object.name != "_title")
+                .FirstOrDefault(t => t.Object.name == "_fastPlayClaimButton" || t.Object.name == "_fastPlayDismissButton");
+        };
+        Until(() => button() != null);
+        var coins = InventoryService.Instance.GetInventoryItemQuantity(CommodityKeys.Dollars);
+        Starts.Set("coinsBefore", coins);
+        var claim = button().Object.name == "_fastPlayClaimButton";
+        Starts.Set("result", claim ? "claimed" : "dismissed");
+        Wait(1);
+        Player.Touches.Click(button().Object);
+        Until(() => Labels("InboxEntryView").All(l => l != "Quick Play"));
+        if (claim) Starts.RunUntil(() => InventoryService.Instance.GetInventoryItemQuantity(CommodityKeys.Dollars) != coins);
+        Starts.Set("coinsAfter", InventoryService.Instance.GetInventoryItemQuantity(CommodityKeys.Dollars));
+        Player.Touches.Execute("quit");
+    }
+
     /// <summary>Plays the show: its round solved at each of the player's turns, until the bonus offer; the player's coins on
     /// its summary (the show's score).</summary>
     private static string PlayToTheBonusOffer(string name)
     {
         while (true)
         {
-            Until(() => On("SelectView", "SOLVE") != null || On("GotoBonusView", "_quitButton") != null);
+            // The league's new season popup (the account reached the level that unlocks it) may open over the show.
+            Until(() => On("SelectView", "SOLVE") != null || On("GotoBonusView", "_quitButton") != null || On("WorldTourLeaderboardsPopupView", "_cancelButton") != null);
+            if (On("WorldTourLeaderboardsPopupView", "_cancelButton") != null)
+            {
+                Player.Touches.Click(On("WorldTourLeaderboardsPopupView", "_cancelButton").Object);
+                Wait(1);
+                continue;
+            }
             if (On("SelectView", "SOLVE") == null) break;
             Wait(1.5);
             Touch("SelectView", "SOLVE");

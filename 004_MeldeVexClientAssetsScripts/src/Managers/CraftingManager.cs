@@ -194,7 +194,7 @@ namespace MeldeVex.Client.Assets.Scripts.Managers
         {
             // Any error is dropped. onComplete always runs, so the menu's prompt sequence is never
             // held up by a failed refresh.
-            CraftingService.Instance.UpdateAvailablePrizePlans(error => CoEx.SafeCall(onComplete), priority: NetworkRequestPriority.Low);
+            CraftingService.Instance.UpdateAvailablePrizePlans(error => CoEx.SafeCall(onComplete), priority: NetworkRequestPriority.High);
         }
 
         public void ShowPrompt(Action<WorldTourMenuPromptProviderResults> onComplete)

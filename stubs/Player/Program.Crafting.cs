@@ -1,6 +1,6 @@
 // Stand-in for the Unity player: what the prefabs of crafting and letter packs hold that the game's code looks up and
-// no file holds (buttons with their labels and handlers, the menu's tab list, the pack-opening table's columns); names
-// and texts are placeholders.
+// no file holds (buttons with their labels and handlers, the menu's tab list, the pack-opening table's columns, the prize
+// plans popup's cell containers); names and texts are placeholders.
 using System.Collections.Generic;
 using System.Reflection;
 using MeldeVex.Client.Assets.Scripts.Components.Crafting;
@@ -32,9 +32,19 @@ namespace Player
             // The prize plans tab's button to the letter packs is labelled.
             Engine.PrefabContents[typeof(CraftingPrizePlansTabView)] = view =>
                 CraftingLabel(((Component)view.GetType().GetField("_getMoreLettersButton", BindingFlags.Instance | BindingFlags.NonPublic).GetValue(view)).transform, "GET LETTERS");
-            // The popup announcing new prize plans has a labelled close button.
+            // The popup announcing new prize plans has a labelled close button and a container for each of its (up to
+            // four) plans' cells.
             Engine.PrefabContents[typeof(CraftingPrizePlanPopupView)] = view =>
+            {
                 CraftingLabel(((Component)view.GetType().GetField("_closeButton", BindingFlags.Instance | BindingFlags.NonPublic).GetValue(view)).transform, "CLOSE");
+                var cells = new List<Transform>();
+                for (var i = 0; i < 4; i++)
+                {
+                    cells.Add(new GameObject("Cell" + i).transform);
+                    cells[i].SetParent(view.transform, false);
+                }
+                CraftingSet(view, "_cellContainers", cells);
+            };
             // A letter pack's open button, labelled, calls its view's handler for it.
             Engine.PrefabContents[typeof(CraftingGachaItemView)] = view =>
             {

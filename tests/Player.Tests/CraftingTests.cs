@@ -96,15 +96,20 @@ internal static class CraftingStarts
 
     /// <summary>
     /// Opens the map and the showcase from its panel. Once the player has had letters, the map announces the prize plans
-    /// in a popup, once: it is closed first.
+    /// in a popup, once: it is closed first (on the map it offers the crafting menu and its cancel button, not CLOSE).
     /// </summary>
     internal static void OpenShowcase()
     {
         Starts.OpenMap();
         var clock = Stopwatch.StartNew();
-        Starts.RunUntil(() => Popup() || clock.Elapsed.TotalSeconds > 8);
-        if (Popup()) Starts.Touch("CLOSE");
-        Starts.RunUntil(() => !Popup());
+        Starts.RunUntil(() => Popup() != null || clock.Elapsed.TotalSeconds > 8);
+        if (Popup() != null)
+        {
+            var shown = Stopwatch.StartNew();
+            Starts.RunUntil(() => shown.Elapsed.TotalSeconds > 1.5);
+            Player.Touches.Click(Popup());
+        }
+        Starts.RunUntil(() => Popup() == null);
         Starts.Touch("Vanna's Showcase");
     }
 
@@ -173,7 +178,7 @@ internal static class CraftingStarts
 
     private static bool RewardSummary() => UnityEngine.Object.FindObjectsOfType<MeldeVex.Client.Assets.Scripts.Components.WorldTourMenu.ShowRewardSummaryView.ShowRewardSummaryView>().Any();
 
-    private static bool Popup() => Player.Touches.OnScreen().Any(t => t.View == "CraftingPrizePlanPopupView" && t.Kind == "button" && t.Text == "CLOSE");
+    private static GameObject Popup() => Player.Touches.OnScreen().Where(t => t.View == "CraftingPrizePlanPopupView" && t.Kind == "button" && t.Object.name == "_cancelButton").Select(t => t.Object).FirstOrDefault();
 
     /// <summary>The redeem button of the plan with this title, once on screen.</summary>
     internal static GameObject Plan(string title) => Player.Touches.OnScreen()

@@ -72,6 +72,13 @@ public class MapTests
     }
 
     [Fact]
+    public void TheMapsPromptsAreClosedByTouchAndTheirQueueFinishes()
+    {
+        var start = _game.Run(MapStarts.Prompts);
+        Assert.Equal(true, start.GetData("finished"));
+    }
+
+    [Fact]
     public void TheInboxOpensAndItsRewardClaimedIsCredited()
     {
         var start = _game.Run(MapStarts.Inbox);
@@ -248,6 +255,33 @@ internal static class MapStarts
         Starts.Set("credited", Diamonds());
         Player.Touches.Execute("quit");
     });
+
+    /// <summary>
+    /// The map's start-of-session prompts (a new season's league popup, the prize plans the player may craft), each closed
+    /// by touch as it shows, until the game's prompts manager has run through its queue.
+    /// </summary>
+    public static void Prompts() => Starts.Record(() =>
+    {
+        Starts.OpenMap();
+        var manager = typeof(MeldeVex.Client.Assets.Scripts.Managers.GameManager).GetProperty("WorldTourMenuPromptsManager", System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Instance);
+        System.Func<bool> running = () => ((WorldTourMenuPromptsManager)manager.GetValue(MeldeVex.Client.Assets.Scripts.Managers.GameManager.Instance)).IsRunning;
+        while (running())
+        {
+            Starts.RunUntil(() => !running() || Prompt() != null);
+            if (Prompt() == null) break;
+            var shown = System.Diagnostics.Stopwatch.StartNew();
+            Starts.RunUntil(() => shown.Elapsed.TotalSeconds > 1.5);
+            var prompt = Prompt();
+            Player.Touches.Click(prompt);
+            Starts.RunUntil(() => prompt == null || !prompt.activeInHierarchy);
+        }
+        Starts.Set("finished", true);
+        Player.Touches.Execute("quit");
+    });
+
+    /// <summary>The cancel button of a prompt on the map, once one is on screen.</summary>
+    private static UnityEngine.GameObject Prompt() => Player.Touches.OnScreen()
+        .Where(t => t.Kind == "button" && t.Object.name == "_cancelButton").Select(t => t.Object).FirstOrDefault();
 
     private static string[] PanelButtons() => Player.Touches.OnScreen()
         .Where(t => t.Kind == "button" && (t.View == "WorldTourMenuPanelButtonView" || t.View == "WorldTourMenuPanelStoreButtonView")).Select(t => t.Text).ToArray();

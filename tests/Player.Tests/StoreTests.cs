@@ -97,8 +97,9 @@ public class StoreTests
     private static UnityEngine.GameObject Click(string view, string button, UnityEngine.GameObject other)
     {
         bool Found(Player.Touches.Thing t) => t.View == view && t.Object.name == button && t.Object != other;
-        // The week's league popup, a prompt of the map too, shows before the offers where the account has not seen it.
-        bool League(Player.Touches.Thing t) => t.View == "WorldTourLeaderboardsPopupView" && t.Object.name == "_cancelButton";
+        // The week's league popup and the special destination's intro, prompts of the map too, show among the offers where
+        // the account has not seen them (the intro after the subscription offer, which comes first: OpenMap finds no intro).
+        bool League(Player.Touches.Thing t) => (t.View == "WorldTourLeaderboardsPopupView" || t.View == "SpecialDestinationIntroPopupView") && t.Object.name == "_cancelButton";
         while (true)
         {
             Starts.RunUntil(() => Player.Touches.OnScreen().Any(t => Found(t) || League(t)));

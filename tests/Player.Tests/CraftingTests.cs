@@ -96,20 +96,14 @@ internal static class CraftingStarts
 
     /// <summary>
     /// Opens the map and the showcase from its panel. Once the player has had letters, the map announces the prize plans
-    /// in a popup, once: it is closed first (on the map it offers the crafting menu and its cancel button, not CLOSE).
+    /// in a popup, once: the map's prompts are closed first, as they show, until their queue is done (on the map the
+    /// popup offers the crafting menu and its cancel button, not CLOSE; left for later, it would come up over the next
+    /// start's map, whatever that start goes on to).
     /// </summary>
     internal static void OpenShowcase()
     {
         Starts.OpenMap();
-        var clock = Stopwatch.StartNew();
-        Starts.RunUntil(() => Popup() != null || clock.Elapsed.TotalSeconds > 8);
-        if (Popup() != null)
-        {
-            var shown = Stopwatch.StartNew();
-            Starts.RunUntil(() => shown.Elapsed.TotalSeconds > 1.5);
-            Player.Touches.Click(Popup());
-        }
-        Starts.RunUntil(() => Popup() == null);
+        MapStarts.ClosePrompts();
         Starts.Touch("Vanna's Showcase");
     }
 
@@ -120,7 +114,9 @@ internal static class CraftingStarts
     /// </summary>
     public static void PlaySpecialDestination() => Starts.Record(() =>
     {
+        // The map's prompts (the prize plans' popup among them) are closed first, so that none comes up over the menu.
         Starts.OpenMap();
+        MapStarts.ClosePrompts();
         var tickets = InventoryService.Instance.TicketQuantity;
         var stars = InventoryService.Instance.XpQuantity;
         Starts.Touch("Special Destination");
@@ -177,8 +173,6 @@ internal static class CraftingStarts
     private static bool Summary() => UnityEngine.Object.FindObjectsOfType<MeldeVex.Client.Assets.Scripts.Components.Summaries.ShowSummaryView>().Any();
 
     private static bool RewardSummary() => UnityEngine.Object.FindObjectsOfType<MeldeVex.Client.Assets.Scripts.Components.WorldTourMenu.ShowRewardSummaryView.ShowRewardSummaryView>().Any();
-
-    private static GameObject Popup() => Player.Touches.OnScreen().Where(t => t.View == "CraftingPrizePlanPopupView" && t.Kind == "button" && t.Object.name == "_cancelButton").Select(t => t.Object).FirstOrDefault();
 
     /// <summary>The redeem button of the plan with this title, once on screen.</summary>
     internal static GameObject Plan(string title) => Player.Touches.OnScreen()

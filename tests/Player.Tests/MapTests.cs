@@ -263,6 +263,14 @@ internal static class MapStarts
     public static void Prompts() => Starts.Record(() =>
     {
         Starts.OpenMap();
+        ClosePrompts();
+        Starts.Set("finished", true);
+        Player.Touches.Execute("quit");
+    });
+
+    /// <summary>Closes each of the map's prompts by its cancel button as it shows, until the prompts manager has run through its queue.</summary>
+    internal static void ClosePrompts()
+    {
         var manager = typeof(MeldeVex.Client.Assets.Scripts.Managers.GameManager).GetProperty("WorldTourMenuPromptsManager", System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Instance);
         System.Func<bool> running = () => ((WorldTourMenuPromptsManager)manager.GetValue(MeldeVex.Client.Assets.Scripts.Managers.GameManager.Instance)).IsRunning;
         while (running())
@@ -275,9 +283,7 @@ internal static class MapStarts
             Player.Touches.Click(prompt);
             Starts.RunUntil(() => prompt == null || !prompt.activeInHierarchy);
         }
-        Starts.Set("finished", true);
-        Player.Touches.Execute("quit");
-    });
+    }
 
     /// <summary>The cancel button of a prompt on the map, once one is on screen.</summary>
     private static UnityEngine.GameObject Prompt() => Player.Touches.OnScreen()

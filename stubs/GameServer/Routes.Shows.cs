@@ -128,9 +128,8 @@ namespace GameServer
                     RoundId = showId + "-bonus", Puzzle = bonusPuzzle, Wheel = ShowContent.Wheel(ShowContent.BonusWheelId), RetryCostInDiamonds = BonusRound.DefaultRetryCost
                 },
                 BotTuning = ShowContent.BotTuning(),
-                // A change of category is offered in the world tour's shows (and a special destination's), not in a paid entry's.
-                CategoryBoostCost = entryFee == null ? ShowContent.CategoryChangeCost : (int?)null,
-                MaxCategoryBoostChangeLimit = entryFee == null ? ShowContent.CategoryChangesPerShow : (int?)null,
+                CategoryBoostCost = ShowContent.CategoryChangeCost,
+                MaxCategoryBoostChangeLimit = ShowContent.CategoryChangesPerShow,
                 LootConfig = ShowContent.LootConfig(_random.Next()),
                 StreakLevel = _streaks.TryGetValue(user.Id, out var streak) ? streak : 0
             };

@@ -4,7 +4,7 @@
 // scores; a fast-play show's score goes into the tier's open room, which is complete (ranked, its prizes put in the
 // winners' reward inboxes) once it holds the tier's players. An ended tournament's prizes go into its players' reward
 // inboxes by their ranks when they next look. League earnings are the stars an account has earned in the season. The
-// head-to-head cycle's boards are here too.
+// head-to-head cycle's boards are here too. The time attack tournaments are numbered from this server's start.
 using System;
 using System.Collections.Generic;
 using System.Globalization;
@@ -42,18 +42,27 @@ namespace GameServer
         private readonly List<FastPlayRoom> _rooms = new List<FastPlayRoom>();
         /// <summary>The stars each player held when first seen in a league season it did not start in.</summary>
         private readonly Dictionary<string, Dictionary<int, int>> _seasonStartStars = new Dictionary<string, Dictionary<int, int>>();
+        /// <summary>When this server started: the first time attack tournament's start.</summary>
+        private readonly DateTime _started = DateTime.UtcNow;
 
         private void TournamentsRoutes()
         {
             HeadToHeadRoutes();
             foreach (var value in TournamentContent.Configuration) Content.Configuration[value.Key] = value.Value;
 
-            On("GET", "tournament", c => new ListTournamentsResponse { TournamentHeaders = new List<TournamentHeader> { TournamentContent.Daily(DateTime.UtcNow) } });
-            On("GET", "tournament/{id}", c => new GetTournamentResponse
+            On("GET", "tournament", c => new ListTournamentsResponse
             {
-                TournamentHeader = Tournament(c.Arg(0)),
-                ShowEntryFee = new TournamentShowEntryFee { CommodityKey = CommodityKeys.Dollars, CommodityQuantity = TournamentContent.DailyEntryFee, TournamentType = TournamentType.Daily },
-                TournamentPlayer = TournamentPlayer(c.Arg(0), c.User.Id)
+                TournamentHeaders = new[] { TournamentContent.Daily(DateTime.UtcNow) }.Concat(TournamentContent.TimeAttacks(_started, DateTime.UtcNow)).ToList()
+            });
+            On("GET", "tournament/{id}", c =>
+            {
+                var header = Tournament(c.Arg(0));
+                return new GetTournamentResponse
+                {
+                    TournamentHeader = header,
+                    ShowEntryFee = new TournamentShowEntryFee { CommodityKey = header.ShowEntryCommodityKey, CommodityQuantity = header.ShowEntryCosts[0], TournamentType = header.Type },
+                    TournamentPlayer = TournamentPlayer(c.Arg(0), c.User.Id)
+                };
             });
             On("GET", "tournament/{id}/leaderboard", c => Page(TournamentStandings(Tournament(c.Arg(0)).Id), c.User.Id, c));
             // No friends are kept here: a player's buddies board holds the player alone.
@@ -140,11 +149,13 @@ namespace GameServer
         private List<LeaderboardEntry> HeadToHeadStandings(Func<Account, bool> which) =>
             _accounts.All.Where(which).OrderBy(a => a.Id).Select((a, i) => Entry(a.Id, i + 1, 0)).ToList();
 
-        /// <summary>The tournament the id names, if it is today's.</summary>
-        private static TournamentHeader Tournament(string id)
+        /// <summary>The tournament the id names, if it is today's daily one or a time attack that has started.</summary>
+        private TournamentHeader Tournament(string id)
         {
-            var header = TournamentContent.Daily(DateTime.UtcNow);
-            return header.Id == id ? header : throw Fail(Errors.Tournaments.TournamentNotFound);
+            var header = id.StartsWith(TournamentContent.TimeAttackPrefix) && int.TryParse(id.Substring(TournamentContent.TimeAttackPrefix.Length), out var number) && number >= 0
+                ? TournamentContent.TimeAttack(_started, number)
+                : TournamentContent.Daily(DateTime.UtcNow);
+            return header.Id == id && header.Start <= DateTime.UtcNow ? header : throw Fail(Errors.Tournaments.TournamentNotFound);
         }
 
         private WheelTournamentPlayer TournamentPlayer(string tournamentId, int userId)
@@ -235,7 +246,7 @@ namespace GameServer
         /// The entry fee of a show asked for a tournament or a fast-play tier (null for a world tour show); a tournament
         /// past its last entry or an unknown tier is refused.
         /// </summary>
-        private static LineItemAdjustmentDto TournamentEntryFee(ShowCreateRequest request)
+        private LineItemAdjustmentDto TournamentEntryFee(ShowCreateRequest request)
         {
             if (request.TournamentId != null)
             {
@@ -302,7 +313,9 @@ namespace GameServer
             var inbox = RewardInbox(user);
             foreach (var tournament in _tournamentScores.Where(t => t.Value.ContainsKey(user.Id)).Select(t => t.Key).ToList())
             {
-                var header = TournamentContent.Daily(DateTime.ParseExact(tournament.Substring("daily-".Length), "yyyyMMdd", CultureInfo.InvariantCulture));
+                var header = tournament.StartsWith(TournamentContent.TimeAttackPrefix)
+                    ? Tournament(tournament)
+                    : TournamentContent.Daily(DateTime.ParseExact(tournament.Substring("daily-".Length), "yyyyMMdd", CultureInfo.InvariantCulture));
                 if (header.End > DateTime.UtcNow || !_tournamentsRewarded.Add(user.Id + "/" + tournament)) continue;
                 var rank = TournamentStandings(tournament).First(e => e.UserId == user.Id).Rank;
                 var prize = header.RankPrizes.Where(p => p.RankThreshold >= rank).OrderBy(p => p.RankThreshold).FirstOrDefault();

@@ -1,5 +1,5 @@
 // Stand-in for the game's server: the tournament content it holds, as plain data: one daily tournament (its entry fee,
-// rank prizes and wheels), the fast-play tiers (entry fee, room size, prizes), the world tour league season of the
+// rank prizes and wheels), the short time attack tournaments that follow each other from the server's start, the fast-play tiers (entry fee, room size, prizes), the world tour league season of the
 // current week (its one cycle, leagues and global prizes), the events the lobby lists for them, and the fast-play tier
 // the map's fast play button opens.
 using System;
@@ -45,6 +45,51 @@ namespace GameServer
         };
 
         public const int DailyEntryFee = 500;
+
+        /// <summary>
+        /// The time attack tournament of this number: the first opens as the server starts and a new one each
+        /// TimeAttackMinutes after; each is entered for that long, then closed for TimeAttackClosedMinutes until it ends
+        /// (its prizes then go to its players). Its shows are paid as the daily tournament's, for half its prizes.
+        /// </summary>
+        public static TournamentHeader TimeAttack(DateTime serverStart, int number)
+        {
+            var start = serverStart.AddMinutes(number * TimeAttackMinutes);
+            return new TournamentHeader
+            {
+                Id = TimeAttackPrefix + number,
+                Name = "Time Attack",
+                Type = TournamentType.TimeAttack,
+                Start = start,
+                LastEntry = start.AddMinutes(TimeAttackMinutes),
+                End = start.AddMinutes(TimeAttackMinutes + TimeAttackClosedMinutes),
+                Status = TournamentStatus.Active,
+                ShowEntryCommodityKey = CommodityKeys.Dollars,
+                ShowEntryCosts = new List<int> { DailyEntryFee },
+                RankPrizes = new List<TournamentRankPrize>
+                {
+                    RankPrize(1, "1st", (CommodityKeys.Dollars, 1500)),
+                    RankPrize(2, "2nd", (CommodityKeys.Dollars, 1000)),
+                    RankPrize(3, "3rd", (CommodityKeys.Dollars, 500))
+                },
+                StandardWheelId = ShowContent.StandardWheelId,
+                BonusWheelId = ShowContent.BonusWheelId
+            };
+        }
+
+        public const string TimeAttackPrefix = "time-attack-";
+        public const int TimeAttackMinutes = 2;
+        public const int TimeAttackClosedMinutes = 3;
+
+        /// <summary>The time attack tournaments that have not ended, the one entered now first.</summary>
+        public static IEnumerable<TournamentHeader> TimeAttacks(DateTime serverStart, DateTime now)
+        {
+            for (var number = (int)((now - serverStart).TotalMinutes / TimeAttackMinutes); number >= 0; number--)
+            {
+                var header = TimeAttack(serverStart, number);
+                if (header.End <= now) yield break;
+                yield return header;
+            }
+        }
 
         public static readonly List<FastPlayTierDto> FastPlayTiers = new List<FastPlayTierDto>
         {
@@ -107,7 +152,7 @@ namespace GameServer
             Prizes = prizes.Select(p => new Prize(p.Key, p.Quantity)).ToList()
         };
 
-        /// <summary>The lobby's events for the tournament and fast play, opening their screens.</summary>
+        /// <summary>The lobby's events for the tournaments and fast play, opening their screens.</summary>
         public static IEnumerable<EventModel> Events(DateTime now)
         {
             var daily = Daily(now);
@@ -124,6 +169,13 @@ namespace GameServer
                 Subtitle = "One show against another player", ButtonText = "Play", DeepLinkUrl = "wof://game/fasttournament/open?tierId=" + FastPlayTiers[0].TierId,
                 DetailsPageDescription = "Play one show; the higher score in the room wins.", DetailsPageButtonText = "Play",
                 DetailsPageButtonDeepLinkUrl = "wof://game/fasttournament/open?tierId=" + FastPlayTiers[0].TierId
+            };
+            yield return new EventModel
+            {
+                Id = 5, Order = 4, StartTime = now.Date, EndTime = now.Date.AddDays(7), Category = EventCategory.EventLobby, Title = "Time Attack",
+                Subtitle = "A new short tournament every few minutes", ButtonText = "Enter", DeepLinkUrl = "wof://game/tournament/open?hub=" + (int)TournamentType.TimeAttack,
+                DetailsPageDescription = "Your best show before it closes ranks you.", DetailsPageButtonText = "Enter",
+                DetailsPageButtonDeepLinkUrl = "wof://game/tournament/open?hub=" + (int)TournamentType.TimeAttack
             };
         }
     }

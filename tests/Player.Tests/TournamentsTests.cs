@@ -7,6 +7,7 @@ using MeldeVex.Common.Constants;
 using MeldeVex.Client.Assets.Scripts.Components.WorldTourLeaderboards;
 using MeldeVex.Client.Assets.Scripts.Managers;
 using MeldeVex.Client.Assets.Scripts.Services.Show;
+using MeldeVex.Client.Assets.Scripts.Services.Tournaments;
 using MeldeVex.Client.Assets.Scripts.Services.WorldTourLeaderboards;
 using Xunit;
 using static Shows;
@@ -22,7 +23,8 @@ public class TournamentsTests
     public void TheEventLobbyListsTheServersEventsAndATileOpensTheTournament()
     {
         var start = _game.Run(EventLobby);
-        Assert.Equal(new[] { "Earn stars in each city", "Top scores of the day win prizes", "One show against another player" }, (string[])start.GetData("events"));
+        Assert.Equal(new[] { "Earn stars in each city", "Top scores of the day win prizes", "One show against another player", "A new short tournament every few minutes" },
+            (string[])start.GetData("events"));
         Assert.Equal("DAILY TOURNAMENT", start.GetData("tournament"));
         Assert.Contains("GET tournament/daily-", _game.Server.Log);
     }
@@ -67,11 +69,19 @@ public class TournamentsTests
     [Fact]
     public void ATournamentShowAndAFastPlayShowAreEnteredPlayedAndTheirScoresPostedToTheirLeaderboards()
     {
+        // A time attack tournament's show, entered while the tournament takes entries for a while yet (else once the next
+        // one opens).
         var start = _game.Run(TournamentShow);
+        if (start.GetData("again") != null)
+        {
+            WaitUntil((DateTime)start.GetData("again"));
+            start = _game.Run(TournamentShow);
+        }
         // Before the show the player had no rank; the show was created (the server took its entry fee) and ended; the
         // details then show the show's score as the best and the player ranked, and the leaderboard lists it (the
         // player's own entry named "You").
         Assert.Equal("--", start.GetData("rankBefore"));
+        Assert.Equal(true, start.GetData("categoryOffered"));
         Assert.Matches(@"POST show/create user=\d+\r?\n", _game.Server.Log);
         Assert.DoesNotMatch(@"POST show/end[^\n]*error", _game.Server.Log);
         Assert.Equal(new object[] { start.GetData("score"), "1st" }, new[] { start.GetData("best"), start.GetData("rank") });
@@ -93,6 +103,18 @@ public class TournamentsTests
         Assert.Equal((int)winner.GetData("coinsBefore") + 500, winner.GetData("coinsAfter"));
         Assert.Matches(@"GET reward-inbox/claim/\w+ user=\d+\r?\n", _game.Server.Log);
         Assert.Equal(2, Regex.Matches(_game.Server.Log, @"POST fastplay/me/entries/\w+/hide user=\d+\r?\n").Count);
+
+        // Once the time attack has ended, its first rank's prize is in the player's inbox: claimed and credited.
+        WaitUntil((DateTime)start.GetData("end"));
+        var reward = _game.Run(TournamentReward);
+        Assert.Equal((int)reward.GetData("coinsBefore") + 1500, reward.GetData("coinsAfter"));
+        Assert.Matches(@"GET reward-inbox/claim/time-attack-\d+ user=\d+\r?\n", _game.Server.Log);
+    }
+
+    private static void WaitUntil(DateTime utc)
+    {
+        var left = utc - DateTime.UtcNow;
+        if (left > TimeSpan.Zero) System.Threading.Thread.Sleep(left + TimeSpan.FromSeconds(1));
     }
 
     private static AppDomain _secondStart;
@@ -123,29 +145,29 @@ public class TournamentsTests
     /// <summary>From the map: the panel's event lobby, its tiles, and the tournament's tile.</summary>
     private static void EventLobby() => Starts.Record(() =>
     {
-        Starts.Set("events", OpenTournament());
+        Starts.Set("events", OpenTournament(1, "DAILY TOURNAMENT"));
         Starts.Set("tournament", Labels("TournamentDetailsView").First());
         Player.Touches.Execute("quit");
     });
 
-    /// <summary>Opens the event lobby from the map and touches the tournament's tile (the second); the lobby's events.</summary>
-    private static string[] OpenTournament()
+    /// <summary>Opens the event lobby from the map and touches a tournament's tile (the daily one the second, the time
+    /// attack the fourth) until its details show its title; the lobby's events.</summary>
+    private static string[] OpenTournament(int tile, string title)
     {
         Starts.OpenMap();
         Starts.Touch("Event Lobby");
-        Starts.RunUntil(() => Labels("EventTileView").Length == 3);
+        Starts.RunUntil(() => Labels("EventTileView").Length == 4);
         var events = Labels("EventTileView");
         var things = Player.Touches.OnScreen();
-        var tile = things.Take(things.FindIndex(t => t.Text == events[1])).Last(t => t.Kind == "button");
-        Player.Touches.Click(tile.Object);
-        Starts.RunUntil(() => Player.Program.GameState == GameManager.States.TournamentMenu && Labels("TournamentDetailsView").Contains("DAILY TOURNAMENT"));
+        Player.Touches.Click(things.Take(things.FindIndex(t => t.Text == events[tile])).Last(t => t.Kind == "button").Object);
+        Starts.RunUntil(() => Player.Program.GameState == GameManager.States.TournamentMenu && Labels("TournamentDetailsView").Contains(title));
         return events;
     }
 
     /// <summary>From the map: the event lobby's tournament tile, then its details' leaderboards button.</summary>
     private static void TournamentLeaderboard() => Starts.Record(() =>
     {
-        OpenTournament();
+        OpenTournament(1, "DAILY TOURNAMENT");
         Player.Touches.Execute("click _leaderboardsButton");
         Starts.RunUntil(() => Labels("TournamentLeaderboardsView").Contains("3rd") || Label("TournamentLeaderboardsView", "_yourRankLabel") == "1st");
         Starts.Set("labels", Labels("TournamentLeaderboardsView"));
@@ -185,14 +207,27 @@ public class TournamentsTests
         Player.Touches.Execute("quit");
     });
 
-    /// <summary>From the map: the tournament's details (its rank), its play button paid, the show's round solved at each
-    /// of the player's turns, the bonus round left; back in the details, its score and rank, then its leaderboard.</summary>
+    /// <summary>From the map: the time attack tournament's details (its rank), its play button paid, the show's round
+    /// solved at each of the player's turns (the first offering a change of category), the bonus round left; back in the
+    /// details, its score and rank, then its leaderboard. A tournament taking entries for less than 20 seconds more is
+    /// left for the next (its last entry kept).</summary>
     private static void TournamentShow() => Starts.Record(() =>
     {
-        OpenTournament();
+        OpenTournament(3, "TIME ATTACK");
+        var header = TournamentService.Instance.GetFirstActiveTournamentForType(TorneVik.Common.TournamentType.TimeAttack);
+        if (header.LastEntry.Value - DateTime.UtcNow < TimeSpan.FromSeconds(20))
+        {
+            Starts.Set("again", header.LastEntry.Value);
+            Player.Touches.Execute("quit");
+            return;
+        }
+        Starts.Set("end", header.End.Value);
         Starts.Set("rankBefore", Label("TournamentDetailsView", "_rankLabel"));
         var name = Label("PlayerHeaderView", "_playerName");
         Touch("TournamentDetailsView", "_button");
+        // The first turn's select menu, with the change of category offered beside it.
+        Until(() => On("SelectView", "SOLVE") != null && On("CategoryBoostView", "_changeCategoryButton") != null);
+        Starts.Set("categoryOffered", true);
         var score = PlayToTheBonusOffer(name);
         Starts.Set("score", score);
         Wait(1.5);
@@ -249,6 +284,28 @@ public class TournamentsTests
     {
         Starts.OpenMap();
         ClaimOrDismiss();
+    });
+
+    /// <summary>From the map: the header's inbox, where the ended time attack's prize is claimed and credited.</summary>
+    private static void TournamentReward() => Starts.Record(() =>
+    {
+        Starts.OpenMap();
+        Wait(1.5);
+        Touch("InboxButtonView", "_button");
+        Func<Player.Touches.Thing> claim = () =>
+        {
+            var things = Player.Touches.OnScreen();
+            var title = things.FindIndex(t => t.View == "InboxEntryView" && t.Text == "Time Attack: 1st");
+            return title < 0 ? null : things.Skip(title + 1).TakeWhile(t => t.Object.name != "_title").FirstOrDefault(t => t.Object.name == "_rewardClaimButton");
+        };
+        Until(() => claim() != null);
+        var coins = InventoryService.Instance.GetInventoryItemQuantity(CommodityKeys.Dollars);
+        Starts.Set("coinsBefore", coins);
+        Wait(1);
+        Player.Touches.Click(claim().Object);
+        Starts.RunUntil(() => InventoryService.Instance.GetInventoryItemQuantity(CommodityKeys.Dollars) != coins);
+        Starts.Set("coinsAfter", InventoryService.Instance.GetInventoryItemQuantity(CommodityKeys.Dollars));
+        Player.Touches.Execute("quit");
     });
 
     private static void ClaimOrDismiss()

@@ -1,7 +1,8 @@
 // Stand-in for the game's server: the tournament content it holds, as plain data: one daily tournament (its entry fee,
-// rank prizes and wheels), the short time attack tournaments that follow each other from the server's start, the fast-play tiers (entry fee, room size, prizes), the world tour league season of the
-// current week (its one cycle, leagues and global prizes), the events the lobby lists for them, and the fast-play tier
-// the map's fast play button opens.
+// rank prizes and wheels), the short time attack tournaments that follow each other from the server's start, the
+// fast-play tiers (entry fee, room size, prizes), the world tour league season of the current week (its one cycle,
+// leagues and global prizes), the events the lobby lists for them, and the fast-play tier the map's fast play button
+// opens.
 using System;
 using System.Collections.Generic;
 using System.Linq;

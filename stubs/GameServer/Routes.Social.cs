@@ -260,10 +260,11 @@ namespace GameServer
                 if (puzzle.Creator.UserId != c.User.Id && !PlayListOf(c.User.Id).Contains(puzzle.Id)) PlayListOf(c.User.Id).Add(puzzle.Id);
                 return puzzle;
             });
-            // A shared puzzle played: a show of one round, the puzzle as a bonus round on the bonus wheel, numbered so that a vote can name it.
+            // A shared puzzle played (from a play list, or found by its code): a show of one round, the puzzle as a bonus round on
+            // the bonus wheel, numbered so that a vote can name it.
             On("GET", "puzzle-share/show/{id}", c =>
             {
-                var puzzle = _sharedPuzzles.FirstOrDefault(p => p.Id == c.Arg(0) && (PlayListOf(c.User.Id).Contains(p.Id) || p.Creator.UserId == c.User.Id)) ?? throw NotFound("Shared puzzle " + c.Arg(0));
+                var puzzle = _sharedPuzzles.FirstOrDefault(p => p.Id == c.Arg(0)) ?? throw NotFound("Shared puzzle " + c.Arg(0));
                 var showId = Guid.NewGuid().ToString("N");
                 return new SharedPuzzleShowResponse
                 {
@@ -283,12 +284,13 @@ namespace GameServer
             On("POST", "puzzle-share/complete", c =>
             {
                 var request = c.Read<CompleteSharedPuzzleRequest>();
-                if (!PlayListOf(c.User.Id).Remove(request.SharedPuzzleId)) throw NotFound("Shared puzzle " + request.SharedPuzzleId);
-                return new CompleteSharedPuzzleResponse { SharedPuzzle = _sharedPuzzles.First(p => p.Id == request.SharedPuzzleId) };
+                var puzzle = _sharedPuzzles.FirstOrDefault(p => p.Id == request.SharedPuzzleId) ?? throw NotFound("Shared puzzle " + request.SharedPuzzleId);
+                PlayListOf(c.User.Id).Remove(puzzle.Id);
+                return new CompleteSharedPuzzleResponse { SharedPuzzle = puzzle };
             });
         }
 
-        /// <summary>A new shared puzzle's code, which a player types to find it: eight capitals and digits (the game takes 4 to 10).</summary>
+        /// <summary>A new shared puzzle's code, which a player types to find it: eight capitals (the game takes 4 to 10 letters).</summary>
         private string SharedPuzzleCode()
         {
             string code;

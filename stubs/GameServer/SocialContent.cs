@@ -23,8 +23,8 @@ namespace GameServer
 
         public static readonly string[] StandardClues = { "PLACE", "FOOD & DRINK", "EVENT", "FUN & GAMES", "AROUND THE HOUSE" };
 
-        /// <summary>What a shared puzzle's code is made of.</summary>
-        public const string PuzzleCodeCharacters = "ABCDEFGHJKLMNPQRSTUVWXYZ23456789";
+        /// <summary>What a shared puzzle's code is made of: capitals, as the find-puzzle keyboard has no numbers row.</summary>
+        public const string PuzzleCodeCharacters = "ABCDEFGHJKLMNPQRSTUVWXYZ";
 
         /// <summary>The first number of a shared puzzle's show puzzle (above every ShowContent puzzle's).</summary>
         public const int SharedPuzzleNumbers = 100000;

@@ -24,13 +24,13 @@ namespace Player
         /// The head-to-head menu holds its two tabs, play and history, in that order; a challenge's summaries hold a slot
         /// for each of its two players and each one's results (total, quick-solve bonus, their clips). The puzzle maker's
         /// playlist header and find cells, and the rows of the challenges and opponents lists, are widgets that stretch to
-        /// the list's width; a challenge's row swipes over one content widget.
+        /// the list's width; a challenge's row swipes over one content widget. The find-puzzle screen's code keyboard is a
+        /// widget.
         /// </summary>
         private static void DescribeSocial()
         {
             foreach (var cell in new[]
                      {
-                         typeof(MeldeVex.Client.Assets.Scripts.Components.PuzzleShare.PuzzleSharePlaylistTableHeaderCell), typeof(MeldeVex.Client.Assets.Scripts.Components.PuzzleShare.PuzzleSharePlaylistTableFindCell),
                          typeof(SocialChallengePlayOpponentEntryView), typeof(SocialChallengePlayOpponentFacebookEntryView), typeof(SocialChallengePlayOpponentInviteEntryView),
                          typeof(MeldeVex.Client.Assets.Scripts.Components.SocialChallengeMenu.SocialChallengeEntryView)
                      })
@@ -39,6 +39,17 @@ namespace Player
                     c.gameObject.AddComponent<UIWidget>();
                     c.gameObject.AddComponent<MeldeVex.Client.Assets.Scripts.Utilities.GridCellStretch>();
                 };
+            // The playlist's header and find cells are prefabs its view holds (its own fields), not views loaded by name.
+            Engine.PrefabContents[typeof(MeldeVex.Client.Assets.Scripts.Components.PuzzleShare.Playlist.PuzzleSharePlaylistScrollView)] = list =>
+            {
+                foreach (var cell in new[] { "_headerCellPrefab", "_findCellPrefab" })
+                {
+                    ((Component)SocialField(list, cell)).gameObject.AddComponent<UIWidget>();
+                    ((Component)SocialField(list, cell)).gameObject.AddComponent<MeldeVex.Client.Assets.Scripts.Utilities.GridCellStretch>();
+                }
+            };
+            // The find-puzzle screen's code keyboard is a widget, anchored to the screen's keyboard placeholder.
+            Engine.PrefabContents[typeof(MeldeVex.Client.Assets.Scripts.Components.PuzzleShare.PuzzleShareFindPuzzleKeyboardView)] = view => view.gameObject.AddComponent<UIWidget>();
             Engine.PrefabContents[typeof(MeldeVex.Client.Assets.Scripts.Components.SocialChallengeMenu.SocialChallengeMenuView)] = menu =>
                 SetSocialField(menu, "_tabs", new[] { "PLAY", "HISTORY" }.Select(tab =>
                 {

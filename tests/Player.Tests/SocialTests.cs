@@ -67,16 +67,35 @@ public class SocialTests
         Assert.Equal(new object[] { false, true, false }, new[] { profile.GetData("friend"), profile.GetData("blocked"), profile.GetData("blockedAfterUnblock") });
     }
 
+    [Fact]
+    public void APuzzleMadeInThePuzzleMakerIsFoundByItsCodeByTheOtherPlayerPlayedAndVotedOn()
+    {
+        OtherPlayer();
+        var code = (string)On(_game.DataPath, null, Social.MakePuzzle).GetData("code");
+        Environment.SetEnvironmentVariable("SOCIAL_PUZZLE", code);
+        var played = On(s_Other, null, Social.FindAndPlayPuzzle);
+        Environment.SetEnvironmentVariable("SOCIAL_PUZZLE", null);
+        Assert.Equal("You solved Player" + _game.First.GetData("id") + "'s Puzzle!", played.GetData("summary"));
+        var log = _game.Server.Log.Split('\n');
+        var shown = Array.FindLastIndex(log, l => l.Contains("GET puzzle-share/show/" + code));
+        Assert.Contains(log.Skip(shown), l => l.Contains("POST puzzlevote/vote user=" + played.GetData("id")) && !l.Contains("error"));
+        Assert.Contains(log.Skip(shown), l => l.Contains("POST puzzle-share/complete user=" + played.GetData("id")) && !l.Contains("error"));
+    }
+
+    /// <summary>The second player's account, made by a first start of its own against the same server.</summary>
+    private void OtherPlayer()
+    {
+        if (s_Other != null) return;
+        var other = Path.Combine(Path.GetTempPath(), "PlayerTests-" + Guid.NewGuid().ToString("N"));
+        s_OtherName = "Player" + On(other, null, Starts.First).GetData("id");
+        s_Other = other;
+    }
+
     /// <summary>The shared account asks the second player to be friends from the hub's suggestions; the second accepts in its inbox.</summary>
     private void Befriend()
     {
         if (s_Friends) return;
-        if (s_Other == null)
-        {
-            var other = Path.Combine(Path.GetTempPath(), "PlayerTests-" + Guid.NewGuid().ToString("N"));
-            s_OtherName = "Player" + On(other, null, Starts.First).GetData("id");
-            s_Other = other;
-        }
+        OtherPlayer();
         On(_game.DataPath, s_OtherName, Social.Invite);
         On(s_Other, "Player" + _game.First.GetData("id"), Social.Accept);
         s_Friends = true;
@@ -229,6 +248,66 @@ internal static class Social
         Results();
         Player.Touches.Execute("quit");
     });
+
+    /// <summary>The hub's puzzle maker: a new puzzle in its first category, typed on the board and solved, is saved; its code is shown.</summary>
+    public static void MakePuzzle() => Starts.Record(() =>
+    {
+        OpenHub();
+        Starts.Touch("PUZZLE MAKER");
+        Press("PuzzleSharePuzzlesMenuView", "_createPuzzleButton");
+        Press("PuzzleShareCategoryScrollView", "_backgroundButton");
+        Press("PuzzleShareSelectCategoryView", "_nextButton");
+        TypeKeys("SOFA");
+        Press("KeyboardView", "SOLVE");
+        Shows.Until(() => Things("PuzzleShareInviteScreenView").Any(t => t.Object.name == "_sharedPuzzleCode" && t.Text != ""));
+        Starts.Set("code", Things("PuzzleShareInviteScreenView").First(t => t.Object.name == "_sharedPuzzleCode").Text);
+        Player.Touches.Execute("quit");
+    });
+
+    /// <summary>
+    /// The puzzle maker's find link: the code typed on its keyboard finds the puzzle, whose play button plays it (its bonus
+    /// round: three consonants and a vowel, then the solve); the vote's thumbs up, shown with the solve; the summary's
+    /// button completes it.
+    /// </summary>
+    public static void FindAndPlayPuzzle() => Starts.Record(() =>
+    {
+        OpenHub();
+        Starts.Touch("PUZZLE MAKER");
+        Press("PuzzleSharePlaylistScrollView", "_findButton");
+        TypeKeys(Environment.GetEnvironmentVariable("SOCIAL_PUZZLE"));
+        Press("KeyboardView", "SOLVE");
+        Press("PuzzleShareFindPuzzleBoardView", "_playButton");
+        Shows.Until(() => Shows.Prompt() == "Choose three consonants" && Shows.On("KeyboardView", "B") != null);
+        var answer = ShowService.Instance.CurrentShow.CurrentRound.Puzzle.Answer.Where(char.IsLetter).ToList();
+        var board = Shows.Board();
+        TypeKeys(new string(answer.Where((l, i) => board[i] == "_" && !"AEIOU".Contains(l)).Concat("BDFHMPW".Where(l => !answer.Contains(l))).Distinct().Take(3).ToArray()));
+        Press("VowelKeyboardView", "Vowel " + answer.Concat("A").First(l => "AEIOU".Contains(l)));
+        Shows.Until(() => Shows.Prompt() == "Solve the puzzle before time runs out!");
+        board = Shows.Board();
+        TypeKeys(new string(answer.Where((l, i) => board[i] == "_").ToArray()));
+        Press("KeyboardView", "SOLVE");
+        // The vote's buttons take touches once its view has appeared (its thumbs are wired then), while the solve is shown.
+        Shows.Until(() => Shows.On("PuzzleVoteView", "_voteUpButton") != null && Shows.On("PuzzleVoteView", "_voteUpButton").Object.GetComponent<UIButton>().onClick.Count > 0);
+        Player.Touches.Click(Shows.On("PuzzleVoteView", "_voteUpButton").Object);
+        Shows.Until(() => Things("PatSaysView").Any(t => t.Object.name == "_patSaysLabel") && Shows.On("PuzzleShareShowSummaryView", "_actionButton") != null);
+        Starts.Set("summary", Things("PatSaysView").First(t => t.Object.name == "_patSaysLabel").Text);
+        Starts.Set("id", MeldeVex.Client.Assets.Scripts.Services.Users.UserService.Instance.DeviceUserDtoId);
+        Press("PuzzleShareShowSummaryView", "_actionButton");
+        Shows.Until(() => Player.Program.GameState == GameManager.States.PuzzleShareMenu);
+        Player.Touches.Execute("quit");
+    });
+
+    /// <summary>Each character on the keyboard's keys (named Key X), a second of game time apart, as the keyboard takes them.</summary>
+    private static void TypeKeys(string text)
+    {
+        foreach (var key in text)
+        {
+            Shows.Until(() => Shows.On("KeyboardView", "Key " + key) != null);
+            var typed = UnityEngine.Time.time;
+            Starts.RunUntil(() => UnityEngine.Time.time > typed + 1.05f);
+            Player.Touches.Click(Shows.On("KeyboardView", "Key " + key).Object);
+        }
+    }
 
     /// <summary>Head to Head's new game, its friends list; the other account's name.</summary>
     private static string OpenFriends()

@@ -7,6 +7,7 @@ using System.Linq;
 using CommodityKeys = MeldeVex.Common.Constants.CommodityKeys;
 using MeldeVex.Common.Models.Achievements;
 using MeldeVex.Common.Models.HeadToHead;
+using MeldeVex.Common.Models.Inventory;
 using TorneVik.Common;
 using Achievement = MeldeVex.Common.Models.Achievements.Achievement;
 
@@ -100,6 +101,18 @@ namespace GameServer
             goals[Achievement.DailyRewardAchievementMetric] = new List<Achievement> { meta };
             return goals;
         }
+
+        /// <summary>
+        /// The vanity frames a new account holds (the code expects a player to hold default frames, and equips one at
+        /// random while none is): plain frames of no location, of which the player chooses one in its profile.
+        /// </summary>
+        public static readonly WheelCommodityDto[] StartingFrames = { Frame("Classic", "Classic frame"), Frame("Marquee", "Marquee frame") };
+
+        private static WheelCommodityDto Frame(string name, string title) => new WheelCommodityDto
+        {
+            Key = CommodityKeys.VanityFrames + name, CategoryKey = CommodityKeys.CategoryKeys.VanityFramesCategory,
+            Name = title, VanityFrameDescription = "A frame every player starts with", SocialFrameIconName = name.ToLowerInvariant()
+        };
 
         /// <summary>The one-time grant of completing an achievement: once, or a daily one once on its day.</summary>
         public static string GrantOf(Achievement achievement) =>

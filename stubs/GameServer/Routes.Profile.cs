@@ -1,5 +1,5 @@
 // Stand-in for the game's server: the routes of the profile jobs that do more than read or write a field: achievements
-// completed, with their rewards credited.
+// completed, with their rewards credited; the starting frames a new account holds.
 using System.Collections.Generic;
 using System.Linq;
 using Errors = TorneVik.Common.Errors;
@@ -11,6 +11,16 @@ namespace GameServer
 {
     internal sealed partial class Routes
     {
+        private void ProfileRoutes()
+        {
+            // A new account holds the starting frames, which the commodities manifest lists.
+            foreach (var frame in ProfileContent.StartingFrames)
+            {
+                Content.Commodities[frame.Key] = frame;
+                Content.StartingInventory[frame.Key] = 1;
+            }
+        }
+
         /// <summary>
         /// Completes the achievements the client claims, each a level or goal the player has reached and not yet completed,
         /// and credits their rewards; the answer is the player's achievements after.

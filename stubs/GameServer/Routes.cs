@@ -235,6 +235,7 @@ namespace GameServer
             MapRoutes();
             CymetecRoutes();
             CraftingRoutes();
+            ProfileRoutes();
 
             // The game (004): events, inbox, social. The lobby lists the world tour, the tournament and fast play (Routes.Tournaments.cs).
             On("GET", "events/v2", c => Content.Events());

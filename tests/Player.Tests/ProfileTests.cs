@@ -5,6 +5,7 @@ using MeldeVex.Client.Assets.Scripts.Components.Audio;
 using MeldeVex.Client.Assets.Scripts.Components.Pat;
 using MeldeVex.Client.Assets.Scripts.Services.DownloadableContent;
 using MeldeVex.Client.Assets.Scripts.Services.Notifications;
+using MeldeVex.Client.Assets.Scripts.Services.PlayerProfile;
 using MeldeVex.Client.Assets.Scripts.Services.Users;
 using AppOpenEvent = TorneVik.Client.Services.AppOpenEvent;
 using DomainEvents = TorneVik.Client.Services.DomainEvents;
@@ -18,11 +19,18 @@ public class ProfileTests
     public ProfileTests(Game game) => _game = game;
 
     [Fact]
-    public void TheHeadersProgressBarOpensThePlayersProfileWithItsLevelAndStats()
+    public void TheHeadersProgressBarOpensThePlayersProfileWithItsLevelAndStatsAndTheFrameChosenThereIsKept()
     {
+        var logged = _game.Server.Log.Length;
         var start = _game.Run(Profile);
         Assert.Equal(new object[] { "Player Level 2", _game.First.GetData("id").ToString(), 6 },
             new[] { start.GetData("level"), start.GetData("userId"), start.GetData("statGroups") });
+        // Of the two frames a player holds from the start, the one not equipped is touched: equipped on the server, it is
+        // the player's frame at the next start.
+        Assert.Equal(2, start.GetData("frames"));
+        Assert.NotEqual(start.GetData("frame"), start.GetData("chosen"));
+        Assert.Contains(_game.Server.Log.Substring(logged).Split('\n'), line => line.Contains("POST profiles/vanity") && !line.Contains("error"));
+        Assert.Equal(start.GetData("chosen"), _game.Run(EquippedFrame).GetData("frame"));
     }
 
     [Fact]
@@ -130,6 +138,32 @@ public class ProfileTests
         Click("_toggleButton");
         Starts.RunUntil(() => Player.Touches.OnScreen().Any(t => t.View == "UserStatsSectionContentView" && t.Text == "Games Played"));
         Starts.Set("statGroups", Player.Touches.OnScreen().Count(t => t.View == "UserStatsSectionContentView" && t.Object.name == "_titleLabel"));
+        // The frames section (the second, Equip Frames), touched open, shows the frames held; touching the equipped one
+        // does nothing, the other is equipped.
+        Starts.RunUntil(() => PlayerProfileService.Instance.EquippedVanityFrame != null);
+        var frame = PlayerProfileService.Instance.EquippedVanityFrame.Key;
+        Starts.Set("frame", frame);
+        Wait(1.5);
+        Player.Touches.Click(Player.Touches.OnScreen().Where(t => t.Object.name == "_toggleButton").ElementAt(1).Object);
+        Starts.RunUntil(() => Player.Touches.OnScreen().Count(t => t.View == "VanityFrameView" && t.Kind == "button") == 2);
+        Starts.Set("frames", Player.Touches.OnScreen().Count(t => t.View == "VanityFrameView" && t.Kind == "button"));
+        foreach (var n in new[] { 0, 1 })
+        {
+            Wait(1.5);
+            Player.Touches.Click(Player.Touches.OnScreen().Where(t => t.View == "VanityFrameView" && t.Kind == "button").ElementAt(n).Object);
+            Wait(2);
+            if (PlayerProfileService.Instance.EquippedVanityFrame.Key != frame) break;
+        }
+        Starts.RunUntil(() => PlayerProfileService.Instance.EquippedVanityFrame.Key != frame);
+        Starts.Set("chosen", PlayerProfileService.Instance.EquippedVanityFrame.Key);
+        Player.Touches.Execute("quit");
+    });
+
+    private static void EquippedFrame() => Starts.Record(() =>
+    {
+        Starts.OpenMap();
+        Starts.RunUntil(() => PlayerProfileService.Instance.EquippedVanityFrame != null);
+        Starts.Set("frame", PlayerProfileService.Instance.EquippedVanityFrame.Key);
         Player.Touches.Execute("quit");
     });
 

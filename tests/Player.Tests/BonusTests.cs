@@ -92,8 +92,10 @@ internal static class Bonus
         board = Board();
         Wait(1.5);
         Click("KeyboardView", answer.Where((l, i) => board[i] == "_" && !"AEIOU".Contains(l)).Concat("QZXJ".Where(l => !answer.Contains(l))).First().ToString());
-        Until(() => Prompt() == "Solve the puzzle before time runs out!");
-        TypeMissing();
+        // Where the extra letter was the last one hidden (BACKPACK's fourth consonant), the game solves the round itself
+        // and goes to the reveal; otherwise the missing letters are typed.
+        Until(() => Prompt() == "Solve the puzzle before time runs out!" || On("BonusPrizeRevealUIView", "_continueButton") != null);
+        if (On("BonusPrizeRevealUIView", "_continueButton") == null) TypeMissing();
 
         Until(() => On("BonusPrizeRevealUIView", "_continueButton") != null);
         Starts.Set("solved", Label("_winStateTitle") != null);

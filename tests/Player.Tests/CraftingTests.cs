@@ -153,8 +153,15 @@ internal static class CraftingStarts
         Shows.Until(() => Player.Program.GameState == "SpecialDestinationMenu" && RewardSummary());
         Starts.Set("rewards", true);
 
-        // Once the rewards have been shown, the game takes the inventory the server holds; it is read afresh.
-        Shows.Until(() => !RewardSummary());
+        // Once the rewards have been shown, the game takes the inventory the server holds; it is read afresh. A level reached
+        // with the show's stars shows its reward moment over them, closed by its continue button.
+        Shows.Until(() => !RewardSummary() || Shows.On("LevelUpRewardView", "_continueButton") != null);
+        if (RewardSummary())
+        {
+            Shows.Wait(1.5);
+            Player.Touches.Click(Shows.On("LevelUpRewardView", "_continueButton").Object);
+            Shows.Until(() => !RewardSummary());
+        }
         var read = false;
         InventoryService.Instance.UpdateInventory(error => read = error == null);
         Shows.Until(() => read);

@@ -167,7 +167,7 @@ namespace GameServer
 
             // The game (004): content and configuration.
             On("GET", "configuration", c => new GameConfiguration { Config = Content.Configuration, Updated = DateTime.UtcNow }, anonymous: true);
-            On("GET", "content/{formFactor}/{fidelity}", c => new GetContentResponse { Content = new List<ContentItem>(), Version = Content.Version, GameVersion = c.QueryValue("c_version") }, anonymous: true);
+            On("GET", "content/{formFactor}/{fidelity}", c => new GetContentResponse { Content = DownloadableContent.Items(_baseUrl), Version = Content.Version, GameVersion = c.QueryValue("c_version") }, anonymous: true);
             On("GET", "locations", c => new GetLocationsResponse { Locations = Content.Locations, SpecialLocations = SpecialDestinationContent.Locations() }, anonymous: true);
 
             // The game (004): the player's inventory and what changes it.

@@ -89,6 +89,15 @@ namespace GameServer
                 return;
             }
 
+            if (path.StartsWith(DownloadableContent.Prefix))
+            {
+                // A bundle collection's zip, at the address the content manifest names (downloaded as a file, unsigned).
+                var zip = DownloadableContent.Zip(path.Substring(DownloadableContent.Prefix.Length));
+                Log(verb, path, null, zip == null ? "no such package" : null);
+                Send(context, zip == null ? 404 : 200, zip ?? new byte[0], null, "application/zip");
+                return;
+            }
+
             byte[] body;
             using (var input = new MemoryStream())
             {

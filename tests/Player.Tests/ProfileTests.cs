@@ -2,6 +2,8 @@ using System;
 using System.Diagnostics;
 using System.Linq;
 using MeldeVex.Client.Assets.Scripts.Components.Audio;
+using MeldeVex.Client.Assets.Scripts.Components.Pat;
+using MeldeVex.Client.Assets.Scripts.Services.DownloadableContent;
 using MeldeVex.Client.Assets.Scripts.Services.Notifications;
 using MeldeVex.Client.Assets.Scripts.Services.PlayerProfile;
 using MeldeVex.Client.Assets.Scripts.Services.Users;
@@ -61,6 +63,13 @@ public class ProfileTests
         // gone and it registers for pushes, sending the server its push token (device/open).
         Assert.Equal(new object[] { false, true, true }, new[] { first.GetData("push"), first.GetData("pushAfter"), next.GetData("push") });
         Assert.Contains(_game.Server.Log.Substring(logged).Split('\n'), line => line.Contains("POST device/open") && !line.Contains("error"));
+        // The downloadable content the server's manifest lists (the host's collection), downloaded by the account's first
+        // start, is kept in the data folder's packages and found there by the next starts, which download nothing: the
+        // host's voice lines play the variants it lists.
+        Assert.Contains(_game.Server.Log.Split('\n'), line => line.Contains("GET packages/pat.zip") && !line.Contains("error"));
+        Assert.DoesNotContain(_game.Server.Log.Substring(logged).Split('\n'), line => line.Contains("GET packages/"));
+        Assert.StartsWith(Environment.GetEnvironmentVariable("PERSISTENT_DATA_PATH") + "/packages/", (string)next.GetData("package"));
+        Assert.Contains((string)next.GetData("voice"), new[] { "matchmaking-1", "matchmaking-2" });
     }
 
     [Fact]
@@ -216,6 +225,10 @@ public class ProfileTests
         Starts.OpenMap();
         Starts.Set("music", AudioManager.Instance.MusicEnabled);
         Starts.Set("push", NotificationService.Instance.NotificationInfo.IsPushEnabled);
+        Starts.RunUntil(() => AssetBundleManager.Instance.IsBundleCollectionAvailable(PatAssetHelper.BundleCollectionName));
+        Starts.Set("package", AssetBundleManager.Instance.CollectionManager.GetFilePathForAssetBundleCollectionImmediate(PatAssetHelper.BundleCollectionName));
+        PatAudioManager.Instance.PlayAudio(PatAudioClip.Show.Matchmaking.Start);
+        Starts.Set("voice", UnityEngine.Object.FindObjectsOfType<UnityEngine.AudioSource>().Select(s => s.clip == null ? null : s.clip.name).FirstOrDefault(n => n != null && n.StartsWith("matchmaking")));
         Player.Touches.Execute("quit");
     });
 

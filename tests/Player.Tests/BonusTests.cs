@@ -148,7 +148,14 @@ internal static class Bonus
         foreach (var letter in answer.Where((l, i) => board[i] == "_"))
         {
             Wait(0.6);
-            Click("KeyboardView", letter.ToString());
+            // Touched again if the keyboard's cooldown let the touch pass unseen (a slow frame holds back game time).
+            var shown = Board().Count(t => t != "_");
+            while (Board().Count(t => t != "_") == shown)
+            {
+                Click("KeyboardView", letter.ToString());
+                var typed = UnityEngine.Time.time;
+                Starts.RunUntil(() => Board().Count(t => t != "_") > shown || UnityEngine.Time.time > typed + 0.3f);
+            }
         }
         Wait(1);
         Click("KeyboardView", "SOLVE");

@@ -59,6 +59,8 @@ namespace GameServer
             Place(54, LocationKey.TutorialLocationName, 0, 0, 0),
             // Where the free tournaments' shows are played (the client creates them there); outside the world tour.
             Place(LocationKey.FreeTournament.Value, "Tournament", 0, 0, 0),
+            // Where the fast-play shows are played (the client creates them there); outside the world tour.
+            Place(LocationKey.FastTournament.Value, "Fast Play", 0, 0, 0),
             Place(1, "Harbor Town", 1, 1, 10),
             Place(2, "Desert Springs", 2, 11, 20),
             Place(3, "Mountain Lodge", 2, 21, 30),

@@ -90,6 +90,8 @@ public class TournamentsTests
         // A fast-play tier's show: its entry in the inbox (the room waits for a second player) opens the room's
         // leaderboard, which lists the show's score.
         var fast = _game.Run(FastPlayShow);
+        // Played at the fast tournament's location, not as a tutorial show (which offers no hints and no puzzle vote).
+        Assert.Equal(false, fast.GetData("tutorial"));
         Assert.Equal(new object[] { "#1", fast.GetData("score"), "You" }, (string[])fast.GetData("entry"));
         Assert.Matches(@"GET fastplay/rooms/\w+/leaderboard", _game.Server.Log);
 
@@ -241,8 +243,9 @@ public class TournamentsTests
         Player.Touches.Execute("quit");
     });
 
-    /// <summary>From the map: the panel's fast play button, its tier's play button paid, the show played, the bonus round
-    /// left (back in the event lobby); then the header's inbox, where the tier's entry opens its room's leaderboard.</summary>
+    /// <summary>From the map: the panel's fast play button, its tier's play button paid, the show played (whether it
+    /// counts as a tutorial show), the bonus round left (back in the event lobby); then the header's inbox, where the
+    /// tier's entry opens its room's leaderboard.</summary>
     private static void FastPlayShow() => Starts.Record(() =>
     {
         Starts.OpenMap();
@@ -250,6 +253,7 @@ public class TournamentsTests
         Starts.Touch("Fast Play");
         Touch("FastTournamentDetailsView", "_button");
         Starts.Set("score", PlayToTheBonusOffer(name));
+        Starts.Set("tutorial", ShowService.Instance.CurrentShow.IsTutorial);
         Wait(1.5);
         Touch("GotoBonusView", "_quitButton");
         Starts.RunUntil(() => Player.Program.GameState == GameManager.States.EventLobby && On("InboxButtonView", "_button") != null);

@@ -35,6 +35,7 @@ namespace Player
                 ((Component)Field(Field(view, "_boxOpenMomentCellPrefab"), "_rewardCommodityTransferParticlePrefab")).gameObject.AddComponent<UIPanel>();
             Engine.PrefabContents[typeof(HelpButtonView)] = view => ((Component)Field(view, "_helpButton")).gameObject.AddComponent<UISprite>();
             DescribeMapLocations(map);
+            DescribeMapScrolling(map);
             // A souvenir's button on the collectibles screen colours its own background sprite and marks its rarity (one
             // marker for each rarity).
             Engine.PrefabContents[typeof(MeldeVex.Client.Assets.Scripts.Components.WorldTourMenu.Collectibles.CollectibleScrollView)] = view =>
@@ -70,6 +71,23 @@ namespace Player
             var node = (Transform)Field(map.Map3DViewPrefab, "_progressionLevelNodePrefab");
             foreach (var state in new[] { "locked", "unlocked", "complete", "ripple" }) Part(node, state);
             node.gameObject.AddComponent<WorldTourMapLevelNode>();
+        }
+
+        /// <summary>
+        /// The map view's touch area passes a finger's press and release to the view; the map screen's camera looks at the
+        /// map's plane from in front of it, whose collider (the plane a drag is followed on) spans the map; the starting,
+        /// each regular and the final location are of a height, and a slide after a drag is slowed by friction.
+        /// </summary>
+        private static void DescribeMapScrolling(WorldTourMenuUIView map)
+        {
+            var touchArea = ((Component)Field(map, "_touchCollider")).gameObject.AddComponent<UIEventTrigger>();
+            touchArea.onPress.Add(new EventDelegate(map, "OnTouchAreaPress"));
+            touchArea.onRelease.Add(new EventDelegate(map, "OnTouchAreaRelease"));
+            var screen = map.Map3DViewPrefab;
+            screen.SceneCamera.transform.localPosition = new Vector3(0, 0, -100);
+            ((Transform)Field(screen, "_mapPlaneCollider")).gameObject.AddComponent<BoxCollider>().size = new Vector3(10000, 10000, 0);
+            foreach (var (name, value) in new[] { ("_startingLocationHeight", 20f), ("_locationHeight", 40f), ("_finalLocationHeight", 20f), ("_minFriction", 200f) })
+                typeof(WorldTourMenuMapScreen).GetField(name, BindingFlags.Instance | BindingFlags.NonPublic).SetValue(screen, value);
         }
 
         private static Transform Part(Transform parent, string name)

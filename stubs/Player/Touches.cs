@@ -4,6 +4,8 @@
 //   click N|NAME       touches a button (its number in the last list, its object's name or its text): pressed,
 //                      released and clicked through NGUI's UICamera.Notify, as a touch is sent
 //   type N|NAME TEXT   types TEXT into an input
+//   drag NAME PIXELS   drags a finger on the object named (a part of an open view, as the map's touch area) from the
+//                      screen's centre PIXELS up (down when negative): pressed, moved and lifted over the next frames
 //   wait [SECONDS]     lets the game run before the next command (1 second when not given)
 //   quit               ends the game, as the end of the input does
 using System;
@@ -68,7 +70,50 @@ namespace Player
                 var input = Find("input", words[1]);
                 if (input != null) input.GetComponent<UIInput>().value = words.Length > 2 ? words[2] : "";
             }
-            else Console.WriteLine("commands: list | click N|NAME | type N|NAME TEXT | wait [SECONDS] | quit");
+            else if (words[0] == "drag" && words.Length > 2 && float.TryParse(words[2], NumberStyles.Float, CultureInfo.InvariantCulture, out var pixels))
+            {
+                var part = Object.FindObjectsOfType<View>().SelectMany(v => v.GetComponentsInChildren<Transform>()).FirstOrDefault(t => t.name == words[1]);
+                if (part != null) Drag(part.gameObject, pixels);
+                else Console.WriteLine("no " + words[1] + " on screen");
+            }
+            else Console.WriteLine("commands: list | click N|NAME | type N|NAME TEXT | drag NAME PIXELS | wait [SECONDS] | quit");
+        }
+
+        /// <summary>
+        /// Drags a finger on the object from the screen's centre, pixels up: down and pressed now, moved over the next ten
+        /// frames, held still for ten (as a finger that stops before it lifts) and lifted.
+        /// </summary>
+        public static void Drag(GameObject target, float pixels) => new GameObject("Finger").AddComponent<Finger>().Begin(target, pixels / 10);
+
+        private sealed class Finger : MonoBehaviour
+        {
+            private GameObject _target;
+            private float _step;
+            private int _frames;
+
+            internal void Begin(GameObject target, float step)
+            {
+                _target = target;
+                _step = step;
+                Engine.Touches.Add(new Touch { position = new Vector2(Screen.width / 2f, Screen.height / 2f), phase = TouchPhase.Began });
+                UICamera.hoveredObject = target;
+                UICamera.Notify(target, "OnPress", true);
+            }
+
+            private void Update()
+            {
+                var touch = Engine.Touches[0];
+                if (++_frames <= 20)
+                {
+                    if (_frames <= 10) touch.position += new Vector2(0, _step);
+                    touch.phase = _frames <= 10 ? TouchPhase.Moved : TouchPhase.Stationary;
+                    Engine.Touches[0] = touch;
+                    return;
+                }
+                Engine.Touches.Clear();
+                UICamera.Notify(_target, "OnPress", false);
+                Destroy(gameObject);
+            }
         }
 
         /// <summary>Touches the object as a finger would: pressed, released, clicked.</summary>

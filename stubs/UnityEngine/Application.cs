@@ -81,12 +81,12 @@ namespace UnityEngine
 
     public enum KeyCode { None = 0, Escape = 27, D = 100 }
 
-    // No touch screen, mouse or keyboard here: nothing is ever pressed.
+    // No mouse or keyboard here: nothing is ever pressed. The touch screen holds the host's fingers (Engine.Touches).
     public static class Input
     {
-        public static int touchCount => 0;
-        public static Touch[] touches => new Touch[0];
-        public static Touch GetTouch(int index) => throw new ArgumentException("Index out of bounds.");
+        public static int touchCount => Engine.Touches.Count;
+        public static Touch[] touches => Engine.Touches.ToArray();
+        public static Touch GetTouch(int index) => index >= 0 && index < Engine.Touches.Count ? Engine.Touches[index] : throw new ArgumentException("Index out of bounds.");
         public static Vector3 mousePosition => Vector3.zero;
         public static bool GetMouseButton(int button) => false;
         public static bool GetKey(KeyCode key) => false;

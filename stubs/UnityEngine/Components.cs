@@ -149,10 +149,46 @@ namespace UnityEngine
 
     public static class Physics
     {
-        // Nothing collides here: rays hit nothing.
-        public static bool Raycast(Ray ray, float maxDistance, int layerMask) => false;
-        public static bool Raycast(Ray ray, out RaycastHit hitInfo, float maxDistance, int layerMask) { hitInfo = default(RaycastHit); return false; }
-        public static bool Raycast(Ray ray, out RaycastHit hitInfo, float maxDistance) { hitInfo = default(RaycastHit); return false; }
+        const int DefaultRaycastLayers = ~(1 << 2);
+
+        // Rays hit the boxes of the enabled box colliders of the layers in the mask (each its bounds, unturned); other
+        // colliders hold no shape here.
+        public static bool Raycast(Ray ray, float maxDistance, int layerMask) => Raycast(ray, out _, maxDistance, layerMask);
+        public static bool Raycast(Ray ray, out RaycastHit hitInfo, float maxDistance) => Raycast(ray, out hitInfo, maxDistance, DefaultRaycastLayers);
+        public static bool Raycast(Ray ray, out RaycastHit hitInfo, float maxDistance, int layerMask)
+        {
+            hitInfo = default(RaycastHit);
+            float nearest = maxDistance;
+            bool hit = false;
+            foreach (var box in Object.FindObjectsOfType<BoxCollider>())
+            {
+                if (!box.enabled || (layerMask & (1 << box.gameObject.layer)) == 0 || !Enters(ray, box.bounds, out var distance) || distance > nearest) continue;
+                nearest = distance;
+                hitInfo = new RaycastHit { point = ray.GetPoint(distance), collider = box };
+                hit = true;
+            }
+            return hit;
+        }
+
+        // The distance along the ray at which it enters the box (0 from inside), by the box's slabs.
+        static bool Enters(Ray ray, Bounds bounds, out float distance)
+        {
+            float near = 0f, far = float.MaxValue;
+            Vector3 min = bounds.min, max = bounds.max, o = ray.origin, d = ray.direction;
+            for (int axis = 0; axis < 3; axis++)
+            {
+                if (Mathf.Approximately(d[axis], 0f))
+                {
+                    if (o[axis] < min[axis] || o[axis] > max[axis]) { distance = 0f; return false; }
+                    continue;
+                }
+                float t1 = (min[axis] - o[axis]) / d[axis], t2 = (max[axis] - o[axis]) / d[axis];
+                near = Mathf.Max(near, Mathf.Min(t1, t2));
+                far = Mathf.Min(far, Mathf.Max(t1, t2));
+            }
+            distance = near;
+            return near <= far;
+        }
     }
 
     public class Light : Behaviour

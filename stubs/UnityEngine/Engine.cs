@@ -37,6 +37,9 @@ namespace UnityEngine.StandIn
         /// <summary>Set only by a test whose purchase may be paid: returns the store receipt for the product. Unset, every purchase fails unpaid.</summary>
         public static Func<Purchasing.Product, string> PaidPurchaseReceipt;
 
+        /// <summary>The fingers on the touch screen (Input.touches): set by the host's touches, none when none is down.</summary>
+        public static readonly List<Touch> Touches = new List<Touch>();
+
         internal static readonly List<MonoBehaviour> s_Behaviours = new List<MonoBehaviour>();
         internal static readonly List<Coroutine> s_Coroutines = new List<Coroutine>();
         internal static readonly List<InvokeEntry> s_Invokes = new List<InvokeEntry>();

@@ -24,12 +24,16 @@ public class MapTests
     }
 
     [Fact]
-    public void TheMapHoldsItsLocationsLevelNodesWithThePlayersPinOnTheLevelReached()
+    public void TheMapHoldsItsLocationsLevelNodesWithThePlayersPinOnTheLevelReachedAndADragReachesTheNextLocationLocked()
     {
         var start = _game.Run(MapStarts.Locations);
         // The account is at level 2 after the tutorial: the first location's second node (levels 1 to 10).
         Assert.Equal("Node01", start.GetData("pin"));
         Assert.True((int)start.GetData("nodes") >= 10);
+        // Dragged to, the next location (levels 11 to 20) shows in the footer locked, and PLAY there starts no show.
+        Assert.Equal("UNLOCK AFTER\nLEVEL 10", start.GetData("locked"));
+        Assert.Equal(false, start.GetData("playable"));
+        Assert.Equal("WorldTourMenu", start.GetData("state"));
     }
 
     [Fact]
@@ -107,8 +111,21 @@ internal static class MapStarts
         Starts.RunUntil(() => Pin() != null);
         Starts.Set("pin", Pin().parent.name);
         Starts.Set("nodes", UnityEngine.Object.FindObjectsOfType<WorldTourMapLevelNode>().Length);
+        // A finger drawn down the map's touch area scrolls it up to the next location, the one the footer then shows.
+        Player.Touches.Execute("drag _touchCollider -600");
+        Starts.RunUntil(() => FooterLabel("_locationNameLabel") == "Desert Springs");
+        Starts.Set("locked", FooterLabel("_lockedLabel"));
+        var play = Player.Touches.OnScreen().First(t => t.View == "NavigationFooterView" && t.Object.name == "_playButton").Object;
+        Starts.Set("playable", play.GetComponent<UIButton>().isEnabled);
+        Player.Touches.Click(play);
+        var clock = System.Diagnostics.Stopwatch.StartNew();
+        Starts.RunUntil(() => clock.Elapsed.TotalSeconds > 2);
+        Starts.Set("state", Player.Program.GameState.ToString());
         Player.Touches.Execute("quit");
     });
+
+    private static string FooterLabel(string name) =>
+        Player.Touches.OnScreen().Where(t => t.View == "NavigationFooterView" && t.Object.name == name).Select(t => t.Text).FirstOrDefault();
 
     /// <summary>The level node the local player's pin stands on, once it stands on one.</summary>
     private static UnityEngine.Transform Pin() => UnityEngine.Object.FindObjectsOfType<PlayerAvatar3D>()

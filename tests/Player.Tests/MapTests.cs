@@ -111,7 +111,9 @@ internal static class MapStarts
         Starts.RunUntil(() => Pin() != null);
         Starts.Set("pin", Pin().parent.name);
         Starts.Set("nodes", UnityEngine.Object.FindObjectsOfType<WorldTourMapLevelNode>().Length);
-        // A finger drawn down the map's touch area scrolls it up to the next location, the one the footer then shows.
+        // A finger drawn down the map's touch area scrolls it up to the next location, the one the footer then shows
+        // (once the map, done with its intro and prompts, takes touches).
+        Starts.RunUntil(MapTakesDrags);
         Player.Touches.Execute("drag _touchCollider -600");
         Starts.RunUntil(() => FooterLabel("_locationNameLabel") == "Desert Springs");
         Starts.Set("locked", FooterLabel("_lockedLabel"));
@@ -123,6 +125,17 @@ internal static class MapStarts
         Starts.Set("state", Player.Program.GameState.ToString());
         Player.Touches.Execute("quit");
     });
+
+    /// <summary>Whether the map follows a drag: free to scroll, its controller taking touches.</summary>
+    private static bool MapTakesDrags()
+    {
+        var screen = UnityEngine.Object.FindObjectOfType<WorldTourMenuMapScreen>();
+        var controller = Property(Property(MeldeVex.Client.Assets.Scripts.Managers.GameManager.Instance, "WorldTourMenuManager"), "WorldTourMenuUiViewController");
+        return screen != null && Property(screen, "State").ToString() == "InteractiveMap" && (bool)Property(controller, "UserInputEnabled");
+    }
+
+    private static object Property(object o, string name) =>
+        o.GetType().GetProperty(name, System.Reflection.BindingFlags.Instance | System.Reflection.BindingFlags.NonPublic).GetValue(o);
 
     private static string FooterLabel(string name) =>
         Player.Touches.OnScreen().Where(t => t.View == "NavigationFooterView" && t.Object.name == name).Select(t => t.Text).FirstOrDefault();

@@ -139,28 +139,6 @@ internal static class Bonus
         Player.Touches.Execute("quit");
     });
 
-    /// <summary>The letters the board lacks, in order on the keyboard, then its solve button.</summary>
-    private static void TypeMissing()
-    {
-        var answer = ShowService.Instance.CurrentShow.CurrentRound.Puzzle.Answer.Where(char.IsLetter).ToList();
-        var board = Board();
-        Wait(1);
-        foreach (var letter in answer.Where((l, i) => board[i] == "_"))
-        {
-            Wait(0.6);
-            // Touched again if the keyboard's cooldown let the touch pass unseen (a slow frame holds back game time).
-            var shown = Board().Count(t => t != "_");
-            while (Board().Count(t => t != "_") == shown)
-            {
-                Click("KeyboardView", letter.ToString());
-                var typed = UnityEngine.Time.time;
-                Starts.RunUntil(() => Board().Count(t => t != "_") > shown || UnityEngine.Time.time > typed + 0.3f);
-            }
-        }
-        Wait(1);
-        Click("KeyboardView", "SOLVE");
-    }
-
     /// <summary>The player's diamonds, read afresh from the server.</summary>
     private static int Diamonds()
     {

@@ -124,8 +124,7 @@ internal static class CraftingStarts
         Shows.Wait(1.5);
         Player.Touches.Click(Shows.On("SpecialDestinationMenuView", "_playButton").Object);
 
-        // The standard round, solved in the player's turn: the missing letters, a key each keyboard cooldown (half a second
-        // of game time).
+        // The standard round, solved in the player's turn: the missing letters typed.
         Shows.Until(() => Shows.On("SelectView", "SOLVE") != null);
         Starts.Set("location", ShowService.Instance.CurrentShow.Show.LocationId);
         while (true)
@@ -135,15 +134,7 @@ internal static class CraftingStarts
             Shows.Wait(1.5);
             Click("SelectView", "SOLVE");
             Shows.Until(() => Shows.Prompt() == "Solve the puzzle" && Shows.On("KeyboardView", "B") != null);
-            var answer = ShowService.Instance.CurrentShow.CurrentRound.Puzzle.Answer.Where(char.IsLetter).ToList();
-            var board = Shows.Board();
-            foreach (var letter in answer.Where((l, i) => board[i] == "_"))
-            {
-                var typed = Time.time;
-                Starts.RunUntil(() => Time.time > typed + 0.6f);
-                Click("KeyboardView", letter.ToString());
-            }
-            Click("KeyboardView", "SOLVE");
+            Shows.TypeMissing();
         }
 
         // The show's summary offers the bonus round; leaving it ends the show, and the destination's menu shows the rewards.

@@ -92,22 +92,10 @@ internal static class Shows
             Until(() => Board()[tile] != "_" && On("SelectView", "SOLVE") != null);
             Starts.Set("hinted", Board()[tile] + " " + answer[tile]);
 
-            // Then the solve: the missing letters in order on the keyboard, each touched again if the keyboard's cooldown
-            // let it pass unseen.
+            // Then the solve: the missing letters typed.
             Click("SelectView", "SOLVE");
             Until(() => Prompt() == "Solve the puzzle" && On("KeyboardView", "B") != null);
-            var board = Board();
-            foreach (var letter in answer.Where((letter, i) => board[i] == "_"))
-            {
-                var shown = Board().Count(t => t != "_");
-                while (Board().Count(t => t != "_") == shown)
-                {
-                    Player.Touches.Click(On("KeyboardView", letter.ToString()).Object);
-                    var typed = UnityEngine.Time.time;
-                    Starts.RunUntil(() => Board().Count(t => t != "_") > shown || UnityEngine.Time.time > typed + 0.3f);
-                }
-            }
-            Click("KeyboardView", "SOLVE");
+            TypeMissing();
         }
 
         // The round won, the show's summary offers the bonus round; the player leaves it.
@@ -140,6 +128,30 @@ internal static class Shows
         Starts.Set("givenUp", Player.Program.GameState.ToString());
         Player.Touches.Execute("quit");
     });
+
+    /// <summary>
+    /// The missing letters of the current round's answer, in order on the keyboard, then its SOLVE.
+    /// The keyboard drops a key touched within half a second of game time of the last one, and a slow frame holds game time
+    /// back: each letter is touched again until the board shows it.
+    /// </summary>
+    internal static void TypeMissing()
+    {
+        var answer = ShowService.Instance.CurrentShow.CurrentRound.Puzzle.Answer.Where(char.IsLetter).ToList();
+        var board = Board();
+        Wait(1);
+        foreach (var letter in answer.Where((l, i) => board[i] == "_"))
+        {
+            var shown = Board().Count(t => t != "_");
+            while (Board().Count(t => t != "_") == shown)
+            {
+                Until(() => On("KeyboardView", letter.ToString()) != null);
+                Player.Touches.Click(On("KeyboardView", letter.ToString()).Object);
+                var typed = UnityEngine.Time.time;
+                Starts.RunUntil(() => Board().Count(t => t != "_") > shown || UnityEngine.Time.time > typed + 0.3f);
+            }
+        }
+        Click("KeyboardView", "SOLVE");
+    }
 
     private static bool Summary() => UnityEngine.Object.FindObjectsOfType<MeldeVex.Client.Assets.Scripts.Components.Summaries.ShowSummaryView>().Any();
 

@@ -331,7 +331,7 @@ internal static class Social
 
     /// <summary>
     /// A turn of a challenge, as a person plays it: with many letters hidden a spin and the consonant the board lacks most
-    /// of, else the solve, the missing letters a second of game time apart (as the keyboard takes them); until solved.
+    /// of, else the solve, the missing letters typed; until solved.
     /// </summary>
     private static void PlayTurn()
     {
@@ -354,13 +354,7 @@ internal static class Social
             }
             Press("SelectView", "SOLVE");
             Shows.Until(() => Shows.Prompt() == "Solve the puzzle" && Shows.On("KeyboardView", "B") != null);
-            foreach (var letter in missing)
-            {
-                var typed = UnityEngine.Time.time;
-                Starts.RunUntil(() => UnityEngine.Time.time > typed + 1.05f);
-                Player.Touches.Click(Shows.On("KeyboardView", letter.ToString()).Object);
-            }
-            Press("KeyboardView", "SOLVE");
+            Shows.TypeMissing();
         }
     }
 

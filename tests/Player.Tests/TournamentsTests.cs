@@ -355,15 +355,7 @@ public class TournamentsTests
             Wait(1.5);
             Touch("SelectView", "SOLVE");
             Until(() => Prompt() == "Solve the puzzle" && On("KeyboardView", "B") != null);
-            var answer = ShowService.Instance.CurrentShow.CurrentRound.Puzzle.Answer.Where(char.IsLetter).ToList();
-            var board = Board();
-            foreach (var letter in answer.Where((l, i) => board[i] == "_"))
-            {
-                Wait(0.6);
-                Touch("KeyboardView", letter.ToString());
-            }
-            Wait(1);
-            Touch("KeyboardView", "SOLVE");
+            TypeMissing();
         }
         // The show's score is the player's coins on its summary.
         var names = Player.Touches.OnScreen().Where(t => t.View == "SummaryPlayerAvatarView" && t.Kind == "label").Select(t => t.Text).ToList();

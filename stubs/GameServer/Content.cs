@@ -61,8 +61,8 @@ namespace GameServer
             Place(LocationKey.FreeTournament.Value, "Tournament", 0, 0, 0),
             // Where the fast-play shows are played (the client creates them there); outside the world tour.
             Place(LocationKey.FastTournament.Value, "Fast Play", 0, 0, 0),
-            Place(1, "Harbor Town", 1, 1, 10),
-            Place(2, "Desert Springs", 2, 11, 20),
+            Place(1, "Harbor Town", 1, 1, 2),
+            Place(2, "Desert Springs", 2, 3, 20),
             Place(3, "Mountain Lodge", 2, 21, 30),
             Place(4, "Island Resort", 3, 31, 40),
             Place(5, "Grand City", 3, 41, 50)

@@ -35,6 +35,7 @@ namespace Player
                 ((Component)Field(Field(view, "_boxOpenMomentCellPrefab"), "_rewardCommodityTransferParticlePrefab")).gameObject.AddComponent<UIPanel>();
             Engine.PrefabContents[typeof(HelpButtonView)] = view => ((Component)Field(view, "_helpButton")).gameObject.AddComponent<UISprite>();
             DescribeMapLocations(map);
+            DescribeMapTransition(map);
             DescribeMapScrolling(map);
             // A souvenir's button on the collectibles screen colours its own background sprite and marks its rarity (one
             // marker for each rarity).
@@ -54,7 +55,7 @@ namespace Player
 
         /// <summary>
         /// A location's map art (locked, unlocked or collected) holds its level nodes' anchors under "Nodes", named in level
-        /// order (ten, the most levels a location of the server's has), the "mapBase" it is touched by, and its landmark's
+        /// order (eighteen, the most levels a location of the server's has), the "mapBase" it is touched by, and its landmark's
         /// base and parent; the map's level node is a WorldTourMapLevelNode showing one of its four states.
         /// </summary>
         private static void DescribeMapLocations(WorldTourMenuUIView map)
@@ -63,7 +64,7 @@ namespace Player
                 Engine.PrefabsNamed[art] = location =>
                 {
                     var nodes = Part(location.transform, "Nodes");
-                    for (int i = 0; i < 10; i++) Part(nodes, "Node" + i.ToString("00"));
+                    for (int i = 0; i < 18; i++) Part(nodes, "Node" + i.ToString("00"));
                     Part(location.transform, "mapBase").gameObject.AddComponent<BoxCollider>();
                     Part(location.transform, "landmarkBase");
                     Part(location.transform, "landmarkObjectParent");
@@ -71,6 +72,22 @@ namespace Player
             var node = (Transform)Field(map.Map3DViewPrefab, "_progressionLevelNodePrefab");
             foreach (var state in new[] { "locked", "unlocked", "complete", "ripple" }) Part(node, state);
             node.gameObject.AddComponent<WorldTourMapLevelNode>();
+        }
+
+        /// <summary>
+        /// The map screen's overlay for a location's new art (played where a level reached opens the next location): its
+        /// one-second intro sends OnDoTransition midway, where the art is swapped; it holds the landmark's overlay element.
+        /// </summary>
+        private static void DescribeMapTransition(WorldTourMenuUIView map)
+        {
+            var overlay = ((Transform)Field(map.Map3DViewPrefab, "_completeCollectionTransitionOverlayPrefab")).gameObject;
+            var effect = overlay.AddComponent(typeof(WorldTourMenuMapScreen).Assembly.GetType(typeof(WorldTourMenuMapScreen).Namespace + ".WorldTourMapTransitionEffect"));
+            effect.GetType().GetField("_landmarkOverlayElement", BindingFlags.Instance | BindingFlags.NonPublic).SetValue(effect, Part(overlay.transform, "landmarkOverlay"));
+            var intro = new AnimationClip { name = "LocationTransition", length = 1f };
+            intro.AddEvent(new UnityEngine.AnimationEvent { time = 0.5f, functionName = "OnDoTransition" });
+            var animation = overlay.GetComponent<MeldeVex.Client.Assets.Scripts.Effects.UIAnimation>();
+            typeof(MeldeVex.Client.Assets.Scripts.Effects.UIAnimation).GetField("_intro", BindingFlags.Instance | BindingFlags.NonPublic).SetValue(animation, intro);
+            typeof(MeldeVex.Client.Assets.Scripts.Effects.BaseAnimation).GetField("_targetAnim", BindingFlags.Instance | BindingFlags.NonPublic).SetValue(animation, overlay.GetComponent<Animation>());
         }
 
         /// <summary>

@@ -27,13 +27,35 @@ public class MapTests
     public void TheMapHoldsItsLocationsLevelNodesWithThePlayersPinOnTheLevelReachedAndADragReachesTheNextLocationLocked()
     {
         var start = _game.Run(MapStarts.Locations);
-        // The account is at level 2 after the tutorial: the first location's second node (levels 1 to 10).
+        // The account is at level 2 after the tutorial: the first location's second node (levels 1 and 2).
         Assert.Equal("Node01", start.GetData("pin"));
         Assert.True((int)start.GetData("nodes") >= 10);
-        // Dragged to, the next location (levels 11 to 20) shows in the footer locked, and PLAY there starts no show.
-        Assert.Equal("UNLOCK AFTER\nLEVEL 10", start.GetData("locked"));
+        // Dragged to, the next location (levels 3 to 20) shows in the footer locked, and PLAY there starts no show.
+        Assert.Equal("UNLOCK AFTER\nLEVEL 2", start.GetData("locked"));
         Assert.Equal(false, start.GetData("playable"));
         Assert.Equal("WorldTourMenu", start.GetData("state"));
+    }
+
+    [Fact]
+    public void ShowsWonToTheNextLocationsLevelOpenItAndTheLocationBeforeIsChosenAgainByADrag()
+    {
+        // A new player of its own (its tutorial played), so that the shows' stars take it over the first location's last
+        // level whatever the shared account has won.
+        var device = System.Environment.GetEnvironmentVariable("PERSISTENT_DATA_PATH");
+        System.Environment.SetEnvironmentVariable("PERSISTENT_DATA_PATH", device + "-traveller");
+        try
+        {
+            _game.Run(Starts.First);
+            var start = _game.Run(MapStarts.TravelOn);
+            // Level 3 (60 stars) opens Desert Springs: the map turns to it, its PLAY on.
+            Assert.Equal(new object[] { 3, "Desert Springs", true }, new[] { start.GetData("level"), start.GetData("location"), start.GetData("playable") });
+            // Dragged back to, Harbor Town stays open: PLAY there starts a show at it.
+            Assert.Equal(new object[] { "Harbor Town", 1 }, new[] { start.GetData("back"), start.GetData("showAt") });
+        }
+        finally
+        {
+            System.Environment.SetEnvironmentVariable("PERSISTENT_DATA_PATH", device);
+        }
     }
 
     [Fact]
@@ -123,6 +145,50 @@ internal static class MapStarts
         var clock = System.Diagnostics.Stopwatch.StartNew();
         Starts.RunUntil(() => clock.Elapsed.TotalSeconds > 2);
         Starts.Set("state", Player.Program.GameState.ToString());
+        Player.Touches.Execute("quit");
+    });
+
+    /// <summary>
+    /// From the map: shows played and won (the round solved in the player's turn, the bonus round left) until their stars
+    /// reach the next location's first level; the map then opens it. A drag back down reaches the first location, whose
+    /// PLAY starts a show there.
+    /// </summary>
+    public static void TravelOn() => Starts.Record(() =>
+    {
+        Starts.OpenMap();
+        ClosePrompts();
+        var achievements = MeldeVex.Client.Assets.Scripts.Services.Achievements.AchievementService.Instance;
+        while (achievements.AchievementData.Level < 3)
+        {
+            TouchNamed("_playButton");
+            while (true)
+            {
+                Shows.Until(() => Shows.On("SelectView", "SOLVE") != null || Shows.On("GotoBonusView", "_quitButton") != null);
+                if (Shows.On("SelectView", "SOLVE") == null) break;
+                Starts.Touch("SOLVE");
+                Shows.Until(() => Shows.Prompt() == "Solve the puzzle" && Shows.On("KeyboardView", "B") != null);
+                Shows.TypeMissing();
+            }
+            TouchNamed("_quitButton");
+            // Back on the map, the show's rewards; a level reached shows its moment (closed by its continue button) and
+            // the league's popup of the new level (closed).
+            while (!(Starts.MapIsOpen() && MapTakesDrags() && !UnityEngine.Object.FindObjectsOfType<MeldeVex.Client.Assets.Scripts.Components.WorldTourMenu.ShowRewardSummaryView.ShowRewardSummaryView>().Any()))
+            {
+                var close = Shows.On("LevelUpRewardView", "_continueButton") ?? Shows.On("WorldTourLeaderboardsPopupView", "_cancelButton");
+                if (close != null) Player.Touches.Click(close.Object);
+                Shows.Wait(1);
+            }
+        }
+        Starts.Set("level", achievements.AchievementData.Level);
+        Shows.Until(() => FooterLabel("_locationNameLabel") == "Desert Springs");
+        Starts.Set("location", FooterLabel("_locationNameLabel"));
+        Starts.Set("playable", Player.Touches.OnScreen().First(t => t.View == "NavigationFooterView" && t.Object.name == "_playButton").Object.GetComponent<UIButton>().isEnabled);
+        Player.Touches.Execute("drag _touchCollider 600");
+        Shows.Until(() => FooterLabel("_locationNameLabel") == "Harbor Town");
+        Starts.Set("back", FooterLabel("_locationNameLabel"));
+        TouchNamed("_playButton");
+        Shows.Until(() => Shows.On("SelectView", "SOLVE") != null);
+        Starts.Set("showAt", MeldeVex.Client.Assets.Scripts.Services.Show.ShowService.Instance.CurrentShow.Show.LocationId);
         Player.Touches.Execute("quit");
     });
 

@@ -172,11 +172,14 @@ internal static class MapStarts
             TouchNamed("_quitButton");
             // Back on the map, the show's rewards; a level reached shows its moment (closed by its continue button) and
             // the league's popup of the new level (closed).
-            while (!(Starts.MapIsOpen() && MapTakesDrags() && !UnityEngine.Object.FindObjectsOfType<MeldeVex.Client.Assets.Scripts.Components.WorldTourMenu.ShowRewardSummaryView.ShowRewardSummaryView>().Any()))
+            System.Func<Player.Touches.Thing> close = () => Shows.On("LevelUpRewardView", "_continueButton") ?? Shows.On("WorldTourLeaderboardsPopupView", "_cancelButton");
+            while (true)
             {
-                var close = Shows.On("LevelUpRewardView", "_continueButton") ?? Shows.On("WorldTourLeaderboardsPopupView", "_cancelButton");
-                if (close != null) Player.Touches.Click(close.Object);
+                Shows.Until(() => close() != null || Starts.MapIsOpen() && MapTakesDrags() && !UnityEngine.Object.FindObjectsOfType<MeldeVex.Client.Assets.Scripts.Components.WorldTourMenu.ShowRewardSummaryView.ShowRewardSummaryView>().Any());
+                if (close() == null) break;
                 Shows.Wait(1);
+                Shows.Until(() => close() != null);
+                Player.Touches.Click(close().Object);
             }
         }
         Starts.Set("level", achievements.AchievementData.Level);

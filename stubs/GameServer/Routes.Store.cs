@@ -1,6 +1,7 @@
 // Stand-in for the game's server: the store's routes. The store's listings come from StoreContent with the player's
-// purchase counts; a listing priced in a commodity is bought from the inventory; one priced in real money needs a
-// store receipt, which cannot be checked here, so nothing is paid for with money.
+// purchase counts (sent again only when the game's version of them is out of date); a listing priced in a commodity is
+// bought from the inventory; one priced in real money needs a store receipt, which cannot be checked here, so nothing
+// is paid for with money.
 using System.Collections.Generic;
 using System.Linq;
 using Errors = TorneVik.Common.Errors;
@@ -14,14 +15,21 @@ namespace GameServer
         private void StoreRoutes()
         {
             foreach (var setting in StoreContent.Configuration) Content.Configuration[setting.Key] = setting.Value;
-            On("GET", "store", c => new StoreResponseDto
+            // The store's version names its content and the player's purchase counts. Asked with the version the player
+            // already holds, the store sends nothing new: the game keeps its cached store and raises no store update.
+            On("GET", "store", c =>
             {
-                Store = new StoreDto
+                var version = Content.Version + "." + c.User.Purchases.Values.Sum();
+                if (c.QueryValue("Version") == version) return new StoreResponseDto();
+                return new StoreResponseDto
                 {
-                    StoreFronts = StoreContent.Fronts.ToDictionary(kv => kv.Key, kv => new StoreFrontMappingDto { StoreFront = new StoreFrontDto { Name = kv.Key, Listings = kv.Value } }),
-                    Version = Content.Version
-                },
-                PurchaseCounts = new PurchaseCountsDto { UserStoreListingPurchaseCounts = new Dictionary<string, int>(c.User.Purchases) }
+                    Store = new StoreDto
+                    {
+                        StoreFronts = StoreContent.Fronts.ToDictionary(kv => kv.Key, kv => new StoreFrontMappingDto { StoreFront = new StoreFrontDto { Name = kv.Key, Listings = kv.Value } }),
+                        Version = version
+                    },
+                    PurchaseCounts = new PurchaseCountsDto { UserStoreListingPurchaseCounts = new Dictionary<string, int>(c.User.Purchases) }
+                };
             });
             On<PurchaseResponse>("POST", "store/purchase", c => { c.Read<PurchaseRequest>(); throw Fail(Errors.Purchases.CannotVerifyReceipt); });
             On<PurchaseResponse>("POST", "store/subscription/purchase", c => { c.Read<SubscriptionPurchaseRequest>(); throw Fail(Errors.Purchases.CannotVerifyReceipt); });

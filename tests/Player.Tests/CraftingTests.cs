@@ -17,11 +17,16 @@ public class CraftingTests
     [Fact]
     public void ALetterPackOpensFromTheShowcaseShowingItsLettersWhichAreCredited()
     {
+        var before = _game.Server.Log.Length;
         var start = _game.Run(CraftingStarts.OpenLetterPack);
         var letters = (string)start.GetData("letters");
         Assert.Equal(6, letters.Length);
         Assert.Equal(true, start.GetData("credited"));
-        Assert.Contains("POST gachas/LetterGachaPack/", _game.Server.Log);
+        var log = _game.Server.Log.Substring(before).Split('\n');
+        Assert.Contains(log, l => l.Contains(" POST gachas/LetterGachaPack/"));
+        // The visit asks for the store and the packs held a few times, not again and again while the packs tab is open.
+        foreach (var request in new[] { " GET store ", " GET gachas/me " })
+            Assert.InRange(log.Count(l => l.Contains(request)), 1, 6);
     }
 
     [Fact]

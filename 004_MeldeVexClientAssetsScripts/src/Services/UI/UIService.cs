@@ -296,11 +296,11 @@ namespace MeldeVex.Client.Assets.Scripts.Services.UI
 			}
 
 			this.ScreenTransitionVC = ViewControllerExtensions.InstantiateUiViewController<ScreenTransitionViewController>(prefabName, false);
+			// The tip flag is set before the view loads, as its ViewDidLoad reads it.
+			this.ScreenTransitionVC.EnableTip = enableTips;
 			ViewManager.Instance.AddViewController(this.ScreenTransitionVC);
 
 			this.ScreenTransitionVC.SetViewIsVisible(true, animateIntro, onComplete);
-			// The tip flag is set after the show call.
-			this.ScreenTransitionVC.EnableTip = enableTips;
 		}
 
 		/// <param name="onComplete">Callback invoked when transition off completes.</param>

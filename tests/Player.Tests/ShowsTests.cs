@@ -33,7 +33,7 @@ public class ShowsTests
         Assert.Equal((int)start.GetData("ticketsBefore") - 1, start.GetData("ticketsAfter"));
         Assert.True((int)start.GetData("dollarsAfter") >= (int)start.GetData("dollarsBefore") && (int)start.GetData("starsAfter") > (int)start.GetData("starsBefore"),
             $"coins {start.GetData("dollarsBefore")} -> {start.GetData("dollarsAfter")}, stars {start.GetData("starsBefore")} -> {start.GetData("starsAfter")}");
-        // A second show was given up, back to the map.
+        // A second show was given up, back to the map with no exception logged on the way.
         Assert.Equal("WorldTourMenu", start.GetData("givenUp"));
     }
 }
@@ -118,14 +118,16 @@ internal static class Shows
         Starts.Set("hintsAfter", inventory.HintsQuantity);
         Starts.Set("diamondsAfter", inventory.DiamondQuantity);
 
-        // A second show, given up on the first turn from the pause menu: back on the map.
+        // A second show, given up on the first turn from the pause menu: back on the map, with no exception on the way.
+        var exceptions = "";
+        UnityEngine.Application.logMessageReceived += (message, stack, type) => exceptions += type == UnityEngine.LogType.Exception ? "\n" + message : "";
         Click(null, "_playButton");
         Until(() => On("SelectView", "SOLVE") != null);
         Click("PauseGameView", "_pauseGameButton");
         Click("GamePausedView", "_leaveButton");
         Click("GiveUpPopupView", "_generalAcceptButton");
         Until(Starts.MapIsOpen);
-        Starts.Set("givenUp", Player.Program.GameState.ToString());
+        Starts.Set("givenUp", Player.Program.GameState + exceptions);
         Player.Touches.Execute("quit");
     });
 

@@ -1,6 +1,6 @@
 // Stand-in for the game's server: the world tour map's content, as plain data: the rewards a new player finds in the
-// reward inbox, each world tour location's set of souvenirs (collectibles), those a gift box deals and the reward a
-// completed set is exchanged for.
+// reward inbox, each world tour location's (and the special destination's) set of souvenirs (collectibles), those a
+// gift box deals and the reward a completed set is exchanged for.
 using System;
 using System.Collections.Generic;
 using System.Linq;
@@ -16,11 +16,14 @@ namespace GameServer
 {
     internal static class MapContent
     {
-        /// <summary>The world tour locations with souvenirs: each of Content.Locations but the tutorial's.</summary>
+        /// <summary>
+        /// The locations with souvenirs: each of Content.Locations but the tutorial's, and the special destination of
+        /// SpecialDestinationContent (its collection is asked for by its location's id, as a world tour location's).
+        /// </summary>
         private static readonly Dictionary<int, string> SouvenirLocations = new Dictionary<int, string>
         {
             [1] = "Harbor Town", [2] = "Desert Springs", [3] = "Mountain Lodge", [4] = "Island Resort", [5] = "Grand City"
-        };
+        }.Concat(SpecialDestinationContent.Locations().ToDictionary(l => l.Id, l => l.Name)).ToDictionary(l => l.Key, l => l.Value);
 
         /// <summary>Three souvenirs a location, one of each needed for its set; the third is rare.</summary>
         public static readonly Dictionary<string, WheelCommodityDto> Collectibles = SouvenirLocations
@@ -59,17 +62,17 @@ namespace GameServer
 
         /// <summary>
         /// What each location's completed set of souvenirs is exchanged for, by the sets completed before (the client shows
-        /// three tiers): diamonds, then coins, then hints.
+        /// three tiers): diamonds, then coins, then hints, more at each location further on (the special destination last).
         /// </summary>
-        public static Dictionary<LocationKey, CollectibleRewardCollection> SetRewards() => SouvenirLocations.ToDictionary(
-            l => new LocationKey(l.Key),
+        public static Dictionary<LocationKey, CollectibleRewardCollection> SetRewards() => SouvenirLocations.Keys.Select((key, i) => (key, worth: i + 1)).ToDictionary(
+            l => new LocationKey(l.key),
             l => new CollectibleRewardCollection
             {
                 Rewards = new List<CollectibleReward>
                 {
-                    new CollectibleReward { CommodityKey = CommodityKeys.Diamonds, Quantity = 10 * l.Key },
-                    new CollectibleReward { CommodityKey = CommodityKeys.Dollars, Quantity = 1000 * l.Key },
-                    new CollectibleReward { CommodityKey = CommodityKeys.Hint, Quantity = 2 * l.Key }
+                    new CollectibleReward { CommodityKey = CommodityKeys.Diamonds, Quantity = 10 * l.worth },
+                    new CollectibleReward { CommodityKey = CommodityKeys.Dollars, Quantity = 1000 * l.worth },
+                    new CollectibleReward { CommodityKey = CommodityKeys.Hint, Quantity = 2 * l.worth }
                 }
             });
 

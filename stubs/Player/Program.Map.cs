@@ -17,7 +17,8 @@ namespace Player
         /// The world tour map view's spawn containers for its buttons panel and footer are widgets, to whose size the map
         /// fits the views it places in them; each button of the panel holds the label naming its feature. A help button
         /// (the inbox's, among others) is a sprite, sized to the container it is placed in. The quick reward moment's
-        /// particle, flying to its counter when a reward is claimed, draws on a panel of its own.
+        /// particle, flying to its counter when a reward is claimed, draws on a panel of its own, as does the general
+        /// reward moment's (a completed set's reward) and each particle of a gift box opened.
         /// </summary>
         private static void DescribeMap()
         {
@@ -29,28 +30,33 @@ namespace Player
             foreach (var node in new[] { "_ticketsNode", "_diamondsNode", "_inboxNode" }) ((Transform)Field(header, node)).gameObject.AddComponent<UIWidget>();
             foreach (var button in new[] { typeof(WorldTourMenuPanelButtonView), typeof(WorldTourMenuPanelStoreButtonView), typeof(WorldTourMenuPanelSpecialDestinationButtonView) })
                 Engine.PrefabContents[button] = view => ((Component)PanelButtonField(view, "_buttonNameLabel")).transform.SetParent(((Component)PanelButtonField(view, "_button")).transform, false);
-            Engine.PrefabContents[typeof(QuickRewardView)] = view => ((Component)typeof(RewardView).GetField("_transferParticlePrefab", BindingFlags.Instance | BindingFlags.NonPublic).GetValue(view)).gameObject.AddComponent<UIPanel>();
-            // So does a gift box's commodity, flying from the box opened to its counter.
+            foreach (var moment in new[] { typeof(QuickRewardView), typeof(GeneralRewardView) })
+                Engine.PrefabContents[moment] = view => ((Component)typeof(RewardView).GetField("_transferParticlePrefab", BindingFlags.Instance | BindingFlags.NonPublic).GetValue(view)).gameObject.AddComponent<UIPanel>();
+            // So does each of a gift box's rewards flying from the box opened: a commodity to its counter, a souvenir (of
+            // each rarity) to its stamp, a souvenir's button as on the collectibles screen.
             Engine.PrefabContents[typeof(MeldeVex.Client.Assets.Scripts.Components.WorldTourMenu.ShowRewardSummaryView.BoxOpenMomentView)] = view =>
-                ((Component)Field(Field(view, "_boxOpenMomentCellPrefab"), "_rewardCommodityTransferParticlePrefab")).gameObject.AddComponent<UIPanel>();
+            {
+                var cell = Field(view, "_boxOpenMomentCellPrefab");
+                foreach (var particle in new[] { "_rewardCommodityTransferParticlePrefab", "_souvenirTransferParticlePrefab", "_uncommonSouvenirTransferParticlePrefab", "_rareSouvenirTransferParticlePrefab" })
+                    ((Component)Field(cell, particle)).gameObject.AddComponent<UIPanel>();
+                DescribeSouvenirButton((MeldeVex.Client.Assets.Scripts.Components.WorldTourMenu.Collectibles.CollectibleButton)Field(cell, "_collectibleButtonPrefab"));
+            };
             Engine.PrefabContents[typeof(HelpButtonView)] = view => ((Component)Field(view, "_helpButton")).gameObject.AddComponent<UISprite>();
             DescribeMapLocations(map);
             DescribeMapTransition(map);
             DescribeMapScrolling(map);
-            // A souvenir's button on the collectibles screen colours its own background sprite and marks its rarity (one
-            // marker for each rarity).
+            // A souvenir's button on the collectibles screen (DescribeSouvenirButton).
             Engine.PrefabContents[typeof(MeldeVex.Client.Assets.Scripts.Components.WorldTourMenu.Collectibles.CollectibleScrollView)] = view =>
+                DescribeSouvenirButton(((Transform)Field(Field(view, "_collectionCell"), "_collectiblePrefab")).GetComponent<MeldeVex.Client.Assets.Scripts.Components.WorldTourMenu.Collectibles.CollectibleButton>());
+            // The special destination's menu places each souvenir's cell in a slot of its grid (six slots, as the view
+            // counts by default); a cell's souvenir button is as the collectibles screen's.
+            Engine.PrefabContents[typeof(MeldeVex.Client.Assets.Scripts.Components.SpecialDestination.Menu.SpecialDestinationMenuView)] = view =>
             {
-                var prefab = (Transform)Field(Field(view, "_collectionCell"), "_collectiblePrefab");
-                var souvenir = prefab.GetComponent<MeldeVex.Client.Assets.Scripts.Components.WorldTourMenu.Collectibles.CollectibleButton>();
-                var button = prefab.gameObject.AddComponent<UIButton>();
-                button.tweenTarget = prefab.gameObject;
-                prefab.gameObject.AddComponent<UISprite>();
-                prefab.gameObject.AddComponent<BoxCollider>();
-                typeof(MeldeVex.Client.Assets.Scripts.Controls.Generic.GenericUiButton<string>).GetField("_button", BindingFlags.Instance | BindingFlags.NonPublic).SetValue(souvenir, button);
-                var markers = System.Enum.GetValues(typeof(MeldeVex.Common.Enums.Rarity)).Cast<object>().Select(r => Part(prefab, "Rarity" + r).gameObject).ToArray();
-                souvenir.GetType().GetField("_rarityOnMarkers", BindingFlags.Instance | BindingFlags.NonPublic).SetValue(souvenir, markers);
+                view.GetType().GetField("_collectibleGrid", BindingFlags.Instance | BindingFlags.NonPublic).SetValue(view, Enumerable.Range(0, 6).Select(i => Part(view.transform, "Slot" + i)).ToList());
+                DescribeSouvenirButton((MeldeVex.Client.Assets.Scripts.Components.WorldTourMenu.Collectibles.CollectibleButton)Field(Field(view, "_collectibleCellPrefab"), "_collectibleButtonPrefab"));
             };
+            // There the coins a box brings are shown in the general reward view's variant the code names.
+            Engine.Prefabs["Views/" + MeldeVex.Client.Assets.Scripts.Constants.SpecialDestinationSettings.CustomRewardViewName] = typeof(GeneralRewardView);
         }
 
         /// <summary>
@@ -105,6 +111,18 @@ namespace Player
             ((Transform)Field(screen, "_mapPlaneCollider")).gameObject.AddComponent<BoxCollider>().size = new Vector3(10000, 10000, 0);
             foreach (var (name, value) in new[] { ("_startingLocationHeight", 20f), ("_locationHeight", 40f), ("_finalLocationHeight", 20f), ("_minFriction", 200f) })
                 typeof(WorldTourMenuMapScreen).GetField(name, BindingFlags.Instance | BindingFlags.NonPublic).SetValue(screen, value);
+        }
+
+        /// <summary>A souvenir's button colours its own background sprite and marks its rarity (one marker for each rarity).</summary>
+        private static void DescribeSouvenirButton(MeldeVex.Client.Assets.Scripts.Components.WorldTourMenu.Collectibles.CollectibleButton souvenir)
+        {
+            var button = souvenir.gameObject.AddComponent<UIButton>();
+            button.tweenTarget = souvenir.gameObject;
+            souvenir.gameObject.AddComponent<UISprite>();
+            souvenir.gameObject.AddComponent<BoxCollider>();
+            typeof(MeldeVex.Client.Assets.Scripts.Controls.Generic.GenericUiButton<string>).GetField("_button", BindingFlags.Instance | BindingFlags.NonPublic).SetValue(souvenir, button);
+            var markers = System.Enum.GetValues(typeof(MeldeVex.Common.Enums.Rarity)).Cast<object>().Select(r => Part(souvenir.transform, "Rarity" + r).gameObject).ToArray();
+            souvenir.GetType().GetField("_rarityOnMarkers", BindingFlags.Instance | BindingFlags.NonPublic).SetValue(souvenir, markers);
         }
 
         private static Transform Part(Transform parent, string name)

@@ -47,6 +47,12 @@ public class CraftingTests
         Assert.Equal(true, start.GetData("rewards"));
         Assert.Equal(-1, start.GetData("tickets"));
         Assert.True((int)start.GetData("stars") > 0, "stars " + start.GetData("stars"));
+        // Its menu shows the destination's souvenirs held of the three needed; the gift box its bonus round won brought
+        // them, completing the set, which was exchanged: one of each taken.
+        Assert.Matches("^[0-3]/3$", (string)start.GetData("progress"));
+        Assert.All((int[])start.GetData("set"), n => Assert.True(n >= 1));
+        Assert.Equal(((int[])start.GetData("set")).Select(n => n - 1), (int[])start.GetData("setLeft"));
+        Assert.Contains(_game.Server.Log.Split('\n'), l => l.Contains("POST collectible/exchange-collectible-set") && !l.Contains("error"));
     }
 }
 
@@ -108,8 +114,9 @@ internal static class CraftingStarts
     }
 
     /// <summary>
-    /// From the map: the special destination entered from the panel, its show played from its menu and won; records the
-    /// show's location, the rewards shown back in the menu and the tickets and stars the server then holds, against those
+    /// From the map: the special destination entered from the panel, its show played from its menu and won with its bonus
+    /// round; records the souvenirs its menu shows, the show's location, the rewards shown back in the menu, the set the
+    /// box won completed before and after its exchange, and the tickets and stars the server then holds, against those
     /// before.
     /// </summary>
     public static void PlaySpecialDestination() => Starts.Record(() =>
@@ -121,6 +128,7 @@ internal static class CraftingStarts
         var stars = InventoryService.Instance.XpQuantity;
         Starts.Touch("Special Destination");
         Shows.Until(() => Shows.On("SpecialDestinationMenuView", "_playButton") != null);
+        Starts.Set("progress", Player.Touches.OnScreen().First(t => t.View == "SpecialDestinationMenuView" && t.Object.name == "_progressLabel").Text);
         Shows.Wait(1.5);
         Player.Touches.Click(Shows.On("SpecialDestinationMenuView", "_playButton").Object);
 
@@ -137,12 +145,48 @@ internal static class CraftingStarts
             Shows.TypeMissing();
         }
 
-        // The show's summary offers the bonus round; leaving it ends the show, and the destination's menu shows the rewards.
-        Shows.Until(() => Shows.On("GotoBonusView", "_quitButton") != null);
+        // The show's summary offers the bonus round, played (its first time, a tutorial prompt before each step): three
+        // consonants and a vowel, then the missing letters.
+        Shows.Until(() => Shows.On("GotoBonusView", "_playButton") != null || Shows.On("TutorialPromptView", "_nextButton") != null);
         Shows.Wait(1.5);
-        Player.Touches.Click(Shows.On("GotoBonusView", "_quitButton").Object);
-        Shows.Until(() => Player.Program.GameState == "SpecialDestinationMenu" && RewardSummary());
+        Click(null, Shows.On("GotoBonusView", "_playButton") != null ? "_playButton" : "_nextButton");
+        void Prompted(string prompt)
+        {
+            Shows.Until(() => Shows.Prompt() == prompt || Shows.On("TutorialPromptView", "_nextButton") != null);
+            if (Shows.On("TutorialPromptView", "_nextButton") != null) Click("TutorialPromptView", "_nextButton");
+            Shows.Until(() => Shows.Prompt() == prompt);
+            Shows.Wait(1.5);
+        }
+        Prompted("Choose three consonants");
+        foreach (var key in new[] { "B", "D", "F", "Vowel A" })
+        {
+            Click(null, key);
+            Shows.Wait(1);
+        }
+        Prompted("Solve the puzzle before time runs out!");
+        Shows.TypeMissing();
+
+        // The reveal's continue takes a touch once it listens: touched every few seconds until, back in the destination's
+        // menu with the rewards shown, the gift box won opens.
+        Shows.Until(() => Shows.On("BonusPrizeRevealUIView", "_continueButton") != null);
+        var shown = Stopwatch.StartNew();
+        while (!BoxOpening() && shown.Elapsed.TotalSeconds < 90)
+        {
+            if (Shows.On("BonusPrizeRevealUIView", "_continueButton") != null) Player.Touches.Click(Shows.On("BonusPrizeRevealUIView", "_continueButton").Object);
+            var touched = Stopwatch.StartNew();
+            Starts.RunUntil(() => BoxOpening() || touched.Elapsed.TotalSeconds > 3);
+        }
+        Shows.Until(() => BoxOpening() && Player.Program.GameState == "SpecialDestinationMenu" && RewardSummary());
         Starts.Set("rewards", true);
+
+        // The box's souvenirs complete the destination's set: its reward is shown, and continuing exchanges the set.
+        Shows.Until(() => Player.Touches.OnScreen().Any(t => t.View == "GeneralRewardView" && t.Object.name == "_headerLabel" && t.Text == "COLLECTION COMPLETED!"));
+        var set = SetHeld();
+        Starts.Set("set", set);
+        Shows.Wait(1.5);
+        Click("GeneralRewardView", "_continueButton");
+        Shows.Until(() => SetHeld().Sum() < set.Sum());
+        Starts.Set("setLeft", SetHeld());
 
         // Once the rewards have been shown, the game takes the inventory the server holds; it is read afresh. A level reached
         // with the show's stars shows its reward moment over them, closed by its continue button.
@@ -167,6 +211,11 @@ internal static class CraftingStarts
         Shows.Until(() => Shows.On(view, name) != null);
         Player.Touches.Click(Shows.On(view, name).Object);
     }
+
+    /// <summary>How many of each of the special destination's souvenirs the inventory holds.</summary>
+    private static int[] SetHeld() => Enumerable.Range(1, 3).Select(i => Count("C.101." + i)).ToArray();
+
+    private static bool BoxOpening() => UnityEngine.Object.FindObjectsOfType<MeldeVex.Client.Assets.Scripts.ViewManagement.View>().Any(v => v.GetType().Name == "BoxOpenMomentView");
 
     private static bool Summary() => UnityEngine.Object.FindObjectsOfType<MeldeVex.Client.Assets.Scripts.Components.Summaries.ShowSummaryView>().Any();
 

@@ -79,6 +79,8 @@ public class MapTests
         Assert.All((int[])start.GetData("set"), n => Assert.True(n >= 1));
         Assert.Contains(_game.Server.Log.Split('\n'), l => l.Contains("POST collectible/exchange-collectible-set") && !l.Contains("error"));
         Assert.Equal(((int[])start.GetData("set")).Select(n => n - 1), (int[])start.GetData("setLeft"));
+        // Each reward flew from the box and from the set's reward without an exception.
+        Assert.Empty((string[])start.GetData("exceptions"));
     }
 
     [Fact]
@@ -241,6 +243,9 @@ internal static class MapStarts
         Starts.Set("lootBefore", lootBefore);
         TouchNamed("_collectiblesButton");
         TouchNamed("_moreCollectiblesButton");
+        // The exceptions the game logs from the box's opening on (its particles flying, the set's reward).
+        var exceptions = new System.Collections.Generic.List<string>();
+        UnityEngine.Application.logMessageReceived += (message, trace, type) => { if (type == UnityEngine.LogType.Exception) exceptions.Add(message); };
         TouchNamed("_openButton");
         // The souvenirs the box dealt complete the location's set: its reward is shown, and continuing exchanges the set;
         // the box's other contents are credited once the set's reward is done.
@@ -256,6 +261,7 @@ internal static class MapStarts
         Starts.Set("loot", Loot());
         Starts.Set("boxesLeft", inventory.GetAllGiftBoxesCount());
         Starts.Set("setLeft", SetHeld());
+        Starts.Set("exceptions", exceptions.ToArray());
         Player.Touches.Execute("quit");
     });
 

@@ -111,7 +111,7 @@ namespace MeldeVex.Client.Assets.Scripts.Components.SocialSuite
 					DisplayWorldTourLeague = true,
 					DisplaySocialChallengeLeaderBoardRank = true
 				};
-				PlayerVC.Init(player, badgeMode: badgeMode, openContext: PlayerProfileInfo.OpenContext.FriendList);
+				PlayerVC.Init(player, enablePlayerPress: true, badgeMode: badgeMode, openContext: PlayerProfileInfo.OpenContext.FriendList);
 				PlayerVC.AllowChat = true;
 			}
 			else

@@ -23,16 +23,17 @@ namespace Player
         /// The particle a reward moment sends to the header (a gift claimed from the inbox) draws on a panel of its own.
         /// The head-to-head menu holds its two tabs, play and history, in that order; a challenge's summaries hold a slot
         /// for each of its two players and each one's results (total, quick-solve bonus, their clips). The puzzle maker's
-        /// playlist header and find cells, and the rows of the challenges and opponents lists, are widgets that stretch to
-        /// the list's width; a challenge's row swipes over one content widget. The find-puzzle screen's code keyboard is a
-        /// widget.
+        /// playlist header and find cells, and the rows of the challenges, opponents and conversations lists, are widgets
+        /// that stretch to the list's width; a challenge's row and a conversation's row swipe over one content widget. The
+        /// find-puzzle screen's code keyboard is a widget. The phone's chat screen is presented (NativeChat).
         /// </summary>
         private static void DescribeSocial()
         {
+            NativeChat.Present();
             foreach (var cell in new[]
                      {
                          typeof(SocialChallengePlayOpponentEntryView), typeof(SocialChallengePlayOpponentFacebookEntryView), typeof(SocialChallengePlayOpponentInviteEntryView),
-                         typeof(MeldeVex.Client.Assets.Scripts.Components.SocialChallengeMenu.SocialChallengeEntryView)
+                         typeof(MeldeVex.Client.Assets.Scripts.Components.SocialChallengeMenu.SocialChallengeEntryView), typeof(ChatEntryView)
                      })
                 Engine.PrefabContents[cell] = c =>
                 {
@@ -57,13 +58,16 @@ namespace Player
                     Child(button, "Label", typeof(UILabel)).GetComponent<UILabel>().text = tab;
                     return button.GetComponent<UIButton>();
                 }).ToList());
-            var stretchEntry = Engine.PrefabContents[typeof(MeldeVex.Client.Assets.Scripts.Components.SocialChallengeMenu.SocialChallengeEntryView)];
-            Engine.PrefabContents[typeof(MeldeVex.Client.Assets.Scripts.Components.SocialChallengeMenu.SocialChallengeEntryView)] = entry =>
+            foreach (var row in new[] { typeof(MeldeVex.Client.Assets.Scripts.Components.SocialChallengeMenu.SocialChallengeEntryView), typeof(ChatEntryView) })
             {
-                stretchEntry(entry);
-                typeof(MeldeVex.Client.Assets.Scripts.Utilities.SwipeableEntry.SwipeableEntryView).GetField("_containers", BindingFlags.Instance | BindingFlags.NonPublic)
-                    .SetValue(entry, new[] { Child(entry.gameObject, "Content", typeof(UIWidget)).GetComponent<UIWidget>() });
-            };
+                var stretchEntry = Engine.PrefabContents[row];
+                Engine.PrefabContents[row] = entry =>
+                {
+                    stretchEntry(entry);
+                    typeof(MeldeVex.Client.Assets.Scripts.Utilities.SwipeableEntry.SwipeableEntryView).GetField("_containers", BindingFlags.Instance | BindingFlags.NonPublic)
+                        .SetValue(entry, new[] { Child(entry.gameObject, "Content", typeof(UIWidget)).GetComponent<UIWidget>() });
+                };
+            }
             foreach (var summary in new[] { typeof(SocialChallengeRoundSummaryView), typeof(SocialChallengeShowSummaryView) })
                 Engine.PrefabContents[summary] = view =>
                 {

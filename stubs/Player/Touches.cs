@@ -7,6 +7,8 @@
 //   drag NAME PIXELS   drags a finger on the object named (a part of an open view, as the map's touch area) from the
 //                      screen's centre PIXELS up (down when negative): pressed, moved and lifted over the next frames
 //   wait [SECONDS]     lets the game run before the next command (1 second when not given)
+//   chat ACTION [TEXT] an action on the phone's chat screen while the game has it open (NativeChat): send TEXT (a
+//                      message written and sent), more (earlier messages), clear, block (the recipient), close
 //   quit               ends the game, as the end of the input does
 using System;
 using System.Collections.Generic;
@@ -76,7 +78,8 @@ namespace Player
                 if (part != null) Drag(part.gameObject, pixels);
                 else Console.WriteLine("no " + words[1] + " on screen");
             }
-            else Console.WriteLine("commands: list | click N|NAME | type N|NAME TEXT | drag NAME PIXELS | wait [SECONDS] | quit");
+            else if (words[0] == "chat" && words.Length > 1) NativeChat.Act(words[1], words.Length > 2 ? words[2] : "");
+            else Console.WriteLine("commands: list | click N|NAME | type N|NAME TEXT | drag NAME PIXELS | chat ACTION [TEXT] | wait [SECONDS] | quit");
         }
 
         /// <summary>
@@ -198,6 +201,7 @@ namespace Player
                     Console.WriteLine($"  {number} {t.Kind} {t.Object.name} \"{t.Text.Replace("\n", "\\n")}\"");
                 }
             }
+            NativeChat.List();
         }
 
         /// <summary>The button or input on screen named by its number in the last list, its object's name or its text.</summary>

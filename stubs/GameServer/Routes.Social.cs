@@ -45,6 +45,7 @@ namespace GameServer
         private readonly Dictionary<(int, string), long> _hiddenUpTo = new Dictionary<(int, string), long>();
 
         private const int MessagePageSize = 20;
+        private const int ConversationPageSize = 20;
 
         private void SocialRoutes()
         {
@@ -194,12 +195,14 @@ namespace GameServer
                 var other = Player(c.Arg(0)).Id;
                 _hiddenUpTo[(c.User.Id, ConversationId(c.User.Id, other))] = LastMessageId(c.User.Id, other);
             });
+            // A page of the player's conversations (the first when none is asked), the latest first.
             On("GET", "conversation/", c => new ListConversationsResponse
             {
                 ActiveConversations = _accounts.All.Where(a => a != c.User)
                     .Select(a => new { Other = a, Messages = Conversation(c.User.Id, a.Id).ToList(), Key = (c.User.Id, ConversationId(c.User.Id, a.Id)) })
                     .Where(x => x.Messages.Count > 0 && x.Messages.Last().Id > (_hiddenUpTo.TryGetValue(x.Key, out var hidden) ? hidden : 0))
                     .OrderByDescending(x => x.Messages.Last().Id)
+                    .Skip(((int.TryParse(c.QueryValue("page"), out var page) ? page : 1) - 1) * ConversationPageSize).Take(ConversationPageSize)
                     .Select(x => new ConversationDto
                     {
                         Player = BasePlayerOf(x.Other),

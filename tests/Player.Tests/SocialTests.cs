@@ -68,6 +68,26 @@ public class SocialTests
     }
 
     [Fact]
+    public void AChatWithAFriendOnThePhonesChatScreenCarriesMessagesBothWaysAndIsCleared()
+    {
+        Befriend();
+        var me = "Player" + _game.First.GetData("id");
+        Environment.SetEnvironmentVariable("SOCIAL_CHAT", "Hello there!|Up for a challenge?|");
+        var sent = On(_game.DataPath, s_OtherName, Social.Chat);
+        Environment.SetEnvironmentVariable("SOCIAL_CHAT", "Sure, send one!");
+        var answered = On(s_Other, me, Social.AnswerChat);
+        Environment.SetEnvironmentVariable("SOCIAL_CHAT", "clear");
+        var again = On(_game.DataPath, s_OtherName, Social.Chat);
+        Environment.SetEnvironmentVariable("SOCIAL_CHAT", null);
+        Assert.Equal(new[] { "you: \"Hello there!\"", "you: \"Up for a challenge?\"", "you (not sent): \"\"" }, (string[])sent.GetData("sent"));
+        Assert.Equal("2", answered.GetData("unread"));
+        Assert.Equal(new[] { me + ": \"Hello there!\"", me + ": \"Up for a challenge?\"" }, (string[])answered.GetData("shown"));
+        Assert.Equal(new[] { "you: \"Hello there!\"", "you: \"Up for a challenge?\"", s_OtherName + ": \"Sure, send one!\"" }, (string[])again.GetData("shown"));
+        Assert.Contains("GET message/clear/" + s_OtherName.Substring("Player".Length) + " user=" + _game.First.GetData("id"), _game.Server.Log);
+        Assert.Empty((string[])again.GetData("cleared"));
+    }
+
+    [Fact]
     public void APuzzleMadeInThePuzzleMakerIsFoundByItsCodeByTheOtherPlayerPlayedAndVotedOn()
     {
         OtherPlayer();
@@ -248,6 +268,58 @@ internal static class Social
         Results();
         Player.Touches.Execute("quit");
     });
+
+    /// <summary>The friend's avatar in the hub's friends list opens its profile, whose chat button opens the phone's chat screen.</summary>
+    public static void Chat() => Starts.Record(() =>
+    {
+        OpenHub();
+        Starts.Touch("FRIENDS");
+        var other = Environment.GetEnvironmentVariable("SOCIAL_OTHER");
+        Starts.RunUntil(() => ListedFriends().Contains(other));
+        TouchObject(UnityEngine.Object.FindObjectOfType<SocialFriendsListItemView>().GetComponentsInChildren<UIButton>().First(b => b.name == "_playerButton").gameObject);
+        Press("PlayerProfileView", "_chatButton");
+        OnChatScreen(() => Player.NativeChat.Recipient == other);
+        Player.Touches.Execute("quit");
+    });
+
+    /// <summary>The hub's chat entry shows the messages unread; the conversation in its list opens on the phone's chat screen.</summary>
+    public static void AnswerChat() => Starts.Record(() =>
+    {
+        OpenHub();
+        var chat = UnityEngine.Object.FindObjectsOfType<SocialLandingButtonView>().Single(v => v.GetComponentsInChildren<UILabel>().Any(l => l.text == "CHAT"));
+        Starts.RunUntil(() => chat.GetComponentsInChildren<UILabel>().Any(l => l.name == "_notificationBadge"));
+        Starts.Set("unread", chat.GetComponentsInChildren<UILabel>().First(l => l.name == "_notificationBadge").text);
+        Starts.Touch("CHAT");
+        Press("ChatEntryView", "_button");
+        OnChatScreen(() => Player.NativeChat.Lines.Count > 0);
+        Player.Touches.Execute("quit");
+    });
+
+    /// <summary>
+    /// The chat screen, once open with what is awaited: its messages ("shown"); then SOCIAL_CHAT's messages (split at |)
+    /// each sent until shown sent or not sent, or the conversation cleared ("clear": what is left, "cleared"); then closed.
+    /// </summary>
+    private static void OnChatScreen(Func<bool> ready)
+    {
+        Shows.Until(() => Player.NativeChat.IsOpen && ready());
+        Starts.Set("shown", Player.NativeChat.Shown.ToArray());
+        var chat = Environment.GetEnvironmentVariable("SOCIAL_CHAT");
+        if (chat == "clear")
+        {
+            Player.Touches.Execute("chat clear");
+            Shows.Wait(2);
+            Starts.Set("cleared", Player.NativeChat.Shown.ToArray());
+        }
+        else
+            foreach (var message in chat.Split('|'))
+            {
+                Player.Touches.Execute("chat send " + message);
+                Shows.Until(() => Player.NativeChat.Lines.Last().State != "sending");
+                Starts.Set("sent", Player.NativeChat.Shown.ToArray());
+            }
+        Player.Touches.Execute("chat close");
+        Shows.Until(() => !Things("ActivityIndicatorView").Any());
+    }
 
     /// <summary>The hub's puzzle maker: a new puzzle in its first category, typed on the board and solved, is saved; its code is shown.</summary>
     public static void MakePuzzle() => Starts.Record(() =>

@@ -86,10 +86,12 @@ namespace MeldeVex.Client.Assets.Scripts.Components.PlayerHeader
             get
             {
                 // The hardware back key follows the back button's isEnabled flag, which
-                // SetButtonState sets from the requested state.
+                // SetButtonState sets from the requested state: while it is enabled the key
+                // passes to the screen beneath, as the button's own press does (GoBack); while
+                // it is disabled the header, drawn above the screens, swallows it.
                 return (_backButton.isEnabled)
-                    ? HardwareBackButtonSupport.Respond
-                    : HardwareBackButtonSupport.Ignore;
+                    ? HardwareBackButtonSupport.Ignore
+                    : HardwareBackButtonSupport.Absorb;
             }
         }
 

@@ -84,6 +84,7 @@ namespace MeldeVex.Client.Assets.Scripts.Components.Store
             if (bigTransition)
             {
                 ViewManager.Instance.RemoveViewControllerPostTransition(storeVC);
+                ViewManager.Instance.TransitionToViewController();
             }
             else
             {

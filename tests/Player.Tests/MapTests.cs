@@ -70,7 +70,7 @@ public class MapTests
     }
 
     [Fact]
-    public void AGiftBoxHeldOpensFromTheCollectiblesItsContentsAreCreditedAndTheSetItCompletesIsExchanged()
+    public void AGiftBoxHeldOpensFromTheCollectiblesItsContentsAreCreditedTheSetItCompletesIsExchangedAndTheHeadersBackLeavesForTheMap()
     {
         var start = _game.Run(MapStarts.GiftBoxes);
         Assert.Equal((int)start.GetData("boxes") - 1, (int)start.GetData("boxesLeft"));
@@ -79,6 +79,7 @@ public class MapTests
         Assert.All((int[])start.GetData("set"), n => Assert.True(n >= 1));
         Assert.Contains(_game.Server.Log.Split('\n'), l => l.Contains("POST collectible/exchange-collectible-set") && !l.Contains("error"));
         Assert.Equal(((int[])start.GetData("set")).Select(n => n - 1), (int[])start.GetData("setLeft"));
+        Assert.Equal(true, start.GetData("map"));
     }
 
     [Fact]
@@ -256,6 +257,12 @@ internal static class MapStarts
         Starts.Set("loot", Loot());
         Starts.Set("boxesLeft", inventory.GetAllGiftBoxesCount());
         Starts.Set("setLeft", SetHeld());
+        // The header's back, as the phone's back key, goes to the screen beneath it: the collectibles screen leaves for the map.
+        bool Back(Player.Touches.Thing t) => t.View == "PlayerHeaderView" && t.Object.name == "_backButton";
+        Starts.RunUntil(() => Player.Touches.OnScreen().Any(Back));
+        Player.Touches.Click(Player.Touches.OnScreen().First(Back).Object);
+        Starts.RunUntil(() => !Player.Touches.OnScreen().Any(t => t.View == "CollectibleScrollView") && Player.Touches.OnScreen().Any(t => t.View == "NavigationFooterView"));
+        Starts.Set("map", Starts.MapIsOpen());
         Player.Touches.Execute("quit");
     });
 

@@ -201,7 +201,6 @@ namespace MeldeVex.Client.Assets.Scripts.Components.EventLobby
             // Move back to World Route
             Singleton<ViewManager>.Instance.ManualTransition(() =>
             {
-                Singleton<ViewManager>.Instance.RemoveViewController(this);
                 GameManager.Instance.BeginWorldTourMenu(true);
             });
         }

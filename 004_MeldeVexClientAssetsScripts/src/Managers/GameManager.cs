@@ -1643,10 +1643,10 @@ namespace MeldeVex.Client.Assets.Scripts.Managers
 
         public void EnterSocialLandingMenu(bool bigTransition = true)
         {
-            // Always replaces any existing landing manager before the state request.
-            // BeginSocialLandingMenu only creates one when none was set here.
+            // The state changes before the landing manager's transition, as Head to Head's does, so the
+            // map's closer queues the map's removal for that transition's end.
+            BeginState(States.SocialLandingMenu);
             SocialLandingManager = new Components.SocialSuite.SocialLandingManager(SocialLandingMenuDismissed, bigTransition);
-            RequestState(States.SocialLandingMenu);            
         }
 
         public void EnterSocialLandingMenuPage(TargetSocialLandingMenuPage menuPage, bool bigTransition = true)
@@ -1674,8 +1674,6 @@ namespace MeldeVex.Client.Assets.Scripts.Managers
 
         private void BeginSocialLandingMenu()
         {
-            if (SocialLandingManager == null)
-                SocialLandingManager = new Components.SocialSuite.SocialLandingManager(SocialLandingMenuDismissed, true);
         }
 
         private void SocialLandingMenuDismissed()

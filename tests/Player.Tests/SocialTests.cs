@@ -24,7 +24,7 @@ public class SocialTests
     private static bool s_Friends;
 
     [Fact]
-    public void TheMapsSocialButtonOpensTheSocialHubWithItsProfileFriendsChatAndPuzzleMakerEntries()
+    public void TheMapsSocialButtonOpensTheSocialHubWithItsProfileFriendsChatAndPuzzleMakerEntriesAndTheHeadersBackLeavesForTheMap()
     {
         var hub = _game.Run(Social.Hub);
         Assert.Equal(new[] { "PROFILE", "FRIENDS", "CHAT", "PUZZLE MAKER" }, (string[])hub.GetData("buttons"));
@@ -125,6 +125,10 @@ internal static class Social
     {
         OpenHub();
         Starts.Set("buttons", Things("SocialLandingButtonView").Where(t => t.Kind == "button" && t.Text != "").Select(t => t.Text).ToArray());
+        // The header's back leaves the hub for the map.
+        Starts.RunUntil(() => Things("PlayerHeaderView").Any(t => t.Object.name == "_backButton"));
+        TouchObject(Things("PlayerHeaderView").First(t => t.Object.name == "_backButton").Object);
+        Starts.RunUntil(() => Starts.MapIsOpen() && Things("NavigationFooterView").Any());
         Player.Touches.Execute("quit");
     });
 

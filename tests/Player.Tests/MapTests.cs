@@ -70,7 +70,7 @@ public class MapTests
     }
 
     [Fact]
-    public void AGiftBoxHeldOpensFromTheCollectiblesItsContentsAreCreditedAndTheSetItCompletesIsExchanged()
+    public void AGiftBoxHeldOpensFromTheCollectiblesItsContentsAreCreditedTheSetItCompletesIsExchangedAndTheHeadersBackLeavesForTheMap()
     {
         var start = _game.Run(MapStarts.GiftBoxes);
         Assert.Equal((int)start.GetData("boxes") - 1, (int)start.GetData("boxesLeft"));
@@ -81,6 +81,7 @@ public class MapTests
         Assert.Equal(((int[])start.GetData("set")).Select(n => n - 1), (int[])start.GetData("setLeft"));
         // Each reward flew from the box and from the set's reward without an exception.
         Assert.Empty((string[])start.GetData("exceptions"));
+        Assert.Equal(true, start.GetData("map"));
     }
 
     [Fact]
@@ -262,6 +263,12 @@ internal static class MapStarts
         Starts.Set("boxesLeft", inventory.GetAllGiftBoxesCount());
         Starts.Set("setLeft", SetHeld());
         Starts.Set("exceptions", exceptions.ToArray());
+        // The header's back, as the phone's back key, goes to the screen beneath it: the collectibles screen leaves for the map.
+        bool Back(Player.Touches.Thing t) => t.View == "PlayerHeaderView" && t.Object.name == "_backButton";
+        Starts.RunUntil(() => Player.Touches.OnScreen().Any(Back));
+        Player.Touches.Click(Player.Touches.OnScreen().First(Back).Object);
+        Starts.RunUntil(() => !Player.Touches.OnScreen().Any(t => t.View == "CollectibleScrollView") && Player.Touches.OnScreen().Any(t => t.View == "NavigationFooterView"));
+        Starts.Set("map", Starts.MapIsOpen());
         Player.Touches.Execute("quit");
     });
 

@@ -97,7 +97,7 @@ namespace MeldeVex.Client.Assets.Scripts.Components.SocialChallengeMenu
 			Transform tabContainer = view.TabContentContainer.transform;
 
 			// create play view controller
-			PlayViewController = ViewControllerExtensions.InstantiateUiViewController<SocialChallengePlayScrollViewController>();
+			PlayViewController = ViewControllerExtensions.InstantiateUiViewController<SocialChallengePlayScrollViewController>(null, false);
 			PlayViewController.DestinationSelectionForTurn = DestinationSelectionForTurnHandler;
 			PlayViewController.GoToRequestSocialChallenge += StartNewGamePressedHandler;
 			PlayViewController.LeaderboardsOpened += LeaderboardOpenedHandler;
@@ -105,7 +105,7 @@ namespace MeldeVex.Client.Assets.Scripts.Components.SocialChallengeMenu
 			TabbedScrollViewControllers.Add(PlayViewController);
 
 			// create history view controller
-			SocialChallengeHistoryScrollViewController historyViewController = ViewControllerExtensions.InstantiateUiViewController<SocialChallengeHistoryScrollViewController>();
+			SocialChallengeHistoryScrollViewController historyViewController = ViewControllerExtensions.InstantiateUiViewController<SocialChallengeHistoryScrollViewController>(null, false);
 			AddChild(historyViewController, tabContainer);
 			TabbedScrollViewControllers.Add(historyViewController);
 			

@@ -100,15 +100,8 @@ internal static class Bonus
         Until(() => On("BonusPrizeRevealUIView", "_continueButton") != null);
         Starts.Set("solved", Label("_winStateTitle") != null);
         Starts.Set("giftBoxes", Label("_prizeTextLabels1"));
-        // Continue takes a touch once the reveal listens (a touch before does nothing, and one after the first that took
-        // does nothing either): touched every few seconds until, back on the map, the gift box won opens.
-        var shown = System.Diagnostics.Stopwatch.StartNew();
-        while (!BoxOpening() && shown.Elapsed.TotalSeconds < 90)
-        {
-            if (On("BonusPrizeRevealUIView", "_continueButton") != null) Player.Touches.Click(On("BonusPrizeRevealUIView", "_continueButton").Object);
-            var touched = System.Diagnostics.Stopwatch.StartNew();
-            Starts.RunUntil(() => BoxOpening() || touched.Elapsed.TotalSeconds > 3);
-        }
+        // Continue, until back on the map the gift box won opens.
+        ContinueUntilTheBoxOpens();
         Until(BoxOpening);
         Wait(3);
         Player.Touches.Execute("quit");
@@ -147,8 +140,6 @@ internal static class Bonus
         Until(() => read);
         return MeldeVex.Client.Assets.Scripts.Services.Inventory.InventoryService.Instance.DiamondQuantity;
     }
-
-    private static bool BoxOpening() => UnityEngine.Object.FindObjectsOfType<MeldeVex.Client.Assets.Scripts.ViewManagement.View>().Any(v => v.GetType().Name == "BoxOpenMomentView");
 
     private static string Label(string name) => Player.Touches.OnScreen().Where(t => t.View == "BonusPrizeRevealUIView" && t.Object.name == name).Select(t => t.Text).FirstOrDefault();
 

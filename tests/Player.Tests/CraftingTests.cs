@@ -171,17 +171,10 @@ internal static class CraftingStarts
         Prompted("Solve the puzzle before time runs out!");
         Shows.TypeMissing();
 
-        // The reveal's continue takes a touch once it listens: touched every few seconds until, back in the destination's
-        // menu with the rewards shown, the gift box won opens.
+        // The reveal's continue, until back in the destination's menu with the rewards shown the gift box won opens.
         Shows.Until(() => Shows.On("BonusPrizeRevealUIView", "_continueButton") != null);
-        var shown = Stopwatch.StartNew();
-        while (!BoxOpening() && shown.Elapsed.TotalSeconds < 90)
-        {
-            if (Shows.On("BonusPrizeRevealUIView", "_continueButton") != null) Player.Touches.Click(Shows.On("BonusPrizeRevealUIView", "_continueButton").Object);
-            var touched = Stopwatch.StartNew();
-            Starts.RunUntil(() => BoxOpening() || touched.Elapsed.TotalSeconds > 3);
-        }
-        Shows.Until(() => BoxOpening() && Player.Program.GameState == "SpecialDestinationMenu" && RewardSummary());
+        Shows.ContinueUntilTheBoxOpens();
+        Shows.Until(() => Shows.BoxOpening() && Player.Program.GameState == "SpecialDestinationMenu" && RewardSummary());
         Starts.Set("rewards", true);
 
         // The box's souvenirs complete the destination's set: its reward is shown, and continuing exchanges the set.
@@ -219,8 +212,6 @@ internal static class CraftingStarts
 
     /// <summary>How many of each of the special destination's souvenirs the inventory holds.</summary>
     private static int[] SetHeld() => Enumerable.Range(1, 3).Select(i => Count("C.101." + i)).ToArray();
-
-    private static bool BoxOpening() => UnityEngine.Object.FindObjectsOfType<MeldeVex.Client.Assets.Scripts.ViewManagement.View>().Any(v => v.GetType().Name == "BoxOpenMomentView");
 
     private static bool Summary() => UnityEngine.Object.FindObjectsOfType<MeldeVex.Client.Assets.Scripts.Components.Summaries.ShowSummaryView>().Any();
 

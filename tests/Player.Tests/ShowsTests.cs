@@ -159,6 +159,23 @@ internal static class Shows
 
     private static bool Bots() => UnityEngine.Object.FindObjectsOfType<MeldeVex.Client.Assets.Scripts.Components.Bots.BotTurnView>().Any();
 
+    /// <summary>
+    /// The bonus round's reveal: its continue takes a touch once the reveal listens (a touch before does nothing, and one
+    /// after the first that took does nothing either), so it is touched every few seconds until the gift box won opens.
+    /// </summary>
+    internal static void ContinueUntilTheBoxOpens()
+    {
+        var shown = System.Diagnostics.Stopwatch.StartNew();
+        while (!BoxOpening() && shown.Elapsed.TotalSeconds < 90)
+        {
+            if (On("BonusPrizeRevealUIView", "_continueButton") != null) Player.Touches.Click(On("BonusPrizeRevealUIView", "_continueButton").Object);
+            var touched = System.Diagnostics.Stopwatch.StartNew();
+            Starts.RunUntil(() => BoxOpening() || touched.Elapsed.TotalSeconds > 3);
+        }
+    }
+
+    internal static bool BoxOpening() => UnityEngine.Object.FindObjectsOfType<MeldeVex.Client.Assets.Scripts.ViewManagement.View>().Any(v => v.GetType().Name == "BoxOpenMomentView");
+
     internal static string Prompt() => Player.Touches.OnScreen().Where(t => t.View == "ActionPromptView").Select(t => t.Text).FirstOrDefault() ?? "";
 
     private static string Clue() => Player.Touches.OnScreen().Where(t => t.View == "ClueView").Select(t => t.Text).FirstOrDefault();

@@ -64,9 +64,7 @@ internal static class Bonus
         // The go-to-bonus screen (its first time, a tutorial prompt that plays on), then the round's letters.
         Wait(1.5);
         Click(null, On("GotoBonusView", "_playButton") != null ? "_playButton" : "_nextButton");
-        Until(() => Prompt() == "Choose three consonants" || On("TutorialPromptView", "_nextButton") != null);
-        if (On("TutorialPromptView", "_nextButton") != null) Click("TutorialPromptView", "_nextButton");
-        Until(() => Prompt() == "Choose three consonants");
+        Prompted("Choose three consonants");
         var answer = ShowService.Instance.CurrentShow.CurrentRound.Puzzle.Answer.Where(char.IsLetter).ToList();
         var board = Board();
         Wait(1.5);
@@ -77,9 +75,7 @@ internal static class Bonus
         }
         Wait(1);
         Click("VowelKeyboardView", "Vowel " + answer.Concat("A").First(l => "AEIOU".Contains(l)));
-        Until(() => Prompt() == "Solve the puzzle before time runs out!" || On("TutorialPromptView", "_nextButton") != null);
-        if (On("TutorialPromptView", "_nextButton") != null) Click("TutorialPromptView", "_nextButton");
-        Until(() => Prompt() == "Solve the puzzle before time runs out!");
+        Prompted("Solve the puzzle before time runs out!");
 
         // The first solve runs out of time: the retry is offered for its price in diamonds, bought (the server charges it)
         // and an extra letter chosen; then the round is solved.
@@ -139,6 +135,14 @@ internal static class Bonus
         MeldeVex.Client.Assets.Scripts.Services.Inventory.InventoryService.Instance.UpdateInventory(error => read = error == null);
         Until(() => read);
         return MeldeVex.Client.Assets.Scripts.Services.Inventory.InventoryService.Instance.DiamondQuantity;
+    }
+
+    /// <summary>Runs the game until the action prompt asks this; the bonus round's first time, a tutorial prompt comes before, touched on.</summary>
+    internal static void Prompted(string prompt)
+    {
+        Until(() => Prompt() == prompt || On("TutorialPromptView", "_nextButton") != null);
+        if (On("TutorialPromptView", "_nextButton") != null) Click("TutorialPromptView", "_nextButton");
+        Until(() => Prompt() == prompt);
     }
 
     private static string Label(string name) => Player.Touches.OnScreen().Where(t => t.View == "BonusPrizeRevealUIView" && t.Object.name == name).Select(t => t.Text).FirstOrDefault();

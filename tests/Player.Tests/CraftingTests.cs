@@ -155,20 +155,15 @@ internal static class CraftingStarts
         Shows.Until(() => Shows.On("GotoBonusView", "_playButton") != null || Shows.On("TutorialPromptView", "_nextButton") != null);
         Shows.Wait(1.5);
         Click(null, Shows.On("GotoBonusView", "_playButton") != null ? "_playButton" : "_nextButton");
-        void Prompted(string prompt)
-        {
-            Shows.Until(() => Shows.Prompt() == prompt || Shows.On("TutorialPromptView", "_nextButton") != null);
-            if (Shows.On("TutorialPromptView", "_nextButton") != null) Click("TutorialPromptView", "_nextButton");
-            Shows.Until(() => Shows.Prompt() == prompt);
-            Shows.Wait(1.5);
-        }
-        Prompted("Choose three consonants");
+        Bonus.Prompted("Choose three consonants");
+        Shows.Wait(1.5);
         foreach (var key in new[] { "B", "D", "F", "Vowel A" })
         {
             Click(null, key);
             Shows.Wait(1);
         }
-        Prompted("Solve the puzzle before time runs out!");
+        Bonus.Prompted("Solve the puzzle before time runs out!");
+        Shows.Wait(1.5);
         Shows.TypeMissing();
 
         // The reveal's continue, until back in the destination's menu with the rewards shown the gift box won opens.

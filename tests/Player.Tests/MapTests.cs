@@ -245,8 +245,7 @@ internal static class MapStarts
         TouchNamed("_collectiblesButton");
         TouchNamed("_moreCollectiblesButton");
         // The exceptions the game logs from the box's opening on (its particles flying, the set's reward).
-        var exceptions = new System.Collections.Generic.List<string>();
-        UnityEngine.Application.logMessageReceived += (message, trace, type) => { if (type == UnityEngine.LogType.Exception) exceptions.Add(message); };
+        var exceptions = Starts.Exceptions();
         TouchNamed("_openButton");
         // The souvenirs the box dealt complete the location's set: its reward is shown, and continuing exchanges the set;
         // the box's other contents are credited once the set's reward is done.

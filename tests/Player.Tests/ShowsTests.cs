@@ -119,15 +119,14 @@ internal static class Shows
         Starts.Set("diamondsAfter", inventory.DiamondQuantity);
 
         // A second show, given up on the first turn from the pause menu: back on the map, with no exception on the way.
-        var exceptions = "";
-        UnityEngine.Application.logMessageReceived += (message, stack, type) => exceptions += type == UnityEngine.LogType.Exception ? "\n" + message : "";
+        var exceptions = Starts.Exceptions();
         Click(null, "_playButton");
         Until(() => On("SelectView", "SOLVE") != null);
         Click("PauseGameView", "_pauseGameButton");
         Click("GamePausedView", "_leaveButton");
         Click("GiveUpPopupView", "_generalAcceptButton");
         Until(Starts.MapIsOpen);
-        Starts.Set("givenUp", Player.Program.GameState + exceptions);
+        Starts.Set("givenUp", Player.Program.GameState + string.Concat(exceptions.Select(e => "\n" + e)));
         Player.Touches.Execute("quit");
     });
 

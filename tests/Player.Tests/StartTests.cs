@@ -86,6 +86,14 @@ internal static class Starts
 
     internal static bool MapIsOpen() => GameManager.Instance.IsInWorldTourMenu && UnityEngine.Object.FindObjectsOfType<WorldTourMenuUIView>().Any();
 
+    /// <summary>The exceptions the game logs from now on, each added as it is logged.</summary>
+    internal static System.Collections.Generic.List<string> Exceptions()
+    {
+        var exceptions = new System.Collections.Generic.List<string>();
+        Application.logMessageReceived += (message, trace, type) => { if (type == LogType.Exception) exceptions.Add(message); };
+        return exceptions;
+    }
+
     internal static void Set(string name, object value) => AppDomain.CurrentDomain.SetData(name, value);
 
     internal static void Record(Action start)

@@ -174,12 +174,12 @@ internal static class CraftingStarts
 
         // The box's souvenirs complete the destination's set: its reward is shown, and continuing exchanges the set.
         Shows.Until(() => Player.Touches.OnScreen().Any(t => t.View == "GeneralRewardView" && t.Object.name == "_headerLabel" && t.Text == "COLLECTION COMPLETED!"));
-        var set = SetHeld();
+        var set = MapStarts.SetHeld(101);
         Starts.Set("set", set);
         Shows.Wait(1.5);
         Click("GeneralRewardView", "_continueButton");
-        Shows.Until(() => SetHeld().Sum() < set.Sum());
-        Starts.Set("setLeft", SetHeld());
+        Shows.Until(() => MapStarts.SetHeld(101).Sum() < set.Sum());
+        Starts.Set("setLeft", MapStarts.SetHeld(101));
 
         // Once the rewards have been shown, the game takes the inventory the server holds; it is read afresh. A level reached
         // with the show's stars shows its reward moment over them, closed by its continue button.
@@ -204,9 +204,6 @@ internal static class CraftingStarts
         Shows.Until(() => Shows.On(view, name) != null);
         Player.Touches.Click(Shows.On(view, name).Object);
     }
-
-    /// <summary>How many of each of the special destination's souvenirs the inventory holds.</summary>
-    private static int[] SetHeld() => Enumerable.Range(1, 3).Select(i => Count("C.101." + i)).ToArray();
 
     private static bool Summary() => UnityEngine.Object.FindObjectsOfType<MeldeVex.Client.Assets.Scripts.Components.Summaries.ShowSummaryView>().Any();
 

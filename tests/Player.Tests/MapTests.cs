@@ -250,17 +250,17 @@ internal static class MapStarts
         // The souvenirs the box dealt complete the location's set: its reward is shown, and continuing exchanges the set;
         // the box's other contents are credited once the set's reward is done.
         Starts.RunUntil(() => Label("GeneralRewardView", "_headerLabel") == "COLLECTION COMPLETED!");
-        var set = SetHeld();
+        var set = SetHeld(1);
         Starts.Set("set", set);
         TouchNamed("_continueButton");
         // The first set exchanged tells what the next location asks for (its level, or its passport); the inventory shows
         // what was credited and taken once that is dismissed.
         Starts.RunUntil(() => Player.Touches.OnScreen().Any(t => t.View == "PassportOrLevelRequiredView" && t.Object.name == "_continueButton"));
         TouchNamed("_continueButton");
-        Starts.RunUntil(() => SetHeld().Sum() < set.Sum() && Loot() > lootBefore);
+        Starts.RunUntil(() => SetHeld(1).Sum() < set.Sum() && Loot() > lootBefore);
         Starts.Set("loot", Loot());
         Starts.Set("boxesLeft", inventory.GetAllGiftBoxesCount());
-        Starts.Set("setLeft", SetHeld());
+        Starts.Set("setLeft", SetHeld(1));
         Starts.Set("exceptions", exceptions.ToArray());
         // The header's back, as the phone's back key, goes to the screen beneath it: the collectibles screen leaves for the map.
         bool Back(Player.Touches.Thing t) => t.View == "PlayerHeaderView" && t.Object.name == "_backButton";
@@ -271,9 +271,9 @@ internal static class MapStarts
         Player.Touches.Execute("quit");
     });
 
-    /// <summary>How many of each of the first location's souvenirs the inventory holds.</summary>
-    private static int[] SetHeld() => Enumerable.Range(1, 3)
-        .Select(i => MeldeVex.Client.Assets.Scripts.Services.Inventory.InventoryService.Instance.GetInventoryItemQuantity("C.1." + i)).ToArray();
+    /// <summary>How many of each of the location's three souvenirs the inventory holds.</summary>
+    internal static int[] SetHeld(int location) => Enumerable.Range(1, 3)
+        .Select(i => MeldeVex.Client.Assets.Scripts.Services.Inventory.InventoryService.Instance.GetInventoryItemQuantity("C." + location + "." + i)).ToArray();
 
     /// <summary>Spends the tickets held (as shows would) and touches PLAY; the tickets are given back once the popup is up.</summary>
     public static void OutOfTickets() => Starts.Record(() =>

@@ -53,7 +53,7 @@ internal static class Bonus
             Until(() => On("SelectView", "SOLVE") != null || On("GotoBonusView", "_playButton") != null || On("TutorialPromptView", "_nextButton") != null);
             if (On("SelectView", "SOLVE") == null) break;
             // The time the player's first turn has left, as its timer shows it.
-            turnTime = turnTime ?? int.Parse(Player.Touches.OnScreen().First(t => t.View == "ActionTimerView" && t.Object.name == "_timeLabel").Text);
+            turnTime = turnTime ?? TimeLeft();
             Wait(1.5);
             Click("SelectView", "SOLVE");
             Until(() => Prompt() == "Solve the puzzle" && On("KeyboardView", "B") != null);

@@ -20,6 +20,9 @@ public class ShowsTests
         // in the show paid or won diamonds).
         Assert.Matches("^(.+) -> (?!\\1$)", (string)start.GetData("categories"));
         Assert.Equal((int)start.GetData("diamondsBefore") - (int)start.GetData("categoryCost"), start.GetData("diamondsAfter"));
+        // SOLVE, touched when the select menu's timer had run down below 20, restarted it: the solve had its full time (30
+        // seconds, 40 with the craft's buff).
+        Assert.Contains(start.GetData("solveTime"), new object[] { 30, 40 });
         // A wrong solve ended the player's turn: the bots played next and the player's round money stayed as it was.
         Assert.Equal(new object[] { true, start.GetData("moneyBeforeWrongSolve") }, new[] { start.GetData("botsAfterWrongSolve"), start.GetData("moneyAfterWrongSolve") });
         // On the next turn a hint revealed the tile touched, and the server took the hint from the inventory.
@@ -70,8 +73,11 @@ internal static class Shows
             var money = Money();
             if (!wrongSolved)
             {
+                // SOLVE is touched after the select menu's timer has run a while; the solve shows its own time.
+                Until(() => TimeLeft() < 20);
                 Click("SelectView", "SOLVE");
                 Until(() => Prompt() == "Solve the puzzle" && On("KeyboardView", "B") != null);
+                Starts.Set("solveTime", TimeLeft());
                 wrongSolved = true;
                 Starts.Set("moneyBeforeWrongSolve", money);
                 Click("KeyboardView", answer[0] == 'Q' ? "Z" : "Q");
@@ -175,6 +181,9 @@ internal static class Shows
     }
 
     internal static bool BoxOpening() => UnityEngine.Object.FindObjectsOfType<MeldeVex.Client.Assets.Scripts.ViewManagement.View>().Any(v => v.GetType().Name == "BoxOpenMomentView");
+
+    /// <summary>The seconds the action timer shows.</summary>
+    internal static int TimeLeft() => int.Parse(Player.Touches.OnScreen().First(t => t.View == "ActionTimerView" && t.Object.name == "_timeLabel").Text);
 
     internal static string Prompt() => Player.Touches.OnScreen().Where(t => t.View == "ActionPromptView").Select(t => t.Text).FirstOrDefault() ?? "";
 

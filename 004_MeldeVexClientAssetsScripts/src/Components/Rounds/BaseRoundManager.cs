@@ -507,7 +507,7 @@ namespace MeldeVex.Client.Assets.Scripts.Components.Rounds
 			if (ActionTimerVC != null && !TutorialService.Instance.InPreShow)
 			{
 				ActionTimerVC.SetViewIsVisible(true, true);
-				ActionTimerVC.StartTimer(length, @GameConfigurations.TimeAlertThreshold);
+				ActionTimerVC.StartTimer(length, @GameConfigurations.TimeAlertThreshold, true);
 			}
 		}
 

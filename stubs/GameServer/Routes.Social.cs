@@ -466,8 +466,8 @@ namespace GameServer
                 game.LastTurnDate = DateTime.UtcNow;
                 return ChallengeFor(c.User, game);
             });
-            On("GET", "turnbasedasync-v2/{id}/showgameresults", c => SetOf(_resultsShown, ChallengeOf(c.User, c.Arg(0)).GameId).Add(c.User.Id));
-            On("GET", "turnbasedasync-v2/{id}/hide", c => SetOf(_challengesHidden, ChallengeOf(c.User, c.Arg(0)).GameId).Add(c.User.Id));
+            On("GET", "turnbasedasync-v2/{id}/showgameresults", c => { SetOf(_resultsShown, ChallengeOf(c.User, c.Arg(0)).GameId).Add(c.User.Id); });
+            On("GET", "turnbasedasync-v2/{id}/hide", c => { SetOf(_challengesHidden, ChallengeOf(c.User, c.Arg(0)).GameId).Add(c.User.Id); });
             // The winnings of a game over: the player's score in the game's H2H currency, times its rivalry multiplier; once.
             On("POST", "turnbasedasync-v2/{id}/bonus", c =>
             {

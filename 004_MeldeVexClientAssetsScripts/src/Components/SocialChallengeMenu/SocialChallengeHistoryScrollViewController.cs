@@ -235,10 +235,8 @@ namespace MeldeVex.Client.Assets.Scripts.Components.SocialChallengeMenu
         //Game list contains 1 game per opponent, resigned games, and games we should exclude from the display (existing cells presumably)
         private Dictionary<string, TurnBasedGameListItem> FilterGameEntriesForDisplay(Dictionary<string, TurnBasedGameListItem> gameEntiesList)
         {
-            // Because && binds tighter than ||, an entry is kept when it has not ended and is out
-            // of date, or whenever its opponent is blocked, even if that game has ended.
-            return gameEntiesList.Where(gameEntry => gameEntry.Value.Status != TorneVik.Common.GameStatus.Won
-                                                     && !EntryIsUpToDate(gameEntry.Value) || gameEntry.Value.IsOpponentBlocked()).ToDictionary();
+            // An entry is kept when it is out of date, or whenever its opponent is blocked.
+            return gameEntiesList.Where(gameEntry => !EntryIsUpToDate(gameEntry.Value) || gameEntry.Value.IsOpponentBlocked()).ToDictionary();
         }
         
         //Determine if the local charllenge entry needs updating based on status or version

@@ -56,6 +56,17 @@ public class SocialTests
         var first = On(_game.DataPath, s_OtherName, Social.ChallengeResults);
         Assert.Equal(other.GetData("shown"), first.GetData("shown"));
         Assert.Equal(new[] { other.GetData("highest"), other.GetData("highest") }, new[] { other.GetData("winner"), first.GetData("winner") });
+        // Each player's results shown are sent in a batch with the game's other requests, which none fails; at the next
+        // start, each player's HISTORY lists the game ended.
+        var log = _game.Server.Log.Split('\n');
+        Assert.DoesNotContain(log.Skip(Array.FindLastIndex(log, l => l.Contains("POST turnbasedasync-v2/v2"))), l => l.Contains("$batchproto") && l.Contains("failed"));
+        foreach (var (data, opponent) in new[] { (_game.DataPath, s_OtherName), (s_Other, "Player" + _game.First.GetData("id")) })
+            Assert.Matches("Game Ended: .*REWARDS!", (string)On(data, opponent, Social.History).GetData("history"));
+        // Its row's swipe deletes it, which the game hides on the server: at the next start it stays gone.
+        Environment.SetEnvironmentVariable("SOCIAL_DELETE", "1");
+        On(s_Other, "Player" + _game.First.GetData("id"), Social.History);
+        Environment.SetEnvironmentVariable("SOCIAL_DELETE", null);
+        Assert.Equal("", On(s_Other, "Player" + _game.First.GetData("id"), Social.History).GetData("history"));
     }
 
     [Fact]
@@ -273,6 +284,24 @@ internal static class Social
         Player.Touches.Execute("quit");
     });
 
+    /// <summary>Head to Head's HISTORY tab: the labels of the rows it lists.</summary>
+    public static void History() => Starts.Record(() =>
+    {
+        OpenChallenges();
+        Press("SocialChallengeMenuView", "HISTORY");
+        Shows.Until(() => Things("SocialChallengeEntryView").Any() || Things("PatSaysView").Any());
+        Starts.Set("history", string.Join(" ", Things("SocialChallengeEntryView").Where(t => t.Kind != "button" && t.Text != "").Select(t => t.Text)));
+        if (Environment.GetEnvironmentVariable("SOCIAL_DELETE") != null)
+        {
+            Press("SocialChallengeEntryView", "_rightButton");
+            Shows.Until(() => !Things("SocialChallengeEntryView").Any());
+            Press("PlayerHeaderView", "_backButton");
+            Shows.Until(Starts.MapIsOpen);
+            Shows.Wait(3);
+        }
+        Player.Touches.Execute("quit");
+    });
+
     /// <summary>The friend's avatar in the hub's friends list opens its profile, whose chat button opens the phone's chat screen.</summary>
     public static void Chat() => Starts.Record(() =>
     {
@@ -447,6 +476,9 @@ internal static class Social
         Starts.Set("shown", string.Join(", ", shown.Select(p => p.name + " " + p.total)));
         Starts.Set("highest", shown.OrderByDescending(p => p.total).First().name);
         Starts.Set("winner", "Player" + SocialChallengeGamesService.Instance.GameListItems.Values.Single().WinningPlayerId);
+        Press("GotoBonusView", "_playButton");
+        Shows.Until(() => Player.Program.GameState == GameManager.States.SocialChallengeMenu && Shows.On("SocialChallengeMenuView", "HISTORY") != null);
+        Shows.Wait(3);
     }
 
     /// <summary>Touches the button of the view (any view if null) with this text or object name once it is on screen.</summary>

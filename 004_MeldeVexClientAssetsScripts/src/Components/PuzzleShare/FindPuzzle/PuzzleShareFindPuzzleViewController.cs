@@ -176,7 +176,7 @@ namespace MeldeVex.Client.Assets.Scripts.Components.PuzzleShare.FindPuzzle
         private void PlayLaterButtonPressedHandler(object sender, EventArgs e)
         {
             // The indicator is hidden in the callback on both paths, success and error.
-            Singleton<UIService>.Instance.ShowActivityIndicator(null);
+            Singleton<UIService>.Instance.ShowActivityIndicator(string.Empty);
             Singleton<PuzzleShareService>.Instance.AddPuzzleToPlaylist(SharedPuzzle.Id, (sharedPuzzle, error) => {
                 
                 Singleton<UIService>.Instance.HideActivityIndicator();

@@ -240,9 +240,11 @@ namespace GameServer
                 Write(puzzle, request.Clue, request.Answer);
                 return puzzle;
             });
+            // The puzzle maker deletes a row of either list so: a pending puzzle (another player's) leaves the caller's play list.
             On("POST", "puzzle-share/{id}/delete", c =>
             {
-                var puzzle = OwnPuzzle(c.User, c.Arg(0));
+                var puzzle = _sharedPuzzles.FirstOrDefault(p => p.Id == c.Arg(0)) ?? throw NotFound("Shared puzzle " + c.Arg(0));
+                if (puzzle.Creator.UserId != c.User.Id) return PlayListOf(c.User.Id).Remove(puzzle.Id) ? puzzle : throw NotFound("Shared puzzle " + c.Arg(0));
                 _sharedPuzzles.Remove(puzzle);
                 foreach (var list in _playLists.Values) list.Remove(puzzle.Id);
                 return puzzle;

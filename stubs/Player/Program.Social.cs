@@ -2,6 +2,7 @@
 // Program.cs).
 using System.Linq;
 using System.Reflection;
+using MeldeVex.Client.Assets.Scripts.Components.PuzzleShare;
 using MeldeVex.Client.Assets.Scripts.Components.SocialChallengeMenu.PlayOpponentList;
 using MeldeVex.Client.Assets.Scripts.Components.SocialChallengeMenu.ShowSummary;
 using MeldeVex.Client.Assets.Scripts.Components.Summaries;
@@ -23,8 +24,9 @@ namespace Player
         /// The particle a reward moment sends to the header (a gift claimed from the inbox) draws on a panel of its own.
         /// The head-to-head menu holds its two tabs, play and history, in that order; a challenge's summaries hold a slot
         /// for each of its two players and each one's results (total, quick-solve bonus, their clips). The puzzle maker's
-        /// playlist header and find cells, and the rows of the challenges, opponents and conversations lists, are widgets
-        /// that stretch to the list's width; a challenge's row and a conversation's row swipe over one content widget. The
+        /// playlist header and find cells, and the rows of the challenges, opponents and conversations lists and of the
+        /// puzzle maker's two lists, are widgets that stretch to the list's width; those of the challenges, conversations and
+        /// puzzle maker's lists swipe over one content widget, and a pending puzzle's row holds its creator in a widget. The
         /// find-puzzle screen's code keyboard is a widget. The phone's chat screen is presented (NativeChat).
         /// </summary>
         private static void DescribeSocial()
@@ -33,7 +35,8 @@ namespace Player
             foreach (var cell in new[]
                      {
                          typeof(SocialChallengePlayOpponentEntryView), typeof(SocialChallengePlayOpponentFacebookEntryView), typeof(SocialChallengePlayOpponentInviteEntryView),
-                         typeof(MeldeVex.Client.Assets.Scripts.Components.SocialChallengeMenu.SocialChallengeEntryView), typeof(ChatEntryView)
+                         typeof(MeldeVex.Client.Assets.Scripts.Components.SocialChallengeMenu.SocialChallengeEntryView), typeof(ChatEntryView),
+                         typeof(PuzzleSharePlaylistMyPuzzleEntryView), typeof(PuzzleSharePlaylistPendingPuzzleEntryView)
                      })
                 Engine.PrefabContents[cell] = c =>
                 {
@@ -58,7 +61,7 @@ namespace Player
                     Child(button, "Label", typeof(UILabel)).GetComponent<UILabel>().text = tab;
                     return button.GetComponent<UIButton>();
                 }).ToList());
-            foreach (var row in new[] { typeof(MeldeVex.Client.Assets.Scripts.Components.SocialChallengeMenu.SocialChallengeEntryView), typeof(ChatEntryView) })
+            foreach (var row in new[] { typeof(MeldeVex.Client.Assets.Scripts.Components.SocialChallengeMenu.SocialChallengeEntryView), typeof(ChatEntryView), typeof(PuzzleSharePlaylistMyPuzzleEntryView), typeof(PuzzleSharePlaylistPendingPuzzleEntryView) })
             {
                 var stretchEntry = Engine.PrefabContents[row];
                 Engine.PrefabContents[row] = entry =>
@@ -68,6 +71,13 @@ namespace Player
                         .SetValue(entry, new[] { Child(entry.gameObject, "Content", typeof(UIWidget)).GetComponent<UIWidget>() });
                 };
             }
+            // A pending puzzle's row fits its creator's player view to the widget that holds it (a bare transform logs an assertion).
+            var pendingRow = Engine.PrefabContents[typeof(PuzzleSharePlaylistPendingPuzzleEntryView)];
+            Engine.PrefabContents[typeof(PuzzleSharePlaylistPendingPuzzleEntryView)] = row =>
+            {
+                pendingRow(row);
+                ((Component)SocialField(row, "_playerProfileSpawnContainer")).gameObject.AddComponent<UIWidget>();
+            };
             foreach (var summary in new[] { typeof(SocialChallengeRoundSummaryView), typeof(SocialChallengeShowSummaryView) })
                 Engine.PrefabContents[summary] = view =>
                 {

@@ -91,13 +91,16 @@ public class SocialTests
     public void APuzzleMadeInThePuzzleMakerIsFoundByItsCodeByTheOtherPlayerPlayedAndVotedOn()
     {
         OtherPlayer();
-        var code = (string)On(_game.DataPath, null, Social.MakePuzzle).GetData("code");
+        var made = On(_game.DataPath, null, Social.MakePuzzle);
+        var code = (string)made.GetData("code");
+        Assert.Equal(code, made.GetData("shared"));
         Environment.SetEnvironmentVariable("SOCIAL_PUZZLE", code);
         var played = On(s_Other, null, Social.FindAndPlayPuzzle);
         Environment.SetEnvironmentVariable("SOCIAL_PUZZLE", null);
+        Assert.Equal(new object[] { 1, 0 }, new[] { On(s_Other, null, Social.DeletePendingPuzzle), On(s_Other, null, Social.DeletePendingPuzzle) }.Select(d => d.GetData("pending")));
         Assert.Equal("You solved Player" + _game.First.GetData("id") + "'s Puzzle!", played.GetData("summary"));
         var log = _game.Server.Log.Split('\n');
-        var shown = Array.FindLastIndex(log, l => l.Contains("GET puzzle-share/show/" + code));
+        var shown = Array.FindIndex(log, l => l.Contains("GET puzzle-share/show/" + code));
         Assert.Contains(log.Skip(shown), l => l.Contains("POST puzzlevote/vote user=" + played.GetData("id")) && !l.Contains("error"));
         Assert.Contains(log.Skip(shown), l => l.Contains("POST puzzle-share/complete user=" + played.GetData("id")) && !l.Contains("error"));
     }
@@ -337,22 +340,25 @@ internal static class Social
         Press("KeyboardView", "SOLVE");
         Shows.Until(() => Things("PuzzleShareInviteScreenView").Any(t => t.Object.name == "_sharedPuzzleCode" && t.Text != ""));
         Starts.Set("code", Things("PuzzleShareInviteScreenView").First(t => t.Object.name == "_sharedPuzzleCode").Text);
+        // Finished, the puzzle maker lists it in My Puzzles, whose row's button opens its share menu again.
+        Press("PuzzleShareInviteScreenView", "_finishButton");
+        Press("PuzzleSharePlaylistMyPuzzleEntryView", "_button");
+        Shows.Until(() => Things("PuzzleShareInviteScreenView").Any(t => t.Object.name == "_sharedPuzzleCode" && t.Text != ""));
+        Starts.Set("shared", Things("PuzzleShareInviteScreenView").First(t => t.Object.name == "_sharedPuzzleCode").Text);
         Player.Touches.Execute("quit");
     });
 
     /// <summary>
-    /// The puzzle maker's find link: the code typed on its keyboard finds the puzzle, whose play button plays it (its bonus
-    /// round: three consonants and a vowel, then the solve); the vote's thumbs up, shown with the solve; the summary's
-    /// button completes it.
+    /// The puzzle maker's find link: the code typed on its keyboard finds the puzzle, saved with PLAY LATER; back in the
+    /// puzzle maker its pending row's button plays it (its bonus round: three consonants and a vowel, then the solve); the
+    /// vote's thumbs up, shown with the solve; the summary's button completes it. Then it is saved for later again.
     /// </summary>
     public static void FindAndPlayPuzzle() => Starts.Record(() =>
     {
         OpenHub();
         Starts.Touch("PUZZLE MAKER");
-        Press("PuzzleSharePlaylistScrollView", "_findButton");
-        TypeKeys(Environment.GetEnvironmentVariable("SOCIAL_PUZZLE"));
-        Press("KeyboardView", "SOLVE");
-        Press("PuzzleShareFindPuzzleBoardView", "_playButton");
+        SaveForLater(Environment.GetEnvironmentVariable("SOCIAL_PUZZLE"));
+        Press("PuzzleSharePlaylistPendingPuzzleEntryView", "_button");
         Shows.Until(() => Shows.Prompt() == "Choose three consonants" && Shows.On("KeyboardView", "B") != null);
         var answer = ShowService.Instance.CurrentShow.CurrentRound.Puzzle.Answer.Where(char.IsLetter).ToList();
         var board = Shows.Board();
@@ -370,8 +376,33 @@ internal static class Social
         Starts.Set("id", MeldeVex.Client.Assets.Scripts.Services.Users.UserService.Instance.DeviceUserDtoId);
         Press("PuzzleShareShowSummaryView", "_actionButton");
         Shows.Until(() => Player.Program.GameState == GameManager.States.PuzzleShareMenu);
+        SaveForLater(Environment.GetEnvironmentVariable("SOCIAL_PUZZLE"));
         Player.Touches.Execute("quit");
     });
+
+    /// <summary>The puzzle maker's pending rows, counted once listed; the first is deleted by its swipe's button.</summary>
+    public static void DeletePendingPuzzle() => Starts.Record(() =>
+    {
+        OpenHub();
+        Starts.Touch("PUZZLE MAKER");
+        Shows.Until(() => Shows.On("PuzzleSharePlaylistScrollView", "_findButton") != null);
+        var pending = Things("PuzzleSharePlaylistPendingPuzzleEntryView").Count(t => t.Object.name == "_button");
+        Starts.Set("pending", pending);
+        if (pending > 0) Press("PuzzleSharePlaylistPendingPuzzleEntryView", "_rightButton");
+        Shows.Until(() => !Things("PuzzleSharePlaylistPendingPuzzleEntryView").Any());
+        Player.Touches.Execute("quit");
+    });
+
+    /// <summary>The puzzle maker's find screen: the code typed on its keyboard finds the puzzle, PLAY LATER saves it; back to the puzzle maker.</summary>
+    private static void SaveForLater(string code)
+    {
+        Press("PuzzleSharePlaylistScrollView", "_findButton");
+        TypeKeys(code);
+        Press("KeyboardView", "SOLVE");
+        Press("PuzzleShareFindPuzzleBoardView", "_playLaterButton");
+        Shows.Until(() => Shows.On("PuzzleShareFindPuzzleBoardView", "_playLaterButton") == null);
+        Press("PlayerHeaderView", "_backButton");
+    }
 
     /// <summary>Each character on the keyboard's keys (named Key X), a second of game time apart, as the keyboard takes them.</summary>
     private static void TypeKeys(string text)

@@ -505,7 +505,9 @@ internal static class Social
         var totals = Things("SocialChallengeShowSummaryView").Where(t => t.Object.name.StartsWith("_totalScoreLabel")).OrderBy(t => t.Object.name).Select(t => t.Text);
         var shown = names.Zip(totals, (name, total) => new { name, total = int.Parse(new string(total.Where(char.IsDigit).ToArray())) }).OrderBy(p => p.name).ToList();
         Starts.Set("shown", string.Join(", ", shown.Select(p => p.name + " " + p.total)));
-        Starts.Set("highest", shown.OrderByDescending(p => p.total).First().name);
+        // The highest total's player; a tie has no winner (the game ends it with WinningPlayerId 0).
+        var highest = shown.Where(p => p.total == shown.Max(q => q.total)).Select(p => p.name).ToList();
+        Starts.Set("highest", highest.Count == 1 ? highest[0] : "Player0");
         Starts.Set("winner", "Player" + SocialChallengeGamesService.Instance.GameListItems.Values.Single().WinningPlayerId);
         Press("GotoBonusView", "_playButton");
         Shows.Until(() => Player.Program.GameState == GameManager.States.SocialChallengeMenu && Shows.On("SocialChallengeMenuView", "HISTORY") != null);

@@ -116,6 +116,11 @@ namespace MeldeVex.Common.Models.Achievements
         /// </summary>
         public List<Achievement> FindTournamentFramesForLeagueTier(int leagueTier)
         {
+            if (Achievements.TournamentFrame == null)
+            {
+                return new List<Achievement>();
+            }
+
             return
                 Achievements.TournamentFrame.FindAll(ach => ach.GetMetadataItem("LeagueTier") == leagueTier.ToString())
                     .OrderBy(ach => ach.Order)

@@ -18,6 +18,7 @@ namespace MeldeVex.Common.Models.ClubFeed.NewsfeedItemWrappers
                 throw new ArgumentException(string.Format("Attempted to create a ClubLevelUpNewsfeedItem from a {0}", newsfeedItem.ItemType));
             }
 
+            Params = newsfeedItem.Params;
             // A missing or non-integer parameter falls back to level 1.
             Level = TryGetIntParam(LevelKey) ?? 1;
         }

@@ -18,6 +18,7 @@ namespace MeldeVex.Common.Models.ClubFeed.NewsfeedItemWrappers
                 throw new ArgumentException(string.Format("Attempted to create a DonationRequestNewsfeedItem from a {0}", newsfeedItem.ItemType));
             }
 
+            Params = newsfeedItem.Params;
             // There is no fallback here, so RequestId keeps whatever the lookup returns, which may
             // be null.
             RequestId = TryGetStringParam(RequestIdKey);

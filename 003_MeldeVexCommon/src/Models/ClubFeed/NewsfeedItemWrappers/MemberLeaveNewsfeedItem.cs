@@ -18,6 +18,7 @@ namespace MeldeVex.Common.Models.ClubFeed.NewsfeedItemWrappers
                 throw new ArgumentException(string.Format("Attempted to create a MemberLeaveNewsfeedItem from a {0}", newsfeedItem.ItemType));
             }
 
+            Params = newsfeedItem.Params;
             // 0 stands in when the user id parameter is absent.
             UserId = TryGetIntParam(UserIdKey) ?? 0;
         }

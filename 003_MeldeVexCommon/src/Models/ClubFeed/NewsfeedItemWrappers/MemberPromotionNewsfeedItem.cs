@@ -21,6 +21,7 @@ namespace MeldeVex.Common.Models.ClubFeed.NewsfeedItemWrappers
                 throw new ArgumentException(string.Format("Attempted to create a MemberPromotionNewsfeedItem from a {0}", newsfeedItem.ItemType));
             }
 
+            Params = newsfeedItem.Params;
             UserId = TryGetIntParam(UserIdKey) ?? 0;
             // An absent or unreadable role defaults to Member.
             Role = TryGetRoleParam(MembershipRoleKey) ?? ClubMembershipRoles.Member;

@@ -63,8 +63,8 @@ namespace MeldeVex.Common.Models.Game
 
         public override int GetHashCode()
         {
-            // Throws if Name is null, because Name.GetHashCode is called unguarded.
-            return UserId ^ Name.GetHashCode(); // xor, makes more unique hash value
+            // Hashes UserId alone, matching Equals.
+            return UserId.GetHashCode();
         }
 
         public static bool operator ==(BasePlayer a, BasePlayer b)

@@ -38,8 +38,8 @@ namespace MeldeVex.Common.Models.Game
 
         public override int GetHashCode()
         {
-            // Includes Money, so a player's hash changes whenever its money changes.
-            return UserId ^ Name.GetHashCode() ^ Money; // xor, makes more unique hash value
+            // Uses only UserId, so the hash matches Equals and stays stable when money changes.
+            return UserId.GetHashCode();
         }
 
     }

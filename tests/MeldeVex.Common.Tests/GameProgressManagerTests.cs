@@ -120,6 +120,20 @@ namespace MeldeVex.Common.Tests
         }
 
         [Fact]
+        public void ForfeitingGivesTheWinToTheOtherPlayer()
+        {
+            var manager = new GameProgressManager(NewRequestedGame());
+
+            PlayRound(manager, 1000, SpinAndGuess(500, Letter.T));
+            TurnOver(manager);
+            manager.Forfeit();
+
+            // Bob forfeits in his turn, so Alice wins.
+            Assert.Equal(Alice, manager.CurrentGame.WinningPlayerId);
+            Assert.Equal(new[] { "exec", "GameOver", "Resigned", "11" }, manager.LastTurnCommands.Single());
+        }
+
+        [Fact]
         public void RoundsMustBeStartedOnceBeforeTurns()
         {
             var manager = new GameProgressManager(NewRequestedGame());

@@ -193,9 +193,9 @@ namespace MeldeVex.Common.Models.TurnBasedAsync
             // A forfeit drops any commands already queued so only the game-over step is sent.
             LastTurnCommands.Clear();
             CurrentGame.Status = GameStatus.Resigned;
-            // WinningPlayerId holds a player index here, as its field description says, not a user
-            // id.
-            CurrentGame.WinningPlayerId = CurrentGame.GetPlayerIndex(CurrentGame.CurrentPlayerId);
+            // The current player is the one forfeiting, so the win goes to the other player's user
+            // id, as in EndGame.
+            CurrentGame.WinningPlayerId = CurrentGame.GetOtherPlayer(CurrentGame.CurrentPlayerId).UserId;
             EndGame();
         }
 

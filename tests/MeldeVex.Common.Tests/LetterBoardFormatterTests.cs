@@ -54,5 +54,14 @@ namespace MeldeVex.Common.Tests
             Assert.Equal(" ", result.Data.Rows[1].Letters);
             Assert.Equal(7, result.Data.Rows[1].EmptyTilePrefix);
         }
+
+        [Fact]
+        public void SpaceOnlyPuzzleWhileComposingGivesAnEmptyBoard()
+        {
+            var result = _formatter.FormatPuzzle(" ", true);
+
+            Assert.True(result.Success);
+            Assert.All(result.Data.Rows, row => Assert.Equal("", row.Letters));
+        }
     }
 }

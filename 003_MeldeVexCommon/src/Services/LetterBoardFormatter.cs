@@ -76,7 +76,7 @@ namespace MeldeVex.Common.Services
 
             var layout = new LetterBoardLayoutDescriptor(TilesPerRow.Length);
             int longestRow = LongestRow(splitPuzzle);
-            if (!puzzle.NullOrEmpty())
+            if (!splitPuzzle.IsNullOrEmpty())
             {
                 LayoutSplits(longestRow, layout, splitPuzzle);
             }
@@ -386,7 +386,7 @@ namespace MeldeVex.Common.Services
                 }
                 // The input ends in a separator, so the row is closed because no final word
                 // follows.
-                if (end == (inputString.Length - 1))
+                if (end == (inputString.Length - 1) && sb.Length > 0)
                 {
                     endRow();
                 }

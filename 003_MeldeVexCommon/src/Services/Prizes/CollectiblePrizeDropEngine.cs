@@ -117,9 +117,9 @@ namespace MeldeVex.Common.Services.Prizes
             if (weightTuples.Count == 0)
             {
                 Log("No collectibles in list that are of {0} rarity type", rarity);
-                // Retries with the first item's rarity. If that rarity maps to the same class, for
-                // example a non-Rare value asked for as Rare, this recurses without end.
-                return MakeSelectionRoll(allCollectibles.First().Rarity ?? Rarity.Common, ownedCollectibles, allCollectibles);
+                // Retries with the rarity class of the first item, which always has at least one
+                // match.
+                return MakeSelectionRoll(GetRarityClass(allCollectibles.First().Rarity), ownedCollectibles, allCollectibles);
             }
             Log("Selection weights: {0}", TuplesToString(weightTuples));
             // Once every item of this rarity is at or past its cap, falls back to plain weight

@@ -105,9 +105,9 @@ namespace MeldeVex.Common.Services.Prizes
             if (weightTuples.Count == 0)
             {
                 Log("No collectibles in list that are of {0} rarity type", rarity);
-                // Retries with the first item's rarity. A non-Rare rarity that is not Common maps
-                // to Common when filtering, so asking for it recurses without end.
-                return MakeSelectionRoll(allCollectibles.First().Rarity, ownedCollectibles, allCollectibles);
+                // Retries with the rarity class of the first item, which that item always matches
+                // when filtering.
+                return MakeSelectionRoll(GetRarityClass(allCollectibles.First().Rarity), ownedCollectibles, allCollectibles);
             }
             Log("Selection weights: {0}", TuplesToString(weightTuples));
             // Once every item of this rarity is at its cap, the raw weight scales are used so a

@@ -134,13 +134,14 @@ namespace MeldeVex.Client.Assets.Scripts.Components.Achievements
             var addedToGrid = false;
             foreach (var achievementDecode in achievementCollection.Meta)
             {
-                // The first achievement of each metric drives the expiry check; the list must be
-                // non-empty or this indexing throws.
-                var achievement = achievementDecode.Value[0];
+                // The first achievement of each metric drives the expiry check; an empty list has
+                // none and gets no entry.
+                var achievement = achievementDecode.Value.FirstOrDefault();
                 var isReachLocationAchievement = IsReachLocationAchievement(achievementDecode.Key);
 
                 // cannot add achievemnets that are already added, or if skipping reach location and next level is not incomplete
-                if (AchievementEntryControllers.ContainsKey(achievementDecode.Key) 
+                if (achievement == null
+                    || AchievementEntryControllers.ContainsKey(achievementDecode.Key) 
                     || (isReachLocationAchievement && CanSkipReachLocationAchievement(achievementDecode.Value))
                     || (achievement.ValidTo.HasValue && (achievement.ValidTo.Value < DateTime.UtcNow)))
                     continue;
@@ -223,9 +224,10 @@ namespace MeldeVex.Client.Assets.Scripts.Components.Achievements
 
         protected void TimerExpiredHandler(object sender, EventArgs args)
         {
-            // The dictionary is not cleared here, so keys of removed entries stay registered and
-            // the same metrics are not re-added on later updates.
+            // The dictionary is cleared here, so the same metrics can be re-added on later
+            // updates.
             this.RemoveChildren(AchievementEntryControllers.Values.ToList());
+            AchievementEntryControllers.Clear();
 
             // update the timer
             AchievementsScrollView view = GetView<AchievementsScrollView>();

@@ -125,7 +125,7 @@ namespace MeldeVex.Client.Assets.Scripts.Components.Alert {
                 // itself.
                 if (newText.Count <= i || newText[i].NullOrEmpty()) {
                     if (_listButtons.Count > i) {
-                        RemoveFromActiveAnims(_listButtons[i].gameObject);
+                        RemoveSetFromActiveAnims(_listButtons[i]);
                         _listButtons[i] = null;
                     }
                 } else if (i < newText.Count) {
@@ -245,7 +245,7 @@ namespace MeldeVex.Client.Assets.Scripts.Components.Alert {
 
         private void DisableListButtons() {
             foreach (UIButton listButton in _listButtons) {
-                RemoveFromActiveAnims(listButton.gameObject);
+                RemoveSetFromActiveAnims(listButton);
             }
         }
 

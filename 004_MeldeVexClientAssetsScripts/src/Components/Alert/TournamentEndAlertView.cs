@@ -29,8 +29,9 @@ namespace MeldeVex.Client.Assets.Scripts.Components.Alert
 
             if(tournamentEndModel != null)
             { 
-                // Prize is read without a null check, so the model needs at least one prize.
-                SetReward(tournamentEndModel.Prize.CommodityKey, tournamentEndModel.Prize.Quantity);
+                // Prize is null when no prize was won, so the reward is set only when one is present.
+                if(tournamentEndModel.Prize != null)
+                    SetReward(tournamentEndModel.Prize.CommodityKey, tournamentEndModel.Prize.Quantity);
                 SetRank(tournamentEndModel.Rank);
             }
         }

@@ -67,6 +67,8 @@ namespace MeldeVex.Client.Assets.Scripts.Components.Audio
         /// </summary>
         private Dictionary<AudioReference, AudioSourceWrapper> InUseAudioSources { get; set; }
 
+        private Dictionary<AudioSourceWrapper, Coroutine> PlayingCoroutines { get; set; }
+
         #endregion
 
         #region Properties
@@ -166,6 +168,7 @@ namespace MeldeVex.Client.Assets.Scripts.Components.Audio
 
             // Sized for every channel in use at once, for example 10 + 2 = 12.
             this.InUseAudioSources = new Dictionary<AudioReference, AudioSourceWrapper>(sfxSourceCount + musicSourceCount);
+            this.PlayingCoroutines = new Dictionary<AudioSourceWrapper, Coroutine>(sfxSourceCount + musicSourceCount);
         }
 
         public AudioReference PlayClip(AudioClipWrapper clip, ChannelGroup channelGroup, float volume, bool loop, System.Action<AudioReference> onFinished, AudioReference referenceToReuseIfPossible)
@@ -188,9 +191,11 @@ namespace MeldeVex.Client.Assets.Scripts.Components.Audio
                     {
                         WoFDebug.Assert(false, "Audio reference supplied does not belong to channel group " + channelGroup);
                     }
-                    // Stopping makes the old coroutine finish next frame, which re-queues this
-                    // same channel and removes this key while the new play is using it.
+                    // The old coroutine is ended here so it cannot re-queue this channel or
+                    // remove this key while the new play is using it.
                     source.Stop();
+                    this.StopCoroutine(this.PlayingCoroutines[source]);
+                    source.clip = null;
                     sourceQueue = this.GetFreeAudioSources(channelGroup);
                 }
             } 
@@ -221,7 +226,7 @@ namespace MeldeVex.Client.Assets.Scripts.Components.Audio
             
             this.PlayClipOnAudioSource(clip, source, calculatedVolume, loop, () =>
             {
-                // Runs when the source stops, whether it ended, was stopped or was replaced, and
+                // Runs when the source stops, whether it ended or was stopped, and
                 // hands the channel back to its free queue.
                 this.InUseAudioSources.Remove(audioReference);
                 sourceQueue.Enqueue(source);
@@ -292,7 +297,7 @@ namespace MeldeVex.Client.Assets.Scripts.Components.Audio
 
         private void PlayClipOnAudioSource(AudioClipWrapper clip, AudioSourceWrapper source, float volume, bool loop, Action onFinished)
         {
-            this.StartCoroutine(Co_PlayClipOnAudioSource(clip, source, volume, loop, onFinished));
+            this.PlayingCoroutines[source] = this.StartCoroutine(Co_PlayClipOnAudioSource(clip, source, volume, loop, onFinished));
         }
 
         private IEnumerator Co_PlayClipOnAudioSource (AudioClipWrapper clip, AudioSourceWrapper source, float volume, bool loop, Action onFinished)

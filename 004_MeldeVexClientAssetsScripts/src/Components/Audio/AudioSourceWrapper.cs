@@ -46,10 +46,14 @@ namespace MeldeVex.Client.Assets.Scripts.Components.Audio
             /// </summary>
             public float GetVolumeForTime (float time)
             {
-                // A zero-length fade divides by zero here.
+                // A zero-length fade switches straight to the target volume at its start time.
                 float fadeDuration = (this.EndTime - this.StartTime);
 
                 time -= this.StartTime;
+                if (fadeDuration == 0f)
+                {
+                    return time < 0 ? this.StartVolume : this.TargetVolume;
+                }
                 time  = Mathf.Clamp (time, 0, fadeDuration);
 
                 float progress = time / fadeDuration;

@@ -109,7 +109,7 @@ namespace MeldeVex.Client.Assets.Scripts.Components.BonusLettersDisplay
 
         private void AddVowel(Letter letter)
         {
-            GuessedVowels.Add(letter);
+            (NumRetries > 0 ? RetryLetters : GuessedVowels).Add(letter);
         }
 
         private void UpdatePlayerLettersHandler(IEnumerable<Letter> letters)

@@ -823,6 +823,7 @@ namespace MeldeVex.Client.Assets.Scripts.Components.Bots
         {
             return new BotMove(MoveType.Pass, null, null, (move) =>
             {
+                this.EndBotControl(false, false);
                 return null;
             });
         }

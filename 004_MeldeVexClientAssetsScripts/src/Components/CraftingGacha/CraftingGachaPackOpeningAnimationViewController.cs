@@ -65,6 +65,12 @@ namespace MeldeVex.Client.Assets.Scripts.Components.CraftingGacha {
     }
 
     void BuyAgainButtonPressedHandler(object sender, EventArgs args) {
+      var view = GetView<CraftingGachaPackOpeningAnimationView>();
+      view.BuyAgainButtonPressed -= BuyAgainButtonPressedHandler;
+      view.BackButtonPressed -= BackButtonPressedHandler;
+      view.CloseButtonPressed -= CloseButtonPressedHandler;
+      view.SkipButtonPressed -= SkipButtonPressedHandler;
+      view.EnableMainControls = false;
       OnDismiss.SafeCall(true);
     }
 

@@ -209,15 +209,15 @@ namespace MeldeVex.Client.Assets.Scripts.Components.Inbox
         }
 
         /// <summary>
-        /// The prizes are applied before the CanDismiss check, so each press adds them again, even
-        /// one that does not dismiss.
+        /// The prizes are applied only by a press that dismisses, and CanDismiss is then cleared so
+        /// later presses do not add them again.
         /// </summary>
         private void DismissView()
         {
-            AdjustPrizesLocally();
-            
             if (CanDismiss)
             {
+                CanDismiss = false;
+                AdjustPrizesLocally();
                 // The action is cleared before it is called, so it runs at most once even if the
                 // handler fires again.
                 var action = OnDismissAction;

@@ -56,6 +56,7 @@ namespace MeldeVex.Client.Assets.Scripts.Components.Inbox
 
 		private RewardInboxEntryModel Reward { get; set; }
 		private FastPlayPlayerEntryDto FastPlay { get; set; }
+		private bool _rewardAlreadyClaimed;
 
 		public override HardwareBackButtonSupport HardwareBackButtonResponse { get { return HardwareBackButtonSupport.Ignore; } }
 
@@ -95,6 +96,7 @@ namespace MeldeVex.Client.Assets.Scripts.Components.Inbox
 					}
 					else
 					{
+						_pastRewardIcon.SafeActivate();
 						_pastRewardIcon.spriteName = commodity.IconName;
 					}
 
@@ -112,6 +114,7 @@ namespace MeldeVex.Client.Assets.Scripts.Components.Inbox
 					}
 					else
 					{
+						_pendingRewardIcon.SafeActivate();
 						_pendingRewardIcon.spriteName = commodity.IconName;
 					}
 
@@ -172,6 +175,7 @@ namespace MeldeVex.Client.Assets.Scripts.Components.Inbox
 
 			Reward = null;
 			FastPlay = entry;
+			_rewardAlreadyClaimed = rewardAlreadyClaimed;
 
 			_fastPlayRewardParent.SafeActivate();
 			_pastRewardParent.SafeDeactivate();
@@ -224,6 +228,7 @@ namespace MeldeVex.Client.Assets.Scripts.Components.Inbox
 			// The leaderboard button is shown whatever the status is, including matches still in
 			// progress.
 			_fastPlayRankButton.SafeSetActive(true);
+			_fastPlayRankButton.isEnabled = true;
             _fastPlayRankButton.RegisterOnClickDelegateIfButtonNotNull(OnRankButtonPressed);
 		}
 
@@ -276,11 +281,11 @@ namespace MeldeVex.Client.Assets.Scripts.Components.Inbox
 			_fastPlayRankButton.isEnabled = false;
 
 			// The rank button stays disabled until the completion callback relays out the entry.
-			// That relayout is passed false, so a fast play entry that had rewards can show its
-			// claim button again.
+			// That relayout is passed the last known claimed state, so a fast play entry keeps its
+			// claim or dismiss state.
 			RankButtonPressed.InvokeIfNotNull(this, new InboxEventArgs(Reward, FastPlay, _fastPlayRankButton.transform.position, delegate
 			{
-				LayoutForFastPlay(FastPlay, false);
+				LayoutForFastPlay(FastPlay, _rewardAlreadyClaimed);
 			}));
 		}
 	}

@@ -90,9 +90,9 @@ namespace MeldeVex.Client.Assets.Scripts.Components.Inbox
             {
                 var view = this.GetView<InboxClaimGiftEntryView>();
 
-                // This passes MainMenu as the open context even though OpenContext was set to
-                // Inbox in ViewDidLoad.
-                PlayerVC.Init(player, true, null, false, PlayerProfileInfo.OpenContext.MainMenu);
+                // Init is passed the Inbox context, which matches the context set in
+                // ViewDidLoad.
+                PlayerVC.Init(player, true, null, false, PlayerProfileInfo.OpenContext.Inbox);
                 view.GiftInfoText = string.Format("{0} sent you a gift!", player.TruncatedDisplayName());
 
                 LoadingAnimationVC.SetViewIsVisible(false);

@@ -98,9 +98,9 @@ namespace MeldeVex.Client.Assets.Scripts.Components.Inbox
             ExecuteWhenLoaded(() =>
             {
                 InboxGiftRequestEntryView view = GetView();
-                // Init is passed the MainMenu context, which replaces the Inbox context set at
+                // Init is passed the Inbox context, which matches the context set at
                 // load.
-                PlayerVC.Init(player, true, null, false, PlayerProfileInfo.OpenContext.MainMenu);
+                PlayerVC.Init(player, true, null, false, PlayerProfileInfo.OpenContext.Inbox);
                 view.PlayerName = player.TruncatedDisplayName();
                 // Content is revealed only after the wheel finishes hiding, so the two never
                 // overlap.

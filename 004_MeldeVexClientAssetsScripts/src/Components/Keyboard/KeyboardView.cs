@@ -176,7 +176,7 @@ namespace MeldeVex.Client.Assets.Scripts.Components.Keyboard
                 }
                 // The special row occupies the bottom row, so the extra buttons sit one RowHeight
                 // above the bottom edge while it is visible.
-                UpdateExtraButtons(value ? BottomEdge - RowHeight : BottomEdge);
+                UpdateExtraButtons(value ? BottomEdge + RowHeight : BottomEdge);
             }
         }
 

@@ -125,10 +125,9 @@ namespace MeldeVex.Client.Assets.Scripts.Components.PlayerHeader
 		{
 			_xpParticleSystem.Play();
 			float elapsedTime = 0;
-			// totalXP is positive here when startXP differs from endXP; with zero the divisions
-			// give NaN or infinity.
-			float startF = (float)startXP / (float)totalXP;
-			float endF = (float)endXP / (float)totalXP;
+			// A zero-width level gives 0 instead of dividing by zero, as in the non-animated path.
+			float startF = totalXP == 0 ? 0 : (float)startXP / (float)totalXP;
+			float endF = totalXP == 0 ? 0 : (float)endXP / (float)totalXP;
 
 			while (elapsedTime < duration)
 			{

@@ -309,8 +309,8 @@ namespace MeldeVex.Client.Assets.Scripts.Components.PlayerProfile
                     return;
                 }
 
-                // When the texture is null nothing further happens: no event, no confirmation and
-                // no error alert.
+                // When the texture is null the change is still confirmed, but no avatar changed
+                // event is raised.
                 Texture2D texture = AvatarVCs[CurrentAvatarSelectedId].AvatarTexture;
 
                 if (texture != null) {
@@ -332,6 +332,10 @@ namespace MeldeVex.Client.Assets.Scripts.Components.PlayerProfile
                     } else {
                         finishedCallback(texture);
                     }
+                } else {
+                    SelectionConfirmed.InvokeIfNotNull(this);
+
+                    AnalyticsService.Instance.TrackAvatarChanged(avatarId);
                 }
             });
         }

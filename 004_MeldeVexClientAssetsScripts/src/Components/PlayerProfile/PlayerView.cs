@@ -140,6 +140,8 @@ namespace MeldeVex.Client.Assets.Scripts.Components.PlayerProfile
 
 		private GameObject Effect { get; set; }
 
+		private int _effectRequestId;
+
 		/// <summary>
 		/// Null shows the default frame texture. A different frame, or a missing effect, destroys
 		/// any old effect and loads a new one asynchronously.
@@ -150,6 +152,11 @@ namespace MeldeVex.Client.Assets.Scripts.Components.PlayerProfile
 			{
 				if (value == null)
 				{
+					_effectRequestId++;
+					if (Effect != null)
+					{
+						Destroy(Effect);
+					}
 					_vanityFrameCommodityTexture.Commodity = null;
 					_vanityFrameCommodityTexture.UITexture.mainTexture = _defaultVanityFrameTexture;
 				}
@@ -161,12 +168,17 @@ namespace MeldeVex.Client.Assets.Scripts.Components.PlayerProfile
 						Destroy(Effect);
 					}
 
+					var requestId = ++_effectRequestId;
 					VanityAssetHelper.Instance.GetVanityEffect(value, delegate(GameObject asset)
 						{
 							// The effect loads asynchronously, so the view or its container may be
 							// gone by the time the callback runs.
-							if (!this.IsInvalidOrDestroyed() && asset != null && _effectContainer != null)
+							if (!this.IsInvalidOrDestroyed() && requestId == _effectRequestId && asset != null && _effectContainer != null)
 							{
+								if (Effect != null)
+								{
+									Destroy(Effect);
+								}
 								Effect = Instantiate(asset);
 								Effect.InitTransform(_effectContainer.transform);
 								// Effect renderers are drawn one order above the avatar so they
@@ -237,7 +249,7 @@ namespace MeldeVex.Client.Assets.Scripts.Components.PlayerProfile
 
 		internal void ResetPlayerAvatar()
 		{
-			_avatarTexture.mainTexture = Services.Image.ImageService.GetFakeProfilePic(Services.Image.FakeAvatarType.Default);
+			_avatarTexture.mainTexture = CachedUserAvatar = Services.Image.ImageService.GetFakeProfilePic(Services.Image.FakeAvatarType.Default);
 		}
 
 		internal bool PlayerAvatarVisible

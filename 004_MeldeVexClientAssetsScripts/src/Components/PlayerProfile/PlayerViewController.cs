@@ -132,9 +132,9 @@ namespace MeldeVex.Client.Assets.Scripts.Components.PlayerProfile
 				BadgeMode = badgeMode;
 				// BadgeMode and IsHighResSocialBadge must be set before Player, because assigning
 				// Player reads them to build the badges.
-				EnablePlayerPress = enablePlayerPress;
 				IsHighResSocialBadge = isHighResSocialBadge;
 				Player = player;
+				EnablePlayerPress = enablePlayerPress;
 				OpenContext = openContext;
 			});
 		}
@@ -414,7 +414,7 @@ namespace MeldeVex.Client.Assets.Scripts.Components.PlayerProfile
 		public void Handle(UserAvatarBinaryChangedEvent evt)
 		{
 			// Only the card showing the local player reloads when the user's avatar changes.
-			if (Player.UserId == PlayerProfileService.Instance.LocalPlayerProfile.Player.UserId)
+			if (Player != null && Player.UserId == PlayerProfileService.Instance.LocalPlayerProfile.Player.UserId)
 			{
 				UpdatePlayerAvatar();
 			}

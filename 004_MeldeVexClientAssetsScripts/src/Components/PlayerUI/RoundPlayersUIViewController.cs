@@ -278,7 +278,7 @@ namespace MeldeVex.Client.Assets.Scripts.Components.PlayerUI
                 // if one exists.
                 roundPlayerFrameUiViewController.HighlightedByDefault = (i == baseIndex); // The first AddSubControllers adding should be the Device User and they are the default choice
                 // Without a signed-in user no frame is marked as the device player.
-                roundPlayerFrameUiViewController.IsDevicePlayer = Singleton<UserService>.Instance.User != null && additions[i].UserId == Singleton<UserService>.Instance.DeviceUserDtoId;
+                roundPlayerFrameUiViewController.IsDevicePlayer = Singleton<UserService>.Instance.User != null && additions[i] != null && additions[i].UserId == Singleton<UserService>.Instance.DeviceUserDtoId;
                 AddPlayerViewController(roundPlayerFrameUiViewController, additions[i], i, baseIndex);
             }
         }

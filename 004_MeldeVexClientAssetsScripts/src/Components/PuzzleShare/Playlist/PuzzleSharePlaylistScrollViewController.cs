@@ -235,9 +235,8 @@ namespace MeldeVex.Client.Assets.Scripts.Components.PuzzleShare.Playlist
             var isMyPuzzle = sharedPuzzle.Creator.UserId == Singleton<UserService>.Instance.DeviceUserDtoId;
             var collection = isMyPuzzle ? MyPuzzleEntriesVC : PendingPuzzleEntriesVC;
 
-            // The controller is removed from the view hierarchy, but it stays in its VC list and
-            // the puzzle stays in its data list. Because of this, the same Id will not be added
-            // again later.
+            // The controller is removed from the view hierarchy and its VC list, and the puzzle
+            // from its data list, so the same Id can be added again later.
             var entry = collection.Find(x => x.PuzzleEntry.Id == sharedPuzzle.Id);
 
             if (entry != null)
@@ -254,6 +253,8 @@ namespace MeldeVex.Client.Assets.Scripts.Components.PuzzleShare.Playlist
                         scrollView.RemoveTableHeader(SharedPuzzleType.MyPuzzle);
                     }
                 }
+                collection.Remove(entry);
+                (isMyPuzzle ? MyPuzzleEntriesList : PendingPuzzleEntriesList).RemoveAll(x => x.Id == sharedPuzzle.Id);
             }
 
             RepositionTables();

@@ -223,11 +223,12 @@ namespace MeldeVex.Client.Assets.Scripts.Components.PuzzleShare
 			view.SafeDeactivate();
 			// Readiness is restored before the callback, so the callback can start a new run.
 			IsReadyToGenerateNewThumb = true;
-			CoEx.SafeCall (CompleteGeneration);
+			var completeGeneration = CompleteGeneration;
 			
-			// Cleared after the call so a run started from the callback keeps its own handlers.
+			// Cleared before the call so a run started from the callback keeps its own handlers.
 			HandleGeneratedThumb = null;
 			CompleteGeneration = null;
+			CoEx.SafeCall (completeGeneration);
 		}
 
 		void TextureGeneratedHandler (object sender, EventArgs e)

@@ -84,6 +84,7 @@ namespace MeldeVex.Client.Assets.Scripts.Components.RewardMoments
         {
             if (prizes.IsNullOrEmpty()) return;
 
+            prizes = new Collections.List<Prize>(prizes);
             AdjustPrizesCount(prizes);
 
             foreach (var prize in prizes)
@@ -114,13 +115,15 @@ namespace MeldeVex.Client.Assets.Scripts.Components.RewardMoments
         }
 
         /// <summary>
-        /// Consolidation only replaces the local parameter, so the caller's list, and the items
-        /// built from it, are unchanged. More than three prizes only logs an error.
+        /// Consolidation replaces the contents of the given list, so the items are built from the
+        /// consolidated prizes. More than three prizes only logs an error.
         /// </summary>
         void AdjustPrizesCount(Collections.List<Prize> prizes) 
         {
             if (prizes.Count > MaxPrizesToShow) {
-                prizes = RewardsHelper.ConsolidatePrizeList(prizes);
+                var consolidated = new Collections.List<Prize>(RewardsHelper.ConsolidatePrizeList(prizes));
+                prizes.Clear();
+                prizes.AddRange(consolidated);
                 
                 if (prizes.Count > MaxPrizesToShow) {
                     

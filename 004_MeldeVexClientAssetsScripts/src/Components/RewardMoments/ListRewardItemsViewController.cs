@@ -18,6 +18,9 @@ namespace MeldeVex.Client.Assets.Scripts.Components.RewardMoments
         protected bool HideBackground { get; set; }
         protected Action OnContinueAction { get; set; }
         protected Action<Action<bool>> OnClaimButtonPressed { get; set; }
+
+        private bool _continueHandled;
+        private int _autoDismissId;
         
         public override bool ShowTransferParticles { get; set; }
 
@@ -49,9 +52,12 @@ namespace MeldeVex.Client.Assets.Scripts.Components.RewardMoments
 
             if (AutoContinue) {
                 // The auto-dismiss timer runs on the shared CoEx instance, so it still fires if
-                // this view has been dismissed first.
+                // this view has been dismissed first; it then does nothing.
+                var autoDismissId = ++_autoDismissId;
                 CoEx.WaitAndCallback(CoEx.Instance, view.DelayForAutoDismiss, () => {
-                    ContinuePressedHandler(null, null);
+                    if (autoDismissId == _autoDismissId) {
+                        ContinuePressedHandler(null, null);
+                    }
                 });
             }
         }
@@ -60,6 +66,7 @@ namespace MeldeVex.Client.Assets.Scripts.Components.RewardMoments
         {
             var view = this.GetView<ListRewardItemsView>();
             view.ContinueButtonPressed -= ContinuePressedHandler;
+            _autoDismissId++;
         }
         
         #endregion
@@ -71,6 +78,7 @@ namespace MeldeVex.Client.Assets.Scripts.Components.RewardMoments
             Action<Action<bool>> onClaimButtonPressed = null)
         {
             Init(prizes);
+            _continueHandled = false;
             HideBackground = hideBackground;
             OnContinueAction = onComplete;
             AutoContinue = autoContinue;
@@ -89,6 +97,11 @@ namespace MeldeVex.Client.Assets.Scripts.Components.RewardMoments
             object sender, 
             EventArgs args)
         {
+            if (_continueHandled) {
+                return;
+            }
+            _continueHandled = true;
+
             var view = this.GetView<ListRewardItemsView>();
             view.EnableContinueButton = false;
 

@@ -56,7 +56,11 @@ namespace MeldeVex.Client.Assets.Scripts.Components.LetterRevealCombo
 		{
 			// A plain object is created so coroutines survive independently of any view; it lives
 			// until CleanUp destroys it.
-			CoroutineHost = new GameObject(GetType().ShortenedName() + "CoroutineHost").AddComponent<MonoBehaviour>();
+			CoroutineHost = new GameObject(GetType().ShortenedName() + "CoroutineHost").AddComponent<LetterRevealComboCoroutineHost>();
+		}
+
+		private sealed class LetterRevealComboCoroutineHost : MonoBehaviour
+		{
 		}
 
 		// CleanUp

@@ -342,7 +342,11 @@ namespace MeldeVex.Client.Assets.Scripts.Components.Rounds
 		{
 			// Each round owns its own host GameObject, named after the derived type. Destroying it
 			// stops every coroutine that was started on it.
-			CoroutineHost = new GameObject(string.Format("{0}CoroutineHost", GetType().Name)).AddComponent<MonoBehaviour>();
+			CoroutineHost = new GameObject(string.Format("{0}CoroutineHost", GetType().Name)).AddComponent<RoundCoroutineHost>();
+		}
+
+		private sealed class RoundCoroutineHost : MonoBehaviour
+		{
 		}
 
 		protected virtual void RefreshRound()

@@ -43,11 +43,14 @@ namespace MeldeVex.Client.Assets.Scripts.Components.Rounds.Standard
 
         public override void BoardSolved(bool isBot, int? solverID)
         {
-            // If the solver ID is null or matches no player, the index is -1, and that value is
-            // passed to PlayerSolveSuccess.
+            // If the solver ID is null or matches no player, the index is -1, and no player solve
+            // is recorded.
             int solverIndex = Model.RoundPlayers.FindIndex(x => x.UserId == solverID && solverID != null);
 
-            Model.PlayerSolveSuccess(solverIndex);
+            if (solverIndex >= 0)
+            {
+                Model.PlayerSolveSuccess(solverIndex);
+            }
 
             AudioClipReference audioVO;
             PatAudioClip patAudioReference;

@@ -1,3 +1,4 @@
+using MeldeVex.Client.Assets.Scripts.Components.ScreenTransitions;
 using MeldeVex.Client.Assets.Scripts.Components.Transitions;
 using MeldeVex.Client.Assets.Scripts.ViewManagement;
 using UnityEngine;
@@ -48,5 +49,19 @@ public class ViewManagerTests
         Assert.True(blocker.IsViewVisible);
         ViewManager.Instance.RemoveViewController(blocker);
         Engine.RunFrame(0.1f);
+    }
+
+    [Fact]
+    public void ControllerShowingALoadingWheelIsRemoved_ItsRemovalCompletes()
+    {
+        var blocker = new GameObject("UI Root").transform.InstantiateViewController<InputBlockerViewController>();
+        ViewManager.Instance.AddViewController(blocker);
+        LoadingWheelViewController.ShowLoadingAnimation(blocker, blocker.transform);
+        bool disappeared = false;
+
+        ViewManager.Instance.RemoveViewController(blocker, () => disappeared = true);
+        for (int i = 0; i < 20; i++) Engine.RunFrame(0.1f);
+
+        Assert.True(disappeared);
     }
 }

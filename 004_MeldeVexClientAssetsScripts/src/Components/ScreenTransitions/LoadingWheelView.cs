@@ -35,11 +35,11 @@ namespace MeldeVex.Client.Assets.Scripts.Components.ScreenTransitions
         }
 
         /// <summary>
-        /// onComplete is never called here, so a caller waiting on the outro is not notified.
+        /// onComplete is called once the outro has finished, so a caller waiting on the outro is notified.
         /// </summary>
         public override void PlayOutroAnimations(Action onComplete)
         {
-            _loadingAnim.PlayOutroAndDeactivate();
+            _loadingAnim.PlayOutroAndDeactivate(onComplete);
         }
 
         public override HardwareBackButtonSupport HardwareBackButtonResponse

@@ -49,11 +49,11 @@ namespace MeldeVex.Client.Assets.Scripts.Components.ScreenTransitions
                 // if we just DISABLED readability (default = enabled) AND we were already mid-wait, let's play the outro FALLBACK :)
                 if (!_enforceReadability)
                 {
-                    // This flag is never cleared afterwards, so the timed retry skips its own
-                    // outro when enforcement is off and the outro has already played here.
-                    InterruptedReadability = true;
+                    // The timed retry sees this flag and skips its own outro, because the outro
+                    // has already played here.
                     if (DelayedForReadability)
                     {
+                        InterruptedReadability = true;
                         PlayOutroAnimationPostDelay();
                     }
                 }
@@ -124,9 +124,10 @@ namespace MeldeVex.Client.Assets.Scripts.Components.ScreenTransitions
             // disable this variable, because we made it through !
             DelayedForReadability = false;
 
-            // play the outro unless readability was interrupted while still enforced
-            if (!InterruptedReadability || !EnforceReadability)
+            // play the outro unless the interrupt already played it
+            if (!InterruptedReadability)
                 PlayOutroAnimationPostDelay();
+            InterruptedReadability = false;
         }
 
         /// <summary>

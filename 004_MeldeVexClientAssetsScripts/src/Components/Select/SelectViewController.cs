@@ -250,6 +250,7 @@ namespace MeldeVex.Client.Assets.Scripts.Components.Select {
         // is called by hand in place of the base transition.
         if (IsViewVisible && visible) {
           view.PlayIntroAnimations(() => {
+            view.SelectButtonPressed -= SelectButtonPressedHandler;
             ViewDidBecomeVisible();
             onComplete.SafeCall();
           });

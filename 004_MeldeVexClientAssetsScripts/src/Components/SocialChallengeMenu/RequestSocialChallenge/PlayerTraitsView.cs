@@ -107,8 +107,17 @@ namespace MeldeVex.Client.Assets.Scripts.Components.SocialChallengeMenu.RequestS
         /// </summary>
         private void SetTraits(List<Trait> traitsData)
         {
-            // A null or empty list returns early, so cells from an earlier user stay visible.
-            if (!traitsData.IsNullOrEmpty())
+            // A null or empty list hides every cell, so cells from an earlier user are not shown.
+            if (traitsData.IsNullOrEmpty())
+            {
+                for (int i = 0; i < TraitCells.Count; i++)
+                {
+                    TraitCells[i].SafeDeactivate();
+                }
+
+                _traitsGrid.repositionNow = true;
+            }
+            else
             {
                 // Loops to the larger of the two counts so that leftover cells get deactivated as
                 // well as filled ones.

@@ -30,10 +30,9 @@ namespace MeldeVex.Client.Assets.Scripts.Components.SocialChallengeMenu.ShowSumm
 
             // QUICK SOLVE BONUS
             SocialChallengeShowResult socialChallengeShowResult = ShowResult as SocialChallengeShowResult;
-            // Player1ForSummary.Round is dereferenced here without a null check, so a null Round
-            // fails here before the null guard further down is reached.
-            int numTurns = Player1ForSummary.Round.Turns.Count;
-            int turnBonus = socialChallengeShowResult.TurnBasedGame.GetQuickSolveBonusForTurnCount(numTurns);
+            // Player1ForSummary.Round may be null, in which case no turns and no bonus are counted.
+            int numTurns = Player1ForSummary.Round == null ? 0 : Player1ForSummary.Round.Turns.Count;
+            int turnBonus = Player1ForSummary.Round == null ? 0 : socialChallengeShowResult.TurnBasedGame.GetQuickSolveBonusForTurnCount(numTurns);
             socialChallengeRoundSummaryView.QuickSolveBonusScore = turnBonus;
             yield return SkippableCoroutineHelper.StartParallelSkippableCoroutines(
                 this,

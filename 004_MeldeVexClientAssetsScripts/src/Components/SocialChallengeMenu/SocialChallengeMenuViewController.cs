@@ -264,8 +264,8 @@ namespace MeldeVex.Client.Assets.Scripts.Components.SocialChallengeMenu
 		
 		private void LeaderboardOpenedHandler(object sender, EventArgs args)
 		{
-			// Only one leaderboard view exists at a time; dismissing it removes the child, but
-			// this field is left set.
+			// Only one leaderboard view exists at a time; dismissing it removes the child and
+			// clears this field.
 			if (LeaderboardsVC == null)
 			{
 				LeaderboardsVC = ViewControllerExtensions.InstantiateUiViewController<LeaderboardsTabViewController>();
@@ -273,6 +273,7 @@ namespace MeldeVex.Client.Assets.Scripts.Components.SocialChallengeMenu
 				LeaderboardsVC.DismissView = () =>
 				{
 					RemoveChild(LeaderboardsVC);
+					LeaderboardsVC = null;
 				};
 				AddChild(LeaderboardsVC);
 			}

@@ -372,6 +372,10 @@ namespace MeldeVex.Client.Assets.Scripts.Components.SocialSuite
             Friends = new List<SocialFriend>();
             SuggestedFriends = new List<SuggestedFriend>();
             BlockList = new List<BlockListItem>();
+            FriendRequests = new List<FriendRequest>();
+            DomainEvents.Raise(new FriendRequestsUpdatedEvent(FriendRequests));
+            UsersFriendsListsCache.Clear();
+            DataCacheHelper.InvalidateCache();
         }
 
         private void UpdateSuggestedFriendList(Response<SuggestedFriendsResponse> response)

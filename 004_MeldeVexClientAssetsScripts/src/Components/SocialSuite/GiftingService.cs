@@ -249,8 +249,8 @@ namespace MeldeVex.Client.Assets.Scripts.Components.SocialSuite
                     // we can safely remove from the giftable list, since user can only give gifts of type normal
                     this.GiftableFriends.Remove(userId);
 
-                    // giftRequestsList
-                    this.GiftRequests.RemoveAll(item => item.Id == gift.Id);
+                    // giftsList
+                    this.Gifts.RemoveAll(item => item.Id == gift.Id);
                 }
 
                 // Opened gifts are always reported with the tier label "Bronze", the same one used

@@ -28,6 +28,8 @@ namespace MeldeVex.Client.Assets.Scripts.Components.SocialSuite
 
         private List<SocialFindFriendsSuggestedFriendViewController> FindFriendsItemVCs { get; set; }
 
+        private bool rebuildPending;
+
 
 
         public ExpandableContainerConfig ContainerConfig
@@ -73,8 +75,8 @@ namespace MeldeVex.Client.Assets.Scripts.Components.SocialSuite
             FindFriendsItemVCs = new List<SocialFindFriendsSuggestedFriendViewController>();
             AddItems();
 
-            // Registration happens once in ViewDidLoad, but unregistration happens in
-            // ViewWillDisappear, so events stop after the first disappearance.
+            // Registered once here and unregistered in ViewWillDisappear; a panel that has
+            // disappeared is disposed and never shown again.
             DomainEvents.RegisterDomainEventHandler<SuggestedFriendsListUpdatedEvent>(this);
         }
 
@@ -148,13 +150,15 @@ namespace MeldeVex.Client.Assets.Scripts.Components.SocialSuite
                     AddFindFriendsItem(player);
                 }
 
+                GetView<SocialFindFriendsPanelView>().UpdateFoldoutState();
+                ContainerConfigChanged.InvokeIfNotNull(this);
                 ContentResized.InvokeIfNotNull(this);
             };
 
             // With no rows the list is built at once. Otherwise old rows are removed and the
             // rebuild waits until the end of the frame, so the removals finish before the new rows
             // are added.
-            if (FindFriendsItemVCs.Count == 0)
+            if (FindFriendsItemVCs.Count == 0 && !rebuildPending)
             {
                 addFriends.SafeCall();
             }
@@ -165,14 +169,19 @@ namespace MeldeVex.Client.Assets.Scripts.Components.SocialSuite
                     RemoveChild(findFriendsVC);
                 }
 
-                // The list is cleared at once, so a second refresh in the same frame sees zero
-                // rows and builds immediately.
+                // The list is cleared at once; a second refresh in the same frame relies on the
+                // rebuild that is already pending.
                 FindFriendsItemVCs.Clear();
 
-                CoEx.Instance.CallbackAtEndOfFrame(() =>
+                if (!rebuildPending)
                 {
-                    addFriends.SafeCall();
-                });
+                    rebuildPending = true;
+                    CoEx.Instance.CallbackAtEndOfFrame(() =>
+                    {
+                        rebuildPending = false;
+                        addFriends.SafeCall();
+                    });
+                }
             }
         }
 

@@ -36,6 +36,7 @@ namespace MeldeVex.Client.Assets.Scripts.Components.SocialSuite
 		private List<SocialFriendsListItemViewController> ItemVCs { get; set; }
 		private DateTimeTimerModel GiftResetTimer { get; set; }
 		private bool CanGiftAll { get; set; }
+		private int RefreshVersion { get; set; }
 
 		/// <summary>
 		/// Built fresh on each read, so raise ContainerConfigChanged whenever an input such as
@@ -186,10 +187,11 @@ namespace MeldeVex.Client.Assets.Scripts.Components.SocialSuite
 		private void RefreshFriends(List<global::MeldeVex.Common.Models.Social.SocialFriend> friends)
 		{
 			ClearVCs();
+			var version = ++RefreshVersion;
 
 			CoEx.CallbackAtEndOfFrame(CoEx.Instance, () =>
 			{
-				if (GetView<SocialFriendsListFriendsPanelView>() != null)
+				if (version == RefreshVersion && GetView<SocialFriendsListFriendsPanelView>() != null)
 				{
 					SetFriends(friends);
 				}

@@ -79,11 +79,11 @@ namespace MeldeVex.Client.Assets.Scripts.Components.SocialSuite.SocialFindFriend
         {
             FriendsHelper.InviteFriend(Player, FriendRequestOrigin.SuggestedFriends, SocialSuiteInfo.FriendContext.Suggested, error =>
             {
-                if (error == null)
+                if (error == null && !GetView<SocialFindFriendsSuggestedFriendView>().IsInvalidOrDestroyed())
                 {
-                    // The callback runs only on success. The panel then rebuilds every suggested
-                    // row, which drops the friend just invited if the service has updated its
-                    // list.
+                    // The callback runs only on success and while this row is still shown. The
+                    // panel then rebuilds every suggested row, which drops the friend just invited
+                    // if the service has updated its list.
                     OnFriendAdded.SafeCall();
                 }
             });

@@ -144,6 +144,11 @@ namespace MeldeVex.Client.Assets.Scripts.Components.SocialSuite.SocialLandingBut
             // rebuilt after the invite whether or not it failed.
             FriendsHelper.InviteFriend(Players[addButtonPressedEventArgs.ButtonIndex], FriendRequestOrigin.SuggestedFriends, SocialSuiteInfo.FriendContext.Suggested, error =>
                     {
+                        if (GetView<SocialLandingButtonFriendsContentView>().IsInvalidOrDestroyed())
+                        {
+                            return;
+                        }
+
                         RefreshData();
                     });
         }

@@ -90,9 +90,11 @@ namespace MeldeVex.Client.Assets.Scripts.Components.SpecialDestination.Rewards
            
             ExecuteWhenLoaded(() =>
             {
-                // Throws when this tier has no reward, because Reward is dereferenced without a
-                // null check.
-                GetView<SpecialDestinationRewardsEntryView>().HeaderText = Reward.GetRewardDisplayText();
+                // A tier with no reward stays hidden, so its header is left unset.
+                if (Reward != null)
+                {
+                    GetView<SpecialDestinationRewardsEntryView>().HeaderText = Reward.GetRewardDisplayText();
+                }
                 UpdateRewardDescription();
             });
         }

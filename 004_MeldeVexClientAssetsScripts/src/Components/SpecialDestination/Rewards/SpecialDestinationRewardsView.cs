@@ -64,7 +64,7 @@ namespace MeldeVex.Client.Assets.Scripts.Components.SpecialDestination.Rewards
         {
             get
             {
-                return _visibleAreaPanel.baseClipRegion.w;
+                return _visibleAreaPanel.baseClipRegion.z;
             }
         }
 

@@ -188,7 +188,7 @@ namespace MeldeVex.Client.Assets.Scripts.Components.Subscriptions
                 yield return new SkippableWaitForSeconds(0.1f);
             }
 
-            foreach (var vc in RewardVCs)
+            foreach (var vc in RewardVCs.ToList())
             {
                 // Each intro is started without waiting for it to finish; only the configured
                 // delay separates the starts, so the animations overlap.
@@ -233,9 +233,10 @@ namespace MeldeVex.Client.Assets.Scripts.Components.Subscriptions
                 // The whole inventory is credited before any animation runs, so closing the popup
                 // partway through does not lose rewards.
                 AdjustItemsLocally();
-                // A copy is passed because AnimateItemAdjustments removes entries as it goes,
-                // leaving ItemAdjustments unchanged.
+                // A copy is passed because AnimateItemAdjustments removes entries as it goes;
+                // ItemAdjustments is then cleared so the credited items are not credited again.
                 AnimateItemAdjustments(new List<LineItemAdjustmentDto>(ItemAdjustments));
+                ItemAdjustments.Clear();
             }
         }
 

@@ -71,9 +71,9 @@ namespace MeldeVex.Client.Assets.Scripts.Components.Summaries.Components
                 var localPlayer = 0;
                 if (UserService.Instance.User != null && !TutorialService.Instance.InPreShow)
                 {
-                    // FindIndex returns -1 when the local player is absent, and indexing with -1
-                    // then throws.
-                    localPlayer = playerList.FindIndex(p => p.UserId == UserService.Instance.DeviceUserDtoId);
+                    // FindIndex returns -1 when the local player is absent, and slot 0 is then
+                    // used.
+                    localPlayer = Math.Max(0, playerList.FindIndex(p => p.UserId == UserService.Instance.DeviceUserDtoId));
                 }
                 var temp = playerList[middleIndex];
                 playerList[middleIndex] = playerList[localPlayer];

@@ -184,6 +184,7 @@ namespace MeldeVex.Client.Assets.Scripts.Components.SwipeSelector {
 						return;
 					}
 				}
+				State = CurrentDragPosition.Approximately(Vector3.zero) ? SwipeSelectorState.None : SwipeSelectorState.ResetPosition;
 			}
 			PressTimestamp = null;
 			

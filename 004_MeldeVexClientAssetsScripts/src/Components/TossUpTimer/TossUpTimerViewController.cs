@@ -49,7 +49,7 @@ namespace MeldeVex.Client.Assets.Scripts.Components.TossUpTimer
 
         /// <summary>
         /// A solve state only pauses the timer and does not stop it. Any later non-None state
-        /// leaves it paused, because Start is skipped once started.
+        /// resumes it; Start is skipped once started.
         /// </summary>
         public void StateChanged(ShowState state)
         {
@@ -62,6 +62,7 @@ namespace MeldeVex.Client.Assets.Scripts.Components.TossUpTimer
             }
             else if (state != ShowState.None)
             {
+                this.TimerModel.IsPaused = false;
                 if (!this.TimerModel.IsStarted)
                 {
                     this.TimerModel.Start();

@@ -238,7 +238,7 @@ namespace MeldeVex.Client.Assets.Scripts.Components.TournamentEntryScreen
             }
 
 			view.SetTournamentEntryClosed(true);
-			if (TournamentHeader.End.HasValue)
+			if (TournamentHeader.End.HasValue && TournamentEntryClosedTimer != null)
 			{
 				TournamentEntryClosedTimer.Start(TournamentHeader.End.Value);
 			}

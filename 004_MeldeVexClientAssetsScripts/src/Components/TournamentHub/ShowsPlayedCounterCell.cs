@@ -72,6 +72,10 @@ namespace MeldeVex.Client.Assets.Scripts.Components.TournamentHub
             if (scores == null)
             {
                 ResetScores();
+                if (onComplete != null)
+                {
+                    onComplete();
+                }
             }
             else
             {
@@ -83,7 +87,7 @@ namespace MeldeVex.Client.Assets.Scripts.Components.TournamentHub
                     // onComplete goes only to the last counter that gets a real score, or to the
                     // last counter when there are more counters than scores. With 2 scores and 5
                     // counters, index 1 gets it; with no scores, index -1 never matches and
-                    // onComplete is never called.
+                    // onComplete is called after the loop instead.
                     Action onCompleteWrapper = i == Math.Min(scores.Count, _showCounters.Count) - 1 ? onComplete : null;
                     if (i < scores.Count)
                     {
@@ -96,6 +100,10 @@ namespace MeldeVex.Client.Assets.Scripts.Components.TournamentHub
                         _showCounters[i].UpdateScore(null, playAnimation, onCompleteWrapper);
                         _showCounters[i].Played = false;
                     }
+                }
+                if (Math.Min(scores.Count, _showCounters.Count) == 0 && onComplete != null)
+                {
+                    onComplete();
                 }
             }
         }

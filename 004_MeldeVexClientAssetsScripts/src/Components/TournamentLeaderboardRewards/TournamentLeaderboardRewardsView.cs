@@ -95,14 +95,21 @@ namespace MeldeVex.Client.Assets.Scripts.Components.TournamentLeaderboardRewards
                 }
 
                 // Get the rank standing for the current reward
-                rankStanding = standings.Find(item => item.RankPrize.RankThreshold == rankPrize.RankThreshold);
+                var bandStanding = standings.Find(item => item.RankPrize.RankThreshold == rankPrize.RankThreshold);
+                if (bandStanding == null)
+                {
+                    WoFDebug.LogError("Tournament Rank Standing is missing for a rank prize!");
+                    previousRankThreshold = rankPrize.RankThreshold;
+                    continue;
+                }
+
+                rankStanding = bandStanding;
 
                 // Create leaderboard reward
                 var leaderboardReward = Instantiate(_leaderboardRewardPrefab).GetComponent<TournamentLeaderboardRewardCell>();
                 leaderboardReward.gameObject.InitTransform(_rewardsScrollGrid.transform);
                 leaderboardReward.TournamentRankPrize = rankPrize;
-                // rankStanding comes from Find and is null when no standing has this threshold.
-                // Every prize band needs a matching standing.
+                // rankStanding comes from Find; bands with no standing for this threshold get no cell.
                 leaderboardReward.SetRankRange(rankPrize.RankThreshold, previousRankThreshold, rankPrize.RankType, rankStanding.RankScore);
 
                 //Set player's rank cell. If null for this tournament/user, do not bother setting anything

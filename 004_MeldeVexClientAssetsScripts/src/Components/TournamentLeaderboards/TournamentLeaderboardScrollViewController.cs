@@ -364,6 +364,10 @@ namespace MeldeVex.Client.Assets.Scripts.Components.TournamentLeaderboards
 
         private void ShowLoginView()
         {
+            if (LoginFbVC != null)
+            {
+                return;
+            }
             var scrollView = this.GetView<TournamentLeaderboardScrollView>();
             LoginFbVC = ViewControllerExtensions.InstantiateUiViewController<LeaderboardFacebookLoginViewController>("TournamentLeaderboardFacebookLoginView");
             LoginFbVC.FacebookConnectContext = ConnectionInfo.FacebookConnectContext.TournamentLeaderboard;
@@ -377,6 +381,7 @@ namespace MeldeVex.Client.Assets.Scripts.Components.TournamentLeaderboards
             // Unsubscribed first, because the view controller is removed right after.
             LoginFbVC.LoginFinished -= LoginFinishedHandler;
             RemoveChild(LoginFbVC);
+            LoginFbVC = null;
             BuddyLeaderboardsUpdated(CachedTournamentId);
         }
 

@@ -83,6 +83,7 @@ namespace MeldeVex.Client.Assets.Scripts.Components.TournamentLeagues
             {
                 tierRewardCardViewController.EnableProgress = false;
                 tierRewardCardViewController.SetViewIsVisible(View.IsVisible);
+                CellControllers.Add(tierRewardCardViewController);
                 return;
             }
 

@@ -103,7 +103,7 @@ namespace MeldeVex.Client.Assets.Scripts.Components.Wheel
             sliceInstance.SetSlice(subSlice, wheelElement);
 
             // apply definition info
-            if (subSliceDef.ApplySliceDefinition)
+            if (subSliceDef.ApplySliceDefinition && subSliceDefinition != null)
             {
                 ApplySliceDefinition(sliceInstance, subSliceDefinition);
             }
@@ -118,7 +118,7 @@ namespace MeldeVex.Client.Assets.Scripts.Components.Wheel
             }
             else if (sliceInstance.FullScreenWedgeEffectPrefab == null)
             {
-                sliceInstance.FullScreenWedgeEffectPrefab = subSliceDefinition.FullScreenEffect ?? sliceDefinition.FullScreenEffect;
+                sliceInstance.FullScreenWedgeEffectPrefab = (subSliceDefinition != null ? subSliceDefinition.FullScreenEffect : null) ?? sliceDefinition.FullScreenEffect;
             }
             return sliceInstance;
         }
@@ -144,6 +144,8 @@ namespace MeldeVex.Client.Assets.Scripts.Components.Wheel
             // set for SliceColor.None.
             var sliceColor = slice.IsMoneyWedge() || slice.IsLeagueWedge() ? slice.Color : SliceColor.None;
             var colorDefinition = GetColorDefinition(sliceColor);
+            if (colorDefinition == null)
+                return;
             sliceInstance.SetColors(colorDefinition.InnerColor, colorDefinition.OuterColor);
         }
 

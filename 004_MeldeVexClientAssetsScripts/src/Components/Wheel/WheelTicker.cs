@@ -580,8 +580,8 @@ namespace MeldeVex.Client.Assets.Scripts.Components.Wheel
             var magnitude = rotation.y * _currentRealignForce;
 
             // Curves the torque: with power 1.1 a product of 100 gives about 101^1.1 - 1, roughly
-            // 160. A negative base below -1 gives NaN, which the next check turns into no torque.
-            magnitude = Mathf.Pow(1.0f + magnitude, _realignForcePower) - 1.0f;
+            // 160. A negative product is curved by its size and keeps its sign.
+            magnitude = Mathf.Sign(magnitude) * (Mathf.Pow(1.0f + Mathf.Abs(magnitude), _realignForcePower) - 1.0f);
 
             if(float.IsNaN(magnitude))
                 magnitude = 0.0f;

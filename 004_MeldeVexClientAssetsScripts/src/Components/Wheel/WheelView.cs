@@ -522,7 +522,7 @@ namespace MeldeVex.Client.Assets.Scripts.Components.Wheel
 			{
 				RaycastHit hit;
 				var touchRay = this._camera.ScreenPointToRay(this._swipeDetector.CurrentTouchPosition);
-				if(Physics.Raycast(touchRay, out hit, (int)this._touchLayerMask))
+				if(Physics.Raycast(touchRay, out hit, Mathf.Infinity, (int)this._touchLayerMask))
 				{
 					if(!Dragging)
 					{
@@ -1014,7 +1014,8 @@ namespace MeldeVex.Client.Assets.Scripts.Components.Wheel
 		{
 			for(int i = 0; i < this.CurrentWheel.SpinAnimations.Length; i++)
 			{
-				this.CurrentWheel.SpinAnimations[i].Stop();
+				if(this.CurrentWheel.SpinAnimations[i] != null)
+					this.CurrentWheel.SpinAnimations[i].Stop();
 			}
 		}
 	}

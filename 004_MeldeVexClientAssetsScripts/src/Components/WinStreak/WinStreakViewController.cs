@@ -56,10 +56,14 @@ namespace MeldeVex.Client.Assets.Scripts.Components.WinStreak
         #region ANIMATION
         public void PlayProgressAnimation(bool didPlayerWin, Action onComplete = null, bool skipIntro = false)
         {
-            // The callback does not check the error. A null response would throw when
-            // StreakMecahnic is read.
+            // On an error or a null response the animation is skipped and onComplete still runs.
             GiftBoxService.Instance.GetStreakMechanicsCached((streakResponse, error) =>
             {
+                if (error != null || streakResponse == null)
+                {
+                    onComplete?.Invoke();
+                    return;
+                }
                 var winStreakView = GetView<WinStreakView>();
                 winStreakView.PlayProgressAnimation(didPlayerWin, streakResponse.StreakMecahnic, onComplete, skipIntro);
             });

@@ -75,8 +75,8 @@ namespace MeldeVex.Client.Assets.Scripts.Components.TournamentEntryScreen
         }
 
         /// <summary>
-        /// Buttons at index below the value are shown, the rest hidden; zero shows only the
-        /// empty-list label.
+        /// Buttons at index below the value are shown, the rest hidden with their slots; zero
+        /// shows only the empty-list label.
         /// </summary>
         internal int ActivePlayers
         {
@@ -89,12 +89,16 @@ namespace MeldeVex.Client.Assets.Scripts.Components.TournamentEntryScreen
                 for (int i = 0; i < _profileRoots.Count; i++)
                 {
                     _profileButtons[i].SafeSetActive(i < value);
+                    if (i >= value)
+                    {
+                        _profileRoots[i].SafeDeactivate();
+                    }
                 }
             }
         }
 
         /// <summary>
-        /// Activates the slot but never deactivates it; hiding unused slots is left to the caller.
+        /// Activates the slot but never deactivates it; ActivePlayers hides the unused slots.
         /// </summary>
         internal void SetPlayer(int index, string rankDesc)
         {

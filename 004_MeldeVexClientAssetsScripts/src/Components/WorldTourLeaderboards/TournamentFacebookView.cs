@@ -116,6 +116,10 @@ namespace MeldeVex.Client.Assets.Scripts.Components.WorldTourLeaderboards
                 for (int i = 0; i < _profileRoots.Count; i++)
                 {
                     _profileButtons[i].SafeSetActive(i < value);
+                    if (i >= value)
+                    {
+                        _profileRoots[i].SafeDeactivate();
+                    }
                 }
             }
         }

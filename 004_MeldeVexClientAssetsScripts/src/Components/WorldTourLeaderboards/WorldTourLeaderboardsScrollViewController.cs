@@ -294,12 +294,16 @@ namespace MeldeVex.Client.Assets.Scripts.Components.WorldTourLeaderboards
         private void UpdateLeaderboard(Action onComplete = null)
 		{
 			PlayerStatusInWTSeason playerStatus = WorldTourLeaderboardsService.Instance.PlayerStatusForActiveSeason;
-			// A network error ends the update silently. onComplete still runs so the page view is
-			// tracked.
+			// A network error shows an alert and closes the view. onComplete still runs so the page
+			// view is tracked.
 			if (playerStatus == PlayerStatusInWTSeason.NetworkError)
 			{
 				WoFDebug.LogError("Looks like there is no active season for the player");
-				onComplete.SafeCall();
+				KeyValuePair<string, string> networkErrorContent = GetErrorHeaderBodyByStatus(playerStatus);
+				AlertService.Instance.AlertUser(AlertType.Acknowledgment, networkErrorContent.Key, networkErrorContent.Value, (response) => {
+					DismissWTLView.SafeCall();
+					onComplete.SafeCall();
+				});
 				return;
 			}
 			else if (!playerStatus.EqualsAny(PlayerStatusInWTSeason.Qualified, PlayerStatusInWTSeason.NotQualified))

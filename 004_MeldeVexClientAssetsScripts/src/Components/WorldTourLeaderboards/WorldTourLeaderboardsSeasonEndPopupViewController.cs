@@ -93,7 +93,7 @@ namespace MeldeVex.Client.Assets.Scripts.Components.WorldTourLeaderboards
         private void ClaimPrizes()
         {
             // The indicator must be hidden on every path below; the error and success callbacks
-            // each hide it, but the null-season return leaves it showing.
+            // and the null-season return each hide it.
             UIService.Instance.ShowActivityIndicator("Claiming Your Rewards", true, false);
             WorldTourLeaderboardsService.Instance.TrackPopup("award_claim",
                 WorldTourNotificationAction.Engage,
@@ -106,6 +106,7 @@ namespace MeldeVex.Client.Assets.Scripts.Components.WorldTourLeaderboards
             if (seasonId == null)
             {
                 WoFDebug.LogError("Season Id is null when claiming prizes!");
+                UIService.Instance.HideActivityIndicator();
                 CoEx.SafeCall(DismissView);
                 return;
             }

@@ -88,7 +88,7 @@ namespace MeldeVex.Client.Assets.Scripts.Components.WorldTourMenu.ButtonsPanel.B
             // Guards against the download finishing after the controller was destroyed.
             if (!this.IsInvalidOrDestroyed())
             {
-                var button = GetView<WorldTourMenuPanelStoreButtonView>();
+                var button = GetView<WorldTourMenuPanelButtonView>();
                 button.BannerBackgroundTexture = texture2D;
             }
         } 

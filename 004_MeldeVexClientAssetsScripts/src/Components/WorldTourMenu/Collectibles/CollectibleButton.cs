@@ -186,7 +186,7 @@ namespace MeldeVex.Client.Assets.Scripts.Components.WorldTourMenu.Collectibles {
             
             int rarityCount = Enum.GetValues(typeof(Rarity)).Length;
             WoFDebug.AssertFormatted(_rarityOnMarkers.Length == rarityCount, "There should be {0} rarity markers", rarityCount); 
-            int indexToEnable = 0;
+            int indexToEnable = Array.IndexOf(Enum.GetValues(typeof(Rarity)), rarity);
 
             for (int i = 0; i < _rarityOnMarkers.Length; i++) {
                 _rarityOnMarkers[i].SetActive(i == indexToEnable);

@@ -112,7 +112,10 @@ namespace MeldeVex.Client.Assets.Scripts.Components.WorldTourMenu.Collectibles.G
         internal virtual void ResetScrollPosition()
         {
             GameManager.Instance.DeferToEndOfFrame(ResetItemsContainerPosition);
-            GameManager.Instance.DeferToEndOfNextFrame(_scrollView.ResetPosition);
+            if (_scrollView != null)
+            {
+                GameManager.Instance.DeferToEndOfNextFrame(_scrollView.ResetPosition);
+            }
         }
 
         /// <summary>

@@ -178,7 +178,7 @@ namespace MeldeVex.Client.Assets.Scripts.Components.WorldTourMenu.Collectibles.G
 
         /// <summary>
         /// Rebuilds every item from scratch. Store listings come first, then owned boxes whose key
-        /// matches no listing's first credited item, so a box that is both sold and owned appears
+        /// matches no unexpired listing's first credited item, so a box that is both sold and owned appears
         /// once.
         /// </summary>
         private void UpdateStoreItems()
@@ -190,9 +190,9 @@ namespace MeldeVex.Client.Assets.Scripts.Components.WorldTourMenu.Collectibles.G
             var inventoryBoxesKeys = InventoryService.Instance.GetAllOwnedGiftBoxCommodityKeys();
             foreach (var key in inventoryBoxesKeys)
             {
-                // The match uses the full listing set, including expired listings, so an owned box
-                // matching an expired listing gets no inventory row.
-                if (availableStoreItems.Find(item => item.FirstCreditedItem.CommodityKey == key) == null)
+                // The match skips expired listings, so an owned box matching only an expired
+                // listing still gets an inventory row.
+                if (availableStoreItems.Find(item => !item.IsExpired && item.FirstCreditedItem.CommodityKey == key) == null)
                 {
                     SetupInventoryItem(key);
                 }

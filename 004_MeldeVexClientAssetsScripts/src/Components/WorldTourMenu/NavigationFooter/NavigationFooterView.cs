@@ -319,6 +319,7 @@ namespace MeldeVex.Client.Assets.Scripts.Components.WorldTourMenu.NavigationFoot
                 _collectiblesButton.isEnabled = false;
             }
 
+            _spinButton.SafeSetActive(allowOpenPlay);
             _locationNameContainer.SafeSetActive(allowOpenPlay);
         }
 

@@ -43,8 +43,9 @@ namespace MeldeVex.Client.Assets.Scripts.Components.WorldTourMenu.NavigationFoot
         internal event EventHandler NavigationFooterDidBecomeVisible;
 
         /// <summary>
-        /// The view is refreshed on every set, but the collection tiers and the gift button are
-        /// rebuilt only when a different LocationInfo instance is assigned.
+        /// The view is refreshed on every set but a null one, which it keeps as it is; the
+        /// collection tiers and the gift button are rebuilt only when a different LocationInfo
+        /// instance is assigned.
         /// </summary>
         public LocationInfo LocationInfo
         {
@@ -61,13 +62,13 @@ namespace MeldeVex.Client.Assets.Scripts.Components.WorldTourMenu.NavigationFoot
                 _locationInfo = value;
 
                 var navigationFooterView = GetView<NavigationFooterView>();
-                if (navigationFooterView != null)
+                if (navigationFooterView != null && value != null)
                 {
                     var tutorialsComplete = Singleton<TutorialService>.Instance.HasCompletedPrompt(TutorialPrompt.AllowOpenPlay);
 
                     // Open play is allowed only after the location tutorial prompt has been
                     // completed.
-                    navigationFooterView.SetLocationInfo(value, _locationInfo.Location.IsPlayable(), tutorialsComplete);
+                    navigationFooterView.SetLocationInfo(value, value.Location.IsPlayable(), tutorialsComplete);
 
                     if (!locationIsSame)
                     {
@@ -404,7 +405,10 @@ namespace MeldeVex.Client.Assets.Scripts.Components.WorldTourMenu.NavigationFoot
                 Singleton<TutorialService>.Instance.HasCompletedPrompt(TutorialPrompt.AllowOpenPlay) &&
                 LocationInfo != null && !LocationInfo.Location.IsTutorial() &&
                 GameConfigurations.SocialSuiteGifting.GiftingEnabled && IsAtLevelGateInPreviousLocationWithoutPassport(LocationInfo);
-            view.IsGiftRequestEnabled = eligibleForGifts;
+            if (view != null)
+            {
+                view.IsGiftRequestEnabled = eligibleForGifts;
+            }
         }
 
         private void DisableRequestGiftButton()

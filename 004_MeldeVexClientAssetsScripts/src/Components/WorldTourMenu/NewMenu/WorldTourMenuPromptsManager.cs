@@ -298,7 +298,7 @@ namespace MeldeVex.Client.Assets.Scripts.Components.WorldTourMenu.NewMenu
 
 		private void RestorePrompting()
 		{
-			if (!WaitingForResults)
+			if (IsRunning && !WaitingForResults)
 			{
 				if (CurrentProviderInfo == null)
 				{

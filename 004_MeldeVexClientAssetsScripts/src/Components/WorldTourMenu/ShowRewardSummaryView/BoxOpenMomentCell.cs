@@ -139,6 +139,11 @@ namespace MeldeVex.Client.Assets.Scripts.Components.WorldTourMenu.ShowRewardSumm
 		private Dictionary<string, StampedPrize> StampsDictionary { get; set; }
 		private Dictionary<string, GiftBoxCommodityRewardItem> GiftBoxCommodityRewardDictionary { get; set; }
 
+		/// <summary>
+		/// Commodity prizes whose count SkipToEnd has already added to their slot.
+		/// </summary>
+		private HashSet<BoxPrizeInfo> SkippedCommodityPrizes { get; set; }
+
 		#endregion
 
 		private bool IsSkipping { get; set; }
@@ -149,6 +154,7 @@ namespace MeldeVex.Client.Assets.Scripts.Components.WorldTourMenu.ShowRewardSumm
 		{
 			StampsDictionary = new Dictionary<string, StampedPrize>();
 			GiftBoxCommodityRewardDictionary = new Dictionary<string, GiftBoxCommodityRewardItem>();
+			SkippedCommodityPrizes = new HashSet<BoxPrizeInfo>();
 		}
 
 		#region Prize Helpers
@@ -392,14 +398,15 @@ namespace MeldeVex.Client.Assets.Scripts.Components.WorldTourMenu.ShowRewardSumm
 				totalTime += _skippedAnimationDelay;
 				if (!prizeInfo.IsCollectible)
 				{
-					// A commodity already shown by the normal sequence is left as it is; its count
-					// is not added again.
+					// A commodity whose slot the normal sequence has made is left to it: that
+					// sequence keeps running and adds each of its prizes as it lands.
 					if (GiftBoxCommodityRewardDictionary.ContainsKey(prizeInfo.CommodityKey))
 					{
 						continue;
 					}
 
 					SetupFinalReward(prizeInfo, null, false);
+					SkippedCommodityPrizes.Add(prizeInfo);
 					var rewardItem = GiftBoxCommodityRewardDictionary[prizeInfo.CommodityKey];
 
 					var addCallback = callbackCollector.AddCallback();
@@ -520,8 +527,9 @@ namespace MeldeVex.Client.Assets.Scripts.Components.WorldTourMenu.ShowRewardSumm
 				{
 					AudioManager.Instance.PlaySound(AudioClipName.Effects.VannasGiftStamp);
 					// The grid item is filled in only when the particle lands, which keeps the
-					// count hidden until the icon arrives.
-					if (rewardItem != null)
+					// count hidden until the icon arrives; a prize SkipToEnd already added is not
+					// added again.
+					if (rewardItem != null && !SkippedCommodityPrizes.Contains(prizeInfo))
 					{
 						SetupFinalReward(prizeInfo, rewardItem, true);
 					}
@@ -617,7 +625,7 @@ namespace MeldeVex.Client.Assets.Scripts.Components.WorldTourMenu.ShowRewardSumm
 			}
 			
 			rewardItem.Commodity = prizeInfo.Reward.Commodity;
-			rewardItem.Quantity = prizeInfo.Reward.Count;
+			rewardItem.Quantity += prizeInfo.Reward.Count;
 			rewardItem.SafeSetVisible(visible);
 		}
 

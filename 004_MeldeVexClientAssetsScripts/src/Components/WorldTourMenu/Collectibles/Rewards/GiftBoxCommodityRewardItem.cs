@@ -31,6 +31,8 @@ namespace MeldeVex.Client.Assets.Scripts.Components.WorldTourMenu.Collectibles.R
 
         private WheelCommodity _commodity;
 
+        private int _quantity;
+
         private void Awake()
         {
             _itemSprite.SafeDeactivate();
@@ -63,8 +65,13 @@ namespace MeldeVex.Client.Assets.Scripts.Components.WorldTourMenu.Collectibles.R
 
         public int Quantity
         {
+            get
+            {
+                return _quantity;
+            }
             set
             {
+                _quantity = value;
                 // Setting a quantity also makes the label visible, whatever the value.
                 _itemQuantityLabel.SafeActivate();
                 _itemQuantityLabel.text = value.CurrencyFormat(DecimalExtensions.CurrencyFormatLength.Long, CurrencySymbolType.None);

@@ -12,14 +12,18 @@ namespace MeldeVex.Client.Assets.Scripts.Components.WorldTourMenu.ShowRewardSumm
         protected ShowRewardBaseSequence(ShowRewardConfig config)
         {
             this.Config = config;
-            // A plain MonoBehaviour is enough here because it is used only to start and stop
+            // An empty MonoBehaviour subclass is enough here because it is used only to start and stop
             // coroutines.
-            this.CoroutineExecutor = new GameObject("RewardSequenceHost").AddComponent<MonoBehaviour>();
+            this.CoroutineExecutor = new GameObject("RewardSequenceHost").AddComponent<CoroutineHost>();
         }
 
         protected ShowRewardConfig Config { get; set; }
 
         protected MonoBehaviour CoroutineExecutor { get; set; }
+
+        private sealed class CoroutineHost : MonoBehaviour
+        {
+        }
 
         public virtual void Dispose()
         {

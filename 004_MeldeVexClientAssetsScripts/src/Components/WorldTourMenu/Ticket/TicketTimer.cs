@@ -51,7 +51,7 @@ namespace MeldeVex.Client.Assets.Scripts.Components.WorldTourMenu.Ticket
 
 		private void StartForTicket()
 		{
-			if (Ticket.IsFull) return;
+			if (Ticket == null || Ticket.IsFull) return;
 
 			var now = DateTime.UtcNow;
 

@@ -51,9 +51,9 @@ namespace MeldeVex.Client.Assets.Scripts.Controls.Menu.Cullculator
 
             Vector4 clipRegion = panel.baseClipRegion;
             // A clip region is stored as centre x, centre y, width and height. Centre y plus and
-            // minus the fourth value gives the edges used here.
-            float panelTop = clipRegion[1] + clipRegion[3];
-            float panelBottom = clipRegion[1] - clipRegion[3];
+            // minus half the fourth value gives the edges used here.
+            float panelTop = clipRegion[1] + clipRegion[3] * 0.5f;
+            float panelBottom = clipRegion[1] - clipRegion[3] * 0.5f;
 
             // Transformed through the UI root rather than the panel, so the result is in the same
             // global space as the widget edges.

@@ -324,7 +324,10 @@ namespace MeldeVex.Client.Assets.Scripts.Controls.Menu
         {
             // A released press is sent to the drag view so it stops following the finger while
             // auto-scrolling.
-            _dragScrollView.SendMessage("OnPress", false, SendMessageOptions.DontRequireReceiver);
+            if (_dragScrollView != null)
+            {
+                _dragScrollView.SendMessage("OnPress", false, SendMessageOptions.DontRequireReceiver);
+            }
         }
 
         protected void PrepareCurrentPageForDisplay()

@@ -36,11 +36,19 @@ namespace MeldeVex.Client.Assets.Scripts.Controls.Popup
                 {
                     _multiAnimation.PlayIdle();
                     AllowButtonInput = true;
+                    if (onComplete != null)
+                    {
+                        onComplete();
+                    }
                 });
             }
             else
             {
                 AllowButtonInput = true;
+                if (onComplete != null)
+                {
+                    onComplete();
+                }
             }
         }
 

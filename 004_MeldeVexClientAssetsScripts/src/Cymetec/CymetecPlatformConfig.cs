@@ -316,20 +316,21 @@ namespace Cymetec
 		}
 
 		/// <summary>
-		/// Builds a new Config on every read and passes only the Android Adjust tokens plus the MAT
-		/// pair; the iOS tokens are not part of it.
+		/// Builds a new Config on every read and passes the Adjust tokens of the running platform
+		/// (iOS on an iOS player, Android otherwise) plus the MAT pair.
 		/// </summary>
 		public Config AttributionConfig 
 		{
 			get 
 			{
+				bool iOS = Application.platform == RuntimePlatform.IPhonePlayer;
 				return new Config(
-					_adjustAppTokenAndroid,
-					_adjustSetPropsTokenAndroid,
-					_adjustSetUserIdTokenAndroid,
-					_adjustGeneralRevenueTokenAndroid,
-					_adjustLoginTokenAndroid,
-					_adjustLevelUpTokenAndroid,
+					iOS ? _adjustAppTokeniOS : _adjustAppTokenAndroid,
+					iOS ? _adjustSetPropsTokeniOS : _adjustSetPropsTokenAndroid,
+					iOS ? _adjustSetUserIdTokeniOS : _adjustSetUserIdTokenAndroid,
+					iOS ? _adjustGeneralRevenueTokeniOS : _adjustGeneralRevenueTokenAndroid,
+					iOS ? _adjustLoginTokeniOS : _adjustLoginTokenAndroid,
+					iOS ? _adjustLevelUpTokeniOS : _adjustLevelUpTokenAndroid,
 					_matAdvertiserId,
 					_matConversionKey);
 			}

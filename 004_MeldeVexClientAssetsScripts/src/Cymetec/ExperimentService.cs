@@ -972,9 +972,17 @@ namespace Cymetec
 			if (dictionary.All (kvp => kvp.Value.GetType () != typeof(Dictionary<string, object>))) {
 				var dictVar = Var.Define (variableName, dictionary);
 				dictVar.ValueChanged += delegate () {
-					// This only reassigns the local parameter, so dictVal is not updated from
-					// here.
-					dictionary = dictVar.Value;
+					// The contents are copied into the tracked dictionary object, so dictVal and
+					// any parent dictionary holding it see the new values.
+					var newValue = dictVar.Value;
+					if (!ReferenceEquals(newValue, dictionary))
+					{
+						dictionary.Clear();
+						foreach (var entry in newValue)
+						{
+							dictionary[entry.Key] = entry.Value;
+						}
+					}
 				};
 			} else {
 				// The loop iterates over a copy because entries in dictionary are replaced inside

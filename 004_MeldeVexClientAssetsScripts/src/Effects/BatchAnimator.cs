@@ -51,12 +51,19 @@ namespace MeldeVex.Client.Assets.Scripts.Effects
 			{
 				OnAllComplete = onAllComplete;
 				
+				var keys = new List<int>();
+				
 				foreach (var animPair in animPairs)
 				{
-					BaseAnimation anim = animPair.Key;
-					AnimationClip clip = animPair.Value;
+					keys.Add(AddAnimation(animPair.Key));
+				}
+				
+				for (int i = 0; i < animPairs.Count; i++)
+				{
+					BaseAnimation anim = animPairs[i].Key;
+					AnimationClip clip = animPairs[i].Value;
 					
-					var key = AddAnimation(anim);
+					var key = keys[i];
 					// Each clip reports its own key when done. The batch callback fires once the
 					// last key is removed.
 					anim.PlayAnimation(clip, onComplete: () => ProcessCompletedAnimation(key));

@@ -126,7 +126,7 @@ namespace MeldeVex.Client.Assets.Scripts.Extensions.CymetecExtensions
 
                 // If the amount divides evenly by 10^decimals, decimals are dropped. For example,
                 // with 2 decimals, 300 / 100 is whole, so no fraction is shown.
-                if (amountToFormat / roundingMath == (int)(amountToFormat / roundingMath))
+                if (shouldFormatString && amountToFormat / roundingMath == (int)(amountToFormat / roundingMath))
                 {
                     decimals = 0;
                 }

@@ -82,6 +82,7 @@ namespace MeldeVex.Client.Assets.Scripts.Extensions
 			// Check if our value is unchanged, or if our new sum would be unchanged
 			if (newQuantity == oldQuantity)
 			{
+				quantityLabel.text = formattedNewQuantityText;
 				onComplete.SafeCall();
 				yield break;
 			}

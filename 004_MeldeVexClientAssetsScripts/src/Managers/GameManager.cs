@@ -424,9 +424,9 @@ namespace MeldeVex.Client.Assets.Scripts.Managers
                         else
                         {
                             // For a level-up skipped above or no level-up at all, progress is
-                            // cached and onComplete is not called on this path. onComplete only
-                            // runs from the summary view's dismissal or from the no-prizes branch.
+                            // cached and onComplete is then called directly on this path.
                             AchievementService.Instance.CacheLevelAchievementsProgressMade(levelUpInfo.RewardXpQuantity);
+                            onComplete.SafeCall();
                         }
                     }
                     else

@@ -25,6 +25,7 @@ namespace MeldeVex.Client.Assets.Scripts.Managers
         private PlayerFramesViewController FramesViewController { get; set; }
         private EditPlayerNameViewController ActiveEditPlayerNameViewController { get; set; }
         private EditEmailViewController ActiveEditEmailViewController { get; set; }
+        private Action OnEmailUpdateClosed { get; set; }
         private int InitialOpenedProfilePlayerId { get; set; }
         private bool InitialOpenedProfileAllowChat { get; set; }
         private int ActiveOpenedProfilePlayerId { get; set; }
@@ -201,6 +202,7 @@ namespace MeldeVex.Client.Assets.Scripts.Managers
                 return;
             }
 
+            OnEmailUpdateClosed = onComplete;
             ActiveEditEmailViewController = ViewControllerExtensions.InstantiateUiViewController<EditEmailViewController>(null);
 
             Singleton<ViewManager>.Instance.AddViewController(ActiveEditEmailViewController);
@@ -212,6 +214,9 @@ namespace MeldeVex.Client.Assets.Scripts.Managers
 
             Singleton<ViewManager>.Instance.RemoveViewController(ActiveEditEmailViewController);
             ActiveEditEmailViewController = null;
+            Action onEmailUpdateClosed = OnEmailUpdateClosed;
+            OnEmailUpdateClosed = null;
+            CoEx.SafeCall(onEmailUpdateClosed);
         }
 
         private void DisplayFirstOpenProfileTutorialPrompt()

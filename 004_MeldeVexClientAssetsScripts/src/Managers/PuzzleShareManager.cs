@@ -416,7 +416,15 @@ namespace MeldeVex.Client.Assets.Scripts.Managers
                 }
             });
 
-            GetPuzzleImagesForSharing(puzzle.Answer, revealLetters: false, onComplete: processImages);
+            CoEx.Instance.StartCoroutine(Co_WaitForThumbGenerator(() =>
+                GetPuzzleImagesForSharing(puzzle.Answer, revealLetters: false, onComplete: processImages)));
+        }
+
+        private IEnumerator Co_WaitForThumbGenerator(Action onReady)
+        {
+            while (!PuzzleShareThumbVC.IsReadyToGenerateNewThumb)
+                yield return null;
+            onReady();
         }
 
         public void CreatePuzzle(SharedPuzzle puzzle, Action<byte[], byte[]> onImagesGenerated, Action<SharedPuzzle, Error> onComplete)

@@ -630,6 +630,8 @@ namespace MeldeVex.Client.Assets.Scripts.Managers
 
         public void ShowPrompt(Action<WorldTourMenuPromptProviderResults> onComplete)
         {
+            UpdatePopupTriggerModel();
+
             // Cancel if we don't have trigger model
             if (PopupTriggerModel == null ||
                 // or assets aren't downloaded

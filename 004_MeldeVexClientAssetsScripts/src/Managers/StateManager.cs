@@ -60,6 +60,11 @@ namespace MeldeVex.Client.Assets.Scripts.Managers
                     // Cleared before BeginState so that an opener which requests another state is
                     // not seen as a duplicate.
                     RequestedState = null;
+                    if (curReqState == null)
+                    {
+                        onComplete.SafeCall(true);
+                        return;
+                    }
                     WoFDebug.Profiler.BeginSample("CUSTOM:StateManager.RequestState()::&callback(" + curReqState + ")");
                     BeginState(curReqState, onComplete);
                     WoFDebug.Profiler.EndSample();

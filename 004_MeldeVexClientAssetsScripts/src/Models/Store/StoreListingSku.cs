@@ -98,7 +98,20 @@ namespace MeldeVex.Client.Assets.Scripts.Models.Store
         /// Listings without a limit are never blocked here, whatever PurchaseCountLeft says.
         /// </summary>
         public bool IsPurchaseLimitExceeded { get { return HasPurchaseLimit && PurchaseCountLeft <= 0; } }
-        public LocalizedPrice LocalizedPrice { get; set; }
+        private LocalizedPrice _localizedPrice;
+        public LocalizedPrice LocalizedPrice
+        {
+            get { return _localizedPrice; }
+            set
+            {
+                _localizedPrice = value;
+                // The original listing derives its local price once this listing has one.
+                if (OriginalListing != null)
+                {
+                    OriginalListing.SetupLocalizedPrice(discountedListing: this);
+                }
+            }
+        }
         public List<LineItemAdjustmentDto> CreditedItems { get { return _storeListingSkuDto.Credit.Adjustments; } }
         /// <summary>
         /// Throws if the listing credits nothing.

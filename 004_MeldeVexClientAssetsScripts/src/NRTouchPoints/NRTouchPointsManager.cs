@@ -52,10 +52,15 @@ namespace NRTouchPoints
 
         private class NRTouchPointsRenderer : MonoBehaviour
         {
-            private Texture _NRTouchImageTexture =
-                Resources.Load(NRTouchPointsConstants.NRTouchImageResourcePath) as Texture;
+            private Texture _NRTouchImageTexture;
 
             public bool RenderingEnabled{ get; set; }
+
+            void Awake()
+            {
+                _NRTouchImageTexture =
+                    Resources.Load(NRTouchPointsConstants.NRTouchImageResourcePath) as Texture;
+            }
 
 
             void OnGUI()

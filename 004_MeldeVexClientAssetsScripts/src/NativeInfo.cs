@@ -1,6 +1,7 @@
 using System;
 using System.Collections.Generic;
 using System.Security.Cryptography;
+using System.Globalization;
 using System.Text;
 
 using UnityEngine;
@@ -435,9 +436,14 @@ public static class NativeInfo
 	public static float GetBatteryLevel()
 	{
 		string value = GetStringFromAndroid(ANI_JAVA_CLASS, ANI_GET_BATTERY_LEVEL, true);
-		// Convert.ToSingle uses the current culture and throws if the native call returned an
-		// error message, since errors come back as text.
-		return System.Convert.ToSingle(value);
+		// The value is parsed with the invariant culture; if the native call returned an error
+		// message instead of a number, -1 (unknown) is returned.
+		float level;
+		if (float.TryParse(value, NumberStyles.Float, CultureInfo.InvariantCulture, out level))
+		{
+			return level;
+		}
+		return -1f;
 	}
 	
 	#region utility methods

@@ -127,8 +127,7 @@ namespace Cymetec
 			eventComponents ["fps_high"] = _fps_high;
 			eventComponents ["fps_samples"] = _fps_samples;
 			eventComponents ["fps_stddev"] = _fps_stddev;
-			// The battery read throws if the native call returns non-numeric text, and this event
-			// then isn't sent.
+			// The battery read gives -1 if the native call returns non-numeric text.
 			eventComponents ["battery_level"] = NativeInfo.GetBatteryLevel ();
 
 			CymetecPlatform.Instance.TrackCustomEvent ("sys.framerate", eventComponents);

@@ -224,10 +224,10 @@ namespace MeldeVex.Client.Assets.Scripts.Services.Ads
 				return;
 			}
 			
-			// With no connection the user sees an alert and onFinished runs once they dismiss it;
+			// With no connection the user sees an alert and onShowFailed runs once they dismiss it;
 			// the audio listener is not paused.
 			if (!NetworkService.HasNetworkConnectivity) {
-				Singleton<AlertService>.Instance.AlertNetworkErrorTextOnly ("Could not connect to the internet. Please check your connection.", onFinished);
+				Singleton<AlertService>.Instance.AlertNetworkErrorTextOnly ("Could not connect to the internet. Please check your connection.", () => onShowFailed.SafeCall ("No network connectivity"));
 				return;
 			}
 			
@@ -299,8 +299,8 @@ namespace MeldeVex.Client.Assets.Scripts.Services.Ads
 				shown = true;
 			};
 
-			// This runs as the finished callback, and also on the early-exit and no-network paths
-			// of ShowIncentivizedVideo, so the daily count and onFinished can run without any
+			// This runs as the finished callback, and also on the early-exit path of
+			// ShowIncentivizedVideo, so the daily count and onFinished can run without any
 			// video playing.
 			Action onReward = () => {
 				var adsCommodity = GetAdsCommodityByPlacement (placement);

@@ -87,10 +87,11 @@ namespace MeldeVex.Client.Assets.Scripts.Services.Alert
                         // Cleared before the handlers run, so a handler that fails again can open
                         // a fresh alert.
                         IsNetworkRequestFailureMessageShown = false;
-                        NetworkErrorAlertHandlers.SafeCall();
-                        // Reset after invoking so the next alert starts with an empty callback
+                        var handlers = NetworkErrorAlertHandlers;
+                        // Reset before invoking so the next alert starts with an empty callback
                         // list.
                         NetworkErrorAlertHandlers = null;
+                        handlers.SafeCall();
                     });
             }
         }
@@ -206,9 +207,9 @@ namespace MeldeVex.Client.Assets.Scripts.Services.Alert
 
         public void ForceDismissal()
         {
-            // Iterates over a copy because each forced dismissal pops the live stack. Copying a
-            // stack reverses it, so the oldest alert is dismissed first.
-            var viewControllers = new Stack<AlertViewController>(_activeAlertViewControllers);
+            // Iterates over a copy because each forced dismissal pops the live stack. The copy keeps
+            // the stack's order, so the newest alert is dismissed first.
+            var viewControllers = new Stack<AlertViewController>(_activeAlertViewControllers.Reverse());
             while (viewControllers.Count > 0)
             {
                 var viewController = viewControllers.Pop();

@@ -27,7 +27,7 @@ namespace MeldeVex.Client.Assets.Scripts.Services.Analytics
         {
             // When extras is not null, the four balance keys are written into the caller's own
             // dictionary, overwriting any entries of the same name.
-            AddBalanceInfoToExtras(extras);
+            extras = AddBalanceInfoToExtras(extras);
 
             if (extras.IsNullOrEmpty())
             {

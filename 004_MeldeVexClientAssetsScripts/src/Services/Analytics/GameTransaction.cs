@@ -147,8 +147,8 @@ namespace MeldeVex.Client.Assets.Scripts.Services.Analytics
             if(data != null)
             {
                 WoFDebug.Log(string.Format("Setting Transaction Data: Type {0} Context {1}", data.Type, data.Context));
-                // The stored inventory update is never cleared, so after the first update every
-                // later action reports at once against that same update until a newer one arrives.
+                // A stored inventory update not yet reported against is used at once; it is
+                // cleared after reporting, so later actions wait for the next update.
                 if(this.InventoryUpdateEntry != null)
                 {
                     this.ReportAndReset();
@@ -283,6 +283,7 @@ namespace MeldeVex.Client.Assets.Scripts.Services.Analytics
             }
 
             this.TransactionData.Clear();
+            this._inventoryUpdateEntry = null;
         }
 
         /// <summary>

@@ -189,7 +189,7 @@ namespace MeldeVex.Client.Assets.Scripts.Services.Crafting
                 // Ingredients are stacked per commodity key first, so a recipe listing the same
                 // letter twice is checked against the total. For example, two "A" lines of 1 each
                 // need 2, and an inventory of 1 fails.
-                foreach (KeyValuePair<string, int> ingredient in ConvertToStackedIngredients(prizePlan.Recipe.Ingredients.Adjustments))
+                foreach (KeyValuePair<string, int> ingredient in ConvertToStackedIngredients(prizePlan.Recipe.Ingredients == null ? null : prizePlan.Recipe.Ingredients.Adjustments))
                 {
                     var commodityKey = ingredient.Key;
                     if (!lettersByKey.ContainsKey(commodityKey))
@@ -233,7 +233,7 @@ namespace MeldeVex.Client.Assets.Scripts.Services.Crafting
         private Dictionary<string, int> ConvertToStackedIngredients(List<LineItemAdjustmentDto> ingredients)
         {
             Dictionary<string, int> stackedIngredients = new Dictionary<string, int>();
-            foreach (var ingredient in ingredients)
+            foreach (var ingredient in ingredients ?? new List<LineItemAdjustmentDto>())
             {
                 var commodityKey = ingredient.CommodityKey;
                 var quantity = ingredient.Quantity;

@@ -282,10 +282,15 @@ namespace MeldeVex.Client.Assets.Scripts.Services.DownloadableContent {
                 bundle = loadRequest.assetBundle;
             }
 
-            // On failure the pending list for this key stays in _assetBundleRequests, so later
-            // calls for the key keep queueing onto it.
+            // On failure every queued request is answered with null and the pending list for
+            // this key is removed, so later calls start a fresh load.
             if (bundle == null) {
                 DebugLog("eror loading bundle " + bundleCollectionName + ":" + bundleName + " , cachekey: " + cacheKey + ")");
+                List<BundleAssetRequest> failedRequests = _assetBundleRequests[cacheKey];
+                _assetBundleRequests.Remove(cacheKey);
+                foreach (BundleAssetRequest request in failedRequests) {
+                    request.MakeDelegateCall(cacheKey, null);
+                }
                 yield break;
             }
 

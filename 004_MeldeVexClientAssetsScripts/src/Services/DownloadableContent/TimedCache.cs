@@ -69,9 +69,13 @@ namespace MeldeVex.Client.Assets.Scripts.Services.DownloadableContent {
                 _accessTimeSortedList.AddLast(cacheElement.ListNode);
                 return cacheElement.Value;
             }
-            // Overwriting a key leaves the old list node behind, so that node later expires on its
-            // own.
+            // Overwriting a key removes its old list node and adds a fresh one at the end of the
+            // list.
             set {
+                TimedCacheElement<TKey, TValue> existing;
+                if (_cache.TryGetValue(key, out existing) && existing != null && existing.ListNode.List != null) {
+                    _accessTimeSortedList.Remove(existing.ListNode);
+                }
                 var curTime = (DateTime.UtcNow - _baselineTime).TotalSeconds;
                 var node = new LinkedListNode<AccessTimeElement<TKey>>(new AccessTimeElement<TKey>(curTime, key));
                 _cache[key] = new TimedCacheElement<TKey, TValue> {

@@ -81,7 +81,7 @@ namespace MeldeVex.Client.Assets.Scripts.Components.WinStreak
                     // The gift box list is ordered by key, so the meter order follows the key
                     // order and not the order in the source collection.
                     var giftBoxesList = IsSpecialDestinationShow ? response.SpecialDestinationGiftBoxList() : response.WorldTourGiftBoxList();
-                    var giftBoxIds = giftBoxesList.OrderBy(entry => entry.Key).Select(entry => entry.Value).ToList();
+                    var giftBoxIds = (giftBoxesList ?? new System.Collections.Generic.Dictionary<int, string>()).OrderBy(entry => entry.Key).Select(entry => entry.Value).ToList();
                     view.Init(currentStreakLevel, giftBoxIds, NeedAnimateReward);
 
                     var giftBoxIdInCurrentLevel = GiftBoxService.Instance.GiftBoxSupposedToWin(currentStreakLevel, IsSpecialDestinationShow);

@@ -46,6 +46,11 @@ namespace MeldeVex.Client.Assets.Scripts.Services.GiftBox
                 ? LocalCachedGiftBoxListResponse.SpecialDestinationGiftBoxList()
                 : LocalCachedGiftBoxListResponse.WorldTourGiftBoxList();
 
+            if (list == null)
+            {
+                return "Bronze";
+            }
+
             // Streak levels above the list size are pinned to the last entry, so with 5 boxes a
             // streak of 9 looks up key 5. This assumes the keys run from 1 to Count with no gaps.
             var proveStreakLevel = Mathf.Clamp(streakLevel, 0, list.Count);

@@ -97,6 +97,8 @@ namespace MeldeVex.Client.Assets.Scripts.Services.Inventory
 
         private DateTime LastRequestTime { get; set; }
 
+        private DateTime LastManifestRequestTime { get; set; }
+
         /// <summary>
         /// Cached list of commodities. Represents all commodities in the game along with meta data about each one.
         /// This includes item that a player does not own. When the raw commodity is set, facades are automatically 
@@ -868,15 +870,14 @@ namespace MeldeVex.Client.Assets.Scripts.Services.Inventory
             // Request the commodity manifest
             var request = WheelNetworkRequestFactory.GetCommodityManifest<WheelCommodityDto>(response =>
             {
-                // Uses the same LastRequestTime as inventory updates, so a manifest request sent
-                // before a newer inventory response was applied is dropped too. The manifest and
-                // the inventory share one ordering clock.
-                if (response.Data != null && LastRequestTime < requestTime)
+                // Uses its own ordering clock, so only an older manifest request is dropped.
+                // Inventory updates do not affect which manifest responses are accepted.
+                if (response.Data != null && LastManifestRequestTime < requestTime)
                 {
                     // Fire a commodities updated event to let subscribers know it might have changed.
                     AllRawCommodities = new InventoryItems<WheelCommodityDto>(response.Data.AllCommodities);
 
-                    LastRequestTime = requestTime;
+                    LastManifestRequestTime = requestTime;
                 }
 
                 if (response.Error != null)

@@ -105,7 +105,7 @@ namespace MeldeVex.Client.Assets.Scripts.Services.Locations
 
             // With allowLocked false, a regular location must be owned at the player's level to
             // match.
-            var location = Locations.FirstOrDefault(l => l.Key == locationKey && (allowLocked || l.IsOwned(playerLevel)));
+            var location = Locations != null ? Locations.FirstOrDefault(l => l.Key == locationKey && (allowLocked || l.IsOwned(playerLevel))) : null;
 
             // Special locations are searched here even when the special location feature is
             // disabled, unlike the id lookup below.
@@ -115,8 +115,8 @@ namespace MeldeVex.Client.Assets.Scripts.Services.Locations
             }
 
             // Falls back to the first regular location, so this throws if Locations is empty and
-            // never returns null otherwise.
-            return location ?? Locations.First();
+            // returns null only when Locations is null.
+            return location ?? (Locations != null ? Locations.First() : null);
         }
 
         public Location GetLocation(int locationId, bool allowLocked = true)

@@ -350,26 +350,31 @@ namespace MeldeVex.Client.Assets.Scripts.Services.Messaging
 		{
 			// Native sends the text Base64-encoded as UTF-8 and it is decoded here; input that is
 			// not valid Base64 throws before any request is queued.
+			int recipientUserId = Singleton<MessageService>.Instance.CurrentRecipientUserId.Value;
+
 			var request = new MessageCreateRequest()
 			{
-				RecipientUserId = Singleton<MessageService>.Instance.CurrentRecipientUserId.Value,
+				RecipientUserId = recipientUserId,
 				Message = System.Text.Encoding.UTF8.GetString(Convert.FromBase64String(message))
 			};
 
 			var sendMessageRequest = WheelNetworkRequestFactory.Create(request, response => {
 				if(response.IsSuccess && response.Error == null)
 				{
-					Singleton<MessageService>.Instance._messages.Add(response.Data);
+					if(Singleton<MessageService>.Instance.IsChatOpened(recipientUserId))
+					{
+						Singleton<MessageService>.Instance._messages.Add(response.Data);
 
-					var serializedPayload = Json.Serialize(ConvertMessageToDictionary(response.Data));
+						var serializedPayload = Json.Serialize(ConvertMessageToDictionary(response.Data));
 
-					var base64Payload = Convert.ToBase64String(System.Text.Encoding.UTF8.GetBytes(serializedPayload));
+						var base64Payload = Convert.ToBase64String(System.Text.Encoding.UTF8.GetBytes(serializedPayload));
 
-					MessageSentAndroid(base64Payload);
+						MessageSentAndroid(base64Payload);
+					}
 
 					Singleton<AudioManager>.Instance.PlaySound(AudioClipName.Effects.ChatSent);
 					
-					DomainEvents.Raise(new MessageSentEvent(Singleton<MessageService>.Instance.CurrentRecipientUserId.Value));
+					DomainEvents.Raise(new MessageSentEvent(recipientUserId));
 				}
 				else
 				{
@@ -482,7 +487,10 @@ namespace MeldeVex.Client.Assets.Scripts.Services.Messaging
 				{
 					SendMessagesToNative(messages);
 
-					Singleton<AudioManager>.Instance.PlaySound(AudioClipName.Effects.ChatReceived);
+					if(!messages.IsNullOrEmpty())
+					{
+						Singleton<AudioManager>.Instance.PlaySound(AudioClipName.Effects.ChatReceived);
+					}
 				}
 
 				if(isChatOpened && HasNewMessages)

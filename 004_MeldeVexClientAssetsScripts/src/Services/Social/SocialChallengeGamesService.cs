@@ -166,7 +166,7 @@ namespace MeldeVex.Client.Assets.Scripts.Services.Social
 
         /// <summary>
         /// Called on logout: clears every per-user cache both in memory and on disk so the next
-        /// account starts empty. GameMessageCounts is set to null.
+        /// account starts empty. GameMessageCounts is set to an empty map.
         /// </summary>
         private void Reset()
         {
@@ -541,7 +541,7 @@ namespace MeldeVex.Client.Assets.Scripts.Services.Social
                 // If second one is a cancelled game (which means it wasn't a real game), and first one is an active game, it will be first
                 return -1;
             }
-            if (!g2.IsGameOver && !cancelledGame)
+            if (!g2.IsGameOver && g2.Status != GameStatus.Expired)
             {
                 // If second one is an active game, and first one is finished, it will be second
                 // OR
@@ -1781,6 +1781,7 @@ namespace MeldeVex.Client.Assets.Scripts.Services.Social
             bool anythingModified = false;
             foreach (var gameId in serverHideGames)
             {
+                GameListItems.Remove(gameId);
                 if (YourTurnAcknowledgedGameIds.Remove(gameId))
                 {
                     anythingModified = true;
@@ -1867,12 +1868,12 @@ namespace MeldeVex.Client.Assets.Scripts.Services.Social
         #region Message Counts
 
         /// <summary>
-        /// A null dictionary is stored as-is (Reset passes null); Handle(MessagesReceivedEvent)
-        /// afterwards would need a non-null map.
+        /// A null dictionary (Reset passes null) is stored as an empty map, so the message
+        /// handlers always have a non-null map.
         /// </summary>
         private void UpdateGameMessageCounts(Dictionary<int, int> messageCounts)
         {
-            GameMessageCounts = messageCounts;
+            GameMessageCounts = messageCounts ?? new Dictionary<int, int>();
             DiskBasedCache.Set(WheelCacheKeys.SocialChallenges.UnreadMessageCounts, GameMessageCounts);
             DomainEvents.Raise(new MessageCountsReceivedEvent(messageCounts));
         }

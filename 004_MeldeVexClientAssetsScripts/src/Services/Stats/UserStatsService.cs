@@ -104,8 +104,8 @@ namespace MeldeVex.Client.Assets.Scripts.Services.Stats
                 return;
 
             // Saves and raises only when something differs, avoiding redundant writes and events.
-            // A null dailyStats would throw here.
-            if (!DeviceUserDtoStats.Equals(stats) || !dailyStats.Equals(DeviceDailyUserStats))
+            // A null dailyStats counts as a difference.
+            if (!DeviceUserDtoStats.Equals(stats) || !object.Equals(dailyStats, DeviceDailyUserStats))
             {
                 DeviceUserDtoStats = stats;
                 // Goes through the setter, so a null or invalid value is replaced on the next

@@ -523,6 +523,10 @@ namespace MeldeVex.Client.Assets.Scripts.Services.Subscriptions
             // If the above check didn't succeed, we try a fallback where we check the available store listings
             var sub = GetSubscriptionById(subscriptionId);
             // GetSubscriptionById can return null here if the id is not in the manifest.
+            if (sub == null)
+            {
+                return null;
+            }
             var commodityKey = sub.CommodityKey;
             var storeListingSkus = PurchaseService.Instance.FindStoreListingSkus("Subscriptions", commodityKey);
             if (!storeListingSkus.IsNullOrEmpty())
@@ -545,7 +549,8 @@ namespace MeldeVex.Client.Assets.Scripts.Services.Subscriptions
         { 
             get
             {
-                // GetActiveSubscription returns null when no plan is active.
+                // GetActiveSubscription returns null when no plan is active; the extension
+                // FindSubscriptionBuffCommodity then finds no buff, so the bonus is 0.
                 var storeExtraCredit = GetActiveSubscription().FindSubscriptionBuffCommodity("StoreExtraCredit") as StoreExtraCredit;
                 return storeExtraCredit != null ? storeExtraCredit.Percent : 0;
             }

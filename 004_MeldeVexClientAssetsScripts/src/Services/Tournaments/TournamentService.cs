@@ -410,17 +410,20 @@ namespace MeldeVex.Client.Assets.Scripts.Services.Tournaments
                     // The headers are replaced entirely, so cached data for tournaments the server
                     // no longer lists is pruned next.
                     TournamentHeaders.Clear();
+                    TournamentHeadersRefreshDue = DateTime.MaxValue;
                     foreach (var header in response.Data.TournamentHeaders)
                     {
                         TournamentHeaders[header.Id] = header;
-                        // Refresh is due at the earliest header end that is earlier than the
-                        // current due time. The due value is never pushed later here. Once it has
-                        // passed, every check refreshes, because an already-expired value cannot
-                        // grow.
+                        // Refresh is due at the earliest header end in the new list. When no
+                        // header has an end, every check refreshes.
                         if (header.End.HasValue && header.End.Value < TournamentHeadersRefreshDue)
                         {
                             TournamentHeadersRefreshDue = header.End.Value;
                         }
+                    }
+                    if (TournamentHeadersRefreshDue == DateTime.MaxValue)
+                    {
+                        TournamentHeadersRefreshDue = DateTime.MinValue;
                     }
 
                     // Pruning has to run after the new headers are in place, because

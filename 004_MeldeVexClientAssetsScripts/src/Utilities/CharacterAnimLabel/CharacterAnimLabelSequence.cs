@@ -166,6 +166,8 @@ namespace MeldeVex.Client.Assets.Scripts.Utilities.CharacterAnimLabel
         [EditorButton]
         public void Stop()
         {
+            StopAllCoroutines();
+
             foreach (CharacterAnimLabel animLabel in _animLabels)
             {
                 animLabel.StopAnimation();

@@ -155,6 +155,10 @@ namespace MeldeVex.Client.Assets.Scripts.Utilities
 			}
 		}
 
+		private class CoExHost : MonoBehaviour
+		{
+		}
+
 		private static MonoBehaviour _instance;
 
 		public static MonoBehaviour Instance
@@ -165,7 +169,7 @@ namespace MeldeVex.Client.Assets.Scripts.Utilities
 		private static MonoBehaviour CreateInstance()
 		{
 			// Made lazily as a persistent host object, so coroutines on it survive scene loads.
-			_instance = new GameObject("CoEx").AddComponent<MonoBehaviour>();
+			_instance = new GameObject("CoEx").AddComponent<CoExHost>();
 
 			UnityEngine.Object.DontDestroyOnLoad(_instance);
 			return _instance;
@@ -514,7 +518,7 @@ namespace MeldeVex.Client.Assets.Scripts.Utilities
 
 		/// <summary>
 		/// Waits until some seconds have elapsed at which point the callback is called.
-		/// It's fine to destroy the game object that called this, the coroutine will not be forcibly stopped.
+		/// The wait runs on mono, so disabling or destroying it cancels the callback; pass Instance to outlive the caller.
 		/// </summary>
 		public static void WaitAndCallback(this MonoBehaviour mono, float waitTime, Action callBack)
 		{
@@ -523,7 +527,7 @@ namespace MeldeVex.Client.Assets.Scripts.Utilities
 
 		/// <summary>
 		/// Waits until some frames have elapsed at which point the callback is called.
-		/// It's fine to destroy the game object that called this, the coroutine will not be forcibly stopped.
+		/// The wait runs on mono, so disabling or destroying it cancels the callback; pass Instance to outlive the caller.
 		/// </summary>
 		public static void WaitAndCallback(this MonoBehaviour mono, int frames, Action callBack)
 		{

@@ -39,6 +39,10 @@ namespace MeldeVex.Client.Assets.Scripts.Components.WorldTourMenu.ShowRewardSumm
     /// </summary>
     public class ShowRewardMenuManager : Singleton<ShowRewardMenuManager>
     {
+        private class CoroutineHostBehaviour : MonoBehaviour
+        {
+        }
+
         // Create the view controller, but do not actually show anything, calls onCompletedInitializing when finished
         public void CreateView<T>(ShowEndResponseBase showEndResponseBase, WorldTourMenuManager worldTourManager, Action<bool> onViewDismissed,
                                             bool disablePlayerHeaderControl = false, LevelUpInfo levelUpInfo = null, Action<GiftBoxRewardsInfo, T> onCompletedInitializing = null,
@@ -194,7 +198,7 @@ namespace MeldeVex.Client.Assets.Scripts.Components.WorldTourMenu.ShowRewardSumm
         {
             // A throwaway GameObject hosts the coroutine so the run does not depend on any view's
             // lifetime. It is destroyed when the coroutine finishes.
-            var coroutineProvider = new GameObject("RewardMenuManagerHost").AddComponent<MonoBehaviour>();
+            var coroutineProvider = new GameObject("RewardMenuManagerHost").AddComponent<CoroutineHostBehaviour>();
             CoEx.StartCoroutine(coroutineProvider, Co_AnimateRewards(config, coroutineProvider), () =>
             {
                 GameObject.Destroy(coroutineProvider.gameObject);

@@ -5,10 +5,20 @@ namespace MeldeVex.Client.Assets.Scripts.Utilities.CountingTimer
 {
     public sealed class CountUpTimerModel : CountingTimerModel
     {
-        public bool IsPaused
+        public new bool IsPaused
         {
-            get;
-            set;
+            get { return base.IsPaused; }
+            set
+            {
+                if (value)
+                {
+                    PauseTimer();
+                }
+                else
+                {
+                    UnpauseTimer();
+                }
+            }
         }
 
         public CountUpTimerModel()

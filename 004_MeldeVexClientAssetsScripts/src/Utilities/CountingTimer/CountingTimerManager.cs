@@ -78,6 +78,10 @@ namespace MeldeVex.Client.Assets.Scripts.Utilities.CountingTimer
             Timers.ForEach(timerRef => WoFDebug.Assert(!timerRef.IsAlive || !timerRef.Target.Equals(timer), "trying to add a timer that's already on the list. Are you trying to call this directly?"));
             WoFDebug.Log("Timer added: " + timer);
             Timers.Add(new WeakReference(timer));
+            if (TimersFrozen)
+            {
+                timer.FreezeTimer();
+            }
         }
 
         internal void TimerDisposed(CountingTimerModel timer)

@@ -52,6 +52,12 @@ namespace MeldeVex.Client.Assets.Scripts.Utilities.CountingTimer
 
         public void Dispose()
         {
+            if (IsStarted)
+            {
+                IsStarted = false;
+                DomainEvents.UnregisterDomainEventHandler(this);
+            }
+
             Singleton<CountingTimerManager>.Instance.TimerDisposed(this);
         }
 

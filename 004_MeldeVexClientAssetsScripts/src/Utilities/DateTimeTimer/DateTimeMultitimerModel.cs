@@ -188,7 +188,10 @@ namespace MeldeVex.Client.Assets.Scripts.Utilities.DateTimeTimer
 
             TimerExpired.InvokeIfNotNull(this, new DateTimeMultitimerModelArgs(CurrentTimer));
 
-            StartTimer();
+            if (!CurrentTimer.IsRunning)
+            {
+                StartTimer();
+            }
         }
 
         #endregion

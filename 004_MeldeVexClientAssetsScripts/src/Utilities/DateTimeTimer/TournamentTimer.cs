@@ -46,8 +46,8 @@ namespace MeldeVex.Client.Assets.Scripts.Utilities.DateTimeTimer
                     Start(_tournamentHeader.LastEntry.Value);
                 }
 
-                // The unit is fixed once, when the header is set. A countdown that drops below a
-                // day keeps showing "0 Days" until a header is set again.
+                // The unit is chosen when the header is set. A countdown that drops below a
+                // day switches to hours, minutes and seconds when it is next formatted.
                 HighestTimeUnitToDisplay = HighestTimeUnitForTimeRemaining == TimeUnit.Day ? TimeUnit.Day : TimeUnit.Hour;    //For tournaments, days are displayed while at least a day remains. Otherwise, hours, minutes and seconds are displayed.
             }
         }
@@ -72,6 +72,10 @@ namespace MeldeVex.Client.Assets.Scripts.Utilities.DateTimeTimer
         /// </summary>
         public override string FormattedTimeRemaining()
         {
+            if (HighestTimeUnitToDisplay == TimeUnit.Day && HighestTimeUnitForTimeRemaining != TimeUnit.Day)
+            {
+                HighestTimeUnitToDisplay = TimeUnit.Hour;
+            }
             if (HighestTimeUnitToDisplay == TimeUnit.Day)
             {
                 // The labels are hardcoded English, and Days is truncated, so 1 day 20 hours shows

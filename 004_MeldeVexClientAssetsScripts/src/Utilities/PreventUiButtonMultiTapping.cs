@@ -16,6 +16,9 @@ namespace MeldeVex.Client.Assets.Scripts.Utilities
         //Seconds before this button can be hit again:
         static float ButtonCoolDown { get; set; }
 
+        //Frame in which the shared counter was last updated:
+        static int LastCoolDownFrame = -1;
+
         /// <summary>
         /// Indicating is current button allows player input; value becomes true after button cool-down expires.
         /// </summary>
@@ -36,8 +39,9 @@ namespace MeldeVex.Client.Assets.Scripts.Utilities
         void Update()
         {
             //Update our counter:
-            if (ButtonCoolDown >= 0.0f)
+            if (ButtonCoolDown >= 0.0f && LastCoolDownFrame != Time.frameCount)
             {
+                LastCoolDownFrame = Time.frameCount;
                 ButtonCoolDown -= Time.deltaTime;
             }
         }

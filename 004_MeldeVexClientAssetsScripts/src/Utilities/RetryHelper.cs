@@ -65,10 +65,11 @@ namespace MeldeVex.Client.Assets.Scripts.Utilities
                 // before retrying, we wait
                 if (error != null)
                 {
-                    // Waits are 3, 30, 60, 300, 600 seconds for retries 0 to 4, so with the
-                    // default count of 5 a run that always fails waits 993 seconds before
-                    // reporting.
-                    yield return new WaitForSeconds(GetNextRetryInterval(currentRetry));
+                    // Waits are 3, 30, 60, 300, 600 seconds for retries 0 to 4, and no wait follows
+                    // the last attempt, so with the default count of 5 a run that always fails
+                    // waits 393 seconds before reporting.
+                    if (currentRetry + 1 < retryCount)
+                        yield return new WaitForSeconds(GetNextRetryInterval(currentRetry));
                     ++currentRetry;
                 }
             } while (currentRetry < retryCount && error != null);

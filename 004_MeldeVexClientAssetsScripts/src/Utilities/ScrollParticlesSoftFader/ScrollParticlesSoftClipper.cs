@@ -116,7 +116,7 @@ namespace MeldeVex.Client.Assets.Scripts.Utilities.ScrollParticlesSoftFader
 
         private bool RenderersFilterFunction(Renderer renderer)
         {
-            return renderer.gameObject.activeInHierarchy && renderer.enabled;
+            return renderer != null && renderer.gameObject.activeInHierarchy && renderer.enabled;
         }
 
         private void SetRendererAlpha(Renderer renderer, float alpha)

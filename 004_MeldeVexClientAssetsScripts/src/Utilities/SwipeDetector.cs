@@ -459,9 +459,8 @@ namespace MeldeVex.Client.Assets.Scripts.Utilities
                 TotalDistance += new Vector2( Mathf.Abs( delta.x ), Mathf.Abs( delta.y ) );
 
                 var time = ( CurrentTouchTime - PreviousTouchTime );
-                // On the first frames the time is zero, giving infinite or NaN velocity, which
-                // FlickVelocity copies as well.
-                CurrentVelocity = delta / time;
+                // On the first frames there is no previous touch time, so the velocity stays zero.
+                CurrentVelocity = time > 0.0f && PreviousTouchTime > 0.0f ? (Vector2)delta / time : Vector2.zero;
 
                 if ( CurrentTouchPosition != PreviousTouchPosition )
                 {
@@ -590,10 +589,9 @@ namespace MeldeVex.Client.Assets.Scripts.Utilities
         {
             var requiredDistance = RequiredScreenDistance * Screen.width;
 
-            // CurrentTouchTime is the absolute Time.time, not the drag length, so it is compared
-            // to RequiredTime as an absolute time.
+            // The drag length since the swipe began is compared to RequiredTime.
             return TotalDistance.magnitude > requiredDistance && AvgVelocity.magnitude > CurrentRequiredSpeed &&
-                CurrentTouchTime > RequiredTime;
+                CurrentTouchTime - BeginningTouchTime > RequiredTime;
         }
 
         private bool IsSteepLineSegment( Vector3 point1, Vector3 point2 )
@@ -614,7 +612,7 @@ namespace MeldeVex.Client.Assets.Scripts.Utilities
 
         private float LineSegmentInverseLerp( Vector3 from, Vector3 to, Vector3 point )
         {
-            if ( IsSteepLineSegment( from, point ) )
+            if ( IsSteepLineSegment( from, to ) )
             {
                 // Steep segments measure progress along y, because the x span may be near zero.
                 return ( point.y - from.y ) / ( to.y - from.y );

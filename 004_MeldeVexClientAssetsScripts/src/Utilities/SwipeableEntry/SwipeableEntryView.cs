@@ -99,11 +99,12 @@ namespace MeldeVex.Client.Assets.Scripts.Utilities.SwipeableEntry
                     _horizontalScrollView.enabled = value;
                 }
 
-                // Enabling re-runs Init and adds the delegates again each time. Setting true twice
-                // without disabling subscribes the drag and click handlers twice.
+                // Enabling re-runs Init and re-adds the delegates each time, removing any earlier
+                // subscription first so each handler is subscribed only once.
                 if(value)
                 {
                     Init();
+                    UnregisterDelegates();
                     RegisterDelegates();
                 }
             }

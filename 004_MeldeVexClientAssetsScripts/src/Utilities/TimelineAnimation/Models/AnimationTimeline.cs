@@ -154,7 +154,12 @@ namespace MeldeVex.Client.Assets.Scripts.Utilities.TimelineAnimation.Models
             foreach (AnimationEvent animationEvent in track.AnimationEvents)
             {
                 // End time is start plus duration. Example: a 1.5 s clip at 0.5 s ends at 2.0 s.
-                // Null events are not skipped here.
+                // Null events are skipped here.
+                if (animationEvent == null)
+                {
+                    continue;
+                }
+
                 animationEndTime = Math.Max(animationEndTime, animationEvent.StartTime + animationEvent.GetEventDuration());
             }
 

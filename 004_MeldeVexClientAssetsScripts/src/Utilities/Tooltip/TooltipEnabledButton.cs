@@ -23,6 +23,12 @@ namespace MeldeVex.Client.Assets.Scripts.Utilities.Tooltip
 
 		private bool _isEnabled;
 
+		private bool _spritesStored;
+
+		private string _normalSprite;
+
+		private string _pressedSprite;
+
 		private string TooltipTitle { get; set; }
 
 		private string TooltipDescription { get; set; }
@@ -45,11 +51,17 @@ namespace MeldeVex.Client.Assets.Scripts.Utilities.Tooltip
 
 				if (_button != null)
 				{
-					// Once disabled, the normal and pressed sprites are overwritten with the
-					// disabled sprite, so setting IsEnabled back to true keeps the disabled
-					// sprites.
-					_button.normalSprite = _isEnabled ? _button.normalSprite : _button.disabledSprite;
-					_button.pressedSprite = _isEnabled ? _button.pressedSprite : _button.disabledSprite;
+					// The original normal and pressed sprites are kept, so setting IsEnabled back
+					// to true restores them.
+					if (!_spritesStored)
+					{
+						_normalSprite = _button.normalSprite;
+						_pressedSprite = _button.pressedSprite;
+						_spritesStored = true;
+					}
+
+					_button.normalSprite = _isEnabled ? _normalSprite : _button.disabledSprite;
+					_button.pressedSprite = _isEnabled ? _pressedSprite : _button.disabledSprite;
 
 					if (_buttonIcon != null)
 					{

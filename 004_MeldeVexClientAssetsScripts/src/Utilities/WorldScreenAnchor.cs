@@ -61,11 +61,12 @@ namespace MeldeVex.Client.Assets.Scripts.Utilities
         private Vector3 GetAnchorUV(AnchorType anchorType, float borderOffset)
         {
             var uv = GetAnchorUV(anchorType);
-            // Moves the anchor toward the screen centre by borderOffset viewport units along the
-            // normalized centre-to-anchor direction. Viewport space runs 0 to 1, so the default
-            // Border of 30 puts the point far off-screen. Centre falls back to (0.5,0.5), where
+            // Moves the anchor toward the screen centre by borderOffset pixels along the
+            // normalized centre-to-anchor direction in the screen plane, converted to viewport
+            // units. Centre falls back to (0.5,0.5), where
             // the direction is zero and no offset is applied.
-            uv += ((uv - (Vector3.one * 0.5f)) * 2).normalized * -borderOffset;
+            var dir = ((uv - new Vector3(0.5f, 0.5f, 0)) * 2).normalized * -borderOffset;
+            uv += new Vector3(dir.x / Cam.pixelWidth, dir.y / Cam.pixelHeight, 0);
 
             return uv;
         }

@@ -65,9 +65,9 @@ public static class WoFDebug
 
     public static void LogErrorFormatted(object message, params object[] args)
     {
-        // The format arguments are ignored, so placeholders such as {0} reach the crash log
-        // unexpanded.
-        Crashlytics.SetCustomLog(message.ToString());
+        // The format arguments are expanded into the template before it reaches the crash log. A
+        // message without arguments is logged as it is, so braces in a prebuilt text never throw.
+        Crashlytics.SetCustomLog(args != null && args.Length > 0 ? string.Format(message.ToString(), args) : message.ToString());
     }
 
     public static void LogCommonError(Error error, UnityEngine.Object context = null)

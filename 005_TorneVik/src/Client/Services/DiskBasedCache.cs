@@ -167,8 +167,8 @@ public static class DiskBasedCache {
         GetAsync(key, (T t) => {
             if (t == null) {
                 creator.BeginInvoke(ar => {
-                    t = (T) ar.AsyncState;
-                    creator.EndInvoke(ar);
+                    var result = creator.EndInvoke(ar);
+                    t = (T) result.AsyncState;
                     Set(key, t);
                     callback(t);
                 }, null);

@@ -557,7 +557,7 @@ namespace MeldeVex.Client.Assets.Scripts.Services.Inventory
                 {
                     requestCallback = (error) =>
                     {
-                        onComplete(responseError ?? error);
+                        onComplete.SafeCall(responseError ?? error);
                     };
                 }
 

@@ -138,7 +138,7 @@ namespace TorneVik.Client.Services
                 // Callback depends on whether it's the last element of the list   
                 var callback = i < (commodityKeyAndQuantityPairs.Count - 1) ? 
                     (Action<Error>)delegate (Error error) { responseError = responseError ?? error; } : 
-                    delegate(Error error) { onComplete.Invoke(responseError ?? error); };
+                    delegate(Error error) { onComplete?.Invoke(responseError ?? error); };
 
                 request = AdjustInventory(
                     commodityKey: commodityKey,

@@ -96,9 +96,10 @@ public static class LocalCache {
     public static T GetOrCreate<T>([NotNull] CacheKey key, [NotNull] Func<T> creator, [CanBeNull] TimeSpan? validFor = null) {
         if (key == null) throw new ArgumentNullException("key");
         if (creator == null) throw new ArgumentNullException("creator");
-        var item = Get<T>(key);
+        var cached = Get(key);
+        var item = cached == null ? default(T) : (T) cached;
         // If creator returns null, Set removes the key, so the next call runs creator again.
-        if (item == null) {
+        if (cached == null) {
             item = creator();
             Set(key, item, validFor);
         }

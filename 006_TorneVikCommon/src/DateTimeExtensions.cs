@@ -147,7 +147,7 @@ namespace TorneVik.Common
                     // 45/30 = 1, so "1 months ago".
                     var ts = new TimeSpan(DateTime.UtcNow.Ticks - theDate.Ticks);
                     var value = dictionary[keyvalue];
-                    var returnValue = (ts.Days > 365 ? ts.Days / 365 : (ts.Days > 30 ? ts.Days / 30 : (ts.Days > 0 ? ts.Days : (ts.Hours > 0 ? ts.Hours : (ts.Minutes > 0 ? ts.Minutes : (ts.Seconds > 0 ? ts.Seconds : 0))))));
+                    var returnValue = (ts.Days >= 365 ? ts.Days / 365 : (ts.Days >= 30 ? ts.Days / 30 : (ts.Days > 0 ? ts.Days : (ts.Hours > 0 ? ts.Hours : (ts.Minutes > 0 ? ts.Minutes : (ts.Seconds > 0 ? ts.Seconds : 0))))));
                     return String.Format(value, returnValue.ToString());
                 }
             }
@@ -178,7 +178,7 @@ namespace TorneVik.Common
                 {
                     var ts = new TimeSpan(theDate.Ticks - DateTime.UtcNow.Ticks);
                     var value = dictionary[keyvalue];
-                    var returnValue = (ts.Days > 365 ? ts.Days / 365 : (ts.Days > 30 ? ts.Days / 30 : (ts.Days > 0 ? ts.Days : (ts.Hours > 0 ? ts.Hours : (ts.Minutes > 0 ? ts.Minutes : (ts.Seconds > 0 ? ts.Seconds : 0))))));
+                    var returnValue = (ts.Days >= 365 ? ts.Days / 365 : (ts.Days >= 30 ? ts.Days / 30 : (ts.Days > 0 ? ts.Days : (ts.Hours > 0 ? ts.Hours : (ts.Minutes > 0 ? ts.Minutes : (ts.Seconds > 0 ? ts.Seconds : 0))))));
                     return String.Format(value, returnValue.ToString());
                 }
             }

@@ -206,7 +206,7 @@ namespace TorneVik.Common
 						.GetRange(i + 1, characters.Count - (i + 1))
 						.Combinations(length - 1))
 						yield return new T[] { characters[i] }
-							.Union(result);
+							.Concat(result);
 		}
 
 		public static void ForEach<T>(this IEnumerable<T> items, Action<T, int> action)
@@ -231,7 +231,9 @@ namespace TorneVik.Common
 		public static IEnumerable<TSource> DistinctBy<TSource, TKey>(this IEnumerable<TSource> source, Func<TSource, TKey> keySelector)
 		{
 			var knownKeys = new HashSet<TKey>();
-			return source.Where(element => knownKeys.Add(keySelector(element)));
+			foreach (var element in source)
+				if (knownKeys.Add(keySelector(element)))
+					yield return element;
 		}
 
 		public static void Each<T>(this IEnumerable<T> ie, Action<T, int> action)

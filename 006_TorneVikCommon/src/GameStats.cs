@@ -29,6 +29,10 @@ namespace TorneVik.Common
         [ProtoMember(9)]
         public Dictionary<string, int> CountStats { get; set; }
 
+        public PlayerSingleGameStats() : this(0)
+        {
+        }
+
         /// <summary>
         /// Both dictionaries start empty so that GameStats and Stats.AddSingleGameStats can write
         /// to them and enumerate them without null checks.

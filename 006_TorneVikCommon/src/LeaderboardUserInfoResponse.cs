@@ -28,7 +28,8 @@ namespace TorneVik.Common
             // cloned.
             Standings = response.Standings;
             // Presized to the source count so the copy loop does not reallocate.
-            Leaderboard = new List<LeaderboardUserInfoEntry>(response.Leaderboard.Count);
+            Leaderboard = new List<LeaderboardUserInfoEntry>(response.Leaderboard != null ? response.Leaderboard.Count : 0);
+            if (response.Leaderboard != null)
             foreach (var entry in response.Leaderboard)
             {
                 // Field order is irrelevant here; the wire layout comes from the ProtoMember

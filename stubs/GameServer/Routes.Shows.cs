@@ -43,7 +43,9 @@ namespace GameServer
             On("POST", "show/create", c => CreateShow(c.User, c.Read<ShowCreateRequest>()));
             On("POST", "show/end", c => EndShow(c.User, c.Read<ShowEndRequest>()));
             // A prize saved mid-show is checked against the show; it is credited with the show's end, whose prizes hold it.
-            On("POST", "show/{id}/midshow", c => CheckPrizes(ActiveShowOf(c.User, c.Arg(0)).Show, c.Read<MidShowRequest>().Prizes ?? new List<Prize>()));
+            // A Head to Head game's show saves its prizes here too (its id the game's); they are credited by its turn.
+            On("POST", "show/{id}/midshow", c => CheckPrizes(_challenges.ContainsKey(c.Arg(0)) ? new Show { LootConfig = ChallengeOf(c.User, c.Arg(0)).LootConfig }
+                : ActiveShowOf(c.User, c.Arg(0)).Show, c.Read<MidShowRequest>().Prizes ?? new List<Prize>()));
             On("POST", "show/use-hints", c => Charge(c, CommodityKeys.Hint));
             On("PUT", "show/{id}/category", c => ChangeCategory(c.User, ActiveShowOf(c.User, c.Arg(0))));
             foreach (var bonus in new[] { "show/world-tour/access-bonus-round/{location}", "show/world-tour/replay-bonus-round/{location}" })

@@ -65,13 +65,7 @@ namespace MeldeVex.Client.Assets.Scripts.Components.CraftingGacha {
     }
 
     void BuyAgainButtonPressedHandler(object sender, EventArgs args) {
-      var view = GetView<CraftingGachaPackOpeningAnimationView>();
-      view.BuyAgainButtonPressed -= BuyAgainButtonPressedHandler;
-      view.BackButtonPressed -= BackButtonPressedHandler;
-      view.CloseButtonPressed -= CloseButtonPressedHandler;
-      view.SkipButtonPressed -= SkipButtonPressedHandler;
-      view.EnableMainControls = false;
-      OnDismiss.SafeCall(true);
+      Dismiss(true);
     }
 
     void BackButtonPressedHandler(object sender, EventArgs args) {
@@ -91,6 +85,10 @@ namespace MeldeVex.Client.Assets.Scripts.Components.CraftingGacha {
     }
 
     void CloseButtonPressedHandler(object sender, EventArgs e) {
+      Dismiss(false);
+    }
+
+    void Dismiss(bool buyAgain) {
       var view = GetView<CraftingGachaPackOpeningAnimationView>();
       // Unhooking every handler before dismissing keeps later presses from calling OnDismiss
       // again.
@@ -99,7 +97,7 @@ namespace MeldeVex.Client.Assets.Scripts.Components.CraftingGacha {
       view.CloseButtonPressed -= CloseButtonPressedHandler;
       view.SkipButtonPressed -= SkipButtonPressedHandler;
       view.EnableMainControls = false;
-      OnDismiss.SafeCall(false);
+      OnDismiss.SafeCall(buyAgain);
     }
   }
 }

@@ -315,7 +315,6 @@ namespace MeldeVex.Client.Assets.Scripts.Components.WorldTourMenu.NavigationFoot
             // disable any controls user is not allowed to work with yet
             if (!allowOpenPlay)
             {
-                _spinButton.SafeDeactivate();
                 _collectiblesButton.isEnabled = false;
             }
 

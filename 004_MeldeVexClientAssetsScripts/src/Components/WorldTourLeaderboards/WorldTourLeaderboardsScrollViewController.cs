@@ -294,19 +294,13 @@ namespace MeldeVex.Client.Assets.Scripts.Components.WorldTourLeaderboards
         private void UpdateLeaderboard(Action onComplete = null)
 		{
 			PlayerStatusInWTSeason playerStatus = WorldTourLeaderboardsService.Instance.PlayerStatusForActiveSeason;
-			// A network error shows an alert and closes the view. onComplete still runs so the page
-			// view is tracked.
 			if (playerStatus == PlayerStatusInWTSeason.NetworkError)
 			{
 				WoFDebug.LogError("Looks like there is no active season for the player");
-				KeyValuePair<string, string> networkErrorContent = GetErrorHeaderBodyByStatus(playerStatus);
-				AlertService.Instance.AlertUser(AlertType.Acknowledgment, networkErrorContent.Key, networkErrorContent.Value, (response) => {
-					DismissWTLView.SafeCall();
-					onComplete.SafeCall();
-				});
-				return;
 			}
-			else if (!playerStatus.EqualsAny(PlayerStatusInWTSeason.Qualified, PlayerStatusInWTSeason.NotQualified))
+			// A network error, like any status other than qualified or not, shows an alert and
+			// closes the view. onComplete still runs so the page view is tracked.
+			if (!playerStatus.EqualsAny(PlayerStatusInWTSeason.Qualified, PlayerStatusInWTSeason.NotQualified))
 			{
 				KeyValuePair<string, string> headerContent = GetErrorHeaderBodyByStatus(playerStatus);
 				AlertService.Instance.AlertUser(AlertType.Acknowledgment, headerContent.Key, headerContent.Value, (response) => {

@@ -7,9 +7,11 @@ namespace TorneVik.Common
     [ProtoContract]
     public class TournamentResultsDto
     {
+        [System.Obsolete("For serializer use only", true)]
+        public TournamentResultsDto() { /* For serializer use only */ }
+
         /// <summary>
-        /// Throws on a null argument; there is no parameterless constructor, so protobuf-net cannot
-        /// build this while reading unless constructors are skipped.
+        /// Throws on a null argument.
         /// </summary>
         public TournamentResultsDto(TournamentDto tournament, TournamentPlayerDto tournamentPlayer)
         {

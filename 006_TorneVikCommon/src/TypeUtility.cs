@@ -190,9 +190,11 @@ namespace TorneVik.Common
                 return TimeSpan.Parse(instance as string);
             }
 
-            if (HasInterface(targetType, typeof (IEnumerable<>)) && HasInterface(instance.GetType(), typeof (IEnumerable<>)))
+            if (IsOpenGeneric(targetType, typeof (IEnumerable<>)) && HasInterface(instance.GetType(), typeof (IEnumerable<>)))
             {
-                var itemType = GetGenericInterfaceArguments(targetType, typeof (IEnumerable<>))[0];
+                var itemType = targetType.IsGenericType && targetType.GetGenericTypeDefinition() == typeof (IEnumerable<>)
+                                   ? targetType.GetGenericArguments()[0]
+                                   : GetGenericInterfaceArguments(targetType, typeof (IEnumerable<>))[0];
                 // Always builds a List<T> of the item type, so the target type must accept a
                 // List<T>, for example IEnumerable<T> or List<T>.
                 var list = (IList)Activator.CreateInstance(typeof(List<>).MakeGenericType(itemType));

@@ -68,7 +68,7 @@ namespace TorneVik.Common
 
         public override string ToString()
         {
-            return $"pluginKeyUrl: {PublicKeyUrl}\nplayerId: {PlayerId}\nbundleIdentifier: {BundleIdentifier}\nsignature: {Signature}\nsalt: {Salt}\ntimestamp: {Timestamp}";
+            return $"pluginKeyUrl: {PublicKeyUrl}\nplayerId: {PlayerId}\nbundleIdentifier: {BundleIdentifier}\nsignature: {(string.IsNullOrEmpty(Signature) ? "" : "***")}\nsalt: {Salt}\ntimestamp: {Timestamp}";
         }
     }
 }

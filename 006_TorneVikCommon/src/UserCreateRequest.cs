@@ -22,7 +22,7 @@ namespace TorneVik.Common
 
         public override string ToString()
         {
-            return string.Format("[UserCreateRequest Name={0} DisplayName={1} AutoGenerateName={2} Email={3} Password={4} SsoToken={5} SsoType={6} GameCenterAuthRequest={7}]", Name, DisplayName, AutoGenerateName, Email, Password, SsoToken, SsoType, GameCenterAuthRequest);
+            return string.Format("[UserCreateRequest Name={0} DisplayName={1} AutoGenerateName={2} Email={3} Password={4} SsoToken={5} SsoType={6} GameCenterAuthRequest={7}]", Name, DisplayName, AutoGenerateName, Email, string.IsNullOrEmpty(Password) ? "" : "***", string.IsNullOrEmpty(SsoToken) ? "" : "***", SsoType, GameCenterAuthRequest);
         }
     }
 }

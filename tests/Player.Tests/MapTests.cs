@@ -238,6 +238,13 @@ internal static class MapStarts
             Starts.RunUntil(() => InboxEntry("A gift box to start with") != null);
             Claim("A gift box to start with");
             Starts.RunUntil(() => inventory.GetAllGiftBoxesCount() > 0);
+            // The inbox is left by the header's back, once it is the top screen again (no transition over it), before the
+            // map's collectibles button is touched.
+            var ui = MeldeVex.Client.Assets.Scripts.Services.UI.UIService.Instance;
+            Starts.RunUntil(() => Player.Touches.OnScreen().Any(Back) && ui.GetTopView(true, v => v.HardwareBackButtonResponse !=
+                MeldeVex.Client.Assets.Scripts.ViewManagement.View.HardwareBackButtonSupport.Ignore) is MeldeVex.Client.Assets.Scripts.Components.Inbox.InboxView);
+            Player.Touches.Click(Player.Touches.OnScreen().First(Back).Object);
+            Starts.RunUntil(() => !Player.Touches.OnScreen().Any(t => t.View == "InboxView"));
         }
         Starts.Set("boxes", inventory.GetAllGiftBoxesCount());
         var lootBefore = Loot();

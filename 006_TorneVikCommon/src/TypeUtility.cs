@@ -52,7 +52,8 @@ namespace TorneVik.Common
 
         public static Type[] GetGenericInterfaceArguments(Type instanceType, Type openGenericInterfaceType)
         {
-            var interfaceType = instanceType.GetInterfaces()
+            // The type itself comes first, as in IsOpenGeneric: an interface does not list itself.
+            var interfaceType = new[] { instanceType }.Concat(instanceType.GetInterfaces())
                                             .FirstOrDefault(i => i.IsGenericType && i.GetGenericTypeDefinition() == openGenericInterfaceType);
 
             if (interfaceType == null)
@@ -192,9 +193,7 @@ namespace TorneVik.Common
 
             if (IsOpenGeneric(targetType, typeof (IEnumerable<>)) && HasInterface(instance.GetType(), typeof (IEnumerable<>)))
             {
-                var itemType = targetType.IsGenericType && targetType.GetGenericTypeDefinition() == typeof (IEnumerable<>)
-                                   ? targetType.GetGenericArguments()[0]
-                                   : GetGenericInterfaceArguments(targetType, typeof (IEnumerable<>))[0];
+                var itemType = GetGenericInterfaceArguments(targetType, typeof (IEnumerable<>))[0];
                 // Always builds a List<T> of the item type, so the target type must accept a
                 // List<T>, for example IEnumerable<T> or List<T>.
                 var list = (IList)Activator.CreateInstance(typeof(List<>).MakeGenericType(itemType));

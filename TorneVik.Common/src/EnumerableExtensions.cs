@@ -191,8 +191,7 @@ namespace TorneVik.Common
 		{
 			var list = source.ToList();
 			var comb = new Combinations<T>(list, length);
-			var lala = comb.AsEnumerable();
-			return lala;
+			return comb.AsEnumerable();
 		}
 
 		public static IEnumerable<IEnumerable<T>> Combinations<T>(this List<T> characters, int length)

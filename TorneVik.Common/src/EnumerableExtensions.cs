@@ -302,7 +302,7 @@ namespace TorneVik.Common
 				}
 				var current = enumerator.Current;
 				T item = current.Value;
-				int num = current.Weight;
+				int totalWeight = current.Weight;
 				while (enumerator.MoveNext())
 				{
 					current = enumerator.Current;
@@ -310,8 +310,8 @@ namespace TorneVik.Common
 					// choice with probability weight / running total. For weights 2 and 3, the
 					// second is chosen with chance 3/5. The sum is checked, so total weight above
 					// int.MaxValue throws OverflowException.
-					num = checked(num + current.Weight);
-					if (random.Next(num) < current.Weight)
+					totalWeight = checked(totalWeight + current.Weight);
+					if (random.Next(totalWeight) < current.Weight)
 					{
 						item = enumerator.Current.Value;
 					}

@@ -75,10 +75,10 @@ namespace TorneVik.Common
             }
 
             // Compare Props
-            var index = type.GetProperties(BindingFlags.Public | BindingFlags.Instance).Where(
+            var properties = type.GetProperties(BindingFlags.Public | BindingFlags.Instance).Where(
                 p => !p.GetIndexParameters().Any()); // ignore indexers
             
-            foreach (var p in index)
+            foreach (var p in properties)
             {
                 if (!AreEqual(p.GetValue(a, null), p.GetValue(b, null)))
                 {

@@ -72,9 +72,8 @@ namespace TorneVik.Common
         /// Subtracts raw ticks without converting Kind or clamping, so dates before 1970 give
         /// negative seconds.
         /// </summary>
-        private static readonly DateTime _epoch = new DateTime(1970, 1, 1, 0, 0, 0, DateTimeKind.Utc);
         public static double ToEpochSeconds(this DateTime value)
-            => (value - _epoch).TotalSeconds;
+            => (value - CommonConstants.UnixEpoch).TotalSeconds;
 
         public static DateTime ToDateTime(this long epoch)
         {

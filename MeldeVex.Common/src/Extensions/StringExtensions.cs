@@ -37,19 +37,19 @@ namespace MeldeVex.Common.Extensions
             var result = new StringBuilder();
 
             var index = 0;
-            var index2 = s.IndexOf(' ');
+            var spaceIndex = s.IndexOf(' ');
 
-            while (index2 >= 0)
+            while (spaceIndex >= 0)
             {
-                var sub = s.Substring(index, index2 - index);
+                var sub = s.Substring(index, spaceIndex - index);
                 result.Append(sub);
                 result.Append(' ');
-                index = index2;
+                index = spaceIndex;
 
-                while (index == index2)
+                while (index == spaceIndex)
                 {
                     index++;
-                    index2 = s.IndexOf(' ', index);
+                    spaceIndex = s.IndexOf(' ', index);
                 }
             }
 

@@ -118,9 +118,9 @@ namespace MeldeVex.Common.Models.TurnBasedAsync
         public void AwardTurnPrize(Game.Prize prize)
         {
             // there is a similarity to the json formatted above, but we would prefer to keep prizes and turns seperate.
-            var spctd = string.Format("{{\"CommodityKey\":\"{0}\",\"Quantity\":{1}}}", prize.CommodityKey, prize.Quantity);
+            var prizeJson = string.Format("{{\"CommodityKey\":\"{0}\",\"Quantity\":{1}}}", prize.CommodityKey, prize.Quantity);
             // Each prize is pushed as its own JSON item onto the round's prize list.
-            XRPush(string.Format("Players[{0}].Round.Prizes", CurrentGame.GetPlayerIndex(CurrentGame.CurrentPlayer.UserId)), spctd);
+            XRPush(string.Format("Players[{0}].Round.Prizes", CurrentGame.GetPlayerIndex(CurrentGame.CurrentPlayer.UserId)), prizeJson);
         }
 
         public void EndRound(int playerScore)

@@ -60,10 +60,10 @@ namespace MeldeVex.Common.Services
         public Result<LetterBoardLayoutDescriptor> FormatPuzzle(string puzzle, bool composingMode)
         {
             Result<LetterBoardLayoutDescriptor> result = new Result<LetterBoardLayoutDescriptor>();
-            string str = puzzle.RemoveExcessiveWhiteSpace();
+            string trimmedPuzzle = puzzle.RemoveExcessiveWhiteSpace();
             // The trailing-space check uses the raw puzzle because whitespace trimming could
             // remove that space.
-            Result<string[]> splitResult = SplitStringIntoRows(str, composingMode, puzzle.EndsWith(SingleSpace));
+            Result<string[]> splitResult = SplitStringIntoRows(trimmedPuzzle, composingMode, puzzle.EndsWith(SingleSpace));
             // An empty puzzle yields an unsuccessful split with no error set, so only a non-empty
             // puzzle can fail here.
             if (!puzzle.NullOrEmpty() && !splitResult.Success)

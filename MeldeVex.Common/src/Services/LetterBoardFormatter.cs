@@ -96,8 +96,8 @@ namespace MeldeVex.Common.Services
                 }
                 else
                 {
-                    var rowZeroLetters = layout.Rows[bottomContentRow].Letters;
-                    if (!rowZeroLetters.NullOrEmpty())
+                    var bottomRowLetters = layout.Rows[bottomContentRow].Letters;
+                    if (!bottomRowLetters.NullOrEmpty())
                     {
                         if (layout.Rows[bottomContentRow].Letters.Length < TilesPerRow[bottomContentRow])
                         {

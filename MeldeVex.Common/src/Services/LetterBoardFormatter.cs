@@ -326,8 +326,8 @@ namespace MeldeVex.Common.Services
                     {
                         // On the last row, a break that would not fit is left out, so the final
                         // word alone decides whether the puzzle fits.
-                        bool lineBreakFits = sb.Length + wordLength >= curRowLengthLimit;
-                        if (!(composingOnLastLine && lineBreakFits))
+                        bool noRoomForLineBreak = sb.Length + wordLength >= curRowLengthLimit;
+                        if (!(composingOnLastLine && noRoomForLineBreak))
                         {
                             // Reserves room for the composing cursor: two tiles when the input
                             // ended in a space, one otherwise.

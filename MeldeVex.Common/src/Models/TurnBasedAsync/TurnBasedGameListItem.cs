@@ -123,8 +123,8 @@ namespace MeldeVex.Common.Models.TurnBasedAsync
 
             // TotalDays is measured, so the wait is one full day: a last turn 23 hours ago gives
             // false, 25 hours ago gives true.
-            double hoursAgo = (DateTime.UtcNow - nudgeDate).TotalDays;
-            return hoursAgo >= 1.0;
+            double daysAgo = (DateTime.UtcNow - nudgeDate).TotalDays;
+            return daysAgo >= 1.0;
         }
     }
 }

@@ -148,7 +148,7 @@ namespace MeldeVex.Common.Services.Stats
             // A null turn list still writes every Show.* total as zero.
             var turnList = turns ?? Enumerable.Empty<Turn>();
 
-            SpinWheel last10kSpinWheel = null;
+            SpinWheel lastSpinWheel = null;
 
             foreach (Turn turn in turnList)
             {
@@ -170,14 +170,14 @@ namespace MeldeVex.Common.Services.Stats
                             }
 
                             //  After we're done counting this spin, store it for post-processing
-                            last10kSpinWheel = action.SpinWheel;
+                            lastSpinWheel = action.SpinWheel;
                             break;
                         case TurnActionType.GuessLetter:
                             numLettersGuessed++;
 
 
                             //  If we're spinning for 10K then pre-emptively increment the count of letters guessed after 10K
-                            if (last10kSpinWheel != null && last10kSpinWheel.Amount == 10000)
+                            if (lastSpinWheel != null && lastSpinWheel.Amount == 10000)
                             {
                                 num10KLettersGuessed++;
                             }
@@ -187,7 +187,7 @@ namespace MeldeVex.Common.Services.Stats
                                 numLettersGuessedCorrect++;
 
                                 //  If we're spinning for 10K then pre-emptively increment the count of letters-guessed-correct after 10K
-                                if (last10kSpinWheel != null && last10kSpinWheel.Amount == 10000)
+                                if (lastSpinWheel != null && lastSpinWheel.Amount == 10000)
                                 {
                                     num10KLettersGuessedCorrect++;
                                 }

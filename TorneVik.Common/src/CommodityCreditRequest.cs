@@ -22,9 +22,7 @@ namespace TorneVik.Common {
             Quantity = credit.Quantity;
             LedgerEntryType = type;
             Memo = "Credit";
-            // Casts raw numbers, so this depends on InventoryItemType values 0 and 1 keeping their
-            // meaning.
-            ItemType = (InventoryItemType)((credit.ItemType == CommodityItemType.Giftable) ? 1 : 0);
+            ItemType = credit.ItemType == CommodityItemType.Giftable ? InventoryItemType.Giftable : InventoryItemType.Own;
         }
 
         [ProtoMember(1)]

@@ -104,8 +104,7 @@ namespace MeldeVex.Common.Models.Achievements
         public static Dictionary<Achievement, long> TrackShowAchievements(AchievementCollection collection, ShowEndRequest request, int userId, IDictionary<int, Puzzle> puzzles, AchievementTrackingMethod trackingMethod)
         {
             var metrics = TrackShowAchievements(request, puzzles, userId);
-            var progress = DetermineAchievementProgress(collection, trackingMethod, metrics);
-            return progress;
+            return DetermineAchievementProgress(collection, trackingMethod, metrics);
         }
 
         public static Dictionary<Achievement, long> DetermineAchievementProgress(AchievementCollection collection, AchievementTrackingMethod trackingMethod, Dictionary<string, int> metrics)

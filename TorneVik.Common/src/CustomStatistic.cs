@@ -41,8 +41,7 @@ namespace TorneVik.Common
 
             if (AggregationMethod == AggregationMethod.Set)
             {
-                // Set takes a long, so the int value is widened.
-                stats.Set(Name, (long)Value);
+                stats.Set(Name, Value);
             }
         }
     }

@@ -161,7 +161,7 @@ namespace TorneVik.Common
             // null. Reflection does not guarantee field order, so List order should not be taken
             // as declaration order.
             var fields = typeof(LedgerEntryType).GetFields(BindingFlags.Public | BindingFlags.Static);
-            foreach (var field in fields.Select(@field => @field.GetValue(null)).OfType<LedgerEntryType>())
+            foreach (var field in fields.Select(field => field.GetValue(null)).OfType<LedgerEntryType>())
             {
                 List.Add(field);
                 // Entries with a null legacy code are skipped. A repeated code throws here, and

@@ -11,15 +11,15 @@ namespace TorneVik.Common
     {
         public BuddiesLeaderboardUserInfoResponse() { }
         /// <summary>
-        /// Flattens a generic response; the message and invite lists are shared with r, not copied.
-        /// r.Leaderboard must not be null.
+        /// Flattens a generic response; its message and invite lists are shared, not copied.
+        /// response.Leaderboard must not be null.
         /// </summary>
-        public BuddiesLeaderboardUserInfoResponse(BuddiesLeaderboardResponse<UserInfo> r)
+        public BuddiesLeaderboardUserInfoResponse(BuddiesLeaderboardResponse<UserInfo> response)
         {
-            Messages = r.Messages;
-            InviteList = r.InviteList;
-            Leaderboard = new List<LeaderboardUserInfoEntry>(r.Leaderboard.Count);
-            foreach (var entry in r.Leaderboard)
+            Messages = response.Messages;
+            InviteList = response.InviteList;
+            Leaderboard = new List<LeaderboardUserInfoEntry>(response.Leaderboard.Count);
+            foreach (var entry in response.Leaderboard)
             {
                 Leaderboard.Add(new LeaderboardUserInfoEntry
                                 {

@@ -10,11 +10,11 @@ namespace MeldeVex.Common.Extensions
         /// <summary>
         /// Matches by CompareTo returning zero rather than Equals; an empty list returns false.
         /// </summary>
-        public static bool EqualsAny<T>(this T a, params T[] b) where T : IComparable
+        public static bool EqualsAny<T>(this T value, params T[] options) where T : IComparable
         {
-            foreach (T option in b)
+            foreach (T option in options)
             {
-                if (a.CompareTo(option) == 0)
+                if (value.CompareTo(option) == 0)
                     return true;
             }
 

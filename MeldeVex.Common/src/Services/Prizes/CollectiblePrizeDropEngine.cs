@@ -154,10 +154,10 @@ namespace MeldeVex.Common.Services.Prizes
             return builder.ToString();
         }
 
-        private static string ListToString(IList<WheelCommodityDto> l)
+        private static string ListToString(IList<WheelCommodityDto> collectibles)
         {
             var builder = new StringBuilder();
-            foreach (var dto in l)
+            foreach (var dto in collectibles)
             {
                 builder.Append(dto).Append(',');
             }

@@ -140,10 +140,10 @@ namespace MeldeVex.Common.Services.Prizes
             return builder.ToString();
         }
 
-        private static string ListToString(IList<LegacyCollectible> l)
+        private static string ListToString(IList<LegacyCollectible> collectibles)
         {
             var builder = new StringBuilder();
-            foreach (var dto in l)
+            foreach (var dto in collectibles)
             {
                 builder.Append(dto).Append(',');
             }

@@ -138,14 +138,14 @@ namespace TorneVik.Common
 
             var elapsed = (start.Ticks - theDate.Ticks) / TimeSpan.TicksPerSecond;
 
-            foreach (var keyvalue in dictionary.Keys)
+            foreach (var threshold in dictionary.Keys)
             {
-                if (elapsed < keyvalue)
+                if (elapsed < threshold)
                 {
                     // The number is measured from UtcNow, not from start. At 45 days this gives
                     // 45/30 = 1, so "1 months ago".
                     var ts = new TimeSpan(DateTime.UtcNow.Ticks - theDate.Ticks);
-                    var value = dictionary[keyvalue];
+                    var value = dictionary[threshold];
                     var returnValue = (ts.Days >= 365 ? ts.Days / 365 : (ts.Days >= 30 ? ts.Days / 30 : (ts.Days > 0 ? ts.Days : (ts.Hours > 0 ? ts.Hours : (ts.Minutes > 0 ? ts.Minutes : (ts.Seconds > 0 ? ts.Seconds : 0))))));
                     return String.Format(value, returnValue.ToString());
                 }
@@ -171,12 +171,12 @@ namespace TorneVik.Common
 
             var elapsed = (theDate.Ticks - start.Ticks) / TimeSpan.TicksPerSecond;
 
-            foreach (var keyvalue in dictionary.Keys)
+            foreach (var threshold in dictionary.Keys)
             {
-                if (elapsed < keyvalue)
+                if (elapsed < threshold)
                 {
                     var ts = new TimeSpan(theDate.Ticks - DateTime.UtcNow.Ticks);
-                    var value = dictionary[keyvalue];
+                    var value = dictionary[threshold];
                     var returnValue = (ts.Days >= 365 ? ts.Days / 365 : (ts.Days >= 30 ? ts.Days / 30 : (ts.Days > 0 ? ts.Days : (ts.Hours > 0 ? ts.Hours : (ts.Minutes > 0 ? ts.Minutes : (ts.Seconds > 0 ? ts.Seconds : 0))))));
                     return String.Format(value, returnValue.ToString());
                 }

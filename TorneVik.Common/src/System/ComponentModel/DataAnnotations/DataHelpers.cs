@@ -12,7 +12,7 @@ namespace System.ComponentModel.DataAnnotations
         /// <summary>
         /// Bounds are not stored, so nothing can read them back.
         /// </summary>
-        public RangeAttribute(int x, int y) {}
+        public RangeAttribute(int minimum, int maximum) {}
         public string ErrorMessage { get; set; }
     }
 }

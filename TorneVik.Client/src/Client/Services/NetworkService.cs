@@ -95,7 +95,7 @@ namespace TorneVik.Client.Services
             DefaultQueryString = DeviceInfo.Instance.ToQueryString();
         }
 
-        internal static void BuildDefaultQueryParameters(DeviceUserDto user)
+        internal static void BuildDefaultHeaders(DeviceUserDto user)
         {
             DefaultHeaders = new Dictionary<string, string>();
 

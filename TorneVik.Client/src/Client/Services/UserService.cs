@@ -25,7 +25,7 @@ namespace TorneVik.Client.Services
             {
                 User = initialUser;
                 DiskBasedCache.Set(CacheKey.UserKey, initialUser);
-                NetworkService.BuildDefaultQueryParameters(initialUser);
+                NetworkService.BuildDefaultHeaders(initialUser);
                 callback?.Invoke();
             }
             else
@@ -33,7 +33,7 @@ namespace TorneVik.Client.Services
                 DiskBasedCache.GetAsync(CacheKey.UserKey, delegate(DeviceUserDto user)
                 {
                     User = user;
-                    NetworkService.BuildDefaultQueryParameters(user);
+                    NetworkService.BuildDefaultHeaders(user);
 
                     callback?.Invoke();
                 });
@@ -642,7 +642,7 @@ namespace TorneVik.Client.Services
             if (response.IsSuccess)
             {
                 // Reached when a login or create succeeds while someone is signed in, such as an
-                // account switch, so the old user's cache and query parameters are cleared before
+                // account switch, so the old user's cache and default headers are cleared before
                 // the new ones are set.
                 if (IsLoggedIn) // If we hit this case, we're likely switching user contexts
                 {
@@ -660,7 +660,7 @@ namespace TorneVik.Client.Services
             User = userLoginResponse;
             DiskBasedCache.Set(CacheKey.UserKey, User);
 
-            NetworkService.BuildDefaultQueryParameters(User);
+            NetworkService.BuildDefaultHeaders(User);
 
             // A missing FirstLoginForGame flag is treated as a first login.
             DomainEvents.Raise(new UserLoggedInEvent(User, userLoginResponse.FirstLoginForGame ?? true, userLoginResponse.FacebookConnectIncentives));
@@ -677,7 +677,7 @@ namespace TorneVik.Client.Services
             // Flush clears the whole disk cache, not only the user entry.
             DiskBasedCache.Flush();
 
-            NetworkService.BuildDefaultQueryParameters(null);
+            NetworkService.BuildDefaultHeaders(null);
 
             DomainEvents.Raise(new UserLoggedOutEvent());
         }

@@ -58,8 +58,7 @@ namespace TorneVik.Client.Services
 
         private Dictionary<string, InventoryItem> CreateInventoryDictionary()
         {
-            var inventory = Inventory;
-            return inventory?.ToDictionary();
+            return Inventory?.ToDictionary();
         }
 
         /// <summary>

@@ -507,9 +507,7 @@ namespace TorneVik.Client.Services
                 sessionToken = RequestSigningUtility.GetDefaultSessionToken();
             }
             var key = RequestSigningUtility.DeriveSigningKey(sessionToken);
-            var signature = RequestSigningUtility.ComputeSignature(key, message);
-
-            return signature;
+            return RequestSigningUtility.ComputeSignature(key, message);
         }
 
         private static NetworkRequest BuildBatchNetworkRequest(Queue<NetworkRequest> requests)
@@ -520,9 +518,7 @@ namespace TorneVik.Client.Services
                 return requests.Dequeue();
             }
 
-            var batchedNetworkRequest = new BatchedNetworkRequest(requests);
-
-            return batchedNetworkRequest;
+            return new BatchedNetworkRequest(requests);
         }
 
         public static string ByteArrayToString(byte[] ba)

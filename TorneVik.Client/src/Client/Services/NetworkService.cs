@@ -16,7 +16,7 @@ using ILogger = TorneVik.Common.ILogger;
 namespace TorneVik.Client.Services
 {
     /// <summary>
-    /// Entry point of client client.  All networking calls should be performed through this service
+    /// Entry point of the client.  All networking calls should be performed through this service
     /// </summary>
     public static class NetworkService
     {

@@ -172,8 +172,7 @@ namespace TorneVik.Client.Services
                 return false;
             }
 
-            var xs = t.GetInterfaces();
-            return xs.Any(i => i.IsGenericType && i.GetGenericTypeDefinition() == typeof(IDomainEventAutoHandler<>));
+            return t.GetInterfaces().Any(i => i.IsGenericType && i.GetGenericTypeDefinition() == typeof(IDomainEventAutoHandler<>));
         }
     }
 }

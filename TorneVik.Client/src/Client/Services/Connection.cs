@@ -75,7 +75,7 @@ namespace TorneVik.Client.Services
         {
             var pusherEvt = new PusherEvent(e.Data);
 
-            if (pusherEvt.Event.StartsWith("pusher") && pusherEvt.Event == ConnectionEstablishedEvent.EventName)
+            if (pusherEvt.Event.StartsWith(PusherEvent.PusherEventPrefix) && pusherEvt.Event == ConnectionEstablishedEvent.EventName)
             {
                 var connectionEstablishedEvt = new ConnectionEstablishedEvent(pusherEvt);
 

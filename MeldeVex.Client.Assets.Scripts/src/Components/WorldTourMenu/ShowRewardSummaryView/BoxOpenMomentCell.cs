@@ -424,7 +424,7 @@ namespace MeldeVex.Client.Assets.Scripts.Components.WorldTourMenu.ShowRewardSumm
 					{
 						// During skipping, a stamp already created by the normal sequence adds its
 						// clamped quantity to the bar but is not re-activated or re-animated.
-						prizeCount += СalculateOverallSouvenirsProgress(prizeInfo, StampsDictionary[prizeInfo.CommodityKey]);
+						prizeCount += CalculateOverallSouvenirsProgress(prizeInfo, StampsDictionary[prizeInfo.CommodityKey]);
 					}
 					else
 					{
@@ -433,7 +433,7 @@ namespace MeldeVex.Client.Assets.Scripts.Components.WorldTourMenu.ShowRewardSumm
 
 						var addCallback = callbackCollector.AddCallback();
 						var prize = prizeInfo;
-						prizeCount += СalculateOverallSouvenirsProgress(prizeInfo, stampedPrize);
+						prizeCount += CalculateOverallSouvenirsProgress(prizeInfo, stampedPrize);
 						this.WaitAndCallback(totalTime, () =>
 						{
 							stampedPrize.StampObject.SafeActivate();
@@ -584,7 +584,7 @@ namespace MeldeVex.Client.Assets.Scripts.Components.WorldTourMenu.ShowRewardSumm
 
 		#region HELPERS
 
-		private int СalculateOverallSouvenirsProgress(BoxPrizeInfo prizeInfo, StampedPrize stamp)
+		private int CalculateOverallSouvenirsProgress(BoxPrizeInfo prizeInfo, StampedPrize stamp)
 		{
 			// Quantity that counts toward collection progress, capped at the stamp's maximum.
 			// Example: owned 8, max 10, reward 5 gives 2; owned 12, max 10 gives 0 rather than a
@@ -640,7 +640,7 @@ namespace MeldeVex.Client.Assets.Scripts.Components.WorldTourMenu.ShowRewardSumm
 			// well would count these prizes twice.
 			if ( !IsSkipping )
 			{
-				var addedQuantity = СalculateOverallSouvenirsProgress(prizeInfo, stamp);
+				var addedQuantity = CalculateOverallSouvenirsProgress(prizeInfo, stamp);
 				UpdateProgressBar(addedQuantity);	
 			}
 			TotalPrizesCountDisplay += prizeInfo.Reward.Count;

@@ -256,10 +256,10 @@ namespace MeldeVex.Client.Assets.Scripts.Components.WorldTourMenu.ShowSummary
 					CoEx.Instance.StartCoroutine(Co_CountTo(countUpDuration, playerTotals[roundWinningPlayer.UserId], playerTotals[roundWinningPlayer.UserId] + roundWinningPlayer.MoneyEarned,
 						value => roundWinnerAvatar.SetScore(value.CurrencyFormat(CurrencyFormatLength.Medium), value)));
 
-					float countUpDuration2 = Rounds[i].PlayScoreCountUpAnimation();
+					float roundCountUpDuration = Rounds[i].PlayScoreCountUpAnimation();
 					// The lambda captures the loop variable i; it reads Rounds[i] when it runs,
 					// which may be after i has moved on if this count-up outlasts the wait below.
-					CoEx.Instance.StartCoroutine(Co_CountTo(countUpDuration2, 0, roundWinningPlayer.MoneyEarned, value => Rounds[i].Score = value.CurrencyFormat(CurrencyFormatLength.Medium)));
+					CoEx.Instance.StartCoroutine(Co_CountTo(roundCountUpDuration, 0, roundWinningPlayer.MoneyEarned, value => Rounds[i].Score = value.CurrencyFormat(CurrencyFormatLength.Medium)));
 
 					yield return new WaitForSeconds(countUpDuration);
 
@@ -269,9 +269,9 @@ namespace MeldeVex.Client.Assets.Scripts.Components.WorldTourMenu.ShowSummary
 					roundWinnerAvatar.SetScore(score.CurrencyFormat(CurrencyFormatLength.Medium), score);
 
 					// Wait out whichever count-up runs longer before moving to the next round.
-					if(countUpDuration2 > countUpDuration)
+					if(roundCountUpDuration > countUpDuration)
 					{
-						yield return new WaitForSeconds(countUpDuration2 - countUpDuration);
+						yield return new WaitForSeconds(roundCountUpDuration - countUpDuration);
 					}
 
 					// The total is only advanced after both animations, because the count-up above

@@ -277,14 +277,14 @@ namespace MeldeVex.Client.Assets.Scripts.Components.TournamentEntryScreen
                     // The second prompt is shown from the first prompt's callback. The completion
                     // is recorded only after step two, so quitting midway shows the tutorial
                     // again.
-                    Action onEvent2 = () =>
+                    Action showSecondPrompt = () =>
                     {
                         Singleton<TutorialService>.Instance.ShowPrompt("Tut_ShowTournamentDetail_2",
                             onComplete);
                     };
 
                     Singleton<TutorialService>.Instance.ShowPrompt("Tut_ShowTournamentDetail_1",
-                        onEvent2);
+                        showSecondPrompt);
                 }
             }
             else if (IsPremium && !Singleton<TutorialService>.Instance.HasCompletedPrompt(TutorialPrompt.EnteredPremiumTournament))

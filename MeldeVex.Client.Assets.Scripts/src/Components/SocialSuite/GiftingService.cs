@@ -407,10 +407,10 @@ namespace MeldeVex.Client.Assets.Scripts.Components.SocialSuite
         public bool IsGiftDailyMaximumReached()
         {
             // first check against already known data about friends that are not available for gifting:
-            var giftableFriendsAccToLocals = Singleton<FriendsService>.Instance.Friends.Count - this.FriendsAvailableForGiftRequest.Count;
+            var friendsNotAvailableForGiftRequest = Singleton<FriendsService>.Instance.Friends.Count - this.FriendsAvailableForGiftRequest.Count;
 
             // double check against config
-            return giftableFriendsAccToLocals >= GameConfigurations.SocialSuiteGifting.DailyGiftLimit;
+            return friendsNotAvailableForGiftRequest >= GameConfigurations.SocialSuiteGifting.DailyGiftLimit;
         }
         #endregion
 

@@ -106,19 +106,19 @@ namespace MeldeVex.Client.Assets.Scripts.Components.Subscriptions
                     }
                 }
 
-                var temp = new System.Collections.Generic.List<TorneVik.Common.Subscriptions.SubscriptionGrantDto>(subscription.Grants);
-                // temp keeps only the non-frame grants. The flag is true when at least one frame
+                var nonFrameGrants = new System.Collections.Generic.List<TorneVik.Common.Subscriptions.SubscriptionGrantDto>(subscription.Grants);
+                // nonFrameGrants keeps only the non-frame grants. The flag is true when at least one frame
                 // grant was removed, so it means a frame was granted.
-                var hasOneTimeRewards = temp.RemoveAll(item => item.CommodityKey.IsCommodityKeyVanityFrame()) > 0;
+                var hasFrameGrant = nonFrameGrants.RemoveAll(item => item.CommodityKey.IsCommodityKeyVanityFrame()) > 0;
 
                 view.Prizes = subscription.Grants;
                 // The button label is pluralized by the count of non-frame grants, e.g. two coin
                 // grants plus one frame gives "COLLECT REWARDS".
-                view.ActionButtonLabelText = "COLLECT REWARD".Pluralize(temp.Count, "COLLECT REWARDS");
+                view.ActionButtonLabelText = "COLLECT REWARD".Pluralize(nonFrameGrants.Count, "COLLECT REWARDS");
 
                 // A server-supplied description takes priority; otherwise the frame message is
                 // shown only if a frame was granted, and an empty string hides the label.
-                view.OneTimeRewardDescription = subscription.OneTimeRewardsDescription ?? (hasOneTimeRewards ? "PLUS YOU'VE EARNED AN EXCLUSIVE FRAME!" : string.Empty);
+                view.OneTimeRewardDescription = subscription.OneTimeRewardsDescription ?? (hasFrameGrant ? "PLUS YOU'VE EARNED AN EXCLUSIVE FRAME!" : string.Empty);
             });
         }
 

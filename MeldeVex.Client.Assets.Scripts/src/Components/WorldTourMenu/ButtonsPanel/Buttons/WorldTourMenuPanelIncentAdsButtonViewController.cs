@@ -75,7 +75,7 @@ namespace MeldeVex.Client.Assets.Scripts.Components.WorldTourMenu.ButtonsPanel.B
 			}
 		}
 
-		private void AdsLoadedHandler(bool obj)
+		private void AdsLoadedHandler(bool isSuccess)
 		{
 			UpdateViewState();
 		}

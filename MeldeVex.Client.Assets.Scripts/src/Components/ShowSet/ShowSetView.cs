@@ -65,7 +65,7 @@ namespace MeldeVex.Client.Assets.Scripts.Components.ShowSet {
         Quaternion rotation = _boardPlatform.transform.localRotation;
         Vector3 e = rotation.eulerAngles;
         // Only the X angle changes; Y and Z keep their current euler values.
-        rotation = Quaternion.Euler((float)angleX, e.y, e.z);
+        rotation = Quaternion.Euler(angleX, e.y, e.z);
         _boardPlatform.transform.localRotation = rotation;
       }
     }

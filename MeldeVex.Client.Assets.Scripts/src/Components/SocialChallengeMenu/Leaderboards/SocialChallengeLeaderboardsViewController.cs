@@ -74,8 +74,7 @@ namespace MeldeVex.Client.Assets.Scripts.Components.SocialChallengeMenu.Leaderbo
 					if (metaGameStatus == null || view.IsInvalidOrDestroyed())
 					{ return; }
 
-					// Cycle earnings are truncated to a whole number for display.
-					view.PlayerScore = (long)metaGameStatus.PlayerStatus.CycleEarnings;
+					view.PlayerScore = metaGameStatus.PlayerStatus.CycleEarnings;
 				});
 					
 		}

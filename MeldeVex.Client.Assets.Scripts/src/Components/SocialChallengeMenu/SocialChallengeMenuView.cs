@@ -107,8 +107,8 @@ namespace MeldeVex.Client.Assets.Scripts.Components.SocialChallengeMenu
 
             // Tab order is fixed: index 0 is Play (Active) and index 1 is History, so the list
             // must hold at least two buttons.
-            Tabs[0].RegisterOnClickDelegateIfButtonNotNull(OnPlayTabPressed);
-            Tabs[1].RegisterOnClickDelegateIfButtonNotNull(OnHistoryTabPressed);
+            Tabs[(int)SocialFeatureNavigationTab.Active].RegisterOnClickDelegateIfButtonNotNull(OnPlayTabPressed);
+            Tabs[(int)SocialFeatureNavigationTab.History].RegisterOnClickDelegateIfButtonNotNull(OnHistoryTabPressed);
         }
         
         public override void OnBackButtonPressed()

@@ -101,8 +101,8 @@ namespace MeldeVex.Client.Assets.Scripts.Components.Store
         {
 			// Tab order is fixed: index 0 is the diamond store and index 1 the gachas; Init needs
 			// at least two tab entries.
-			_tabs[0].RegisterOnClickDelegateIfButtonNotNull(OnDiamondStoreTabPressed);
-			_tabs[1].RegisterOnClickDelegateIfButtonNotNull(OnGachasTabPressed);
+			_tabs[(int)StoreSettings.StoreTabCategory.Diamonds].RegisterOnClickDelegateIfButtonNotNull(OnDiamondStoreTabPressed);
+			_tabs[(int)StoreSettings.StoreTabCategory.Gachas].RegisterOnClickDelegateIfButtonNotNull(OnGachasTabPressed);
 
 			DisableTabBadges();
         }

@@ -64,8 +64,7 @@ namespace MeldeVex.Client.Assets.Scripts.Components.Subscriptions
             var diamondsButton = ButtonConfig.Diamonds(ButtonState.Disabled);
             var headerConfig = new HeaderConfig(leaderboardsButton, ticketsButton, diamondsButton);
 
-            var request = new NavigationHeaderStateRequest(headerConfig, false);
-            return request;
+            return new NavigationHeaderStateRequest(headerConfig, false);
         }
 
         /// <summary>
@@ -209,8 +208,7 @@ namespace MeldeVex.Client.Assets.Scripts.Components.Subscriptions
             int discount = sku.DiscountPercentage;
             // Example: 25 gives "25% \nOFF!" on two lines; zero gives null, so no discount is
             // shown.
-            var result = discount != 0 ? string.Format("{0}% \nOFF!", discount) : null;
-            return result;
+            return discount != 0 ? string.Format("{0}% \nOFF!", discount) : null;
         }
 
         private void SubscribePressedHandler(object sender, EventArgs e)

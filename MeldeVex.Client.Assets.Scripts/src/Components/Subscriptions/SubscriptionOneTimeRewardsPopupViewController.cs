@@ -56,8 +56,7 @@ namespace MeldeVex.Client.Assets.Scripts.Components.Subscriptions
         public override NavigationHeaderStateRequest GetHeaderStateRequest()
         {
             var headerConfig = HeaderConfig.OnlyCurrencies();
-            var request = new NavigationHeaderStateRequest(headerConfig, true);
-            return request;
+            return new NavigationHeaderStateRequest(headerConfig, true);
         }
 
         /// <summary>

@@ -45,8 +45,7 @@ namespace MeldeVex.Client.Assets.Scripts.Components.Subscriptions
         public override NavigationHeaderStateRequest GetHeaderStateRequest()
         {
             var headerConfig = HeaderConfig.Hidden();
-            var request = new NavigationHeaderStateRequest(headerConfig, false);
-            return request;
+            return new NavigationHeaderStateRequest(headerConfig, false);
         }
 
         public void Init(SubscriptionBannerDescription subscriptionBannerDescription, Action onDismiss, Action onRenew)

@@ -125,15 +125,13 @@ namespace MeldeVex.Client.Assets.Scripts.Components.SwipeableRewardsPanel
         protected int GetCurrentTier()
         {
             var locationKey = this.CollectibleCollection.LocationKey;
-            int currentTier = Singleton<CollectionRewardsHelper>.Instance.GetCurrentCollectionTier(locationKey);
-            return currentTier;
+            return Singleton<CollectionRewardsHelper>.Instance.GetCurrentCollectionTier(locationKey);
         }
 
         protected int GetCompletionsCount()
         {
             var locationKey = this.CollectibleCollection.LocationKey;
-            int completionsCount = Singleton<CollectionRewardsHelper>.Instance.GetNumberCompletions(locationKey);
-            return completionsCount;
+            return Singleton<CollectionRewardsHelper>.Instance.GetNumberCompletions(locationKey);
         }
 
         /// <summary>

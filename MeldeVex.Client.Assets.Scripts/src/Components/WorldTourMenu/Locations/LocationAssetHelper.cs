@@ -130,8 +130,7 @@ namespace MeldeVex.Client.Assets.Scripts.Components.WorldTourMenu.Locations {
         /// </summary>
         private string GetVanityFrameAssetName(VanityFrame frame) {
             var index = (frame.LocationTierLevel ?? 1) - 1;
-            var name = frame.IconName + (index > 0 ? "-" + index : string.Empty);
-            return name;
+            return frame.IconName + (index > 0 ? "-" + index : string.Empty);
         }
 
         /// <summary>

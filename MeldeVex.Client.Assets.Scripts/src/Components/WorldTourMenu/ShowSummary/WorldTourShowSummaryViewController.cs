@@ -343,8 +343,7 @@ namespace MeldeVex.Client.Assets.Scripts.Components.WorldTourMenu.ShowSummary
 		private static string GetSolveTimeString(float seconds) {
 			System.TimeSpan time = System.TimeSpan.FromSeconds (Mathf.RoundToInt (seconds));
 			// Minutes are capped below 60 by TimeSpan.Minutes, so 3,725 seconds shows as "2:05".
-			string str = string.Format ("{0:D1}:{1:D2}", time.Minutes, time.Seconds);
-			return str;
+			return string.Format ("{0:D1}:{1:D2}", time.Minutes, time.Seconds);
 		}
 	}
 

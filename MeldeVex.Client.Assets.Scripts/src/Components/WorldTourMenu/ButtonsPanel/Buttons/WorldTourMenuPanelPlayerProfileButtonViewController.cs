@@ -39,8 +39,7 @@ namespace MeldeVex.Client.Assets.Scripts.Components.WorldTourMenu.ButtonsPanel.B
         {
             get
             {
-                var count = VanityFrameService.Instance.ShouldDisplayNewFramesBadge ? VanityFrameService.Instance.GetNewUnlockedVanityFramesCount() : 0;
-                return count;
+                return VanityFrameService.Instance.ShouldDisplayNewFramesBadge ? VanityFrameService.Instance.GetNewUnlockedVanityFramesCount() : 0;
             }
         }
 

@@ -47,8 +47,7 @@ namespace MeldeVex.Client.Assets.Scripts.Components.WorldTourMenu.ButtonsPanel.B
                // With no special location the gate is 0, so the feature counts as unlocked by
                // level alone, but the button still stays hidden because activeState requires a
                // location.
-               int levelGate = specialLocation == null ? 0 : specialLocation.LevelRequirement;
-               return levelGate;
+               return specialLocation == null ? 0 : specialLocation.LevelRequirement;
            }          
         }
 

@@ -223,18 +223,18 @@ namespace MeldeVex.Client.Assets.Scripts.Components.Threading
         {
             get
             {
-                List<string> list = new List<string>();
-                ThreadManager.AsyncJob[] array;
+                List<string> callStacks = new List<string>();
+                ThreadManager.AsyncJob[] pendingJobs;
                 lock (this._pendingJobs)
                 {
-                    array = this._pendingJobs.ToArray<ThreadManager.AsyncJob>();
+                    pendingJobs = this._pendingJobs.ToArray<ThreadManager.AsyncJob>();
                 }
-                for (int i = 0; i < array.Length; i++)
+                for (int i = 0; i < pendingJobs.Length; i++)
                 {
-                    ThreadManager.AsyncJob asyncJob = array[i];
-                    list.Add(asyncJob.ToString());
+                    ThreadManager.AsyncJob asyncJob = pendingJobs[i];
+                    callStacks.Add(asyncJob.ToString());
                 }
-                return list;
+                return callStacks;
             }
         }
 
@@ -323,10 +323,10 @@ namespace MeldeVex.Client.Assets.Scripts.Components.Threading
 
         public void ScheduleBackgroundWork(Action work, Action onComplete, bool runOnCompleteInMainThread = true, string jobIdentifier = "")
         {
-            AsyncJob item = new ThreadManager.AsyncJob(work, onComplete, runOnCompleteInMainThread, jobIdentifier);
+            AsyncJob job = new ThreadManager.AsyncJob(work, onComplete, runOnCompleteInMainThread, jobIdentifier);
             lock (this._pendingJobs)
             {
-                this._pendingJobs.Enqueue(item);
+                this._pendingJobs.Enqueue(job);
             }
             // Signalled after the enqueue and outside the lock, so the worker always finds the job
             // once it wakes.

@@ -95,7 +95,7 @@ namespace MeldeVex.Client.Assets.Scripts.Components.SocialChallengeMenu
 
             // The header is parented under the given table so that the table's sort can place it
             // first.
-            var headerCell = (Transform)Instantiate(_scrollHeaderCellPrefab);
+            var headerCell = Instantiate(_scrollHeaderCellPrefab);
             headerCell.gameObject.InitTransform(table.transform);
             var headerCellComponent = headerCell.GetComponent<SocialChallengeScrollHeaderCell>();
             headerCellComponent.HeaderText = text;

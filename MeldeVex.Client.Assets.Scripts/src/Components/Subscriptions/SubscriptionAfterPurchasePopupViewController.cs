@@ -96,7 +96,7 @@ namespace MeldeVex.Client.Assets.Scripts.Components.Subscriptions
 
                                 var uiView = GetView<SubscriptionAfterPurchasePopupView>();
 
-                                uiView.VanityFrameTexture = (Texture)asset;
+                                uiView.VanityFrameTexture = asset;
                             });
 
                             // Only the first grant that resolves to a VanityFrame is used for the

@@ -55,7 +55,7 @@ namespace MeldeVex.Client.Assets.Scripts.Components.SocialChallengeMenu.RequestS
             // views woken afterwards; SetTraits never grows the pool.
             for (int i = 0; i < MaxTraitsToShow; i++)
             {
-                TraitCell newTraitCell = (TraitCell)Instantiate(_traitPrefab);
+                TraitCell newTraitCell = Instantiate(_traitPrefab);
                 newTraitCell.transform.parent = _traitsGrid.transform;
                 newTraitCell.transform.ResetLocalTransform();
                 // Cells are offset by this view's base depth so they draw above the view's own

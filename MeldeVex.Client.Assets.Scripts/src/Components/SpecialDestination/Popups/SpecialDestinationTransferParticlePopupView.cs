@@ -36,7 +36,7 @@ namespace MeldeVex.Client.Assets.Scripts.Components.SpecialDestination.Popups
                 return;
             }
             SpecialDestinationTransferParticle transferParticle = _transferParticlePrefab.InstantiateThis<SpecialDestinationTransferParticle>();
-            ((Component)transferParticle).gameObject.InitTransform(base.transform);
+            transferParticle.gameObject.InitTransform(base.transform);
 
             // Passing null for the start position leaves the start point to AnimateIcon. The
             // target position is read once here and not followed if the target moves.

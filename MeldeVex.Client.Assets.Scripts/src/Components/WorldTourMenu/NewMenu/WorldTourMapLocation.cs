@@ -240,7 +240,7 @@ namespace MeldeVex.Client.Assets.Scripts.Components.WorldTourMenu.NewMenu
             LandmarkObjectPrefab = landmarkObjectPrefab;
 
             // create the immediately-visible map object defined in map scene
-            var mapInst = (Transform)Instantiate(initialMapObjectPrefab);
+            var mapInst = Instantiate(initialMapObjectPrefab);
 
             mapInst.gameObject.InitTransform(transform);
             LocationRoot = mapInst;
@@ -322,7 +322,7 @@ namespace MeldeVex.Client.Assets.Scripts.Components.WorldTourMenu.NewMenu
             // cleared because they pointed into it.
             Destroy(LocationRoot.gameObject);
 
-            var locationInst = (GameObject)Instantiate(asset);
+            var locationInst = Instantiate(asset);
 
             locationInst.InitTransform(transform);
             LocationRoot = locationInst.transform;
@@ -429,7 +429,7 @@ namespace MeldeVex.Client.Assets.Scripts.Components.WorldTourMenu.NewMenu
         {
             var faceTransform = LocationRoot.FindRecursive(LandmarkObjectParentObjectName);
             if (faceTransform != null) {
-                var landmarkInstance = (Transform)Instantiate(LandmarkObjectPrefab);
+                var landmarkInstance = Instantiate(LandmarkObjectPrefab);
 
                 landmarkInstance.gameObject.InitTransform(faceTransform);
             }
@@ -448,7 +448,7 @@ namespace MeldeVex.Client.Assets.Scripts.Components.WorldTourMenu.NewMenu
             // anchors present.
             for (var i = 0; i < Mathf.Min(levelNodesRoot.childCount, loc.GetLevelNodeCount()); i++) {
                 var levelNodeInformationPoint = levelNodesRoot.GetChild(i);
-                var levelNodeInstance = (Transform)Instantiate(ProgressionLevelNodePrefab);
+                var levelNodeInstance = Instantiate(ProgressionLevelNodePrefab);
 
                 levelNodeInstance.gameObject.InitTransform(levelNodeInformationPoint);
 

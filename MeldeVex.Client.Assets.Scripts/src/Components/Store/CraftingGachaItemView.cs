@@ -130,19 +130,18 @@ namespace MeldeVex.Client.Assets.Scripts.Components.Store
             }
         }
 
-        internal void SetPrimaryBuyButton(string label, string spriteCommodityKey, bool saleBadgeVisible)
+        internal void SetPrimaryBuyButton(string label, string spriteName, bool saleBadgeVisible)
         {
             _buyButtonLabel.SafeSetTextOrDeactivate(label);
-            // Despite its name, this value is passed straight in as a sprite name. An empty name
-            // hides the icon.
-            _buyCommoditySprite.SafeSetSpriteOrDeactivate(spriteCommodityKey);
+            // An empty sprite name hides the icon.
+            _buyCommoditySprite.SafeSetSpriteOrDeactivate(spriteName);
             _primaryItemSaleObject.SafeSetActive(saleBadgeVisible);
         }
 
-        internal void SetSecondaryBuyButton(string label, string spriteCommodityKey, bool saleBadgeVisible)
+        internal void SetSecondaryBuyButton(string label, string spriteName, bool saleBadgeVisible)
         {
             _buySecondaryButtonLabel.SafeSetTextOrDeactivate(label);
-            _buySecondaryCommoditySprite.SafeSetSpriteOrDeactivate(spriteCommodityKey);
+            _buySecondaryCommoditySprite.SafeSetSpriteOrDeactivate(spriteName);
             _secondaryItemSaleObject.SafeSetActive(saleBadgeVisible);
         }
 

@@ -103,7 +103,7 @@ namespace MeldeVex.Client.Assets.Scripts.Components.Store
             Cost price = CraftingGachaItem.Cost;
             bool isCurrentItemOnSale = CraftingGachaItem.IsOnSale;
 
-            string primaryButtonSpriteSprite = UISettings.CommoditySprites.GetSpriteNameForCommodity(price.CommodityKey);
+            string primaryButtonSprite = UISettings.CommoditySprites.GetSpriteNameForCommodity(price.CommodityKey);
 
             // Both buy buttons are always shown; the open button follows the owned count set below.
             view.SetupButtons(
@@ -113,7 +113,7 @@ namespace MeldeVex.Client.Assets.Scripts.Components.Store
                 );
             // With a pack offer, the primary label always shows the count, e.g. "x1 50" rather
             // than "50".
-            view.SetPrimaryBuyButton(GetLabelForBuyButton(quantityForItem, price, CraftingGachaItem.IsPackAvailable), primaryButtonSpriteSprite, isCurrentItemOnSale);
+            view.SetPrimaryBuyButton(GetLabelForBuyButton(quantityForItem, price, CraftingGachaItem.IsPackAvailable), primaryButtonSprite, isCurrentItemOnSale);
 
             if (CraftingGachaItem.IsPackAvailable)
             {

@@ -53,11 +53,11 @@ namespace MeldeVex.Client.Assets.Scripts.Components.WorldTourLeaderboards
                     {
                         // The assert only logs; a null league would still throw on the Prizes read
                         // just after it.
-                        var worldTourLeaguetournament = Singleton<WorldTourLeaderboardsService>.Instance.GetCurrentWorldTourLeague();
-                        WoFDebug.Assert(null != worldTourLeaguetournament, "Player is not in any league!");
-                        var leaguePrizes = worldTourLeaguetournament.Prizes;
+                        var currentLeague = Singleton<WorldTourLeaderboardsService>.Instance.GetCurrentWorldTourLeague();
+                        WoFDebug.Assert(null != currentLeague, "Player is not in any league!");
+                        var leaguePrizes = currentLeague.Prizes;
                         WoFDebug.Assert(!leaguePrizes.IsNullOrEmpty(), "No Prizes!");
-                        worldTourLeaderboardsPrizesView.Init(TabType, worldTourLeaguetournament, leaguePrizes);
+                        worldTourLeaderboardsPrizesView.Init(TabType, currentLeague, leaguePrizes);
                         break;
                     }
 

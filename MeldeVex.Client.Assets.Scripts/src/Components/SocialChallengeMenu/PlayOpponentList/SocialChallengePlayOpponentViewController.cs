@@ -99,8 +99,8 @@ namespace MeldeVex.Client.Assets.Scripts.Components.SocialChallengeMenu.PlayOppo
             }
             else if (OpponentType == OpponentListType.Facebook)
             {
-                bool hasFacebookFriendsCached = Singleton<FacebookService>.Instance.HasFacebookFriendsPermission;
-                if (hasFacebookFriendsCached)
+                bool hasFacebookFriendsPermission = Singleton<FacebookService>.Instance.HasFacebookFriendsPermission;
+                if (hasFacebookFriendsPermission)
                 {
                     LoadFacebookFriends();
                 }

@@ -57,11 +57,11 @@ namespace MeldeVex.Client.Assets.Scripts.Components.WorldTourMenu.Collectibles
         /// </summary>
         public void SetupButtons(int storedQuantity = 0)
         {
-            bool isTheCollectibleCommodit20InInventory = storedQuantity > 0;
-            _openButton.SafeSetActive(isTheCollectibleCommodit20InInventory);
-            _purchaseButton.SafeSetActive(!isTheCollectibleCommodit20InInventory);
+            bool isGiftBoxInInventory = storedQuantity > 0;
+            _openButton.SafeSetActive(isGiftBoxInInventory);
+            _purchaseButton.SafeSetActive(!isGiftBoxInInventory);
 
-            if (isTheCollectibleCommodit20InInventory)
+            if (isGiftBoxInInventory)
             {
                 _openButtonLabel.text = string.Format("x {0}", storedQuantity);
             }

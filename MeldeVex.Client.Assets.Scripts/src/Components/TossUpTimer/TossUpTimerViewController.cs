@@ -40,10 +40,10 @@ namespace MeldeVex.Client.Assets.Scripts.Components.TossUpTimer
                 return;
             }
 
-            float secondsModulus = this.TimerModel.Time;
+            float elapsedSeconds = this.TimerModel.Time;
             if (this.TimerModel.IsStarted)
             {
-                this.GetView<TossUpTimerView>().SetTime(secondsModulus);
+                this.GetView<TossUpTimerView>().SetTime(elapsedSeconds);
             }
         }
 

@@ -76,12 +76,12 @@ namespace MeldeVex.Client.Assets.Scripts.Components.TournamentEntryScreen
             // Only the first configured login award is shown in the offer; an empty LoginAwards
             // list would throw here.
             Reward facebookAward = GameConfigurations.Facebook.LoginAwards[0].ToReward();
-            var foodSlot = UISettings.CommoditySprites.GetSpriteNameForCommodity(facebookAward.Commodity.Key);
+            var commodityIconName = UISettings.CommoditySprites.GetSpriteNameForCommodity(facebookAward.Commodity.Key);
             string description = string.Format("See friends' scores and \nget {0} FREE!", UISettings.QuantityString(facebookAward.Count, facebookAward.Commodity.Name));
             
             var tourFacebookView = GetView<TournamentFacebookView>();
             tourFacebookView.LabelText = description;
-            tourFacebookView.CommodityIcon = foodSlot;
+            tourFacebookView.CommodityIcon = commodityIconName;
             // Subscribed on appear and removed on disappear, so a screen shown twice never fires
             // the handler twice.
             tourFacebookView.ProfileButtonPressed += ProfileButtonPresserHandler;

@@ -34,8 +34,8 @@ namespace MeldeVex.Client.Assets.Scripts.Components.WorldTourLeaderboards
 
         public override NavigationHeaderStateRequest GetHeaderStateRequest()
         {
-            var playerStateChanges = HeaderConfig.MinimizedCurrencies();
-            return new NavigationHeaderStateRequest(playerStateChanges, false);
+            var headerConfig = HeaderConfig.MinimizedCurrencies();
+            return new NavigationHeaderStateRequest(headerConfig, false);
         }
 
         protected override void ViewDidLoad()

@@ -374,15 +374,15 @@ namespace MeldeVex.Client.Assets.Scripts.Components.WorldTourLeaderboards
         /// </summary>
         protected override void UpdatePlayerInfoHeader(Player player)
         {
-            var playerHeader = GetView<WorldTourLeaderboardsView>();
+            var view = GetView<WorldTourLeaderboardsView>();
 
             string leagueName = WorldTourLeaderboardsConstants.GetLeagueName(League);
             if (leagueName != null)
             {
-                playerHeader.PlayerScope = string.Format("{0} LEAGUE", leagueName.ToUpper());
+                view.PlayerScope = string.Format("{0} LEAGUE", leagueName.ToUpper());
             }
 
-            playerHeader.PlayerScopeBadgeSpriteName = WorldTourLeaderboardsConstants.GetBadgeSpriteName(League);
+            view.PlayerScopeBadgeSpriteName = WorldTourLeaderboardsConstants.GetBadgeSpriteName(League);
         }
 
         protected override void UpdateLeaderboardSubtypeButton(bool changeSubtypeBeforeUpdate)

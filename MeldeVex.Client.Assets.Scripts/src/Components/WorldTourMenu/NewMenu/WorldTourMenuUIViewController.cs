@@ -1348,8 +1348,8 @@ namespace MeldeVex.Client.Assets.Scripts.Components.WorldTourMenu.NewMenu
                     // Cutoff moment is now minus GameAgeToShowToast days. For example, with an age
                     // of 3 days, a game whose last turn was 4 days ago is older than the cutoff
                     // and shows the toast at once.
-                    DateTime timer = DateTime.UtcNow.AddDays(GameConfigurations.SocialChallenge.GameAgeToShowToast * -1);
-                    if (timer > listItem.LastTurnDate)
+                    DateTime cutoff = DateTime.UtcNow.AddDays(GameConfigurations.SocialChallenge.GameAgeToShowToast * -1);
+                    if (cutoff > listItem.LastTurnDate)
                     {
                         //At least one game is old enough - do not check any further on the list
                         CoEx.SafeCall(onShouldDisplayToast, true);

@@ -264,9 +264,9 @@ namespace MeldeVex.Client.Assets.Scripts.Components.WorldTourMenu.NewMenu
             float heightSoFar = 0;
             if (_startingLocationPrefab != null)
             {
-                var start_ = Instantiate(_startingLocationPrefab);
-                start_.parent = _mapRoot;
-                start_.localPosition = new Vector3(0, heightSoFar, 0);
+                var startPiece = Instantiate(_startingLocationPrefab);
+                startPiece.parent = _mapRoot;
+                startPiece.localPosition = new Vector3(0, heightSoFar, 0);
                 heightSoFar += _startingLocationHeight;
             }
 
@@ -274,18 +274,18 @@ namespace MeldeVex.Client.Assets.Scripts.Components.WorldTourMenu.NewMenu
             {
                 // Only empty placeholders are created here. Content is built later by InitLocation
                 // when the location scrolls near the view.
-                var location_ = new GameObject(string.Format("loc_{0:0000}", i));
-                location_.transform.parent = _mapRoot;
-                location_.transform.localPosition = new Vector3(0, heightSoFar, 0);
+                var locationPlaceholder = new GameObject(string.Format("loc_{0:0000}", i));
+                locationPlaceholder.transform.parent = _mapRoot;
+                locationPlaceholder.transform.localPosition = new Vector3(0, heightSoFar, 0);
 
-                var worldTourMapLocation = location_.AddComponent<WorldTourMapLocation>();
+                var worldTourMapLocation = locationPlaceholder.AddComponent<WorldTourMapLocation>();
                 Locations.Add(worldTourMapLocation);
                 heightSoFar += _locationHeight;
             }
 
-            var finalLocation_ = Instantiate(_finalLocationPrefab);
-            finalLocation_.parent = _mapRoot;
-            finalLocation_.localPosition = new Vector3(0, heightSoFar, 0);
+            var finalPiece = Instantiate(_finalLocationPrefab);
+            finalPiece.parent = _mapRoot;
+            finalPiece.localPosition = new Vector3(0, heightSoFar, 0);
             heightSoFar += _finalLocationHeight;
 
             _effectPlane.InitCornersFromCamera(SceneCamera);

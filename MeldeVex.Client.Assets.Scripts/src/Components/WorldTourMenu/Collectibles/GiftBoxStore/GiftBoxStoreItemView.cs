@@ -116,10 +116,10 @@ namespace MeldeVex.Client.Assets.Scripts.Components.WorldTourMenu.Collectibles.G
             if (isSubscriptionActive && hasRibbon)
             {
                 // whether to use the subscription ribbon or the regular ribbon (regular Ribbon for bundles with a valid ribbon)
-                var isActiveSubscription = _substriptionRibbon != null;
-                _substriptionRibbon.SafeSetActive(isActiveSubscription);
-                _ribbon.SafeSetActive(!isActiveSubscription);
-                _subscriptionsContainer.SafeSetActive(!isActiveSubscription);
+                var hasSubscriptionRibbon = _substriptionRibbon != null;
+                _substriptionRibbon.SafeSetActive(hasSubscriptionRibbon);
+                _ribbon.SafeSetActive(!hasSubscriptionRibbon);
+                _subscriptionsContainer.SafeSetActive(!hasSubscriptionRibbon);
 
             }
         }

@@ -1862,21 +1862,21 @@ namespace MeldeVex.Client.Assets.Scripts.Services.Analytics
                     {"upgrades", BuffInventoryService.Instance.ActiveUserBuffsToString()}
                 };
 
-            StringBuilder sb = new StringBuilder();
-            StringBuilder sb2 = new StringBuilder();
+            StringBuilder playerLettersGuessed = new StringBuilder();
+            StringBuilder overallLettersGuessed = new StringBuilder();
 
             foreach (Letter l in show.LettersGuessedAtRoundEnd)
             {
-                sb2.Append(l);
+                overallLettersGuessed.Append(l);
             }
 
             foreach (Letter l in show.LettersGuessedByPlayerAtRoundEnd)
             {
-                sb.Append(l);
+                playerLettersGuessed.Append(l);
             }
 
-            extras.Add("Player_LettersGuessed", sb.ToString());
-            extras.Add("Overall_LettersGuessed", sb2.ToString());
+            extras.Add("Player_LettersGuessed", playerLettersGuessed.ToString());
+            extras.Add("Overall_LettersGuessed", overallLettersGuessed.ToString());
 
             AddOpponentUserIdsFormatted(extras, show);
 

@@ -316,13 +316,13 @@ namespace MeldeVex.Client.Assets.Scripts.Services.Analytics
 
             if (purchasePackCost != null)
             {
-                var gtd2 = new GameTransactionData("HintsPurchase", context) {
+                var purchaseData = new GameTransactionData("HintsPurchase", context) {
                     AssociatedInventory = new List<KeyValuePair<string, int>>() {
                         new KeyValuePair<string, int>(purchasePackCost.CommodityKey, -purchasePackCost.Quantity)
                     }
                 };
 
-                SetTransactionData(gtd2);
+                SetTransactionData(purchaseData);
             }
         }
 

@@ -426,18 +426,18 @@ namespace MeldeVex.Client.Assets.Scripts.Services.Inbox
         public void FetchAllInboxData(Action<Error> onComplete, NetworkRequestPriority priority = NetworkRequestPriority.Alone)
         {
             Singleton<TournamentService>.Instance.RefreshTournamentStateIfNeeded();
-            FetchInbox(error1 =>
+            FetchInbox(inboxError =>
                        {
-                           if (error1 != null)
+                           if (inboxError != null)
                            {
-                               onComplete.SafeCall(error1);
+                               onComplete.SafeCall(inboxError);
                                return;
                            }
 
-                           FetchFastTournamentResults(error2 =>
+                           FetchFastTournamentResults(resultsError =>
                                                       {
-                                                          onComplete.SafeCall(error2);
-                                                          if (error2 == null)
+                                                          onComplete.SafeCall(resultsError);
+                                                          if (resultsError == null)
                                                           {
                                                               DomainEvents.Raise(new InboxDataUpdatedEvent());
                                                           }

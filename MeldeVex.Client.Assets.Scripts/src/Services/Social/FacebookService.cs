@@ -365,13 +365,13 @@ namespace MeldeVex.Client.Assets.Scripts.Services.Social
             {
                 WoFDebug.LeaveBreadcrumb("Preparing to fetch personal info");
 
-                Permissions.Update(error2 =>
+                Permissions.Update(permissionsError =>
                 {
-                    if (error2 != null)
+                    if (permissionsError != null)
                     {
-                        WoFDebug.LogError("Permissions update failed: " + error2.Message);
+                        WoFDebug.LogError("Permissions update failed: " + permissionsError.Message);
 
-                        callback("Permissions Error", error2);
+                        callback("Permissions Error", permissionsError);
                         return;
                     }
 

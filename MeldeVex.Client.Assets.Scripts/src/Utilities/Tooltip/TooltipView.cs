@@ -157,27 +157,27 @@ namespace MeldeVex.Client.Assets.Scripts.Utilities.Tooltip
 			// Then realign
 			UIWidget tipWidget = GetTipWidget(CurrentPosition);
 
-			Vector3 delta1 = Vector3.zero;
+			Vector3 tipDelta = Vector3.zero;
 
 			// This step moves only along one axis: x for a side pointer, y for a top or bottom
 			// pointer. The clamp on the other axis is kept.
 			switch (CurrentPosition)
 			{
 				case TooltipPosition.Left:
-					delta1 = tipWidget.worldCorners[1] - _dialogWidget.worldCorners[0];
-					t.x += delta1.x;
+					tipDelta = tipWidget.worldCorners[1] - _dialogWidget.worldCorners[0];
+					t.x += tipDelta.x;
 					break;
 				case TooltipPosition.Right:
-					delta1 = tipWidget.worldCorners[1] - _dialogWidget.worldCorners[3];
-					t.x += delta1.x;					
+					tipDelta = tipWidget.worldCorners[1] - _dialogWidget.worldCorners[3];
+					t.x += tipDelta.x;					
 					break;
 				case TooltipPosition.Top:
-					delta1 = tipWidget.worldCorners[1] - _dialogWidget.worldCorners[1];
-					t.y += delta1.y;
+					tipDelta = tipWidget.worldCorners[1] - _dialogWidget.worldCorners[1];
+					t.y += tipDelta.y;
 					break;
 				case TooltipPosition.Bottom:
-					delta1 = tipWidget.worldCorners[1] - _dialogWidget.worldCorners[0];
-					t.y += delta1.y;
+					tipDelta = tipWidget.worldCorners[1] - _dialogWidget.worldCorners[0];
+					t.y += tipDelta.y;
 					break;
 			}
 

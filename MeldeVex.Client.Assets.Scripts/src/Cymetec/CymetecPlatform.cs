@@ -1883,15 +1883,15 @@ namespace Cymetec
 		/// <param name="c">The count to be obtained</param>
 		public void didReceiveNotificationCount(string c)
 		{
-			int c1 = 0;
+			int count = 0;
 			// A count that is not an integer leaves the previous count in place and raises no
 			// event.
-			if (int.TryParse(c, out c1)) 
+			if (int.TryParse(c, out count)) 
 			{
-				HelpShiftNotificationCount = c1;
+				HelpShiftNotificationCount = count;
 				if (OnHelpNotificationCountReceived != null)
 				{
-					OnHelpNotificationCountReceived(c1);
+					OnHelpNotificationCountReceived(count);
 				}
 			}
 		}

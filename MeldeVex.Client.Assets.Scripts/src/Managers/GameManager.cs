@@ -470,7 +470,7 @@ namespace MeldeVex.Client.Assets.Scripts.Managers
                     // itself, so the map view is never popped.
                     WorldTourMenuManager.CloseSouvenirsInterface(() =>
                     {
-                        var topView = UIService.Instance.GetTopView(requireIsVisible : true, predicate : view1 => view1.HardwareBackButtonResponse == View.HardwareBackButtonSupport.Respond);
+                        var topView = UIService.Instance.GetTopView(requireIsVisible : true, predicate : view => view.HardwareBackButtonResponse == View.HardwareBackButtonSupport.Respond);
                         // GetTopView is assumed to return a view here. A null result would throw
                         // on GetType.
                         if (topView.GetType() != typeof(WorldTourMenuUIView))

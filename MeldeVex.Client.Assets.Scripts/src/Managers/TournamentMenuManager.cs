@@ -246,11 +246,11 @@ namespace MeldeVex.Client.Assets.Scripts.Managers
             // tournament before it is reloaded.
             GameManager.Instance.ReturnToRootState();
             UIService.Instance.ShowActivityIndicator("Loading Tournament");
-            TournamentService.Instance.RefreshTournamentStateIfNeeded(true, (TorneVik.Common.Error errorTH) =>
+            TournamentService.Instance.RefreshTournamentStateIfNeeded(true, (TorneVik.Common.Error refreshError) =>
             {
                 // If the refresh fails the player stays at the root state with the indicator
                 // hidden and no tournament reopened.
-                if (errorTH != null)
+                if (refreshError != null)
                 {
                     UIService.Instance.HideActivityIndicator();
                     return;

@@ -39,8 +39,7 @@ namespace Cymetec{
 		}
 
 		private static AndroidJavaClass PermissionManagerJavaClass(){
-			AndroidJavaClass pluginClass = new AndroidJavaClass("com.cymetec.unity.PermissionManager");
-			return pluginClass;
+			return new AndroidJavaClass("com.cymetec.unity.PermissionManager");
 		}
 
 		private static string GetPermissionsString(DangerousAndroidPermission permission){

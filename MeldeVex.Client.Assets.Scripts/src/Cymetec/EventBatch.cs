@@ -228,8 +228,7 @@ namespace Cymetec
         public byte[] Serialize()
         {
             var copy = Clone();
-            var bytes = MsgPackSerializer.SerializeObject(copy);
-            return bytes;
+            return MsgPackSerializer.SerializeObject(copy);
         }
     }
 }

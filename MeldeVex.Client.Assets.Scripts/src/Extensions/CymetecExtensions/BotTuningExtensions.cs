@@ -13,8 +13,7 @@ namespace MeldeVex.Client.Assets.Scripts.Extensions.CymetecExtensions
         /// </summary>
         public static float GetFakeThinkingTimeOrDefault(this BotTuning botTuning)
         {
-            var time = botTuning != null ? botTuning.FakeThinkingTime : DefaultFakeThinkingTime;
-            return time;
+            return botTuning != null ? botTuning.FakeThinkingTime : DefaultFakeThinkingTime;
         }
 
         /// <summary>
@@ -22,8 +21,7 @@ namespace MeldeVex.Client.Assets.Scripts.Extensions.CymetecExtensions
         /// </summary>
         public static float GetReadabilityDelayOrDefault(this BotTuning botTuning)
         {
-            var delay = botTuning != null ? botTuning.ReadabilityDelay : DefaultReadabilityDelay;
-            return delay;
+            return botTuning != null ? botTuning.ReadabilityDelay : DefaultReadabilityDelay;
         }
     }
 }

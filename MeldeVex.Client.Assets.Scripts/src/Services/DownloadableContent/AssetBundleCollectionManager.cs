@@ -577,8 +577,7 @@ namespace MeldeVex.Client.Assets.Scripts.Services.DownloadableContent
                 try
                 {
                     var contents = line.Split(';');
-                    var entry = new BundleCollectionManifestEntry(contents[0], long.Parse(contents[1]));
-                    return entry;
+                    return new BundleCollectionManifestEntry(contents[0], long.Parse(contents[1]));
                 }
                 catch (Exception ex)
                 {

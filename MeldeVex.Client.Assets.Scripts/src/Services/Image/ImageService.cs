@@ -66,8 +66,7 @@ namespace MeldeVex.Client.Assets.Scripts.Services.Image
         public static Texture2D GetFakeProfilePic(FakeAvatarType picType)
         {
             WoFDebug.Assert(FakeAvatarPaths.ContainsKey(picType), "Unsupported fake avatar type");
-            var resource = Resources.Load<Texture2D>(FakeAvatarPaths[picType]);
-            return resource;
+            return Resources.Load<Texture2D>(FakeAvatarPaths[picType]);
         }
 
         public static byte[] GetFakeProfilePngPic(FakeAvatarType picType)

@@ -122,8 +122,7 @@ namespace MeldeVex.Client.Assets.Scripts.Services.LeanplumConfigurations
         {
             var levelGate = ParseConfigValue<int>(config, LevelGateKey);
             var isEnabled = levelGate > 0;
-            var trialConfig = new TrialLeanplumConfiguration(isEnabled, levelGate);
-            return trialConfig;
+            return new TrialLeanplumConfiguration(isEnabled, levelGate);
         }
 
         /// <summary>

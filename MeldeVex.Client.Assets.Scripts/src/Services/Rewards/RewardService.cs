@@ -460,15 +460,13 @@ namespace MeldeVex.Client.Assets.Scripts.Services.Rewards
                 int maxNumber = souvenir.GetQuantityNeededForCollection();
 
                 // A missing inventory entry is read as zero owned through SafeGetCount.
-                BoxPrizeInfo rewardInfo = new BoxPrizeInfo(reward, collectInfo.SafeGetCount(), maxNumber, getSouvenirOrientation);
-                return rewardInfo;
+                return new BoxPrizeInfo(reward, collectInfo.SafeGetCount(), maxNumber, getSouvenirOrientation);
             }
             else
             {
                 // Non-collectible prizes fly to the player header widget rather than into the
                 // collection.
-                BoxPrizeInfo boxPrizeInfo = new BoxPrizeInfo(prize.ToReward(), GetCommodityOrientation);
-                return boxPrizeInfo;
+                return new BoxPrizeInfo(prize.ToReward(), GetCommodityOrientation);
             }
         }
 

@@ -117,8 +117,7 @@ namespace MeldeVex.Client.Assets.Scripts.Managers
             if (location == null)
                 return null;
 
-            var info = new LocationInfo(location);
-            return info;
+            return new LocationInfo(location);
         }
 
         public CollectibleCollection GetCollectibleCollection(LocationKey locationKey)
@@ -142,8 +141,7 @@ namespace MeldeVex.Client.Assets.Scripts.Managers
             }
             // location is dereferenced without a check, so the key must resolve to a known
             // location.
-            var collection = new CollectibleCollection(location.Name, locationKey, commodities, rewards);
-            return collection;
+            return new CollectibleCollection(location.Name, locationKey, commodities, rewards);
         }
     }
 }

@@ -42,8 +42,7 @@ namespace MeldeVex.Client.Assets.Scripts.Utilities
             get
             {
                 var unityPlayer = UnityPlayer;
-                var activity = unityPlayer.GetStatic<AndroidJavaObject>(CurrentActivityJavaObject);
-                return activity;
+                return unityPlayer.GetStatic<AndroidJavaObject>(CurrentActivityJavaObject);
             }
         }
 

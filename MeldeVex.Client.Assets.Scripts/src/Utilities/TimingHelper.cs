@@ -52,8 +52,7 @@ namespace MeldeVex.Client.Assets.Scripts.Utilities
             using (AndroidJavaClass playerClass = new AndroidJavaClass(WofActivityClass))
             {
                 long launchTimeMs = playerClass.CallStatic<long>(GetLaunchTimeActivityMethod);
-                TimeSpan nativeTimeSpan = new TimeSpan(launchTimeMs * MillisecondsToTicks);
-                return nativeTimeSpan;
+                return new TimeSpan(launchTimeMs * MillisecondsToTicks);
             }
         }
 

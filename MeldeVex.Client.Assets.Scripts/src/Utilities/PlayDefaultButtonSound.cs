@@ -32,7 +32,7 @@ namespace MeldeVex.Client.Assets.Scripts.Utilities
         [SerializeField]
         private TriggerType _triggerType = TriggerType.OnPress;
 
-        private bool _mIsOver;
+        private bool _isPressed;
         
         //For enabled state check
         UIButton _button;
@@ -59,8 +59,8 @@ namespace MeldeVex.Client.Assets.Scripts.Utilities
             {
                 // Duplicate press or release notifications are ignored in OnPress mode, so one
                 // touch plays once.
-                if (_mIsOver == isPressed) return;
-                _mIsOver = isPressed;
+                if (_isPressed == isPressed) return;
+                _isPressed = isPressed;
             }
 
             if (CanPlay)

@@ -7,7 +7,7 @@ using UnityEngine;
 public class MapModuleAlphaSlide : MonoBehaviour {
 
 
-	Transform newSprite;
+	Transform parentSprite;
 	private float parentAlphaClip;
 	private float spriteSize;
 	private float spriteMin;
@@ -16,19 +16,19 @@ public class MapModuleAlphaSlide : MonoBehaviour {
 	
 	// Use this for initialization
 	void Start () {
-	newSprite = transform.parent;
+	parentSprite = transform.parent;
 	
-	BoxCollider MAsize = gameObject.GetComponentInParent<BoxCollider>();
+	BoxCollider parentCollider = gameObject.GetComponentInParent<BoxCollider>();
 	
 	spriteMin = 0f;
 	// Start requires a BoxCollider on this object or a parent.
-	spriteMax = MAsize.size.y;	
+	spriteMax = parentCollider.size.y;	
 	
 	}
 	
 	// Update is called once per frame
 	void Update () {
-		parentAlphaClip = newSprite.GetComponent<Renderer>().material.GetFloat("_AlphaClip");
+		parentAlphaClip = parentSprite.GetComponent<Renderer>().material.GetFloat("_AlphaClip");
 
 		// Example: _AlphaClip 0.25 with a collider height 8 gives y 2. The z of -0.1 moves it
 		// slightly toward the camera.

@@ -47,8 +47,8 @@ namespace MeldeVex.Client.Assets.Scripts.Extensions
 		public static bool IsOpponentBlocked([NotNull] this TurnBasedGameListItem game)
 		{
 			// Same lookup as GetOpponentPlayerId; an id of 0 is passed when no opponent is listed.
-			var _opponetId = game.PlayerIds.Find(id => id != Singleton<UserService>.Instance.DeviceUserDtoId);
-			return Singleton<FriendsService>.Instance.IsUserBlocked(_opponetId);
+			var opponentId = game.PlayerIds.Find(id => id != Singleton<UserService>.Instance.DeviceUserDtoId);
+			return Singleton<FriendsService>.Instance.IsUserBlocked(opponentId);
 		}
 
 		[System.Diagnostics.Contracts.Pure]

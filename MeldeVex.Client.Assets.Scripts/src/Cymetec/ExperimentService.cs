@@ -568,9 +568,9 @@ namespace Cymetec
 		/// Private helper method to combine event-specific arguments to a dictionary of data.
 		/// </summary>
 		/// <returns>The combined arguments.</returns>
-		/// <param name="l">L.</param>
+		/// <param name="data">Data.</param>
 		/// <param name="extras">Extras.</param>
-		private Dictionary<string, object> CombineArgs(Dictionary<string, object> l, object[] extras) 
+		private Dictionary<string, object> CombineArgs(Dictionary<string, object> data, object[] extras) 
 		{
 			// Extras are read as key/value pairs. An odd count makes extras[i + 1] go out of range
 			// on the last key. A null key throws when ToString is called on it.
@@ -580,10 +580,10 @@ namespace Cymetec
 				{
 					// A later pair with the same key overwrites the earlier one, including the
 					// "type" entry.
-					l[extras[i].ToString()] = extras[i + 1];
+					data[extras[i].ToString()] = extras[i + 1];
 				}
 			}
-			return l;
+			return data;
 		}
 
 		/// <summary>

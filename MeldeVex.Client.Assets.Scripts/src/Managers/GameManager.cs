@@ -679,13 +679,12 @@ namespace MeldeVex.Client.Assets.Scripts.Managers
                 WoFDebug.Assert(WorldTourMenuManager != null, "World tour menu manager is null");
             }
 
-            var gInfo = giftBoxInfo;
             CreateRewardScreenInternal(prizesWon, isLevelGateUnlocked =>
             {
                 // do final check to see if allowed to run prompts / announcements
                 NonShowEndRewardsViewDismissed(isLevelGateUnlocked);
                 onComplete.SafeCall();
-            }, location, giftBoxInfo: gInfo);
+            }, location, giftBoxInfo: giftBoxInfo);
         }
 
         /// <summary>

@@ -44,8 +44,7 @@ namespace MeldeVex.Client.Assets.Scripts.Managers
                 // The tutorial is skipped only when the caller asks for that. Level lookups always
                 // include it, so tutorial levels still resolve to a location.
                 if (!includeTutorial && location.Key == LocationKey.Tutorial) continue;
-                var l = GetLocationInfo(location);
-                allLocationInfos.Add(l);
+                allLocationInfos.Add(GetLocationInfo(location));
             }
             return allLocationInfos;
         }

@@ -1883,22 +1883,20 @@ namespace MeldeVex.Client.Assets.Scripts.Services.Analytics
             StandardRoundModel standardRoundModel = roundBase as StandardRoundModel;
             if (standardRoundModel != null)
             {
-                StandardRoundModel rm = standardRoundModel;
                 extras.Add("RoundType", RoundType.Standard.ToString());
                 extras.Add("RoundScore", show.Show.DevicePlayer.Money - standardRoundModel.ScoreAtRoundStarted);
-                extras.Add("RoundWheelID", rm.Wheel.Id.ToString());
-                extras.Add("RoundTime", (int) rm.RoundDuration);
-                extras.Add("RoundFinishPosition", rm.RoundFinishPosition.ToString());
+                extras.Add("RoundWheelID", standardRoundModel.Wheel.Id.ToString());
+                extras.Add("RoundTime", (int) standardRoundModel.RoundDuration);
+                extras.Add("RoundFinishPosition", standardRoundModel.RoundFinishPosition.ToString());
             }
 
             BonusModel bonusRoundModel = roundBase as BonusModel;
             if (bonusRoundModel != null)
             {
-                BonusModel rm = bonusRoundModel;
                 extras.Add("RoundType", RoundType.Bonus.ToString());
-                extras.Add("RoundWheelID", rm.Wheel == null ? null : rm.Wheel.Id.ToString());
-                extras.Add("RoundTime", rm.RoundDuration);
-                extras.Add("BonusRetryCount", rm.BonusRetryCount);
+                extras.Add("RoundWheelID", bonusRoundModel.Wheel == null ? null : bonusRoundModel.Wheel.Id.ToString());
+                extras.Add("RoundTime", bonusRoundModel.RoundDuration);
+                extras.Add("BonusRetryCount", bonusRoundModel.BonusRetryCount);
                 extras.Add("BonusAccessContext", show.PurchasedBonusRound.ToString());
                 extras.Add("PlayerIncorrectSolves", bonusRoundModel.IncorrectSolveAttempts);
 

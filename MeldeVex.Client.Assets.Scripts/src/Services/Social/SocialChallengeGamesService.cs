@@ -1385,8 +1385,7 @@ namespace MeldeVex.Client.Assets.Scripts.Services.Social
                 return;
             }
 
-            AnalyticsStartContext gameContext = analyticsStartContext;
-            UploadProgressManagerCommands(false, CurrentGameProgressManager, onComplete, true, gameContext);
+            UploadProgressManagerCommands(false, CurrentGameProgressManager, onComplete, true, analyticsStartContext);
         }
 
         /// <summary>

@@ -26,15 +26,13 @@ namespace Cymetec
 			WWW www = new WWW (url);
 			yield return www;
 			
-			// Despite the name, this is true when there is no error, which matches the isValid
-			// meaning of UpdateJson.
-			bool errorDetected = string.IsNullOrEmpty (www.error);
+			bool isValid = string.IsNullOrEmpty (www.error);
 			
 			string rawJson = www.text;
 			
 			if (jsonLoadedCallback != null)
 			{
-				jsonLoadedCallback(errorDetected, rawJson);
+				jsonLoadedCallback(isValid, rawJson);
 			}
 		}
 	}

@@ -640,13 +640,12 @@ namespace MeldeVex.Client.Assets.Scripts.Services.Ads
 			if(evt.CommodityKey == "Diamonds")
 			{
 				int threshold = GameConfigurations.Ads.DisableVideoAdsDiamondThreshold;
-				// In spite of its name, diff holds the previous quantity, not a difference.
 				// Example: threshold 500, previous 520, current 480 crosses down and reloads the
 				// video ad.
-				int diff = evt.PreviousQuantity;
+				int previous = evt.PreviousQuantity;
 				int current = evt.InventoryItem.Count;
-				if((diff >= threshold && current < threshold) ||
-				   (diff < threshold && current >= threshold))
+				if((previous >= threshold && current < threshold) ||
+				   (previous < threshold && current >= threshold))
 				{
 					// We have gone from fewer diamonds than the threshold to more diamonds (or vice versa)
 					LoadIncentivizedAd();

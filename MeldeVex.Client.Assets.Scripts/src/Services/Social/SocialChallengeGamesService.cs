@@ -328,9 +328,8 @@ namespace MeldeVex.Client.Assets.Scripts.Services.Social
             }
 
 
-            // This holds the opponent's id despite the name.
-            int devicePlayerId = game.GetOpponentPlayerId();
-            var isPhantom = PlayerExtensions.IsPhantom(devicePlayerId);
+            int opponentPlayerId = game.GetOpponentPlayerId();
+            var isPhantom = PlayerExtensions.IsPhantom(opponentPlayerId);
 
             // Special case for when another user hasn't made an opponent move yet.
             if (game.CurrentTurn == 1 && !isPhantom)
@@ -338,13 +337,13 @@ namespace MeldeVex.Client.Assets.Scripts.Services.Social
                 return "Play starting turn...";
             }
 
-            var isSearchingForOpponent = PlayerExtensions.IsSearchingForOpponent(devicePlayerId);
-            var hasOpponentPlayer = Players.ContainsKey((int)devicePlayerId);
+            var isSearchingForOpponent = PlayerExtensions.IsSearchingForOpponent(opponentPlayerId);
+            var hasOpponentPlayer = Players.ContainsKey(opponentPlayerId);
 
             WoFDebug.Assert(isSearchingForOpponent || isPhantom || hasOpponentPlayer,
-                "Opponent player " + devicePlayerId + " not found!");
+                "Opponent player " + opponentPlayerId + " not found!");
 
-            Player leaderboard = hasOpponentPlayer ? Players[(int)devicePlayerId] : null;
+            Player opponentPlayer = hasOpponentPlayer ? Players[opponentPlayerId] : null;
 
             if (isPhantom)
             {
@@ -356,12 +355,12 @@ namespace MeldeVex.Client.Assets.Scripts.Services.Social
                 return "Pending invite...";
             }
 
-            if (isSearchingForOpponent || leaderboard == null)
+            if (isSearchingForOpponent || opponentPlayer == null)
             {
                 return "Matching...";
             }
 
-            return leaderboard.SafeDisplayName();
+            return opponentPlayer.SafeDisplayName();
         }
 
         public SocialChallengeGameListStateModel GetCurrentState()

@@ -11,7 +11,7 @@ namespace MeldeVex.Client.Assets.Scripts.Extensions.CymetecExtensions
         public static bool CanAffordVowel(this Player player)
         {
             // The vowel cost here is 250; a player with exactly 250 can afford one.
-            return player.Money >= 250;
+            return player.Money >= MeldeVex.Common.Constants.Constants.Show.BuyVowelCost;
         }
 
         public static string SafeDisplayName(this BasePlayer player)
@@ -50,7 +50,7 @@ namespace MeldeVex.Client.Assets.Scripts.Extensions.CymetecExtensions
         public static bool IsSearchingForOpponent(int userId)
         {
             // User id -1 marks a slot still waiting for an opponent.
-            return userId == -1;
+            return userId == MeldeVex.Common.Constants.Constants.UserConstants.SearchingUserId;
         }
 
         public static bool IsPhantom(this BasePlayer player)
@@ -61,7 +61,7 @@ namespace MeldeVex.Client.Assets.Scripts.Extensions.CymetecExtensions
         public static bool IsPhantom(int userId)
         {
             // User id -3 marks a phantom player.
-            return userId == -3;
+            return userId == MeldeVex.Common.Constants.Constants.UserConstants.PhantomUserId;
         }
 
         public static bool HasCustomAvatar(this BasePlayer basePlayer)

@@ -740,7 +740,7 @@ namespace MeldeVex.Client.Assets.Scripts.Services.Achievements
 
 			// Claiming a daily achievement also advances the DAILY_REWARD meta achievement by one.
 			// Id -5000 and non-daily scopes do not advance it.
-			if (achievement.Scope == AchievementScope.Daily && achievementId != -5000 && AchievementData.DailyAchievements.Meta.ContainsKey("DAILY_REWARD"))
+			if (achievement.Scope == AchievementScope.Daily && achievementId != Achievement.DailyRewardAchievementId && AchievementData.DailyAchievements.Meta.ContainsKey("DAILY_REWARD"))
 			{
 				var achievementDailyAchievementCount = AchievementData.DailyAchievements.Meta["DAILY_REWARD"].FirstOrDefault();
 				if (achievementDailyAchievementCount != null)
@@ -790,7 +790,7 @@ namespace MeldeVex.Client.Assets.Scripts.Services.Achievements
 			}
 
 			// Id -5000 is updated locally but never sent to the server or tracked in analytics.
-			if (achievementId != -5000)
+			if (achievementId != Achievement.DailyRewardAchievementId)
 			{
 				PendingAchievements.Add(achievementId);
 				AnalyticsService.Instance.TrackClaimAchievement(achievement);

@@ -52,7 +52,7 @@ namespace MeldeVex.Client.Assets.Scripts.Utilities
             public static float FixedSizeScaleFactor
             {
                 // Example: a 640-pixel-high screen gives 1136 / 640 = 1.775.
-                get { return 1136f / Screen.height; }
+                get { return Constants.ScreenSizeSettings.UI.ManualHeight / Screen.height; }
             }
 
             /// <summary>
@@ -162,7 +162,7 @@ namespace MeldeVex.Client.Assets.Scripts.Utilities
             /// </summary>
             public static float WidthCentimeters
             {
-                get { return 2.54f*WidthInches; }
+                get { return Constants.ScreenSizeSettings.InchesToCentimeters*WidthInches; }
             }
 
             /// <summary>
@@ -170,7 +170,7 @@ namespace MeldeVex.Client.Assets.Scripts.Utilities
             /// </summary>
             public static float HeightCentimeters
             {
-                get { return 2.54f*HeightInches; }
+                get { return Constants.ScreenSizeSettings.InchesToCentimeters*HeightInches; }
             }
 
 
@@ -183,7 +183,7 @@ namespace MeldeVex.Client.Assets.Scripts.Utilities
 
             private static float GetDpi()
             {
-                return IsDpiKnown() ? Screen.dpi : 100;
+                return IsDpiKnown() ? Screen.dpi : Constants.ScreenSizeSettings.DefaultDpi;
             }
 
             public static ScreenWidthType GetScreenWidthType()
@@ -191,8 +191,8 @@ namespace MeldeVex.Client.Assets.Scripts.Utilities
                 var widthInches = WidthInches;
                 // Example: 1080 pixels at 400 dpi is 2.7 inches and counts as Small; at the 100
                 // dpi fallback the same width is 10.8 inches and counts as Large.
-                return widthInches < 3 ? ScreenWidthType.Small :
-                    widthInches < 5 ? ScreenWidthType.Medium :
+                return widthInches < Constants.ScreenSizeSettings.MinInchWidthMedium ? ScreenWidthType.Small :
+                    widthInches < Constants.ScreenSizeSettings.MinInchWidthLarge ? ScreenWidthType.Medium :
                     ScreenWidthType.Large;
             }
 

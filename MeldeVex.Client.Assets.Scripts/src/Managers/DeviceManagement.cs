@@ -57,10 +57,10 @@ namespace MeldeVex.Client.Assets.Scripts.Managers
         public void ConfigureForDevice()
         {
             //Raise the target frame rate to at least 60 fps.
-            if (Application.targetFrameRate < 60)
+            if (Application.targetFrameRate < UISettings.DesiredFps)
             {
                 // Only raises the rate; a higher existing target such as 120 is left unchanged.
-                Application.targetFrameRate = 60;
+                Application.targetFrameRate = UISettings.DesiredFps;
             }
 
             if (UISettings.IsLowEndDevice)
@@ -85,14 +85,14 @@ namespace MeldeVex.Client.Assets.Scripts.Managers
             {
                 // Low-res low-end screens get level 3 rather than 1, trading pixel count for
                 // quality.
-                QualitySettings.SetQualityLevel(3);
+                QualitySettings.SetQualityLevel(UISettings.LowEndQualityLowResIdx);
             }
             else
             {
-                QualitySettings.SetQualityLevel(1);
+                QualitySettings.SetQualityLevel(UISettings.LowEndQualityIdx);
             }
 
-            Shader.globalMaximumLOD = 200;
+            Shader.globalMaximumLOD = UISettings.LowEndShaderLod;
         }
 
 
@@ -103,10 +103,10 @@ namespace MeldeVex.Client.Assets.Scripts.Managers
             if (UISettings.SupportsAntiAliasing)
             {
                 //Enable Anti-Aliasing in order to improve the Image Quality.
-                QualitySettings.SetQualityLevel(2);
+                QualitySettings.SetQualityLevel(UISettings.HighEndQualityIdx);
             }
 
-            Shader.globalMaximumLOD = 1000;
+            Shader.globalMaximumLOD = UISettings.DefaultShaderLod;
         }
 
         public static void ConfigureGooglePlayService()

@@ -10,7 +10,7 @@ namespace  MeldeVex.Client.Assets.Scripts.Effects
             UIPanel p = GetComponent<UIPanel>();
             WoFDebug.Assert(p != null, "UIPanel not found");
             // A fixed high depth keeps this panel above ordinary NGUI panels.
-            p.depth = 5000;
+            p.depth = Constants.UISettings.BaseDepths.RewardSummaryDepths.RewardParticlePanelDepth;
         }
     }
 }

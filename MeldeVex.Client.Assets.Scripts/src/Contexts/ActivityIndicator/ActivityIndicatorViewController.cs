@@ -28,7 +28,7 @@ namespace MeldeVex.Client.Assets.Scripts.Contexts.ActivityIndicator
         {
             var activityIndicatorView = this.GetView<ActivityIndicatorView>();
             // The panel has to exist before Init, which parents the view to it.
-            this.AddViewControllerPanel(9000, true);
+            this.AddViewControllerPanel(Constants.UISettings.BaseDepths.ActivityIndicatorDepth, true);
             activityIndicatorView.Init(this.ControllerPanel, this.ShowImmediately);
             LoadingWheelViewController.ShowLoadingAnimation(this, activityIndicatorView.LoadingParent);
         }

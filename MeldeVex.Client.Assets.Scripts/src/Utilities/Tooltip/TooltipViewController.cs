@@ -26,7 +26,7 @@ namespace MeldeVex.Client.Assets.Scripts.Utilities.Tooltip
 		protected override void ViewDidLoad()
 		{
 			// Depth 10000 is meant to keep the tooltip above other panels.
-			AddViewControllerPanel(10000, true);
+			AddViewControllerPanel(UISettings.BaseDepths.TooltipPanelDepth, true);
 		}
 
 		protected override void ViewDidAppear()

@@ -701,21 +701,21 @@ namespace MeldeVex.Client.Assets.Scripts.Services.Social
         {
             // Pictures are requested at 256 pixels square with redirect=false, so the response is
             // JSON with data.url instead of the image bytes.
-            string apiQuery = GetDevicePlayerProfilePictureQuery(256);
+            string apiQuery = GetDevicePlayerProfilePictureQuery(Constants.FacebookSettings.RequestedAvatarSize);
 
             GetProfilePictureInternal(apiQuery, callback);
         }
 
         public void GetProfilePicture(string facebookId, Action<Texture2D, Error> callback)
         {
-            string apiQuery = GetProfilePictureQuery(facebookId, 256);
+            string apiQuery = GetProfilePictureQuery(facebookId, Constants.FacebookSettings.RequestedAvatarSize);
 
             GetProfilePictureInternal(apiQuery, callback);
         }
 
         public void GetProfilePictureUrl(string facebookId, Action<string, Error> callback)
         {
-            string apiQuery = GetProfilePictureQuery(facebookId, 256);
+            string apiQuery = GetProfilePictureQuery(facebookId, Constants.FacebookSettings.RequestedAvatarSize);
 
             GetProfilePictureUrlInternal(apiQuery, callback);
         }

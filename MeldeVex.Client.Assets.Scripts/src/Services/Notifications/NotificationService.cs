@@ -473,7 +473,7 @@ namespace MeldeVex.Client.Assets.Scripts.Services.Notifications
             int hour = time.Hour;
 
             // Move it to after 12am
-            if (hour >= 22)
+            if (hour >= MeldeVex.Common.Constants.Constants.Notifications.BlackoutBegin)
             {
                 // Hours from 22 up become negative (22 gives -2, 23 gives -1), so the single
                 // "before 8" check below covers the whole window from 22:00 to 07:59 and the added
@@ -482,12 +482,12 @@ namespace MeldeVex.Client.Assets.Scripts.Services.Notifications
             }
 
             // If it's before 8am, move it to 8am.
-            if (hour < 8)
+            if (hour < MeldeVex.Common.Constants.Constants.Notifications.BlackoutEnd)
             {
                 // Shift by the hours remaining until 8am, then drop the minutes so the reminder
                 // lands on the hour. Example: 23:40 gives hour -1, so add 9 hours to reach 08:40,
                 // then subtract 40 minutes to get 08:00. Seconds and milliseconds are kept.
-                time = time.AddHours(8-hour);
+                time = time.AddHours(MeldeVex.Common.Constants.Constants.Notifications.BlackoutEnd-hour);
                 time = time.Subtract(TimeSpan.FromMinutes(time.Minute));
             }
 

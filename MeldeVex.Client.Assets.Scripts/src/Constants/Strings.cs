@@ -115,13 +115,11 @@ namespace MeldeVex.Client.Assets.Scripts.Constants
         #region Social Challenge
 
         /// <summary>
-        /// User Story: WOF-602
         /// Show header text above First Round's scores.
         /// </summary>
         public const string SocialChallengesFirstRoundName = "FIRST ROUND";
 
         /// <summary>
-        /// User Story: WOF-602
         /// Show header text above Second Round's scores.
         /// </summary>
         public const string SocialChallengesSecondRoundName = "SECOND ROUND";

@@ -9,7 +9,7 @@ namespace MeldeVex.Client.Assets.Scripts.Enums.Alerts
         Accept,
         Cancel,
         Custom,
-        //UWUI-425 This type is used for list of buttons
+        // This type is used for list of buttons
         List
     }
 

@@ -8,6 +8,6 @@ namespace MeldeVex.Client.Assets.Scripts.Enums.Alerts
         Neutral,
         Positive,
         Negative,
-        Special // UWUI-196 Client - Implement the changes needed to Unity alert view framework in order for StateAlerts to display appropiately within the alert framework.
+        Special // Lets StateAlerts display appropriately within the alert framework.
     }
 }

@@ -8,7 +8,7 @@ namespace MeldeVex.Client.Assets.Scripts.Enums.Alerts
         NotSpecified,
         Acknowledgment,
         Decision,
-        //UWUI-425 This type is used for list of buttons
+        // This type is used for list of buttons
         ButtonList
     }
 

@@ -457,7 +457,7 @@ namespace MeldeVex.Client.Assets.Scripts.Services.Notifications
         }
 
         /// <summary>
-        /// WITH-5502 - push notifications should not fire between 10pm - 8am. Check this.
+        /// Push notifications should not fire between 10pm - 8am. Check this.
         ///             Returns the passed in date if input was invalid (MinValue or no conflict)
         ///             Returns the input + hours to become outside the blackout period otherwise
         /// </summary>

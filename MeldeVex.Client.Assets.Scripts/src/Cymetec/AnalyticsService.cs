@@ -1102,7 +1102,7 @@ namespace Cymetec
 			
 			// Payloads over 102400 bytes (100 KiB) are dropped and their persisted copy deleted
 			// instead of being retried.
-			if (payload != null && payload.Length > 102400)
+			if (payload != null && payload.Length > AnalyticsConstants.MaxBatchSize)
 			{
 				Debug.LogWarning(string.Format ("Attempt to post an event batch of size {0:n0}, which is too large to send - dropping", payload.Length));
 				isValid = false;
@@ -1132,7 +1132,7 @@ namespace Cymetec
 					// the fifth pass the loop gives up and deletes the persisted batch. Attempts
 					// two to four each wait a fixed postErrorWaitPeriod (0.25 s) first, with no
 					// growing backoff.
-					if (++numTries == 5)
+					if (++numTries == AnalyticsConstants.MaxRetries)
 					{
 						Debug.LogWarning("Failed multiple attempts to POST events - giving up");
 						if (bufferId != null)

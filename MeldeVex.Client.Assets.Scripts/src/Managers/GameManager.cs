@@ -114,8 +114,8 @@ namespace MeldeVex.Client.Assets.Scripts.Managers
 
         public long FrameNumber { get; private set; }
 
-        public bool IsCurrentStateInShow { get { return CurrentState.EqualsAny((string)States.TutorialShow, (string)States.WorldTourShow, (string)States.Tournament, (string)States.SocialChallengeShow, (string)States.PuzzleShareShow, (string)States.SpecialDestinationShow); } }
-        public bool IsCurrentStateBeforeWorldTourMap { get { return CurrentState.EqualsAny((string)States.Launching, (string) States.TutorialShow); } }
+        public bool IsCurrentStateInShow { get { return CurrentState.EqualsAny(States.TutorialShow, States.WorldTourShow, States.Tournament, States.SocialChallengeShow, States.PuzzleShareShow, States.SpecialDestinationShow); } }
+        public bool IsCurrentStateBeforeWorldTourMap { get { return CurrentState.EqualsAny(States.Launching, States.TutorialShow); } }
         /// <summary>
         /// Both halves of an account switch count as in progress.
         /// </summary>
@@ -134,7 +134,7 @@ namespace MeldeVex.Client.Assets.Scripts.Managers
 
         public bool IsOnSocialChallengeMenuGameList { get { return SocialChallengeMenuManager != null && SocialChallengeMenuManager.OnSocialChallengeGameList; } }
 
-        public bool IsInSpecialDestination { get { return CurrentState.EqualsAny((string)States.SpecialDestinationMenu, (string)States.SpecialDestinationShow); } }
+        public bool IsInSpecialDestination { get { return CurrentState.EqualsAny(States.SpecialDestinationMenu, States.SpecialDestinationShow); } }
         public bool IsInWorldTourLeaderboardsMenu { get { return CurrentState == States.WorldTourLeaderboardsMenu; } }
         public bool IsInTournamentMenu { get { return CurrentState == States.TournamentMenu; } }
 
@@ -1428,7 +1428,7 @@ namespace MeldeVex.Client.Assets.Scripts.Managers
             // Full cleanup is skipped when leaving for the tutorial show, a puzzle share show, or
             // an account switch. The manager reference is cleared only in the cleanup callback, so
             // it may still be set for a while after the state has changed.
-            WorldTourMenuManager.Cleanup(!nextState.EqualsAny((string) States.TutorialShow, (string) States.PuzzleShareShow, (string) States.BeginAccountSwitch), 
+            WorldTourMenuManager.Cleanup(!nextState.EqualsAny(States.TutorialShow, States.PuzzleShareShow, States.BeginAccountSwitch), 
                 () => { WorldTourMenuManager = null; });
         }
 

@@ -566,7 +566,7 @@ namespace MeldeVex.Client.Assets.Scripts.Services.Analytics
                         {"ShowTicketEntryCost", location == null ? 0 : location.EnergyCost},
                         {"LocationID", location == null ? 0 : location.Id},
                         {"LocationKey",
-                         location == null ? 0 : (int) location.Key.Value},
+                         location == null ? 0 : location.Key.Value},
                         {"StreakLevel", show.Show.StreakLevel},
                         {"upgrades", BuffInventoryService.Instance.ActiveUserBuffsToString()}
                     };
@@ -1786,9 +1786,8 @@ namespace MeldeVex.Client.Assets.Scripts.Services.Analytics
 
             AddOpponentUserIdsFormatted(extras, show);
 
-            // The location key is sent as an int here but as the raw key value in RoundEnd.
             extras.AddIfNotNull("LocationID", locationId);
-            extras.AddIfNotNull("LocationKey", (int)locationKey.Value);
+            extras.AddIfNotNull("LocationKey", locationKey.Value);
             extras.Add("Score", score);
             extras.Add("Rank", rank);
             extras.Add("ShowDuration", showDuration.ToString());

@@ -316,7 +316,7 @@ namespace MeldeVex.Client.Assets.Scripts.Managers
             // The local player's rank is taken from list position, so this list is assumed already
             // sorted best first; Rank is overwritten here on the shared entries, not on copies.
             // Example: the third entry gets Rank 3 whatever rank it carried before.
-            int localUserId = ((BasePlayer)PlayerProfileService.Instance.LocalPlayerProfile.Player).UserId;
+            int localUserId = PlayerProfileService.Instance.LocalPlayerProfile.Player.UserId;
 
             for(int i = 0; i < CurrentFriendsLeaderboard.Count; i++)
             {

@@ -292,7 +292,7 @@ namespace MeldeVex.Client.Assets.Scripts.Services.Analytics
         /// </summary>
         private TitanGameTransaction GetTransaction(KeyValuePair<string, int> kvp)
         {
-            var previousState = this.InventoryUpdateEntry.PreviousInventory[kvp.Key] as TorneVik.Common.UserInventoryLineItemDto;
+            var previousState = this.InventoryUpdateEntry.PreviousInventory[kvp.Key];
             if(previousState != null)
             {
                 // Cloned so the adjustment below does not change the stored previous inventory.
@@ -306,7 +306,7 @@ namespace MeldeVex.Client.Assets.Scripts.Services.Analytics
 
             int count = 0;
             var category = kvp.Key.GetCommodityCategory();
-            var inventoryItem = this.InventoryUpdateEntry.Inventory[kvp.Key] as TorneVik.Common.UserInventoryLineItemDto;
+            var inventoryItem = this.InventoryUpdateEntry.Inventory[kvp.Key];
             if(inventoryItem != null)
             {
                 count = inventoryItem.Count;

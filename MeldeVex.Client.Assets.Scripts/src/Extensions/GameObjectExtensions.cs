@@ -376,7 +376,7 @@ namespace MeldeVex.Client.Assets.Scripts.Extensions
         }
 
         public static T InstantiateThis<T>(this T target) where T : Component {
-            return (T)UnityEngine.Object.Instantiate(target);
+            return UnityEngine.Object.Instantiate(target);
         }
 
         /// <summary>
@@ -384,7 +384,7 @@ namespace MeldeVex.Client.Assets.Scripts.Extensions
         /// parent. Otherwise transform.parent keeps the world pose.
         /// </summary>
         public static T InstantiateWithParent<T>(this T target, Transform parent, bool resetLocalTransform = false) where T : Component {
-            var kittenObject = (T)UnityEngine.Object.Instantiate(target);
+            var kittenObject = UnityEngine.Object.Instantiate(target);
             if (kittenObject == null) {
                 return null;
             }

@@ -583,7 +583,7 @@ namespace MeldeVex.Client.Assets.Scripts.ViewManagement
             }
 
             WoFDebug.Profiler.BeginSample("CUSTOM:ViewController.ViewPrefabLoaded()::Instantiate");
-            var viewGO = (GameObject)GameObject.Instantiate(viewPrefab);
+            var viewGO = GameObject.Instantiate(viewPrefab);
             WoFDebug.Profiler.EndSample();
 
             if (viewGO == null || viewGO.GetComponent<View>() == null)

@@ -384,20 +384,20 @@ namespace MeldeVex.Client.Assets.Scripts.Extensions
         /// parent. Otherwise transform.parent keeps the world pose.
         /// </summary>
         public static T InstantiateWithParent<T>(this T target, Transform parent, bool resetLocalTransform = false) where T : Component {
-            var kittenObject = UnityEngine.Object.Instantiate(target);
-            if (kittenObject == null) {
+            var clone = UnityEngine.Object.Instantiate(target);
+            if (clone == null) {
                 return null;
             }
 
             if (resetLocalTransform)
             {
-                kittenObject.gameObject.InitTransform(parent, target.gameObject);
+                clone.gameObject.InitTransform(parent, target.gameObject);
             }
             else
             {
-                kittenObject.transform.parent = parent;
+                clone.transform.parent = parent;
             }
-            return kittenObject;
+            return clone;
         }
 
         public static UIEventListener GetEventListener(this GameObject gameObject) {

@@ -41,7 +41,6 @@ using MeldeVex.Client.Assets.Scripts.Services.WorldTourLeaderboards;
 using MeldeVex.Client.Assets.Scripts.Services.Tutorial;
 using MeldeVex.Client.Assets.Scripts.Services.Subscriptions;
 using MeldeVex.Client.Assets.Scripts.Services.Tournaments;
-using MeldeVex.Client.Assets.Scripts.Managers;
 using MeldeVex.Common;
 using MeldeVex.Common.Enums;
 using MeldeVex.Common.Extensions;
@@ -62,7 +61,6 @@ using MeldeVex.Common.Models.SuggestedUsers;
 using MeldeVex.Common.Models.Tournaments;
 using MeldeVex.Common.Models.TurnBasedAsync;
 using ShowType = MeldeVex.Common.Enums.ShowType;
-using MeldeVex.Client.Assets.Scripts.Services.Subscriptions;
 using TorneVik.Client.Services;
 using TorneVik.Common;
 

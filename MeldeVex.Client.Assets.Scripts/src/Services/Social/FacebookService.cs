@@ -29,13 +29,11 @@ using AnalyticsService = MeldeVex.Client.Assets.Scripts.Services.Analytics.Analy
 using MeldeVex.Client.Assets.Scripts.Services.PuzzleShare;
 using TorneVik.Client.Services;
 using TorneVik.Common;
-using TorneVik.Client.Services;
 using MeldeVex.Client.Assets.Scripts.Services.Image;
 using MeldeVex.Client.Assets.Scripts.Enums;
 using MeldeVex.Client.Assets.Scripts.Services.Users;
 using UserService = MeldeVex.Client.Assets.Scripts.Services.Users.UserService;
 using Object = UnityEngine.Object;
-using MeldeVex.Client.Assets.Scripts.Infrastructure;
 
 namespace MeldeVex.Client.Assets.Scripts.Services.Social
 {

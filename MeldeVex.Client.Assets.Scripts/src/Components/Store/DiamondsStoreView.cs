@@ -56,7 +56,6 @@ namespace MeldeVex.Client.Assets.Scripts.Components.Store
                 // Calling ResetPosition doesn't fix the weird things. However, scrolling a little bit does seem to fix
                 // the internal state somehow, even though scrolling really *shouldn't* actually do anything, since the
                 // content is not tall enough to scroll.
-                // WW-17821
                 _verticalScrollView.ResetPosition();
                 // One wheel step of scroll is what puts the scroll view back in a working state,
                 // even when the content is too short to scroll.

@@ -1,5 +1,6 @@
 using System;
 using UnityEngine;
+using MeldeVex.Client.Assets.Scripts.Constants;
 using MeldeVex.Client.Assets.Scripts.Extensions.CymetecExtensions;
 using MeldeVex.Common.Models.Game;
 
@@ -73,11 +74,11 @@ namespace MeldeVex.Client.Assets.Scripts.Components.Wheel
                 switch (SpinSpeed)
                 {
                     case SpinSpeedType.Fast:
-                        return 3.75f;
+                        return WheelSettings.WheelSpin.MinTimeFast;
                     case SpinSpeedType.Medium:
-                        return 3.4f;
+                        return WheelSettings.WheelSpin.MinTimeMedium;
                     case SpinSpeedType.Slow:
-                        return 3.5f;
+                        return WheelSettings.WheelSpin.MinTimeSlow;
 
                     default:
                         return 3.4f;
@@ -92,11 +93,11 @@ namespace MeldeVex.Client.Assets.Scripts.Components.Wheel
                 switch (SpinSpeed)
                 {
                     case SpinSpeedType.Fast:
-                        return 4.5f;
+                        return WheelSettings.WheelSpin.MaxTimeFast;
                     case SpinSpeedType.Medium:
-                        return 3.75f;
+                        return WheelSettings.WheelSpin.MaxTimeMedium;
                     case SpinSpeedType.Slow:
-                        return 3.7f;
+                        return WheelSettings.WheelSpin.MaxTimeSlow;
 
                     default:
                         return 3.4f;

@@ -245,8 +245,8 @@ namespace MeldeVex.Client.Assets.Scripts.Components.Wheel
 
         // Note: This is a MASSIVE number; the peg WOULD be inside the wheel, but we get around this by measuring these points from
         // the left and right most regions of the wheel, not from the center.
-        private float WheelRadius { get { return _wheelView.IsStandardWheel ? 8.205f 
-                                                                            : 8.205f; } }
+        private float WheelRadius { get { return _wheelView.IsStandardWheel ? WheelSettings.StandardRoundRadius 
+                                                                            : WheelSettings.BonusRoundRadius; } }
 
         private bool PassedPeg
         {

@@ -1,4 +1,5 @@
 using UnityEngine;
+using MeldeVex.Client.Assets.Scripts.Constants;
 using MeldeVex.Client.Assets.Scripts.Components.Wheel;
 using MeldeVex.Client.Assets.Scripts.Effects;
 using MeldeVex.Client.Assets.Scripts.Enums;
@@ -95,14 +96,14 @@ namespace MeldeVex.Client.Assets.Scripts.Components.Transitions.SceneCamera
         {
             OriginPosition = Camera.transform.localPosition;
             // Moves 0.27 units along Z over the spin length.
-            StartCoroutine(Co_WheelZoom(wheelSpin.GetSpinLength(), 0.27f));
+            StartCoroutine(Co_WheelZoom(wheelSpin.GetSpinLength(), WheelSettings.WheelSpin.WheelZoomDistance));
         }
 
         public void StartWheelZoomOut()
         {
             // Eases back by -0.27 over 1 second, then snaps to OriginPosition to clear drift from
             // frame timing.
-            StartCoroutine(Co_WheelZoom(1f, -0.27f, () =>
+            StartCoroutine(Co_WheelZoom(WheelSettings.WheelSpin.WheelZoomOutDuration, -WheelSettings.WheelSpin.WheelZoomDistance, () =>
             {
                 Camera.transform.localPosition = OriginPosition;
             }));

@@ -109,8 +109,7 @@ namespace MeldeVex.Client.Assets.Scripts.Components.ActionTimer
             if (CurrentTime > possibleClips.Length || CurrentTime <= 0)
                 return null;
 
-            var clip = AudioClipName.Effects.AudienceCountdown[CurrentTime - 1];
-            return clip;
+            return AudioClipName.Effects.AudienceCountdown[CurrentTime - 1];
         }
 
         private void CountDownTimerExpiredHandler(object sender, EventArgs args)

@@ -103,9 +103,7 @@ namespace MeldeVex.Client.Assets.Scripts.Components.AndroidBridge
                 return string.Empty;
             }
 
-            string authCode = authCodeAndEmail[0];
-
-            return authCode;
+            return authCodeAndEmail[0];
         }
         #endregion
     }

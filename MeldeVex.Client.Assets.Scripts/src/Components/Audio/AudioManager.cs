@@ -128,9 +128,7 @@ namespace MeldeVex.Client.Assets.Scripts.Components.Audio
         {
             // The last argument is passed as true; the wrapper returned may still be loading, in
             // which case the channel starts playing once the clip arrives.
-            var clip = AssetService.Instance.GetAudioClip(clipReference.BundleCollectionName, clipReference.BundleName, clipReference.AssetPath, true);
-            
-            return clip;
+            return AssetService.Instance.GetAudioClip(clipReference.BundleCollectionName, clipReference.BundleName, clipReference.AssetPath, true);
         }
         
         #region AudioPlayerHost API

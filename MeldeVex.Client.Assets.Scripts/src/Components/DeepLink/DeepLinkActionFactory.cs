@@ -767,15 +767,12 @@ namespace MeldeVex.Client.Assets.Scripts.Components.DeepLink
             var requiredParameters = deepLink.QueryParameters;
             retCollection = HttpUtility.ParseQueryString(originUri.Query);
 
-            var isValid = IsValid(retCollection, requiredParameters);
-
-            return isValid;
+            return IsValid(retCollection, requiredParameters);
         }
 
         private static bool TryParseInt(string inputString, out int result)
         {
-            var retBool = int.TryParse(inputString, out result);
-            return retBool;
+            return int.TryParse(inputString, out result);
         }
 
         private static bool IsValid(NameValueCollection originQueries, Dictionary<string, bool> queryParameters)

@@ -35,8 +35,7 @@ namespace MeldeVex.Client.Assets.Scripts.Components.Preloader
             List<GameObject> preloadedObjects = PreloadedObjects;
             // Searches only surviving objects; destroyed entries stay in the stored list until
             // cleanup.
-            List<GameObject> matchingObjects = GameObjectExtensions.FilterObjectsByName(preloadedObjects.ToArray<GameObject>(), viewName);
-            return matchingObjects;
+            return GameObjectExtensions.FilterObjectsByName(preloadedObjects.ToArray<GameObject>(), viewName);
         }
 
         public void RemovePreloadedObject (GameObject obj)

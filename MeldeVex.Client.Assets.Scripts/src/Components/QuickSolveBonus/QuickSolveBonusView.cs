@@ -59,9 +59,7 @@ namespace MeldeVex.Client.Assets.Scripts.Components.QuickSolveBonus
             set
             {
                 // Formatted in the long form with no currency symbol.
-                var value2 = value.CurrencyFormat(DecimalExtensions.CurrencyFormatLength.Long, CurrencySymbolType.None);
-
-                _textMesh.text = value2;
+                _textMesh.text = value.CurrencyFormat(DecimalExtensions.CurrencyFormatLength.Long, CurrencySymbolType.None);
                 _displayedMoneyValue = value;
             }
         }

@@ -257,8 +257,7 @@ namespace MeldeVex.Client.Assets.Scripts.Components.Rounds
 				WoFDebug.Assert(botRound != null, "Bots running in a non-bot round? Panic!");
 				// The bot with the turn is matched by user id. This returns null if that player
 				// has no bot model.
-				BotRoundModel currentModel = BotModels.Find(x => x.PlayerId == players[botRound.IndexOfPlayerWithTurn].UserId);
-				return currentModel;
+				return BotModels.Find(x => x.PlayerId == players[botRound.IndexOfPlayerWithTurn].UserId);
 			}
 		}
 

@@ -27,8 +27,7 @@ namespace MeldeVex.Client.Assets.Scripts.Components.Rounds.GameLogicModules.Bonu
                 if (wasFromPurchase)
                 {
                     var seconds = GameConfigurations.TimePerBonusRoundSolve;
-                    var config = ActionTimerConfigRequest.Restart(seconds);
-                    return config;
+                    return ActionTimerConfigRequest.Restart(seconds);
                 }
                 return ActionTimerConfigRequest.Ignore();
             }

@@ -83,12 +83,12 @@ namespace MeldeVex.Client.Assets.Scripts.Components.Achievements
         // Limit number of toasts created.
         var maxToasts = GameConfigurations.Achievements.MaxAchievementsPerToast;
 
-        var num = 0;
+        var createdCount = 0;
         foreach (var achievement in achievementsToDisplay)
         {
           // Only entries that actually get created count toward the cap, so skipped ones do not
           // use up slots. With a cap of 3, the fourth valid entry stops the loop.
-          if (num >= maxToasts)
+          if (createdCount >= maxToasts)
           {
             break;
           }
@@ -101,7 +101,7 @@ namespace MeldeVex.Client.Assets.Scripts.Components.Achievements
             continue;
           }
           CreateEntryView(achievement.Key, achievement.Value);
-          num++;
+          createdCount++;
         }
       });
     }

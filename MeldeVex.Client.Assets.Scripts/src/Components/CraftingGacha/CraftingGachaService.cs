@@ -172,12 +172,12 @@ namespace MeldeVex.Client.Assets.Scripts.Components.CraftingGacha
                 
                 // The purchase response carries no box ids, so the owned list is refetched to find
                 // the ids to open.
-                UpdateUserGachas(error1 =>
+                UpdateUserGachas(refreshError =>
                 {
                     UIService.Instance.HideActivityIndicator();
-                    if (error1 != null)
+                    if (refreshError != null)
                     {
-                        onComplete.SafeCall(error1, sku, null);
+                        onComplete.SafeCall(refreshError, sku, null);
                     }
                     else
                     {
@@ -219,9 +219,9 @@ namespace MeldeVex.Client.Assets.Scripts.Components.CraftingGacha
             for (var i = 0; i < gachaSku.FirstCreditedItem.Quantity; ++i)
             {
                 OpenGacha(craftingGachaCommodity.Category, ownedGachas[i].Id,
-                    collector.AddNetworkCallback<InventoryTransactionResponse>((response, error2) =>
+                    collector.AddNetworkCallback<InventoryTransactionResponse>((response, error) =>
                     {
-                        if (error2 == null)
+                        if (error == null)
                         {
                             inventoryAdjustments.Add(response.Adjustments);
                         }
@@ -229,7 +229,7 @@ namespace MeldeVex.Client.Assets.Scripts.Components.CraftingGacha
                         {
                             // Only the first failure is kept for the alert; later failures are
                             // still counted as unopened because they add no adjustment.
-                            openError = openError ?? error2;
+                            openError = openError ?? error;
                         }
                     }));
             }

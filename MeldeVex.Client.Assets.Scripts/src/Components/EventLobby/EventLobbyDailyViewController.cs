@@ -634,8 +634,8 @@ namespace MeldeVex.Client.Assets.Scripts.Components.EventLobby
                 // the second slot of the final row unconfigured.
                 for ( var j = 0; j < 2; j++)
                 {
-                    var nn = i + j;
-                    if ( nn < Events.Count)
+                    var eventIndex = i + j;
+                    if ( eventIndex < Events.Count)
                     {
                         var eventData = Events[i + j];
                         var eventTileData = new EventTileSpec()

@@ -25,10 +25,10 @@ namespace MeldeVex.Client.Assets.Scripts.Components.Giveup
             // milder question.
             bool isSocialShow = Singleton<ShowService>.Instance.GameRoundEntryRoundCostForCurrentShow.Quantity == 0;
 			var title = "End Show?";
-			int ws = Singleton<ShowService>.Instance.WinStreakLevelForCurrentShow;
+			int winStreakLevel = Singleton<ShowService>.Instance.WinStreakLevelForCurrentShow;
 
 			//Vanna's Gift only use this view for shows with a gift box and an active win streak
-			bool isVannasGift = Singleton<ShowService>.Instance.CurrentShow.ShowType.HasGiftBox() && ws > 0;
+			bool isVannasGift = Singleton<ShowService>.Instance.CurrentShow.ShowType.HasGiftBox() && winStreakLevel > 0;
 
             string dialog;
             if (isVannasGift)
@@ -45,12 +45,12 @@ namespace MeldeVex.Client.Assets.Scripts.Components.Giveup
             if (isVannasGift)
             {
                 // Box for the current streak level, shown as what the player would lose.
-                giftBoxCommodityKey = Singleton<GiftBoxService>.Instance.GiftBoxSupposedToWin(ws, Singleton<ShowService>.Instance.IsSpecialDestinationShow);
+                giftBoxCommodityKey = Singleton<GiftBoxService>.Instance.GiftBoxSupposedToWin(winStreakLevel, Singleton<ShowService>.Instance.IsSpecialDestinationShow);
                 // Level 0 box, shown as what the player falls back to after the streak resets.
                 firstStreakCommodityBoxKey = Singleton<GiftBoxService>.Instance.GiftBoxSupposedToWin(0, Singleton<ShowService>.Instance.IsSpecialDestinationShow);
             }
 
-            view.Init(isVannasGift, title, dialog, ws, giftBoxCommodityKey, firstStreakCommodityBoxKey);
+            view.Init(isVannasGift, title, dialog, winStreakLevel, giftBoxCommodityKey, firstStreakCommodityBoxKey);
         }
 
         protected override void ViewDidAppear()

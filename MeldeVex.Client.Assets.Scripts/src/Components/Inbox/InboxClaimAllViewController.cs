@@ -74,12 +74,12 @@ namespace MeldeVex.Client.Assets.Scripts.Components.Inbox
 
             // Animation varieties rotate across rewards, starting at Left; with three enum values
             // the fourth reward reuses the first variety.
-            var varitey = InboxService.ClaimAnimationVariety.Left;
+            var variety = InboxService.ClaimAnimationVariety.Left;
 
             foreach (var reward in Prizes)
             {
                 var vc = ViewControllerExtensions.InstantiateUiViewController<InboxClaimAllRewardViewController>(null);
-                vc.Init(reward, varitey);
+                vc.Init(reward, variety);
 
                 RewardVCs.Add(vc);
 
@@ -90,8 +90,8 @@ namespace MeldeVex.Client.Assets.Scripts.Components.Inbox
 
                 // Wraps by the enum's value count, so this relies on the enum values being
                 // contiguous from zero.
-                varitey =
-                    (InboxService.ClaimAnimationVariety) (((int) varitey + 1)%Enum.GetValues(typeof(InboxService.ClaimAnimationVariety)).Length);
+                variety =
+                    (InboxService.ClaimAnimationVariety) (((int) variety + 1)%Enum.GetValues(typeof(InboxService.ClaimAnimationVariety)).Length);
             }
         }
 

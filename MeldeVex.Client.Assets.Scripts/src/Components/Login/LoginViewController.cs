@@ -260,19 +260,19 @@ namespace MeldeVex.Client.Assets.Scripts.Components.Login
                 
                 // The avatar is equipped before the texture is uploaded, and the upload happens
                 // only if equipping succeeds.
-                PlayerProfileService.Instance.EquipAvatar("FacebookAvatarKey", (error1) => 
+                PlayerProfileService.Instance.EquipAvatar("FacebookAvatarKey", (equipError) => 
                 {
-                    if (error1 != null)
+                    if (equipError != null)
                     {
-                        WoFDebug.LogCommonError(error1);
+                        WoFDebug.LogCommonError(equipError);
                         return;
                     }
 					
-                    UserService.Instance.UpdateUserPicture (texture, (error2) => 
+                    UserService.Instance.UpdateUserPicture (texture, (uploadError) => 
                     {
-                        if (error2 != null)
+                        if (uploadError != null)
                         {
-                            WoFDebug.LogCommonError (error2);
+                            WoFDebug.LogCommonError (uploadError);
                         }
                     });
                 });

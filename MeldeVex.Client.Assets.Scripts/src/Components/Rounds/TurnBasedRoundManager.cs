@@ -120,11 +120,11 @@ namespace MeldeVex.Client.Assets.Scripts.Components.Rounds
         {
             if (NoMoreVowelsVC != null)
             {
-                var ncc = NoMoreVowelsVC;
+                var vcToRemove = NoMoreVowelsVC;
 
                 NoMoreVowelsVC = null;
 
-                TorneVik.Common.Singleton<ViewManager>.Instance.RemoveViewController(ncc);
+                TorneVik.Common.Singleton<ViewManager>.Instance.RemoveViewController(vcToRemove);
             }
         }
 

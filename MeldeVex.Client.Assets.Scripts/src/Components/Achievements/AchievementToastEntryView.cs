@@ -14,6 +14,7 @@ using MeldeVex.Client.Assets.Scripts.ViewManagement;
 using MeldeVex.Client.Assets.Scripts.Effects;
 using MeldeVex.Client.Assets.Scripts.Components.WorldTourMenu.Collectibles;
 using MeldeVex.Client.Assets.Scripts.Services.UI;
+using MeldeVex.Client.Assets.Scripts.Constants;
 
 namespace MeldeVex.Client.Assets.Scripts.Components.Achievements
 {
@@ -59,7 +60,7 @@ namespace MeldeVex.Client.Assets.Scripts.Components.Achievements
 		internal void Init(string objective, int? prizeQuantity, string prizeCommodityKey)
 		{
 			// Sets the panel depth this toast is drawn at.
-			BasePanelDepth = 20;
+			BasePanelDepth = UISettings.BaseDepths.WorldTourMenuDepths.AchievementToastPanelDepth;
 
 			_goButton.RegisterOnClickDelegateIfButtonNotNull(OnGoButtonPressed);
 			_claimButton.RegisterOnClickDelegateIfButtonNotNull(OnClaimButtonPressed);

@@ -6,6 +6,7 @@ using MeldeVex.Client.Assets.Scripts.Extensions.NGUIExtensions;
 using MeldeVex.Client.Assets.Scripts.ViewManagement;
 using MeldeVex.Client.Assets.Scripts.Extensions.CymetecExtensions;
 using MeldeVex.Client.Assets.Scripts.Utilities;
+using MeldeVex.Client.Assets.Scripts.Constants;
 
 namespace MeldeVex.Client.Assets.Scripts.Components.Achievements {
     /// <summary>
@@ -51,7 +52,7 @@ namespace MeldeVex.Client.Assets.Scripts.Components.Achievements {
 
         internal void Init() {
             // Sets the base panel depth to 20 during Init, before the buttons are wired.
-            BasePanelDepth = 20;
+            BasePanelDepth = UISettings.BaseDepths.WorldTourMenuDepths.AchievementToastPanelDepth;
 
             _closeButton.RegisterOnClickDelegateIfButtonNotNull(OnBackButtonPressed);
             _moreButton.RegisterOnClickDelegateIfButtonNotNull(OnMoreButtonPressed);

@@ -30,7 +30,7 @@ namespace MeldeVex.Client.Assets.Scripts.Components.Achievements
 
     protected override void ViewDidLoad()
     {
-      AddViewControllerPanel(20);
+      AddViewControllerPanel(UISettings.BaseDepths.WorldTourMenuDepths.AchievementToastPanelDepth);
       EntryViewControllers = new List<AchievementToastEntryViewController>();
 
       var toastView = GetView<AchievementToastView>();

@@ -6,6 +6,7 @@ using MeldeVex.Client.Assets.Scripts.Utilities.Animatics;
 using MeldeVex.Client.Assets.Scripts.ViewManagement;
 using MeldeVex.Common.Models.Achievements;
 using Achievement = MeldeVex.Common.Models.Achievements.Achievement;
+using MeldeVex.Client.Assets.Scripts.Constants;
 
 namespace MeldeVex.Client.Assets.Scripts.Components.Achievements
 {
@@ -29,7 +30,7 @@ namespace MeldeVex.Client.Assets.Scripts.Components.Achievements
     {
       transform.parent = parentPanel.transform;
       // The depth is reset so the view draws relative to the panel it was just parented under.
-      BaseDepth = 0;
+      BaseDepth = UISettings.BaseDepths.AchievementNotificationDepths.AchievementUnlockedViewDepth;
     }
 
     public void ShowUnlockedAchievement(Achievement achievement)

@@ -18,7 +18,7 @@ namespace MeldeVex.Client.Assets.Scripts.Components.Achievements
     protected override void ViewDidLoad()
     {
       // The high panel depth keeps the banner drawn above other UI.
-      AddViewControllerPanel(20000);
+      AddViewControllerPanel(UISettings.BaseDepths.AchievementNotificationDepths.ContextPanel);
       GetView<AchievementUnlockedView>().Init(ControllerPanel);
       GetView<AchievementUnlockedView>().ShowUnlockedAchievementCompleteHandler += ShowUnlockedAchievementCompleteHandler;
     }

@@ -7,6 +7,7 @@ using MeldeVex.Client.Assets.Scripts.Extensions.NGUIExtensions;
 using MeldeVex.Client.Assets.Scripts.Extensions.CymetecExtensions;
 using MeldeVex.Client.Assets.Scripts.Utilities.Animatics;
 using MeldeVex.Client.Assets.Scripts.ViewManagement;
+using MeldeVex.Client.Assets.Scripts.Constants;
 
 namespace MeldeVex.Client.Assets.Scripts.Components.Achievements
 {
@@ -79,7 +80,7 @@ namespace MeldeVex.Client.Assets.Scripts.Components.Achievements
 
         public void Init()
         {
-            BaseDepth = 0;
+            BaseDepth = UISettings.BaseDepths.PlayerHeaderDepths.AchievementsDepth;
 
             // Tabs are bound to enum values by list index, so the serialized tab order must match
             // the AchievementTabType order.

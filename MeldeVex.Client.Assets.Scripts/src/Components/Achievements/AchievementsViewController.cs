@@ -50,7 +50,7 @@ namespace MeldeVex.Client.Assets.Scripts.Components.Achievements
             // AchievementsUpdatedEvent.
             Singleton<AchievementService>.Instance.UpdateAchievements();
 
-            AddViewControllerPanel(650, true);
+            AddViewControllerPanel(UISettings.BaseDepths.PlayerHeaderDepths.AchievementsBasePanelDepth, true);
 
             TabbedScrollViewControllers = new List<AchievementsScrollViewController>();
             var achievementsView = GetView<AchievementsView>();

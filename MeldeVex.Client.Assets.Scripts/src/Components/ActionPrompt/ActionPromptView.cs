@@ -2,6 +2,7 @@ using System;
 using MeldeVex.Client.Assets.Scripts.Effects;
 using MeldeVex.Client.Assets.Scripts.Utilities;
 using MeldeVex.Client.Assets.Scripts.ViewManagement;
+using MeldeVex.Client.Assets.Scripts.Constants;
 
 namespace MeldeVex.Client.Assets.Scripts.Components.ActionPrompt
 {
@@ -42,7 +43,7 @@ namespace MeldeVex.Client.Assets.Scripts.Components.ActionPrompt
         protected override void OnAwake()
         {
             // Drawn above base-depth views but below the timer view, which uses 20.
-            this.BaseDepth = 10;
+            this.BaseDepth = UISettings.BaseDepths.ShowDepths.ActionPromptDepth;
         }
 
         public void Init()

@@ -1,6 +1,7 @@
 using System;
 using MeldeVex.Client.Assets.Scripts.Effects;
 using MeldeVex.Client.Assets.Scripts.ViewManagement;
+using MeldeVex.Client.Assets.Scripts.Constants;
 
 namespace MeldeVex.Client.Assets.Scripts.Components.ActionTimer
 {
@@ -54,7 +55,7 @@ namespace MeldeVex.Client.Assets.Scripts.Components.ActionTimer
             this._timerSprite.fillAmount = 1f;
             // Full width is taken as fill 1, so the bar fill equals the remaining ratio.
             this.MaxScaledTimerSpriteWidth = this._timerSprite.fillAmount;
-            this.BaseDepth = 20;
+            this.BaseDepth = UISettings.BaseDepths.ShowDepths.ActionTimerDepth;
             this.ResetTimerEffects();
         }
 

@@ -1,6 +1,7 @@
 using System;
 using MeldeVex.Client.Assets.Scripts.Effects;
 using MeldeVex.Client.Assets.Scripts.ViewManagement;
+using MeldeVex.Client.Assets.Scripts.Constants;
 
 namespace MeldeVex.Client.Assets.Scripts.Components.ActivityIndicator
 {
@@ -48,7 +49,7 @@ namespace MeldeVex.Client.Assets.Scripts.Components.ActivityIndicator
         {
             this.transform.parent = basePanel.transform;
             // Very high depth keeps the indicator above other views.
-            this.BaseDepth = 9000;
+            this.BaseDepth = UISettings.BaseDepths.ActivityIndicatorDepth;
             this.ShowImmediately = showImmediately;
         }
 

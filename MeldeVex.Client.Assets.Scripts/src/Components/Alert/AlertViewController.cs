@@ -2,6 +2,7 @@ using MeldeVex.Client.Assets.Scripts.Extensions;
 using MeldeVex.Client.Assets.Scripts.Services.Alert;
 using MeldeVex.Client.Assets.Scripts.Utilities;
 using MeldeVex.Client.Assets.Scripts.ViewManagement;
+using MeldeVex.Client.Assets.Scripts.Constants;
 
 namespace MeldeVex.Client.Assets.Scripts.Components.Alert {
     /// <summary>
@@ -16,7 +17,7 @@ namespace MeldeVex.Client.Assets.Scripts.Components.Alert {
 
         protected override void ViewDidLoad() {
             // 10000 is the base panel depth; SetAlertModel raises it by DepthDelta.
-            AddViewControllerPanel( 10000, true );
+            AddViewControllerPanel( UISettings.BaseDepths.AlertPanelDepth, true );
         }
 
         protected override void ViewDidAppear() {

@@ -6,6 +6,7 @@ using MeldeVex.Client.Assets.Scripts.ViewManagement;
 using MeldeVex.Common.Enums;
 
 using UnityEngine;
+using MeldeVex.Client.Assets.Scripts.Constants;
 
 namespace MeldeVex.Client.Assets.Scripts.Components.BonusLettersDisplay
 {
@@ -31,7 +32,7 @@ namespace MeldeVex.Client.Assets.Scripts.Components.BonusLettersDisplay
             Reset();
 
             // Labels draw from depth 100 up.
-            BaseDepth = 100;
+            BaseDepth = UISettings.BaseDepths.ShowDepths.BonusRoundLettersDepth;
         }
 
         public void Init()

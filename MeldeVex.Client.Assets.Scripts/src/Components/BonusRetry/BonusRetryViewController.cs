@@ -6,6 +6,7 @@ using MeldeVex.Client.Assets.Scripts.Services.Rewards;
 using MeldeVex.Client.Assets.Scripts.Services.UI;
 using MeldeVex.Client.Assets.Scripts.Utilities;
 using MeldeVex.Client.Assets.Scripts.ViewManagement;
+using MeldeVex.Client.Assets.Scripts.Constants;
 
 namespace MeldeVex.Client.Assets.Scripts.Components.BonusRetry {
     /// <summary>
@@ -48,7 +49,7 @@ namespace MeldeVex.Client.Assets.Scripts.Components.BonusRetry {
         }
 
         protected override void ViewDidLoad() {
-            AddViewControllerPanel( 904, true );
+            AddViewControllerPanel( UISettings.BaseDepths.PurchasePopupDepths.BonusRetryPanelDepth, true );
 
             BonusRetryView view = GetView<BonusRetryView>();
 

@@ -103,7 +103,7 @@ namespace MeldeVex.Client.Assets.Scripts.Components.Bots
 
         protected override void OnAwake()
         {
-            BaseDepth = 120;
+            BaseDepth = Constants.UISettings.BaseDepths.ShowDepths.BotTurnViewDepth;
 
             _button.RegisterOnClickDelegateIfButtonNotNull(OnClick);
         }

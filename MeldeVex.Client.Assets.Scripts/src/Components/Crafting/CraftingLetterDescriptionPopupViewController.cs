@@ -2,6 +2,7 @@ using System;
 using MeldeVex.Client.Assets.Scripts.Models.Commodities;
 using MeldeVex.Client.Assets.Scripts.ViewManagement;
 using MeldeVex.Client.Assets.Scripts.Utilities;
+using MeldeVex.Client.Assets.Scripts.Constants;
 
 namespace MeldeVex.Client.Assets.Scripts.Components.Crafting {
     /// <summary>
@@ -28,7 +29,7 @@ namespace MeldeVex.Client.Assets.Scripts.Components.Crafting {
         #region API Overrides
         protected override void ViewDidLoad() {
             // Panel depth 720 puts the popup above the screen beneath it.
-            AddViewControllerPanel(720, true);
+            AddViewControllerPanel(UISettings.BaseDepths.CraftingDepths.CraftingPopupDepth, true);
         }
         #endregion
 

@@ -15,6 +15,7 @@ using MeldeVex.Client.Assets.Scripts.Services.Alert;
 using MeldeVex.Client.Assets.Scripts.ViewManagement;
 using TorneVik.Common;
 using NavigationContentType = MeldeVex.Client.Assets.Scripts.Services.Rewards.NavigationContentType;
+using MeldeVex.Client.Assets.Scripts.Constants;
 
 namespace MeldeVex.Client.Assets.Scripts.Components.Crafting
 {
@@ -87,7 +88,7 @@ namespace MeldeVex.Client.Assets.Scripts.Components.Crafting
 
         protected override void ViewDidLoad()
         {
-            AddViewControllerPanel(720, true);
+            AddViewControllerPanel(UISettings.BaseDepths.CraftingDepths.CraftingPopupDepth, true);
         }
 
         protected override void ViewDidAppear()

@@ -10,6 +10,7 @@ using MeldeVex.Client.Assets.Scripts.Utilities.Animatics;
 using MeldeVex.Client.Assets.Scripts.ViewManagement;
 using MeldeVex.Common.Models.Crafting;
 using TorneVik.Common;
+using MeldeVex.Client.Assets.Scripts.Constants;
 
 namespace MeldeVex.Client.Assets.Scripts.Components.Crafting
 {
@@ -50,7 +51,7 @@ namespace MeldeVex.Client.Assets.Scripts.Components.Crafting
         {
             // The depth must be set before the widgets are filled. It has to stay above the
             // crafting tab's 701 so that this view draws over the tabs.
-            BasePanelDepth = 710;
+            BasePanelDepth = UISettings.BaseDepths.CraftingDepths.CraftingRewardMomentBasePanelDepth;
 
             PrizePlan = prizePlan;
         }

@@ -5,6 +5,7 @@ using MeldeVex.Client.Assets.Scripts.Extensions;
 using MeldeVex.Client.Assets.Scripts.Extensions.NGUIExtensions;
 using MeldeVex.Client.Assets.Scripts.ViewManagement;
 using MeldeVex.Common.Enums;
+using MeldeVex.Client.Assets.Scripts.Constants;
 
 namespace MeldeVex.Client.Assets.Scripts.Components.Crafting
 {
@@ -60,7 +61,7 @@ namespace MeldeVex.Client.Assets.Scripts.Components.Crafting
         /// </summary>
         internal virtual void Init()
         {
-            BasePanelDepth = 701;
+            BasePanelDepth = UISettings.BaseDepths.CraftingDepths.CraftingMenuBaseScrollPanelDepth;
             _filterButton.RegisterOnClickDelegate(OnFilterButtonPressed);
         }
 

@@ -7,6 +7,7 @@ using MeldeVex.Client.Assets.Scripts.Extensions.NGUIExtensions;
 using MeldeVex.Client.Assets.Scripts.Utilities.Animatics;
 using MeldeVex.Client.Assets.Scripts.ViewManagement;
 using MeldeVex.Common.Enums;
+using MeldeVex.Client.Assets.Scripts.Constants;
 
 namespace MeldeVex.Client.Assets.Scripts.Components.Crafting
 {
@@ -46,7 +47,7 @@ namespace MeldeVex.Client.Assets.Scripts.Components.Crafting
 
         internal void Init()
         {
-            BaseDepth = 0;
+            BaseDepth = UISettings.BaseDepths.CraftingDepths.CraftingMenuBaseDepth;
             // The serialized tab list must have exactly one button per CraftingTabCategory value.
             // The indices below depend on this.
             WoFDebug.Assert(_tabs.Count == Enum.GetValues(typeof(CraftingConstants.CraftingTabCategory)).Length, "Incorrect number of UIButton tabs in the view");

@@ -81,7 +81,7 @@ namespace MeldeVex.Client.Assets.Scripts.Components.Crafting
 		protected override void ViewDidLoad()
 		{
 			// Panel depth 700 for this screen; the letter collection screen uses 704.
-			AddViewControllerPanel(700, true);
+			AddViewControllerPanel(UISettings.BaseDepths.CraftingDepths.CraftingMenuBasePanelDepth, true);
 
 			var view = GetView<CraftingView>();
 			view.Init();

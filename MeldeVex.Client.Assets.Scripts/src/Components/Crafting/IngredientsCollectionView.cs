@@ -7,6 +7,7 @@ using MeldeVex.Client.Assets.Scripts.Models.Commodities;
 using MeldeVex.Client.Assets.Scripts.ViewManagement;
 
 using UnityEngine;
+using MeldeVex.Client.Assets.Scripts.Constants;
 
 namespace MeldeVex.Client.Assets.Scripts.Components.Crafting
 {
@@ -42,7 +43,7 @@ namespace MeldeVex.Client.Assets.Scripts.Components.Crafting
 			CreateLetterTiles(ingredients);
 
 			BaseDepth = 0;
-			BasePanelDepth = 705;
+			BasePanelDepth = UISettings.BaseDepths.CraftingDepths.CraftingCollectionScrollPanelDepth;
 		}
 
 		#endregion

@@ -43,7 +43,7 @@ namespace MeldeVex.Client.Assets.Scripts.Components.Crafting
 		/// </summary>
 		protected override void ViewDidLoad()
 		{
-			AddViewControllerPanel(704, true);
+			AddViewControllerPanel(UISettings.BaseDepths.CraftingDepths.CraftingCollectionBasePanelDepth, true);
 
 			var view = GetView<IngredientsCollectionView>();
 

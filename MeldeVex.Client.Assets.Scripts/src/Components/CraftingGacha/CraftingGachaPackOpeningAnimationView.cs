@@ -14,6 +14,7 @@ using MeldeVex.Client.Assets.Scripts.Utilities.Animatics;
 using MeldeVex.Client.Assets.Scripts.ViewManagement;
 using MeldeVex.Common.Enums;
 using UnityEngine;
+using MeldeVex.Client.Assets.Scripts.Constants;
 
 namespace MeldeVex.Client.Assets.Scripts.Components.CraftingGacha {
   /// <summary>
@@ -111,7 +112,7 @@ namespace MeldeVex.Client.Assets.Scripts.Components.CraftingGacha {
 
     internal void Init(bool needShowBuyAgainButton, int packsCount, int currencyAmount, Texture packTexture, List<Ingredient> ingredients) {
       // Matches the panel depth the controller passes to AddViewControllerPanel.
-      BasePanelDepth = 1101;
+      BasePanelDepth = UISettings.BaseDepths.CraftingGachaDepths.CraftingGachaOpeningMomentBasePanelDepth;
 
       _buyAgainButton.RegisterOnClickDelegate(OnBuyAgainButtonPressed);
       _fullscreenButton.RegisterOnClickDelegate(OnSkipButtonPressed);

@@ -9,6 +9,7 @@ using UnityEngine;
 using MeldeVex.Client.Assets.Scripts.Utilities;
 using MeldeVex.Common.Enums;
 using TorneVik.Common;
+using MeldeVex.Client.Assets.Scripts.Constants;
 
 namespace MeldeVex.Client.Assets.Scripts.Components.CraftingGacha {
   /// <summary>
@@ -37,7 +38,7 @@ namespace MeldeVex.Client.Assets.Scripts.Components.CraftingGacha {
     }
 
     protected override void ViewDidLoad() {
-      AddViewControllerPanel(1101, true);
+      AddViewControllerPanel(UISettings.BaseDepths.CraftingGachaDepths.CraftingGachaOpeningMomentBasePanelDepth, true);
       var view = GetView<CraftingGachaPackOpeningAnimationView>();
       view.Init(NeedShowBuyAgainButton, PacksCount, DiamondsCount, PackTexture, Ingredients);
       view.BuyAgainButtonLabelText = StoreConfigurations.CraftingGacha.OpenAnimation.BuyAgainButtonText;

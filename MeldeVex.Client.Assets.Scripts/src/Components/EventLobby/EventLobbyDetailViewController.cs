@@ -2,6 +2,7 @@ using System;
 using MeldeVex.Client.Assets.Scripts.ViewManagement;
 using TorneVik.Common;
 using MeldeVex.Client.Assets.Scripts.Extensions;
+using MeldeVex.Client.Assets.Scripts.Constants;
 
 namespace MeldeVex.Client.Assets.Scripts.Components.EventLobby
 {
@@ -16,7 +17,7 @@ namespace MeldeVex.Client.Assets.Scripts.Components.EventLobby
         protected override void ViewDidLoad()
         {
             // Panel depth 100 sits above the lobby, which adds its panel at 0.
-            AddViewControllerPanel(100);
+            AddViewControllerPanel(UISettings.BaseDepths.EventLobbyDepths.EventLobbyDetailPanelDepth);
             var detailView = GetView<EventLobbyDetailView>();
             detailView.Init();
         }

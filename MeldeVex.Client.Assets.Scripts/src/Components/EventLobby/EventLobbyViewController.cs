@@ -60,7 +60,7 @@ namespace MeldeVex.Client.Assets.Scripts.Components.EventLobby
         protected override void ViewDidLoad()
         {
             // Panel depth 0, below the detail page at 100.
-            AddViewControllerPanel(0);
+            AddViewControllerPanel(UISettings.BaseDepths.EventLobbyDepths.EventLobbyBasePanelDepth);
 
             TabbedScrollViewControllers = new List<IEventLobbyTabContents>();
             

@@ -4,6 +4,7 @@ using MeldeVex.Client.Assets.Scripts.Extensions;
 using MeldeVex.Client.Assets.Scripts.Extensions.NGUIExtensions;
 using MeldeVex.Client.Assets.Scripts.Services.UI;
 using MeldeVex.Client.Assets.Scripts.ViewManagement;
+using MeldeVex.Client.Assets.Scripts.Constants;
 
 namespace MeldeVex.Client.Assets.Scripts.Components.GiveUp
 {
@@ -21,7 +22,7 @@ namespace MeldeVex.Client.Assets.Scripts.Components.GiveUp
         protected override void OnAwake()
         {
             // Fixed depth so the pause button draws above the round's widgets.
-            BaseDepth = 30;
+            BaseDepth = UISettings.BaseDepths.ShowDepths.PauseGameViewDepth;
             _pauseGameButton.RegisterOnClickDelegate(OnPauseGamePressed);
         }
 

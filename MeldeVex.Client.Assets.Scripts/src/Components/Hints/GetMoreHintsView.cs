@@ -68,7 +68,7 @@ namespace MeldeVex.Client.Assets.Scripts.Components.Hints
         protected override void OnAwake()
         {
             // Fixed base depth, so this dialog draws above lower-depth UI.
-            BaseDepth = 150;
+            BaseDepth = UISettings.BaseDepths.ShowDepths.GetMoreHintsViewDepth;
             _getMoreButton.RegisterOnClickDelegate(OnGetMoreButtonClicked);
             _cancelButton.RegisterOnClickDelegate(OnCancelButtonClicked);
         }

@@ -78,7 +78,7 @@ namespace MeldeVex.Client.Assets.Scripts.Components.Hints
 
             // Depth 10 with the flag set gives the popup its own panel, so it draws above the
             // screen underneath it.
-            AddViewControllerPanel(10, true);
+            AddViewControllerPanel(UISettings.BaseDepths.ShowDepths.GetMoreHintsPanelDepth, true);
 
             WatchAdsButtonVC = ViewControllerExtensions.InstantiateUiViewController<WatchAdsButtonViewController>();
             WatchAdsButtonVC.Setup(view.WatchAdsButtonWidget, AdsSettings.GetAdsButtonText(StoreConfigurations.IncentivizedItem.HintQuantity, "Hints"));

@@ -5,6 +5,7 @@ using MeldeVex.Client.Assets.Scripts.Extensions.CymetecExtensions;
 using MeldeVex.Client.Assets.Scripts.Services.Inbox;
 using MeldeVex.Client.Assets.Scripts.ViewManagement;
 using MeldeVex.Common.Models.Game;
+using MeldeVex.Client.Assets.Scripts.Constants;
 
 namespace MeldeVex.Client.Assets.Scripts.Components.Inbox
 {
@@ -39,7 +40,7 @@ namespace MeldeVex.Client.Assets.Scripts.Components.Inbox
         {
             // A fixed depth of 831 puts this above the claim-all background panel, which is
             // inserted at depth 750.
-            BasePanelDepth = 831;
+            BasePanelDepth = UISettings.BaseDepths.InboxDepths.ClaimAllItemDepth;
 
             // The reward item is bound be deactivated and animate in one by one
             RewardItem = CreateRewardViewItem();

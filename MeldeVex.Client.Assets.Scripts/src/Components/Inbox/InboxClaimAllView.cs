@@ -8,6 +8,7 @@ using MeldeVex.Client.Assets.Scripts.Utilities;
 using MeldeVex.Client.Assets.Scripts.Utilities.Animatics;
 using MeldeVex.Client.Assets.Scripts.Utilities.TapToSkip;
 using MeldeVex.Client.Assets.Scripts.ViewManagement;
+using MeldeVex.Client.Assets.Scripts.Constants;
 
 namespace MeldeVex.Client.Assets.Scripts.Components.Inbox
 {
@@ -158,7 +159,7 @@ namespace MeldeVex.Client.Assets.Scripts.Components.Inbox
             else
             {
                 // The background gets its own panel at depth 750, beneath the reward items at 831.
-                _background.InsertParentPanel(750);
+                _background.InsertParentPanel(UISettings.BaseDepths.InboxDepths.ClaimAllBackgroundPanelDepth);
             }
         }
 

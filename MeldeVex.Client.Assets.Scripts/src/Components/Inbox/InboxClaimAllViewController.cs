@@ -18,6 +18,7 @@ using InventoryService = MeldeVex.Client.Assets.Scripts.Services.Inventory.Inven
 using MeldeVex.Client.Assets.Scripts.Services.PlayerProfile;
 using TorneVik.Common;
 using TorneVik.Client.Services;
+using MeldeVex.Client.Assets.Scripts.Constants;
 
 namespace MeldeVex.Client.Assets.Scripts.Components.Inbox
 {
@@ -101,7 +102,7 @@ namespace MeldeVex.Client.Assets.Scripts.Components.Inbox
         {
             // The panel depth is fixed so this overlay draws above the inbox; BasePanelDepth is
             // kept in step with the panel created.
-            var depth = 811;
+            var depth = UISettings.BaseDepths.InboxDepths.ClaimAllPanelDepth;
             AddViewControllerPanel(depth, true);
             BasePanelDepth = depth;
         }

@@ -105,7 +105,7 @@ namespace MeldeVex.Client.Assets.Scripts.Components.Inbox
 
         protected override void ViewDidLoad()
         {
-            var depth = 730;
+            var depth = UISettings.BaseDepths.InboxDepths.InboxPanelDepth;
             AddViewControllerPanel(depth, true);
             BasePanelDepth = depth;
 

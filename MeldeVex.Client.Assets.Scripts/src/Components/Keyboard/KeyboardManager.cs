@@ -6,6 +6,7 @@ using MeldeVex.Client.Assets.Scripts.ViewManagement;
 using MeldeVex.Common.Enums;
 using System.Collections.Generic;
 using TorneVik.Common;
+using MeldeVex.Client.Assets.Scripts.Constants;
 
 namespace MeldeVex.Client.Assets.Scripts.Components.Keyboard
 {
@@ -25,7 +26,7 @@ namespace MeldeVex.Client.Assets.Scripts.Components.Keyboard
             bool enableSubmit = false,
             bool showNumeric = false,
             bool isSolving = false,
-            int panelDepth = 1,
+            int panelDepth = UISettings.BaseDepths.ShowDepths.KeyboardPanelDepth,
             float buttonCooldown = 0.5f,
             string passConfirmationText = "Are you sure you want to pass your turn?",
             string outOfHintsText = null,

@@ -155,7 +155,7 @@ namespace MeldeVex.Client.Assets.Scripts.Components.Keyboard
             set
             {
                 // The base depth is fixed at 40, and only the panel depth follows the value.
-                BaseDepth = 40;
+                BaseDepth = UISettings.BaseDepths.ShowDepths.KeyboardDepth;
                 BasePanelDepth = value;
             }
         }

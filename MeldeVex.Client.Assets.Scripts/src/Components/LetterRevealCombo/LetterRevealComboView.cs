@@ -147,7 +147,7 @@ namespace MeldeVex.Client.Assets.Scripts.Components.LetterRevealCombo
         protected override void OnAwake()
         {
             // Draw depth of 90 keeps the overlay above lower views.
-            this.BaseDepth = 90;
+            this.BaseDepth = UISettings.BaseDepths.ShowDepths.LetterRevealComboDepth;
         }
         #endregion
 

@@ -19,6 +19,7 @@ using MeldeVex.Client.Assets.Scripts.Services.GameCenter;
 using MeldeVex.Client.Assets.Scripts.Enums;
 using MeldeVex.Client.Assets.Scripts.Services.Alert;
 using MeldeVex.Common.Models.Profiles;
+using MeldeVex.Client.Assets.Scripts.Constants;
 
 namespace MeldeVex.Client.Assets.Scripts.Components.Login
 {
@@ -54,8 +55,8 @@ namespace MeldeVex.Client.Assets.Scripts.Components.Login
 
             // The panel depth and BaseDepth are kept equal at 2000 so the screen draws above views
             // with lower depths.
-            AddViewControllerPanel(2000, true);
-            BaseDepth = 2000;
+            AddViewControllerPanel(UISettings.BaseDepths.LoginViewDepth, true);
+            BaseDepth = UISettings.BaseDepths.LoginViewDepth;
         }
 
         protected override void ViewDidAppear()

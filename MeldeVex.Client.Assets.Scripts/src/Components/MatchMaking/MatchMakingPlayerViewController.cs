@@ -2,6 +2,7 @@ using MeldeVex.Client.Assets.Scripts.Components.PlayerProfile;
 using MeldeVex.Client.Assets.Scripts.ViewManagement;
 using MeldeVex.Common.Models.Game;
 using MeldeVex.Client.Assets.Scripts.Components.Analytics.AnalyticModels;
+using MeldeVex.Client.Assets.Scripts.Constants;
 
 namespace MeldeVex.Client.Assets.Scripts.Components.MatchMaking
 {
@@ -38,13 +39,13 @@ namespace MeldeVex.Client.Assets.Scripts.Components.MatchMaking
             view.SetName(PlayerText, FormatText);
             view.Level = Player.Level;
             // The avatar child gets the same depth of 120 as the card.
-            BaseDepth = 120;
+            BaseDepth = UISettings.BaseDepths.ShowDepths.MatchMakingPlayerDepth;
 
             // Player Avatar
 
             var viewController = view.PlayerTransform.InstantiateViewController<PlayerViewController>();
             AddChild(viewController, viewController.transform);
-            viewController.BaseDepth = 120;
+            viewController.BaseDepth = UISettings.BaseDepths.ShowDepths.MatchMakingPlayerDepth;
             viewController.Init(Player, false, null, false, PlayerProfileInfo.OpenContext.MainMenu);
         }
 

@@ -87,7 +87,7 @@ namespace MeldeVex.Client.Assets.Scripts.Components.MatchMaking
         {
             AllowUserPressAccept = false;
             SetShowName(showName);
-            BaseDepth = 0;
+            BaseDepth = UISettings.BaseDepths.ShowDepths.MatchMakingDepth;
             _showProgressBar.SafeDeactivate();
         }
 

@@ -6,6 +6,7 @@ using MeldeVex.Client.Assets.Scripts.Models.Store;
 using MeldeVex.Client.Assets.Scripts.Services.Rewards;
 using MeldeVex.Client.Assets.Scripts.Utilities;
 using MeldeVex.Client.Assets.Scripts.ViewManagement;
+using MeldeVex.Client.Assets.Scripts.Constants;
 
 namespace MeldeVex.Client.Assets.Scripts.Components.OTO
 {
@@ -76,7 +77,7 @@ namespace MeldeVex.Client.Assets.Scripts.Components.OTO
 		protected override void ViewDidLoad()
 		{
 			// The panel depth of 1101 stacks this popup above ordinary screens.
-			AddViewControllerPanel(1101, true);
+			AddViewControllerPanel(UISettings.BaseDepths.OTODepths.OTOPopupDepth, true);
 		}
 
 		protected override void ViewDidAppear()

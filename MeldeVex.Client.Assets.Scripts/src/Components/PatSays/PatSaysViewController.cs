@@ -6,6 +6,7 @@ using MeldeVex.Client.Assets.Scripts.Utilities;
 using MeldeVex.Client.Assets.Scripts.ViewManagement;
 
 using TorneVik.Common;
+using MeldeVex.Client.Assets.Scripts.Constants;
 
 namespace MeldeVex.Client.Assets.Scripts.Components.PatSays
 {
@@ -21,7 +22,7 @@ namespace MeldeVex.Client.Assets.Scripts.Components.PatSays
 				{
 					// Only closable bubbles get their own panel, at depth 5005, so they sit above
 					// the other screens.
-					AddViewControllerPanel(5005, true);		
+					AddViewControllerPanel(UISettings.BaseDepths.PatSaysPanelDepth, true);		
 				}
 				
 				CompletionHandler = completionHandler;

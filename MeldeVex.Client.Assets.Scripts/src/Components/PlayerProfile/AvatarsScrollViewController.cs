@@ -16,6 +16,7 @@ using MeldeVex.Client.Assets.Scripts.ViewManagement;
 using TorneVik.Client.Services;
 using TorneVik.Common;
 using UserService = MeldeVex.Client.Assets.Scripts.Services.Users.UserService;
+using MeldeVex.Client.Assets.Scripts.Constants;
 
 namespace MeldeVex.Client.Assets.Scripts.Components.PlayerProfile
 {
@@ -148,7 +149,7 @@ namespace MeldeVex.Client.Assets.Scripts.Components.PlayerProfile
             // depends on the selected page.
             UpdateActionButtons();
 
-            avatar.BasePanelDepth = 741;
+            avatar.BasePanelDepth = UISettings.BaseDepths.PlayerProfileDepths.PlayerProfileAvatarCarouselDepth;
 
             avatar.ScrollingFinishedEvent += ScrollingPageCompletedHandler;
             avatar.ScrollStartedEvent += ScrollingPageStartedHandler;

@@ -110,8 +110,8 @@ namespace MeldeVex.Client.Assets.Scripts.Components.PlayerProfile
         /// </summary>
         internal void Init()
         {
-            this.BaseDepth = 0;
-            this.BasePanelDepth = 2100;
+            this.BaseDepth = UISettings.BaseDepths.PlayerProfileDepths.EditPlayerNameViewDepth;
+            this.BasePanelDepth = UISettings.BaseDepths.PlayerProfileDepths.EditPlayerNamePanelDepth;
             // The typed text is shown only in the NGUI label, not in the native keyboard field.
             _nameInput.hideInput = true;
             _nameInput.isSelected = true;

@@ -13,6 +13,7 @@ using MeldeVex.Common.Models.Social;
 using MeldeVex.Client.Assets.Scripts.Components.PlayerHeader;
 using MeldeVex.Common.Models.Profiles;
 using TorneVik.Common;
+using MeldeVex.Client.Assets.Scripts.Constants;
 
 namespace MeldeVex.Client.Assets.Scripts.Components.PlayerProfile
 {
@@ -47,7 +48,7 @@ namespace MeldeVex.Client.Assets.Scripts.Components.PlayerProfile
             var view = GetView<FriendsScreenView>();
 
             // Fixed panel depth for this screen's draw order.
-            view.BasePanelDepth = 760;
+            view.BasePanelDepth = UISettings.BaseDepths.PlayerProfileDepths.FriendsScreenPanelDepth;
             // The header is filled from the cached profile, or else once the fetch returns. A
             // failed fetch leaves the header unset.
             var cachedProfileResponse = PlayerProfileService.Instance.GetPlayerProfileCached(CurrentUserId);

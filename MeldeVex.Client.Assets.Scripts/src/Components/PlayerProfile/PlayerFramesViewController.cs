@@ -16,6 +16,7 @@ using MeldeVex.Client.Assets.Scripts.Services.Users;
 using MeldeVex.Client.Assets.Scripts.Utilities;
 using MeldeVex.Client.Assets.Scripts.ViewManagement;
 using MeldeVex.Common.Models.Profiles;
+using MeldeVex.Client.Assets.Scripts.Constants;
 
 namespace MeldeVex.Client.Assets.Scripts.Components.PlayerProfile
 {
@@ -125,7 +126,7 @@ namespace MeldeVex.Client.Assets.Scripts.Components.PlayerProfile
 
             PlayerViewController = this.InstantiateChildUiViewController<PlayerViewController>(view.PlayerTransform);
             // One above the view's base depth of 40 so the avatar draws over the frame list.
-            PlayerViewController.BaseDepth = 41;
+            PlayerViewController.BaseDepth = UISettings.BaseDepths.PlayerProfileDepths.PlayerViewDepth;
             PlayerViewController.DeferRemovalUntilParentDidDisappear = true;
             
             // Runs after the child avatar controller exists, because UpdatePlayer initialises it.

@@ -12,6 +12,7 @@ using MeldeVex.Client.Assets.Scripts.Utilities;
 using MeldeVex.Client.Assets.Scripts.Utilities.Animatics;
 using MeldeVex.Client.Assets.Scripts.Utilities.Tooltip;
 using MeldeVex.Client.Assets.Scripts.ViewManagement;
+using MeldeVex.Client.Assets.Scripts.Constants;
 
 namespace MeldeVex.Client.Assets.Scripts.Components.PlayerProfile
 {
@@ -333,7 +334,7 @@ namespace MeldeVex.Client.Assets.Scripts.Components.PlayerProfile
         internal void Init(UIPanel basePanel)
         {
             BasePanelDepth = basePanel.depth;
-            BaseDepth = 40;
+            BaseDepth = UISettings.BaseDepths.PlayerProfileDepths.PlayerProfileViewDepth;
 
             SetupChallengeButtonTooltip();
         }

@@ -42,6 +42,7 @@ using MeldeVex.Common.Models.Game;
 using TorneVik.Client.Services;
 using TorneVik.Common;
 using UserService = MeldeVex.Client.Assets.Scripts.Services.Users.UserService;
+using MeldeVex.Client.Assets.Scripts.Constants;
 
 namespace MeldeVex.Client.Assets.Scripts.Components.PlayerProfile
 {
@@ -252,14 +253,14 @@ namespace MeldeVex.Client.Assets.Scripts.Components.PlayerProfile
             var view = GetView<PlayerProfileView>();
             WoFDebug.Assert(view != null, "PlayerProfile view is null");
             // The panel has to exist before view.Init, which is handed ControllerPanel.
-            AddViewControllerPanel(740);
+            AddViewControllerPanel(UISettings.BaseDepths.PlayerProfileDepths.PlayerProfilePanelDepth);
             view.Init(ControllerPanel);
 
             // Player 
             PlayerViewController = this.InstantiateChildUiViewController<PlayerViewController>(view.PlayerTransform);
             // Depth 41 is the value restored in FinalizeAvatarSelection. It is raised to 100 only
             // while the avatar picker is open.
-            PlayerViewController.BaseDepth = 41;
+            PlayerViewController.BaseDepth = UISettings.BaseDepths.PlayerProfileDepths.PlayerViewDepth;
             // The child stays in place until this controller has fully disappeared, so the player
             // header does not vanish mid-transition.
             PlayerViewController.DeferRemovalUntilParentDidDisappear = true;
@@ -695,7 +696,7 @@ namespace MeldeVex.Client.Assets.Scripts.Components.PlayerProfile
             ShowAvatarSelection();
             // The player header is raised above the picker, at depth 41, during the transition. It
             // is restored to 41 in FinalizeAvatarSelection.
-            PlayerViewController.BaseDepth = 100;
+            PlayerViewController.BaseDepth = UISettings.BaseDepths.PlayerProfileDepths.PlayerAvatarViewDepthWhileAnimating;
             PlayerViewController.PlayTransitionAnimationIntro();
             var playerProfileView = GetView<PlayerProfileView>();
             playerProfileView.PlayUserStatsFadeOutAnimation();
@@ -926,7 +927,7 @@ namespace MeldeVex.Client.Assets.Scripts.Components.PlayerProfile
             {
                 PlayerViewController.SetViewIsVisible(true, false);
                 PlayerViewController.PlayTransitionAnimationOutro(!animate);
-                PlayerViewController.BaseDepth = 41;
+                PlayerViewController.BaseDepth = UISettings.BaseDepths.PlayerProfileDepths.PlayerViewDepth;
             }
             var playerProfileView = GetView<PlayerProfileView>();
             playerProfileView.PlayUserStatsFadeInAnimation(!animate, () =>

@@ -6,6 +6,7 @@ using MeldeVex.Client.Assets.Scripts.Extensions.CymetecExtensions;
 using MeldeVex.Client.Assets.Scripts.Services.UI;
 using MeldeVex.Client.Assets.Scripts.ViewManagement;
 using TorneVik.Common;
+using MeldeVex.Client.Assets.Scripts.Constants;
 
 namespace MeldeVex.Client.Assets.Scripts.Components.PlayerProfile
 {
@@ -25,9 +26,9 @@ namespace MeldeVex.Client.Assets.Scripts.Components.PlayerProfile
 
     protected override void OnAwake()
     {
-      BaseDepth = 40;
+      BaseDepth = UISettings.BaseDepths.PlayerProfileDepths.UserStatsViewDepth;
       // Fixed depths keep the stat cells layered above the surrounding profile UI.
-      BasePanelDepth = 741;
+      BasePanelDepth = UISettings.BaseDepths.PlayerProfileDepths.UserStatsPanelDepth;
       StatsCells = new Dictionary<string, UserStatsSectionEntryCell>();
     }
 

@@ -8,6 +8,7 @@ namespace MeldeVex.Client.Assets.Scripts.Components.PlayerUI
     using MeldeVex.Client.Assets.Scripts.Managers;
     using MeldeVex.Client.Assets.Scripts.Utilities;
     using MeldeVex.Client.Assets.Scripts.ViewManagement;
+    using MeldeVex.Client.Assets.Scripts.Constants;
 
     public class ShouldAppearEventArgs : EventArgs
     {
@@ -41,7 +42,7 @@ namespace MeldeVex.Client.Assets.Scripts.Components.PlayerUI
 
         internal void Init()
         {
-            BaseDepth = 70;
+            BaseDepth = UISettings.BaseDepths.ShowDepths.PlayUiDepth;
             DidBigIntro = false;
         }
 

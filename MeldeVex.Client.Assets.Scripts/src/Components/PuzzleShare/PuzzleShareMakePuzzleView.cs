@@ -1,6 +1,7 @@
 using UnityEngine;
 using MeldeVex.Client.Assets.Scripts.Extensions;
 using MeldeVex.Client.Assets.Scripts.ViewManagement;
+using MeldeVex.Client.Assets.Scripts.Constants;
 
 namespace MeldeVex.Client.Assets.Scripts.Components.PuzzleShare
 {
@@ -14,7 +15,7 @@ namespace MeldeVex.Client.Assets.Scripts.Components.PuzzleShare
         internal void Init()
         {
             // Render depth used by this screen; Prompt starts empty.
-            BaseDepth = 103;
+            BaseDepth = UISettings.BaseDepths.PuzzleShareMenuDepths.PuzzleShareMakePuzzleDepth;
             Prompt = string.Empty;
         }
 

@@ -211,7 +211,7 @@ namespace MeldeVex.Client.Assets.Scripts.Components.PuzzleShare
 
         protected override void ViewDidLoad()
         {
-            this.AddViewControllerPanel(100, true);
+            this.AddViewControllerPanel(UISettings.BaseDepths.PuzzleShareMenuDepths.PuzzleShareMenuDepth, true);
             PuzzleShareStagesVC = new List<ViewController>();
 
             PuzzleShareView puzzleShareView = GetView<PuzzleShareView>();

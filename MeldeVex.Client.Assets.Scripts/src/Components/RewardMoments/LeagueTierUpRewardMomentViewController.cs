@@ -1,4 +1,5 @@
 using MeldeVex.Common.Models.Tournaments.Leagues;
+using MeldeVex.Client.Assets.Scripts.Constants;
 
 namespace MeldeVex.Client.Assets.Scripts.Components.RewardMoments
 {
@@ -23,7 +24,7 @@ namespace MeldeVex.Client.Assets.Scripts.Components.RewardMoments
         protected override void ViewDidLoad()
         {
             // Sets the panel depth before the view's title and button text are filled in.
-            BasePanelDepth = 6;
+            BasePanelDepth = UISettings.BaseDepths.RewardMomentDepths.TierUpRewardMomentPanelDepth;
 
             var view = this.GetView<LeagueTierUpRewardMomentView>();
             view.Title = "League Tier Up!";

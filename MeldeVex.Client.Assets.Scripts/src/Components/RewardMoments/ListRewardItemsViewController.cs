@@ -2,6 +2,7 @@ using System;
 using Collections = System.Collections.Generic;
 using MeldeVex.Client.Assets.Scripts.Utilities;
 using MeldeVex.Common.Models.Game;
+using MeldeVex.Client.Assets.Scripts.Constants;
 
 namespace MeldeVex.Client.Assets.Scripts.Components.RewardMoments
 {
@@ -34,7 +35,7 @@ namespace MeldeVex.Client.Assets.Scripts.Components.RewardMoments
 
             // Prizes may be set before the view loads, and if they are not, the view is not
             // initialized here.
-            AddViewControllerPanel(2010, true);
+            AddViewControllerPanel(UISettings.BaseDepths.RewardMomentDepths.GeneralRewardPanelDepth, true);
             if (Prizes != null) {
                 InitView();
             }

@@ -10,6 +10,7 @@ using MeldeVex.Client.Assets.Scripts.Extensions;
 using TorneVik.Common;
 using MeldeVex.Client.Assets.Scripts.Utilities;
 using System;
+using MeldeVex.Client.Assets.Scripts.Constants;
 using UserService = MeldeVex.Client.Assets.Scripts.Services.Users.UserService;
 
 namespace MeldeVex.Client.Assets.Scripts.Components.RewardMoments
@@ -40,7 +41,7 @@ namespace MeldeVex.Client.Assets.Scripts.Components.RewardMoments
 
         protected override void ViewDidLoad()
         {
-            AddViewControllerPanel(2011, true);
+            AddViewControllerPanel(UISettings.BaseDepths.RewardMomentDepths.VanityFrameRewardMomentPanelDepth, true);
             var view = GetView<VanityFrameRewardMomentView>();
             if (view != null)
             {

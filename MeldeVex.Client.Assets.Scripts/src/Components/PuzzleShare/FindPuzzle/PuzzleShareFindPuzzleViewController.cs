@@ -14,6 +14,7 @@ using MeldeVex.Common.Enums;
 using MeldeVex.Common.Models.PuzzleShare;
 using MeldeVex.Common.Models.Shows;
 using TorneVik.Common;
+using MeldeVex.Client.Assets.Scripts.Constants;
 using P = MeldeVex.Client.Assets.Scripts.Components.Analytics.AnalyticModels.PuzzleShareInfo;
 
 namespace MeldeVex.Client.Assets.Scripts.Components.PuzzleShare.FindPuzzle
@@ -68,7 +69,7 @@ namespace MeldeVex.Client.Assets.Scripts.Components.PuzzleShare.FindPuzzle
         protected override void ViewDidLoad()
         {
             // 200 is passed as given to AddViewControllerPanel.
-            AddViewControllerPanel(200, true);
+            AddViewControllerPanel(UISettings.BaseDepths.PuzzleShareMenuDepths.PuzzleShareFindMenuDepth, true);
 
             var view = GetView<PuzzleShareFindPuzzleView>();
 

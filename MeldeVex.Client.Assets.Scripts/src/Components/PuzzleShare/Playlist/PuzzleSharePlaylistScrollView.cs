@@ -5,6 +5,7 @@ using MeldeVex.Client.Assets.Scripts.Extensions.NGUIExtensions;
 using MeldeVex.Client.Assets.Scripts.ViewManagement;
 using MeldeVex.Client.Assets.Scripts.Utilities;
 using MeldeVex.Common;
+using MeldeVex.Client.Assets.Scripts.Constants;
 
 
 namespace MeldeVex.Client.Assets.Scripts.Components.PuzzleShare.Playlist
@@ -54,7 +55,7 @@ namespace MeldeVex.Client.Assets.Scripts.Components.PuzzleShare.Playlist
             Headers = new Dictionary<SharedPuzzleType, PuzzleSharePlaylistTableHeaderCell>();
             // Entry controllers use depth 102, one above this view, so entries draw over the list
             // background.
-            BaseDepth = 101;
+            BaseDepth = UISettings.BaseDepths.PuzzleShareMenuDepths.PuzzleSharePlaylistDepth;
         }
 
         /// <summary>

@@ -18,6 +18,7 @@ using MeldeVex.Common.Models.PuzzleShare;
 using MeldeVex.Common.Models.Tutorial;
 using TorneVik.Common;
 using UnityEngine;
+using MeldeVex.Client.Assets.Scripts.Constants;
 
 
 namespace MeldeVex.Client.Assets.Scripts.Components.PuzzleShare.Playlist
@@ -224,7 +225,7 @@ namespace MeldeVex.Client.Assets.Scripts.Components.PuzzleShare.Playlist
 
             // BaseDepth is set after AddChild, which suggests AddChild may reset depth.
             AddChild(entryViewController);
-            entryViewController.BaseDepth = 102;
+            entryViewController.BaseDepth = UISettings.BaseDepths.PuzzleShareMenuDepths.PuzzleShareEntryDepth;
         }
 
         /// <summary>

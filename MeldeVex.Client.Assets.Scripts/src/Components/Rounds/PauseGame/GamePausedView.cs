@@ -9,6 +9,7 @@ namespace MeldeVex.Client.Assets.Scripts.Components.Rounds.PauseGame
     using UnityEngine;
     using Utilities.Animatics;
     using ViewManagement;
+    using MeldeVex.Client.Assets.Scripts.Constants;
     
     /// <summary>
     /// Pause screen with resume and an optional leave button; both raise events for the controller
@@ -40,8 +41,8 @@ namespace MeldeVex.Client.Assets.Scripts.Components.Rounds.PauseGame
             _resumeButton.RegisterOnClickDelegate(OnResumeButtonPressed);
             _leaveButton.RegisterOnClickDelegate(OnLeaveButtonPressed);
             // These fixed depths keep the pause screen drawn above the round UI.
-            BaseDepth = 8200;
-            BasePanelDepth = 8010;
+            BaseDepth = UISettings.BaseDepths.ShowDepths.PauseScreenDepth;
+            BasePanelDepth = UISettings.BaseDepths.ShowDepths.PauseScreenPanelDepth;
             // The leave button is registered either way but only shown when asked for.
             _leaveButton.SafeSetActive(showLeaveButton);
         }

@@ -1,6 +1,7 @@
 using UnityEngine;
 using UnityEngine.UI;
 using MeldeVex.Client.Assets.Scripts.ViewManagement;
+using MeldeVex.Client.Assets.Scripts.Constants;
 
 namespace MeldeVex.Client.Assets.Scripts.Components.Rounds.Tutorial
 {
@@ -9,7 +10,7 @@ namespace MeldeVex.Client.Assets.Scripts.Components.Rounds.Tutorial
   {
     protected override void ViewDidLoad() {
       // Panel depth 7000 puts the tutorial overlay above lower-depth round UI.
-      AddViewControllerPanel( 7000,true);
+      AddViewControllerPanel( UISettings.BaseDepths.TutorialMaskDepth,true);
 
       GetView<TutorialMaskView>().Init( this.ControllerPanel );
     }

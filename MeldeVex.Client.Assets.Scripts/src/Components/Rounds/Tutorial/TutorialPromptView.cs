@@ -8,6 +8,7 @@ using MeldeVex.Client.Assets.Scripts.Extensions.NGUIExtensions;
 using MeldeVex.Client.Assets.Scripts.Extensions.CymetecExtensions;
 using MeldeVex.Client.Assets.Scripts.Utilities;
 using MeldeVex.Client.Assets.Scripts.ViewManagement;
+using MeldeVex.Client.Assets.Scripts.Constants;
 
 namespace MeldeVex.Client.Assets.Scripts.Components.Rounds.Tutorial
 {
@@ -367,7 +368,7 @@ namespace MeldeVex.Client.Assets.Scripts.Components.Rounds.Tutorial
         internal void Init()
         {
             // Matches the controller panel depth so prompt widgets draw above regular UI.
-            BaseDepth = 7001;
+            BaseDepth = UISettings.BaseDepths.TutorialBaseDepth;
             _arrow.SafeDeactivate();
             _nextButton.SafeDeactivate();
             _inputCapture.SafeDeactivate();

@@ -119,7 +119,7 @@ namespace MeldeVex.Client.Assets.Scripts.Components.Rounds.Tutorial
 
         protected override void ViewDidLoad()
         {
-            AddViewControllerPanel(7001);
+            AddViewControllerPanel(UISettings.BaseDepths.TutorialBaseDepth);
             ControllerPanel.clipping = UIDrawCall.Clipping.None;
             ControllerPanel.SetAnchor(UIService.Instance.UiCamera.gameObject, 0, 0, 0, 0);
             GetView<TutorialPromptView>().Init();
@@ -131,8 +131,8 @@ namespace MeldeVex.Client.Assets.Scripts.Components.Rounds.Tutorial
             // both with the same amount, or depths drift on every showing.
             PreviousTargetParent = SetNewTargetParent(ControllerPanel.transform);
             // A null Target is not guarded here, unlike in SetNewTargetParent.
-            Target.AddWidgetDepth(7100);
-            Target.AddPanelDepth(7100);
+            Target.AddWidgetDepth(UISettings.BaseDepths.TutorialTargetBaseDepth);
+            Target.AddPanelDepth(UISettings.BaseDepths.TutorialTargetBaseDepth);
             AudioManager.Instance.PlaySound(AudioClipName.Effects.TutorialPrompt);
         }
 
@@ -148,8 +148,8 @@ namespace MeldeVex.Client.Assets.Scripts.Components.Rounds.Tutorial
         protected override void ViewDidDisappear()
         {
             SetNewTargetParent(PreviousTargetParent);
-            Target.AddWidgetDepth(-7100);
-            Target.AddPanelDepth(-7100);
+            Target.AddWidgetDepth(-UISettings.BaseDepths.TutorialTargetBaseDepth);
+            Target.AddPanelDepth(-UISettings.BaseDepths.TutorialTargetBaseDepth);
         }
 
         private void ScreenTappedHandler(object sender, EventArgs args)

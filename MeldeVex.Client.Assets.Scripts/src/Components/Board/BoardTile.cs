@@ -5,6 +5,7 @@ using MeldeVex.Client.Assets.Scripts.Effects;
 using MeldeVex.Client.Assets.Scripts.Extensions;
 using MeldeVex.Client.Assets.Scripts.Utilities;
 using MeldeVex.Client.Assets.Scripts.Utilities.Fader;
+using MeldeVex.Client.Assets.Scripts.Constants;
 using MeldeVex.Common.Enums;
 
 namespace MeldeVex.Client.Assets.Scripts.Components.Board
@@ -89,7 +90,7 @@ namespace MeldeVex.Client.Assets.Scripts.Components.Board
                     {
                         // Wide letters are squeezed to 85% of the saved width; a saved x of 1.0
                         // becomes 0.85. Height and depth stay as saved.
-                        _text.gameObject.transform.localScale = new Vector3(TextScale.x * 0.85f, TextScale.y, TextScale.z);
+                        _text.gameObject.transform.localScale = new Vector3(TextScale.x * UISettings.WideLetterScale, TextScale.y, TextScale.z);
                     }
                     else
                     {

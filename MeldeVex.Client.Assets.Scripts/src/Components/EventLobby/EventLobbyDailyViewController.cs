@@ -27,6 +27,7 @@ namespace MeldeVex.Client.Assets.Scripts.Components.EventLobby
     using MeldeVex.Common.Models.Locations;
     using MeldeVex.Common.Models.WorldTourLeague;
     using MeldeVex.Client.Assets.Scripts.Components.DeepLink;
+    using MeldeVex.Client.Assets.Scripts.Constants;
 
 
     /// <summary>
@@ -137,7 +138,7 @@ namespace MeldeVex.Client.Assets.Scripts.Components.EventLobby
         {
             // Tiles are packed two per row, so events 0 and 1 go to row 0 and event 4 goes to row
             // 2.
-            return eventIndex / 2;
+            return eventIndex / EventLobbySettings.EventTilesPerRow;
         }
 	
 
@@ -251,7 +252,7 @@ namespace MeldeVex.Client.Assets.Scripts.Components.EventLobby
 
             // Layout tile rows
             // 2 events per table row
-            for ( var i = 0; i < Events.Count; i += 2)
+            for ( var i = 0; i < Events.Count; i += EventLobbySettings.EventTilesPerRow)
             {
 				var tileRow = this.InstantiateChildUiViewController<EventTileRowViewController>( view.TableContents, true);
 		        tileRow.Init();
@@ -626,13 +627,13 @@ namespace MeldeVex.Client.Assets.Scripts.Components.EventLobby
 
 		private void RefreshTileRows()
         {
-		    for ( var i = 0; i < Events.Count; i += 2)
+		    for ( var i = 0; i < Events.Count; i += EventLobbySettings.EventTilesPerRow)
             {
                 // Populate tiles in our new row
                 var tileRow = TileRowVCs[TileRowIndexForEvent( i)];
                 // The j loop fills slots 0 and 1. On an odd event count, the bound check leaves
                 // the second slot of the final row unconfigured.
-                for ( var j = 0; j < 2; j++)
+                for ( var j = 0; j < EventLobbySettings.EventTilesPerRow; j++)
                 {
                     var eventIndex = i + j;
                     if ( eventIndex < Events.Count)

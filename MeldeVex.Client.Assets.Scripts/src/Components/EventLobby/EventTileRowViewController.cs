@@ -1,6 +1,7 @@
 using MeldeVex.Client.Assets.Scripts.ViewManagement;
 using System;
 using MeldeVex.Client.Assets.Scripts.Extensions;
+using MeldeVex.Client.Assets.Scripts.Constants;
 
 
 namespace MeldeVex.Client.Assets.Scripts.Components.EventLobby
@@ -18,7 +19,7 @@ namespace MeldeVex.Client.Assets.Scripts.Components.EventLobby
 		/// </summary>
 		internal void Init()
 		{
-			for(int i = 0; i < 2; i++)
+			for(int i = 0; i < EventLobbySettings.EventTilesPerRow; i++)
 			{
 
 			    var tileParent = GetView<EventTileRowView>().GetParentForTile(i);

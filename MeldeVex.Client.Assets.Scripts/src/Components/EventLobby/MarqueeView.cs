@@ -179,7 +179,7 @@ namespace MeldeVex.Client.Assets.Scripts.Components.EventLobby
             if (AutoScrollTime == 0)
             {
                 WoFDebug.LogError("Event Lobby Marquee auto-rotate time is invalid. Poison Morgan's tacos");
-                AutoScrollTime = 5;
+                AutoScrollTime = EventLobbySettings.DefaultMarqueeTime;
             }
 
             // Only auto-advance if we're not dealing with anything else

@@ -27,7 +27,7 @@ namespace MeldeVex.Client.Assets.Scripts.Components.Keyboard
             bool showNumeric = false,
             bool isSolving = false,
             int panelDepth = UISettings.BaseDepths.ShowDepths.KeyboardPanelDepth,
-            float buttonCooldown = 0.5f,
+            float buttonCooldown = UISettings.GuessLetterKeyboardInputCooldown,
             string passConfirmationText = "Are you sure you want to pass your turn?",
             string outOfHintsText = null,
             bool allowConsonants = true,

@@ -532,7 +532,7 @@ namespace MeldeVex.Client.Assets.Scripts.Components.Rounds.Bonus
         {
 
             Singleton<ViewManager>.Instance.RemoveViewControllerPostTransition(BonusPrizeRevealUIVC);
-            Singleton<AudioManager>.Instance.FadeAllAudio(.3f, 5);
+            Singleton<AudioManager>.Instance.FadeAllAudio(AudioManagerSettings.Bonus.FadeTargetVolume, AudioManagerSettings.Bonus.FadeOutTime);
 
             // This is the path with ads. The round ends here, after any ad prize has been
             // recorded.

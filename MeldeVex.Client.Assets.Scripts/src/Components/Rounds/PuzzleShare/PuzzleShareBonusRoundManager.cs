@@ -85,7 +85,7 @@ namespace MeldeVex.Client.Assets.Scripts.Components.Rounds.PuzzleShare
         private void EndRound()
         {
             // Audio is faded before the show service ends the round and the outro begins.
-            Singleton<AudioManager>.Instance.FadeAllAudio(.3f, 5);
+            Singleton<AudioManager>.Instance.FadeAllAudio(AudioManagerSettings.Bonus.FadeTargetVolume, AudioManagerSettings.Bonus.FadeOutTime);
 
             BonusModel bonusModel = (BonusModel) Singleton<ShowService>.Instance.CurrentShow.CurrentRound;
             Singleton<ShowService>.Instance.EndRound(bonusModel);

@@ -52,7 +52,7 @@ namespace MeldeVex.Client.Assets.Scripts.Components.ActionTimer
 
         protected override void OnAwake()
         {
-            this._timerSprite.fillAmount = 1f;
+            this._timerSprite.fillAmount = MaxTimerSize;
             // Full width is taken as fill 1, so the bar fill equals the remaining ratio.
             this.MaxScaledTimerSpriteWidth = this._timerSprite.fillAmount;
             this.BaseDepth = UISettings.BaseDepths.ShowDepths.ActionTimerDepth;

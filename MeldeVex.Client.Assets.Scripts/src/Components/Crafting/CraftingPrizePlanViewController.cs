@@ -1,5 +1,6 @@
 using System;
 using UnityEngine;
+using MeldeVex.Client.Assets.Scripts.Constants;
 using MeldeVex.Client.Assets.Scripts.Extensions;
 using MeldeVex.Client.Assets.Scripts.Extensions.CymetecExtensions;
 using MeldeVex.Client.Assets.Scripts.Managers;
@@ -130,7 +131,7 @@ namespace MeldeVex.Client.Assets.Scripts.Components.Crafting
             CancelScheduledTooltipHide();
 
             ScheduledTooltipHideCoroutine =
-                this.StartCoroutine(CoEx.Co_WaitForSeconds(3f),
+                this.StartCoroutine(CoEx.Co_WaitForSeconds(MenuUISettings.CraftingUI.TooltipHideDelay),
                                     () =>
                                     {
                                         // The view may be destroyed during the 3 seconds, so it is

@@ -418,11 +418,11 @@ namespace MeldeVex.Client.Assets.Scripts.Components.Keyboard
                 {
 	                if (c == ' ')
 	                {
-		                width *= 2.3f;
+		                width *= KeyboardModel.RELATIVE_SCALE_OF_SPACE_BUTTON;
 	                }
 	                else
 	                {
-						width *= 1.5f;
+						width *= KeyboardModel.RELATIVE_SCALE_OF_SPECIAL_BUTTON;
 	                }
                     
                     button.ButtonHoldHandler = HandleButtonHold;
@@ -587,7 +587,7 @@ namespace MeldeVex.Client.Assets.Scripts.Components.Keyboard
 			{
 				if(KeyboardModel.SPECIAL_KEYS.Contains(k))
 				{
-					weightedKeyCount += 1.5f;
+					weightedKeyCount += KeyboardModel.RELATIVE_SCALE_OF_SPECIAL_BUTTON;
 				}
 				else
 				{

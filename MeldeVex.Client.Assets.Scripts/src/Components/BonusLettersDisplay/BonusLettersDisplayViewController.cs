@@ -1,6 +1,7 @@
 using System.Collections.Generic;
 
 using MeldeVex.Common.Enums;
+using MeldeVex.Client.Assets.Scripts.Constants;
 using MeldeVex.Client.Assets.Scripts.ViewManagement;
 
 namespace MeldeVex.Client.Assets.Scripts.Components.BonusLettersDisplay
@@ -18,14 +19,14 @@ namespace MeldeVex.Client.Assets.Scripts.Components.BonusLettersDisplay
 
         public bool VowelsFull
         {
-            get { return GuessedVowels.Count >= 1; }
+            get { return GuessedVowels.Count >= GameSettings.Bonus.InitialVowelGuesses; }
         }
 
         public bool ConsonantsFull
         {
             // In retry mode only the retry count limits consonants; e.g. NumRetries 2 allows two
             // retry letters.
-            get { return NumRetries > 0 ? RetryLetters.Count >= NumRetries : GuessedConsonants.Count >= 3; }
+            get { return NumRetries > 0 ? RetryLetters.Count >= NumRetries : GuessedConsonants.Count >= GameSettings.Bonus.InitialConsonantGuesses; }
         }
 
         protected override void ViewDidLoad()

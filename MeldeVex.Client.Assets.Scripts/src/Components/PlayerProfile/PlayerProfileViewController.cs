@@ -725,8 +725,8 @@ namespace MeldeVex.Client.Assets.Scripts.Components.PlayerProfile
         private void EditNameButtonPressedHandler(object sender, EventArgs eventArgs)
         {
             // The flag passed here is true when Facebook is not connected.
-            var isFacebookConnected = !FacebookService.Instance.IsFacebookConnected;
-            PlayerProfileManager.Instance.OpenPlayerNameEditing(null, false, isFacebookConnected, true, false, FacebookConnectContext.EditNamePopup);
+            var showFacebookLogin = !FacebookService.Instance.IsFacebookConnected;
+            PlayerProfileManager.Instance.OpenPlayerNameEditing(null, false, showFacebookLogin, true, false, FacebookConnectContext.EditNamePopup);
         }
 
         private void BlockButtonPressedHandler(object sender, EventArgs args)

@@ -241,7 +241,7 @@ namespace MeldeVex.Client.Assets.Scripts.Components.Audio
             if (audioReference == null || !this.InUseAudioSources.ContainsKey(audioReference))
                 return;
             
-            AudioSourceWrapper source = this.InUseAudioSources[audioReference] as AudioSourceWrapper;
+            AudioSourceWrapper source = this.InUseAudioSources[audioReference];
             source.Stop();
         }
 
@@ -250,7 +250,7 @@ namespace MeldeVex.Client.Assets.Scripts.Components.Audio
             if (audioReference == null || !this.InUseAudioSources.ContainsKey(audioReference))
                 return;
 
-            AudioSourceWrapper source = this.InUseAudioSources[audioReference] as AudioSourceWrapper;
+            AudioSourceWrapper source = this.InUseAudioSources[audioReference];
             source.loop = loop;
         }
 
@@ -264,7 +264,7 @@ namespace MeldeVex.Client.Assets.Scripts.Components.Audio
             if (audioReference == null || !this.InUseAudioSources.ContainsKey(audioReference))
                 return;
             
-            AudioSourceWrapper source = this.InUseAudioSources[audioReference] as AudioSourceWrapper;
+            AudioSourceWrapper source = this.InUseAudioSources[audioReference];
             ChannelGroup channelGroup = this.GetGroupForSource(source);
             // The target is scaled by the group level like a new play, and the fade starts now on
             // the source's own elapsed clock.

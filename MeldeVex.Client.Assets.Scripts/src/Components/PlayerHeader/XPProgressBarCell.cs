@@ -134,7 +134,7 @@ namespace MeldeVex.Client.Assets.Scripts.Components.PlayerHeader
 				float t = elapsedTime / duration;
 				_xpSlider.value = Mathf.Lerp(startF, endF, t);
 
-				float currentXp = Mathf.Lerp((float)startXP, (float)endXP, t);
+				float currentXp = Mathf.Lerp(startXP, endXP, t);
 
 				SetProgressLabel(Mathf.RoundToInt(currentXp), totalXP);
 

@@ -226,7 +226,7 @@ namespace MeldeVex.Client.Assets.Scripts.Components.PuzzleShare
             // Waits one frame so the layer change and the new camera take effect before rendering.
             yield return null;
 
-            float size = (float)Screen.width;
+            float size = Screen.width;
             float sizeHalfX = Mathf.Round(size / 2);
             // Reads a strip as wide as the screen and half as tall. For example, at 1080 wide, the
             // rect is 1080x540 centred on screen.
@@ -266,7 +266,7 @@ namespace MeldeVex.Client.Assets.Scripts.Components.PuzzleShare
 
             // Captures a centred square the width of the target. The height is at least the width
             // only for portrait aspect ratios.
-            float size = (float)target.width;
+            float size = target.width;
             float sizeHalf = Mathf.Floor(size / 2);
             int sizeInteger = Mathf.FloorToInt(size);
 

@@ -247,7 +247,7 @@ namespace MeldeVex.Client.Assets.Scripts.Components.Rounds
             // be created again later.
             storage.SetViewIsVisible(false);
             Singleton<ViewManager>.Instance.RemoveViewController(storage);
-            storage = (T) null;
+            storage = null;
         }
 
         /// <summary>

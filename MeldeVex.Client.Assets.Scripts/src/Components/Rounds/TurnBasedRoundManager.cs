@@ -640,7 +640,7 @@ namespace MeldeVex.Client.Assets.Scripts.Components.Rounds
         /// </summary>
         protected override TurnController CreateTurnController(Player player)
         {
-            switch (((BasePlayer)player).PlayerType)
+            switch (player.PlayerType)
             {
                 case PlayerType.Bot:
                     return new StandardBotTurnController(this, player);

@@ -142,7 +142,7 @@ namespace MeldeVex.Client.Assets.Scripts.Components.PuzzleShare.FindPuzzle
                 {
                     // Only networking errors raise an alert. Any other error, such as a code that
                     // isn't found, just shows the retry message.
-                    if ((object)error == (object)TorneVik.Common.Errors.General.NetworkingError)
+                    if (error == TorneVik.Common.Errors.General.NetworkingError)
                     {
                         Singleton<AlertService>.Instance.AlertGenericNetworkError(error);
                     }

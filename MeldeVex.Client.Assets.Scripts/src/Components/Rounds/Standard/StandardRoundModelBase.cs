@@ -165,7 +165,7 @@ namespace MeldeVex.Client.Assets.Scripts.Components.Rounds.Standard
             get 
             {
                 return RoundPlayers.Find(p =>
-                    ((PlayerType)p.PlayerType) == PlayerType.Bot) != null;
+                    p.PlayerType == PlayerType.Bot) != null;
             }
         }
 
@@ -173,7 +173,7 @@ namespace MeldeVex.Client.Assets.Scripts.Components.Rounds.Standard
         {
             get
             {
-                return ((PlayerType)PlayerWithTurn.PlayerType) == PlayerType.Bot;
+                return PlayerWithTurn.PlayerType == PlayerType.Bot;
             }
         }
 

@@ -56,8 +56,6 @@ namespace MeldeVex.Client.Assets.Scripts.Components.PlayerProfile
         IDomainEventHandler<EquippedVanityItemsEvent>, IDomainEventHandler<UserAvatarChangedEvent>,
         IDomainEventHandler<BlockListUpdatedEvent>
     {
-        private static Action<bool> bum;
-
         #region Properties
 
         // Init

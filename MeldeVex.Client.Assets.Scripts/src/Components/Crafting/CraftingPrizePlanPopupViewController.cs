@@ -54,7 +54,7 @@ namespace MeldeVex.Client.Assets.Scripts.Components.Crafting
             ExecuteWhenLoaded(() =>
             {
                 // Separate buffs from commodities
-                var crafteds = new List<TorneVik.Common.Tuple<Models.Buffs.BuffCommodity, RecipeDto>>();
+                var buffs = new List<TorneVik.Common.Tuple<Models.Buffs.BuffCommodity, RecipeDto>>();
                 var commodities = new List<WheelCommodity>();
                 foreach (var prizePlan in prizePlans)
                 {
@@ -64,7 +64,7 @@ namespace MeldeVex.Client.Assets.Scripts.Components.Crafting
                     // only as a buff.
                     if (buff != null)
                     {
-                        crafteds.Add(TorneVik.Common.Tuple.Create(buff, prizePlan.Recipe));
+                        buffs.Add(TorneVik.Common.Tuple.Create(buff, prizePlan.Recipe));
                     }
                     else
                     {
@@ -82,7 +82,7 @@ namespace MeldeVex.Client.Assets.Scripts.Components.Crafting
                     }
                 }
                 // The action button is shown only when the game is in the world tour menu.
-                GetView<CraftingPrizePlanPopupView>().Init(crafteds, commodities, GameManager.Instance.IsInWorldTourMenu);
+                GetView<CraftingPrizePlanPopupView>().Init(buffs, commodities, GameManager.Instance.IsInWorldTourMenu);
             });
         }
 

@@ -87,7 +87,7 @@ namespace MeldeVex.Client.Assets.Scripts.Components.EventLobby
         {
 
 
-            var SocialVCView = GetView<SocialRowView>();
+            var socialRowView = GetView<SocialRowView>();
 
             //filter games that need an action to perform (exclude waiting for opponent turns) and sort the rest of the games from the more recent
             var socialGames = gameListItems.Values.ToList();
@@ -99,7 +99,7 @@ namespace MeldeVex.Client.Assets.Scripts.Components.EventLobby
             int i, opponentVCIndex = 0;
             // Bounded by SupportedPlayers, so at most that many games are inspected even if fewer
             // are shown.
-            for (i = 0; i < SocialVCView.SupportedPlayers; i++)
+            for (i = 0; i < socialRowView.SupportedPlayers; i++)
             {
                 if (socialGames.Count <= i)
                 {
@@ -143,12 +143,12 @@ namespace MeldeVex.Client.Assets.Scripts.Components.EventLobby
                     AnalyticModels.PlayerProfileInfo.OpenContext.MainMenu
                 );
                 OpponentVCs[opponentVCIndex].SetViewIsVisible(true);
-                SocialVCView.SetPlayer(opponentVCIndex);
+                socialRowView.SetPlayer(opponentVCIndex);
                 opponentVCIndex++;
             }
             // With no games or none needing action this is 0 and every slot is hidden below.
-            SocialVCView.ActivePlayers = opponentVCIndex;
-			for (int p = opponentVCIndex; p < SocialVCView.SupportedPlayers; ++p)
+            socialRowView.ActivePlayers = opponentVCIndex;
+			for (int p = opponentVCIndex; p < socialRowView.SupportedPlayers; ++p)
 			{
 				OpponentVCs [p].SetViewIsVisible (false); //this optimizes the amount of checks that the update does on this "hidden" View Controller
 			}

@@ -351,8 +351,8 @@ namespace MeldeVex.Client.Assets.Scripts.Components.Keyboard
             KeyboardSpriteButton.DeleteButtonBGPressedName = _deleteButtonBGPressed.name;
 
             //Calculate key size
-            var _root = FindObjectOfType<UIRoot>();
-            var screenWidth = Mathf.Floor(_root.pixelSizeAdjustment * NGUITools.screenSize.x);
+            var uiRoot = FindObjectOfType<UIRoot>();
+            var screenWidth = Mathf.Floor(uiRoot.pixelSizeAdjustment * NGUITools.screenSize.x);
             var spacing = _keySpacing;
             var keyApothem = _keyHeight;
 
@@ -378,7 +378,7 @@ namespace MeldeVex.Client.Assets.Scripts.Components.Keyboard
 
             // In NGUI virtual units the screen is centred on zero, so the bottom edge is minus
             // half the adjusted screen height.
-            BottomEdge = NGUITools.screenSize.y*_root.pixelSizeAdjustment/-2;
+            BottomEdge = NGUITools.screenSize.y*uiRoot.pixelSizeAdjustment/-2;
 			// Tables are positioned by their centres, so half a key is taken off to reach the
 			// centre of the top row.
 			var topEdge = BottomEdge + totalHeight - keyApothem/2f;

@@ -261,8 +261,7 @@ namespace MeldeVex.Client.Assets.Scripts.Components.Keyboard
         {
             set
             {
-                var c = new Cost("Hints", value);
-                _hintButton.Cost = c;
+                _hintButton.Cost = new Cost("Hints", value);
             }
         }
 

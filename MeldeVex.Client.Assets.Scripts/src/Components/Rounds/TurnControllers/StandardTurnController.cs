@@ -51,8 +51,7 @@ namespace MeldeVex.Client.Assets.Scripts.Components.Rounds.TurnControllers
     protected override TurnEndArgs GetTurnEndArgs( bool solved ) {
       // The live Turn object is handed out, so actions added after this call would still show in
       // the record.
-      var TurnRecord = CurrentTurn ;
-      return new TurnEndArgs( TurnRecord, solved );
+      return new TurnEndArgs( CurrentTurn, solved );
     }
 
     protected void AddActionToTurn( TurnAction turnAction ) {

@@ -86,8 +86,8 @@ namespace MeldeVex.Client.Assets.Scripts.Components.Inbox
         {
             get
             {
-                bool isEmpty = ActiveFilteredInboxItems != null && ActiveFilteredInboxItems.Any(i => i.CountsAsContent);
-                return !isEmpty;
+                bool hasContent = ActiveFilteredInboxItems != null && ActiveFilteredInboxItems.Any(i => i.CountsAsContent);
+                return !hasContent;
             }
         }
 

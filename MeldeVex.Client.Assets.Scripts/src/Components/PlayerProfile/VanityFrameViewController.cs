@@ -2,6 +2,7 @@ namespace MeldeVex.Client.Assets.Scripts.Components.PlayerProfile
 {
     using System;
     using UnityEngine;
+    using MeldeVex.Client.Assets.Scripts.Constants;
     using MeldeVex.Client.Assets.Scripts.Extensions;
     using MeldeVex.Client.Assets.Scripts.Extensions.CymetecExtensions;
     using MeldeVex.Client.Assets.Scripts.Models.Commodities;
@@ -114,7 +115,7 @@ namespace MeldeVex.Client.Assets.Scripts.Components.PlayerProfile
 
                 // Longer numbers break onto two lines; for example "1000" and "5000" are 8
                 // characters together, so the target goes on a second line.
-                string format = (progressString.Length + targetString.Length >= 8) ? "{0}/\n{1}" : noPadFormat;
+                string format = (progressString.Length + targetString.Length >= UISettings.VanityFrameProgressSplitMinCharacterCount) ? "{0}/\n{1}" : noPadFormat;
 
                 view.ProgressLabel = string.Format(format, progressString, targetString);
             }

@@ -72,7 +72,7 @@ namespace MeldeVex.Client.Assets.Scripts.Components.PuzzleShare
         private BoardManager BoardManager { get; set; }
         private ShowSetViewController ShowSetVC { get; set; }
 
-        private Camera Сamera3D { get; set; }
+        private Camera Camera3D { get; set; }
         private Camera CameraUI { get; set; }
         private GameObject Camera3DGameObject { get; set; }
         private GameObject CameraUIGameObject { get; set; }
@@ -639,22 +639,22 @@ namespace MeldeVex.Client.Assets.Scripts.Components.PuzzleShare
             {
             
                 Camera3DGameObject = new GameObject("Camera3D");
-                Сamera3D = Camera3DGameObject.AddComponent<Camera>();
+                Camera3D = Camera3DGameObject.AddComponent<Camera>();
                 // A depth of 1000 draws this camera over the regular scene cameras. The UI camera
                 // at 1001 then draws on top of it.
-                Сamera3D.depth = 1000f;
+                Camera3D.depth = 1000f;
                 // The camera renders only the temporary MakePuzzle layer. ShowBoard moves the show
                 // set and board onto that layer, so anything left on other layers stays out of
                 // this view.
-                Сamera3D.cullingMask = 1 << LayerMask.NameToLayer("3D_Temporary_Generated_MakePuzzle");
-                Сamera3D.fieldOfView = 60f;
-                Сamera3D.backgroundColor = Color.black;
+                Camera3D.cullingMask = 1 << LayerMask.NameToLayer("3D_Temporary_Generated_MakePuzzle");
+                Camera3D.fieldOfView = 60f;
+                Camera3D.backgroundColor = Color.black;
                 GameManager.Instance.WorldTourMenuUiActive = false;
             }
             else
             {
                 Destroy(Camera3DGameObject);
-                Сamera3D = null;
+                Camera3D = null;
                 Camera3DGameObject = null;
                 GameManager.Instance.WorldTourMenuUiActive = true;
             }

@@ -96,7 +96,7 @@ namespace MeldeVex.Client.Assets.Scripts.Components.PuzzleShare
             // "ABCD" can be submitted, and after 10 characters only clear or backspace work.
             var numberOfLettersInPuzzleCode = PuzzleCode == null ? 0 : PuzzleCode.Length;
             
-            bool hasEnoughLetters = numberOfLettersInPuzzleCode >= 4;
+            bool hasEnoughLetters = numberOfLettersInPuzzleCode >= PuzzleShareConstants.PuzzleShareUI.FindPuzzleMinuminCharacterAmount;
 
             // The first flag is on only when there is text to remove; the second shows solve.
             // Vowels are allowed so the whole alphabet types while solve is hidden.
@@ -104,7 +104,7 @@ namespace MeldeVex.Client.Assets.Scripts.Components.PuzzleShare
                                         false, false, false, allowVowels: true);
             
             KeyboardManager.ConfigureForSpec(spec);
-            KeyboardManager.AllowTyping(numberOfLettersInPuzzleCode < 10);
+            KeyboardManager.AllowTyping(numberOfLettersInPuzzleCode < PuzzleShareConstants.PuzzleShareUI.FindPuzzleMaximumCharacterAmount);
         }
 
         private void KeyboardDidFinish(KeyboardResult result)

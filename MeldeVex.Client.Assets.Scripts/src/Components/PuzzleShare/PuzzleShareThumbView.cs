@@ -166,7 +166,7 @@ namespace MeldeVex.Client.Assets.Scripts.Components.PuzzleShare
 
             Camera3D.clearFlags = cameraClearFlags;
             Camera3D.backgroundColor = bgColor;
-            Camera3D.fieldOfView = 37f;
+            Camera3D.fieldOfView = PuzzleShareConstants.PuzzleShareUI.ThumbCameraFieldOfView;
             Camera3D.enabled = false;
         }
 

@@ -103,7 +103,7 @@ namespace MeldeVex.Client.Assets.Scripts.Components.PuzzleShare
 				{
 					ShowSetVC = ViewControllerExtensions.InstantiateRoot3DViewController<ShowSetViewController>(ShowSetViewController.WorldTourShowSetPrefab);
 					ViewManager.Instance.AddViewController(ShowSetVC);
-					ShowSetVC.AdjustView(3.4f);
+					ShowSetVC.AdjustView(PuzzleShareConstants.PuzzleShareUI.ThumbTemporaryScenePadding);
 				}
 				else
 				{
@@ -130,7 +130,7 @@ namespace MeldeVex.Client.Assets.Scripts.Components.PuzzleShare
 			// Complex lifts the board, presumably to clear the show set backdrop.
 			if (RenderType == RenderType.Complex)
 			{
-				BoardManager.AdjustVerticalPosition(6.2f);
+				BoardManager.AdjustVerticalPosition(PuzzleShareConstants.PuzzleShareUI.ThumbTemporaryBoardPadding);
 			}
 		}
 

@@ -608,17 +608,17 @@ namespace MeldeVex.Client.Assets.Scripts.Components.PuzzleShare
             {
                 BoardManager = new BoardManager();
                 BoardManager.Init();
-                BoardManager.AdjustVerticalPosition(12.6f);
+                BoardManager.AdjustVerticalPosition(PuzzleShareConstants.PuzzleShareUI.MakePuzzleBoardScreenVerticalAdjustment);
             }
             if (ShowSetVC == null)
             {
                 ShowSetVC = ViewControllerExtensions.InstantiateRoot3DViewController<ShowSetViewController>(ShowSetViewController.WorldTourShowSetPrefab);
                 Singleton<ViewManager>.Instance.AddViewController(ShowSetVC);
                 ShowSetVC.gameObject.ChangeLayerRecursively(LayerMask.NameToLayer("3D_Temporary_Generated_MakePuzzle"));
-                ShowSetVC.AdjustView(7f);
-                ShowSetVC.AdjustPlatformVerticalPosition(-0.8f);
-                ShowSetVC.AdjustPlatformRotationX(-12.4f);
-                ShowSetVC.AdjustPlatformScaleY(2.5f);
+                ShowSetVC.AdjustView(PuzzleShareConstants.PuzzleShareUI.MakePuzzleShowSetScreenVerticalAdjustment);
+                ShowSetVC.AdjustPlatformVerticalPosition(PuzzleShareConstants.PuzzleShareUI.MakePuzzleShowSetPlatformVerticalAdjustment);
+                ShowSetVC.AdjustPlatformRotationX(PuzzleShareConstants.PuzzleShareUI.MakePuzzleShowSetPlatformRotationX);
+                ShowSetVC.AdjustPlatformScaleY(PuzzleShareConstants.PuzzleShareUI.MakePuzzleShowSetPlatformScaleY);
             }
             // A null puzzle becomes an empty Puzzle, so LoadPuzzle always gets an instance.
             Puzzle puzzle = boardPuzzle ?? new Puzzle();
@@ -647,7 +647,7 @@ namespace MeldeVex.Client.Assets.Scripts.Components.PuzzleShare
                 // set and board onto that layer, so anything left on other layers stays out of
                 // this view.
                 Camera3D.cullingMask = 1 << LayerMask.NameToLayer("3D_Temporary_Generated_MakePuzzle");
-                Camera3D.fieldOfView = 60f;
+                Camera3D.fieldOfView = PuzzleShareConstants.PuzzleShareUI.Camera3DFieldOfView;
                 Camera3D.backgroundColor = Color.black;
                 GameManager.Instance.WorldTourMenuUiActive = false;
             }

@@ -64,7 +64,7 @@ namespace MeldeVex.Client.Assets.Scripts.Components.Crafting
         {
             // At most four cells are shown; with 3 buffs and 2 commodities only 4 cells are made
             // and the last commodity is dropped.
-            var cellCount = buffs.Count + commodities.Count < 4 ? buffs.Count + commodities.Count : 4;
+            var cellCount = buffs.Count + commodities.Count < CraftingConstants.CraftingPopup.MaxPrizePlansToDisplay ? buffs.Count + commodities.Count : CraftingConstants.CraftingPopup.MaxPrizePlansToDisplay;
 
             WoFDebug.Assert(cellCount <= _cellContainers.Count, "Not enough cell containers to show all prize plans!");
 

@@ -1,5 +1,6 @@
 using System;
 using UnityEngine;
+using MeldeVex.Client.Assets.Scripts.Constants;
 using MeldeVex.Client.Assets.Scripts.Effects;
 using MeldeVex.Client.Assets.Scripts.Extensions;
 using MeldeVex.Client.Assets.Scripts.Extensions.NGUIExtensions;
@@ -50,7 +51,7 @@ namespace MeldeVex.Client.Assets.Scripts.Components.Achievements
 		{
 			AchievementTabType = achievementTabType;
 
-			_scrollView.panel.depth = 651;
+			_scrollView.panel.depth = UISettings.BaseDepths.PlayerHeaderDepths.AchievementsScrollPanelDepth;
 			ScrollGrid.sorting = UIGrid.Sorting.Custom;
 			ScrollGrid.onCustomSort = OnSortAchievement;
 			ScrollGrid.smoothTweenStrength = ScrollViewTweenStrength;

@@ -27,7 +27,7 @@ namespace MeldeVex.Client.Assets.Scripts.Components.ActionTimer
             this.TimerModel.TickHandler += this.TickHandler;
             this.TimerModel.CountDownTimerExpired += CountDownTimerExpiredHandler;
             this.TimerModel.CountDownTimerAboutToRunOut += CountDownTimerAboutToRunOutHandler;
-            this.TimerModel.CountDownTimerIsRunningOut += CountDownTimerIsRuningOutHandler;
+            this.TimerModel.CountDownTimerIsRunningOut += CountDownTimerIsRunningOutHandler;
         }
 
         protected override void OnDispose()
@@ -35,7 +35,7 @@ namespace MeldeVex.Client.Assets.Scripts.Components.ActionTimer
             this.TimerModel.TickHandler -= this.TickHandler;
             this.TimerModel.CountDownTimerExpired -= CountDownTimerExpiredHandler;
             this.TimerModel.CountDownTimerAboutToRunOut -= CountDownTimerAboutToRunOutHandler;
-            this.TimerModel.CountDownTimerIsRunningOut -= CountDownTimerIsRuningOutHandler;
+            this.TimerModel.CountDownTimerIsRunningOut -= CountDownTimerIsRunningOutHandler;
             // Stops the model after unhooking so no tick reaches a disposed view.
             StopTimer();
         }
@@ -92,7 +92,7 @@ namespace MeldeVex.Client.Assets.Scripts.Components.ActionTimer
             this.CountDownTimerAboutToRunOut.InvokeIfNotNull(this);
         }
 
-        private void CountDownTimerIsRuningOutHandler(object sender, EventArgs args)
+        private void CountDownTimerIsRunningOutHandler(object sender, EventArgs args)
         {
             this.CountDownTimerIsRunningOut.InvokeIfNotNull(this);
             var clip = GetNextCountdownClip();

@@ -87,10 +87,10 @@ namespace MeldeVex.Client.Assets.Scripts.Components.Crafting
 
         private void UpdateFilterButton()
         {
-            PrizePlanType crrentFilter = PrizePlanTypeFilters[CurrentFilterIndex];
+            PrizePlanType currentFilter = PrizePlanTypeFilters[CurrentFilterIndex];
             // Update the label
             CraftingTabView view = GetView<CraftingTabView>();
-            view.FilterButtonType = crrentFilter;
+            view.FilterButtonType = currentFilter;
         }
 
         protected void UpdateScrollView(bool forceUpdate = false)

@@ -27,7 +27,7 @@ namespace MeldeVex.Client.Assets.Scripts.Components.EventLobby
 			    
 			    vc.EventTileChosen += EventTileChosenHandler;
 			    vc.EventTileNeedsUpdate += EventTileNeedsUpdateHandler;
-			    vc.EventTileLoadingCompleted += EventTileLoadingCompleteHander;
+			    vc.EventTileLoadingCompleted += EventTileLoadingCompleteHandler;
 
 			    // Assumes the hierarchy scroll view > table > row; the scroll view is looked up
 			    // two parents up.
@@ -46,7 +46,7 @@ namespace MeldeVex.Client.Assets.Scripts.Components.EventLobby
                 {
                     eventTileVc.EventTileChosen -= EventTileChosenHandler;
                     eventTileVc.EventTileNeedsUpdate -= EventTileNeedsUpdateHandler;
-                    eventTileVc.EventTileLoadingCompleted -= EventTileLoadingCompleteHander;
+                    eventTileVc.EventTileLoadingCompleted -= EventTileLoadingCompleteHandler;
                 }
             }
 		}
@@ -84,7 +84,7 @@ namespace MeldeVex.Client.Assets.Scripts.Components.EventLobby
 			EventTileOnRowNeedsUpdate.InvokeIfNotNull(this, args);
 		}
 		
-		private void EventTileLoadingCompleteHander(object sender, EventTileEventArgs args)
+		private void EventTileLoadingCompleteHandler(object sender, EventTileEventArgs args)
 		{
 			EventTileOnRowLoadingCompleted.InvokeIfNotNull(this, args);
 		}

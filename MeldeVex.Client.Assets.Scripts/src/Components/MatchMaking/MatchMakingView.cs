@@ -38,7 +38,7 @@ namespace MeldeVex.Client.Assets.Scripts.Components.MatchMaking
         /// Longest time, in seconds, to keep polling one player's avatar before moving on to the
         /// next.
         /// </summary>
-        private const float MaxAvatarLoadingWaitngTime = 3f;
+        private const float MaxAvatarLoadingWaitingTime = 3f;
 
         #endregion Const
 
@@ -129,7 +129,7 @@ namespace MeldeVex.Client.Assets.Scripts.Components.MatchMaking
                 float elapsedTime = 0;
                 // Polls once per frame until the avatar is ready or about 3 seconds have passed.
                 // After a timeout the player is skipped, not retried.
-                while (isPlayerAvatarLoaded == false && elapsedTime < MaxAvatarLoadingWaitngTime)
+                while (isPlayerAvatarLoaded == false && elapsedTime < MaxAvatarLoadingWaitingTime)
                 {
                     elapsedTime += Time.deltaTime;
                     isPlayerAvatarLoaded = playerReady(i);

@@ -28,7 +28,7 @@ namespace MeldeVex.Client.Assets.Scripts.Components.PuzzleShare
         /// </summary>
         internal void Init()
         {
-            _createPuzzleButton.RegisterOnClickDelegate(OnCreatePizzleButtonPressed);
+            _createPuzzleButton.RegisterOnClickDelegate(OnCreatePuzzleButtonPressed);
         }
             
         /// <summary>
@@ -38,7 +38,7 @@ namespace MeldeVex.Client.Assets.Scripts.Components.PuzzleShare
 
         internal Transform PatPlaceholder { get { return _patPlaceholder; } }
 
-        void OnCreatePizzleButtonPressed()
+        void OnCreatePuzzleButtonPressed()
         {
             CreatePuzzleButtonPressed.InvokeIfNotNull(this);
         }

@@ -116,11 +116,11 @@ namespace MeldeVex.Client.Assets.Scripts.Components.PuzzleShare
             }
         }
 
-        public void CloseFindPuzzleView(Action onDidDisapper = null)
+        public void CloseFindPuzzleView(Action onDidDisappear = null)
         {
             if (PuzzleShareFindPuzzleVC != null)
             {
-                Singleton<ViewManager>.Instance.RemoveViewController(PuzzleShareFindPuzzleVC, onDidDisapper);
+                Singleton<ViewManager>.Instance.RemoveViewController(PuzzleShareFindPuzzleVC, onDidDisappear);
                 PuzzleShareFindPuzzleVC = null;
             }
         }

@@ -30,10 +30,10 @@ namespace MeldeVex.Client.Assets.Scripts.Components.RewardMoments
         /// Unlike the base Init, this defaults to suppressing local inventory adjustment.
         /// onComplete may be null; it runs once the reward animation finishes.
         /// </summary>
-        public void Init(List<Prize> prizes, Action onComplete = null, bool supressAdjustLocalInventory = true)
+        public void Init(List<Prize> prizes, Action onComplete = null, bool suppressAdjustLocalInventory = true)
         {
             base.Init(prizes);
-            SuppressAdjustInventoryLocally = supressAdjustLocalInventory;
+            SuppressAdjustInventoryLocally = suppressAdjustLocalInventory;
             CompleteAction = onComplete;
         }
 

@@ -1066,14 +1066,14 @@ namespace MeldeVex.Client.Assets.Scripts.Components.Rounds
 							ActionPromptVC = false
 						});
 					// A cancelled selection is tracked without a letter and never spends a hint.
-					AnalyticsService.Instance.TrackHintUse(ShowService.Instance.CurrentShow, GetLettersGueesedWrongByPlayer(), GetLettersGuessedCorrectByPlayer(), response.TappedArgs.Letter);
+					AnalyticsService.Instance.TrackHintUse(ShowService.Instance.CurrentShow, GetLettersGuessedWrongByPlayer(), GetLettersGuessedCorrectByPlayer(), response.TappedArgs.Letter);
 					TryUseHintForLetterReveal(response.TappedArgs, reward, (success) =>
 					{
 						onComplete.SafeCall(success, response);
 					}, isTutorial);
 					break;
 				case BoardTileSelectedArgs.ResultType.Cancelled:
-					AnalyticsService.Instance.TrackHintUse(ShowService.Instance.CurrentShow, GetLettersGueesedWrongByPlayer(), GetLettersGuessedCorrectByPlayer());
+					AnalyticsService.Instance.TrackHintUse(ShowService.Instance.CurrentShow, GetLettersGuessedWrongByPlayer(), GetLettersGuessedCorrectByPlayer());
 					onComplete.SafeCall(false, response);
 					break;
 				case BoardTileSelectedArgs.ResultType.Aborted:
@@ -1393,7 +1393,7 @@ namespace MeldeVex.Client.Assets.Scripts.Components.Rounds
 			return BoardManager.GuessedLettersByPlayer().Intersect(BoardManager.CorrectGuessedLetters()).ToList();
 		}
 
-		private List<Letter> GetLettersGueesedWrongByPlayer()
+		private List<Letter> GetLettersGuessedWrongByPlayer()
 		{
 			// Letters the player guessed that aren't on the board. Except removes duplicates too.
 			return BoardManager.GuessedLettersByPlayer().Except(BoardManager.CorrectGuessedLetters()).ToList();

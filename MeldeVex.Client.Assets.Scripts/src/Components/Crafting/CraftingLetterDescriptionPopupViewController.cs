@@ -6,17 +6,17 @@ using MeldeVex.Client.Assets.Scripts.Constants;
 
 namespace MeldeVex.Client.Assets.Scripts.Components.Crafting {
     /// <summary>
-    /// Opens the ingredient tooltip popup and calls onDissmiss when it is cancelled; it does not
+    /// Opens the ingredient tooltip popup and calls onDismiss when it is cancelled; it does not
     /// close itself.
     /// </summary>
     public class CraftingLetterDescriptionPopupViewController : ViewController {
         #region Properties
-        private Action OnDissmiss { get; set; }
+        private Action OnDismiss { get; set; }
         #endregion
 
         #region Custom Methods
-        public void Init(Ingredient ingredient, Action onDissmiss = null) {
-            OnDissmiss = onDissmiss;
+        public void Init(Ingredient ingredient, Action onDismiss = null) {
+            OnDismiss = onDismiss;
             // The view is set up only once it has loaded; before that, GetView cannot return it.
             ExecuteWhenLoaded(() => {
                 CraftingLetterDescriptionPopupView view = GetView<CraftingLetterDescriptionPopupView>();
@@ -52,7 +52,7 @@ namespace MeldeVex.Client.Assets.Scripts.Components.Crafting {
         #region Event Handlers
         private void CancelButtonPressedHandler(object sender, EventArgs e) {
             // A null callback does nothing here.
-            CoEx.SafeCall(OnDissmiss);
+            CoEx.SafeCall(OnDismiss);
         }
         #endregion
     }

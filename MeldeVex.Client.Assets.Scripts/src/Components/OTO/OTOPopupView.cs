@@ -41,7 +41,7 @@ namespace MeldeVex.Client.Assets.Scripts.Components.OTO
 		/// and replace every other handler.
 		/// </summary>
 		internal EventHandler ActionButtonPressed;
-		internal EventHandler CancelButonPressed;
+		internal EventHandler CancelButtonPressed;
 		internal EventHandler BackButtonPressed;
 
 		public override View.HardwareBackButtonSupport HardwareBackButtonResponse
@@ -110,7 +110,7 @@ namespace MeldeVex.Client.Assets.Scripts.Components.OTO
 
 		private void OnCancelButtonPressed()
 		{
-			CancelButonPressed.InvokeIfNotNull(this);
+			CancelButtonPressed.InvokeIfNotNull(this);
 		}
 
 		/// <summary>

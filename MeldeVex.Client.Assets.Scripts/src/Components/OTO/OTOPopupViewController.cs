@@ -86,7 +86,7 @@ namespace MeldeVex.Client.Assets.Scripts.Components.OTO
 			// Handlers are attached on appear and removed on disappear, so a view shown again
 			// never fires the same callback twice.
 			view.ActionButtonPressed += ActionButtonPressedHandler;
-			view.CancelButonPressed += CancelButonPressedHandler;
+			view.CancelButtonPressed += CancelButtonPressedHandler;
 			view.BackButtonPressed += BackButtonPressedHandler;
 		}
 
@@ -94,7 +94,7 @@ namespace MeldeVex.Client.Assets.Scripts.Components.OTO
 		{
 			OTOPopupView view = this.GetView<OTOPopupView>();
 			view.ActionButtonPressed -= ActionButtonPressedHandler;
-			view.CancelButonPressed -= CancelButonPressedHandler;
+			view.CancelButtonPressed -= CancelButtonPressedHandler;
 			view.BackButtonPressed -= BackButtonPressedHandler;
 		}
 
@@ -103,7 +103,7 @@ namespace MeldeVex.Client.Assets.Scripts.Components.OTO
 			PurchaseOffer.SafeCall();
 		}
 
-		protected virtual void CancelButonPressedHandler(object sender, EventArgs eventArgs)
+		protected virtual void CancelButtonPressedHandler(object sender, EventArgs eventArgs)
 		{
 			this.PopupCancel.SafeCall();
 		}

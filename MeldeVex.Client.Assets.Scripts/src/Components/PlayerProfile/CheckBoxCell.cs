@@ -28,7 +28,7 @@ namespace MeldeVex.Client.Assets.Scripts.Components.PlayerProfile
         /// Sets the checkbox state only; the current value cannot be read back through this
         /// property.
         /// </summary>
-        public bool Toogle {
+        public bool Toggle {
             set { _checkBox.value = value; }
         }
         #endregion

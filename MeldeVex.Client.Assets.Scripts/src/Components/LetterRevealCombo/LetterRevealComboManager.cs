@@ -109,7 +109,7 @@ namespace MeldeVex.Client.Assets.Scripts.Components.LetterRevealCombo
                 this.CleanUpLetterRevealComboVC();
 
 				// Fade out and destroy audio playback
-				Singleton<AudioManager>.Instance.Fade(FxClapPlaybackId, 0f, 2f);
+				Singleton<AudioManager>.Instance.Fade(FxClapPlaybackId, 0f, AudioManagerSettings.Fanfare.ClapFadeOutTime);
                 
                 // Call on trigger complete callback
                 CoEx.SafeCall(onComplete);
@@ -160,7 +160,7 @@ namespace MeldeVex.Client.Assets.Scripts.Components.LetterRevealCombo
 				// HideLetterReveal can fade it, and if hiding happens before that second the fade
 				// targets the previous id.
 				AudioClipReference clapClipName = RandomUtil.PickOne(AudioClipName.Effects.PuzzleClaps);
-				CoEx.WaitAndCallback(CoEx.Instance, 1f, delegate()
+				CoEx.WaitAndCallback(CoEx.Instance, AudioManagerSettings.Fanfare.ClapDelayTime, delegate()
 				{
 					this.FxClapPlaybackId = Singleton<AudioManager>.Instance.PlaySound(clapClipName, false, 1f, null, null);
 				});

@@ -8,6 +8,7 @@ using MeldeVex.Client.Assets.Scripts.Models.Commodities;
 using MeldeVex.Client.Assets.Scripts.Effects;
 using MeldeVex.Client.Assets.Scripts.Extensions.CymetecExtensions;
 using MeldeVex.Client.Assets.Scripts.Extensions.NGUIExtensions;
+using MeldeVex.Client.Assets.Scripts.Constants;
 
 namespace MeldeVex.Client.Assets.Scripts.Components.PlayerHeader
 {
@@ -144,9 +145,9 @@ namespace MeldeVex.Client.Assets.Scripts.Components.PlayerHeader
 
 			// Spreads the whole difference over one second, e.g. 100 to 160 shows about 130 after
 			// half a second.
-			float stepPerSecond = diff / 1f;
+			float stepPerSecond = diff / TransitionSettings.CommodityCounterAnimationDuration;
 			float elapsedTime = 0f;
-			while (elapsedTime < 1f)
+			while (elapsedTime < TransitionSettings.CommodityCounterAnimationDuration)
 			{
 				elapsedTime += Time.deltaTime;
 

@@ -4,6 +4,7 @@ using System.Collections.Generic;
 using UnityEngine;
 using MeldeVex.Client.Assets.Scripts.Components.WorldTourMenu.Ticket;
 using MeldeVex.Client.Assets.Scripts.Configuration;
+using MeldeVex.Client.Assets.Scripts.Constants;
 using MeldeVex.Client.Assets.Scripts.Extensions;
 using MeldeVex.Client.Assets.Scripts.Extensions.CymetecExtensions;
 using MeldeVex.Client.Assets.Scripts.Models.Commodities;
@@ -172,16 +173,16 @@ namespace MeldeVex.Client.Assets.Scripts.Components.PlayerHeader
 
 			// The change spreads over one second, so going from 2 to 5 shows 3, 4 and 5 as time
 			// passes.
-			float qStepPerSecond = qDiff/1.0f;
+			float qStepPerSecond = qDiff/TransitionSettings.CommodityCounterAnimationDuration;
 
 			int cap = this.Cap ?? 0;
 			int cDiff = newCap - cap;
 			// The cap difference is computed but the label shows quantity only.
-			float cStepPerSecond = cDiff/1.0f;
+			float cStepPerSecond = cDiff/TransitionSettings.CommodityCounterAnimationDuration;
 
 			float elapsedTime = 0.0f;
 
-			while(elapsedTime < 1.0f)
+			while(elapsedTime < TransitionSettings.CommodityCounterAnimationDuration)
 			{
 				elapsedTime += Time.deltaTime;
 

@@ -129,7 +129,7 @@ namespace MeldeVex.Client.Assets.Scripts.Components.Bots
         {
             var fakeThinkTime = Singleton<ShowService>.Instance.CurrentShow.Show.BotTuning.GetFakeThinkingTimeOrDefault();
             // Think times under 1.5 seconds skip the thinking animation completely.
-            if (fakeThinkTime < 1.5f)
+            if (fakeThinkTime < BotTuningExtensions.MinThinkingTimeForAnimation)
                 yield break;
 
             _thinkingAnim.gameObject.SetActive(true);

@@ -5,6 +5,7 @@ using MeldeVex.Common.Models.Game;
 using MeldeVex.Client.Assets.Scripts.Components.PlayerHeader;
 using MeldeVex.Client.Assets.Scripts.Components.Pat;
 using TorneVik.Common;
+using MeldeVex.Client.Assets.Scripts.Constants;
 
 namespace MeldeVex.Client.Assets.Scripts.Components.RewardMoments
 {
@@ -38,7 +39,7 @@ namespace MeldeVex.Client.Assets.Scripts.Components.RewardMoments
                 // The continue button appears only when the screen does not continue
                 // automatically. The value 990 is passed on as the background panel layer, as in
                 // InitView.
-                view.Init(headerType, prizes, !autoContinue, 990, hideBackground, additionalText);
+                view.Init(headerType, prizes, !autoContinue, UISettings.BaseDepths.RewardMomentDepths.BackgroundPanelDepth, hideBackground, additionalText);
             }
         }
 
@@ -72,7 +73,7 @@ namespace MeldeVex.Client.Assets.Scripts.Components.RewardMoments
 
         protected override void InitView()
         {
-            GetView<GeneralRewardView>().Init(HeaderType, Prizes, !AutoContinue, 990, HideBackground, AdditionalText);
+            GetView<GeneralRewardView>().Init(HeaderType, Prizes, !AutoContinue, UISettings.BaseDepths.RewardMomentDepths.BackgroundPanelDepth, HideBackground, AdditionalText);
         }
 
         protected override void ViewDidAppear()

@@ -4,6 +4,7 @@ using MeldeVex.Client.Assets.Scripts.Models.Commodities;
 using MeldeVex.Client.Assets.Scripts.Models.Common;
 using MeldeVex.Client.Assets.Scripts.Services.Inventory;
 using MeldeVex.Common.Models.Game;
+using MeldeVex.Client.Assets.Scripts.Constants;
 
 using Cymetec = MeldeVex.Client.Assets.Scripts.Extensions.CymetecExtensions;
 
@@ -25,7 +26,7 @@ namespace MeldeVex.Client.Assets.Scripts.Components.RewardMoments
             
             LevelUpRewardView view = this.GetView<LevelUpRewardView>();
             if (view != null) {
-                view.Init(oldLevel, newLevel, prizes, 990);
+                view.Init(oldLevel, newLevel, prizes, UISettings.BaseDepths.RewardMomentDepths.BackgroundPanelDepth);
             }
         }
         

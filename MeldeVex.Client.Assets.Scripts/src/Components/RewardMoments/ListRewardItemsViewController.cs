@@ -43,7 +43,7 @@ namespace MeldeVex.Client.Assets.Scripts.Components.RewardMoments
 
         protected virtual void InitView()
         {
-            this.GetView<ListRewardItemsView>().Init(Prizes, !AutoContinue, 990, HideBackground);
+            this.GetView<ListRewardItemsView>().Init(Prizes, !AutoContinue, UISettings.BaseDepths.RewardMomentDepths.BackgroundPanelDepth, HideBackground);
         }
 
         protected override void ViewDidAppear()

@@ -36,7 +36,7 @@ namespace MeldeVex.Client.Assets.Scripts.Components.Alert {
             // The title is used as a format string, so braces in a title can make this throw.
             view.name = string.Format( model.TitleText );
             // With DepthDelta 3 the depth is 10000 + 3 * 10 = 10030.
-            int depth = 10000 + (model.DepthDelta * DepthDeltaMod);
+            int depth = UISettings.BaseDepths.AlertPanelDepth + (model.DepthDelta * DepthDeltaMod);
             ControllerPanel.depth = depth;
             view.BasePanelDepth = depth;
         }

@@ -973,7 +973,7 @@ namespace MeldeVex.Client.Assets.Scripts.Components.Bots
             int letterCount = RoundManagerAPI.BoardManager.GetLetterCount(move.LetterGuessResult.Letter);
             // Buying a vowel always costs a flat 250 regardless of how many copies are revealed;
             // the negative amount is passed on as the money change.
-            int money = -250;
+            int money = -MeldeVex.Common.Constants.Constants.Show.BuyVowelCost;
 
             bool letterRevealFinished = false;
             bool letterRevealSolved = false;

@@ -195,7 +195,7 @@ namespace MeldeVex.Client.Assets.Scripts.Components.Rounds.GameLogicModules.Bonu
                 backButtonEnabled:false,
                 costLabelsActive:false,
                 currencySymbol:RoundManagerAPI.MoneyFormatSymbol,
-                cost:250);
+                cost:MeldeVex.Common.Constants.Constants.Show.BuyVowelCost);
             
             RoundManagerAPI.VowelKeyboardManager.ShowVowelKeyboard(spec, VowelKeyboardDidFinish);
         }

@@ -34,7 +34,7 @@ namespace MeldeVex.Client.Assets.Scripts.Components.Rounds.GameLogicModules.Stan
 
         private void ConfigureVowelKeyboard()
         {
-            var cost = 250;
+            var cost = MeldeVex.Common.Constants.Constants.Show.BuyVowelCost;
             // Vowels already guessed are shown disabled so they cannot be bought twice.
             var disabledLetters = RoundManagerAPI.BoardManager.GuessedVowels().ToList();
             var spec = new VowelKeyboardSpec(disabledLetters, true, true, RoundManagerAPI.MoneyFormatSymbol, cost);

@@ -83,7 +83,7 @@ namespace MeldeVex.Client.Assets.Scripts.Components.Achievements
 			{
 				// Achievement -5000 is claimed automatically as soon as it completes, unless it is
 				// already claimed; every other one just switches to the completed state.
-				if (evt.Achievement.Id == -5000 &&
+				if (evt.Achievement.Id == Achievement.DailyRewardAchievementId &&
 				    evt.Achievement.Status != AchievementStatus.Complete)
 				{
 					ClaimPrizePressedHandler(this, new ClaimAchievementEventArgs(evt.Achievement));

@@ -280,7 +280,7 @@ namespace MeldeVex.Client.Assets.Scripts.Components.Achievements {
             if (evt.Achievement.Id == Achievement.Id) {
                 // Achievement id -5000 claims itself automatically once it reaches its quantity,
                 // unless its status is already Complete.
-                if (evt.Achievement.Id == -5000 && evt.PreviousProgress + evt.ProgressMade >= Achievement.MetricQuantity) {
+                if (evt.Achievement.Id == Achievement.DailyRewardAchievementId && evt.PreviousProgress + evt.ProgressMade >= Achievement.MetricQuantity) {
                     UpdateProgress(evt.PreviousProgress, evt.PreviousProgress + evt.ProgressMade, Achievement.MetricQuantity, () => {
                         if (Achievement.Status != AchievementStatus.Complete) {
                             ClaimButtonPressedHandler(this, null);

@@ -123,10 +123,10 @@ public static class LocalStorage {
 		        });
 				return;
 		    }
+		    byte[] clone = new byte[bytes.Length];
+		    Buffer.BlockCopy(bytes, 0, clone, 0, bytes.Length);
 		    _backgroundWork.ScheduleBackgroundWork(() => {
 		        try {
-		            byte[] clone = new byte[bytes.Length];
-		            Buffer.BlockCopy(bytes, 0, clone, 0, bytes.Length);
 		            using (var fs = ObfuscatedFileStream.Write(filePath)) {
 		                fs.Write(clone, 0, clone.Length);
 		            }

@@ -65,3 +65,21 @@ public class ViewManagerTests
         Assert.True(disappeared);
     }
 }
+
+public class ViewControllerDepthTests
+{
+    [Fact]
+    public void MaximumDepthCountsWidgetsBelowAPlainContainer()
+    {
+        var root = new GameObject("View").AddComponent<UIWidget>();
+        root.depth = 3;
+        var container = new GameObject("Container").transform;
+        container.parent = root.transform;
+        var inner = new GameObject("Label").AddComponent<UIWidget>();
+        inner.depth = 9;
+        inner.transform.parent = container;
+        var controller = new GameObject("Controller").AddComponent<InputBlockerViewController>();
+
+        Assert.Equal(9, controller.MaximumDepthInHierarchy(root.transform));
+    }
+}

@@ -889,15 +889,10 @@ namespace MeldeVex.Client.Assets.Scripts.ViewManagement
             for (int i = 0; i < root.childCount; i++)
             {
                 Transform child = root.GetChild(i);
-                UIWidget childWidget = child.GetComponent<UIWidget>();
-                // The search only goes down through children that carry a UIWidget. Widgets below
-                // a transform without one are not counted. For example, a root at depth 3 with a
-                // widget child at depth 7 gives 7.
-                if (childWidget != null)
-                {
-                    int childDepth = MaximumDepthInHierarchy(child);
-                    maxDepth = Math.Max(childDepth, maxDepth);
-                }
+                // Every child is searched, with or without a widget of its own. For example, a
+                // root at depth 3 with a widget at depth 7 below a plain container gives 7.
+                int childDepth = MaximumDepthInHierarchy(child);
+                maxDepth = Math.Max(childDepth, maxDepth);
             }
             return maxDepth;
         }
@@ -906,7 +901,7 @@ namespace MeldeVex.Client.Assets.Scripts.ViewManagement
         {
             if (root == null)
             {
-                // Unlike MaximumDepthInHierarchy, this visits every descendant, with or without a
+                // As MaximumDepthInHierarchy, this visits every descendant, with or without a
                 // widget. For example, depths 2 and 5 with offset 10 become 12 and 15.
                 root = GetView<View>().gameObject.transform;
             }

@@ -5,6 +5,9 @@ using UnityEngine;
 namespace MeldeVex.Client.Assets.Scripts.Extensions.NGUIExtensions
 {
     public static class ButtonExtensions {
+        /// <summary>A listener's delegate field, handed back by reference so that it can be changed in place.</summary>
+        public delegate ref UIEventListener.VoidDelegate VoidDelegateField();
+
         public static void RegisterOnClickDelegate(this UIButton button, EventDelegate.Callback onClick)
         {
             button.onClick.RegisterCallback(onClick);
@@ -44,10 +47,9 @@ namespace MeldeVex.Client.Assets.Scripts.Extensions.NGUIExtensions
             }
         }
 
-        public static void RegisterCallback(this UIEventListener.VoidDelegate voidDelegate, UIEventListener.VoidDelegate callback)
+        public static void RegisterCallback(ref UIEventListener.VoidDelegate voidDelegate, UIEventListener.VoidDelegate callback)
         {
-            // The delegate is passed by value, so += changes only the local copy and the caller's
-            // delegate is not affected.
+            // The delegate is passed by reference, so += changes the caller's delegate.
             voidDelegate += callback;
         }
 
@@ -87,7 +89,7 @@ namespace MeldeVex.Client.Assets.Scripts.Extensions.NGUIExtensions
 
         public static void UnregisterCallback(this UIEventListener.VoidDelegate voidDelegate, UIEventListener.VoidDelegate callback)
         {
-            // As with RegisterCallback, -= works on a local copy and does not reach the caller's
+            // Unlike RegisterCallback, -= works on a local copy and does not reach the caller's
             // delegate.
             voidDelegate -= callback;
         }
@@ -98,18 +100,18 @@ namespace MeldeVex.Client.Assets.Scripts.Extensions.NGUIExtensions
         /// </summary>
         public class RegisterHelper
         {
-            private PairList<UIEventListener.VoidDelegate, UIEventListener.VoidDelegate> VoidDelegatePairs { get; set; }
+            private PairList<VoidDelegateField, UIEventListener.VoidDelegate> VoidDelegatePairs { get; set; }
             private PairList<List<EventDelegate>, EventDelegate.Callback> EventDelegatePairs { get; set; }
 
-            public void Register(UIEventListener.VoidDelegate voidDelegate, UIEventListener.VoidDelegate callback)
+            public void Register(VoidDelegateField voidDelegate, UIEventListener.VoidDelegate callback)
             {
                 if (VoidDelegatePairs == null)
                 {
-                    VoidDelegatePairs = new PairList<UIEventListener.VoidDelegate, UIEventListener.VoidDelegate>();
+                    VoidDelegatePairs = new PairList<VoidDelegateField, UIEventListener.VoidDelegate>();
                 }
 
-                voidDelegate.RegisterCallback(callback);
-                VoidDelegatePairs.Add(new KeyValuePair<UIEventListener.VoidDelegate, UIEventListener.VoidDelegate>(voidDelegate, callback));
+                RegisterCallback(ref voidDelegate(), callback);
+                VoidDelegatePairs.Add(new KeyValuePair<VoidDelegateField, UIEventListener.VoidDelegate>(voidDelegate, callback));
             }
 
             public void Register(List<EventDelegate> delegateList, EventDelegate.Callback callback)
@@ -138,8 +140,8 @@ namespace MeldeVex.Client.Assets.Scripts.Extensions.NGUIExtensions
                 {
                     for (int i = 0; i < VoidDelegatePairs.Count; i++)
                     {
-                        KeyValuePair<UIEventListener.VoidDelegate, UIEventListener.VoidDelegate> voidDelegatePair = VoidDelegatePairs[i];
-                        voidDelegatePair.Key.UnregisterCallback(voidDelegatePair.Value);
+                        KeyValuePair<VoidDelegateField, UIEventListener.VoidDelegate> voidDelegatePair = VoidDelegatePairs[i];
+                        voidDelegatePair.Key().UnregisterCallback(voidDelegatePair.Value);
                     }
 
                     VoidDelegatePairs.Clear();

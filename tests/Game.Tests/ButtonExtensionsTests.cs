@@ -5,7 +5,7 @@ using Xunit;
 public class ButtonExtensionsTests
 {
     [Fact]
-    public void ACallbackRegisteredOnAListenersClickFires()
+    public void ACallbackRegisteredOnAListenersClickFiresUntilItIsUnregistered()
     {
         var listener = new GameObject("Button").AddComponent<UIEventListener>();
         int clicks = 0;
@@ -13,12 +13,14 @@ public class ButtonExtensionsTests
 
         ButtonExtensions.RegisterCallback(ref listener.onClick, onClick);
         listener.onClick?.Invoke(listener.gameObject);
+        ButtonExtensions.UnregisterCallback(ref listener.onClick, onClick);
 
         Assert.Equal(1, clicks);
+        Assert.Null(listener.onClick);
     }
 
     [Fact]
-    public void TheHelperRegistersOnAListenersClick()
+    public void TheHelperRegistersOnAListenersClickAndUnregistersAll()
     {
         var listener = new GameObject("Button").AddComponent<UIEventListener>();
         listener.onClick = go => { };
@@ -26,6 +28,8 @@ public class ButtonExtensionsTests
         var helper = new ButtonExtensions.RegisterHelper();
 
         helper.Register(() => ref listener.onClick, go => clicks++);
+        listener.onClick(listener.gameObject);
+        helper.UnregisterAll();
         listener.onClick(listener.gameObject);
 
         Assert.Equal(1, clicks);

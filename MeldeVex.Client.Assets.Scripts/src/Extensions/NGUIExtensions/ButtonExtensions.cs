@@ -87,10 +87,9 @@ namespace MeldeVex.Client.Assets.Scripts.Extensions.NGUIExtensions
             }
         }
 
-        public static void UnregisterCallback(this UIEventListener.VoidDelegate voidDelegate, UIEventListener.VoidDelegate callback)
+        public static void UnregisterCallback(ref UIEventListener.VoidDelegate voidDelegate, UIEventListener.VoidDelegate callback)
         {
-            // Unlike RegisterCallback, -= works on a local copy and does not reach the caller's
-            // delegate.
+            // As with RegisterCallback, -= reaches the caller's delegate.
             voidDelegate -= callback;
         }
 
@@ -141,7 +140,7 @@ namespace MeldeVex.Client.Assets.Scripts.Extensions.NGUIExtensions
                     for (int i = 0; i < VoidDelegatePairs.Count; i++)
                     {
                         KeyValuePair<VoidDelegateField, UIEventListener.VoidDelegate> voidDelegatePair = VoidDelegatePairs[i];
-                        voidDelegatePair.Key().UnregisterCallback(voidDelegatePair.Value);
+                        UnregisterCallback(ref voidDelegatePair.Key(), voidDelegatePair.Value);
                     }
 
                     VoidDelegatePairs.Clear();

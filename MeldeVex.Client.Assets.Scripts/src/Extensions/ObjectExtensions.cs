@@ -150,11 +150,11 @@ namespace MeldeVex.Client.Assets.Scripts.Extensions
         }
 
         /// <summary>
-        /// Encrypt a password string
+        /// Hash a password string with MD5
         /// </summary>
-        /// <param name="s">The unencrypted string</param>
-        /// <returns>The encrypted string</returns>
-        public static string EncryptPassword(this string s)
+        /// <param name="s">The password string</param>
+        /// <returns>The hash's bytes read as ASCII text</returns>
+        public static string HashPassword(this string s)
         {
             var md5 = new System.Security.Cryptography.MD5CryptoServiceProvider();
             var data = System.Text.Encoding.ASCII.GetBytes(s);

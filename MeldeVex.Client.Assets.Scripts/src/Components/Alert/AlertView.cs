@@ -121,17 +121,18 @@ namespace MeldeVex.Client.Assets.Scripts.Components.Alert {
             // handled by the first branch.
             for (int i = 0; i < labels.Count; i++) {
                 label = labels[i];
-                // A missing or empty entry hides the list button at the same index, not the label
-                // itself.
+                // A missing or empty entry hides the label, and for a list label also the list
+                // button at the same index.
                 if (newText.Count <= i || newText[i].NullOrEmpty()) {
-                    if (_listButtons.Count > i) {
+                    if (labels == _listLabels && _listButtons.Count > i) {
                         RemoveSetFromActiveAnims(_listButtons[i]);
                         _listButtons[i] = null;
                     }
-                } else if (i < newText.Count) {
+                    if (label != null) {
+                        RemoveFromActiveAnims(label.gameObject);
+                    }
+                } else {
                     EnableLabel(label, newText[i]);
-                } else if (label != null) {
-                    RemoveFromActiveAnims(label.gameObject);
                 }
             }
         }

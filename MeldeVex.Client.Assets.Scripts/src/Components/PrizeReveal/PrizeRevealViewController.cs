@@ -37,9 +37,13 @@ namespace MeldeVex.Client.Assets.Scripts.Components.PrizeReveal
                     return;
                 }
 
-                // The commodity type found in inventory picks the branch; a lookup that returns
-                // null falls to the last branch.
+                // The commodity type found in inventory picks the branch; a commodity the
+                // inventory does not hold leaves the reveal unchanged too.
                 WheelCommodity prize = Singleton<InventoryService>.Instance.FindCommodity(value.CommodityKey);
+                if(prize == null)
+                {
+                    return;
+                }
 
                 if(prize is Ingredient)
                 {

@@ -160,7 +160,7 @@ namespace MeldeVex.Client.Assets.Scripts.Components.Wheel
             if (sliceDefinition == null)
                 WoFDebug.LogError(string.Format("Slice definition not found: {0} {1}", slice.Type, slice.Amount));
 
-            WheelSliceObject prefab = sliceDefinition.SpecialPrefab ?? _defaultSliceObjectPrefab;
+            WheelSliceObject prefab = (sliceDefinition != null ? sliceDefinition.SpecialPrefab : null) ?? _defaultSliceObjectPrefab;
             WheelSliceObject sliceInstance = SpawnWheelSliceObject(prefab);
             sliceInstance.Init(this);
             int? replacementValue = null;
@@ -169,7 +169,10 @@ namespace MeldeVex.Client.Assets.Scripts.Components.Wheel
                 replacementValue = replacementSlice.TotalAmount;
             }
             sliceInstance.SetSlice(slice, wheelElement, replacementValue);
-            ApplySliceDefinition(sliceInstance, sliceDefinition);
+            if (sliceDefinition != null)
+            {
+                ApplySliceDefinition(sliceInstance, sliceDefinition);
+            }
             ApplySliceColor(sliceInstance, slice);
             if (replacementSlice != null && !slice.HasProtectionBuff)
             {

@@ -34,6 +34,9 @@ public class MapTests
         Assert.Equal("UNLOCK AFTER\nLEVEL 2", start.GetData("locked"));
         Assert.Equal(false, start.GetData("playable"));
         Assert.Equal("WorldTourMenu", start.GetData("state"));
+        // Each location holds the art of its state: Desert Springs locked, Harbor Town open (collected once its set is exchanged).
+        Assert.Equal("location_locked", start.GetData("art"));
+        Assert.Equal((bool)start.GetData("exchanged") ? "location_collected" : "location_unlocked", start.GetData("firstArt"));
     }
 
     [Fact]
@@ -148,8 +151,19 @@ internal static class MapStarts
         var clock = System.Diagnostics.Stopwatch.StartNew();
         Starts.RunUntil(() => clock.Elapsed.TotalSeconds > 2);
         Starts.Set("state", Player.Program.GameState.ToString());
+        Starts.RunUntil(() => Art(1) != null && Art(0) != null);
+        Starts.Set("art", Art(1));
+        Starts.Set("firstArt", Art(0));
+        Starts.Set("exchanged", MeldeVex.Client.Assets.Scripts.Services.Stats.UserStatsService.Instance.DeviceUserDtoStats
+            .GetStat(MeldeVex.Common.Models.Stats.WheelStats.RedeemCollectionFor(new MeldeVex.Common.Models.Locations.LocationKey(1))) > 0);
         Player.Touches.Execute("quit");
     });
+
+    /// <summary>The art (location_locked, location_unlocked or location_collected) the map's location at this index holds once loaded.</summary>
+    private static string Art(int index) => UnityEngine.Object.FindObjectsOfType<WorldTourMapLocation>()
+        .Where(l => l.name == string.Format("loc_{0:0000}", index) && l.IsReady)
+        .SelectMany(l => Enumerable.Range(0, l.transform.childCount).Select(i => l.transform.GetChild(i).name.Replace("(Clone)", "")))
+        .FirstOrDefault(n => n.StartsWith("location_"));
 
     /// <summary>
     /// From the map: shows played and won (the round solved in the player's turn, the bonus round left) until their stars

@@ -257,8 +257,9 @@ namespace MeldeVex.Client.Assets.Scripts.Components.WorldTourMenu.NewMenu
             SafeReparentAvatars();
             IsLocked = locked;
 
-            // The base state only depends on the locked flag here.
-            var baseState = locked ? LocationBaseState.Unlocked : LocationBaseState.Completed;
+            // A location open to the player shows its completed art once its collection has been
+            // redeemed.
+            var baseState = locked ? LocationBaseState.Locked : completionCount > 0 ? LocationBaseState.Completed : LocationBaseState.Unlocked;
 
             // The synchronous path is used only when the bundle is already available; otherwise
             // the callback arrives later.

@@ -35,8 +35,8 @@ namespace MeldeVex.Client.Assets.Scripts.Components.PuzzleVote
 
         protected override void ViewDidDisappear()
         {
-            // No press means no request. A vote that was pressed and then pressed again to clear
-            // it is still sent, because the view's toggle does not reach this controller.
+            // No vote held means no request: none was pressed, or the chosen one was pressed again,
+            // which clears it as it clears the view's highlight.
             if (CurrentVoteType != null)
             {
                 // The puzzle id is read from the current round at disappear time, so the show must
@@ -55,12 +55,12 @@ namespace MeldeVex.Client.Assets.Scripts.Components.PuzzleVote
 
         private void VoteDownButtonPressedHandler(object sender, EventArgs e)
         {
-            CurrentVoteType = PuzzleVoteType.ThumbDown;
+            CurrentVoteType = CurrentVoteType == PuzzleVoteType.ThumbDown ? (PuzzleVoteType?)null : PuzzleVoteType.ThumbDown;
         }
 
         private void VoteUpButtonPressedHandler(object sender, EventArgs e)
         {
-            CurrentVoteType = PuzzleVoteType.ThumbUp;
+            CurrentVoteType = CurrentVoteType == PuzzleVoteType.ThumbUp ? (PuzzleVoteType?)null : PuzzleVoteType.ThumbUp;
         }
         #endregion
     }

@@ -1,5 +1,6 @@
 using System.Linq;
 using MeldeVex.Client.Assets.Scripts.Components.PuzzleVote;
+using MeldeVex.Client.Assets.Scripts.Components.SocialChallengeMenu;
 using MeldeVex.Client.Assets.Scripts.ViewManagement;
 using UnityEngine;
 using UnityEngine.StandIn;
@@ -22,5 +23,22 @@ public class SocialViewTests
         Engine.RunFrame(0.1f);
 
         Assert.True(closed);
+    }
+
+    [Fact]
+    public void AnchorsAskedOfTheWeeklyProgressBeforeItsViewLoadsAreSetOnceItLoads()
+    {
+        var progress = ViewControllerExtensions.InstantiateViewController<SocialChallengeWeeklyProgressViewController>(new GameObject("UI Root").transform, defaultViewVisibility: false);
+        var container = new GameObject("Container").AddComponent<UIWidget>();
+        container.leftAnchor.target = new GameObject("Left").transform;
+        bool loaded = false;
+
+        progress.ResetHorizontalAnchorsToWidget(container);
+        ViewManager.Instance.AddViewController(progress, () => loaded = true);
+
+        Assert.True(loaded);
+        Assert.Contains(progress.GetComponentsInChildren<UIWidget>(true), w => w.leftAnchor == container.leftAnchor);
+        ViewManager.Instance.RemoveViewController(progress);
+        Engine.RunFrame(0.1f);
     }
 }

@@ -169,12 +169,11 @@ namespace MeldeVex.Client.Assets.Scripts.Components.SocialChallengeMenu
 
         public void ResetHorizontalAnchorsToWidget(UIWidget widget)
         {
-            // The view is fetched now, before loading; the work itself runs once the view is
-            // loaded.
-            var view = GetView<SocialChallengeWeeklyProgressView>();
-
+            // Deferred until the view is loaded, so it can be called right after creating the
+            // controller.
             ExecuteWhenLoaded(delegate ()
                 {
+                    var view = GetView<SocialChallengeWeeklyProgressView>();
                     view.ResetHorizontalAnchorsToWidget(widget);
                 });
         }

@@ -1,7 +1,10 @@
 using System.Linq;
 using MeldeVex.Client.Assets.Scripts.Components.PuzzleVote;
 using MeldeVex.Client.Assets.Scripts.Components.SocialChallengeMenu;
+using MeldeVex.Client.Assets.Scripts.Components.SocialSuite;
+using MeldeVex.Client.Assets.Scripts.Services.PuzzleShare;
 using MeldeVex.Client.Assets.Scripts.ViewManagement;
+using TorneVik.Client.Services;
 using UnityEngine;
 using UnityEngine.StandIn;
 using Xunit;
@@ -40,5 +43,23 @@ public class SocialViewTests
         Assert.Contains(progress.GetComponentsInChildren<UIWidget>(true), w => w.leftAnchor == container.leftAnchor);
         ViewManager.Instance.RemoveViewController(progress);
         Engine.RunFrame(0.1f);
+    }
+
+    [Fact]
+    public void ThePuzzleMakerButtonShownAsksForItsBadgeAgainWhenThePlayListIsUpdated()
+    {
+        // The puzzle share service keeps its state in memory only here.
+        TorneVikServices.IsFilePersistenceEnabled = false;
+        var content = new GameObject("UI Root").transform.InstantiateViewController<SocialLandingButtonPuzzleMakerContentViewController>();
+        ViewManager.Instance.AddViewController(content);
+        int requests = 0;
+        content.NotificationBadgeUpdateRequested += (sender, args) => requests++;
+
+        DomainEvents.Raise(new PuzzleSharePlayListUpdatedEvent());
+
+        Assert.Equal(1, requests);
+        ViewManager.Instance.RemoveViewController(content);
+        Engine.RunFrame(0.1f);
+        TorneVikServices.IsFilePersistenceEnabled = true;
     }
 }

@@ -32,6 +32,16 @@ namespace MeldeVex.Client.Assets.Scripts.Components.SocialSuite
             this.LoadMyPuzzlesListAndCreatePuzzleThumb();
         }
 
+        protected override void ViewDidAppear()
+        {
+            DomainEvents.RegisterDomainEventHandler(this);
+        }
+
+        protected override void ViewWillDisappear()
+        {
+            DomainEvents.UnregisterDomainEventHandler(this);
+        }
+
         private void LoadMyPuzzlesListAndCreatePuzzleThumb(Action<Error> onComplete = null)
         {
             var view = this.GetView<SocialLandingButtonPuzzleMakerContentView>();

@@ -289,12 +289,13 @@ namespace MeldeVex.Client.Assets.Scripts.Components.Rounds.GameLogicModules.Bonu
         {
             AudioManager.Instance.PlaySound(AudioClipName.Effects.BonusIncorrect);
 
-            // The letters are cleared before the attempt is tracked, so the tracked attempt is
-            // read from the cleared board. Do not reorder these steps if the stats rely on that.
+            // The attempt is read before the letters are cleared, so the tracked attempt is the
+            // player's guess.
+            var attempt = RoundManagerAPI.BoardManager.GetCurrentAttempt();
             RoundManagerAPI.BoardManager.BoardClearSolveLetters(true);
 
             MagicMomentManager.Dispatch(MagicMomentType.BonusSolveIncorrect);
-            TurnControllerAPI.TrackSolveAttempt(false, RoundManagerAPI.BoardManager.GetCurrentAttempt());
+            TurnControllerAPI.TrackSolveAttempt(false, attempt);
 
             // A wrong guess does not end the round. The keyboard goes back to normal input and the
             // timer keeps running.

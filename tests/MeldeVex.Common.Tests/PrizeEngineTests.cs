@@ -152,5 +152,11 @@ namespace MeldeVex.Common.Tests
             // The bonus draw falls back to the standard table.
             Assert.NotNull(loot.GetBonusRandomPrize());
         }
+
+        [Fact]
+        public void NoPrizesWonGainsNoXp()
+        {
+            Assert.Equal(0, new MeldeVex.Common.Models.Shows.ShowEndResponse().XpGained);
+        }
     }
 }

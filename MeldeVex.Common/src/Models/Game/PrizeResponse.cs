@@ -4,7 +4,7 @@ using ProtoBuf;
 namespace MeldeVex.Common.Models.Game
 {
     /// <summary>
-    /// Base for responses that report prizes; PrizesWon must be non-null before XpGained is read.
+    /// Base for responses that report prizes.
     /// </summary>
     [ProtoContract]
     public abstract class PrizeResponse
@@ -24,7 +24,7 @@ namespace MeldeVex.Common.Models.Game
             get
             {
                 int xpGained = 0;
-                foreach (Prize prize in PrizesWon)
+                foreach (Prize prize in PrizesWon ?? new List<Prize>())
                 {
                     if (prize.CommodityKey == "Stars") 
                     {

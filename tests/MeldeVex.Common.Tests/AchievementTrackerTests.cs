@@ -107,5 +107,14 @@ namespace MeldeVex.Common.Tests
             Assert.Equal(6, wins.MetricProgress);
             Assert.Equal(AchievementStatus.ReadyForCompletion, wins.Status);
         }
+
+        [Fact]
+        public void DailyRewardIsCollectableOnlyOnceEveryDailyGoalIsDone()
+        {
+            var reward = new TorneVik.Common.AchievementReward { CommodityKey = "Diamonds", Quantity = 3 };
+
+            Assert.Equal(AchievementStatus.Incomplete, Achievement.GetDailyRewardAchievement(reward, 1, 2).Status);
+            Assert.Equal(AchievementStatus.ReadyForCompletion, Achievement.GetDailyRewardAchievement(reward, 2, 2).Status);
+        }
     }
 }

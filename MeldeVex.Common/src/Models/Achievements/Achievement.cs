@@ -42,7 +42,7 @@ namespace MeldeVex.Common.Models.Achievements
                 ShowProgress = true,
                 MetricQuantity = quantity,
                 MetricProgress = progress,
-                Status = quantity > progress ? AchievementStatus.ReadyForCompletion : AchievementStatus.Complete,
+                Status = quantity > progress ? AchievementStatus.Incomplete : AchievementStatus.ReadyForCompletion,
                 Metadata = "{\"IconSpriteName\":\"misc\",\"deepLink\":\"wof://game/achievements/open?\"}",
             };
 

@@ -147,10 +147,22 @@ namespace MeldeVex.Common.Tests
                 Assert.Equal(replay.CommodityKey, prize.CommodityKey);
                 Assert.Equal(replay.Quantity, prize.Quantity);
                 Assert.NotEqual("Never", prize.CommodityKey);
-                Assert.InRange(prize.Quantity, prize.CommodityKey == "Coins" ? 100 : 1, prize.CommodityKey == "Coins" ? 199 : 2);
+                Assert.InRange(prize.Quantity, prize.CommodityKey == "Coins" ? 100 : 1, prize.CommodityKey == "Coins" ? 200 : 3);
             }
             // The bonus draw falls back to the standard table.
             Assert.NotNull(loot.GetBonusRandomPrize());
+        }
+
+        [Fact]
+        public void ShowLootCanDrawItsMaximumQuantity()
+        {
+            var loot = new ShowLootConfigDto { StandardLootConfig = new PrizeBoxTypeDto { Loot = new List<PrizeBoxLootDto>
+                { new PrizeBoxLootDto { CommodityKey = "Hints", Min = 1, Max = 2, Chance = 100 } } } };
+
+            var quantities = Enumerable.Range(0, 20).Select(i => loot.GetStandardRandomPrize().Quantity).ToList();
+
+            Assert.Contains(2, quantities);
+            Assert.All(quantities, q => Assert.InRange(q, 1, 2));
         }
 
         [Fact]

@@ -45,9 +45,9 @@ namespace MeldeVex.Common.Models.Shows.Prizes
                 _random = new Random(Seed);
 
             var selection = config.Loot.Select(l => TorneVik.Common.Tuple.Create(l, (int)l.Chance)).ToList().PickRandomWeighted(_random);
-            // Random.Next leaves out the upper bound, so Max itself is never drawn; when Min
-            // equals Max the result is Min.
-            var quantity = _random.Next(selection.Min, selection.Max);
+            // Random.Next leaves out its upper bound, so Max + 1 lets Max itself be drawn; when
+            // Min equals Max the result is Min.
+            var quantity = _random.Next(selection.Min, selection.Max + 1);
 
             return new PrizeBoxContentDto
             {

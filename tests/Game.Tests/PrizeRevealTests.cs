@@ -28,5 +28,6 @@ public class PrizeRevealTests
         Assert.True(shown);
         ViewManager.Instance.RemoveViewController(reveal);
         Engine.RunFrame(0.1f);
+        TorneVikServices.IsFilePersistenceEnabled = true;
     }
 }
